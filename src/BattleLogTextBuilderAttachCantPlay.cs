@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.Events;
+using Wizard.Data;
+
+/// <summary>プレイ不可をつける時</summary>
+public class BattleLogTextBuilderAttachCantPlay : Wizard.BattleLogTextBuilderAttachSkill
+{
+	/// <summary>バフが付いた時の文章を作成。個別で実装する</summary>
+	override public string BuildTextAttachSkill(Wizard.Battle.SkillBase attachedSkill, bool isBuffText, bool isNow)
+	{
+		// The period text comes from the attached skill and fills the one placeholder in
+		// BattleLog_0104.
+		string period = _GetSkillPeriod(attachedSkill);
+		return SystemText.Get( "BattleLog_0104" , period);
+	}
+}

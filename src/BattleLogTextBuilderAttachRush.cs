@@ -1,0 +1,14 @@
+using UnityEngine;
+using Wizard.Data;
+using Wizard.Battle.UI;
+
+/// <summary>
+/// Fixed wording with no parameters.
+/// </summary>
+public class BattleLogTextBuilderAttachRush : BattleLogTextBuilderAttachSkill
+{
+public override string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
+{
+    return SystemText.Get("BattleLog_0012");
+}
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Owns the GameObject that hosts the colosseum agent; Destroy removes both together.
+/// </summary>
+public class ColosseumResultAnimationHandler : IResultAnimationHandler
+{
+    readonly GameObject m_resultAnimationAgentObj;
+    public ResultAnimationAgent m_resultAnimationAgent
+    {
+        get { return m_resultAnimationAgentIns; }
+    }
+
+    readonly ColosseumResultAnimationAgent m_resultAnimationAgentIns;
+    
+
+
+    public ColosseumResultAnimationHandler(BattleCamera battleCamera)
+    {
+        // The agent is a MonoBehaviour, so it needs its own GameObject to run coroutines on.
+        m_resultAnimationAgentObj = new GameObject();
+        m_resultAnimationAgentIns = m_resultAnimationAgentObj.AddComponent<ColosseumResultAnimationAgent>();
+        m_resultAnimationAgentIns.
+            GetComponent<ColosseumResultAnimationAgent>().SetBattleCamera(battleCamera);
+    }
+
+    public void Destroy()
+    {
+        // Destroys the host object, which also removes the agent component on it.
+        Object.Destroy(m_resultAnimationAgentObj);
+    }
+}

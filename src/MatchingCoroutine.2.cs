@@ -1,0 +1,10 @@
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// MonoBehaviour with no members; it only gives coroutines a component to run on.
+/// </summary>
+public class MatchingCoroutine :MonoBehaviour
+{
+
+}

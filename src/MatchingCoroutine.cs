@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component that only serves as the host for coroutines started by Matching; it needs no
+/// members since MonoBehaviour provides the coroutine methods.
+/// </summary>
+public class MatchingCoroutine : MonoBehaviour
+{
+
+}

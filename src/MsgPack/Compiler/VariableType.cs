@@ -1,0 +1,11 @@
+namespace MsgPack.Compiler
+{
+    /// <summary>
+    /// Tells whether a variable is a method local or an argument.
+    /// </summary>
+    public enum VariableType
+    {
+        Local,
+        Arg
+    }
+}

@@ -1,0 +1,100 @@
+using UnityEngine;
+
+/// <summary>
+/// Wires the result buttons after a networked match; here retry opens deck selection for the
+/// current format.
+/// </summary>
+public class NetworkMatchNextSceneSelector : INextSceneSelector
+{
+    private BattleResultUIController m_battleResultNewControl;
+    private bool _movingToMyPage;
+
+    public NetworkMatchNextSceneSelector(BattleResultUIController battleResultControl)
+    {
+        m_battleResultNewControl = battleResultControl;
+        _movingToMyPage = false;
+    }
+
+    public void Setup(bool isWin, GameObject gameObject)
+    {
+        m_battleResultNewControl.MissionBtnObj.labels[0].text = Wizard.Data.SystemText.Get("Battle_0200");
+        m_battleResultNewControl.MissionBtnObj.buttons[0].onClick.Clear();
+        m_battleResultNewControl.MissionBtnObj.buttons[0].onClick.Add(new EventDelegate(() => {
+            GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON);
+            UIManager.GetInstance().createInSceneCenterLoading();
+            Wizard.MissionInfoTask missionInfoTask = GameMgr.GetIns().GetMissionInfoTask();
+            missionInfoTask.SetParameter();
+            m_battleResultNewControl.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(
+                missionInfoTask
+                , (Cute.NetworkTask.ResultCode error) =>
+                {
+                    m_battleResultNewControl.CreateMissionList();
+                }
+                , Wizard.BaseTask.OnRequestFailed, Wizard.BaseTask.OnFailedErrorCode));
+        }));
+
+        m_battleResultNewControl.HomeBtnObj.labels[0].text = Wizard.Data.SystemText.Get("Battle_0202");
+        m_battleResultNewControl.HomeBtnObj.buttons[0].onClick.Clear();
+        m_battleResultNewControl.HomeBtnObj.buttons[0].onClick.Add(new EventDelegate(() => {
+            MoveToMyPage();
+        }));
+
+        m_battleResultNewControl.RetryBtnObj.labels[0].text = Wizard.Data.SystemText.Get("Battle_0204");
+        m_battleResultNewControl.RetryBtnObj.buttons[0].onClick.Clear();
+        m_battleResultNewControl.RetryBtnObj.buttons[0].onClick.Add(new EventDelegate(() => {
+            GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON);
+            Wizard.DeckInfoTask deckTask = new Wizard.DeckInfoTask();
+            // Decks are requested for the current format only, and the dialog opened once they
+            // arrive gets Format.Max.
+            deckTask.SetParameter(Wizard.Data.CurrentFormat);
+            UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(
+                deckTask,
+                (Cute.NetworkTask.ResultCode result) =>
+                {
+                    // The chosen deck is handed to deckSelectEnd.OnSelectDeck, which starts the
+                    // next match.
+                    System.Action<DialogBase, DeckData> deckSelectAction = deckSelectEnd.OnSelectDeck;
+                    Wizard.DeckListDialog.CreateDeckDialogSingleFormat(deckTask.DisplayDeckListParamData,
+                        null,
+                        true,
+                        null,
+                        deckSelectAction,
+                        null ,
+                        null,
+                        Wizard.Format.Max);
+                }, null));
+        }));
+    }
+
+    public void Show()
+    {
+        iTween.MoveTo(this.m_battleResultNewControl.ButtonGrid.gameObject, iTween.Hash(
+            "position", this.m_battleResultNewControl.DefaultPosDict["ButtonGrid"],
+            "time", 0.5f,
+            "islocal", true,
+            "easetype", iTween.EaseType.easeOutExpo));
+
+        this.m_battleResultNewControl.runBattleFinishEndCoNt();
+    }
+
+    // マイページへ移動する。
+    private void MoveToMyPage()
+    {
+        // Set once and never reset, so only the first tap leaves for my page.
+        if (this._movingToMyPage)
+        {
+            return;
+        }
+        this._movingToMyPage = true;
+
+        // Story state is cleared before leaving so the area selection does not resume a finished
+        // story.
+        if(GameMgr.GetIns().GetDataMgr().m_BattleType == DataMgr.BattleType.Story)
+        {
+            AreaSelectUI.ResetStoryParameters();
+        }
+
+        GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_CANCEL_TRANS);
+        GameMgr.GetIns().GetBattleCtrl().BattleEnd(UIManager.ViewScene.MyPage);
+    }
+}

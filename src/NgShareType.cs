@@ -1,0 +1,8 @@
+public enum NgShareType
+{
+	/// <summary>
+	/// ShotPic is 0, so an unset field reads as ShotPic.
+	/// </summary>
+	ShotPic,
+	Link
+}

@@ -1,0 +1,9 @@
+namespace NtAas
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class NtAasSdkNativeAPI
+    {
+    }
+}

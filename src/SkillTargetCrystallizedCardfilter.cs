@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using Wizard.Battle;
+
+// 結晶対象カードの対象指定に用いるカードのフィルター
+public class SkillTargetCrystallizedCardfilter : ISkillTargetFilter
+{
+	/// <summary>
+	/// Returns the crystallized card once for each given player whose IsPlayer side matches its
+	/// own.
+	/// </summary>
+	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IBattlePlayerReadOnlyInfo> battlePlayerInfos, SkillConditionCheckerOption option)
+	{
+		var res = new List<IReadOnlyBattleCardInfo>();
+		
+		// まだ選択していない
+		if (option.CrystallizedCard == null)
+		{
+			// An empty list lets callers enumerate without a null check.
+			return res;
+		}
+		
+		foreach (var info in battlePlayerInfos)
+		{
+			if (info.IsPlayer == option.CrystallizedCard.IsPlayer)
+			{
+				res.Add(option.CrystallizedCard);
+			}
+		}
+		return res;
+	}
+}

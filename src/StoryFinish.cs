@@ -1,0 +1,7 @@
+/// <summary>
+/// Response for a finished story chapter. The details are in data.
+/// </summary>
+public class StoryFinish : HeaderData
+{
+	public StoryFinishDetail data;
+}

@@ -1,0 +1,7 @@
+namespace UniSDK.Dctool
+{
+    /// <summary>
+    /// Handlers receive the message as one string argument.
+    /// </summary>
+    public delegate void ReceiveDeviceMessageDelegate(string retuslt);
+}

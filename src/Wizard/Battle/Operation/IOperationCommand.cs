@@ -1,0 +1,13 @@
+using Wizard.Battle.Recovery;
+using Wizard.Battle.Enums;
+using Wizard.Battle.ETimer;
+
+namespace Wizard.Battle.Operation
+{
+    /// <summary>操作コマンドインターフェース</summary>
+    public interface IOperationCommand
+    {
+        /// <summary>操作をする。</summary>
+        void Operation( BattleManagerBase battleMgr );
+    }
+}

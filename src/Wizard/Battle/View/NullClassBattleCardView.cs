@@ -1,0 +1,29 @@
+using UnityEngine;
+using Wizard.Battle.Player.ClassCharacter;
+
+namespace Wizard.Battle.View {
+  public class NullClassBattleCardView : NullBattleCardView, IClassBattleCardView
+  {
+    public IClassCharacter ClassCharacter { get { return null; } }
+
+    public NullClassBattleCardView( BuildInfo buildInfo) : base( buildInfo)
+    {
+    }
+
+    public void StartOutFrame(){}
+
+    public void StartIntoFrame(){}
+
+    public float GetCurrentClipTime()
+    {
+      return 0.0f;
+    }
+
+    public bool GetCurrentClipIsName(ClassCharaPrm.MotionType motionType)
+    {
+      return false;
+    }
+
+    public void ClearSpineObject(){}
+  }
+}

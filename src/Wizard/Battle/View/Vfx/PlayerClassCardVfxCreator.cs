@@ -1,0 +1,13 @@
+namespace Wizard.Battle.View.Vfx
+{
+    public class PlayerClassCardVfxCreator : ClassCardVfxCreatorBase
+    {
+        /// <summary>
+        /// Always flagged as the player's side.
+        /// </summary>
+        public PlayerClassCardVfxCreator(ClassBattleCardViewBase battleCardView, IBattlePlayerView battleView, IBattleResourceMgr resourceMgr)
+            : base(true, battleCardView, battleView, resourceMgr)
+        {
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Wizard.Battle.View.Vfx
+{
+  public class PlayerMulliganDrawCardVfx : SequentialVfxPlayer
+  {
+    public PlayerMulliganDrawCardVfx(IEnumerable<BattleCardBase> drawCards)
+    {
+      // A null list skips only the draw flags; CardOpenVfx still enumerates it.
+      if (drawCards != null)
+      {
+        foreach (BattleCardBase drawCard in drawCards)
+          drawCard.SetOnDraw(true);
+      }
+      Register(CardOpenVfx(drawCards));
+    }
+
+    protected VfxBase CardOpenVfx(IEnumerable<BattleCardBase> drawCards)
+    {
+      // Spreads the cards across 90% of the screen aspect ratio, e.g. 16:9 gives about 1.6 units.
+      float xAxis = (float)Screen.width / (float)Screen.height * 0.9f;
+      SequentialVfxPlayer vfx = Create();
+      ParallelVfxPlayer parallelVfx = ParallelVfxPlayer.Create();
+      List<BattleCardBase> listCards = drawCards.ToList();
+      int num = drawCards.Count();
+      for (int i = 0; i < num; i++)
+      {
+        // Each card sits at the centre of its equal slot, so the row is centred on zero. With 3
+        // cards, x is at -1/3, 0 and +1/3 of the width, and more cards sit higher and nearer.
+        Vector3 pos = new Vector3(xAxis / (float)num * (float)i + xAxis / (float)num * 0.5f - xAxis * 0.5f, (float)num * 0.02f - 0.25f, (float)num * 0.15f - 1.3f);
+        parallelVfx.Register(listCards[i].Draw(pos));
+      }
+      vfx.Register(parallelVfx);
+      return vfx;
+    }
+  }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Wizard.Data;
+
+namespace Wizard
+{
+	public class BattleLogTextBuilderAttachEvolve : BattleLogTextBuilderAttachSkill
+	{
+		public override string BuildTextAttachSkill(Wizard.Battle.SkillBase attachedSkill, bool isBuffText, bool isNow)
+		{
+			// The text is fixed and ignores the skill and both flags.
+			return SystemText.Get("BattleLog_0258");
+		}
+	}
+
+}

@@ -1,0 +1,42 @@
+namespace Wizard
+{
+    public class ChatPostTask : BaseTask
+    {
+        public ChatPostTask(ApiType.Type apiType)
+        {
+            // 設定.
+            type = apiType;
+        }
+            
+        /// <summary>
+        /// Parameter設定.
+        /// </summary>
+        public void SetParameter(int type, string message)
+        {
+            ChatPostTaskParam param = new ChatPostTaskParam();
+            param.type = type;
+            param.message = message;
+
+            Params = param;
+        }
+
+        /// <summary>
+        /// 解析.
+        /// </summary>
+        protected override int Parse()
+        {
+            int result = base.Parse();
+
+            return result;
+        }
+
+        /// <summary>
+        /// パラメータクラス.
+        /// </summary>
+        public class ChatPostTaskParam : BaseParam
+        {
+            public int type { get; set; }
+            public string message { get; set; }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+namespace Wizard
+{
+	public class CheckSpecialTitleTask : BaseTask
+	{
+		public CheckSpecialTitleTask()
+		{
+			this.type = global::Wizard.ApiType.Type.CheckSpecialTitle;
+		}
+
+		/// <summary>
+		/// A public parse step rather than a Parse override. title_image_id is optional, and when
+		/// absent TitleImageType stays unchanged.
+		/// </summary>
+		public int ParseTitleCheckData()
+		{
+			int num = base.Parse();
+			if (num != 1)
+			{
+				return num;
+			}
+			LitJson.JsonData responseData = this.ResponseData["data"];
+			DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+			if (responseData.Keys.Contains("title_image_id"))
+			{
+				dataMgr.TitleImageType = (TitleUI.ImageType)responseData["title_image_id"].ToInt();
+			}
+			return num;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+namespace Wizard
+{
+    /// <summary>
+    /// 環境
+    /// </summary>
+    public enum Format
+    {
+        Rotation = 0,
+        Unlimited = 1,
+        /// <summary>
+        /// Max and None are both 2, so Format.Max == Format.None and one switch cannot case both.
+        /// </summary>
+        Max = 2,
+        None = 2,
+        PreRotation = 3,
+        Sealed = 4,
+        TwoPick = 10,
+        Hof = 31,
+        Windfall = 33,
+        All = 100,
+    }
+}

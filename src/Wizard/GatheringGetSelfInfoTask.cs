@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Reads the player's own gathering state.
+	/// </summary>
+	public class GatheringGetSelfInfoTask : BaseTask
+	{
+		public List<int> ChatStampList { get; private set; } = new List<int>();
+		
+
+		public GatheringInfo Info { get; private set; }
+
+		public bool HasInvite { get; private set; }
+
+		public GatheringEntrySetting EntrySetting { get; private set; }
+
+		public GatheringGetSelfInfoTask(bool isDependGatheringInfo)
+		{
+			// The flag only chooses which API type is called. Parsing is the same for both.
+			type = ((!isDependGatheringInfo) ? ApiType.Type.GatheringGetSelfInfo : ApiType.Type.GatheringGetSelfInfoDependGatheringInfo);
+		}
+
+		protected override int Parse()
+		{
+			int num = base.Parse();
+			if (num != 1)
+			{
+				return num;
+			}
+			LitJson.JsonData jsonData = base.ResponseData["data"];
+			// has_invite is optional. If it is absent, HasInvite keeps its previous value.
+			if ((jsonData).Keys.Contains("has_invite"))
+			{
+				HasInvite = jsonData["has_invite"].ToInt() != 0;
+			}
+			// With no gathering, Info is an empty GatheringInfo, and EntrySetting and the stamp
+			// list are not touched.
+			if (jsonData.Count == 0 || !(jsonData).Keys.Contains("gathering"))
+			{
+				Info = new GatheringInfo();
+			}
+			else
+			{
+				// GatheringInfo is built from the whole data object, which holds the gathering
+				// key.
+				Info = new GatheringInfo(jsonData);
+				EntrySetting = new GatheringEntrySetting(Info.Rule);
+				LitJson.JsonData jsonData2 = jsonData["usable_stamp_list"];
+				for (int i = 0; i < jsonData2.Count; i++)
+				{
+					ChatStampList.Add(jsonData2[i].ToInt());
+				}
+			}
+			return num;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using Battle;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Adds no members; everything comes from QuestItemBase.
+	/// </summary>
+	public class QuestItem : QuestItemBase
+	{
+	}
+}
