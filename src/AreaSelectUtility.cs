@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.Data;
+using Wizard;
 
 public class AreaSelectUtility
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 
 public class BattleFailedNtPanel : MonoBehaviour {
 	[HideInInspector]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Wizard;
 using Wizard.Battle.UI;
-using Wizard.Data;
 
 /// <summary>
 /// Builds the nested skill from the skill option so its own log text can be embedded. The owner

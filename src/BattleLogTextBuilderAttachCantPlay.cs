@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Wizard.Data;
+using Wizard;
 
 /// <summary>プレイ不可をつける時</summary>
 public class BattleLogTextBuilderAttachCantPlay : Wizard.BattleLogTextBuilderAttachSkill

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard.Battle.UI;
-using Wizard.Data;
+using Wizard;
 
 /// <summary>
 /// A set option (any value other than int.MinValue) means the cost is fixed rather than changed,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Wizard;
 using Wizard.Battle.UI;
-using Wizard.Data;
 
 /// <summary>
 /// Damage line. Some variable damage expressions are replaced by fixed wording, because their

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Wizard.Data;
+using Wizard;
 using Wizard.Battle.UI;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Wizard.Battle.UI;
-using Wizard.Data;
+using Wizard;
 
 /// <summary>
 /// Picks among three draw phrasings: a variable random count, a specific card filter, or a plain

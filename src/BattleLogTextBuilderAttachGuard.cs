@@ -1,7 +1,6 @@
 using UnityEngine;
 using Wizard;
 using Wizard.Battle.UI;
-using Wizard.Data;
 
 /// <summary>
 /// Self-target uses fixed wording. Otherwise the side comes from the player filter, and anything

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard.Battle.UI;
-using Wizard.Data;
+using Wizard;
 
 /// <summary>
 /// Additive buffs get the detailed template. Only when both additions are "0" does the multiplier

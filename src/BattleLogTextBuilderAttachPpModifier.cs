@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard.Battle.UI;
-using Wizard.Data;
+using Wizard;
 
 /// <summary>
 /// Play-point change line; the period text depends on isNow.

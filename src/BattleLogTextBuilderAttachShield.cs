@@ -1,5 +1,4 @@
 using Wizard;
-using Wizard.Data;
 
 public class BattleLogTextBuilderAttachShield : BattleLogTextBuilderAttachSkill
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard.Battle.UI;
-using Wizard.Data;
+using Wizard;
 
 /// <summary>
 /// Spell charge line: timing plus condition, with no count.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard.Battle.UI;
-using Wizard.Data;
+using Wizard;
 
 /// <summary>
 /// Cost-distinct random selection gets a fixed sentence with no target or count.

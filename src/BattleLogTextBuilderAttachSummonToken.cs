@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 using Wizard.Battle.UI;
-using Wizard.Data;
 using Wizard;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using Wizard;
 using Wizard.Battle.UI;
-using Wizard.Data;
 
 /// <summary>
 /// Draw counterpart of the summon-token builder, grouping drawn tokens by card name.

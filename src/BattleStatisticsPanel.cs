@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Wizard.Data.Master;
+using Wizard;
 
 public class BattleStatisticsPanel : MonoBehaviour
 {

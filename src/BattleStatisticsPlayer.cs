@@ -1,6 +1,5 @@
 using UnityEngine;
 using Wizard;
-using Wizard.Data.Master;
 using Cute.Toolbox;
 
 /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Cute.Toolbox;
-using Wizard.Data;
+using Wizard;
 using System.Linq;
 
 /// <summary>

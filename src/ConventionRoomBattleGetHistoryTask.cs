@@ -1,7 +1,6 @@
 using Wizard;
 using LitJson;
 using System.Collections.Generic;
-using Wizard.Data;
 using Wizard.Battle.Scene;
 
 public class ConventionRoomBattleGetHistoryTask : RoomBattleGetHistoryTaskBase

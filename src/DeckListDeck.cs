@@ -1,7 +1,6 @@
 using Cute;
 using System;
 using Wizard;
-using Wizard.Data;
 using Wizard.Framework;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using Cute;
 using LitJson;
 using Wizard;
-using Wizard.Data;
 
 public class ExchangeBuyTask : NetworkTask {
 

@@ -2,7 +2,6 @@ using Cute;
 using LitJson;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.Data;
 
 public class ExchangeCardSetInfoTask : BaseTask {
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cute;
 using LitJson;
 using Wizard;
-using Wizard.Data;
 
 public class ExchangeInfoTask : NetworkTask {
 

@@ -2,7 +2,6 @@ using System;
 using Cute;
 using LitJson;
 using Wizard;
-using Wizard.Data;
 
 public class FriendChatSkinTask : NetworkTask {
 

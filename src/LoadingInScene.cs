@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Cute;
 using System.Linq;
 using Wizard;
-using Wizard.Data;
 
 public class LoadingInScene : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Cute;
 using Wizard;
-using Wizard.Data;
 using Colosseum = Wizard.Data.ArenaData.ColosseumData;
 
 /// <summary>

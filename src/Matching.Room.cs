@@ -1,6 +1,5 @@
 using Cute;
 using Wizard;
-using Wizard.Data;
 using Wizard.RoomMatch;
 using Wizard.Convention;
 using Wizard.ErrorDialog;

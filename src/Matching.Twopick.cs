@@ -1,7 +1,6 @@
 using System;
 using Cute;
 using Wizard;
-using Wizard.Data;
 using Wizard.Scripts.Network.Task.Arena.TwoPick;
 
 /// <summary>

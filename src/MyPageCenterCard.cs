@@ -6,7 +6,6 @@ using LitJson;
 using Zenvalor;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 
 /// <summary>
 /// 摇摆style1で表示するカード一覧までクラス化した物

@@ -6,7 +6,6 @@ using Cute.Toolbox;
 using Zenvalor;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 using System.Collections;
 
 public class MyPageItemCard : MyPageItem

@@ -4,7 +4,7 @@ using UnityEngine;
 
 using Wizard.BattleMgr;
 using Wizard.Replay;
-using Wizard.Data;
+using Wizard;
 
 /// <summary>
 /// 通信を使用するリプレイバトルマネジャー

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Wizard;
 using Wizard.Battle.View.Vfx;
 using Wizard.RoomMatch;
-using Wizard.Data;
 using Wizard.Battle;
 
 /// <summary>

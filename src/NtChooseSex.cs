@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 using System;
 
 public class NtChooseSex : MonoBehaviour

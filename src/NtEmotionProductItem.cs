@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 
 public class NtEmotionProductItem : MonoBehaviour
 {

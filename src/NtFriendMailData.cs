@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.Data;
 using Wizard.UIFriend;
 using Wizard.UIFriend.Friend;
 using Zenvalor;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Zenvalor;
 using Cute.Toolbox;
 using Wizard;
-using Wizard.Data;
 using Wizard.RoomMatch;
 using Wizard.UIFriend;
 using Spine.Unity;

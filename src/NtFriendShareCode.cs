@@ -6,7 +6,6 @@ using Cute;
 using Zenvalor;
 
 using Wizard;
-using Wizard.Data.Master;
 
 public class NtFriendShareCode : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Wizard;
 using Wizard.ToolboxGame;
-using Wizard.Data;
 
 public class NtGlowDialogParts : MonoBehaviour
 {

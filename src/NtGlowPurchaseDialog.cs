@@ -1,4 +1,4 @@
-using Wizard.Data;
+using Wizard;
 using UnityEngine;
 
 public class NtGlowPurchaseDialog : MonoBehaviour

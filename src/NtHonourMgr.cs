@@ -4,7 +4,6 @@ using Cute.Toolbox;
 using Zenvalor;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 using Wizard.Scripts.Network.Data;
 
 /// <summary>

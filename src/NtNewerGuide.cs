@@ -8,7 +8,6 @@ using SmartPhone;
 using Zenvalor;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 
 /// <summary>
 /// Per-mission progress for the player; a category's entry is picked by comparing total_count with

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenvalor;
-using Wizard.Data;
 using Wizard;
 
 public class NtNewerGuideItem : MonoBehaviour

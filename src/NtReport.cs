@@ -4,7 +4,7 @@ using UnityEngine;
 
 using Cute;
 
-using Wizard.Data.Master;
+using Wizard;
 
 public class NtReport : MonoBehaviour {
 	[SerializeField] private UIButton btnChange;

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Cute;
 using Wizard;
-using Wizard.Data;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 using BrivoRix.Unity3d;
 using Spine.Unity;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cute;
 using Wizard;
-using Wizard.Data;
 using Wizard.Scripts.Network.Data.TaskData;
 using Object = UnityEngine.Object;
 

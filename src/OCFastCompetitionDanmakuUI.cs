@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Wizard.Data;
+using Wizard;
 using Battle;
 using Zenvalor;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Wizard.Data;
+using Wizard;
 public class OCFastCompetitionDateItem : MonoBehaviour 
 {
     public UILabel _time;

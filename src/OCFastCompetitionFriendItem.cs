@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Cute;
 using Wizard;
-using Wizard.Data;
 
 /// <summary>
 /// One row in the friend/competitor picker; the same prefab serves both inviting a friend to a seat

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Cute;
 using Wizard;
-using Wizard.Data;
 
 public class OCFastCompetitionJoinItem : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 
 /// <summary>
 /// Shows one table's progress: a pip per game in the competition and a status for the table.

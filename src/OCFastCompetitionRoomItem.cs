@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.Data.Master;
 
 public class OCFastCompetitionRoomItem : MonoBehaviour {
 

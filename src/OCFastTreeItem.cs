@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
-using Wizard.Data.Master;
 
 /// <summary>
 /// One bracket slot, found through roundType and tableId. Emblem paths loaded for both players are

@@ -1,5 +1,4 @@
 using Wizard;
-using Wizard.Data.ArenaData;
 
 public class OfflineSignupTask : BaseTask
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 
 /// <summary>
 /// Runs the ranked match result sequence as one coroutine. The steps are ordered so that each

@@ -10,7 +10,6 @@ using Wizard;
 using Wizard.Battle;
 using Wizard.Battle.Manager;
 using Wizard.Battle.Recovery;
-using Wizard.Data;
 using Wizard.ErrorDialog;
 using Wizard.RoomMatch;
 using Wizard.ToolboxGame;

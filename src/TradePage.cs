@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Zenvalor;
 using Wizard;
-using Wizard.Data;
 using ResourcesManager = Cute.Toolbox.ResourcesManager;
 using NetworkManager = Cute.Toolbox.NetworkManager;
 using Cute;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Network.ArenaClassChooseResultData;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
-using Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 
 /// <summary>

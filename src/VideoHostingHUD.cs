@@ -1,6 +1,5 @@
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 using Wizard.Dialog.Setting;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using NativeHelper;
 using System.Collections;
 using Wizard;
-using Wizard.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Wizard.Message;

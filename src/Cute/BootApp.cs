@@ -8,7 +8,6 @@ using NativeHelper;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Wizard;
-using Wizard.Data;
 using Wizard.Message;
 using Wizard.Network;
 using Wizard.UI;

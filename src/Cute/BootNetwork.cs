@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
 using Wizard.UI;
 
 namespace Cute

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityPhoton.Network.Event;
 using Wizard.Network;
 using Wizard.UI;
-using Wizard.Data;
+using Wizard;
 using Wizard.Message;
 
 namespace Cute

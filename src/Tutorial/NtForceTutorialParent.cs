@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
 using Wizard.Event;
-using Wizard.Data;
 namespace Tutorial
 {
     /// <summary>

@@ -5,7 +5,6 @@ namespace Wizard
     using UnityEngine;
     using Cute.Toolbox;
     using Cute;
-    using Data.Master;
 
     // 区域选择报酬クリア表示
     internal class AreaSelectClearReward : MonoBehaviour

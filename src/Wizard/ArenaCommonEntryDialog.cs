@@ -1,5 +1,4 @@
 using System;
-using Data;
 using Wizard.Challenge;
 using Zenvalor;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Data;
 
 namespace Wizard
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Wizard.Data;
 
 namespace Wizard
 {

@@ -1,4 +1,3 @@
-using Wizard.Data;
 using Wizard.Battle.UI;
 
 namespace Wizard

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.Events;
-using Wizard.Data;
 
 
 namespace Wizard

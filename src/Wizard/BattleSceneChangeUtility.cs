@@ -1,4 +1,3 @@
-using Data;
 using Master;
 using Wizard;
 using Wizard.UI;

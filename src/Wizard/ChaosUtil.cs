@@ -1,6 +1,5 @@
 namespace Wizard
 {
-    using Data;
 
     /// <summary>
     /// Ids are zero-padded to four digits, so 7 gives Chaos_DeckName_0007. Longer ids stay whole.

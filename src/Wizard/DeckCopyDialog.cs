@@ -1,4 +1,3 @@
-using Wizard.Data;
 using UnityEngine;
 
 namespace Wizard

@@ -1,4 +1,3 @@
-using Data;
 using Wizard;
 using Wizard.UI;
 using UnityEngine;

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Data;
-using Data.Master;
 using UnityEngine;
 
 namespace Wizard

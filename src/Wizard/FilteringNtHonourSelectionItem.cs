@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Assertions;
 
-using Wizard.Data.Master;
 
 namespace Wizard
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using UnityEngine;
-using Data;
 using Cute.Toolbox;
 using LitJson;
 

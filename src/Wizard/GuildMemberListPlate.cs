@@ -1,6 +1,4 @@
 using System;
-using Data;
-using Data.Master;
 using UnityEngine;
 using Zenvalor;
 

@@ -5,7 +5,6 @@ using Cute;
 using Cute.Toolbox;
 using UnityEngine;
 using Scripts.Network.Data.TaskData.Guild;
-using Data;
 
 namespace Wizard
 {

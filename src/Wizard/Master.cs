@@ -1,9 +1,4 @@
 using Cute;
-using Data;
-using Data.Save;
-using Data.Skin;
-using Data.StrageEvent;
-using Data.UserMission;
 using DG.Tweening;
 using Pvp;
 using System;

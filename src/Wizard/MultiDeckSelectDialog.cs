@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace Wizard
 {
-using Data;
 
 /// <summary>
 /// Collects _deckCount distinct decks of different classes in selection order, then asks for

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cute;
 using LitJson;
-using Wizard.Data;
 
 namespace Wizard
 {

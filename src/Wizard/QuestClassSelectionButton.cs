@@ -3,7 +3,6 @@ using GameEntity.Quest;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Data;
 using System;
 
 namespace Wizard

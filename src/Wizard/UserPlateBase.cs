@@ -1,6 +1,5 @@
 using UnityEngine;
 using Cute;
-using Data.Master;
 using Wizard;
 
 namespace Wizard

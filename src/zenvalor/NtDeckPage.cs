@@ -1,6 +1,5 @@
 using Zenvalor;
 using Wizard.View;
-using Wizard.Data;
 using UnityEngine;
 using Wizard.Effect;
 using Wizard;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Wizard.Data;
+using Wizard;
 
 namespace Zenvalor
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Data;
 using UnityEngine;
 
 namespace Wizard.Lottery

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Wizard.Data;
 
 namespace Wizard.RoomMatch
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Data;
 using UnityEngine;
 
 namespace Wizard.RoomMatch

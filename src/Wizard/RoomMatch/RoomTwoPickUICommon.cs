@@ -3,7 +3,6 @@ using System.Linq;
 using Cute;
 using Tion.Util;
 using UnityEngine;
-using Wizard.Data;
 using Wizard.MainMenu;
 using Wizard.Room;
 using Wizard.Scripts.Network.Data.TableData;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Wizard.Battle.Action;
 using Wizard.Battle.Operation;
 using Wizard.Battle.View.Vfx;
-using Wizard.Data;
 using UnityEngine;
 using LitJson;
 using Wizard.Battle.Mulligan;

@@ -9,7 +9,6 @@ using UnityEngine;
 using Wizard.Battle.Action;
 using Wizard.Battle.Operation;
 using Wizard.Battle.View.Vfx;
-using Wizard.Data;
 using Wizard.Battle.View;
 using Wizard.Battle.Mulligan;
 

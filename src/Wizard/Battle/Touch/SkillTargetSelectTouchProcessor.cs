@@ -6,7 +6,6 @@ using Wizard.Battle.Tutorial;
 using Wizard.Battle.UI;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Data;
 using Cute;
 using System.Collections;
 

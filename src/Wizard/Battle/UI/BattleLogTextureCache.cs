@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Data;
 using GameUI;
 using UnityEngine;
 

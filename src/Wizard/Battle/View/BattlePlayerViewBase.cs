@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using iTween = STObjectUtility.iTween;
 using UnityEngine;
-using Data;
 using Wizard;
 using Wizard.Battle;
 using Wizard.Battle.Data;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 
-using Data.Master;
 
 namespace Wizard.UI.LoginBonus
 {

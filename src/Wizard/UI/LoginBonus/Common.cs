@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 
-using Data;
 
 namespace Wizard.UI.LoginBonus
 {

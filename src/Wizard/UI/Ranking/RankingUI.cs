@@ -1,6 +1,4 @@
 using Cute;
-using Data;
-using Data.Master;
 using DG.Tweening;
 using Zenvalor;
 using System;

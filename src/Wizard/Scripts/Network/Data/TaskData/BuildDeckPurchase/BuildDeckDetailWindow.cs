@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cute;
 using WizardDatabase;
-using Wizard.Data;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 {

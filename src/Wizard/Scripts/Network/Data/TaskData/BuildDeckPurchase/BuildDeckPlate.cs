@@ -1,5 +1,4 @@
 using System;
-using Wizard.Data;
 using UnityEngine;
 using Cute;
 using WizardDatabase;
