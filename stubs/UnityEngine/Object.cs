@@ -220,6 +220,14 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
+        /// <summary>A copy of an asset (not a game object or component); kinds with inner state give their own.</summary>
+        internal virtual Object CloneAsset()
+        {
+            Object copy = (Object)Activator.CreateInstance(GetType(), true);
+            ObjectCloner.CopyFields(this, copy, new Dictionary<object, object>(), true);
+            return copy;
+        }
+
         private static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
         {
             if (!original)
@@ -233,8 +241,7 @@ namespace UnityEngine
             }
             if (source == null)
             {
-                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                ObjectCloner.CopyFields(original, copy, new Dictionary<object, object>(), true);
+                Object copy = original.CloneAsset();
                 copy.name = original.name + "(Clone)";
                 return copy;
             }

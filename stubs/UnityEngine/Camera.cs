@@ -1,0 +1,511 @@
+// Stand-in for UnityEngine.Camera (real projection math from its transform and settings), Light, RenderSettings,
+// QualitySettings, ScreenCapture and Graphics. Rendering clears the target to the background colour; nothing is drawn.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public enum CameraClearFlags
+    {
+        Skybox = 1,
+        Color = 2,
+        SolidColor = 2,
+        Depth = 3,
+        Nothing = 4
+    }
+
+    [Flags]
+    public enum DepthTextureMode
+    {
+        None = 0,
+        Depth = 1,
+        DepthNormals = 2,
+        MotionVectors = 4
+    }
+
+    public enum RenderingPath
+    {
+        UsePlayerSettings = -1,
+        VertexLit = 0,
+        Forward = 1,
+        DeferredLighting = 2,
+        DeferredShading = 3
+    }
+
+    public sealed class Camera : Behaviour
+    {
+        public delegate void CameraCallback(Camera cam);
+
+        public static CameraCallback onPreCull;
+        public static CameraCallback onPreRender;
+        public static CameraCallback onPostRender;
+
+        private float m_Aspect = -1f;
+
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public int eventMask { get; set; } = -1;
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        public RenderTexture targetTexture { get; set; }
+        public DepthTextureMode depthTextureMode { get; set; }
+        public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
+        public bool allowHDR { get; set; }
+        public bool allowMSAA { get; set; } = true;
+        public bool useOcclusionCulling { get; set; } = true;
+        public int targetDisplay { get; set; }
+        public float[] layerCullDistances { get; set; } = new float[32];
+        public bool layerCullSpherical { get; set; }
+        public TransparencySortMode transparencySortMode { get; set; }
+
+        public static Camera main
+        {
+            get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); }
+        }
+
+        public static Camera current { get; private set; }
+
+        /// <summary>The enabled cameras on active objects, by depth.</summary>
+        public static Camera[] allCameras
+        {
+            get { return FindObjectsOfType<Camera>().OrderBy(c => c.depth).ToArray(); }
+        }
+
+        public static int allCamerasCount
+        {
+            get { return allCameras.Length; }
+        }
+
+        public static int GetAllCameras(Camera[] cameras)
+        {
+            Camera[] all = allCameras;
+            int n = Math.Min(all.Length, cameras.Length);
+            Array.Copy(all, cameras, n);
+            return n;
+        }
+
+        /// <summary>The pixels the camera covers, of its target texture or of the screen.</summary>
+        public Rect pixelRect
+        {
+            get
+            {
+                float w = targetTexture != null ? targetTexture.width : Screen.width;
+                float h = targetTexture != null ? targetTexture.height : Screen.height;
+                Rect r = rect;
+                float xMin = Mathf.Clamp01(r.xMin) * w;
+                float yMin = Mathf.Clamp01(r.yMin) * h;
+                float xMax = Mathf.Clamp01(r.xMax) * w;
+                float yMax = Mathf.Clamp01(r.yMax) * h;
+                return new Rect(xMin, yMin, xMax - xMin, yMax - yMin);
+            }
+            set
+            {
+                float w = targetTexture != null ? targetTexture.width : Screen.width;
+                float h = targetTexture != null ? targetTexture.height : Screen.height;
+                rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
+            }
+        }
+
+        public int pixelWidth
+        {
+            get { return (int)pixelRect.width; }
+        }
+
+        public int pixelHeight
+        {
+            get { return (int)pixelRect.height; }
+        }
+
+        public float aspect
+        {
+            get
+            {
+                if (m_Aspect > 0f)
+                {
+                    return m_Aspect;
+                }
+                Rect p = pixelRect;
+                return p.height > 0f ? p.width / p.height : 1f;
+            }
+            set { m_Aspect = value; }
+        }
+
+        public void ResetAspect()
+        {
+            m_Aspect = -1f;
+        }
+
+        public Vector3 velocity
+        {
+            get { return Vector3.zero; }
+        }
+
+        /// <summary>World to camera space, looking down -z as OpenGL does.</summary>
+        public Matrix4x4 worldToCameraMatrix
+        {
+            get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
+        }
+
+        public Matrix4x4 cameraToWorldMatrix
+        {
+            get { return worldToCameraMatrix.inverse; }
+        }
+
+        public Matrix4x4 projectionMatrix
+        {
+            get
+            {
+                if (orthographic)
+                {
+                    float h = orthographicSize;
+                    float w = h * aspect;
+                    return Matrix4x4.Ortho(-w, w, -h, h, nearClipPlane, farClipPlane);
+                }
+                return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+            }
+        }
+
+        public void ResetProjectionMatrix()
+        {
+        }
+
+        public void ResetWorldToCameraMatrix()
+        {
+        }
+
+        // Points: screen is in pixels of pixelRect, with z the distance along the view; viewport is 0..1.
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 view = worldToCameraMatrix.MultiplyPoint(position);
+            Vector4 clip = projectionMatrix * new Vector4(view.x, view.y, view.z, 1f);
+            float w = Mathf.Abs(clip.w) > 1e-7f ? clip.w : 1e-7f;
+            return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -view.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            float x = position.x * 2f - 1f;
+            float y = position.y * 2f - 1f;
+            float d = position.z;
+            Vector3 view;
+            if (orthographic)
+            {
+                view = new Vector3(x * orthographicSize * aspect, y * orthographicSize, -d);
+            }
+            else
+            {
+                float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+                view = new Vector3(x * t * aspect * d, y * t * d, -d);
+            }
+            return cameraToWorldMatrix.MultiplyPoint(view);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            return ViewportToScreenPoint(WorldToViewportPoint(position));
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            return ViewportToWorldPoint(ScreenToViewportPoint(position));
+        }
+
+        public Vector3 ScreenToViewportPoint(Vector3 position)
+        {
+            Rect p = pixelRect;
+            return new Vector3(p.width > 0f ? (position.x - p.x) / p.width : 0f, p.height > 0f ? (position.y - p.y) / p.height : 0f, position.z);
+        }
+
+        public Vector3 ViewportToScreenPoint(Vector3 position)
+        {
+            Rect p = pixelRect;
+            return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
+        }
+
+        /// <summary>A ray from the near plane through the point, away from the camera.</summary>
+        public Ray ViewportPointToRay(Vector3 position)
+        {
+            Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+            Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f));
+            return new Ray(near, far - near);
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            return ViewportPointToRay(ScreenToViewportPoint(position));
+        }
+
+        /// <summary>Runs the render callbacks and clears the target as the clear flags say; nothing is drawn.</summary>
+        public void Render()
+        {
+            Camera previous = current;
+            current = this;
+            try
+            {
+                if (onPreCull != null)
+                {
+                    onPreCull(this);
+                }
+                gameObject.SendMessage("OnPreCull", SendMessageOptions.DontRequireReceiver);
+                if (onPreRender != null)
+                {
+                    onPreRender(this);
+                }
+                gameObject.SendMessage("OnPreRender", SendMessageOptions.DontRequireReceiver);
+                if (clearFlags == CameraClearFlags.SolidColor || clearFlags == CameraClearFlags.Skybox)
+                {
+                    RenderTexture target = targetTexture ?? RenderTexture.Screen;
+                    target.Clear(clearFlags == CameraClearFlags.SolidColor ? backgroundColor : RenderSettings.ambientSkyColor);
+                }
+                gameObject.SendMessage("OnPostRender", SendMessageOptions.DontRequireReceiver);
+                if (onPostRender != null)
+                {
+                    onPostRender(this);
+                }
+            }
+            finally
+            {
+                current = previous;
+            }
+        }
+
+        public void RenderWithShader(Shader shader, string replacementTag)
+        {
+            Render();
+        }
+
+        public void SetReplacementShader(Shader shader, string replacementTag)
+        {
+        }
+
+        public void ResetReplacementShader()
+        {
+        }
+
+        public void CopyFrom(Camera other)
+        {
+            fieldOfView = other.fieldOfView;
+            nearClipPlane = other.nearClipPlane;
+            farClipPlane = other.farClipPlane;
+            orthographic = other.orthographic;
+            orthographicSize = other.orthographicSize;
+            depth = other.depth;
+            cullingMask = other.cullingMask;
+            clearFlags = other.clearFlags;
+            backgroundColor = other.backgroundColor;
+            rect = other.rect;
+            targetTexture = other.targetTexture;
+            transform.position = other.transform.position;
+            transform.rotation = other.transform.rotation;
+        }
+    }
+
+    public enum TransparencySortMode
+    {
+        Default,
+        Perspective,
+        Orthographic,
+        CustomAxis
+    }
+
+    public enum LightType
+    {
+        Spot,
+        Directional,
+        Point,
+        Area
+    }
+
+    public enum LightShadows
+    {
+        None,
+        Hard,
+        Soft
+    }
+
+    public sealed class Light : Behaviour
+    {
+        public LightType type { get; set; } = LightType.Point;
+        public Color color { get; set; } = Color.white;
+        public float intensity { get; set; } = 1f;
+        public float range { get; set; } = 10f;
+        public float spotAngle { get; set; } = 30f;
+        public float bounceIntensity { get; set; } = 1f;
+        public LightShadows shadows { get; set; }
+        public float shadowStrength { get; set; } = 1f;
+        public int cullingMask { get; set; } = -1;
+        public Texture cookie { get; set; }
+    }
+
+    public enum FogMode
+    {
+        Linear = 1,
+        Exponential = 2,
+        ExponentialSquared = 3
+    }
+
+    public static class RenderSettings
+    {
+        public static bool fog { get; set; }
+        public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+        public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
+        public static float fogDensity { get; set; } = 0.01f;
+        public static float fogStartDistance { get; set; }
+        public static float fogEndDistance { get; set; } = 300f;
+        public static AmbientMode ambientMode { get; set; } = AmbientMode.Skybox;
+        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+        public static Color ambientSkyColor
+        {
+            get { return ambientLight; }
+            set { ambientLight = value; }
+        }
+
+        public static Color ambientEquatorColor { get; set; } = new Color(0.114f, 0.125f, 0.133f, 1f);
+        public static Color ambientGroundColor { get; set; } = new Color(0.047f, 0.043f, 0.035f, 1f);
+        public static float ambientIntensity { get; set; } = 1f;
+        public static Material skybox { get; set; }
+        public static Light sun { get; set; }
+        public static float reflectionIntensity { get; set; } = 1f;
+    }
+
+    public static class QualitySettings
+    {
+        private static readonly string[] s_Names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        private static int s_Level = 5;
+
+        public static string[] names
+        {
+            get { return (string[])s_Names.Clone(); }
+        }
+
+        public static int vSyncCount { get; set; } = 1;
+        public static int antiAliasing { get; set; }
+        public static int masterTextureLimit { get; set; }
+        public static int pixelLightCount { get; set; } = 4;
+        public static float lodBias { get; set; } = 2f;
+        public static int maximumLODLevel { get; set; }
+        public static float shadowDistance { get; set; } = 150f;
+        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
+        public static ColorSpace activeColorSpace
+        {
+            get { return ColorSpace.Gamma; }
+        }
+
+        public static int GetQualityLevel()
+        {
+            return s_Level;
+        }
+
+        public static void SetQualityLevel(int index)
+        {
+            SetQualityLevel(index, true);
+        }
+
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+        {
+            s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1);
+        }
+
+        public static void IncreaseLevel()
+        {
+            SetQualityLevel(s_Level + 1);
+        }
+
+        public static void DecreaseLevel()
+        {
+            SetQualityLevel(s_Level - 1);
+        }
+    }
+
+    public enum AnisotropicFiltering
+    {
+        Disable,
+        Enable,
+        ForceEnable
+    }
+
+    public enum ColorSpace
+    {
+        Uninitialized = -1,
+        Gamma = 0,
+        Linear = 1
+    }
+
+    public static class ScreenCapture
+    {
+        /// <summary>Writes the screen's pixels as a PNG; a relative name goes under the persistent data folder.</summary>
+        public static void CaptureScreenshot(string filename)
+        {
+            CaptureScreenshot(filename, 1);
+        }
+
+        public static void CaptureScreenshot(string filename, int superSize)
+        {
+            Texture2D shot = CaptureScreenshotAsTexture(superSize);
+            string path = Path.IsPathRooted(filename) ? filename : Path.Combine(Application.persistentDataPath, filename);
+            string folder = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(folder))
+            {
+                Directory.CreateDirectory(folder);
+            }
+            File.WriteAllBytes(path, shot.EncodeToPNG());
+        }
+
+        public static Texture2D CaptureScreenshotAsTexture()
+        {
+            return CaptureScreenshotAsTexture(1);
+        }
+
+        public static Texture2D CaptureScreenshotAsTexture(int superSize)
+        {
+            RenderTexture screen = RenderTexture.Screen;
+            Texture2D shot = new Texture2D(screen.width, screen.height, TextureFormat.RGB24, false);
+            RenderTexture previous = RenderTexture.active;
+            RenderTexture.active = screen;
+            shot.ReadPixels(new Rect(0, 0, screen.width, screen.height), 0, 0);
+            RenderTexture.active = previous;
+            return shot;
+        }
+    }
+
+    public static class Graphics
+    {
+        /// <summary>Copies the source's pixels into the destination (or the screen), scaled to fit.</summary>
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+            RenderTexture target = dest ?? RenderTexture.Screen;
+            Color[] from = source is Texture2D ? ((Texture2D)source).m_Pixels : source is RenderTexture ? ((RenderTexture)source).m_Pixels : null;
+            if (from == null || source.width == 0 || source.height == 0)
+            {
+                return;
+            }
+            for (int y = 0; y < target.height; y++)
+            {
+                int sy = y * source.height / target.height;
+                for (int x = 0; x < target.width; x++)
+                {
+                    target.m_Pixels[y * target.width + x] = from[sy * source.width + x * source.width / target.width];
+                }
+            }
+        }
+
+        public static void Blit(Texture source, RenderTexture dest, Material mat)
+        {
+            Blit(source, dest);
+        }
+
+        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
+        {
+            Blit(source, dest);
+        }
+    }
+}

@@ -1,0 +1,534 @@
+// Stand-in for Unity's platform services the game touches: Caching, the clipboard (GUIUtility), immediate-mode GUI
+// (no-ops), Profiler, StackTraceUtility, Android's Java bridge (no Android here) and Social (no platform signed in).
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace UnityEngine
+{
+    /// <summary>The asset bundle cache: a folder under the data path.</summary>
+    public static class Caching
+    {
+        public static bool ready
+        {
+            get { return true; }
+        }
+
+        public static bool compressionEnabled { get; set; } = true;
+        public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
+        public static int expirationDelay { get; set; } = 150 * 24 * 60 * 60;
+
+        internal static string Folder
+        {
+            get { return Path.Combine(Application.temporaryCachePath, "UnityCache"); }
+        }
+
+        public static long spaceOccupied
+        {
+            get
+            {
+                DirectoryInfo dir = new DirectoryInfo(Folder);
+                long total = 0;
+                if (dir.Exists)
+                {
+                    foreach (FileInfo f in dir.GetFiles("*", SearchOption.AllDirectories))
+                    {
+                        total += f.Length;
+                    }
+                }
+                return total;
+            }
+        }
+
+        public static bool ClearCache()
+        {
+            if (Directory.Exists(Folder))
+            {
+                Directory.Delete(Folder, true);
+            }
+            return true;
+        }
+
+        public static bool CleanCache()
+        {
+            return ClearCache();
+        }
+    }
+
+    public class GUIContent
+    {
+        public string text { get; set; } = "";
+        public Texture image { get; set; }
+        public string tooltip { get; set; } = "";
+
+        public GUIContent()
+        {
+        }
+
+        public GUIContent(string text)
+        {
+            this.text = text;
+        }
+    }
+
+    public sealed class GUIStyle
+    {
+        public GUIStyle()
+        {
+        }
+
+        public GUIStyle(GUIStyle other)
+        {
+            if (other != null)
+            {
+                fontSize = other.fontSize;
+                fontStyle = other.fontStyle;
+                wordWrap = other.wordWrap;
+                alignment = other.alignment;
+            }
+        }
+
+        public int fontSize { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public bool wordWrap { get; set; }
+        public TextAnchor alignment { get; set; }
+        public Font font { get; set; }
+        public float fixedWidth { get; set; }
+        public float fixedHeight { get; set; }
+    }
+
+    public enum TextAnchor
+    {
+        UpperLeft,
+        UpperCenter,
+        UpperRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        LowerLeft,
+        LowerCenter,
+        LowerRight
+    }
+
+    public sealed class GUILayoutOption
+    {
+    }
+
+    public sealed class GUISkin : Object
+    {
+        public GUIStyle label { get; set; } = new GUIStyle();
+        public GUIStyle button { get; set; } = new GUIStyle();
+        public GUIStyle box { get; set; } = new GUIStyle();
+        public GUIStyle textField { get; set; } = new GUIStyle();
+    }
+
+    /// <summary>Immediate-mode GUI: nothing is shown and no control is ever clicked.</summary>
+    public static class GUI
+    {
+        public static GUISkin skin { get; set; } = new GUISkin();
+        public static Color color { get; set; } = Color.white;
+        public static Color backgroundColor { get; set; } = Color.white;
+        public static Color contentColor { get; set; } = Color.white;
+        public static bool enabled { get; set; } = true;
+        public static int depth { get; set; }
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+
+        public static void Label(Rect position, string text)
+        {
+        }
+
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+        }
+
+        public static void Label(Rect position, Texture image)
+        {
+        }
+
+        public static void Box(Rect position, string text)
+        {
+        }
+
+        public static bool Button(Rect position, string text)
+        {
+            return false;
+        }
+
+        public static bool Button(Rect position, string text, GUIStyle style)
+        {
+            return false;
+        }
+
+        public static bool Toggle(Rect position, bool value, string text)
+        {
+            return value;
+        }
+
+        public static string TextField(Rect position, string text)
+        {
+            return text;
+        }
+
+        public static void DrawTexture(Rect position, Texture image)
+        {
+        }
+    }
+
+    public static class GUILayout
+    {
+        public static void BeginArea(Rect screenRect)
+        {
+        }
+
+        public static void EndArea()
+        {
+        }
+
+        public static void BeginHorizontal(params GUILayoutOption[] options)
+        {
+        }
+
+        public static void EndHorizontal()
+        {
+        }
+
+        public static void BeginVertical(params GUILayoutOption[] options)
+        {
+        }
+
+        public static void EndVertical()
+        {
+        }
+
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
+        {
+            return scrollPosition;
+        }
+
+        public static void EndScrollView()
+        {
+        }
+
+        public static void Label(string text, params GUILayoutOption[] options)
+        {
+        }
+
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
+        {
+        }
+
+        public static bool Button(string text, params GUILayoutOption[] options)
+        {
+            return false;
+        }
+
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
+        {
+            return false;
+        }
+
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
+        {
+            return value;
+        }
+
+        public static string TextField(string text, params GUILayoutOption[] options)
+        {
+            return text;
+        }
+
+        public static void Space(float pixels)
+        {
+        }
+
+        public static void FlexibleSpace()
+        {
+        }
+
+        public static GUILayoutOption Width(float width)
+        {
+            return new GUILayoutOption();
+        }
+
+        public static GUILayoutOption Height(float height)
+        {
+            return new GUILayoutOption();
+        }
+    }
+
+    public static class GUIUtility
+    {
+        private static string s_CopyBuffer = "";
+
+        /// <summary>The clipboard, kept by the program (there is no desktop clipboard to reach here).</summary>
+        public static string systemCopyBuffer
+        {
+            get { return s_CopyBuffer; }
+            set { s_CopyBuffer = value ?? ""; }
+        }
+
+        public static int hotControl { get; set; }
+        public static int keyboardControl { get; set; }
+    }
+
+    public static class StackTraceUtility
+    {
+        /// <summary>The caller's stack, one frame a line, as "Type:Method (args)".</summary>
+        public static string ExtractStackTrace()
+        {
+            StackTrace trace = new StackTrace(1, true);
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            foreach (StackFrame frame in trace.GetFrames() ?? new StackFrame[0])
+            {
+                System.Reflection.MethodBase method = frame.GetMethod();
+                if (method == null)
+                {
+                    continue;
+                }
+                string type = method.DeclaringType != null ? method.DeclaringType.FullName : "";
+                sb.Append(type).Append(':').Append(method.Name).Append(" (");
+                System.Reflection.ParameterInfo[] ps = method.GetParameters();
+                for (int i = 0; i < ps.Length; i++)
+                {
+                    sb.Append(i > 0 ? "," : "").Append(ps[i].ParameterType.Name);
+                }
+                sb.Append(')');
+                if (frame.GetFileName() != null)
+                {
+                    sb.Append(" (at ").Append(frame.GetFileName()).Append(':').Append(frame.GetFileLineNumber()).Append(')');
+                }
+                sb.Append('\n');
+            }
+            return sb.ToString();
+        }
+
+        public static string ExtractStringFromException(object exception)
+        {
+            Exception e = exception as Exception;
+            return e != null ? e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace : "";
+        }
+    }
+
+    /// <summary>A Java object on Android. There is no Java here: calls do nothing and answer defaults.</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            this.className = className;
+        }
+
+        internal string className { get; private set; }
+
+        public void Call(string methodName, params object[] args)
+        {
+        }
+
+        public ReturnType Call<ReturnType>(string methodName, params object[] args)
+        {
+            return default(ReturnType);
+        }
+
+        public void CallStatic(string methodName, params object[] args)
+        {
+        }
+
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
+        {
+            return default(ReturnType);
+        }
+
+        public FieldType Get<FieldType>(string fieldName)
+        {
+            return default(FieldType);
+        }
+
+        public void Set<FieldType>(string fieldName, FieldType val)
+        {
+        }
+
+        public FieldType GetStatic<FieldType>(string fieldName)
+        {
+            return default(FieldType);
+        }
+
+        public void SetStatic<FieldType>(string fieldName, FieldType val)
+        {
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className)
+        {
+        }
+    }
+
+    public class AndroidJavaProxy
+    {
+        public readonly string javaInterface;
+
+        public AndroidJavaProxy(string javaInterface)
+        {
+            this.javaInterface = javaInterface;
+        }
+    }
+}
+
+namespace UnityEngine.Profiling
+{
+    /// <summary>Memory figures of this process, in bytes.</summary>
+    public static class Profiler
+    {
+        public static bool enabled { get; set; }
+
+        public static uint usedHeapSize
+        {
+            get { return (uint)Math.Min(GC.GetTotalMemory(false), uint.MaxValue); }
+        }
+
+        public static long usedHeapSizeLong
+        {
+            get { return GC.GetTotalMemory(false); }
+        }
+
+        public static uint GetMonoHeapSize()
+        {
+            return (uint)Math.Min(GC.GetGCMemoryInfo().HeapSizeBytes, uint.MaxValue);
+        }
+
+        public static uint GetMonoUsedSize()
+        {
+            return usedHeapSize;
+        }
+
+        public static uint GetTotalAllocatedMemory()
+        {
+            return (uint)Math.Min(Process.GetCurrentProcess().PrivateMemorySize64, uint.MaxValue);
+        }
+
+        public static uint GetTotalReservedMemory()
+        {
+            return (uint)Math.Min(Process.GetCurrentProcess().VirtualMemorySize64, uint.MaxValue);
+        }
+
+        public static uint GetTotalUnusedReservedMemory()
+        {
+            long unused = Process.GetCurrentProcess().VirtualMemorySize64 - Process.GetCurrentProcess().PrivateMemorySize64;
+            return (uint)Math.Max(0, Math.Min(unused, uint.MaxValue));
+        }
+
+        public static void BeginSample(string name)
+        {
+        }
+
+        public static void EndSample()
+        {
+        }
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        void Authenticate(Action<bool> callback);
+        bool authenticated { get; }
+    }
+
+    public interface IAchievement
+    {
+        string id { get; set; }
+        double percentCompleted { get; set; }
+        bool completed { get; }
+    }
+
+    public interface IAchievementDescription
+    {
+        string id { get; set; }
+        string title { get; }
+    }
+
+    /// <summary>No social platform is signed in here: sign-in fails and nothing is reported.</summary>
+    internal sealed class LocalUser : ILocalUser
+    {
+        public string userName
+        {
+            get { return ""; }
+        }
+
+        public string id
+        {
+            get { return ""; }
+        }
+
+        public bool authenticated
+        {
+            get { return false; }
+        }
+
+        public void Authenticate(Action<bool> callback)
+        {
+            if (callback != null)
+            {
+                callback(false);
+            }
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    using UnityEngine.SocialPlatforms;
+
+    public static class Social
+    {
+        private static readonly ILocalUser s_LocalUser = new LocalUser();
+
+        public static ILocalUser localUser
+        {
+            get { return s_LocalUser; }
+        }
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (callback != null)
+            {
+                callback(false);
+            }
+        }
+
+        public static void LoadAchievements(Action<IAchievement[]> callback)
+        {
+            if (callback != null)
+            {
+                callback(new IAchievement[0]);
+            }
+        }
+
+        public static void LoadAchievementDescriptions(Action<IAchievementDescription[]> callback)
+        {
+            if (callback != null)
+            {
+                callback(new IAchievementDescription[0]);
+            }
+        }
+
+        public static void ShowAchievementsUI()
+        {
+        }
+
+        public static void ShowLeaderboardUI()
+        {
+        }
+    }
+}
