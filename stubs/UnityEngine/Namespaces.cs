@@ -1,0 +1,136 @@
+// Stand-in for the smaller Unity namespaces the game imports: Assertions, Serialization, EventSystems and GameCenter.
+using System;
+
+namespace UnityEngine.Assertions
+{
+    public class AssertionException : Exception
+    {
+        public AssertionException(string message, string userMessage) : base(userMessage != null ? userMessage + "\n" + message : message)
+        {
+        }
+    }
+
+    /// <summary>Checks that log an assertion failure (and throw when raiseExceptions is set) when they do not hold.</summary>
+    public static class Assert
+    {
+        public static bool raiseExceptions = false;
+
+        private static void Fail(string message, string userMessage)
+        {
+            if (raiseExceptions)
+            {
+                throw new AssertionException(message, userMessage);
+            }
+            Debug.Assert(false, userMessage != null ? userMessage + "\n" + message : message);
+        }
+
+        public static void IsTrue(bool condition, string message = null)
+        {
+            if (!condition)
+            {
+                Fail("Value was False", message);
+            }
+        }
+
+        public static void IsFalse(bool condition, string message = null)
+        {
+            if (condition)
+            {
+                Fail("Value was True", message);
+            }
+        }
+
+        public static void IsNull(object value, string message = null)
+        {
+            if (!IsNullValue(value))
+            {
+                Fail("Value was not Null", message);
+            }
+        }
+
+        public static void IsNotNull(object value, string message = null)
+        {
+            if (IsNullValue(value))
+            {
+                Fail("Value was Null", message);
+            }
+        }
+
+        public static void AreEqual<T>(T expected, T actual, string message = null)
+        {
+            if (!Equals(expected, actual))
+            {
+                Fail("Values are not equal.\nExpected: " + expected + " == " + actual, message);
+            }
+        }
+
+        public static void AreNotEqual<T>(T expected, T actual, string message = null)
+        {
+            if (Equals(expected, actual))
+            {
+                Fail("Values are equal.\nExpected: " + expected + " != " + actual, message);
+            }
+        }
+
+        private static bool IsNullValue(object value)
+        {
+            Object o = value as Object;
+            return value == null || (o is Object && !o);
+        }
+    }
+}
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class FormerlySerializedAsAttribute : Attribute
+    {
+        public FormerlySerializedAsAttribute(string oldName)
+        {
+            this.oldName = oldName;
+        }
+
+        public string oldName { get; private set; }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>uGUI's event system; the game's input runs through NGUI, so this one only keeps its settings.</summary>
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public bool sendNavigationEvents { get; set; } = true;
+        public int pixelDragThreshold { get; set; } = 10;
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            currentSelectedGameObject = selected;
+        }
+
+        public bool IsPointerOverGameObject()
+        {
+            return false;
+        }
+    }
+}
+
+namespace UnityEngine.SocialPlatforms.GameCenter
+{
+    /// <summary>Game Center exists only on Apple devices; here it shows nothing.</summary>
+    public class GameCenterPlatform
+    {
+        public static void ShowDefaultAchievementCompletionBanner(bool value)
+        {
+        }
+
+        public static void ResetAllAchievements(Action<bool> callback)
+        {
+            if (callback != null)
+            {
+                callback(false);
+            }
+        }
+    }
+}
