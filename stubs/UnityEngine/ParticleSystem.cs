@@ -750,15 +750,36 @@ namespace UnityEngine
             m_Time += dt;
             if (m_Emitting && m_Settings.emissionEnabled)
             {
-                float active = Mathf.Max(0f, m_Time - Mathf.Max(before, delay));
-                if (!m_Settings.loop)
+                float from = Mathf.Max(before, delay);
+                float to = m_Settings.loop ? m_Time : Mathf.Min(m_Time, delay + m_Settings.duration);
+                if (to > from)
                 {
-                    active = Mathf.Max(0f, Mathf.Min(m_Time, delay + m_Settings.duration) - Mathf.Max(before, delay));
+                    float phase = m_Settings.duration > 0f ? ((from - delay) % m_Settings.duration) / m_Settings.duration : 0f;
+                    float count = (to - from) * m_Settings.rateOverTime.Evaluate(phase) + m_EmitCarry;
+                    int whole = (int)count;
+                    m_EmitCarry = count - whole;
+                    // Particles emitted earlier in the step have aged since.
+                    for (int i = 0; i < whole; i++)
+                    {
+                        float age = m_Time - (from + (i + 0.5f) * (to - from) / whole);
+                        int first = m_Particles.Count;
+                        EmitCount(1);
+                        if (m_Particles.Count > first)
+                        {
+                            Particle p = m_Particles[first];
+                            p.remainingLifetime -= age;
+                            p.position += p.velocity * age;
+                            if (p.remainingLifetime > 0f)
+                            {
+                                m_Particles[first] = p;
+                            }
+                            else
+                            {
+                                m_Particles.RemoveAt(first);
+                            }
+                        }
+                    }
                 }
-                float count = active * m_Settings.rateOverTime.Evaluate(m_Settings.duration > 0f ? ((m_Time - delay) % m_Settings.duration) / m_Settings.duration : 0f) + m_EmitCarry;
-                int whole = (int)count;
-                m_EmitCarry = count - whole;
-                EmitCount(whole);
             }
             if (!m_Settings.loop && m_Time >= delay + m_Settings.duration)
             {
