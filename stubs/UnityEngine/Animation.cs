@@ -541,50 +541,6 @@ namespace UnityEngine
         }
     }
 
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        public AnimatorOverrideController()
-        {
-        }
-
-        public AnimatorOverrideController(RuntimeAnimatorController controller)
-        {
-            runtimeAnimatorController = controller;
-        }
-
-        public RuntimeAnimatorController runtimeAnimatorController
-        {
-            get { return m_Base; }
-            set
-            {
-                m_Base = value;
-                m_Clips.Clear();
-                m_Behaviours.Clear();
-                if (value != null)
-                {
-                    m_Clips.AddRange(value.m_Clips);
-                    m_Behaviours.AddRange(value.m_Behaviours);
-                }
-            }
-        }
-
-        private RuntimeAnimatorController m_Base;
-
-        /// <summary>Puts a clip in place of the clip of that name.</summary>
-        public AnimationClip this[string name]
-        {
-            get { return m_Clips.FirstOrDefault(c => c.name == name); }
-            set
-            {
-                int i = m_Clips.FindIndex(c => c.name == name);
-                if (i >= 0 && value != null)
-                {
-                    m_Clips[i] = value;
-                }
-            }
-        }
-    }
-
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
@@ -971,16 +927,6 @@ namespace UnityEngine
 
         public void StopPlayback()
         {
-        }
-
-        public T GetBehaviour<T>() where T : StateMachineBehaviour
-        {
-            return m_Controller != null ? m_Controller.m_Behaviours.OfType<T>().FirstOrDefault() : null;
-        }
-
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            return m_Controller != null ? m_Controller.m_Behaviours.OfType<T>().ToArray() : new T[0];
         }
     }
 

@@ -476,36 +476,4 @@ namespace UnityEngine
             return shot;
         }
     }
-
-    public static class Graphics
-    {
-        /// <summary>Copies the source's pixels into the destination (or the screen), scaled to fit.</summary>
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-            RenderTexture target = dest ?? RenderTexture.Screen;
-            Color[] from = source is Texture2D ? ((Texture2D)source).m_Pixels : source is RenderTexture ? ((RenderTexture)source).m_Pixels : null;
-            if (from == null || source.width == 0 || source.height == 0)
-            {
-                return;
-            }
-            for (int y = 0; y < target.height; y++)
-            {
-                int sy = y * source.height / target.height;
-                for (int x = 0; x < target.width; x++)
-                {
-                    target.m_Pixels[y * target.width + x] = from[sy * source.width + x * source.width / target.width];
-                }
-            }
-        }
-
-        public static void Blit(Texture source, RenderTexture dest, Material mat)
-        {
-            Blit(source, dest);
-        }
-
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
-        {
-            Blit(source, dest);
-        }
-    }
 }

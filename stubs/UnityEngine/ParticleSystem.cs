@@ -161,9 +161,6 @@ namespace UnityEngine
         public bool emissionEnabled = true;
         public ParticleSystem.MinMaxCurve rateOverTime = 10f;
         public ParticleSystem.MinMaxCurve rateOverDistance = 0f;
-        public bool shapeEnabled = true;
-        public float shapeRadius = 1f;
-        public float shapeAngle = 25f;
         public bool sheetEnabled;
         public int numTilesX = 1;
         public int numTilesY = 1;
@@ -172,10 +169,6 @@ namespace UnityEngine
         public ParticleSystem.MinMaxCurve startFrame = 0f;
         public int cycleCount = 1;
         public int rowIndex;
-        public bool colorOverLifetimeEnabled;
-        public ParticleSystem.MinMaxGradient colorOverLifetime = Color.white;
-        public bool sizeOverLifetimeEnabled;
-        public ParticleSystem.MinMaxCurve sizeOverLifetime = 1f;
     }
 
     public sealed class ParticleSystem : Component
@@ -368,48 +361,6 @@ namespace UnityEngine
                 get { return remainingLifetime; }
                 set { remainingLifetime = value; }
             }
-
-            public Color32 GetCurrentColor(ParticleSystem system)
-            {
-                float age = startLifetime > 0f ? 1f - remainingLifetime / startLifetime : 0f;
-                Color c = startColor;
-                if (system != null && system.m_Settings.colorOverLifetimeEnabled)
-                {
-                    c *= system.m_Settings.colorOverLifetime.Evaluate(age);
-                }
-                return c;
-            }
-
-            public float GetCurrentSize(ParticleSystem system)
-            {
-                float age = startLifetime > 0f ? 1f - remainingLifetime / startLifetime : 0f;
-                float size = startSize;
-                if (system != null && system.m_Settings.sizeOverLifetimeEnabled)
-                {
-                    size *= system.m_Settings.sizeOverLifetime.Evaluate(age);
-                }
-                return size;
-            }
-        }
-
-        public struct EmitParams
-        {
-            internal bool m_PositionSet;
-            internal Vector3 m_Position;
-            internal bool m_VelocitySet;
-            internal Vector3 m_Velocity;
-            internal bool m_ColorSet;
-            internal Color32 m_Color;
-            internal bool m_SizeSet;
-            internal float m_Size;
-            internal bool m_LifetimeSet;
-            internal float m_Lifetime;
-
-            public Vector3 position { get { return m_Position; } set { m_Position = value; m_PositionSet = true; } }
-            public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; m_VelocitySet = true; } }
-            public Color32 startColor { get { return m_Color; } set { m_Color = value; m_ColorSet = true; } }
-            public float startSize { get { return m_Size; } set { m_Size = value; m_SizeSet = true; } }
-            public float startLifetime { get { return m_Lifetime; } set { m_Lifetime = value; m_LifetimeSet = true; } }
         }
 
         public struct MainModule
@@ -459,20 +410,6 @@ namespace UnityEngine
             public MinMaxCurve rate { get { return s.rateOverTime; } set { s.rateOverTime = value; } }
         }
 
-        public struct ShapeModule
-        {
-            internal readonly ParticleSettings s;
-
-            internal ShapeModule(ParticleSettings settings)
-            {
-                s = settings;
-            }
-
-            public bool enabled { get { return s.shapeEnabled; } set { s.shapeEnabled = value; } }
-            public float radius { get { return s.shapeRadius; } set { s.shapeRadius = value; } }
-            public float angle { get { return s.shapeAngle; } set { s.shapeAngle = value; } }
-        }
-
         public struct TextureSheetAnimationModule
         {
             internal readonly ParticleSettings s;
@@ -490,32 +427,6 @@ namespace UnityEngine
             public MinMaxCurve startFrame { get { return s.startFrame; } set { s.startFrame = value; } }
             public int cycleCount { get { return s.cycleCount; } set { s.cycleCount = value; } }
             public int rowIndex { get { return s.rowIndex; } set { s.rowIndex = value; } }
-        }
-
-        public struct ColorOverLifetimeModule
-        {
-            internal readonly ParticleSettings s;
-
-            internal ColorOverLifetimeModule(ParticleSettings settings)
-            {
-                s = settings;
-            }
-
-            public bool enabled { get { return s.colorOverLifetimeEnabled; } set { s.colorOverLifetimeEnabled = value; } }
-            public MinMaxGradient color { get { return s.colorOverLifetime; } set { s.colorOverLifetime = value; } }
-        }
-
-        public struct SizeOverLifetimeModule
-        {
-            internal readonly ParticleSettings s;
-
-            internal SizeOverLifetimeModule(ParticleSettings settings)
-            {
-                s = settings;
-            }
-
-            public bool enabled { get { return s.sizeOverLifetimeEnabled; } set { s.sizeOverLifetimeEnabled = value; } }
-            public MinMaxCurve size { get { return s.sizeOverLifetime; } set { s.sizeOverLifetime = value; } }
         }
 
         internal ParticleSettings m_Settings = new ParticleSettings();
@@ -539,24 +450,9 @@ namespace UnityEngine
             get { return new EmissionModule(m_Settings); }
         }
 
-        public ShapeModule shape
-        {
-            get { return new ShapeModule(m_Settings); }
-        }
-
         public TextureSheetAnimationModule textureSheetAnimation
         {
             get { return new TextureSheetAnimationModule(m_Settings); }
-        }
-
-        public ColorOverLifetimeModule colorOverLifetime
-        {
-            get { return new ColorOverLifetimeModule(m_Settings); }
-        }
-
-        public SizeOverLifetimeModule sizeOverLifetime
-        {
-            get { return new SizeOverLifetimeModule(m_Settings); }
         }
 
         // The members Unity kept from before the modules.
@@ -940,8 +836,8 @@ namespace UnityEngine
                 p.startSize = m_Settings.startSize.Evaluate(0f, r);
                 p.rotation = m_Settings.startRotation.Evaluate(0f, r);
                 p.startColor = m_Settings.startColor.Evaluate(0f, r);
-                Vector3 dir = m_Settings.shapeEnabled ? RandomDirection() : Vector3.forward;
-                p.position = m_Settings.shapeEnabled ? dir * m_Settings.shapeRadius * (float)m_Random.NextDouble() : Vector3.zero;
+                Vector3 dir = RandomDirection();
+                p.position = dir * (float)m_Random.NextDouble();
                 p.velocity = dir * m_Settings.startSpeed.Evaluate(0f, r);
                 p.randomSeed = (uint)m_Random.Next();
                 m_Particles.Add(p);
@@ -963,57 +859,6 @@ namespace UnityEngine
             {
                 m_Particles.Add(particle);
             }
-        }
-
-        public void Emit(EmitParams emitParams, int count)
-        {
-            Step();
-            int first = m_Particles.Count;
-            EmitCount(count);
-            for (int i = first; i < m_Particles.Count; i++)
-            {
-                Particle p = m_Particles[i];
-                if (emitParams.m_PositionSet)
-                {
-                    p.position = emitParams.m_Position;
-                }
-                if (emitParams.m_VelocitySet)
-                {
-                    p.velocity = emitParams.m_Velocity;
-                }
-                if (emitParams.m_ColorSet)
-                {
-                    p.startColor = emitParams.m_Color;
-                }
-                if (emitParams.m_SizeSet)
-                {
-                    p.startSize = emitParams.m_Size;
-                }
-                if (emitParams.m_LifetimeSet)
-                {
-                    p.startLifetime = emitParams.m_Lifetime;
-                    p.remainingLifetime = emitParams.m_Lifetime;
-                }
-                m_Particles[i] = p;
-            }
-        }
-
-        public int GetParticles(Particle[] particles)
-        {
-            Step();
-            int n = Math.Min(particles.Length, m_Particles.Count);
-            m_Particles.CopyTo(0, particles, 0, n);
-            return n;
-        }
-
-        public void SetParticles(Particle[] particles, int size)
-        {
-            m_Particles = particles.Take(size).Where(p => p.remainingLifetime > 0f).ToList();
-        }
-
-        public void SetParticles(Particle[] particles)
-        {
-            SetParticles(particles, particles.Length);
         }
     }
 

@@ -55,22 +55,6 @@ namespace UnityEngine
         }
     }
 
-    public class GUIContent
-    {
-        public string text { get; set; } = "";
-        public Texture image { get; set; }
-        public string tooltip { get; set; } = "";
-
-        public GUIContent()
-        {
-        }
-
-        public GUIContent(string text)
-        {
-            this.text = text;
-        }
-    }
-
     public sealed class GUIStyle
     {
         public GUIStyle()
@@ -114,18 +98,9 @@ namespace UnityEngine
     {
     }
 
-    public sealed class GUISkin : Object
-    {
-        public GUIStyle label { get; set; } = new GUIStyle();
-        public GUIStyle button { get; set; } = new GUIStyle();
-        public GUIStyle box { get; set; } = new GUIStyle();
-        public GUIStyle textField { get; set; } = new GUIStyle();
-    }
-
     /// <summary>Immediate-mode GUI: nothing is shown and no control is ever clicked.</summary>
     public static class GUI
     {
-        public static GUISkin skin { get; set; } = new GUISkin();
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
@@ -364,16 +339,6 @@ namespace UnityEngine
     {
         public AndroidJavaClass(string className) : base(className)
         {
-        }
-    }
-
-    public class AndroidJavaProxy
-    {
-        public readonly string javaInterface;
-
-        public AndroidJavaProxy(string javaInterface)
-        {
-            this.javaInterface = javaInterface;
         }
     }
 }

@@ -45,7 +45,6 @@ namespace UnityEngine
     {
         private Material[] m_Materials = new Material[0];
         private bool[] m_Instanced = new bool[0];
-        private MaterialPropertyBlock m_PropertyBlock;
         private bool m_Enabled = true;
 
         public bool enabled
@@ -149,20 +148,6 @@ namespace UnityEngine
         {
             m.Clear();
             m.AddRange(m_Materials);
-        }
-
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            m_PropertyBlock = properties;
-        }
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.Clear();
-            if (m_PropertyBlock != null)
-            {
-                dest.m_Properties.CopyFrom(m_PropertyBlock.m_Properties);
-            }
         }
 
         /// <summary>The bounds in the renderer's own space; the kinds of renderer give theirs.</summary>
@@ -633,28 +618,6 @@ namespace UnityEngine
         private Vector3 Local(Vector3 p)
         {
             return useWorldSpace ? transform.InverseTransformPoint(p) : p;
-        }
-    }
-
-    public sealed class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public float minVertexDistance { get; set; } = 0.1f;
-        public bool autodestruct { get; set; }
-        public bool emitting { get; set; } = true;
-
-        public int positionCount
-        {
-            get { return 0; }
-        }
-
-        public void Clear()
-        {
         }
     }
 
