@@ -13,10 +13,8 @@ namespace LitJson
     }
 
     internal delegate void ExporterFunc(object obj, JsonWriter writer);
-    public delegate void ExporterFunc<T>(T obj, JsonWriter writer);
 
     internal delegate object ImporterFunc(object input);
-    public delegate TValue ImporterFunc<TJson, TValue>(TJson input);
 
     /// <summary>
     /// IsField tells whether Info is a field or a property, so callers know which accessor to use.
@@ -27,6 +25,4 @@ namespace LitJson
         public bool IsField;
         public Type Type;
     }
-
-    public delegate IJsonWrapper WrapperFactory();
 }
