@@ -1,0 +1,10 @@
+namespace Cute
+{
+    public partial class NetworkManager
+    {
+        private void Awake()
+        {
+            Toolbox.NetworkManager = this;
+        }
+    }
+}
