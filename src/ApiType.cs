@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 
+namespace Wizard
+{
 /// <summary> Typeクラス </summary>
 public class ApiType
 {
@@ -1641,4 +1643,5 @@ public class ApiType
 		{Type.NtDeckIntroduction, "introduce_deck/basic"},
 		{Type.NtGetLoadText, "tool/loadtext"},
 	};
+}
 }

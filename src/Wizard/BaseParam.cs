@@ -1,8 +1,6 @@
 using Cute;
 using LitJson;
 using UnityEngine;
-using Wizard.Network;
-using Wizard.RestAPI;
 
 namespace Wizard
 {

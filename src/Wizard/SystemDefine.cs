@@ -22,6 +22,7 @@ namespace Wizard
        public static string _banshuResDir = "";
 
 		public const String _serverListUrl = "https://patch.example/serverlist_pc";
+		public static string nt_serverlist_content_url = _serverListUrl;
 		public static string nt_serverlist_content_md5 = "";
 
 		// NT SDK 不用transid登录

@@ -1,0 +1,399 @@
+// Stand-in for the game server's APIs: each answers in the shape the client's task reads, from the
+// user's kept state and the request's parameters.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed class Apis
+    {
+        // result_code values (the client's CuteNetworkDefine.ApiResultCode).
+        public const int OK = 1;
+        public const int SESSION_ERROR = 201;
+        public const int INVALID_PARAMETER = 1001;
+        public const int NAME_INVALID = 10001;
+
+        public const int NAME_MAX_LENGTH = 12;
+
+        // The current terms; a user who agreed to an older one is asked again.
+        public const int TOS_ID = 1;
+        public const int POLICY_ID = 1;
+        public const int KOR_AUTHORITY_ID = 1;
+
+        // Agreement states of the start check.
+        public const int AGREEMENT_NOT_YET = 0;
+        public const int AGREEMENT_AGREED = 1;
+
+        // Tutorial step at which the tutorial counts as done.
+        public const int TUTORIAL_CLEAR_STEP = 100;
+
+        private const int SAUTH_CODE_OK = 200;
+        private const int SAUTH_CODE_AUTH_FAIL = 401;
+
+        private readonly Server _server;
+        private readonly Dictionary<string, Func<Request, User, JsonObject>> _sessionApis;
+
+        public Apis(Server server)
+        {
+            _server = server;
+            _sessionApis = new Dictionary<string, Func<Request, User, JsonObject>>()
+            {
+                { "game_start_check", GameStartCheck },
+                { "check/accept_agreement", AcceptAgreement },
+                { "load/index", Load },
+                { "immutable_data/card_master", CardMaster },
+                { "download_time/start", DownloadStart },
+                { "download_time/end", DownloadFinish },
+                { "account/update_name", UpdateName },
+                { "tutorial/update", TutorialUpdate },
+            };
+        }
+
+        /// <summary>The answer to a request, or null for an API this server does not have.</summary>
+        public JsonObject Answer(Request request)
+        {
+            switch (request.Api)
+            {
+                case "pre_sign_up_check":
+                    return PreSignUpCheck(request);
+                case "sign_up":
+                    return SignUp(request);
+                case "sdk_sign_up":
+                    return SdkSignUp(request);
+            }
+            Func<Request, User, JsonObject> api;
+            if (!_sessionApis.TryGetValue(request.Api, out api))
+            {
+                return null;
+            }
+            User user = _server.Users.Find(request.ViewerId);
+            if (user == null || user.Udid != request.Udid || user.SessionId != request.SessionId)
+            {
+                return Result(SESSION_ERROR, null, null);
+            }
+            return api(request, user);
+        }
+
+        private static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        /// <summary>An answer: data_headers (result code, server time, the user's session) and data.</summary>
+        private static JsonObject Result(int resultCode, User user, JsonObject data)
+        {
+            JsonObject headers = new JsonObject();
+            headers["result_code"] = resultCode;
+            headers["servertime"] = Now();
+            if (user != null)
+            {
+                headers["viewer_id"] = user.ViewerId;
+                headers["short_udid"] = user.ShortUdid;
+                headers["udid"] = user.Udid;
+                headers["sid"] = user.SessionId;
+            }
+            JsonObject answer = new JsonObject();
+            answer["data_headers"] = headers;
+            answer["data"] = data ?? new JsonObject();
+            return answer;
+        }
+
+        private JsonObject PreSignUpCheck(Request request)
+        {
+            if (request.Text("login_channel") == "" || request.Text("app_channel") == "" || request.Text("platform") == "")
+            {
+                return Result(INVALID_PARAMETER, null, null);
+            }
+            return Result(OK, null, null);
+        }
+
+        /// <summary>A new user starts with the starter cards of the card master.</summary>
+        private void FirstSetup(User user)
+        {
+            user.Crystal = 0;
+            user.Rupy = 0;
+            JsonArray cards = ReadCardMaster()["card_list"] as JsonArray;
+            if (cards == null)
+            {
+                return;
+            }
+            foreach (JsonNode card in cards)
+            {
+                int starter = card["starter_count"] == null ? 0 : (int)card["starter_count"];
+                if (starter > 0)
+                {
+                    user.Cards[(int)card["card_id"]] = starter;
+                }
+            }
+        }
+
+        private JsonObject SignUp(Request request)
+        {
+            if (request.Udid == "")
+            {
+                return Result(INVALID_PARAMETER, null, null);
+            }
+            User user = _server.Users.SignUp(request.Udid, FirstSetup);
+            _server.Users.Update(user, u =>
+            {
+                u.DeviceName = request.Text("device_name");
+                u.AppVersion = request.Text("app_version");
+            });
+            return Result(OK, user, null);
+        }
+
+        /// <summary>
+        /// Sign-in through the account service: its session token stands for a signed-in account
+        /// (debug logins, flag 1 or 2, need none).
+        /// </summary>
+        private JsonObject SdkSignUp(Request request)
+        {
+            string udid = request.Udid != "" ? request.Udid : request.Text("udid");
+            if (udid == "")
+            {
+                return Result(INVALID_PARAMETER, null, null);
+            }
+            int debugFlag = request.Int("debug_flag");
+            bool isDebugLogin = debugFlag == 1 || debugFlag == 2;
+            if (!isDebugLogin && request.Text("sessionid") == "")
+            {
+                JsonObject failed = new JsonObject();
+                failed["sauth_code"] = SAUTH_CODE_AUTH_FAIL;
+                return Result(OK, null, failed);
+            }
+            User user = _server.Users.SignUp(udid, FirstSetup);
+            _server.Users.Update(user, u =>
+            {
+                u.Uid = request.Text("uid");
+                u.DeviceName = request.Text("device_model");
+                u.AppVersion = request.Text("app_ver");
+            });
+
+            string appAddress = "http://" + _server.HostAndPort + Server.AppPath;
+            JsonObject data = new JsonObject();
+            data["sauth_code"] = SAUTH_CODE_OK;
+            data["aid"] = user.ViewerId;
+            data["username"] = user.Uid != "" ? user.Uid : user.ViewerId.ToString();
+            data["gid"] = "local";
+            data["charge_url"] = "";
+            data["get_orderId_url"] = "";
+            data["env_secret_key"] = "";
+            data["gm_token_url"] = "";
+            data["queue_url"] = "";
+            data["dabaike_url"] = "";
+            data["announcement_url"] = "";
+            data["live_video_url"] = "";
+            data["channel_switch"] = 0;
+            data["fake_pay"] = 0;
+            data["realname_status"] = 1;
+            data["access_token"] = user.SessionId;
+            data["refresh_token"] = user.SessionId;
+            data["expires_in"] = Now() + 86400;
+            data["information_web"] = appAddress + "information";
+            JsonObject answer = Result(OK, user, data);
+            answer["data_headers"]["resource_flag"] = 1;
+            return answer;
+        }
+
+        private JsonObject GameStartCheck(Request request, User user)
+        {
+            JsonObject data = new JsonObject();
+            data["transition_account_data"] = new JsonArray();
+            data["now_tutorial_step"] = user.TutorialStep;
+            data["is_set_transition_password"] = false;
+            data["tos_state"] = user.TosAgreedId == TOS_ID ? AGREEMENT_AGREED : AGREEMENT_NOT_YET;
+            data["policy_state"] = user.PolicyAgreedId == POLICY_ID ? AGREEMENT_AGREED : AGREEMENT_NOT_YET;
+            data["kor_authority_state"] = user.KorAuthorityAgreedId == KOR_AUTHORITY_ID ? AGREEMENT_AGREED : AGREEMENT_NOT_YET;
+            data["tos_id"] = TOS_ID;
+            data["policy_id"] = POLICY_ID;
+            data["kor_authority_id"] = KOR_AUTHORITY_ID;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>agreement_type 1 terms, 2 privacy policy, 3 Korean authority; the id must be the current one.</summary>
+        private JsonObject AcceptAgreement(Request request, User user)
+        {
+            int type = request.Int("agreement_type");
+            int id = request.Int("agreement_id");
+            int current = type == 1 ? TOS_ID : type == 2 ? POLICY_ID : type == 3 ? KOR_AUTHORITY_ID : -1;
+            if (current < 0 || id != current)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u =>
+            {
+                if (type == 1) u.TosAgreedId = id;
+                else if (type == 2) u.PolicyAgreedId = id;
+                else u.KorAuthorityAgreedId = id;
+            });
+            return Result(OK, user, null);
+        }
+
+        /// <summary>
+        /// The user's data: account, tutorial, goods, cards, decks, and whether the client's card
+        /// master (card_master_hash) is the current one.
+        /// </summary>
+        private JsonObject Load(Request request, User user)
+        {
+            string hash = CardMasterHash();
+            JsonObject data = new JsonObject();
+
+            JsonObject userInfo = new JsonObject();
+            userInfo["viewer_id"] = user.ViewerId;
+            userInfo["name"] = user.Name;
+            userInfo["create_time"] = user.CreatedAt;
+            userInfo["last_login_time"] = user.LastLoginAt;
+            data["user_info"] = userInfo;
+
+            JsonObject tutorial = new JsonObject();
+            tutorial["viewer_id"] = user.ViewerId;
+            tutorial["tutorial_step"] = user.TutorialStep;
+            data["user_tutorial"] = tutorial;
+
+            data["user_crystal_count"] = user.Crystal;
+            data["user_rupy_count"] = user.Rupy;
+
+            JsonArray cards = new JsonArray();
+            foreach (KeyValuePair<int, int> card in user.Cards)
+            {
+                JsonObject row = new JsonObject();
+                row["card_id"] = card.Key;
+                row["number"] = card.Value;
+                cards.Add(row);
+            }
+            data["user_card_list"] = cards;
+
+            JsonArray items = new JsonArray();
+            foreach (KeyValuePair<int, int> item in user.Items)
+            {
+                JsonObject row = new JsonObject();
+                row["item_id"] = item.Key;
+                row["number"] = item.Value;
+                items.Add(row);
+            }
+            data["user_item_list"] = items;
+
+            JsonArray decks = new JsonArray();
+            foreach (Deck deck in user.Decks)
+            {
+                JsonObject row = new JsonObject();
+                row["deck_no"] = deck.DeckNo;
+                row["class_id"] = deck.ClassId;
+                row["deck_name"] = deck.Name;
+                JsonArray ids = new JsonArray();
+                foreach (int id in deck.CardIds)
+                {
+                    ids.Add(id);
+                }
+                row["card_id_array"] = ids;
+                decks.Add(row);
+            }
+            data["user_deck_list"] = decks;
+
+            JsonObject update = new JsonObject();
+            update["card_master_hash"] = hash;
+            update["is_update"] = request.Text("card_master_hash") != hash;
+            data["card_master_update_info"] = update;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>The card master as the client reads it: gzip-packed JSON in base64, with its hash.</summary>
+        private JsonObject CardMaster(Request request, User user)
+        {
+            byte[] json = File.ReadAllBytes(CardMasterPath());
+            byte[] packed;
+            using (MemoryStream output = new MemoryStream())
+            {
+                using (GZipStream gzip = new GZipStream(output, CompressionLevel.Optimal, true))
+                {
+                    gzip.Write(json, 0, json.Length);
+                }
+                packed = output.ToArray();
+            }
+            JsonObject data = new JsonObject();
+            data["card_master"] = Convert.ToBase64String(packed);
+            data["card_master_hash"] = CardMasterHash();
+            return Result(OK, user, data);
+        }
+
+        private JsonObject DownloadStart(Request request, User user)
+        {
+            _server.Users.Update(user, u => u.DownloadStartedAt = Now());
+            return Result(OK, user, null);
+        }
+
+        /// <summary>Ends a download the user started; an end without a start is refused.</summary>
+        private JsonObject DownloadFinish(Request request, User user)
+        {
+            if (user.DownloadStartedAt == 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u =>
+            {
+                u.DownloadFinishedAt = Now();
+                u.DownloadCount++;
+            });
+            JsonObject data = new JsonObject();
+            data["download_time"] = user.DownloadFinishedAt - user.DownloadStartedAt;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>A name of 1 to NAME_MAX_LENGTH characters, not blank.</summary>
+        private JsonObject UpdateName(Request request, User user)
+        {
+            string name = request.Text("name");
+            if (string.IsNullOrWhiteSpace(name) || name.Length > NAME_MAX_LENGTH)
+            {
+                return Result(NAME_INVALID, user, null);
+            }
+            _server.Users.Update(user, u => u.Name = name.Trim());
+            JsonObject data = new JsonObject();
+            data["name"] = user.Name;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>The tutorial only moves forward.</summary>
+        private JsonObject TutorialUpdate(Request request, User user)
+        {
+            int step = request.Int("tutorial_step");
+            if (step < user.TutorialStep)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u => u.TutorialStep = step);
+            JsonObject data = new JsonObject();
+            data["tutorial_step"] = user.TutorialStep;
+            return Result(OK, user, data);
+        }
+
+        private string CardMasterPath()
+        {
+            return Path.Combine(_server.DataDir, "card_master.json");
+        }
+
+        private JsonObject ReadCardMaster()
+        {
+            return JsonNode.Parse(File.ReadAllText(CardMasterPath())) as JsonObject ?? new JsonObject();
+        }
+
+        private string CardMasterHash()
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                byte[] hash = md5.ComputeHash(File.ReadAllBytes(CardMasterPath()));
+                StringBuilder text = new StringBuilder();
+                foreach (byte b in hash)
+                {
+                    text.Append(b.ToString("x2"));
+                }
+                return text.ToString();
+            }
+        }
+    }
+}

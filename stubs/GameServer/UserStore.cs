@@ -1,0 +1,117 @@
+// Stand-in for the game server's user database: every user's account and progress, kept in memory
+// and, when a state file is named, written to it after each change.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace GameServer
+{
+    public sealed class User
+    {
+        public int ViewerId { get; set; }
+        public int ShortUdid { get; set; }
+        public string Udid { get; set; } = "";
+        public string Uid { get; set; } = "";
+        public string SessionId { get; set; } = "";
+        public string Name { get; set; } = "";
+        public string DeviceName { get; set; } = "";
+        public string AppVersion { get; set; } = "";
+        public int TutorialStep { get; set; }
+        public int TosAgreedId { get; set; }
+        public int PolicyAgreedId { get; set; }
+        public int KorAuthorityAgreedId { get; set; }
+        public int Crystal { get; set; }
+        public int Rupy { get; set; }
+        public long CreatedAt { get; set; }
+        public long LastLoginAt { get; set; }
+        public long DownloadStartedAt { get; set; }
+        public long DownloadFinishedAt { get; set; }
+        public int DownloadCount { get; set; }
+        public Dictionary<int, int> Cards { get; set; } = new Dictionary<int, int>();
+        public Dictionary<int, int> Items { get; set; } = new Dictionary<int, int>();
+        public List<Deck> Decks { get; set; } = new List<Deck>();
+    }
+
+    public sealed class Deck
+    {
+        public int DeckNo { get; set; }
+        public int ClassId { get; set; }
+        public string Name { get; set; } = "";
+        public List<int> CardIds { get; set; } = new List<int>();
+    }
+
+    public sealed class UserStore
+    {
+        private readonly object _lock = new object();
+        private readonly string _stateFile;
+        private Dictionary<int, User> _users = new Dictionary<int, User>();
+        private int _nextViewerId = 100000001;
+
+        public UserStore(string stateFile)
+        {
+            _stateFile = stateFile;
+            if (!string.IsNullOrEmpty(_stateFile) && File.Exists(_stateFile))
+            {
+                List<User> saved = JsonSerializer.Deserialize<List<User>>(File.ReadAllText(_stateFile));
+                _users = saved.ToDictionary(u => u.ViewerId);
+                if (_users.Count > 0)
+                {
+                    _nextViewerId = _users.Keys.Max() + 1;
+                }
+            }
+        }
+
+        /// <summary>The user of a device, made on its first sign-up.</summary>
+        public User SignUp(string udid, Action<User> firstSetup)
+        {
+            lock (_lock)
+            {
+                User user = _users.Values.FirstOrDefault(u => u.Udid == udid);
+                if (user == null)
+                {
+                    user = new User();
+                    user.ViewerId = _nextViewerId++;
+                    user.ShortUdid = Math.Abs(udid.GetHashCode() % 1000000000);
+                    user.Udid = udid;
+                    user.CreatedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                    firstSetup(user);
+                    _users.Add(user.ViewerId, user);
+                }
+                user.SessionId = Guid.NewGuid().ToString("N");
+                user.LastLoginAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                Save();
+                return user;
+            }
+        }
+
+        public User Find(int viewerId)
+        {
+            lock (_lock)
+            {
+                User user;
+                return _users.TryGetValue(viewerId, out user) ? user : null;
+            }
+        }
+
+        /// <summary>Changes a user under the store's lock and keeps the change.</summary>
+        public void Update(User user, Action<User> change)
+        {
+            lock (_lock)
+            {
+                change(user);
+                Save();
+            }
+        }
+
+        private void Save()
+        {
+            if (string.IsNullOrEmpty(_stateFile))
+            {
+                return;
+            }
+            File.WriteAllText(_stateFile, JsonSerializer.Serialize(_users.Values.ToList()));
+        }
+    }
+}
