@@ -1093,6 +1093,12 @@ public class ApiType
 	//	公開変数
 	//==================================================================
 	//! API一覧
+	//! 結果コード
+	public enum Code
+	{
+		Success = 1,
+	}
+
 	public static Dictionary<ApiType.Type, string> ApiList = new Dictionary<ApiType.Type, string>() {
 		{Type.Load, "load/index"},
 		{Type.GetCardMaster, "immutable_data/card_master"},

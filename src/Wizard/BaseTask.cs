@@ -18,6 +18,13 @@ namespace Wizard
             OK = CuteNetworkDefine.ApiResultCode.OK,
         }
 
+        /// <summary>Outcome of a room request (data.room_result).</summary>
+        public enum ResultType
+        {
+            NG = 0,
+            OK = 1,
+        }
+
         public class Error
         {
             public const int SUCCESS = (int)CuteNetworkDefine.ApiResultCode.OK;
