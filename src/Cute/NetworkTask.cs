@@ -21,6 +21,9 @@ namespace Cute
             TimeOut,
         }
 
+        /// <summary>result_code of a successful answer.</summary>
+        public const int RESULT_CODE_SUCCESS = (int)CuteNetworkDefine.ApiResultCode.OK;
+
         /// <summary>Parameters sent as the body of the request.</summary>
         public PostParams Params { get; set; }
 
