@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using LitJson;
+using Wizard.Battle.Recovery;
+
+namespace Wizard
+{
+	/// <summary>
+	/// The user's data from the load answer: account, tutorial, goods, cards and the lists the
+	/// home screen reads. Lists start empty so a short answer leaves nothing null.
+	/// </summary>
+	public class LoadDetail
+	{
+		public UserInfo _userInfo = new UserInfo();
+		public UserTutorial _userTutorial = new UserTutorial();
+		public UserCrystalCount _userCrystalCount = new UserCrystalCount();
+		public UserConfig _userConfig = new UserConfig();
+		public ChallengeConfig _challengeConfig = new ChallengeConfig();
+		public UserRank[] _userRank = new UserRank[(int)Format.Max];
+		public List<UserCard> UserCardList = new List<UserCard>();
+		public Dictionary<int, int> _userItemDict = new Dictionary<int, int>();
+		public Dictionary<int, DateTime> UserItemExpireTimeDictionary = new Dictionary<int, DateTime>();
+		public List<int> UserItemNotStartList = new List<int>();
+		public List<RankInfo> RankInfoList = new List<RankInfo>();
+		public List<ClassCharaExp> _classCharaExpList = new List<ClassCharaExp>();
+		public List<zenvalor.NtRecommendDeck> recommend_deck_list = new List<zenvalor.NtRecommendDeck>();
+		public List<string> OpenBattleFieldIdList = new List<string>();
+		public List<int> RotationCardSetList = new List<int>();
+		public List<int> AcquiredSkinList = new List<int>();
+		public List<int> _acquiredSleeveList = new List<int>();
+		public List<int> _emotionList = new List<int>();
+		public List<int> _acquiredNtHonourList = new List<int>();
+		public List<Wizard.UIFriend.Friend.FriendChatData> _chatMessages = new List<Wizard.UIFriend.Friend.FriendChatData>();
+		public List<MyPageBanner> _myPageBannerList = new List<MyPageBanner>();
+		public List<ExchangeSeries> _exchangeSeries = new List<ExchangeSeries>();
+		public List<List<ExchangeProduct>> _exchangeProducts = new List<List<ExchangeProduct>>();
+		public List<ExchangeReward> _exchangeRewards = new List<ExchangeReward>();
+		public Dictionary<int, int> _exchangeCurrency = new Dictionary<int, int>();
+		public int _exchangeProductAmountAfterBuy;
+		public int _exchangeCurrencyAmountAfterBuy;
+		public List<BattlePassLevelInfo> BattlePassLevelInfoList = new List<BattlePassLevelInfo>();
+		public LoginBonusData NormalLoginBonusData;
+		public LoginBonusData ContinuousLoginBonusData;
+		public LoginBonusData _newLoginBonusData;
+		public List<LoginBonusData> SpecialLoginBonusDataList = new List<LoginBonusData>();
+		public CardMasterUpdateInfo CardMasterUpdateInfo = new CardMasterUpdateInfo();
+		public int BattleRecoveryStatus;
+		public int RoomRecoveryStatus;
+		public int _receiveInviteCount;
+		public bool IsInviteGathering;
+		public int _playerChatSkinID;
+		public int _friendChatSkinID;
+		public DateTime _lastEntryDate = DateTime.MinValue;
+		public DateTime _masterResetNextTime = DateTime.MinValue;
+		public int ResourceDlViewID;
+		public long DefaultEmblemId;
+		public int DefaultDegreeId;
+
+		/// <summary>
+		/// Reads the answer's data; a key the answer leaves out keeps its starting value.
+		/// </summary>
+		public void ConvertJsonData(JsonData response)
+		{
+			JsonData data = response["data"];
+			if (data == null || !data.IsObject)
+			{
+				return;
+			}
+			if (Has(data, "user_info"))
+			{
+				JsonData info = data["user_info"];
+				_userInfo.viewer_id = Int(info, "viewer_id");
+				_userInfo.name = Str(info, "name");
+				_userInfo.create_time = Long(info, "create_time");
+				_userInfo.selected_emblem_id = Long(info, "selected_emblem_id");
+				_userInfo.selected_degree_id = Int(info, "selected_degree_id");
+				_userInfo.country_code = Str(info, "country_code");
+				_userInfo.birth_day = Str(info, "birth_day");
+				_playerChatSkinID = Int(info, "chat_skin_id");
+			}
+			if (Has(data, "user_tutorial"))
+			{
+				_userTutorial.tutorial_step = Int(data["user_tutorial"], "tutorial_step");
+				_userTutorial.tutorial_replay_step = Int(data["user_tutorial"], "tutorial_replay_step");
+			}
+			if (Has(data, "user_crystal_count"))
+			{
+				_userCrystalCount.total_crystal = int.Parse(data["user_crystal_count"].ToString());
+			}
+			if (Has(data, "user_rupy_count"))
+			{
+				_userCrystalCount.rupy = int.Parse(data["user_rupy_count"].ToString());
+			}
+			if (Has(data, "user_config"))
+			{
+				_userConfig.Parse(data["user_config"]);
+			}
+			UserCardList = new List<UserCard>();
+			foreach (JsonData row in Rows(data, "user_card_list"))
+			{
+				UserCardList.Add(new UserCard { card_id = Int(row, "card_id"), number = Int(row, "number") });
+			}
+			_userItemDict = new Dictionary<int, int>();
+			foreach (JsonData row in Rows(data, "user_item_list"))
+			{
+				_userItemDict[Int(row, "item_id")] = Int(row, "number");
+			}
+			foreach (JsonData row in Rows(data, "open_battle_field_id_list"))
+			{
+				OpenBattleFieldIdList.Add(row.ToString());
+			}
+			if (Has(data, "card_master_update_info"))
+			{
+				JsonData update = data["card_master_update_info"];
+				CardMasterUpdateInfo = new CardMasterUpdateInfo(Str(update, "card_master_hash"), Bool(update, "is_update"));
+			}
+			_lastEntryDate = DateTime.Now;
+		}
+
+		public void InitRecoveryStatus()
+		{
+			BattleRecoveryStatus = (int)RecoveryRecordManagerBase.BattleRecoveryStatus.NONE;
+			RoomRecoveryStatus = 0;
+		}
+
+		public bool IsExistLoginBonusData()
+		{
+			return NormalLoginBonusData != null || ContinuousLoginBonusData != null || _newLoginBonusData != null || SpecialLoginBonusDataList.Count > 0;
+		}
+
+		public bool IsAcquiredNtHonour(int honourId)
+		{
+			return _acquiredNtHonourList.Contains(honourId);
+		}
+
+		private static bool Has(JsonData data, string key)
+		{
+			return data.IsObject && data.Keys.Contains(key) && data[key] != null;
+		}
+
+		private static IEnumerable<JsonData> Rows(JsonData data, string key)
+		{
+			if (!Has(data, key) || !data[key].IsArray)
+			{
+				yield break;
+			}
+			for (int i = 0; i < data[key].Count; i++)
+			{
+				yield return data[key][i];
+			}
+		}
+
+		private static int Int(JsonData data, string key)
+		{
+			return Has(data, key) ? int.Parse(data[key].ToString()) : 0;
+		}
+
+		private static long Long(JsonData data, string key)
+		{
+			return Has(data, key) ? long.Parse(data[key].ToString()) : 0L;
+		}
+
+		private static string Str(JsonData data, string key)
+		{
+			return Has(data, key) ? data[key].ToString() : "";
+		}
+
+		private static bool Bool(JsonData data, string key)
+		{
+			if (!Has(data, key))
+			{
+				return false;
+			}
+			string text = data[key].ToString();
+			return text == "True" || text == "true" || text == "1";
+		}
+	}
+}
