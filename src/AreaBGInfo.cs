@@ -1,4 +1,4 @@
-using CardBasePrm;
+using static CardBasePrm;
 using System.Collections.Generic;
 using UnityEngine;
 /// <summary>
