@@ -147,6 +147,14 @@ namespace Cute
                 NetworkUI.StartLoading(false);
             }
 
+            IEnumerator webRequest = null;
+            SendWebRequest(request, serial, ref webRequest);
+            if (webRequest != null)
+            {
+                yield return webRequest;
+                yield break;
+            }
+
             float firstTry = Time.realtimeSinceStartup;
             HttpConnection.Response response;
             while (true)
@@ -238,6 +246,12 @@ namespace Cute
             }
             request.OnErrorCode.Call(code);
         }
+
+        /// <summary>
+        /// Tasks that read the raw answer themselves (CallbackOnUnityWebRequestDone) are sent as an
+        /// engine web request instead; routine is left null for the others.
+        /// </summary>
+        partial void SendWebRequest(ConnectRequest request, int serial, ref IEnumerator routine);
 
         /// <summary>
         /// An HTTP error or time-out: its dialog (with the retry button) when one is to be shown,

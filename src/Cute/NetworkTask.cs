@@ -9,7 +9,7 @@ namespace Cute
     /// NetworkManager.Connect sends it, keeps the answer in ResponseData and lets the task read it
     /// in Parse, whose result code decides which callback runs.
     /// </summary>
-    public class NetworkTask
+    public partial class NetworkTask
     {
         /// <summary>Outcome of a connection, as handed to the success and failure callbacks.</summary>
         public enum ResultCode
