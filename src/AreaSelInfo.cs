@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Wizard;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 /// <summary>
 /// Shows the rewards for clearing a story chapter in a side panel: loads their images, groups them

@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -250,7 +250,7 @@ public class AreaSelectBG
 	{
 		return ResourcesManager.GetAssetTypePath(
 			"bg_story_" + backGroundId.ToString( "00" ) + "_" + ( index + 1 ).ToString( "00" ),
-			ResourcesManager.AssetLoadPathType.Background,
+			Cute.ResourcesManager.AssetLoadPathType.Background,
 			isFetch );
 	}
 
@@ -262,7 +262,7 @@ public class AreaSelectBG
 	{
 		return ResourcesManager.GetAssetTypePath(
 			"bg_story_" + sectionData.BackGroundId.ToString( "00" ) + "_" + ( index + 1 ).ToString( "00" ) + suffix,
-			ResourcesManager.AssetLoadPathType.Background,
+			Cute.ResourcesManager.AssetLoadPathType.Background,
 			isFetch );
 	}
 
@@ -273,7 +273,7 @@ public class AreaSelectBG
 	{
 		return ResourcesManager.GetAssetTypePath(
 			"scn_map_world_" + backGroundId.ToString(),
-			ResourcesManager.AssetLoadPathType.Effect2D,
+			Cute.ResourcesManager.AssetLoadPathType.Effect2D,
 			isFetch );
 	}
 
@@ -313,10 +313,10 @@ public class AreaSelectBG
 			}
 
 			if( !string.IsNullOrEmpty( extraChapter.BGExtraEffectPath ) ) {
-				_loadedResources.Add( ResourcesManager.GetAssetTypePath( extraChapter.BGExtraEffectPath, ResourcesManager.AssetLoadPathType.Effect2D ) );
+				_loadedResources.Add( ResourcesManager.GetAssetTypePath( extraChapter.BGExtraEffectPath, Cute.ResourcesManager.AssetLoadPathType.Effect2D ) );
 			}
 			if( !string.IsNullOrEmpty( extraChapter.BGFirstClearEffectPath ) ) {
-				_loadedResources.Add( ResourcesManager.GetAssetTypePath( extraChapter.BGFirstClearEffectPath, ResourcesManager.AssetLoadPathType.Effect2D ) );
+				_loadedResources.Add( ResourcesManager.GetAssetTypePath( extraChapter.BGFirstClearEffectPath, Cute.ResourcesManager.AssetLoadPathType.Effect2D ) );
 			}
 		}
 
@@ -401,7 +401,7 @@ public class AreaSelectBG
 			if( !string.IsNullOrEmpty( extraChapter.BGExtraEffectPath ) ) {
 				var path = ResourcesManager.GetAssetTypePath(
 					extraChapter.BGExtraEffectPath,
-					ResourcesManager.AssetLoadPathType.Effect2D,
+					Cute.ResourcesManager.AssetLoadPathType.Effect2D,
 					true );
 				extraChapter.ExtraEffect = GameObject.Instantiate( ResourcesManager.LoadObject( path, true, false ) as GameObject );
 				// Parented to the UI rather than the map root, so these effects do not move when
@@ -413,7 +413,7 @@ public class AreaSelectBG
 			if( !string.IsNullOrEmpty( extraChapter.BGFirstClearEffectPath ) ) {
 				var path = ResourcesManager.GetAssetTypePath(
 					extraChapter.BGFirstClearEffectPath,
-					ResourcesManager.AssetLoadPathType.Effect2D,
+					Cute.ResourcesManager.AssetLoadPathType.Effect2D,
 					true );
 				extraChapter.FirstClearEffect = GameObject.Instantiate( ResourcesManager.LoadObject( path, true, false ) as GameObject );
 				extraChapter.FirstClearEffect.transform.parent = _areaSelectUI.transform;

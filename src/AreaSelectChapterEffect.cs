@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -68,7 +68,7 @@ public class AreaSelectChapterEffect
 			// ロード
 			_loadedResources.Add( ResourcesManager.GetAssetTypePath(
 				effect_path,
-				ResourcesManager.AssetLoadPathType.Effect2D,
+				Cute.ResourcesManager.AssetLoadPathType.Effect2D,
 				false ) );
 		}
 
@@ -92,7 +92,7 @@ public class AreaSelectChapterEffect
 				}
 				GameObject obj = ResourcesManager.LoadObject( ResourcesManager.GetAssetTypePath(
 					effect_path,
-					ResourcesManager.AssetLoadPathType.Effect2D,
+					Cute.ResourcesManager.AssetLoadPathType.Effect2D,
 					true ), true, false ) as GameObject;
 				// A missing asset leaves the null placeholder, so PlayEffect ignores that path.
 				if( null == obj )

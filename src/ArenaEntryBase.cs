@@ -4,8 +4,8 @@ using UnityEngine;
 using Cute;
 using Wizard;
 using ZXing;
-using Cute.Toolbox;
-using Cute.ResourcesManager;
+using static Cute.Toolbox;
+using static Cute.ResourcesManager;
 using System.Collections.Generic;
 using Wizard.Scripts.Network.Task.Arena.TwoPick;
 

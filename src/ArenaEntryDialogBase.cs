@@ -1,8 +1,8 @@
 using System;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
-using Cute.ResourcesManager;
+using static Cute.Toolbox;
+using static Cute.ResourcesManager;
 using Wizard;
 
 /// <summary>

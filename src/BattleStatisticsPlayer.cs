@@ -1,7 +1,7 @@
 using UnityEngine;
 using Wizard;
 using Wizard.Data.Master;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 /// <summary>
 /// One side of the statistics screen; IsPlayer on the data picks the side, the name, emblem, flag

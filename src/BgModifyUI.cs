@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Data;
 using System.Linq;
 

@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -244,7 +244,7 @@ public class CardPackManager : MonoBehaviour {
     int takeNum = Mathf.Min(PAGE_CARD_COUNT, remainCount);
     List<CardPack> targetCardList = Data.PackOpen.data.pack_list.Skip(lastLoadedCardIndex).Take(takeNum).ToList();
 
-    var assetList = ResourcesManager.CardListAssetPathList;
+    var assetList = Toolbox.ResourcesManager.CardListAssetPathList;
     var cardObjectDic = new Dictionary<int, List<UIBase_CardManager.CardObjData>>();
     foreach (var packGroup in targetCardList.GroupBy(x => x.SleeveId)) {
       // Card asset paths collected by earlier loads are moved into PackAssetNameList before each
@@ -413,23 +413,23 @@ public class CardPackManager : MonoBehaviour {
       _seNameGachaOpen = string.Format(CUENAME_SE_GACHA_OPEN, parent_id);
     }
 
-    PackAssetNameList.Add(ResourcesManager.GetAssetTypePath("cmn_gacha_stay_2", ResourcesManager.AssetLoadPathType.Effect2D, false));
-    PackAssetNameList.Add(ResourcesManager.GetAssetTypePath("cmn_gacha_stay_3", ResourcesManager.AssetLoadPathType.Effect2D, false));
-    PackAssetNameList.Add(ResourcesManager.GetAssetTypePath("cmn_gacha_stay_4", ResourcesManager.AssetLoadPathType.Effect2D, false));
-    PackAssetNameList.Add(ResourcesManager.GetAssetTypePath("cmn_gacha_move_1", ResourcesManager.AssetLoadPathType.Effect2D, false));
+    PackAssetNameList.Add(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_stay_2", Cute.ResourcesManager.AssetLoadPathType.Effect2D, false));
+    PackAssetNameList.Add(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_stay_3", Cute.ResourcesManager.AssetLoadPathType.Effect2D, false));
+    PackAssetNameList.Add(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_stay_4", Cute.ResourcesManager.AssetLoadPathType.Effect2D, false));
+    PackAssetNameList.Add(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_move_1", Cute.ResourcesManager.AssetLoadPathType.Effect2D, false));
     if (_isSpecialCardPackSet) {
-      PackAssetNameList.Add(ResourcesManager.GetAssetTypePath("cmn_gacha_special_1", ResourcesManager.AssetLoadPathType.Effect2D, false));
+      PackAssetNameList.Add(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_special_1", Cute.ResourcesManager.AssetLoadPathType.Effect2D, false));
     }
 
     // 最初のロードは画面上最初のパックに関わる素材をロード
-    PackAssetNameList.Add(ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_IDLE_1, parent_id), ResourcesManager.AssetLoadPathType.Effect2D, false));
-    PackAssetNameList.Add(ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_TAP_1, parent_id), ResourcesManager.AssetLoadPathType.Effect2D, false));
-    PackAssetNameList.Add(ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_SHINE_1, parent_id), ResourcesManager.AssetLoadPathType.Effect2D, false));
+    PackAssetNameList.Add(Toolbox.ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_IDLE_1, parent_id), Cute.ResourcesManager.AssetLoadPathType.Effect2D, false));
+    PackAssetNameList.Add(Toolbox.ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_TAP_1, parent_id), Cute.ResourcesManager.AssetLoadPathType.Effect2D, false));
+    PackAssetNameList.Add(Toolbox.ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_SHINE_1, parent_id), Cute.ResourcesManager.AssetLoadPathType.Effect2D, false));
     var packBoxName = string.Format(PACK_BOX_NAME, parent_id);
-    PackAssetNameList.Add(ResourcesManager.GetAssetTypePath(packBoxName, ResourcesManager.AssetLoadPathType.PackBox, false));
+    PackAssetNameList.Add(Toolbox.ResourcesManager.GetAssetTypePath(packBoxName, Cute.ResourcesManager.AssetLoadPathType.PackBox, false));
 
-    StartCoroutine(ResourcesManager.LoadAssetGroupAsync(PackAssetNameList, () => {
-      GameObject packBox = ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath(packBoxName, ResourcesManager.AssetLoadPathType.PackBox), true) as GameObject;
+    StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(PackAssetNameList, () => {
+      GameObject packBox = Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(packBoxName, Cute.ResourcesManager.AssetLoadPathType.PackBox), true) as GameObject;
       GameObject boxInstance = NGUITools.AddChild(GachaBox, packBox);
       GachaBoxAnim = boxInstance.GetComponent<Animation>();
       // The box animation first plays in reverse (speed -1). Step 4 later plays it forward to open
@@ -437,9 +437,9 @@ public class CardPackManager : MonoBehaviour {
       GachaBoxAnim[GachaBoxAnim.clip.name].speed = -1f;
       GachaBoxAnim.Play();
 
-      var idleObj = ResourcesManager.LoadObject<GameObject>(ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_IDLE_1, parent_id), ResourcesManager.AssetLoadPathType.Effect2D));
-      var tapObj = ResourcesManager.LoadObject<GameObject>(ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_TAP_1, parent_id), ResourcesManager.AssetLoadPathType.Effect2D));
-      var shineObj = ResourcesManager.LoadObject<GameObject>(ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_SHINE_1, parent_id), ResourcesManager.AssetLoadPathType.Effect2D));
+      var idleObj = Toolbox.ResourcesManager.LoadObject<GameObject>(Toolbox.ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_IDLE_1, parent_id), Cute.ResourcesManager.AssetLoadPathType.Effect2D));
+      var tapObj = Toolbox.ResourcesManager.LoadObject<GameObject>(Toolbox.ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_TAP_1, parent_id), Cute.ResourcesManager.AssetLoadPathType.Effect2D));
+      var shineObj = Toolbox.ResourcesManager.LoadObject<GameObject>(Toolbox.ResourcesManager.GetAssetTypePath(string.Format(PACK_EFFECT_SHINE_1, parent_id), Cute.ResourcesManager.AssetLoadPathType.Effect2D));
 
       PackEffectIdle1 = Instantiate(idleObj);
       PackEffectIdle1.transform.position = Vector3.zero;
@@ -459,13 +459,13 @@ public class CardPackManager : MonoBehaviour {
       _boxEffectList.Add(PackEffectIdle1);
       _boxEffectList.Add(PackEffectTap1);
       _boxEffectList.Add(PackEffectShine1);
-      GachaStay1Pool = ResourcesManager.LoadObject<GameObject>(ResourcesManager.GetAssetTypePath("cmn_gacha_stay_2", ResourcesManager.AssetLoadPathType.Effect2D));
-      GachaStay2Pool = ResourcesManager.LoadObject<GameObject>(ResourcesManager.GetAssetTypePath("cmn_gacha_stay_3", ResourcesManager.AssetLoadPathType.Effect2D));
-      GachaStay3Pool = ResourcesManager.LoadObject<GameObject>(ResourcesManager.GetAssetTypePath("cmn_gacha_stay_4", ResourcesManager.AssetLoadPathType.Effect2D));
+      GachaStay1Pool = Toolbox.ResourcesManager.LoadObject<GameObject>(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_stay_2", Cute.ResourcesManager.AssetLoadPathType.Effect2D));
+      GachaStay2Pool = Toolbox.ResourcesManager.LoadObject<GameObject>(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_stay_3", Cute.ResourcesManager.AssetLoadPathType.Effect2D));
+      GachaStay3Pool = Toolbox.ResourcesManager.LoadObject<GameObject>(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_stay_4", Cute.ResourcesManager.AssetLoadPathType.Effect2D));
 
-      GachaTwinkle1Pool = ResourcesManager.LoadObject<GameObject>(ResourcesManager.GetAssetTypePath("cmn_gacha_move_1", ResourcesManager.AssetLoadPathType.Effect2D));
+      GachaTwinkle1Pool = Toolbox.ResourcesManager.LoadObject<GameObject>(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_move_1", Cute.ResourcesManager.AssetLoadPathType.Effect2D));
       if (_isSpecialCardPackSet) {
-        GachaSpecialStay1Pool = ResourcesManager.LoadObject<GameObject>(ResourcesManager.GetAssetTypePath("cmn_gacha_special_1", ResourcesManager.AssetLoadPathType.Effect2D));
+        GachaSpecialStay1Pool = Toolbox.ResourcesManager.LoadObject<GameObject>(Toolbox.ResourcesManager.GetAssetTypePath("cmn_gacha_special_1", Cute.ResourcesManager.AssetLoadPathType.Effect2D));
       }
 
       cardPackSize = Data.PackOpen.data.pack_list.Count;
@@ -605,11 +605,11 @@ public class CardPackManager : MonoBehaviour {
     // The paths of everything loaded during the session are gathered, including effect shaders and
     // card assets, and released as one group, then the lists are cleared for the next session.
     PackAssetNameList.AddRange(EffectAssetPathList);
-    PackAssetNameList.AddRange(ResourcesManager.CardListAssetPathList);
-    ResourcesManager.RemoveAssetGroup(PackAssetNameList);
+    PackAssetNameList.AddRange(Toolbox.ResourcesManager.CardListAssetPathList);
+    Toolbox.ResourcesManager.RemoveAssetGroup(PackAssetNameList);
     PackAssetNameList.Clear();
     EffectAssetPathList.Clear();
-    ResourcesManager.CardListAssetPathList.Clear();
+    Toolbox.ResourcesManager.CardListAssetPathList.Clear();
     GameMgr.GetIns().GetPrefabMgr().UnLoad("Gacha/GachaObj");
     GameMgr.GetIns().GetSoundMgr().UnloadSe(CUESHEETNAME_GACHA_SE);
   }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 
 /// <summary>
@@ -66,7 +66,7 @@ class ColosseumCardPanel : MyPageCardPanel
     {
         if (Data.ArenaData.ColosseumData.IsSpecialMode)
         {
-            return ResourcesManager.GetAssetTypePath("menu_arena_colosseum_special", Cute.ResourcesManager.AssetLoadPathType.UiDownLoad, isfetch);
+            return Toolbox.ResourcesManager.GetAssetTypePath("menu_arena_colosseum_special", Cute.ResourcesManager.AssetLoadPathType.UiDownLoad, isfetch);
         }
         else
         {

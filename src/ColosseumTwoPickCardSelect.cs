@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;

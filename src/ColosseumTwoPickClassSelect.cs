@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Wizard.Scripts.Network.Data.TableData;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;

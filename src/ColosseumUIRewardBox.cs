@@ -1,6 +1,6 @@
 using Cute;
-using Cute.ResourcesManager;
-using Cute.Toolbox;
+using static Cute.ResourcesManager;
+using static Cute.Toolbox;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -98,14 +98,14 @@ public class ColosseumUIRewardBox : MonoBehaviour
         var format = colosseumData.IsSpecialMode ? "cmn_arena_treasure_gp_{0}" : "cmn_arena_treasure_{0}";
         // The effect uses the raw grade, unlike the 0-based sprite name in Init.
         var loadEffectName = string.Format(format, colosseumData.BoxGradeList[colosseumData.WinBattleNum]);
-        loadList.Add(ResourcesManager.GetAssetTypePath(loadEffectName, AssetLoadPathType.Effect2D));
+        loadList.Add(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName, AssetLoadPathType.Effect2D));
 
-        yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadList));
+        yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(loadList));
         inLoadAssetList.AddRange(loadList);
 
         // Instantiate only after the async group load has finished, so LoadObject finds the asset
         // in memory.
-        var tresureEffectObject = Instantiate(ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath(loadEffectName, AssetLoadPathType.Effect2D, true), true) as GameObject);
+        var tresureEffectObject = Instantiate(Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName, AssetLoadPathType.Effect2D, true), true) as GameObject);
         tresureEffectObject.transform.SetParent(_nowBoxSprite.gameObject.transform);
         tresureEffectObject.transform.localPosition = Vector3.zero;
         inLoadAssetList.AddRange(GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(tresureEffectObject));

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cute;
 using Wizard;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Zenvalor;
 
 /// <summary>
@@ -123,7 +123,7 @@ public class DeckDecisionUI : MonoBehaviour
         // This covers the dialog being destroyed while the card list is still open.
         if (_loadCardAssetList != null)
         {
-            ResourcesManager.RemoveAssetGroup(_loadCardAssetList);
+            Toolbox.ResourcesManager.RemoveAssetGroup(_loadCardAssetList);
             _loadCardAssetList = null;
         }
         if (UiCardList != null)
@@ -266,7 +266,7 @@ public class DeckDecisionUI : MonoBehaviour
         _loadCardAssetList = UiCardList.GetLoadFileList(deckList as List<int>);
 
         // Card assets must be loaded before the scroll items that show them are added.
-        yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(_loadCardAssetList, null, true));
+        yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(_loadCardAssetList, null, true));
 
         foreach (var id in deckList)
         {
@@ -291,7 +291,7 @@ public class DeckDecisionUI : MonoBehaviour
         // Nulling the list after release keeps OnDestroy from removing the same asset group twice.
         if (_loadCardAssetList != null)
         {
-            ResourcesManager.RemoveAssetGroup(_loadCardAssetList);
+            Toolbox.ResourcesManager.RemoveAssetGroup(_loadCardAssetList);
             _loadCardAssetList = null;
         }
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Zenvalor;
 using UnityEngine;
 using Wizard;

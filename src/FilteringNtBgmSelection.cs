@@ -1,6 +1,6 @@
 using UnityEngine;
 using RaceDomainObject;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 /// <summary>
 /// BGM picker: tapping an item previews it in a confirm dialog and, on confirm, records it on the

@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using LitJson;
 using BrivoRix.Unity3d;
 using System;
@@ -229,7 +229,7 @@ public class GMSDK : MonoBehaviour
 		if (!CheckIsOpening())
 		{
 			// The finish task is sent on every open until the saved GMSDKFinishTask flag equals 1.
-			if (SavedataManager.GetInt("GMSDKFinishTask") != 1)
+			if (Toolbox.SavedataManager.GetInt("GMSDKFinishTask") != 1)
 			{
 				StartCoroutine(NetworkManager.Connect(new GMSDKFinishTask()));
 			}
@@ -249,7 +249,7 @@ public class GMSDK : MonoBehaviour
 		}
 		else
 		{
-			if (SavedataManager.GetInt("GMSDKFinishTask") != 1)
+			if (Toolbox.SavedataManager.GetInt("GMSDKFinishTask") != 1)
 			{
 				StartCoroutine(NetworkManager.Connect(new GMSDKFinishTask()));
 			}
@@ -270,7 +270,7 @@ public class GMSDK : MonoBehaviour
 	{
 		if (!string.IsNullOrEmpty(referURL))
 		{
-			if (SavedataManager.GetInt("GMSDKFinishTask") != 1)
+			if (Toolbox.SavedataManager.GetInt("GMSDKFinishTask") != 1)
 			{
 				StartCoroutine(NetworkManager.Connect(new GMSDKFinishTask()));
 			}
@@ -293,7 +293,7 @@ public class GMSDK : MonoBehaviour
 		{
 			return;
 		}
-		if (SavedataManager.GetInt("GMSDKFinishTask") != 1)
+		if (Toolbox.SavedataManager.GetInt("GMSDKFinishTask") != 1)
 		{
 			StartCoroutine(NetworkManager.Connect(new GMSDKFinishTask()));
 		}

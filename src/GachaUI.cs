@@ -354,10 +354,10 @@ public class GachaUI : UIBase
           Destroy(g.CardObj);
         });
       }
-      if (ResourcesManager.CardListAssetPathList.Count > 0)
+      if (Toolbox.ResourcesManager.CardListAssetPathList.Count > 0)
       {
-        _loadList.AddRange(ResourcesManager.CardListAssetPathList);
-        ResourcesManager.CardListAssetPathList.Clear();
+        _loadList.AddRange(Toolbox.ResourcesManager.CardListAssetPathList);
+        Toolbox.ResourcesManager.CardListAssetPathList.Clear();
       }
       MyPageMenu.SetEnableReloadCard();
     }
@@ -365,10 +365,10 @@ public class GachaUI : UIBase
     _timerManager.Dispose();
     UnloadAssets();
     UIManager.GetInstance().DestroyView(UIManager.ViewScene.Gacha);
-    if (ResourcesManager.CardListAssetPathList != null && ResourcesManager.CardListAssetPathList.Count > 0)
+    if (Toolbox.ResourcesManager.CardListAssetPathList != null && Toolbox.ResourcesManager.CardListAssetPathList.Count > 0)
     {
-      ResourcesManager.RemoveAssetGroup(ResourcesManager.CardListAssetPathList);
-      ResourcesManager.CardListAssetPathList.Clear();
+      Toolbox.ResourcesManager.RemoveAssetGroup(Toolbox.ResourcesManager.CardListAssetPathList);
+      Toolbox.ResourcesManager.CardListAssetPathList.Clear();
     }
 
     Wizard.ToolboxGame.UIManager.getUIBase_CardManager().UnloadSleeveTexture();
@@ -376,7 +376,7 @@ public class GachaUI : UIBase
 
   private void UnloadAssets()
   {
-    ResourcesManager.RemoveAssetGroup(_loadList);
+    Toolbox.ResourcesManager.RemoveAssetGroup(_loadList);
     _loadList.Clear();
   }
 
@@ -580,7 +580,7 @@ public class GachaUI : UIBase
 
   private IEnumerator LoadCardPack_Coroutine(System.Action callback)
   {
-    ResourcesManager resMgr = ResourcesManager;
+    ResourcesManager resMgr = Toolbox.ResourcesManager;
 
     // 課金完了時の報酬ダイアログ表示
 
@@ -755,7 +755,7 @@ public class GachaUI : UIBase
 
     foreach (PackConfig packConfig in packList)
     {
-      Texture drumrollTexture = ResourcesManager.LoadObject(packConfig.GetPackDrumrollLogoTexturePath(true)) as Texture;
+      Texture drumrollTexture = Toolbox.ResourcesManager.LoadObject(packConfig.GetPackDrumrollLogoTexturePath(true)) as Texture;
       bool isPrerelease = false;
       bool isNew = false;
       if(Data.Load.data._userTutorial.TutorialStep != 41)
@@ -1367,7 +1367,7 @@ public class GachaUI : UIBase
         _dialog.SetTitleLabel(Data.SystemText.Get("Dia_BuyCard_003_Title"));
         break;
       case CardPackType.TICKET_MULTI:
-        Texture packIconTexture = ResourcesManager.LoadObject(packConfig.GetPackIconTexturePath(true)) as Texture;
+        Texture packIconTexture = Toolbox.ResourcesManager.LoadObject(packConfig.GetPackIconTexturePath(true)) as Texture;
         confirm.SetTicketConfirmDialog(priceToPay, confirmMessage, gachaInfo.CostGoodsCount, packIconTexture);
         break;
       case CardPackType.RUPY_MULTI:

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Zenvalor;
 
 public class LoadingDownLoad : LoadingBase
@@ -127,7 +127,7 @@ public class LoadingDownLoad : LoadingBase
     {
         // Fixed-maximum mode uses the download size as the denominator for the generic ratio. This
         // is set before base.Start launches the progress coroutine.
-        setMaxAssetsNum(true, ResourcesManager.GetDownloadMaxSize());
+        setMaxAssetsNum(true, Toolbox.ResourcesManager.GetDownloadMaxSize());
         base.Start();
 
         if (Certification.IsBanshuOpen)
@@ -145,7 +145,7 @@ public class LoadingDownLoad : LoadingBase
             if (!Data.Load.data._userTutorial.NeedAllResource)
             {
                 Type = eType.FourPlusOne;
-                if (SavedataManager.GetString(FIRST_LOADING_FLAG, "0").Equals("0"))
+                if (Toolbox.SavedataManager.GetString(FIRST_LOADING_FLAG, "0").Equals("0"))
                 {
                     Type = eType.FourPlusOne;
                 }
@@ -318,7 +318,7 @@ public class LoadingDownLoad : LoadingBase
     {
         // Progress counts both bytes downloaded and items loaded, matching the
         // download-plus-loading maximum used in the base class.
-        return ResourcesManager.GetDownloadCompletedSize() + ResourcesManager.GetLoadingCompleted();
+        return Toolbox.ResourcesManager.GetDownloadCompletedSize() + Toolbox.ResourcesManager.GetLoadingCompleted();
     }
     public override void fadeOutLoading()
     {
@@ -794,7 +794,7 @@ public class LoadingBase : UIBase
             }
             else
             {
-                maxValue = ResourcesManager.GetDownloadMaxSize() + ResourcesManager.GetLoadingMax();
+                maxValue = Toolbox.ResourcesManager.GetDownloadMaxSize() + Toolbox.ResourcesManager.GetLoadingMax();
             }
             float currentValue = CalculateProgress();
             // A zero maximum gives 0 instead of dividing by zero, and the ratio is capped at 1.
@@ -892,7 +892,7 @@ public class LoadingBase : UIBase
 
     protected virtual float CalculateProgress()
     {
-        return ResourcesManager.GetLoadingCompleted();
+        return Toolbox.ResourcesManager.GetLoadingCompleted();
     }
 
     /////////////////////////////////////下面是常规处理时候的更新/////////////////////////////////////////
@@ -912,9 +912,9 @@ public class LoadingBase : UIBase
         }
         else
         {
-            maxValue = ResourcesManager.GetDownLoadMax() + ResourcesManager.GetLoadingMax();
+            maxValue = Toolbox.ResourcesManager.GetDownLoadMax() + Toolbox.ResourcesManager.GetLoadingMax();
         }
-        float currentValue = ResourcesManager.GetDownLoadCompleted() + ResourcesManager.GetLoadingCompleted();
+        float currentValue = Toolbox.ResourcesManager.GetDownLoadCompleted() + Toolbox.ResourcesManager.GetLoadingCompleted();
         float percentv = maxValue == 0 ? 0 : currentValue / maxValue;
         if (mTotalLoadingBar)
         {

@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using LitJson;
 using Zenvalor;
 using System;
@@ -716,22 +716,22 @@ public abstract class MyPageBannerBase : MonoBehaviour {
     List<string> listImagePaths = new List<string>();
 
     for (int i = 0; i < listBannerName.Count; i++) {
-      listImagePaths.Add(ResourcesManager.GetAssetTypePath(listBannerName[i], ResourcesManager.AssetLoadPathType.UiDownLoadInfo));
+      listImagePaths.Add(Toolbox.ResourcesManager.GetAssetTypePath(listBannerName[i], Cute.ResourcesManager.AssetLoadPathType.UiDownLoadInfo));
     }
-    ResourcesManager.StartCoroutine_LoadAssetGroupAsync(listImagePaths, () => {
+    Toolbox.ResourcesManager.StartCoroutine_LoadAssetGroupAsync(listImagePaths, () => {
       DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
       dialog.SetSize(DialogBase.Size.M);
       dialog.SetTitleLabel(Data.SystemText.Get("Common_0036"));
       dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
       dialog.SetPanelDepth(0);
       dialog.OnClose += () => {
-        ResourcesManager.RemoveAssetGroup(listImagePaths);
+        Toolbox.ResourcesManager.RemoveAssetGroup(listImagePaths);
       };
       BannerDialog banner = Instantiate(_prefabDialogMypageBanner);
       dialog.SetObj(banner.gameObject);
       List<Texture> listTexture = new List<Texture>();
       for (int i = 0; i < listBannerName.Count; i++) {
-        listTexture.Add(ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath(listBannerName[i], ResourcesManager.AssetLoadPathType.UiDownLoadInfo, true), true) as Texture);
+        listTexture.Add(Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(listBannerName[i], Cute.ResourcesManager.AssetLoadPathType.UiDownLoadInfo, true), true) as Texture);
       }
       banner.Init(listTexture);
     }, true);
@@ -888,7 +888,7 @@ public abstract class MyPageBannerBase : MonoBehaviour {
   /// </summary>
   protected void OnDestroy() {
     if (_loadAssetList != null && _loadAssetList.Count != 0) {
-      ResourcesManager.RemoveAssetGroup(_loadAssetList);
+      Toolbox.ResourcesManager.RemoveAssetGroup(_loadAssetList);
     }
 
     if (_createCoroutine != null) {

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Wizard.RoomMatch;
 using Wizard.UI;
@@ -175,7 +175,7 @@ public class MyPageItemArena : MyPageItem
             UIManager.GetInstance().createInSceneCenterLoading();
             // The same list is released in OnDestroy, so every path added here must stay in
             // _colosseumResource for it to be freed.
-            yield return ResourcesManager.LoadAssetGroupSync(_colosseumResource, null, true);
+            yield return Toolbox.ResourcesManager.LoadAssetGroupSync(_colosseumResource, null, true);
             UIManager.GetInstance().closeInSceneCenterLoading();
             _colosseumCardPanel.AttachCardPanelTexture();
         }
@@ -660,7 +660,7 @@ public class MyPageItemArena : MyPageItem
     /// </summary>
     protected void OnDestroy()
     {
-        ResourcesManager.RemoveAssetGroup(_colosseumResource);
+        Toolbox.ResourcesManager.RemoveAssetGroup(_colosseumResource);
         _colosseumResource.Clear();
     }
     private void ShowCardPanel()

@@ -6,7 +6,7 @@ using Wizard;
 using Tutorial;
 using Zenvalor;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 public class MyPageItemBattle : MyPageItem
 {
 	#region serialize field

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Zenvalor;
 using UnityEngine;
 using Wizard;
@@ -336,7 +336,7 @@ public class MyPageItemCard : MyPageItem
         // nothing is removed.
         if (_loadAssetList.Count > 0)
         {
-            ResourcesManager.RemoveAssetGroup(_loadAssetList);
+            Toolbox.ResourcesManager.RemoveAssetGroup(_loadAssetList);
         }
     }
 

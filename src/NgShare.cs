@@ -8,8 +8,8 @@ using BrivoRix.Unity3d;
 using JalvoNex;
 using Wizard;
 using Cute;
-using Cute.ResourcesManager;
-using Cute.Toolbox;
+using static Cute.ResourcesManager;
+using static Cute.Toolbox;
 using Zenvalor;
 
 /// <summary>
@@ -271,22 +271,22 @@ public class NgShare : MonoBehaviour
         // others get only the normal background.
         if (NgShareMgr.getInstance().IsSpecialProcessMachine())  //如果是录像设备的过滤版本
         {
-            lst.Add(ResourcesManager.GetAssetTypePath(ShareConst.GetStringByWaterPrint(ShareConst.ShareWaterPrint.BgGourndNoTransParent), AssetLoadPathType.NgShare, false));
-            lst.Add(ResourcesManager.GetAssetTypePath(ShareConst.GetStringByWaterPrint(ShareConst.ShareWaterPrint.QrCodeBg), AssetLoadPathType.NgShare, false));
+            lst.Add(Toolbox.ResourcesManager.GetAssetTypePath(ShareConst.GetStringByWaterPrint(ShareConst.ShareWaterPrint.BgGourndNoTransParent), AssetLoadPathType.NgShare, false));
+            lst.Add(Toolbox.ResourcesManager.GetAssetTypePath(ShareConst.GetStringByWaterPrint(ShareConst.ShareWaterPrint.QrCodeBg), AssetLoadPathType.NgShare, false));
         }
         else
         {
-            lst.Add(ResourcesManager.GetAssetTypePath(ShareConst.GetStringByWaterPrint(ShareConst.ShareWaterPrint.BgGround), AssetLoadPathType.NgShare, false));
+            lst.Add(Toolbox.ResourcesManager.GetAssetTypePath(ShareConst.GetStringByWaterPrint(ShareConst.ShareWaterPrint.BgGround), AssetLoadPathType.NgShare, false));
         }
 
         // The watermark asset is only queued when one was requested.
         if (WaterPrint != ShareConst.ShareWaterPrint.None)
         {
             string prinStr = ShareConst.GetStringByWaterPrint(WaterPrint);
-            lst.Add(ResourcesManager.GetAssetTypePath(prinStr, AssetLoadPathType.NgShare, false));
+            lst.Add(Toolbox.ResourcesManager.GetAssetTypePath(prinStr, AssetLoadPathType.NgShare, false));
         }
 
-        yield return ResourcesManager.LoadAssetGroupSync(lst, null, true);
+        yield return Toolbox.ResourcesManager.LoadAssetGroupSync(lst, null, true);
     }
     #endregion
 
@@ -633,7 +633,7 @@ public class NgShare : MonoBehaviour
     public IEnumerator ShareMergePicture(ShareConst.ShareChannel channel, string bgImgPath, String targeImgPath, NgShareParams shareParams, string QrCodePath = "")
     {
         LogHelper.Log("ShareMergePicture start  ");
-        ResourcesManager resManager = ResourcesManager.Instance;
+        ResourcesManager resManager = Cute.ResourcesManager.Instance;
         //先加载整张图片的背景图片和内容背景图片
         Texture2D backgroudTex = resManager.LoadObject<Texture2D>(bgImgPath, true, false);
 

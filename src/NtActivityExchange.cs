@@ -3,7 +3,7 @@ using Wizard;
 using System;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 /// <summary>
 /// Exchange shop page for one side. Three grids show the previous, current and next pages side by

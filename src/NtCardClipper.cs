@@ -1,6 +1,6 @@
 using System;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 [RequireComponent(typeof(UIPanel))]

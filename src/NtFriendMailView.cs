@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Zenvalor;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Wizard.Data;
 using Wizard.RoomMatch;
@@ -759,7 +759,7 @@ public class NtFriendMailView : UIBase
         for (int i = 0; i < ownEmotionData.Count; ++i)
         {
             // The id is padded to 4 digits, so 7 becomes "nt_stamp_0007_s".
-            path = path = ResourcesManager.GetAssetTypePath(EmotionPathWrapper(ownEmotionData[i].stamp_id.ToString("0000"), true), ResourcesManager.AssetLoadPathType.NtEmotion_S);
+            path = path = ResourcesManager.GetAssetTypePath(EmotionPathWrapper(ownEmotionData[i].stamp_id.ToString("0000"), true), Cute.ResourcesManager.AssetLoadPathType.NtEmotion_S);
             if (!emotionResourcePaths.Contains(path))
             {
                 emotionResourcePaths.Add(path);
@@ -1365,11 +1365,11 @@ public class NtFriendMailView : UIBase
         texEmblem.mainTexture = null;
         texDegree.mainTexture = null;
         texRank.mainTexture = null;
-        string player_emblem_name = ResourcesManager.GetAssetTypePath(Load.data._userInfo.selected_emblem_id.ToString(), ResourcesManager.AssetLoadPathType.Emblem_M);
-        string emblem_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.EmblemId.ToString(), ResourcesManager.AssetLoadPathType.Emblem_M);
-        string degree_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.DegreeId.ToString(), ResourcesManager.AssetLoadPathType.Degree_M);
-        string rank_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.Rank.ToString("00"), ResourcesManager.AssetLoadPathType.RankIcon_S);
-        string spine_file_name = ResourcesManager.GetAssetTypePath(skinId.ToString(), ResourcesManager.AssetLoadPathType.ClassCharaSpine);
+        string player_emblem_name = ResourcesManager.GetAssetTypePath(Load.data._userInfo.selected_emblem_id.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_M);
+        string emblem_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.EmblemId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_M);
+        string degree_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.DegreeId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Degree_M);
+        string rank_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.Rank.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.RankIcon_S);
+        string spine_file_name = ResourcesManager.GetAssetTypePath(skinId.ToString(), Cute.ResourcesManager.AssetLoadPathType.ClassCharaSpine);
         while (true)
         {
             if (
@@ -1385,9 +1385,9 @@ public class NtFriendMailView : UIBase
             yield return null;
         }
 
-        emblem_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.EmblemId.ToString(), ResourcesManager.AssetLoadPathType.Emblem_M, true);
-        degree_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.DegreeId.ToString(), ResourcesManager.AssetLoadPathType.Degree_M, true);
-        rank_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.Rank.ToString("00"), ResourcesManager.AssetLoadPathType.RankIcon_S, true);
+        emblem_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.EmblemId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_M, true);
+        degree_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.DegreeId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Degree_M, true);
+        rank_file_name = ResourcesManager.GetAssetTypePath(in_PlayerData.Rank.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.RankIcon_S, true);
         
         Master.EmblemMgr.SetEmblemTextureOrMaterial(texEmblem, in_PlayerData.EmblemId, PlayerStaticData.EmblemTexSize.M, null);
         Master.DegreeMgr.SetDegreeTextureOrMaterial(texDegree, in_PlayerData.DegreeId, PlayerStaticData.DegreeTexSize.M, null);
@@ -1403,13 +1403,13 @@ public class NtFriendMailView : UIBase
     {
         int skinId = Load.data._friendChatSkinID;
 
-        string currentEmblemPath = ResourcesManager.GetAssetTypePath(currentFriend.EmblemId.ToString(), ResourcesManager.AssetLoadPathType.Emblem_M);
-        string currentDegreePath = ResourcesManager.GetAssetTypePath(currentFriend.DegreeId.ToString(), ResourcesManager.AssetLoadPathType.Degree_M);
-        string currentRankPath = ResourcesManager.GetAssetTypePath(currentFriend.Rank.ToString("00"), ResourcesManager.AssetLoadPathType.RankIcon_S);
-        string currentSkinPath = ResourcesManager.GetAssetTypePath(skinId.ToString(), ResourcesManager.AssetLoadPathType.ClassCharaSpine);
-        string currentSkinMaskPath = ResourcesManager.GetAssetTypePath("nt_friend_live_mask", ResourcesManager.AssetLoadPathType.ClassCharaTexture);
-        string currentSkinMaskOutPath = ResourcesManager.GetAssetTypePath("mt_encampment_mask", ResourcesManager.AssetLoadPathType.ClassCharaMaterial);
-        string userEmblemPath = ResourcesManager.GetAssetTypePath(Load.data._userInfo.selected_emblem_id.ToString(), ResourcesManager.AssetLoadPathType.Emblem_M);
+        string currentEmblemPath = ResourcesManager.GetAssetTypePath(currentFriend.EmblemId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_M);
+        string currentDegreePath = ResourcesManager.GetAssetTypePath(currentFriend.DegreeId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Degree_M);
+        string currentRankPath = ResourcesManager.GetAssetTypePath(currentFriend.Rank.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.RankIcon_S);
+        string currentSkinPath = ResourcesManager.GetAssetTypePath(skinId.ToString(), Cute.ResourcesManager.AssetLoadPathType.ClassCharaSpine);
+        string currentSkinMaskPath = ResourcesManager.GetAssetTypePath("nt_friend_live_mask", Cute.ResourcesManager.AssetLoadPathType.ClassCharaTexture);
+        string currentSkinMaskOutPath = ResourcesManager.GetAssetTypePath("mt_encampment_mask", Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial);
+        string userEmblemPath = ResourcesManager.GetAssetTypePath(Load.data._userInfo.selected_emblem_id.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_M);
         if (!Paths.Contains(currentEmblemPath))
         {
             Paths.Add(currentEmblemPath);
@@ -1447,7 +1447,7 @@ public class NtFriendMailView : UIBase
             Friend.FriendChatData data = messageData[i];
             if (data.IsEmotion())
             {
-                message = ResourcesManager.GetAssetTypePath(EmotionPathWrapper(data.EmotionId().ToString("0000"), false), ResourcesManager.AssetLoadPathType.NtEmotion_M);
+                message = ResourcesManager.GetAssetTypePath(EmotionPathWrapper(data.EmotionId().ToString("0000"), false), Cute.ResourcesManager.AssetLoadPathType.NtEmotion_M);
                 if (!Paths.Contains(message))
                 {
                     Paths.Add(message);
@@ -1487,7 +1487,7 @@ public class NtFriendMailView : UIBase
         int skinId = Load.data._friendChatSkinID;
         ClearSpineObject();
         GameObject obj = ResourcesManager.LoadObject<GameObject>(ResourcesManager.GetAssetTypePath(skinId.ToString(),
-            ResourcesManager.AssetLoadPathType.ClassCharaSpine, true), true, false);
+            Cute.ResourcesManager.AssetLoadPathType.ClassCharaSpine, true), true, false);
 
         if (obj != null)
         {
@@ -1512,9 +1512,9 @@ public class NtFriendMailView : UIBase
         if (_maskSprite == null)
         {
             _maskSprite = new GameObject().AddComponent<SpriteRenderer>();
-            _maskSprite.sprite = ResourcesManager.LoadObject<Sprite>(ResourcesManager.GetAssetTypePath("nt_friend_live_mask", ResourcesManager.AssetLoadPathType.ClassCharaTexture, true), true, false);
+            _maskSprite.sprite = ResourcesManager.LoadObject<Sprite>(ResourcesManager.GetAssetTypePath("nt_friend_live_mask", Cute.ResourcesManager.AssetLoadPathType.ClassCharaTexture, true), true, false);
             //BG表示用マスクメテリアルの読込。
-            _maskMaterial = Instantiate(ResourcesManager.LoadObject<Material>(ResourcesManager.GetAssetTypePath("mt_encampment_mask", ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false));
+            _maskMaterial = Instantiate(ResourcesManager.LoadObject<Material>(ResourcesManager.GetAssetTypePath("mt_encampment_mask", Cute.ResourcesManager.AssetLoadPathType.ClassCharaMaterial, true), true, false));
             _maskMaterial.SetInt("_Stencil", SPINE_MASK_STENCIL);
             _maskSprite.material = _maskMaterial;
             _maskSprite.transform.parent = topLeftPanel.transform;
@@ -1681,7 +1681,7 @@ public class NtFriendMailView : UIBase
         {
             ExchangeInfoTask.ExchangeSeries series = Load.data._exchangeSeries.Find(item => { return item.exchange_id == product.exchange_id; });
             Wizard.ZenvalorItemData item = Wizard.ShopCommonUtility.GetItemDataByType(series.currency_type, series.currency_id);
-            string currencyUrl = ResourcesManager.GetAssetTypePath(item.currency_path, ResourcesManager.AssetLoadPathType.ExchangeCurrency, true);
+            string currencyUrl = ResourcesManager.GetAssetTypePath(item.currency_path, Cute.ResourcesManager.AssetLoadPathType.ExchangeCurrency, true);
             if (!emotionCurrency.Contains(currencyUrl))
             {
                 emotionCurrency.Add(currencyUrl);
@@ -1769,7 +1769,7 @@ public class NtFriendMailView : UIBase
             lblProductPrice.text = string.Format("{0}{1}/{2}", selectedProduct.price, currrencyName, productType);
             lblProductPrice.color = hasEnoughItem ? Color.white : Color.red;
 
-            string currencyUrl = ResourcesManager.GetAssetTypePath(item.currency_path, ResourcesManager.AssetLoadPathType.ExchangeCurrency, true);
+            string currencyUrl = ResourcesManager.GetAssetTypePath(item.currency_path, Cute.ResourcesManager.AssetLoadPathType.ExchangeCurrency, true);
             texCurrency.mainTexture = ResourcesManager.LoadObject(currencyUrl) as Texture2D;
         }
     }

@@ -1,7 +1,7 @@
 using System;
 using AdvHashUtil;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 

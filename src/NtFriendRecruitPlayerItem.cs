@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 
 /// <summary>

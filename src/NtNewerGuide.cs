@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using SmartPhone;
 using Zenvalor;
 using UnityEngine;

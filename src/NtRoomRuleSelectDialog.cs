@@ -4,7 +4,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Wizard.RoomMatch;
 using Wizard;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Network;
 
 public class NtRoomRuleSelectDialog : MonoBehaviour

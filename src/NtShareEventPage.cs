@@ -196,7 +196,7 @@ public class NtShareEventPage: UIBase
 	/// </summary>
 	private void Final()
 	{
-		ResourcesManager.RemoveAssetGroup(_loadPathList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(_loadPathList);
 		_loadPathList.Clear();
 
 		// Stopping with unload releases the current voice cue after its fade-out, so leaving the
@@ -218,7 +218,7 @@ public class NtShareEventPage: UIBase
 
 		// 加载素材
 
-		ResourcesManager resMgr = ResourcesManager;
+		ResourcesManager resMgr = Toolbox.ResourcesManager;
         
         // The select effect is loaded first and on its own. Later reward items clone it, so it has
         // to exist before any reward is built.
@@ -300,11 +300,11 @@ public class NtShareEventPage: UIBase
 							(int)UserGoods.Type.INVALID_COIN == reward.reward_type)
 						{
 							string thumbnailName = UserGoods.GetUserGoodsImageName((UserGoods.Type)reward.reward_type, reward.RewardUserGoodsId);
-							loadPath = ResourcesManager.GetAssetTypePath(thumbnailName, ResourcesManager.AssetLoadPathType.Item);
+							loadPath = Toolbox.ResourcesManager.GetAssetTypePath(thumbnailName, Cute.ResourcesManager.AssetLoadPathType.Item);
 						}
 						else if ((int)Wizard.UserGoods.Type.SLEEVE == reward.reward_type)
 						{
-							loadPath = ResourcesManager.GetAssetTypePath(reward.RewardUserGoodsId.ToString(), ResourcesManager.AssetLoadPathType.SleeveTexture);
+							loadPath = Toolbox.ResourcesManager.GetAssetTypePath(reward.RewardUserGoodsId.ToString(), Cute.ResourcesManager.AssetLoadPathType.SleeveTexture);
 						}                        
                         else if((int)Wizard.UserGoods.Type.NT_CHARA_SKIN == reward.reward_type)
                         {
@@ -318,7 +318,7 @@ public class NtShareEventPage: UIBase
                                 _loadPathList.Add(loadPath);
                             }
                             //角色立絵
-                            loadPath = ResourcesManager.GetAssetTypePath(reward.RewardUserGoodsId.ToString(), ResourcesManager.AssetLoadPathType.ClassCharaSkinThumbnail);
+                            loadPath = Toolbox.ResourcesManager.GetAssetTypePath(reward.RewardUserGoodsId.ToString(), Cute.ResourcesManager.AssetLoadPathType.ClassCharaSkinThumbnail);
                         }
 
 						// The Contains check keeps a path from being listed twice when several
@@ -655,9 +655,9 @@ public class NtShareEventPage: UIBase
         if (!onlyReward && settingData != null)
         {
             //背景纹理读出  贴图给_bgTexture
-            _bgTexture.mainTexture = ResourcesManager.LoadObject<Texture>(ResourcesManager.GetAssetTypePath(settingData.bg_name, ResourcesManager.AssetLoadPathType.StoryBackground, true));
-            _charaTexture.mainTexture = ResourcesManager.LoadObject<Texture>(ResourcesManager.GetAssetTypePath(settingData.character_pic_id, ResourcesManager.AssetLoadPathType.ClassCharaBase, true));
-            _eventTitleTexture.mainTexture = ResourcesManager.LoadObject<Texture>(ResourcesManager.GetAssetTypePath(settingData.title_pic_name, ResourcesManager.AssetLoadPathType.NtShareEventTitle, true));
+            _bgTexture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(Toolbox.ResourcesManager.GetAssetTypePath(settingData.bg_name, Cute.ResourcesManager.AssetLoadPathType.StoryBackground, true));
+            _charaTexture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(Toolbox.ResourcesManager.GetAssetTypePath(settingData.character_pic_id, Cute.ResourcesManager.AssetLoadPathType.ClassCharaBase, true));
+            _eventTitleTexture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(Toolbox.ResourcesManager.GetAssetTypePath(settingData.title_pic_name, Cute.ResourcesManager.AssetLoadPathType.NtShareEventTitle, true));
         }
         
         Wizard.SystemText text = Wizard.Data.SystemText;                //Wizard.Data的类型
@@ -781,7 +781,7 @@ public class NtShareEventPage: UIBase
 		// The named-child check means one effect at most per item.
 		if (selectObj != null && selectObj.transform.Find(selectEffectName) == null)
 		{
-			ResourcesManager rsrcMgr = ResourcesManager;
+			ResourcesManager rsrcMgr = Toolbox.ResourcesManager;
 
 		    var rsc = UnityEngine.Object.Instantiate<GameObject>(selectEffectObjNt);
 

@@ -741,7 +741,7 @@ public class OCFastCompetitionManager {
                 ocFastNetStatusObj = null;
             }
 
-            GameObject tmpObj = UnityEngine.Object.Instantiate(ResourcesManager.LoadObject<GameObject>("UI/OfflineCompetition/OCFastNetStatus"));
+            GameObject tmpObj = UnityEngine.Object.Instantiate(Toolbox.ResourcesManager.LoadObject<GameObject>("UI/OfflineCompetition/OCFastNetStatus"));
             tmpObj.transform.parent = parentTrans;
             tmpObj.transform.localPosition = localPos;
             tmpObj.transform.localScale = new Vector3(1, 1, 1);
@@ -3598,7 +3598,7 @@ public class OCFastCompetitionManager {
             UIManager.GetInstance().dialogAllClear();
             isShowingResultDialog = true;
             
-            GameObject obj = GameObject.Instantiate(ResourcesManager.LoadObject<GameObject>("UI/OfflineCompetition/OCFastCompetitionResult"));
+            GameObject obj = GameObject.Instantiate(Toolbox.ResourcesManager.LoadObject<GameObject>("UI/OfflineCompetition/OCFastCompetitionResult"));
 
 
             DialogBase Result = UIManager.GetInstance().CreateDialogClose(false);

@@ -4,7 +4,7 @@ using System.Linq;
 using System;
 using Cute;
 using Wizard;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UILogic;
 
 /// <summary>

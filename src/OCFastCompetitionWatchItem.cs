@@ -1,7 +1,7 @@
 using UnityEngine;
 using UILogic;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 
 public class OCFastCompetitionWatchItem : MonoBehaviour

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 /// <summary>
 /// Single persistent component that lists PC store products, runs the start, confirm and finish

@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using LitJson;
 using MiniJSON;
 using System;
@@ -477,7 +477,7 @@ public class RealTimeNetworkAgent : MonoBehaviour {
 
         Manager = new SocketManager(new Uri(CustomPreference.GetNodeServerURL()), options);
 
-        LocalLog.AccumulateTraceLog("ipAddress" + DeviceManager.GetIpAddress());
+        LocalLog.AccumulateTraceLog("ipAddress" + Toolbox.DeviceManager.GetIpAddress());
 
         ConnectSocket();
         // Without a retry or recovery the init flag stays false until the server answers
@@ -516,7 +516,7 @@ public class RealTimeNetworkAgent : MonoBehaviour {
 
         Manager = new SocketManager(new Uri(CustomPreference.GetNodeServerURL()), options);
 
-        LocalLog.AccumulateTraceLog("ipAddress" + DeviceManager.GetIpAddress());
+        LocalLog.AccumulateTraceLog("ipAddress" + Toolbox.DeviceManager.GetIpAddress());
 
         return ConnectSocket();
     }

@@ -5,8 +5,7 @@ using System.Linq;
 using Zenvalor;
 using Wizard;
 using Wizard.Data;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
-using NetworkManager = Cute.Toolbox.NetworkManager;
+using static Cute.Toolbox;
 using Cute;
 
 public class TradePage : UIBase
@@ -246,17 +245,17 @@ public class TradePage : UIBase
         {
             ZenvalorExchangeData series = Wizard.Data.Master.ZenvalorExchangeData[item.exchange_id];
             assetList.Add(
-                ResourcesManager.GetAssetTypePath(
+                Toolbox.ResourcesManager.GetAssetTypePath(
                     series.logo_image,
                     Cute.ResourcesManager.AssetLoadPathType.Exchange,
                     false));
         }
         assetList.Add(
-            ResourcesManager.GetAssetTypePath(
+            Toolbox.ResourcesManager.GetAssetTypePath(
                 "nt_exchange_title_bg"
                 , Cute.ResourcesManager.AssetLoadPathType.Exchange
                 , false));
-        yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(assetList, null, true));
+        yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(assetList, null, true));
         // Recorded so that these assets can be released when the page is left; this list is
         // created in onOpen, so that must run before this coroutine.
         _loadedResourceList.AddRange(assetList);
@@ -265,13 +264,13 @@ public class TradePage : UIBase
         foreach (var item in Wizard.Data.Load.data._exchangeSeries)
         {
             ZenvalorExchangeData series = Wizard.Data.Master.ZenvalorExchangeData[item.exchange_id];
-		    UnityEngine.Texture texture = ResourcesManager
-			    .LoadObject(ResourcesManager.GetAssetTypePath(series.logo_image,
+		    UnityEngine.Texture texture = Toolbox.ResourcesManager
+			    .LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(series.logo_image,
 			        Cute.ResourcesManager.AssetLoadPathType.Exchange, true), true) as UnityEngine.Texture;
             _seriesImageList.Add(texture);
         }
-        Texture tex = ResourcesManager
-				.LoadObject (ResourcesManager.GetAssetTypePath ("nt_exchange_title_bg", Cute.ResourcesManager.AssetLoadPathType.Exchange, true), true) as Texture;
+        Texture tex = Toolbox.ResourcesManager
+				.LoadObject (Toolbox.ResourcesManager.GetAssetTypePath ("nt_exchange_title_bg", Cute.ResourcesManager.AssetLoadPathType.Exchange, true), true) as Texture;
 		TitleLogoTexture.mainTexture = tex;
         callBack.Call(); 
     }
@@ -401,20 +400,20 @@ public class TradePage : UIBase
         UIManager.GetInstance().createInSceneCenterLoading(centerIcon: false, block: false);
 
         List<string> listResource = new List<string>();
-        string assetCurrencyPath = ResourcesManager.GetAssetTypePath(ShopCommonUtility.GetExchangeTexName(_selectSeries.currency_type, _selectSeries.currency_id, ShopCommonUtility.TexType.currency), Cute.ResourcesManager.AssetLoadPathType.ExchangeCurrency, false);
+        string assetCurrencyPath = Toolbox.ResourcesManager.GetAssetTypePath(ShopCommonUtility.GetExchangeTexName(_selectSeries.currency_type, _selectSeries.currency_id, ShopCommonUtility.TexType.currency), Cute.ResourcesManager.AssetLoadPathType.ExchangeCurrency, false);
         if (!listResource.Contains(assetCurrencyPath))
         {
             listResource.Add(assetCurrencyPath);
         }
 
-        string assetTicketPath = ResourcesManager.GetAssetTypePath(ShopCommonUtility.GetExchangeTexName(_selectSeries.currency_type, _selectSeries.currency_id, ShopCommonUtility.TexType.thumbnail), Cute.ResourcesManager.AssetLoadPathType.ExchangeTicketItem, false);
+        string assetTicketPath = Toolbox.ResourcesManager.GetAssetTypePath(ShopCommonUtility.GetExchangeTexName(_selectSeries.currency_type, _selectSeries.currency_id, ShopCommonUtility.TexType.thumbnail), Cute.ResourcesManager.AssetLoadPathType.ExchangeTicketItem, false);
         if (!listResource.Contains(assetTicketPath))
         {
             listResource.Add(assetTicketPath);
         }
 
         // ディスカウントの文字
-        string assetDiscountPath = ResourcesManager.GetAssetTypePath ("nt_title_discount", Cute.ResourcesManager.AssetLoadPathType.Exchange, false);
+        string assetDiscountPath = Toolbox.ResourcesManager.GetAssetTypePath ("nt_title_discount", Cute.ResourcesManager.AssetLoadPathType.Exchange, false);
         if (!listResource.Contains(assetDiscountPath))
         {
             listResource.Add(assetDiscountPath);
@@ -427,11 +426,11 @@ public class TradePage : UIBase
             var itemPath = string.Empty;
             if (s.IsEmotionProduct())
             {
-                itemPath = ResourcesManager.GetAssetTypePath(tmpItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeEmotionItem, false);
+                itemPath = Toolbox.ResourcesManager.GetAssetTypePath(tmpItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeEmotionItem, false);
             }
             else
             {
-                itemPath = ResourcesManager.GetAssetTypePath(tmpItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeItem, false);
+                itemPath = Toolbox.ResourcesManager.GetAssetTypePath(tmpItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeItem, false);
             }
             if (!listResource.Contains(itemPath))
             {
@@ -440,7 +439,7 @@ public class TradePage : UIBase
 
             // IconのImage
             var tmpItemIcon = s.item_icon;
-            var iconPath = ResourcesManager.GetAssetTypePath(tmpItemIcon, Cute.ResourcesManager.AssetLoadPathType.ExchangeIcon, true);
+            var iconPath = Toolbox.ResourcesManager.GetAssetTypePath(tmpItemIcon, Cute.ResourcesManager.AssetLoadPathType.ExchangeIcon, true);
             if (!listResource.Contains(iconPath))
             {
                 listResource.Add(iconPath);
@@ -448,7 +447,7 @@ public class TradePage : UIBase
 
             // Reward
             var tmpRewardItemImage = s.item_image;
-            var rewardItemPath = ResourcesManager.GetAssetTypePath(tmpRewardItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeItem, false);
+            var rewardItemPath = Toolbox.ResourcesManager.GetAssetTypePath(tmpRewardItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeItem, false);
 
             if (!listResource.Contains(rewardItemPath))
             {
@@ -457,7 +456,7 @@ public class TradePage : UIBase
         });
         // The loading indicator stays up until the whole group has loaded; callBack runs only
         // after that.
-        yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(listResource, null, true));
+        yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(listResource, null, true));
         UIManager.GetInstance().closeInSceneCenterLoading();
 
         for (int i = 0; i < listResource.Count; i++)
@@ -478,13 +477,13 @@ public class TradePage : UIBase
         int exchangeId = _exchangeId[_cacheSeriesIdList[cacheIndex]];
         ExchangeInfoTask.ExchangeSeries series = Wizard.Data.Load.data._exchangeSeries.Find(item => item.exchange_id == exchangeId);
 
-        string assetCurrencyPath = ResourcesManager.GetAssetTypePath(ShopCommonUtility.GetExchangeTexName(series.currency_type, series.currency_id, ShopCommonUtility.TexType.currency), Cute.ResourcesManager.AssetLoadPathType.ExchangeCurrency, false);
+        string assetCurrencyPath = Toolbox.ResourcesManager.GetAssetTypePath(ShopCommonUtility.GetExchangeTexName(series.currency_type, series.currency_id, ShopCommonUtility.TexType.currency), Cute.ResourcesManager.AssetLoadPathType.ExchangeCurrency, false);
         if (!listResource.Contains(assetCurrencyPath))
         {
             listResource.Add(assetCurrencyPath);
         }
 
-        string assetTicketPath = ResourcesManager.GetAssetTypePath(ShopCommonUtility.GetExchangeTexName(series.currency_type, series.currency_id, ShopCommonUtility.TexType.thumbnail), Cute.ResourcesManager.AssetLoadPathType.ExchangeTicketItem, false);
+        string assetTicketPath = Toolbox.ResourcesManager.GetAssetTypePath(ShopCommonUtility.GetExchangeTexName(series.currency_type, series.currency_id, ShopCommonUtility.TexType.thumbnail), Cute.ResourcesManager.AssetLoadPathType.ExchangeTicketItem, false);
         if (!listResource.Contains(assetTicketPath))
         {
             listResource.Add(assetTicketPath);
@@ -517,7 +516,7 @@ public class TradePage : UIBase
                 listResource.Add(rewardItemPath);
             }
         });
-        ResourcesManager.RemoveAssetGroup(listResource);
+        Toolbox.ResourcesManager.RemoveAssetGroup(listResource);
 
         // Both cache lists are removed at the same position so that series ids and reference
         // counts stay paired.

@@ -223,7 +223,7 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
 
         TweenAlpha.Begin(_viewData.BaseObj, 0f, 0f);
 
-        _loadAssetList.Add(ResourcesManager.GetAssetTypePath(GetSelectedSkinId().ToString("00"), ResourcesManager.AssetLoadPathType.ClassCharaBase));
+        _loadAssetList.Add(Toolbox.ResourcesManager.GetAssetTypePath(GetSelectedSkinId().ToString("00"), Cute.ResourcesManager.AssetLoadPathType.ClassCharaBase));
 
         UIManager.GetInstance().createInSceneCenterLoading(false);
         UIManager.GetInstance().StartCoroutine(
@@ -239,8 +239,8 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
                     {
                         return;
                     }
-                    UnityEngine.Object res = ResourcesManager.LoadObject(
-                        ResourcesManager.GetAssetTypePath(
+                    UnityEngine.Object res = Toolbox.ResourcesManager.LoadObject(
+                        Toolbox.ResourcesManager.GetAssetTypePath(
                             GetSelectedSkinId().ToString("00"),
                             ResourcesManager.AssetLoadPathType.ClassCharaBase,
                             true
@@ -327,7 +327,7 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
         cardObjListSpell.Clear();
 
         // アセットの開放
-        ResourcesManager.RemoveAssetGroup(_loadAssetList);
+        Toolbox.ResourcesManager.RemoveAssetGroup(_loadAssetList);
         _loadAssetList.Clear();
 
     }
@@ -471,8 +471,8 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
 
         // The paths the card manager loaded are moved into _loadAssetList so RemoveData frees
         // them. The shared list is cleared so the next round does not take them twice.
-        _loadAssetList.AddRange(ResourcesManager.CardListAssetPathList);
-        ResourcesManager.CardListAssetPathList.Clear();
+        _loadAssetList.AddRange(Toolbox.ResourcesManager.CardListAssetPathList);
+        Toolbox.ResourcesManager.CardListAssetPathList.Clear();
 
         // プレファブからの情報を詰める
         for (int cardSelectIdx = 0; cardSelectIdx < maxDrawCard; cardSelectIdx++)

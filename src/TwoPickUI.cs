@@ -418,7 +418,7 @@ public class TwoPickUI : ArenaUIBase
 		// added in SetUpMatching and OnGotReward.
 		if (assetPathList != null)
 		{
-			ResourcesManager.RemoveAssetGroup(assetPathList);
+			Toolbox.ResourcesManager.RemoveAssetGroup(assetPathList);
 		}
 
 		_cardSelectClass.RemoveData();
@@ -609,7 +609,7 @@ public class TwoPickUI : ArenaUIBase
 			// ロード先をクラスのキャラ差分とカードリストに変更
 			this.selectClassId = Data.TwoPickInfo.classInfo.selectedClassId;
 			this.selectSkinId = GameMgr.GetIns().GetDataMgr().GetCharaPrmByClassId(this.selectClassId, true).skin_id;
-			AssetPathList.Add(ResourcesManager.GetAssetTypePath(this.selectSkinId.ToString("00") ,
+			AssetPathList.Add(Toolbox.ResourcesManager.GetAssetTypePath(this.selectSkinId.ToString("00") ,
 				ResourcesManager.AssetLoadPathType.ClassCharaBase,
 				isPrefix: false));
 		}
@@ -623,7 +623,7 @@ public class TwoPickUI : ArenaUIBase
 
         if (AssetPathList.Count > 0)
         {
-            StartCoroutine(ResourcesManager.LoadAssetGroupAsync(AssetPathList,
+            StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(AssetPathList,
                 () => {  
                     is_load = false;
                 },true));
@@ -841,16 +841,16 @@ public class TwoPickUI : ArenaUIBase
 		// The treasure effect is numbered one above the win count. For example, 3 wins loads
 		// "cmn_arena_treasure_4".
 		string loadEffectName = "cmn_arena_treasure_" + (Data.TwoPickInfo.battleResult.winCount + 1).ToString();
-		loadList.Add(ResourcesManager.GetAssetTypePath(loadEffectName ,
+		loadList.Add(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName ,
 			ResourcesManager.AssetLoadPathType.Effect2D,
 			isPrefix: false));
 
 		// The effect group must be loaded before LoadObject below can instantiate it.
-		yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadList, isPrefix: true));
+		yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(loadList, isPrefix: true));
 		assetPathList.AddRange(loadList);
 
 		var tresureEffectObject = Instantiate(
-			ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath(loadEffectName,
+			Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName,
 			ResourcesManager.AssetLoadPathType.Effect2D,
 			isPrefix:true), true, false) as GameObject) as GameObject;
 		tresureEffectObject.transform.SetParent(RewardGrpObj.objs[REWARD_GET_ITEM_OBJ].transform);

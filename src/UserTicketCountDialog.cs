@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Data = Wizard.Data;
 using UserGoods = Wizard.UserGoods;
 using Item = Wizard.Item;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using Toolbox;
+using static Cute.Toolbox;
 
 namespace Cute
 {

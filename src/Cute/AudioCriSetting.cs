@@ -1,5 +1,5 @@
 using UnityEngine;
-using Toolbox;
+using static Cute.Toolbox;
 
 namespace Cute
 {

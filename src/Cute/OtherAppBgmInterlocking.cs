@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Toolbox;
+using static Cute.Toolbox;
 using AOT;
 
 namespace Cute

@@ -8,10 +8,10 @@ using UnityEngine;
 using Wizard;
 using Wizard.Title;
 using Cute;
-using Cute.Toolbox;
 
 namespace TelreVan
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Lazily created singleton. It chooses output folders by patch name and, after a successful
     /// unzip, records installed hashes and deletes the zip.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Wizard
 {
     using UnityEngine;
-    using Cute.Toolbox;
+    using static Cute.Toolbox;
     using Cute;
     using Data.Master;
 
@@ -263,7 +263,7 @@ namespace Wizard
             if (goodsType == UserGoods.Type.Sleeve)
             {
                 // 今の袖章は、idにより、必要な情報が変えて行けない。。。。。。しょうがない、ここで取るしかない
-                long sleeveId = ResourcesManager.GetExistingSleeveId(goodsId);
+                long sleeveId = Toolbox.ResourcesManager.GetExistingSleeveId(goodsId);
                 Sleeve sleeve = Data.Master.SleeveMgr.Get(sleeveId);
                 if (sleeve.IsPremiumSleeve)
                 {
@@ -303,17 +303,17 @@ namespace Wizard
             switch (goodsType)
             {
                 case UserGoods.Type.Sleeve:
-                    long sleeveId = ResourcesManager.GetExistingSleeveId(goodsId);
-                    path = ResourcesManager.GetAssetTypePath(sleeveId.ToString(), ResourcesManager.AssetLoadPathType.SleeveTexture);
+                    long sleeveId = Toolbox.ResourcesManager.GetExistingSleeveId(goodsId);
+                    path = Toolbox.ResourcesManager.GetAssetTypePath(sleeveId.ToString(), Cute.ResourcesManager.AssetLoadPathType.SleeveTexture);
                     break;
                 case UserGoods.Type.Emblem:
-                    path = ResourcesManager.GetAssetTypePath(goodsId.ToString(), ResourcesManager.AssetLoadPathType.Emblem_M);
+                    path = Toolbox.ResourcesManager.GetAssetTypePath(goodsId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_M);
                     break;
                 case UserGoods.Type.Degree:
-                    path = ResourcesManager.GetAssetTypePath(goodsId.ToString(), ResourcesManager.AssetLoadPathType.Degree_S);
+                    path = Toolbox.ResourcesManager.GetAssetTypePath(goodsId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Degree_S);
                     break;
                 case UserGoods.Type.Skin:
-                    path = ResourcesManager.GetAssetTypePath(goodsId.ToString(), ResourcesManager.AssetLoadPathType.ClassCharaSkinThumbnail);
+                    path = Toolbox.ResourcesManager.GetAssetTypePath(goodsId.ToString(), Cute.ResourcesManager.AssetLoadPathType.ClassCharaSkinThumbnail);
                     break;
                 case UserGoods.Type.Item:
                     // UserGoodsIDからアイテムマスタを探す
@@ -322,16 +322,16 @@ namespace Wizard
                     {
                         return null;
                     }
-                    path = ResourcesManager.GetAssetTypePath(item.thumbnail, ResourcesManager.AssetLoadPathType.Item);
+                    path = Toolbox.ResourcesManager.GetAssetTypePath(item.thumbnail, Cute.ResourcesManager.AssetLoadPathType.Item);
                     break;
 				case UserGoods.Type.Honour:
-                    path = ResourcesManager.GetAssetTypePath(goodsId.ToString(), ResourcesManager.AssetLoadPathType.HonourTexture);
+                    path = Toolbox.ResourcesManager.GetAssetTypePath(goodsId.ToString(), Cute.ResourcesManager.AssetLoadPathType.HonourTexture);
                     break;
                 default:
                     return null;
             }
 
-            return ResourcesManager.LoadObject<Texture>(path);
+            return Toolbox.ResourcesManager.LoadObject<Texture>(path);
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using Wizard;
 using Bgm;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

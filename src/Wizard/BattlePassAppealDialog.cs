@@ -3,11 +3,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
 using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Dialog body advertising the premium pass: description with the current level, a season
 	/// poster, and a grid of premium rewards already reached. It is created as a prefab by Create

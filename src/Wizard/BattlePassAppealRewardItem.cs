@@ -1,4 +1,4 @@
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using static Cute.Toolbox;
 using System.Collections.Generic;
 using UnityEngine;
 

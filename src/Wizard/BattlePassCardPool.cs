@@ -2,11 +2,11 @@ using Cute;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
 using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Card object pool for battle pass rewards across all pass types. Objects are bound one-to-one
 	/// to rewards through SetCardData, and Dispose destroys the objects and releases their asset

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class BattlePassProductDetailDialog : MonoBehaviour
     {
         private const string PATH_DIALOG_PREFAB = "UI/layoutParts/BattlePass/DialogBattlePassProductDetail";

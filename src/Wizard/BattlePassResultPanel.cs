@@ -2,10 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Post-match panel that fades in, fills the gauge and shows the point sources. Initialize must
 	/// run before SetPointupAnimation, which reads the stored gauge info.

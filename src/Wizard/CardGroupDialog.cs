@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard

@@ -88,7 +88,7 @@ namespace Wizard
         {
             // The :00 format pads the id to two digits. For example 3 becomes
             // story_chapter_header_03, while 12 and 123 stay as they are.
-            return ResourcesManager.GetAssetTypePath(
+            return Toolbox.ResourcesManager.GetAssetTypePath(
                 $"story_chapter_header_{(chapterData.ChapterBGID):00}",
                 ResourcesManager.AssetLoadPathType.StoryChapterHeader, isFetch);
         }
@@ -124,7 +124,7 @@ namespace Wizard
             _chapterData = chapterData;
 
             _dragScrollView.scrollView = scrollView;
-            _bg.mainTexture = ResourcesManager.LoadObject<Texture>(GetHeaderPath(chapterData, true));
+            _bg.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(GetHeaderPath(chapterData, true));
             _bg.gameObject.SetActive(true);
 
             _notSelectMask.gameObject.SetActive(false);

@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard.ChatLogDrawer;
 using Wizard.ErrorDialog;
 using NetworkHandler.Chat;
-using NetworkManager = Cute.Toolbox.NetworkManager;
 
 namespace Wizard
 {

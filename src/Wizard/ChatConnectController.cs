@@ -1,9 +1,8 @@
 using System;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard.ErrorDialog;
-using NetworkManager = Cute.Toolbox.NetworkManager;
 
 namespace Wizard
 {

@@ -2,13 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using NetworkHandler.Chat;
 using UnityEngine;
 using Format = Wizard.Data.Format;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Shows a shared deck's card list, created once and reused, and lets the owner delete the deck
     /// log after confirming.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

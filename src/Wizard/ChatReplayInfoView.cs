@@ -1,7 +1,7 @@
 using UnityEngine;
 using Cute;
 using Cute.Cis;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 { 

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using UnityEngine;
-using Cute.Toolbox;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// リプレイリスト表示ダイアログクラス
     /// </summary>

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

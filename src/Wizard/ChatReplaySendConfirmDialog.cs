@@ -1,6 +1,6 @@
 using Cute;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

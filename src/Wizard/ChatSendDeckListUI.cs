@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System.Linq;
 using Cute.Json;
 

@@ -2,7 +2,7 @@ using System;
 using funapi.Management;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using MessagePack;
 using MsgPackSerializer = Messaging.MsgPackSerializer;
 using System.Linq;

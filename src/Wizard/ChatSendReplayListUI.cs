@@ -1,7 +1,7 @@
 using System;
 using Cute;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Cute.Json;
 
 namespace Wizard

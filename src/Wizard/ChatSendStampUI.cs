@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using Cute;
 using UnityEngine;
-using Cute.Toolbox;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class ChatSendStampUI : MonoBehaviour
     {
         /// <summary>

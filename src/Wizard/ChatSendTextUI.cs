@@ -4,7 +4,7 @@ using funapi.Network.Http.Protocol;
 using funapi.Service.Notification;
 using UnityEngine;
 using UnityEngine.UI;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Facebook.Unity;
 using Cute.UI;
 using Cute.Coroutine;

@@ -1,6 +1,6 @@
 using Cute;
 using LitJson;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System.Collections.Generic;
 
 namespace Wizard

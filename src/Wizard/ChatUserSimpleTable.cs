@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// ユーザーの小テーブル
     /// </summary>

@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// 職業スキン購入方法選択
 	/// </summary>

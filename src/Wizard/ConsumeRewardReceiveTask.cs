@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using LitJson;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using LitJson;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

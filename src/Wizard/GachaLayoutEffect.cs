@@ -1,8 +1,7 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System.Collections;
 using System.Collections.Generic;
-using Toolbox;
 using UnityEngine;
 
 namespace Wizard

@@ -114,15 +114,15 @@ namespace Wizard
             string profileAtlasName = UIManager.GetInstance().GetSceneAssetPath(UIAtlasManager.AssetBundleNames.Profile);
             // Loads the bundle under one path but takes the atlas object from a second path, built
             // with the extra flag. Only the first path is recorded for unloading.
-            yield return StartCoroutine(ResourcesManager.LoadAssetAsync(profileAtlasName));
+            yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetAsync(profileAtlasName));
             _loadedResourceList.Add(profileAtlasName);
             profileAtlasName = UIManager.GetInstance().GetSceneAssetPath(UIAtlasManager.AssetBundleNames.Profile, null, true);
-            _atlasProfile = ResourcesManager.LoadObject<GameObject>(profileAtlasName, true).GetComponent<UIAtlas>();
+            _atlasProfile = Toolbox.ResourcesManager.LoadObject<GameObject>(profileAtlasName, true).GetComponent<UIAtlas>();
         }
 
         private void UnloadResources()
         {
-            ResourcesManager.RemoveAssetGroup(_loadedResourceList);
+            Toolbox.ResourcesManager.RemoveAssetGroup(_loadedResourceList);
             _loadedResourceList.Clear();
         }
 
@@ -185,7 +185,7 @@ namespace Wizard
             List<UIBase_CardManager.CardObjData> cardObjDatas = UIManager.GetInstance().getCardList2DObjs();
             _cardObjectList = new List<UIBase_CardManager.CardObjData>(cardObjDatas);
             cardObjDatas.Clear();
-            List<string> cardAssetPathList = ResourcesManager.CardListAssetPathList;
+            List<string> cardAssetPathList = Toolbox.ResourcesManager.CardListAssetPathList;
             _loadedCardResourceList.AddRange(new List<string>(cardAssetPathList));
             cardAssetPathList.Clear();
 
@@ -276,7 +276,7 @@ namespace Wizard
         /// </summary>
         private void UnloadCardObject()
         {
-            ResourcesManager.RemoveAssetGroup(_loadedCardResourceList);
+            Toolbox.ResourcesManager.RemoveAssetGroup(_loadedCardResourceList);
             _loadedCardResourceList.Clear();
             if (_cardObjectList != null)
             {

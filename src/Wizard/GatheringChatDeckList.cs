@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using Server;
 using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	//ギャザリングのデッキ表示UI
 	public class GatheringChatDeckList : MonoBehaviour, IChatActionUI
 	{

@@ -2,10 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Cute;
-using Cute.Toolbox;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// ギャザリング参加確認画面
     /// </summary>

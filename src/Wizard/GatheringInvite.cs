@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

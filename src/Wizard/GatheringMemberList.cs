@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +8,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Member tab. Loads the members' images, then builds plates with friend, kick and leave
 	/// actions.

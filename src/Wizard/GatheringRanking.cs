@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +8,7 @@ using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Ranking tab. Checks status first, then fetches the ranking and builds one plate per entry.
     /// </summary>

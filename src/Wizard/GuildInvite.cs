@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +8,7 @@ using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Guild category that lists this guild's pending invitations, lets each be cancelled, and
     /// sends new invitations by viewer ID or from the friend list.

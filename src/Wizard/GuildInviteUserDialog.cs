@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,6 +7,7 @@ using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Confirmation dialog for inviting one user. It loads that user's images itself and destroys
     /// its own object after they are released on close.

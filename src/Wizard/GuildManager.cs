@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Cute;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard

@@ -5,11 +5,11 @@ using System.Linq;
 using Cute;
 using UnityEngine;
 using Data;
-using Cute.Toolbox;
 using LitJson;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	
 	/// <summary>
 	/// ギルドメンバーカテゴリクラス

@@ -2,13 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 using Scripts.Network.Data.TaskData.Guild;
 using Data;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// ギルド招待されたギルド一覧クラス
 	/// </summary>

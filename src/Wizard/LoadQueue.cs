@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

@@ -1,6 +1,6 @@
 namespace Wizard
 {
-    using Cute.Toolbox;
+    using static Cute.Toolbox;
 
     public class LoadTask: BaseTask
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Timer = Cute.Timer;
 
 using Zenvalor;

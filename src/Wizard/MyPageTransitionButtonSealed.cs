@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using MyPage;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Container;

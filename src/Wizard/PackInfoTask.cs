@@ -5,7 +5,7 @@ using LitJson;
 using Monster.Library;
 using Wizard;
 using Wizard.Lottery;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System.Linq;
 using NtBattlePass;
 

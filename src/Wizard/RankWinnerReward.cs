@@ -1,12 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using Cute.Toolbox;
 using Cute;
 using Wizard.Battle;
 using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Keeps the reward grade and message in PlayerPrefs so they last beyond this instance, and
 	/// plays the reward chest animation.

@@ -2,11 +2,11 @@ using UnityEngine;
 using Zenvalor;
 using ShareConst;
 using Cute;
-using Cute.Toolbox;
 using Wizard.Replay;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// NGUI View
 	/// </summary>

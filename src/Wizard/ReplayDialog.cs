@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Zenvalor;
 using System.Linq;
 using BrivoRix.Unity3d;

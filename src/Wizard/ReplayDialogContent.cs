@@ -5,13 +5,13 @@ using Cute;
 using Cute.UI;
 using Cute.Layout;
 using Wizard;
-using Cute.Toolbox;
 using Wizard.Replay;
 using Zenvalor;
 using ShareConst;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// リプレイダイアログのコンテンツ
     /// </summary>

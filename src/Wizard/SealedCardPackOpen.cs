@@ -1,7 +1,7 @@
 using System.Collections;
 using Wizard.Scripts.Network.Data;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Format = Master.ValueDefine.Format;
 using Wizard.Scripts.Network.Data.TaskData.Task.PackWebApi;
 

@@ -2,11 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	public class SelectSkinCardDialog : MonoBehaviour
 	{
 		private const int DIALOG_DEPTH = 900;

@@ -1,13 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.SpotCardExchange;
 using Wizard.UI.Common;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// スポットカード交換所
     /// </summary>

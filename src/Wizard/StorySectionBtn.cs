@@ -1,12 +1,12 @@
 using UnityEngine;
 using Master;
 using Cute;
-using Cute.Toolbox;
 using Monster;
 using NaughtyAttributes;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class StorySectionBtn : MonoBehaviour
     {
         [SerializeField] UILabel _labelSectionNo;

@@ -1,10 +1,10 @@
 using System.Collections;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     public class StorySectionSummaryDialog : MonoBehaviour
     {
         const int FRAME_DEFAULT_HEIGHT = 87;

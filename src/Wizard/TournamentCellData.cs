@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System.Collections.Generic;
 
 namespace Wizard {

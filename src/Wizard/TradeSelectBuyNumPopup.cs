@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
 using Wizard;
 
 // 交易机 选择购买数量 子界面
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Popup for choosing how many units of one exchange product to buy. It keeps _buyNum within
     /// 1.._ableBuyNum through the plus and minus buttons (tap or hold), the max button and the

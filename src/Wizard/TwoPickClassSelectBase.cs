@@ -3,12 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     ///  CTC2ピックの前衛プレイヤー職業選択画面
     /// </summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using WWUtil;
 
 namespace Wizard

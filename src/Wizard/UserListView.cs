@@ -5,10 +5,10 @@ using Wizard;
 using System;
 using System.Linq;
 using System.Collections;
-using Cute.Toolbox;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     //ユーザーリスト
     public class UserListView : MonoBehaviour
     {

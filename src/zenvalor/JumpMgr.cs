@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cute;
 using Wizard;
-using NetworkManager = Cute.Toolbox.NetworkManager;
+using static Cute.Toolbox;
 using Object = UnityEngine.Object;
 
 namespace Zenvalor

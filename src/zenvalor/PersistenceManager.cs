@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 using LitJson;
 using BrivoRix;
 using System;
@@ -13,6 +12,7 @@ using Wizard.Title;
 
 namespace Zenvalor
 {
+    using static Cute.Toolbox;
     public class PersistenceManager : ITitleProc
     {
         public static string StreamingPackageSymbol = "STREAMING_PACKAGE";

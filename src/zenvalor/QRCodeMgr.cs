@@ -13,10 +13,10 @@ using System.IO;
 using Modules;
 using System.Reflection.Emit;
 using Cute;
-using Cute.Toolbox;
 
 namespace Zenvalor
 {
+    using static Cute.Toolbox;
     public class QRCodeMgr
     {
         // QRCODEの種類

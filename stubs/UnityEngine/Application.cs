@@ -188,5 +188,21 @@ namespace UnityEngine
         {
             get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); }
         }
+
+        /// <summary>Nothing is drawn, as with Unity's -nographics: the null device, no graphics memory.</summary>
+        public static string graphicsDeviceName
+        {
+            get { return "Null Device"; }
+        }
+
+        public static string graphicsDeviceVersion
+        {
+            get { return "NULL 1.0"; }
+        }
+
+        public static int graphicsMemorySize
+        {
+            get { return 0; }
+        }
     }
 }

@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using DeckCardEdit;
 using System.Collections;
 using System.Collections.Generic;

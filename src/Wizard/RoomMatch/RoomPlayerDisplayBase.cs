@@ -2,7 +2,7 @@ namespace Wizard.RoomMatch
 {
     using Cute;
     using Cute.NetworkTask;
-    using Cute.Toolbox;
+    using static Cute.Toolbox;
     using System;
     using System.Collections.Generic;
     using UnityEngine;

@@ -1,6 +1,6 @@
 namespace Wizard.RoomMatch
 {
-    using Cute.Toolbox;
+    using static Cute.Toolbox;
     using System;
     using System.Collections.Generic;
     using UnityEngine;

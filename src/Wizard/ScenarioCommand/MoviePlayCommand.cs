@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Wizard.ScenarioData;
 
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard.ScenarioCommand
 {

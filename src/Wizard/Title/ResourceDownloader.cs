@@ -8,13 +8,10 @@ using BrivoRix.Unity3d;
 using Zenvalor;
 using Wizard.Battle.Recovery;
 using TelreVan;
-using AssetManager = Cute.Toolbox.AssetManager;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
-using NetworkManager = Cute.Toolbox.NetworkManager;
-using SavedataManager = Cute.Toolbox.SavedataManager;
 
 namespace Wizard.Title
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Title step that checks the manifest, downloads patch bundles first and loose files second,
     /// and can move the rest to the background. Most of its state is static, so it outlives this

@@ -1,11 +1,11 @@
 using System;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
 using Wizard.Battle.Tutorial;
 
 namespace Wizard.Title
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Asks for a name when no user name is stored. It finishes after the server accepts the name,
     /// and cancels when the view is closed or the update fails.

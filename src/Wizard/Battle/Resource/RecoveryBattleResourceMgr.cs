@@ -1,4 +1,4 @@
-using Cute.ResourcesManager;
+using static Cute.ResourcesManager;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Resource

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using Cute;
-using Cute.Toolbox;
 
 namespace Wizard.Battle.Sound
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// This builds the Vfx for leader voices. During recovery, recovery watching, or with no battle
     /// manager, both methods return NullVfx so no voice loads or plays.

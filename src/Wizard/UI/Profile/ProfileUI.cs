@@ -2,11 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
 using Wizard.Protocol.Api;
 
 namespace Wizard.UI.Profile
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Profile UI
     /// </summary>

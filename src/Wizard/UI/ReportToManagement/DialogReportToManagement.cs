@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Cute;
 
 namespace Wizard.UI.ReportToManagement

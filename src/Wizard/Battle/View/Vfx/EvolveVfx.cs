@@ -1,12 +1,12 @@
 using UnityEngine;
 using System;
 using Cute;
-using Cute.Toolbox;
 using Wizard.Battle.Resource;
 
 using SBattleLoad = Wizard.Battle.Load;
 
 namespace Wizard.Battle.View.Vfx {
+    using static Cute.Toolbox;
     /// <summary>
     /// 进化演出
     /// </summary>

@@ -1,6 +1,6 @@
 using System;
 
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 using BattleIns     = Wizard.Battle.BattleManagerBase;

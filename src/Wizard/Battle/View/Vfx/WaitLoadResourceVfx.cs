@@ -1,11 +1,11 @@
 using Cute;
-using Cute.Toolbox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Wizard.Battle.View.Vfx
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// リソースの読込が終わるまで終わらない
     /// </summary>

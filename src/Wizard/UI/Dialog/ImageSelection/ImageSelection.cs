@@ -4,7 +4,7 @@ namespace Wizard.UI.Dialog.ImageSelection
 	using System.Collections;
 	using System.Collections.Generic;
 	using Cute;
-	using Cute.Toolbox;
+	using static Cute.Toolbox;
 	using UnityEngine;
 
 	/// <summary>
@@ -91,7 +91,7 @@ namespace Wizard.UI.Dialog.ImageSelection
 			public void OnEndLoad()
 			{
 				if (_fetchTexPath != null)
-					Texture = ResourcesManager.LoadObject(_fetchTexPath, true, false) as Texture;
+					Texture = Toolbox.ResourcesManager.LoadObject(_fetchTexPath, true, false) as Texture;
 			}
 			public void OnUnload()
 			{
@@ -185,7 +185,7 @@ namespace Wizard.UI.Dialog.ImageSelection
 				if (IsLoadState(LOAD_STATE.LOADED))
 				{
 					SetLoadState(LOAD_STATE.UNLOADED);
-					ResourcesManager.RemoveAssetGroup(GetLoadPathList());
+					Toolbox.ResourcesManager.RemoveAssetGroup(GetLoadPathList());
 					for (var i = 0; i < PageItemList.Count; ++i)
 						PageItemList[i].OnUnload();
 				}

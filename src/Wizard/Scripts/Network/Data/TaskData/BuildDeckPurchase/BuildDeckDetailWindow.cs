@@ -68,7 +68,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
             // Clears the card list so that the next OnBtnShowCardList sees zero cards and loads
             // again, then releases the assets recorded during loading.
             this._uiCardList.RemoveData();
-            ResourcesManager.RemoveAssetGroup(this._loadedCardList);
+            Toolbox.ResourcesManager.RemoveAssetGroup(this._loadedCardList);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
         {
             List<int> cardIdList = this._productInfo.CardIdList;
             List<string> assetList = this._uiCardList.GetLoadFileList(cardIdList);
-            yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(assetList));
+            yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(assetList));
             // Loaded asset names are kept so OnCloseWindow can release the same group; each load
             // appends, so the list grows with every load that runs before the window closes.
             this._loadedCardList.AddRange(assetList);

@@ -93,7 +93,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
             ClassCharaPrm.SetClassLabelSetting(this._LabelProductName, data.ClassColorId);
 
             string texturePath = ResourcesManager.GetAssetTypePath(productInfo.saleInfo.path, ResourcesManager.AssetLoadPathType.ShopBuildDeckThumbnail, true);
-            this._uiDeckTexture.mainTexture = ResourcesManager.LoadObject<Texture>(texturePath);
+            this._uiDeckTexture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(texturePath);
             this._spriteClassColorIcon.gameObject.SetActive(true);
 
             // leader_id is cast directly to the clan type to choose the icon.

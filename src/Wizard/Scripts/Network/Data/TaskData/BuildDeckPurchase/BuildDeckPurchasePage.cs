@@ -6,10 +6,10 @@ using ExternalPlugins;
 using System;
 using Cute;
 using CuteGirl;
-using Cute.Toolbox;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 {
+	using static Cute.Toolbox;
 	public class BuildDeckPurchasePage : BaseShopPurchasePage
 	{
 		//初期ページのインデックス
