@@ -442,7 +442,7 @@ namespace UnityEngine
 
     public static class ScreenCapture
     {
-        /// <summary>Writes the screen's pixels as a PNG; a relative name goes under the persistent data folder.</summary>
+        /// <summary>Writes the screen's pixels as a PNG; a relative name is taken from the working folder, as on desktop.</summary>
         public static void CaptureScreenshot(string filename)
         {
             CaptureScreenshot(filename, 1);
@@ -451,7 +451,7 @@ namespace UnityEngine
         public static void CaptureScreenshot(string filename, int superSize)
         {
             Texture2D shot = CaptureScreenshotAsTexture(superSize);
-            string path = Path.IsPathRooted(filename) ? filename : Path.Combine(Application.persistentDataPath, filename);
+            string path = Path.GetFullPath(filename);
             string folder = Path.GetDirectoryName(path);
             if (!string.IsNullOrEmpty(folder))
             {
