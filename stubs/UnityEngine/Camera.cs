@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Camera (real projection math from its transform and settings), Light, RenderSettings,
 // QualitySettings, ScreenCapture and Graphics. Rendering clears the target to the background colour; nothing is drawn.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine.Rendering;
@@ -66,6 +67,19 @@ namespace UnityEngine
         public bool layerCullSpherical { get; set; }
         public TransparencySortMode transparencySortMode { get; set; }
 
+        private static readonly List<Camera> s_Cameras = new List<Camera>();
+
+        public Camera()
+        {
+            s_Cameras.Add(this);
+        }
+
+        internal override void DestroyNow()
+        {
+            s_Cameras.Remove(this);
+            base.DestroyNow();
+        }
+
         public static Camera main
         {
             get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); }
@@ -73,10 +87,22 @@ namespace UnityEngine
 
         public static Camera current { get; private set; }
 
-        /// <summary>The enabled cameras on active objects, by depth.</summary>
+        /// <summary>The enabled cameras on active objects of the scenes, by depth.</summary>
         public static Camera[] allCameras
         {
-            get { return FindObjectsOfType<Camera>().OrderBy(c => c.depth).ToArray(); }
+            get { return s_Cameras.Where(c => c && c.gameObject != null && !c.gameObject.m_IsAsset && c.isActiveAndEnabled).OrderBy(c => c.depth).ToArray(); }
+        }
+
+        /// <summary>Renders every camera, lowest depth first, as the end of each frame does.</summary>
+        internal static void RenderAll()
+        {
+            foreach (Camera cam in allCameras)
+            {
+                if (cam)
+                {
+                    cam.Render();
+                }
+            }
         }
 
         public static int allCamerasCount

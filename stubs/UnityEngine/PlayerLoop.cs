@@ -93,6 +93,7 @@ namespace UnityEngine
             RunInvocations(behaviours);
             StepCoroutines(behaviours, false);
             CallEach(behaviours, "LateUpdate");
+            Camera.RenderAll();
             StepCoroutines(s_Behaviours.ToArray(), true);
             RunDestroys();
             Time.frameCount++;

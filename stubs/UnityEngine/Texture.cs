@@ -343,7 +343,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    SetPixel(destX + col, destY + row, from.m_Pixels[fy * from.width + fx]);
+                    SetPixel(destX + col, destY + row, from.m_Fill);
                 }
             }
         }
@@ -440,9 +440,10 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A render target; as nothing is drawn, its content is the colour it was last cleared to.</summary>
     public class RenderTexture : Texture
     {
-        internal Color[] m_Pixels;
+        internal Color m_Fill;
         private static RenderTexture s_Screen;
 
         private RenderTexture()
@@ -463,7 +464,6 @@ namespace UnityEngine
             m_Height = height;
             this.depth = depth;
             this.format = format;
-            m_Pixels = new Color[Math.Max(width, 0) * Math.Max(height, 0)];
         }
 
         public static RenderTexture active { get; set; }
@@ -490,26 +490,6 @@ namespace UnityEngine
         public bool autoGenerateMips { get; set; } = true;
         public bool isCreated { get; private set; }
 
-        public override int width
-        {
-            get { return m_Width; }
-            set
-            {
-                m_Width = value;
-                m_Pixels = new Color[Math.Max(m_Width, 0) * Math.Max(m_Height, 0)];
-            }
-        }
-
-        public override int height
-        {
-            get { return m_Height; }
-            set
-            {
-                m_Height = value;
-                m_Pixels = new Color[Math.Max(m_Width, 0) * Math.Max(m_Height, 0)];
-            }
-        }
-
         public bool Create()
         {
             isCreated = true;
@@ -528,15 +508,12 @@ namespace UnityEngine
 
         public void DiscardContents()
         {
-            Array.Clear(m_Pixels, 0, m_Pixels.Length);
+            m_Fill = Color.clear;
         }
 
         internal void Clear(Color color)
         {
-            for (int i = 0; i < m_Pixels.Length; i++)
-            {
-                m_Pixels[i] = color;
-            }
+            m_Fill = color;
         }
 
         public static RenderTexture GetTemporary(int width, int height)
