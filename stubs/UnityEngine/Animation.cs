@@ -1,7 +1,6 @@
 // Stand-in for Unity's animation: clips with curves and lengths, the legacy Animation component and the Animator,
 // which keep their states and times by the clock. Nothing moves on screen.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -12,18 +11,6 @@ namespace UnityEngine
     {
         StopSameLayer = 0,
         StopAll = 4
-    }
-
-    public enum QueueMode
-    {
-        CompleteOthers = 0,
-        PlayNow = 2
-    }
-
-    public enum AnimationBlendMode
-    {
-        Blend,
-        Additive
     }
 
     public enum AnimatorCullingMode
@@ -40,34 +27,15 @@ namespace UnityEngine
         UnscaledTime
     }
 
-    public enum AnimationCullingType
-    {
-        AlwaysAnimate,
-        BasedOnRenderers
-    }
-
-    public sealed class AnimationEvent
-    {
-        public float time;
-        public string functionName = "";
-        public string stringParameter = "";
-        public float floatParameter;
-        public int intParameter;
-        public Object objectReferenceParameter;
-    }
-
     public sealed class AnimationClip : Object
     {
         private readonly Dictionary<string, AnimationCurve> m_Curves = new Dictionary<string, AnimationCurve>();
-        private readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
         private float m_Length;
 
         public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; }
-        public Bounds localBounds { get; set; }
-
-        /// <summary>The time of the last key of any curve, or of the last event.</summary>
+        /// <summary>The time of the last key of any curve.</summary>
         public float length
         {
             get { return m_Length; }
@@ -81,23 +49,6 @@ namespace UnityEngine
         public bool empty
         {
             get { return m_Curves.Count == 0; }
-        }
-
-        public AnimationEvent[] events
-        {
-            get { return m_Events.ToArray(); }
-            set
-            {
-                m_Events.Clear();
-                m_Events.AddRange(value ?? new AnimationEvent[0]);
-                Measure();
-            }
-        }
-
-        public void AddEvent(AnimationEvent evt)
-        {
-            m_Events.Add(evt);
-            Measure();
         }
 
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
@@ -131,15 +82,7 @@ namespace UnityEngine
                     length = Mathf.Max(length, keys[keys.Length - 1].time);
                 }
             }
-            foreach (AnimationEvent e in m_Events)
-            {
-                length = Mathf.Max(length, e.time);
-            }
             m_Length = length;
-        }
-
-        public void SampleAnimation(GameObject go, float time)
-        {
         }
     }
 
@@ -162,8 +105,6 @@ namespace UnityEngine
         public float weight { get; set; } = 1f;
         public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
-
         private float m_Speed = 1f;
 
         public float speed
@@ -239,7 +180,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         private readonly List<AnimationState> m_States = new List<AnimationState>();
         private AnimationClip m_Clip;
@@ -260,8 +201,6 @@ namespace UnityEngine
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
         public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
-
         public bool isPlaying
         {
             get { return m_States.Any(s => s.Playing); }
@@ -290,23 +229,13 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip clip, string newName)
         {
-            RemoveClip(newName);
+            m_States.RemoveAll(s => s.name == newName);
             AnimationState state = new AnimationState(clip, newName);
             if (state.wrapMode == WrapMode.Default)
             {
                 state.wrapMode = wrapMode;
             }
             m_States.Add(state);
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            m_States.RemoveAll(s => s.name == clipName);
-        }
-
-        public void RemoveClip(AnimationClip clip)
-        {
-            m_States.RemoveAll(s => s.clip == clip);
         }
 
         public bool Play()
@@ -339,17 +268,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer)
-        {
-            Play(animation, mode);
-        }
-
-        public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
-        {
-            Play(animation, mode);
-            return GetState(animation);
-        }
-
         public bool IsPlaying(string name)
         {
             AnimationState state = GetState(name);
@@ -373,32 +291,6 @@ namespace UnityEngine
                 state.enabled = false;
                 state.time = 0f;
             }
-        }
-
-        public void Rewind()
-        {
-            foreach (AnimationState state in m_States)
-            {
-                state.time = 0f;
-            }
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState state = GetState(name);
-            if (state != null)
-            {
-                state.time = 0f;
-            }
-        }
-
-        public void Sample()
-        {
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_States.ToList().GetEnumerator();
         }
     }
 
@@ -483,25 +375,6 @@ namespace UnityEngine
         public float weight
         {
             get { return m_Weight; }
-        }
-    }
-
-    public enum AnimatorControllerParameterType
-    {
-        Float = 1,
-        Int = 3,
-        Bool = 4,
-        Trigger = 9
-    }
-
-    public sealed class AnimatorControllerParameter
-    {
-        public string name { get; set; }
-        public AnimatorControllerParameterType type { get; set; }
-
-        public int nameHash
-        {
-            get { return Animator.StringToHash(name); }
         }
     }
 
@@ -606,15 +479,7 @@ namespace UnityEngine
         public bool applyRootMotion { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public Avatar avatar { get; set; }
-
         public bool isInitialized
-        {
-            get { return m_Controller != null; }
-        }
-
-        public bool hasBoundPlayables
         {
             get { return m_Controller != null; }
         }
@@ -622,11 +487,6 @@ namespace UnityEngine
         public int layerCount
         {
             get { return m_Controller != null ? 1 : 0; }
-        }
-
-        public AnimatorControllerParameter[] parameters
-        {
-            get { return new AnimatorControllerParameter[0]; }
         }
 
         /// <summary>Unity's name hash: the CRC-32 of the name's UTF-8 bytes.</summary>
@@ -722,11 +582,6 @@ namespace UnityEngine
             }
         }
 
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
-        {
-            Play(stateName, layer);
-        }
-
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
         {
             Play(stateName, layer, normalizedTimeOffset);
@@ -735,16 +590,6 @@ namespace UnityEngine
         public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
         {
             Play(stateHashName, layer, normalizedTimeOffset);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-        {
-            Play(stateName, layer);
-        }
-
-        public bool HasState(int layerIndex, int stateID)
-        {
-            return m_Controller != null && m_Controller.Find(stateID) != null;
         }
 
         public void SetTrigger(string name)
@@ -768,11 +613,6 @@ namespace UnityEngine
         public void ResetTrigger(int id)
         {
             m_Triggers.Remove(id);
-        }
-
-        public bool GetTrigger(string name)
-        {
-            return m_Triggers.Contains(StringToHash(name));
         }
 
         public void SetBool(string name, bool value)
@@ -849,11 +689,6 @@ namespace UnityEngine
             return Info(m_State);
         }
 
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-        {
-            return new AnimatorStateInfo();
-        }
-
         public bool IsInTransition(int layerIndex)
         {
             return false;
@@ -867,35 +702,6 @@ namespace UnityEngine
                 return new AnimatorClipInfo[0];
             }
             return new[] { new AnimatorClipInfo { m_Clip = m_State, m_Weight = 1f } };
-        }
-
-        public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex)
-        {
-            return new AnimatorClipInfo[0];
-        }
-
-        public int GetCurrentAnimatorClipInfoCount(int layerIndex)
-        {
-            return GetCurrentAnimatorClipInfo(layerIndex).Length;
-        }
-
-        public string GetLayerName(int layerIndex)
-        {
-            return "Base Layer";
-        }
-
-        public int GetLayerIndex(string layerName)
-        {
-            return layerName == "Base Layer" ? 0 : -1;
-        }
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            return 1f;
-        }
-
-        public void SetLayerWeight(int layerIndex, float weight)
-        {
         }
 
         /// <summary>Moves the current state on by deltaTime (scaled by speed), as a manual update does.</summary>
@@ -923,23 +729,6 @@ namespace UnityEngine
             m_Triggers.Clear();
             m_State = null;
             m_Entered = false;
-        }
-
-        public void StopPlayback()
-        {
-        }
-    }
-
-    public sealed class Avatar : Object
-    {
-        public bool isValid
-        {
-            get { return true; }
-        }
-
-        public bool isHuman
-        {
-            get { return false; }
         }
     }
 }
