@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 /// <summary>
 /// One side of the statistics screen; IsPlayer on the data picks the side, the name, emblem, flag

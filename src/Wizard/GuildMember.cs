@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using UnityEngine;
-using Cute.Toolbox;
 using LitJson;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	
 	/// <summary>
 	/// ギルドメンバーカテゴリクラス
