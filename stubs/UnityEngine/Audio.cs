@@ -4,24 +4,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum AudioType
-    {
-        UNKNOWN = 0,
-        ACC = 1,
-        AIFF = 2,
-        OGGVORBIS = 14,
-        WAV = 20,
-        MPEG = 13
-    }
-
-    public enum AudioDataLoadState
-    {
-        Unloaded,
-        Loading,
-        Loaded,
-        Failed
-    }
-
     public sealed class AudioClip : Object
     {
         private float[] m_Data = new float[0];
@@ -37,26 +19,6 @@ namespace UnityEngine
         public float length
         {
             get { return frequency > 0 ? (float)samples / frequency : 0f; }
-        }
-
-        public AudioDataLoadState loadState
-        {
-            get { return AudioDataLoadState.Loaded; }
-        }
-
-        public bool preloadAudioData
-        {
-            get { return true; }
-        }
-
-        public bool LoadAudioData()
-        {
-            return true;
-        }
-
-        public bool UnloadAudioData()
-        {
-            return true;
         }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -106,15 +68,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
-        public float panStereo { get; set; }
-        public float spatialBlend { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public bool bypassEffects { get; set; }
-
         private float Elapsed
         {
             get
@@ -171,11 +124,6 @@ namespace UnityEngine
             m_PausedAt = -1f;
         }
 
-        public void Play(ulong delay)
-        {
-            Play();
-        }
-
         public void PlayDelayed(float delay)
         {
             m_StartOffset = -delay;
@@ -214,14 +162,6 @@ namespace UnityEngine
                 m_StartedAt = Time.time;
                 m_PausedAt = -1f;
             }
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-        {
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-        {
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Camera (real projection math from its transform and settings), Light, RenderSettings,
-// QualitySettings, ScreenCapture and Graphics. Rendering clears the target to the background colour; nothing is drawn.
+// QualitySettings and ScreenCapture. Rendering clears the target to the background colour; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,32 +17,11 @@ namespace UnityEngine
         Nothing = 4
     }
 
-    [Flags]
-    public enum DepthTextureMode
-    {
-        None = 0,
-        Depth = 1,
-        DepthNormals = 2,
-        MotionVectors = 4
-    }
-
-    public enum RenderingPath
-    {
-        UsePlayerSettings = -1,
-        VertexLit = 0,
-        Forward = 1,
-        DeferredLighting = 2,
-        DeferredShading = 3
-    }
-
     public sealed class Camera : Behaviour
     {
         public delegate void CameraCallback(Camera cam);
 
-        public static CameraCallback onPreCull;
         public static CameraCallback onPreRender;
-        public static CameraCallback onPostRender;
-
         private float m_Aspect = -1f;
 
         public float fieldOfView { get; set; } = 60f;
@@ -52,21 +31,10 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
-        public DepthTextureMode depthTextureMode { get; set; }
-        public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; } = true;
-        public bool useOcclusionCulling { get; set; } = true;
-        public int targetDisplay { get; set; }
-        public float[] layerCullDistances { get; set; } = new float[32];
-        public bool layerCullSpherical { get; set; }
-        public TransparencySortMode transparencySortMode { get; set; }
-
         private static readonly List<Camera> s_Cameras = new List<Camera>();
 
         public Camera()
@@ -103,19 +71,6 @@ namespace UnityEngine
                     cam.Render();
                 }
             }
-        }
-
-        public static int allCamerasCount
-        {
-            get { return allCameras.Length; }
-        }
-
-        public static int GetAllCameras(Camera[] cameras)
-        {
-            Camera[] all = allCameras;
-            int n = Math.Min(all.Length, cameras.Length);
-            Array.Copy(all, cameras, n);
-            return n;
         }
 
         /// <summary>The pixels the camera covers, of its target texture or of the screen.</summary>
@@ -164,16 +119,6 @@ namespace UnityEngine
             set { m_Aspect = value; }
         }
 
-        public void ResetAspect()
-        {
-            m_Aspect = -1f;
-        }
-
-        public Vector3 velocity
-        {
-            get { return Vector3.zero; }
-        }
-
         /// <summary>World to camera space, looking down -z as OpenGL does.</summary>
         public Matrix4x4 worldToCameraMatrix
         {
@@ -197,14 +142,6 @@ namespace UnityEngine
                 }
                 return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
             }
-        }
-
-        public void ResetProjectionMatrix()
-        {
-        }
-
-        public void ResetWorldToCameraMatrix()
-        {
         }
 
         // Points: screen is in pixels of pixelRect, with z the distance along the view; viewport is 0..1.
@@ -270,32 +207,21 @@ namespace UnityEngine
             return ViewportPointToRay(ScreenToViewportPoint(position));
         }
 
-        /// <summary>Runs the render callbacks and clears the target as the clear flags say; nothing is drawn.</summary>
+        /// <summary>Runs the pre-render callback and clears the target as the clear flags say; nothing is drawn.</summary>
         public void Render()
         {
             Camera previous = current;
             current = this;
             try
             {
-                if (onPreCull != null)
-                {
-                    onPreCull(this);
-                }
-                gameObject.SendMessage("OnPreCull", SendMessageOptions.DontRequireReceiver);
                 if (onPreRender != null)
                 {
                     onPreRender(this);
                 }
-                gameObject.SendMessage("OnPreRender", SendMessageOptions.DontRequireReceiver);
                 if (clearFlags == CameraClearFlags.SolidColor || clearFlags == CameraClearFlags.Skybox)
                 {
                     RenderTexture target = targetTexture ?? RenderTexture.Screen;
                     target.Clear(clearFlags == CameraClearFlags.SolidColor ? backgroundColor : RenderSettings.ambientSkyColor);
-                }
-                gameObject.SendMessage("OnPostRender", SendMessageOptions.DontRequireReceiver);
-                if (onPostRender != null)
-                {
-                    onPostRender(this);
                 }
             }
             finally
@@ -303,73 +229,12 @@ namespace UnityEngine
                 current = previous;
             }
         }
-
-        public void RenderWithShader(Shader shader, string replacementTag)
-        {
-            Render();
-        }
-
-        public void SetReplacementShader(Shader shader, string replacementTag)
-        {
-        }
-
-        public void ResetReplacementShader()
-        {
-        }
-
-        public void CopyFrom(Camera other)
-        {
-            fieldOfView = other.fieldOfView;
-            nearClipPlane = other.nearClipPlane;
-            farClipPlane = other.farClipPlane;
-            orthographic = other.orthographic;
-            orthographicSize = other.orthographicSize;
-            depth = other.depth;
-            cullingMask = other.cullingMask;
-            clearFlags = other.clearFlags;
-            backgroundColor = other.backgroundColor;
-            rect = other.rect;
-            targetTexture = other.targetTexture;
-            transform.position = other.transform.position;
-            transform.rotation = other.transform.rotation;
-        }
-    }
-
-    public enum TransparencySortMode
-    {
-        Default,
-        Perspective,
-        Orthographic,
-        CustomAxis
-    }
-
-    public enum LightType
-    {
-        Spot,
-        Directional,
-        Point,
-        Area
-    }
-
-    public enum LightShadows
-    {
-        None,
-        Hard,
-        Soft
     }
 
     public sealed class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public float bounceIntensity { get; set; } = 1f;
-        public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1f;
-        public int cullingMask { get; set; } = -1;
-        public Texture cookie { get; set; }
     }
 
     public enum FogMode
@@ -384,7 +249,6 @@ namespace UnityEngine
         public static bool fog { get; set; }
         public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
         public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static float fogDensity { get; set; } = 0.01f;
         public static float fogStartDistance { get; set; }
         public static float fogEndDistance { get; set; } = 300f;
         public static AmbientMode ambientMode { get; set; } = AmbientMode.Skybox;
@@ -395,12 +259,7 @@ namespace UnityEngine
             set { ambientLight = value; }
         }
 
-        public static Color ambientEquatorColor { get; set; } = new Color(0.114f, 0.125f, 0.133f, 1f);
-        public static Color ambientGroundColor { get; set; } = new Color(0.047f, 0.043f, 0.035f, 1f);
         public static float ambientIntensity { get; set; } = 1f;
-        public static Material skybox { get; set; }
-        public static Light sun { get; set; }
-        public static float reflectionIntensity { get; set; } = 1f;
     }
 
     public static class QualitySettings
@@ -414,17 +273,6 @@ namespace UnityEngine
         }
 
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
-        public static int masterTextureLimit { get; set; }
-        public static int pixelLightCount { get; set; } = 4;
-        public static float lodBias { get; set; } = 2f;
-        public static int maximumLODLevel { get; set; }
-        public static float shadowDistance { get; set; } = 150f;
-        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
-        public static ColorSpace activeColorSpace
-        {
-            get { return ColorSpace.Gamma; }
-        }
 
         public static int GetQualityLevel()
         {
@@ -440,30 +288,6 @@ namespace UnityEngine
         {
             s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1);
         }
-
-        public static void IncreaseLevel()
-        {
-            SetQualityLevel(s_Level + 1);
-        }
-
-        public static void DecreaseLevel()
-        {
-            SetQualityLevel(s_Level - 1);
-        }
-    }
-
-    public enum AnisotropicFiltering
-    {
-        Disable,
-        Enable,
-        ForceEnable
-    }
-
-    public enum ColorSpace
-    {
-        Uninitialized = -1,
-        Gamma = 0,
-        Linear = 1
     }
 
     public static class ScreenCapture

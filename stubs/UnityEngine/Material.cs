@@ -18,14 +18,6 @@ namespace UnityEngine
             this.name = name;
         }
 
-        public int maximumLOD { get; set; } = -1;
-        public static int globalMaximumLOD { get; set; } = -1;
-
-        public bool isSupported
-        {
-            get { return true; }
-        }
-
         public int renderQueue
         {
             get { return 2000; }
@@ -74,21 +66,6 @@ namespace UnityEngine
             SetGlobalFloat(NameOf(nameID), value);
         }
 
-        public static float GetGlobalFloat(string name)
-        {
-            return s_Globals.Get(name, 0f);
-        }
-
-        public static void SetGlobalInt(string name, int value)
-        {
-            SetGlobalFloat(name, value);
-        }
-
-        public static int GetGlobalInt(string name)
-        {
-            return (int)GetGlobalFloat(name);
-        }
-
         public static void SetGlobalColor(string name, Color value)
         {
             s_Globals.Set(name, value);
@@ -99,41 +76,6 @@ namespace UnityEngine
             SetGlobalColor(NameOf(nameID), value);
         }
 
-        public static Color GetGlobalColor(string name)
-        {
-            return s_Globals.Get(name, Color.clear);
-        }
-
-        public static void SetGlobalVector(string name, Vector4 value)
-        {
-            s_Globals.Set(name, value);
-        }
-
-        public static void SetGlobalVector(int nameID, Vector4 value)
-        {
-            SetGlobalVector(NameOf(nameID), value);
-        }
-
-        public static Vector4 GetGlobalVector(string name)
-        {
-            return s_Globals.Get(name, Vector4.zero);
-        }
-
-        public static void SetGlobalTexture(string name, Texture value)
-        {
-            s_Globals.Set(name, value);
-        }
-
-        public static Texture GetGlobalTexture(string name)
-        {
-            return s_Globals.Get<Texture>(name, null);
-        }
-
-        public static void SetGlobalMatrix(string name, Matrix4x4 value)
-        {
-            s_Globals.Set(name, value);
-        }
-
         public static void EnableKeyword(string keyword)
         {
             s_GlobalKeywords.Add(keyword);
@@ -142,15 +84,6 @@ namespace UnityEngine
         public static void DisableKeyword(string keyword)
         {
             s_GlobalKeywords.Remove(keyword);
-        }
-
-        public static bool IsKeywordEnabled(string keyword)
-        {
-            return s_GlobalKeywords.Contains(keyword);
-        }
-
-        public static void WarmupAllShaders()
-        {
         }
     }
 
@@ -247,13 +180,6 @@ namespace UnityEngine
             get { return m_RenderQueue >= 0 ? m_RenderQueue : (m_Shader != null ? m_Shader.renderQueue : 2000); }
             set { m_RenderQueue = value; }
         }
-
-        public int passCount
-        {
-            get { return 1; }
-        }
-
-        public bool enableInstancing { get; set; }
 
         public string[] shaderKeywords
         {
@@ -392,26 +318,6 @@ namespace UnityEngine
             return GetVector(Shader.NameOf(nameID));
         }
 
-        public void SetMatrix(string name, Matrix4x4 value)
-        {
-            m_Properties.Set(name, value);
-        }
-
-        public Matrix4x4 GetMatrix(string name)
-        {
-            return m_Properties.Get(name, Matrix4x4.identity);
-        }
-
-        public void SetFloatArray(string name, float[] values)
-        {
-            m_Properties.Set(name, values);
-        }
-
-        public void SetVectorArray(string name, Vector4[] values)
-        {
-            m_Properties.Set(name, values);
-        }
-
         public void SetTexture(string name, Texture value)
         {
             m_Properties.Set(name, value);
@@ -487,36 +393,11 @@ namespace UnityEngine
             return m_Keywords.Contains(keyword);
         }
 
-        public void SetPass(int pass)
-        {
-        }
-
         public void CopyPropertiesFromMaterial(Material mat)
         {
             m_Properties.CopyFrom(mat.m_Properties);
             m_Keywords.Clear();
             m_Keywords.UnionWith(mat.m_Keywords);
-        }
-
-        public void Lerp(Material start, Material end, float t)
-        {
-            foreach (string key in start.m_Properties.m_Values.Keys.ToArray())
-            {
-                object a = start.m_Properties.m_Values[key];
-                object b;
-                if (!end.m_Properties.m_Values.TryGetValue(key, out b))
-                {
-                    continue;
-                }
-                if (a is float && b is float)
-                {
-                    m_Properties.Set(key, Mathf.Lerp((float)a, (float)b, t));
-                }
-                else if (a is Color && b is Color)
-                {
-                    m_Properties.Set(key, Color.Lerp((Color)a, (Color)b, t));
-                }
-            }
         }
     }
 }

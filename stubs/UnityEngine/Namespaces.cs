@@ -32,43 +32,11 @@ namespace UnityEngine.Assertions
             }
         }
 
-        public static void IsFalse(bool condition, string message = null)
-        {
-            if (condition)
-            {
-                Fail("Value was True", message);
-            }
-        }
-
-        public static void IsNull(object value, string message = null)
-        {
-            if (!IsNullValue(value))
-            {
-                Fail("Value was not Null", message);
-            }
-        }
-
         public static void IsNotNull(object value, string message = null)
         {
             if (IsNullValue(value))
             {
                 Fail("Value was Null", message);
-            }
-        }
-
-        public static void AreEqual<T>(T expected, T actual, string message = null)
-        {
-            if (!Equals(expected, actual))
-            {
-                Fail("Values are not equal.\nExpected: " + expected + " == " + actual, message);
-            }
-        }
-
-        public static void AreNotEqual<T>(T expected, T actual, string message = null)
-        {
-            if (Equals(expected, actual))
-            {
-                Fail("Values are equal.\nExpected: " + expected + " != " + actual, message);
             }
         }
 
@@ -100,19 +68,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current { get; set; }
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            currentSelectedGameObject = selected;
-        }
-
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
     }
 }
 
@@ -123,14 +78,6 @@ namespace UnityEngine.SocialPlatforms.GameCenter
     {
         public static void ShowDefaultAchievementCompletionBanner(bool value)
         {
-        }
-
-        public static void ResetAllAchievements(Action<bool> callback)
-        {
-            if (callback != null)
-            {
-                callback(false);
-            }
         }
     }
 }

@@ -17,10 +17,7 @@ namespace UnityEngine
     public enum ParticleSystemGradientMode
     {
         Color,
-        Gradient,
-        TwoColors,
-        TwoGradients,
-        RandomColor
+        TwoColors = 2
     }
 
     public enum ParticleSystemSimulationSpace
@@ -30,27 +27,10 @@ namespace UnityEngine
         Custom
     }
 
-    public enum ParticleSystemScalingMode
-    {
-        Hierarchy,
-        Local,
-        Shape
-    }
-
     public enum ParticleSystemStopBehavior
     {
         StopEmittingAndClear,
         StopEmitting
-    }
-
-    public enum ParticleSystemRenderMode
-    {
-        Billboard,
-        Stretch,
-        HorizontalBillboard,
-        VerticalBillboard,
-        Mesh,
-        None
     }
 
     public enum ParticleSystemAnimationType
@@ -59,108 +39,25 @@ namespace UnityEngine
         SingleRow
     }
 
-    public struct GradientColorKey
-    {
-        public Color color;
-        public float time;
-
-        public GradientColorKey(Color col, float time)
-        {
-            color = col;
-            this.time = time;
-        }
-    }
-
-    public struct GradientAlphaKey
-    {
-        public float alpha;
-        public float time;
-
-        public GradientAlphaKey(float alpha, float time)
-        {
-            this.alpha = alpha;
-            this.time = time;
-        }
-    }
-
-    public class Gradient
-    {
-        private GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-        private GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-        public GradientColorKey[] colorKeys
-        {
-            get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-            set { m_ColorKeys = value.OrderBy(k => k.time).ToArray(); }
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-            set { m_AlphaKeys = value.OrderBy(k => k.time).ToArray(); }
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
-        /// <summary>Colour and alpha each blended linearly between the keys around the time.</summary>
-        public Color Evaluate(float time)
-        {
-            Color c = Blend(m_ColorKeys.Select(k => new KeyValuePair<float, Vector4>(k.time, (Vector4)k.color)).ToArray(), time);
-            Vector4 a = Blend(m_AlphaKeys.Select(k => new KeyValuePair<float, Vector4>(k.time, new Vector4(k.alpha, 0f, 0f, 0f))).ToArray(), time);
-            c.a = a.x;
-            return c;
-        }
-
-        private static Vector4 Blend(KeyValuePair<float, Vector4>[] keys, float time)
-        {
-            if (keys.Length == 0)
-            {
-                return Vector4.one;
-            }
-            if (time <= keys[0].Key)
-            {
-                return keys[0].Value;
-            }
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time <= keys[i].Key)
-                {
-                    float span = keys[i].Key - keys[i - 1].Key;
-                    float t = span > 0f ? (time - keys[i - 1].Key) / span : 1f;
-                    return Vector4.Lerp(keys[i - 1].Value, keys[i].Value, t);
-                }
-            }
-            return keys[keys.Length - 1].Value;
-        }
-    }
-
     /// <summary>Settings and state of one system, shared by its module views.</summary>
     [Serializable]
     internal sealed class ParticleSettings
     {
         public float duration = 5f;
         public bool loop = true;
-        public bool prewarm;
         public ParticleSystem.MinMaxCurve startDelay = 0f;
         public ParticleSystem.MinMaxCurve startLifetime = 5f;
         public ParticleSystem.MinMaxCurve startSpeed = 5f;
         public ParticleSystem.MinMaxCurve startSize = 1f;
         public ParticleSystem.MinMaxCurve startRotation = 0f;
         public ParticleSystem.MinMaxGradient startColor = Color.white;
-        public ParticleSystem.MinMaxCurve gravityModifier = 0f;
         public float simulationSpeed = 1f;
         public bool playOnAwake = true;
         public int maxParticles = 1000;
         public ParticleSystemSimulationSpace simulationSpace;
-        public ParticleSystemScalingMode scalingMode = ParticleSystemScalingMode.Local;
         public bool useUnscaledTime;
         public bool emissionEnabled = true;
         public ParticleSystem.MinMaxCurve rateOverTime = 10f;
-        public ParticleSystem.MinMaxCurve rateOverDistance = 0f;
         public bool sheetEnabled;
         public int numTilesX = 1;
         public int numTilesY = 1;
@@ -254,16 +151,12 @@ namespace UnityEngine
             private ParticleSystemGradientMode m_Mode;
             private Color m_ColorMin;
             private Color m_ColorMax;
-            private Gradient m_GradientMin;
-            private Gradient m_GradientMax;
 
             public MinMaxGradient(Color color)
             {
                 m_Mode = ParticleSystemGradientMode.Color;
                 m_ColorMin = Color.black;
                 m_ColorMax = color;
-                m_GradientMin = null;
-                m_GradientMax = null;
             }
 
             public MinMaxGradient(Color min, Color max) : this(max)
@@ -272,56 +165,20 @@ namespace UnityEngine
                 m_ColorMin = min;
             }
 
-            public MinMaxGradient(Gradient gradient) : this(Color.white)
-            {
-                m_Mode = ParticleSystemGradientMode.Gradient;
-                m_GradientMax = gradient;
-            }
-
-            public MinMaxGradient(Gradient min, Gradient max) : this(max)
-            {
-                m_Mode = ParticleSystemGradientMode.TwoGradients;
-                m_GradientMin = min;
-            }
-
             public ParticleSystemGradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
             public Color color { get { return m_ColorMax; } set { m_ColorMax = value; } }
             public Color colorMin { get { return m_ColorMin; } set { m_ColorMin = value; } }
             public Color colorMax { get { return m_ColorMax; } set { m_ColorMax = value; } }
-            public Gradient gradient { get { return m_GradientMax; } set { m_GradientMax = value; } }
-            public Gradient gradientMin { get { return m_GradientMin; } set { m_GradientMin = value; } }
-            public Gradient gradientMax { get { return m_GradientMax; } set { m_GradientMax = value; } }
 
-            public Color Evaluate(float time)
-            {
-                return Evaluate(time, 1f);
-            }
-
+            /// <summary>The colour; lerpFactor picks between the two where there are two.</summary>
             public Color Evaluate(float time, float lerpFactor)
             {
-                switch (m_Mode)
-                {
-                    case ParticleSystemGradientMode.TwoColors:
-                        return Color.Lerp(m_ColorMin, m_ColorMax, lerpFactor);
-                    case ParticleSystemGradientMode.Gradient:
-                        return m_GradientMax != null ? m_GradientMax.Evaluate(time) : m_ColorMax;
-                    case ParticleSystemGradientMode.TwoGradients:
-                        Color a = m_GradientMin != null ? m_GradientMin.Evaluate(time) : m_ColorMin;
-                        Color b = m_GradientMax != null ? m_GradientMax.Evaluate(time) : m_ColorMax;
-                        return Color.Lerp(a, b, lerpFactor);
-                    default:
-                        return m_ColorMax;
-                }
+                return m_Mode == ParticleSystemGradientMode.TwoColors ? Color.Lerp(m_ColorMin, m_ColorMax, lerpFactor) : m_ColorMax;
             }
 
             public static implicit operator MinMaxGradient(Color color)
             {
                 return new MinMaxGradient(color);
-            }
-
-            public static implicit operator MinMaxGradient(Gradient gradient)
-            {
-                return new MinMaxGradient(gradient);
             }
         }
 
@@ -374,23 +231,16 @@ namespace UnityEngine
 
             public float duration { get { return s.duration; } set { s.duration = value; } }
             public bool loop { get { return s.loop; } set { s.loop = value; } }
-            public bool prewarm { get { return s.prewarm; } set { s.prewarm = value; } }
             public MinMaxCurve startDelay { get { return s.startDelay; } set { s.startDelay = value; } }
-            public float startDelayMultiplier { get { return s.startDelay.constant; } set { s.startDelay.constant = value; } }
             public MinMaxCurve startLifetime { get { return s.startLifetime; } set { s.startLifetime = value; } }
-            public float startLifetimeMultiplier { get { return s.startLifetime.constant; } set { s.startLifetime.constant = value; } }
             public MinMaxCurve startSpeed { get { return s.startSpeed; } set { s.startSpeed = value; } }
-            public float startSpeedMultiplier { get { return s.startSpeed.constant; } set { s.startSpeed.constant = value; } }
             public MinMaxCurve startSize { get { return s.startSize; } set { s.startSize = value; } }
-            public float startSizeMultiplier { get { return s.startSize.constant; } set { s.startSize.constant = value; } }
             public MinMaxCurve startRotation { get { return s.startRotation; } set { s.startRotation = value; } }
             public MinMaxGradient startColor { get { return s.startColor; } set { s.startColor = value; } }
-            public MinMaxCurve gravityModifier { get { return s.gravityModifier; } set { s.gravityModifier = value; } }
             public float simulationSpeed { get { return s.simulationSpeed; } set { s.simulationSpeed = value; } }
             public bool playOnAwake { get { return s.playOnAwake; } set { s.playOnAwake = value; } }
             public int maxParticles { get { return s.maxParticles; } set { s.maxParticles = value; } }
             public ParticleSystemSimulationSpace simulationSpace { get { return s.simulationSpace; } set { s.simulationSpace = value; } }
-            public ParticleSystemScalingMode scalingMode { get { return s.scalingMode; } set { s.scalingMode = value; } }
             public bool useUnscaledTime { get { return s.useUnscaledTime; } set { s.useUnscaledTime = value; } }
         }
 
@@ -406,8 +256,6 @@ namespace UnityEngine
             public bool enabled { get { return s.emissionEnabled; } set { s.emissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return s.rateOverTime; } set { s.rateOverTime = value; } }
             public float rateOverTimeMultiplier { get { return s.rateOverTime.constant; } set { s.rateOverTime.constant = value; } }
-            public MinMaxCurve rateOverDistance { get { return s.rateOverDistance; } set { s.rateOverDistance = value; } }
-            public MinMaxCurve rate { get { return s.rateOverTime; } set { s.rateOverTime = value; } }
         }
 
         public struct TextureSheetAnimationModule
@@ -541,8 +389,6 @@ namespace UnityEngine
         }
 
         public uint randomSeed { get; set; }
-        public bool useAutoRandomSeed { get; set; } = true;
-
         // State
 
         public bool isPlaying
@@ -864,14 +710,6 @@ namespace UnityEngine
 
     public sealed class ParticleSystemRenderer : Renderer
     {
-        public ParticleSystemRenderMode renderMode { get; set; }
         public Material trailMaterial { get; set; }
-        public Mesh mesh { get; set; }
-        public float sortingFudge { get; set; }
-        public float minParticleSize { get; set; }
-        public float maxParticleSize { get; set; } = 0.5f;
-        public float lengthScale { get; set; } = 2f;
-        public float velocityScale { get; set; }
-        public Vector3 pivot { get; set; }
     }
 }

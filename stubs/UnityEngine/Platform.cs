@@ -2,96 +2,21 @@
 // (no-ops), Profiler, StackTraceUtility, Android's Java bridge (no Android here) and Social (no platform signed in).
 using System;
 using System.Diagnostics;
-using System.IO;
 
 namespace UnityEngine
 {
-    /// <summary>The asset bundle cache: a folder under the data path.</summary>
+    /// <summary>The asset bundle cache, ready at once.</summary>
     public static class Caching
     {
         public static bool ready
         {
             get { return true; }
         }
-
-        public static bool compressionEnabled { get; set; } = true;
-        public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
-        public static int expirationDelay { get; set; } = 150 * 24 * 60 * 60;
-
-        internal static string Folder
-        {
-            get { return Path.Combine(Application.temporaryCachePath, "UnityCache"); }
-        }
-
-        public static long spaceOccupied
-        {
-            get
-            {
-                DirectoryInfo dir = new DirectoryInfo(Folder);
-                long total = 0;
-                if (dir.Exists)
-                {
-                    foreach (FileInfo f in dir.GetFiles("*", SearchOption.AllDirectories))
-                    {
-                        total += f.Length;
-                    }
-                }
-                return total;
-            }
-        }
-
-        public static bool ClearCache()
-        {
-            if (Directory.Exists(Folder))
-            {
-                Directory.Delete(Folder, true);
-            }
-            return true;
-        }
-
-        public static bool CleanCache()
-        {
-            return ClearCache();
-        }
     }
 
+    /// <summary>How a GUI control looks; nothing is drawn here.</summary>
     public sealed class GUIStyle
     {
-        public GUIStyle()
-        {
-        }
-
-        public GUIStyle(GUIStyle other)
-        {
-            if (other != null)
-            {
-                fontSize = other.fontSize;
-                fontStyle = other.fontStyle;
-                wordWrap = other.wordWrap;
-                alignment = other.alignment;
-            }
-        }
-
-        public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public bool wordWrap { get; set; }
-        public TextAnchor alignment { get; set; }
-        public Font font { get; set; }
-        public float fixedWidth { get; set; }
-        public float fixedHeight { get; set; }
-    }
-
-    public enum TextAnchor
-    {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
     }
 
     public sealed class GUILayoutOption
@@ -101,50 +26,7 @@ namespace UnityEngine
     /// <summary>Immediate-mode GUI: nothing is shown and no control is ever clicked.</summary>
     public static class GUI
     {
-        public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
-        public static bool enabled { get; set; } = true;
-        public static int depth { get; set; }
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-
         public static void Label(Rect position, string text)
-        {
-        }
-
-        public static void Label(Rect position, string text, GUIStyle style)
-        {
-        }
-
-        public static void Label(Rect position, Texture image)
-        {
-        }
-
-        public static void Box(Rect position, string text)
-        {
-        }
-
-        public static bool Button(Rect position, string text)
-        {
-            return false;
-        }
-
-        public static bool Button(Rect position, string text, GUIStyle style)
-        {
-            return false;
-        }
-
-        public static bool Toggle(Rect position, bool value, string text)
-        {
-            return value;
-        }
-
-        public static string TextField(Rect position, string text)
-        {
-            return text;
-        }
-
-        public static void DrawTexture(Rect position, Texture image)
         {
         }
     }
@@ -159,75 +41,13 @@ namespace UnityEngine
         {
         }
 
-        public static void BeginHorizontal(params GUILayoutOption[] options)
-        {
-        }
-
-        public static void EndHorizontal()
-        {
-        }
-
-        public static void BeginVertical(params GUILayoutOption[] options)
-        {
-        }
-
-        public static void EndVertical()
-        {
-        }
-
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
-        {
-            return scrollPosition;
-        }
-
-        public static void EndScrollView()
-        {
-        }
-
         public static void Label(string text, params GUILayoutOption[] options)
-        {
-        }
-
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
         {
         }
 
         public static bool Button(string text, params GUILayoutOption[] options)
         {
             return false;
-        }
-
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return false;
-        }
-
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
-        {
-            return value;
-        }
-
-        public static string TextField(string text, params GUILayoutOption[] options)
-        {
-            return text;
-        }
-
-        public static void Space(float pixels)
-        {
-        }
-
-        public static void FlexibleSpace()
-        {
-        }
-
-        public static GUILayoutOption Width(float width)
-        {
-            return new GUILayoutOption();
-        }
-
-        public static GUILayoutOption Height(float height)
-        {
-            return new GUILayoutOption();
         }
     }
 
@@ -241,9 +61,6 @@ namespace UnityEngine
             get { return s_CopyBuffer; }
             set { s_CopyBuffer = value ?? ""; }
         }
-
-        public static int hotControl { get; set; }
-        public static int keyboardControl { get; set; }
     }
 
     public static class StackTraceUtility
@@ -276,12 +93,6 @@ namespace UnityEngine
             }
             return sb.ToString();
         }
-
-        public static string ExtractStringFromException(object exception)
-        {
-            Exception e = exception as Exception;
-            return e != null ? e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace : "";
-        }
     }
 
     /// <summary>A Java object on Android. There is no Java here: calls do nothing and answer defaults.</summary>
@@ -312,24 +123,6 @@ namespace UnityEngine
             return default(ReturnType);
         }
 
-        public FieldType Get<FieldType>(string fieldName)
-        {
-            return default(FieldType);
-        }
-
-        public void Set<FieldType>(string fieldName, FieldType val)
-        {
-        }
-
-        public FieldType GetStatic<FieldType>(string fieldName)
-        {
-            return default(FieldType);
-        }
-
-        public void SetStatic<FieldType>(string fieldName, FieldType val)
-        {
-        }
-
         public void Dispose()
         {
         }
@@ -348,16 +141,9 @@ namespace UnityEngine.Profiling
     /// <summary>Memory figures of this process, in bytes.</summary>
     public static class Profiler
     {
-        public static bool enabled { get; set; }
-
         public static uint usedHeapSize
         {
             get { return (uint)Math.Min(GC.GetTotalMemory(false), uint.MaxValue); }
-        }
-
-        public static long usedHeapSizeLong
-        {
-            get { return GC.GetTotalMemory(false); }
         }
 
         public static uint GetMonoHeapSize()
@@ -384,14 +170,6 @@ namespace UnityEngine.Profiling
         {
             long unused = Process.GetCurrentProcess().VirtualMemorySize64 - Process.GetCurrentProcess().PrivateMemorySize64;
             return (uint)Math.Max(0, Math.Min(unused, uint.MaxValue));
-        }
-
-        public static void BeginSample(string name)
-        {
-        }
-
-        public static void EndSample()
-        {
         }
     }
 }
@@ -489,10 +267,6 @@ namespace UnityEngine
         }
 
         public static void ShowAchievementsUI()
-        {
-        }
-
-        public static void ShowLeaderboardUI()
         {
         }
     }

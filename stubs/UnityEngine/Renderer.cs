@@ -22,14 +22,6 @@ namespace UnityEngine.Rendering
         CustomProvided = 4
     }
 
-    public enum ReflectionProbeUsage
-    {
-        Off,
-        BlendProbes,
-        BlendProbesAndSkybox,
-        Simple
-    }
-
     public enum AmbientMode
     {
         Skybox = 0,
@@ -59,24 +51,10 @@ namespace UnityEngine
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
-        public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
-        public int lightmapIndex { get; set; } = -1;
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
-
         /// <summary>Seen by some camera: enabled and on an active object.</summary>
         public bool isVisible
         {
             get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; }
-        }
-
-        public Matrix4x4 localToWorldMatrix
-        {
-            get { return transform.localToWorldMatrix; }
-        }
-
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return transform.worldToLocalMatrix; }
         }
 
         public Material sharedMaterial
@@ -144,12 +122,6 @@ namespace UnityEngine
             return m_Materials[index];
         }
 
-        public void GetSharedMaterials(List<Material> m)
-        {
-            m.Clear();
-            m.AddRange(m_Materials);
-        }
-
         /// <summary>The bounds in the renderer's own space; the kinds of renderer give theirs.</summary>
         internal virtual Bounds LocalBounds
         {
@@ -183,8 +155,6 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
-
         internal override Bounds LocalBounds
         {
             get
@@ -234,9 +204,6 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
-        public Transform rootBone { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public bool updateWhenOffscreen { get; set; }
         public Bounds localBounds { get; set; }
 
         internal override Bounds LocalBounds
@@ -266,10 +233,8 @@ namespace UnityEngine
         }
 
         public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector4[] tangents { get; set; } = new Vector4[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector2[] uv2 { get; set; } = new Vector2[0];
-        public Vector2[] uv3 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
 
         public Color32[] colors32
@@ -327,27 +292,6 @@ namespace UnityEngine
             vertices = inVertices.ToArray();
         }
 
-        public void SetUVs(int channel, List<Vector2> uvs)
-        {
-            if (channel == 0)
-            {
-                uv = uvs.ToArray();
-            }
-            else if (channel == 1)
-            {
-                uv2 = uvs.ToArray();
-            }
-            else
-            {
-                uv3 = uvs.ToArray();
-            }
-        }
-
-        public void SetColors(List<Color> inColors)
-        {
-            colors = inColors.ToArray();
-        }
-
         public void Clear()
         {
             Clear(true);
@@ -357,10 +301,8 @@ namespace UnityEngine
         {
             m_Vertices = new Vector3[0];
             normals = new Vector3[0];
-            tangents = new Vector4[0];
             uv = new Vector2[0];
             uv2 = new Vector2[0];
-            uv3 = new Vector2[0];
             colors = new Color[0];
             m_SubMeshes.Clear();
             m_SubMeshes.Add(new int[0]);
@@ -402,15 +344,7 @@ namespace UnityEngine
             normals = n;
         }
 
-        public void RecalculateTangents()
-        {
-        }
-
         public void MarkDynamic()
-        {
-        }
-
-        public void UploadMeshData(bool markNoLongerReadable)
         {
         }
     }
@@ -514,12 +448,6 @@ namespace UnityEngine
         }
     }
 
-    public enum LineAlignment
-    {
-        View,
-        Local
-    }
-
     /// <summary>A line through points; the points and widths are kept, nothing is drawn.</summary>
     public sealed class LineRenderer : Renderer
     {
@@ -536,12 +464,6 @@ namespace UnityEngine
             }
         }
 
-        public int numPositions
-        {
-            get { return positionCount; }
-            set { positionCount = value; }
-        }
-
         public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
         public float startWidth { get; set; } = 1f;
@@ -549,28 +471,6 @@ namespace UnityEngine
         public float widthMultiplier { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
-        public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
-        public int numCornerVertices { get; set; }
-        public int numCapVertices { get; set; }
-        public LineAlignment alignment { get; set; }
-
-        public void SetWidth(float start, float end)
-        {
-            startWidth = start;
-            endWidth = end;
-        }
-
-        public void SetColors(Color start, Color end)
-        {
-            startColor = start;
-            endColor = end;
-        }
-
-        public void SetVertexCount(int count)
-        {
-            positionCount = count;
-        }
-
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= m_Positions.Length)
@@ -589,13 +489,6 @@ namespace UnityEngine
         public void SetPositions(Vector3[] positions)
         {
             m_Positions = (Vector3[])positions.Clone();
-        }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, m_Positions.Length);
-            Array.Copy(m_Positions, positions, n);
-            return n;
         }
 
         internal override Bounds LocalBounds
@@ -624,13 +517,11 @@ namespace UnityEngine
     public struct LOD
     {
         public float screenRelativeTransitionHeight;
-        public float fadeTransitionWidth;
         public Renderer[] renderers;
 
         public LOD(float screenRelativeTransitionHeight, Renderer[] renderers)
         {
             this.screenRelativeTransitionHeight = screenRelativeTransitionHeight;
-            fadeTransitionWidth = 0f;
             this.renderers = renderers;
         }
     }
@@ -651,10 +542,6 @@ namespace UnityEngine
             get { return m_Lods.Length; }
         }
 
-        public Vector3 localReferencePoint { get; set; }
-        public float size { get; set; } = 1f;
-        public bool animateCrossFading { get; set; }
-
         public LOD[] GetLODs()
         {
             return (LOD[])m_Lods.Clone();
@@ -663,10 +550,6 @@ namespace UnityEngine
         public void SetLODs(LOD[] lods)
         {
             m_Lods = lods != null ? (LOD[])lods.Clone() : new LOD[0];
-        }
-
-        public void RecalculateBounds()
-        {
         }
 
         /// <summary>Forcing a level shows only that level's renderers (a negative level shows them all again).</summary>

@@ -78,21 +78,12 @@ namespace UnityEngine
         }
 
         public TextureWrapMode wrapMode { get; set; }
-        public TextureWrapMode wrapModeU { get { return wrapMode; } set { wrapMode = value; } }
-        public TextureWrapMode wrapModeV { get { return wrapMode; } set { wrapMode = value; } }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
         public int mipmapCount { get; protected set; } = 1;
 
         public Vector2 texelSize
         {
             get { return new Vector2(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f); }
-        }
-
-        public IntPtr GetNativeTexturePtr()
-        {
-            return new IntPtr(GetInstanceID());
         }
     }
 
@@ -131,28 +122,6 @@ namespace UnityEngine
         public bool isReadable
         {
             get { return true; }
-        }
-
-        public bool alphaIsTransparency { get; set; }
-
-        public static Texture2D whiteTexture
-        {
-            get { return Filled(Color.white); }
-        }
-
-        public static Texture2D blackTexture
-        {
-            get { return Filled(new Color(0f, 0f, 0f, 0f)); }
-        }
-
-        private static Texture2D Filled(Color c)
-        {
-            Texture2D t = new Texture2D(4, 4);
-            for (int i = 0; i < t.m_Pixels.Length; i++)
-            {
-                t.m_Pixels[i] = c;
-            }
-            return t;
         }
 
         /// <summary>Keeps what the format can hold: no alpha in RGB24, one channel in Alpha8.</summary>
@@ -348,29 +317,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] GetRawTextureData()
-        {
-            byte[] data = new byte[m_Pixels.Length * 4];
-            for (int i = 0; i < m_Pixels.Length; i++)
-            {
-                Color32 c = m_Pixels[i];
-                data[i * 4] = c.r;
-                data[i * 4 + 1] = c.g;
-                data[i * 4 + 2] = c.b;
-                data[i * 4 + 3] = c.a;
-            }
-            return data;
-        }
-
-        public void LoadRawTextureData(byte[] data)
-        {
-            int n = Math.Min(m_Pixels.Length, data.Length / 4);
-            for (int i = 0; i < n; i++)
-            {
-                m_Pixels[i] = Stored(new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]));
-            }
-        }
-
         public byte[] EncodeToPNG()
         {
             return ImageConversion.EncodeToPNG(this);
@@ -485,9 +431,6 @@ namespace UnityEngine
 
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
-        public int antiAliasing { get; set; } = 1;
-        public bool useMipMap { get; set; }
-        public bool autoGenerateMips { get; set; } = true;
         public bool isCreated { get; private set; }
 
         public bool Create()
@@ -499,11 +442,6 @@ namespace UnityEngine
         public void Release()
         {
             isCreated = false;
-        }
-
-        public bool IsCreated()
-        {
-            return isCreated;
         }
 
         public void DiscardContents()
@@ -533,11 +471,6 @@ namespace UnityEngine
             return rt;
         }
 
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite)
-        {
-            return GetTemporary(width, height, depthBuffer, format);
-        }
-
         public static void ReleaseTemporary(RenderTexture temp)
         {
             if (temp != null)
@@ -554,7 +487,6 @@ namespace UnityEngine
     public struct WebCamDevice
     {
         public string name { get; internal set; }
-        public bool isFrontFacing { get; internal set; }
     }
 
     /// <summary>A camera feed; this machine has no camera, so it never plays and its pixels stay clear.</summary>
@@ -581,23 +513,7 @@ namespace UnityEngine
         public string deviceName { get; set; }
         public int requestedWidth { get; set; }
         public int requestedHeight { get; set; }
-        public float requestedFPS { get; set; }
         public bool isPlaying { get; private set; }
-        public bool didUpdateThisFrame
-        {
-            get { return false; }
-        }
-
-        public int videoRotationAngle
-        {
-            get { return 0; }
-        }
-
-        public bool videoVerticallyMirrored
-        {
-            get { return false; }
-        }
-
         /// <summary>With no device of that name there is nothing to play.</summary>
         public void Play()
         {
@@ -614,26 +530,9 @@ namespace UnityEngine
             isPlaying = false;
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return Color.clear;
-        }
-
-        public Color[] GetPixels()
-        {
-            return new Color[width * height];
-        }
-
         public Color32[] GetPixels32()
         {
             return new Color32[width * height];
-        }
-
-        public Color32[] GetPixels32(Color32[] colors)
-        {
-            Color32[] result = colors != null && colors.Length >= width * height ? colors : new Color32[width * height];
-            Array.Clear(result, 0, width * height);
-            return result;
         }
     }
 }

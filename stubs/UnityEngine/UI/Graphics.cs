@@ -5,21 +5,14 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
         public Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
-
         public virtual Texture mainTexture
         {
             get { return material != null ? material.mainTexture : null; }
-        }
-
-        public void SetAllDirty()
-        {
         }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Text : MaskableGraphic
@@ -34,11 +27,6 @@ namespace UnityEngine.UI
 
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public float lineSpacing { get; set; } = 1f;
-
         public override Texture mainTexture
         {
             get { return font != null && font.material != null ? font.material.mainTexture : base.mainTexture; }
