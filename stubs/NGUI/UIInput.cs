@@ -61,6 +61,9 @@ public class UIInput : MonoBehaviour
 	public int characterLimit = 0;
 	public string savedAs;
 	public Color activeTextColor = Color.white;
+
+	/// <summary>Whether taking the focus selects the whole text, so typing replaces it.</summary>
+	public bool selectAllTextOnFocus = true;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public OnValidate onValidate;
@@ -69,6 +72,7 @@ public class UIInput : MonoBehaviour
 	[System.NonSerialized] protected string mDefaultText = "";
 	[System.NonSerialized] protected Color mDefaultColor = Color.white;
 	[System.NonSerialized] protected bool mDoInit = true;
+	[System.NonSerialized] bool mAllSelected = false;
 
 	/// <summary>The text shown while the value is empty.</summary>
 	public string defaultText
@@ -211,9 +215,15 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	/// <summary>Types the text in at the end of the value, as a keyboard would.</summary>
+	/// <summary>Types the text in, as a keyboard would: at the end, or over the whole value if it was selected on focus.</summary>
 	public virtual void Insert(string text)
 	{
+		if (mAllSelected)
+		{
+			mAllSelected = false;
+			value = text;
+			return;
+		}
 		value = value + text;
 	}
 
@@ -413,6 +423,7 @@ public class UIInput : MonoBehaviour
 		if (isSelected)
 		{
 			selection = this;
+			mAllSelected = selectAllTextOnFocus && !string.IsNullOrEmpty(mValue);
 			if (mDoInit)
 			{
 				Init();
@@ -426,6 +437,7 @@ public class UIInput : MonoBehaviour
 		else if (selection == this)
 		{
 			selection = null;
+			mAllSelected = false;
 			UpdateLabel();
 		}
 	}

@@ -253,6 +253,15 @@ public abstract class UITweener : MonoBehaviour
 		Play(false);
 	}
 
+	/// <summary>Plays back and forth from the start until stopped.</summary>
+	public void PlayPingPong()
+	{
+		style = Style.PingPong;
+		mAmountPerDelta = Mathf.Abs(amountPerDelta);
+		ResetToBeginning();
+		Play(true);
+	}
+
 	/// <summary>Plays from where the tween is, forward or back.</summary>
 	public virtual void Play(bool forward)
 	{
