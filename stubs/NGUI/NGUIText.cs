@@ -259,7 +259,7 @@ public static class NGUIText
 		int lines = maxLines > 0 ? maxLines : int.MaxValue;
 		if (regionHeight < 1000000 && finalLineHeight > 0f)
 		{
-			int byHeight = Mathf.Max(1, Mathf.FloorToInt((regionHeight + spacingY * fontScale) / finalLineHeight));
+			int byHeight = Mathf.FloorToInt((regionHeight + spacingY * fontScale) / finalLineHeight);
 			lines = Mathf.Min(lines, byHeight);
 		}
 		return lines;
@@ -278,6 +278,11 @@ public static class NGUIText
 			return true;
 		}
 		int lineLimit = LinesThatFit();
+		if (lineLimit < 1)
+		{
+			finalText = "";
+			return false;
+		}
 		StringBuilder sb = new StringBuilder(text.Length + 8);
 		int lines = 1;
 		float x = 0f;
