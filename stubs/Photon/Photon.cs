@@ -1,4 +1,4 @@
-// Stand-in for the Photon networking plug-in and its ExitGames client library: the game's files import these namespaces and name only the Hashtable.
+// Stand-in for the Photon networking plug-ins and the ExitGames client library: the game's files import these namespaces and name only the Hashtable.
 using System.Collections.Generic;
 
 namespace Photon
@@ -11,6 +11,13 @@ namespace Photon
 namespace PhotonDollActions
 {
     public static class PhotonDollAction
+    {
+    }
+}
+
+namespace UnityPhoton.Network.Event
+{
+    public static class NetworkEvent
     {
     }
 }

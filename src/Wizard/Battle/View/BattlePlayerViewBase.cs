@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using iTween = STObjectUtility.iTween;
 using UnityEngine;
 using Data;
 using Wizard;

@@ -1,0 +1,176 @@
+// Stand-in for the sign-in SDK's native library "windowsProject" (the imports of BrivoRix.Unity3d.SdkU3d): the same calls in managed code; nobody signs in.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace NativeStandIns
+{
+    /// <summary>
+    /// The SDK's calls, one for each import. Init answers "OnFinishInit" through the SDK callback on the next
+    /// RunLoop, as the library does; Login opens no sign-in here, so no account signs in and HasLogin stays false.
+    /// </summary>
+    public static class WindowsProject
+    {
+        private static readonly Dictionary<string, string> s_StringProps = new Dictionary<string, string>();
+        private static readonly Dictionary<string, int> s_IntProps = new Dictionary<string, int>();
+        private static readonly Dictionary<string, IntPtr> s_Strings = new Dictionary<string, IntPtr>();
+        private static readonly Queue<KeyValuePair<string, string>> s_Pending = new Queue<KeyValuePair<string, string>>();
+        private static Delegate s_LogCallback;
+        private static Delegate s_SdkCallback;
+        private static string s_CommandLine;
+        private static bool s_Initialized;
+
+        public static bool ImportDll()
+        {
+            return true;
+        }
+
+        public static void SetCallback(Delegate callback)
+        {
+            s_LogCallback = callback;
+        }
+
+        public static void SetUniSDKCallback(Delegate callback)
+        {
+            s_SdkCallback = callback;
+        }
+
+        public static void SetCmdLine(string cmdLine)
+        {
+            s_CommandLine = cmdLine;
+        }
+
+        public static void Init()
+        {
+            if (s_Initialized)
+            {
+                return;
+            }
+            s_Initialized = true;
+            s_Pending.Enqueue(new KeyValuePair<string, string>("OnFinishInit", ""));
+        }
+
+        /// <summary>Delivers the callbacks that are due, with code 0, on the caller's thread.</summary>
+        public static void RunLoop(float deltaTime)
+        {
+            while (s_Pending.Count > 0)
+            {
+                KeyValuePair<string, string> message = s_Pending.Dequeue();
+                if (s_SdkCallback != null)
+                {
+                    s_SdkCallback.DynamicInvoke(0, message.Key, message.Value);
+                }
+            }
+        }
+
+        public static void Login()
+        {
+            Log("login: no sign-in is available here");
+        }
+
+        public static bool HasLogin()
+        {
+            return false;
+        }
+
+        public static void Logout()
+        {
+            s_Pending.Enqueue(new KeyValuePair<string, string>("onLogoutDone", ""));
+        }
+
+        public static IntPtr GetPropStr(string prop, string defaultVal)
+        {
+            string value;
+            return Ansi(prop != null && s_StringProps.TryGetValue(prop, out value) ? value : defaultVal);
+        }
+
+        public static void SetPropStr(string prop, string val)
+        {
+            s_StringProps[prop] = val;
+        }
+
+        public static int GetPropInt(string prop, int defaultVal)
+        {
+            int value;
+            return prop != null && s_IntProps.TryGetValue(prop, out value) ? value : defaultVal;
+        }
+
+        public static void SetPropInt(string prop, int val)
+        {
+            s_IntProps[prop] = val;
+        }
+
+        public static IntPtr GetAppChannel()
+        {
+            return Ansi("");
+        }
+
+        public static IntPtr GetChannel()
+        {
+            return Ansi("");
+        }
+
+        /// <summary>A device id made once from the machine's name and kept for the run.</summary>
+        public static IntPtr GetUdid()
+        {
+            return Ansi(Environment.MachineName.ToLowerInvariant());
+        }
+
+        public static IntPtr GetSDKVersion(string channel)
+        {
+            return Ansi("");
+        }
+
+        public static IntPtr GetPayChannelByPid(string pid)
+        {
+            return Ansi("");
+        }
+
+        public static IntPtr GetPlatform()
+        {
+            return Ansi("pc");
+        }
+
+        /// <summary>An order check finds no order: there is no billing here.</summary>
+        public static void NtCheckOrder(string pid)
+        {
+            s_Pending.Enqueue(new KeyValuePair<string, string>("OnOrderCheck", ""));
+        }
+
+        /// <summary>Takes the data report; 0 as the library returns for a report it accepted.</summary>
+        public static int DRPFWin(string strJson)
+        {
+            Log("DRPF " + strJson);
+            return 0;
+        }
+
+        public static void NtGameLoginSuccess()
+        {
+            Log("game login succeeded");
+        }
+
+        private static void Log(string message)
+        {
+            if (s_LogCallback != null)
+            {
+                s_LogCallback.DynamicInvoke(message);
+            }
+        }
+
+        /// <summary>A string as the library hands it out: an ANSI buffer that stays valid and is never freed by the caller.</summary>
+        private static IntPtr Ansi(string value)
+        {
+            if (value == null)
+            {
+                return IntPtr.Zero;
+            }
+            IntPtr pointer;
+            if (!s_Strings.TryGetValue(value, out pointer))
+            {
+                pointer = Marshal.StringToHGlobalAnsi(value);
+                s_Strings[value] = pointer;
+            }
+            return pointer;
+        }
+    }
+}
