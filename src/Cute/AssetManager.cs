@@ -82,12 +82,18 @@ namespace Cute
         }
 
         /// <summary>
-        /// The folder downloaded files of that type are saved in, ending with a slash; the folder
-        /// names come from CustomPreference.
+        /// The folder downloaded files of that type are saved in, ending with a slash: below the
+        /// resource path CustomPreference builds (the persistent data path until it is built), in
+        /// the folder CustomPreference names for the type.
         /// </summary>
         public static string getAssetSavePath(AssetHandle.AssetType type)
         {
-            return Application.persistentDataPath + "/" + getFolderName(type);
+            string root = CustomPreference.GetResourcePath();
+            if (string.IsNullOrEmpty(root))
+            {
+                root = Application.persistentDataPath;
+            }
+            return root.TrimEnd('/') + "/" + getFolderName(type);
         }
 
         /// <summary>The server folder files of that type are downloaded from, ending with a slash.</summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using UnityEngine.Networking;
 using System.Security.Cryptography;
-using Utility;
 using UnityEngine.SceneManagement;
 
 namespace Cute

@@ -5,7 +5,6 @@ using UnityEngine.Networking;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Collections.Generic;
-using Utility;
 using UnityEngine.SceneManagement;
 
 namespace Cute

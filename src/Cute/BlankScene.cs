@@ -4,7 +4,6 @@ using Wizard;
 using Wizard.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Wizard.Message;
 
 namespace Cute
 {

@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Wizard;
 using Wizard.Data;
-using Wizard.Message;
 using Wizard.Network;
 using Wizard.UI;
 using Object = UnityEngine.Object;

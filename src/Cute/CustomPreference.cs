@@ -249,5 +249,37 @@ namespace Cute
         {
             return _showAnnWhenStartGame;
         }
+
+        public static string GetSignature()
+        {
+            return _signature;
+        }
+
+        /// <summary>Address of the resource server with its scheme; empty while none is set.</summary>
+        public static string GetResourceServerURL()
+        {
+            return string.IsNullOrEmpty(_resourceServerUrl) ? "" : SchemeText(_schemeCDN) + _resourceServerUrl;
+        }
+
+        /// <summary>The local folder createResourcePath built; empty before it is built.</summary>
+        public static string GetResourcePath()
+        {
+            return _resourcePath;
+        }
+
+        public static string GetAssetBundleFolderName()
+        {
+            return _assetBundleFolderName;
+        }
+
+        public static string GetSoundFolderName()
+        {
+            return _soundFolderName;
+        }
+
+        public static string GetMovieFolderName()
+        {
+            return _movieFolderName;
+        }
     }
 }

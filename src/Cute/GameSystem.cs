@@ -7,7 +7,6 @@ using UnityPhoton.Network.Event;
 using Wizard.Network;
 using Wizard.UI;
 using Wizard.Data;
-using Wizard.Message;
 
 namespace Cute
 {
