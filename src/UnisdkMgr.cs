@@ -665,7 +665,7 @@ public class UnisdkMgr : MonoBehaviour {
             GetInstance().App_channel.Contains("dangle"))
         {
             if (UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Title
-                && TelreVan.TelreVanMgr.GetInstance() != null && TelreVan.TelreVanMgr.GetInstance().mCurDownloadState != TelreVan.TelreVanMgr.DownloadSate.WAIT)
+                && TelreVan.TelreVanMgr.GetInstance() != null && TelreVan.TelreVanMgr.GetInstance().mCurDownloadState != TelreVan.DownloadConst.TelreVanStat.None)
             {
                 isDown = true;
             }

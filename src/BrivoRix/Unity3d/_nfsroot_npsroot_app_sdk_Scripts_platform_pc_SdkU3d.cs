@@ -9,7 +9,7 @@ namespace BrivoRix.Unity3d
     /// Static bridge to the native "windowsProject" library; every SDK call below goes through
     /// P/Invoke, so setCallbackModule and init must run before any other entry point.
     /// </summary>
-    public class SdkU3d : MonoBehaviour
+    public partial class SdkU3d : MonoBehaviour
     {
         public static bool isShowSdkLog = true;
 
