@@ -408,6 +408,7 @@ namespace Cute
                 if (countSize)
                 {
                     _downloadCompletedSize += size;
+                    Zenvalor.NtCaculateDownloadRate.AddDonwloadBytes(size);
                 }
             });
             if (isMainDownload)
