@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Scripts.Network.Data.TaskData.Guild;
-using Data;
 
 namespace Wizard
 {
