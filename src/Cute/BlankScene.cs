@@ -3,7 +3,6 @@ using System.Collections;
 using Wizard;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Wizard.Message;
 
 namespace Cute
 {
