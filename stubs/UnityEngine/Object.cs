@@ -165,7 +165,9 @@ namespace UnityEngine
                     }
                 }
             }
-            return found.ToArray();
+            Object[] typed = (Object[])Array.CreateInstance(type.IsInterface || !typeof(Object).IsAssignableFrom(type) ? typeof(Object) : type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         // Instantiation
