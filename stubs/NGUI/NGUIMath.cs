@@ -20,12 +20,6 @@ public static class NGUIMath
 		return 0xF;
 	}
 
-	public static char DecimalToHexChar(int num)
-	{
-		num &= 0xF;
-		return (char)(num < 10 ? '0' + num : 'A' + num - 10);
-	}
-
 	/// <summary>The angle brought into the range -180..180.</summary>
 	public static float WrapAngle(float angle)
 	{

@@ -45,7 +45,6 @@ public static class NGUIText
 	public static Color tint = Color.white;
 
 	public static int rectWidth = 1000000;
-	public static int rectHeight = 1000000;
 	public static int regionWidth = 1000000;
 	public static int regionHeight = 1000000;
 	public static int maxLines = 0;
@@ -232,26 +231,6 @@ public static class NGUIText
 			}
 		}
 		return true;
-	}
-
-	/// <summary>The text without its markup.</summary>
-	public static string StripSymbols(string text)
-	{
-		if (string.IsNullOrEmpty(text))
-		{
-			return text;
-		}
-		StringBuilder sb = new StringBuilder(text.Length);
-		for (int i = 0; i < text.Length;)
-		{
-			if (ParseSymbol(text, ref i))
-			{
-				continue;
-			}
-			sb.Append(text[i]);
-			++i;
-		}
-		return sb.ToString();
 	}
 
 	static int LinesThatFit()

@@ -24,11 +24,6 @@ public class UISpriteData
 	{
 		get { return (borderLeft | borderRight | borderTop | borderBottom) != 0; }
 	}
-
-	public bool hasPadding
-	{
-		get { return (paddingLeft | paddingRight | paddingTop | paddingBottom) != 0; }
-	}
 }
 
 public class UIAtlas : MonoBehaviour
@@ -114,19 +109,6 @@ public class UIAtlas : MonoBehaviour
 			}
 		}
 		return null;
-	}
-
-	public List<string> GetListOfSprites()
-	{
-		List<string> list = new List<string>();
-		foreach (UISpriteData s in mSprites)
-		{
-			if (s != null && !string.IsNullOrEmpty(s.name))
-			{
-				list.Add(s.name);
-			}
-		}
-		return list;
 	}
 
 	/// <summary>Tells the sprites that use the atlas to look it up again.</summary>

@@ -13,28 +13,9 @@ public abstract class UIBasicSprite : UIWidget
 		Advanced,
 	}
 
-	public enum FillDirection
-	{
-		Horizontal,
-		Vertical,
-		Radial90,
-		Radial180,
-		Radial360,
-	}
-
-	public enum Flip
-	{
-		Nothing,
-		Horizontally,
-		Vertically,
-		Both,
-	}
-
 	[SerializeField] protected Type mType = Type.Simple;
-	[SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
 	[SerializeField] protected float mFillAmount = 1f;
 	[SerializeField] protected bool mInvert = false;
-	[SerializeField] protected Flip mFlip = Flip.Nothing;
 
 	public virtual Type type
 	{
@@ -45,32 +26,6 @@ public abstract class UIBasicSprite : UIWidget
 			{
 				mType = value;
 				MarkAsChanged();
-			}
-		}
-	}
-
-	public Flip flip
-	{
-		get { return mFlip; }
-		set
-		{
-			if (mFlip != value)
-			{
-				mFlip = value;
-				MarkAsChanged();
-			}
-		}
-	}
-
-	public FillDirection fillDirection
-	{
-		get { return mFillDirection; }
-		set
-		{
-			if (mFillDirection != value)
-			{
-				mFillDirection = value;
-				mChanged = true;
 			}
 		}
 	}

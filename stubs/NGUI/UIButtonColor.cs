@@ -18,7 +18,6 @@ public class UIButtonColor : UIWidgetContainer
 	public Color disabledColor = Color.grey;
 	public float duration = 0.2f;
 
-	[System.NonSerialized] protected Color mStartingColor;
 	[System.NonSerialized] protected Color mDefaultColor;
 	[System.NonSerialized] protected bool mInitDone = false;
 	[System.NonSerialized] protected UIWidget mWidget;
@@ -60,19 +59,6 @@ public class UIButtonColor : UIWidgetContainer
 		set { enabled = value; }
 	}
 
-	public void ResetDefaultColor()
-	{
-		defaultColor = mStartingColor;
-	}
-
-	public void CacheDefaultColor()
-	{
-		if (!mInitDone)
-		{
-			OnInit();
-		}
-	}
-
 	protected virtual void Start()
 	{
 		if (!mInitDone)
@@ -99,7 +85,6 @@ public class UIButtonColor : UIWidgetContainer
 		if (mWidget != null)
 		{
 			mDefaultColor = mWidget.color;
-			mStartingColor = mDefaultColor;
 		}
 		else
 		{

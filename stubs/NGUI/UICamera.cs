@@ -12,16 +12,10 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 lastPos;
 		public Vector2 delta;
-		public Vector2 totalDelta;
-		public Camera pressedCam;
-		public GameObject last;
 		public GameObject current;
 		public GameObject pressed;
 		public GameObject dragged;
-		public float pressTime = 0f;
-		public bool dragStarted = false;
 	}
 
 	public static List<UICamera> list = new List<UICamera>();
@@ -36,26 +30,15 @@ public class UICamera : MonoBehaviour
 	/// <summary>The pointer of the event being handled; Notify keeps it in step with the presses and drags it sends.</summary>
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
 
-	public static int currentTouchID = -100;
-
 	/// <summary>Where the last event happened, in screen pixels.</summary>
 	public static Vector2 lastEventPosition = Vector2.zero;
 
 	/// <summary>What the last event's ray hit.</summary>
 	public static RaycastHit lastHit;
 
-	public static GameObject hoveredObject;
-	public static bool isDragging = false;
-
 	static GameObject mSelected;
 	static int mLastWidth;
 	static int mLastHeight;
-
-	public LayerMask eventReceiverMask = -1;
-	public bool useMouse = true;
-	public bool useTouch = true;
-	public bool useKeyboard = true;
-	public float dragThreshold = 4f;
 
 	Camera mCam;
 
@@ -68,15 +51,6 @@ public class UICamera : MonoBehaviour
 				mCam = GetComponent<Camera>();
 			}
 			return mCam;
-		}
-	}
-
-	public static Camera mainCamera
-	{
-		get
-		{
-			UICamera mouse = eventHandler;
-			return mouse != null ? mouse.cachedCamera : null;
 		}
 	}
 
@@ -178,20 +152,14 @@ public class UICamera : MonoBehaviour
 		if (funcName == "OnPress" && obj is bool && (bool)obj)
 		{
 			currentTouch.pressed = go;
-			currentTouch.pressTime = RealTime.time;
 			currentTouch.delta = Vector2.zero;
-			currentTouch.totalDelta = Vector2.zero;
-			currentTouch.dragStarted = false;
 		}
 		else if (funcName == "OnDrag" && obj is Vector2)
 		{
 			Vector2 delta = (Vector2)obj;
-			currentTouch.lastPos = currentTouch.pos;
 			currentTouch.pos += delta;
 			currentTouch.delta = delta;
-			currentTouch.totalDelta += delta;
-			currentTouch.dragged = currentTouch.pressed ?? go;
-			currentTouch.dragStarted = true;
+			currentTouch.dragged = currentTouch.pressed != null ? currentTouch.pressed : go;
 			lastEventPosition = currentTouch.pos;
 		}
 	}

@@ -4,20 +4,11 @@ using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
 {
-	public delegate void OnCenterCallback(GameObject centeredObject);
-
 	public float springStrength = 8f;
 	public float nextPageThreshold = 0f;
 	public SpringPanel.OnFinished onFinished;
-	public OnCenterCallback onCenter;
 
 	UIScrollView mScrollView;
-	GameObject mCenteredObject;
-
-	public GameObject centeredObject
-	{
-		get { return mCenteredObject; }
-	}
 
 	void Start()
 	{
@@ -91,7 +82,6 @@ public class UICenterOnChild : MonoBehaviour
 		if (target != null && mScrollView != null && mScrollView.panel != null)
 		{
 			Transform panelTrans = mScrollView.panel.cachedTransform;
-			mCenteredObject = target.gameObject;
 			Vector3 cp = panelTrans.InverseTransformPoint(target.position);
 			Vector3 cc = panelTrans.InverseTransformPoint(panelCenter);
 			Vector3 localOffset = cp - cc;
@@ -105,14 +95,6 @@ public class UICenterOnChild : MonoBehaviour
 			}
 			localOffset.z = 0f;
 			SpringPanel.Begin(mScrollView.panel.cachedGameObject, panelTrans.localPosition - localOffset, springStrength).onFinished = onFinished;
-		}
-		else
-		{
-			mCenteredObject = null;
-		}
-		if (onCenter != null)
-		{
-			onCenter(mCenteredObject);
 		}
 	}
 

@@ -32,11 +32,6 @@ public class UIDrawCall : MonoBehaviour
 	int mRenderQueue = 3000;
 	Clipping mClipping = Clipping.None;
 
-	public static List<UIDrawCall> activeList
-	{
-		get { return mActiveList; }
-	}
-
 	public Material baseMaterial
 	{
 		get { return mBaseMaterial; }
@@ -116,11 +111,6 @@ public class UIDrawCall : MonoBehaviour
 				mRebuildMat = true;
 			}
 		}
-	}
-
-	public int widgetCount
-	{
-		get { return mWidgets.Count; }
 	}
 
 	/// <summary>

@@ -114,11 +114,6 @@ public class UIGrid : UIWidgetContainer
 		return index < list.Count ? list[index] : null;
 	}
 
-	public int GetIndex(Transform trans)
-	{
-		return GetChildList().IndexOf(trans);
-	}
-
 	/// <summary>Makes the transform a child and lays the children out again.</summary>
 	public void AddChild(Transform trans)
 	{

@@ -7,13 +7,6 @@ using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-	public enum InputType
-	{
-		Standard,
-		AutoCorrect,
-		Password,
-	}
-
 	public enum Validation
 	{
 		None,
@@ -37,15 +30,6 @@ public class UIInput : MonoBehaviour
 		EmailAddress = 7,
 	}
 
-	public enum OnReturnKey
-	{
-		Default,
-		Submit,
-		NewLine,
-	}
-
-	public delegate char OnValidate(string text, int charIndex, char addedChar);
-
 	/// <summary>The input whose onChange or onSubmit list is running.</summary>
 	public static UIInput current;
 
@@ -53,20 +37,15 @@ public class UIInput : MonoBehaviour
 	public static UIInput selection;
 
 	public UILabel label;
-	public InputType inputType = InputType.Standard;
-	public OnReturnKey onReturnKey = OnReturnKey.Default;
 	public KeyboardType keyboardType = KeyboardType.Default;
-	public bool hideInput = false;
 	public Validation validation = Validation.None;
 	public int characterLimit = 0;
-	public string savedAs;
 	public Color activeTextColor = Color.white;
 
 	/// <summary>Whether taking the focus selects the whole text, so typing replaces it.</summary>
 	public bool selectAllTextOnFocus = true;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public OnValidate onValidate;
 
 	[SerializeField] protected string mValue;
 	[System.NonSerialized] protected string mDefaultText = "";
@@ -164,14 +143,6 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	void Awake()
-	{
-		if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs))
-		{
-			mValue = PlayerPrefs.GetString(savedAs);
-		}
-	}
-
 	void Start()
 	{
 		if (mDoInit)
@@ -203,10 +174,6 @@ public class UIInput : MonoBehaviour
 		if (mValue != value)
 		{
 			mValue = value;
-			if (!string.IsNullOrEmpty(savedAs))
-			{
-				SaveToPlayerPrefs(mValue);
-			}
 			UpdateLabel();
 			if (notify)
 			{
@@ -238,11 +205,7 @@ public class UIInput : MonoBehaviour
 		for (int i = 0; i < val.Length; ++i)
 		{
 			char c = val[i];
-			if (onValidate != null)
-			{
-				c = onValidate(sb.ToString(), sb.Length, c);
-			}
-			else if (validation != Validation.None)
+			if (validation != Validation.None)
 			{
 				c = Validate(sb.ToString(), sb.Length, c);
 			}
@@ -357,7 +320,7 @@ public class UIInput : MonoBehaviour
 			label.color = mDefaultColor;
 			return;
 		}
-		label.text = inputType == InputType.Password ? new string('*', text.Length) : text;
+		label.text = text;
 		label.color = activeTextColor;
 	}
 
@@ -380,36 +343,17 @@ public class UIInput : MonoBehaviour
 	/// <summary>Runs the onSubmit list with the current value.</summary>
 	public void Submit()
 	{
-		if (NGUITools.GetActive(this))
+		if (NGUITools.GetActive(this) && current == null)
 		{
-			if (current == null)
+			current = this;
+			try
 			{
-				current = this;
-				try
-				{
-					EventDelegate.Execute(onSubmit);
-				}
-				finally
-				{
-					current = null;
-				}
+				EventDelegate.Execute(onSubmit);
 			}
-			if (!string.IsNullOrEmpty(savedAs))
+			finally
 			{
-				SaveToPlayerPrefs(mValue);
+				current = null;
 			}
-		}
-	}
-
-	protected void SaveToPlayerPrefs(string val)
-	{
-		if (string.IsNullOrEmpty(val))
-		{
-			PlayerPrefs.DeleteKey(savedAs);
-		}
-		else
-		{
-			PlayerPrefs.SetString(savedAs, val);
 		}
 	}
 

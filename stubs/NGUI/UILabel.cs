@@ -31,7 +31,6 @@ public class UILabel : UIWidget
 	[SerializeField] Effect mEffectStyle = Effect.None;
 	[SerializeField] Color mEffectColor = Color.black;
 	[SerializeField] NGUIText.SymbolStyle mSymbols = NGUIText.SymbolStyle.Normal;
-	[SerializeField] Vector2 mEffectDistance = Vector2.one;
 	[SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
 	[SerializeField] NGUIText.Alignment mAlignment = NGUIText.Alignment.Automatic;
 	[SerializeField] bool mApplyGradient = false;
@@ -231,32 +230,6 @@ public class UILabel : UIWidget
 		}
 	}
 
-	public bool multiLine
-	{
-		get { return mMaxLineCount != 1; }
-		set
-		{
-			if ((mMaxLineCount != 1) != value)
-			{
-				mMaxLineCount = value ? 0 : 1;
-				shouldBeProcessed = true;
-			}
-		}
-	}
-
-	public int maxLineCount
-	{
-		get { return mMaxLineCount; }
-		set
-		{
-			if (mMaxLineCount != value)
-			{
-				mMaxLineCount = Mathf.Max(value, 0);
-				shouldBeProcessed = true;
-			}
-		}
-	}
-
 	public Effect effectStyle
 	{
 		get { return mEffectStyle; }
@@ -282,19 +255,6 @@ public class UILabel : UIWidget
 				{
 					MarkAsChanged();
 				}
-			}
-		}
-	}
-
-	public Vector2 effectDistance
-	{
-		get { return mEffectDistance; }
-		set
-		{
-			if (mEffectDistance != value)
-			{
-				mEffectDistance = value;
-				MarkAsChanged();
 			}
 		}
 	}
@@ -499,7 +459,6 @@ public class UILabel : UIWidget
 		NGUIText.fontScale = 1f;
 		NGUIText.pixelDensity = 1f;
 		NGUIText.rectWidth = mWidth;
-		NGUIText.rectHeight = mHeight;
 		NGUIText.regionWidth = mOverflow == Overflow.ResizeFreely ? 1000000 : mWidth;
 		NGUIText.regionHeight = mOverflow == Overflow.ResizeFreely || mOverflow == Overflow.ResizeHeight ? 1000000 : mHeight;
 		NGUIText.maxLines = mMaxLineCount;

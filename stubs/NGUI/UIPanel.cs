@@ -8,21 +8,9 @@ public class UIPanel : UIRect
 {
 	public delegate void OnClippingMoved(UIPanel panel);
 
-	public enum RenderQueue
-	{
-		Automatic,
-		StartAt,
-		Explicit,
-	}
-
 	public static List<UIPanel> list = new List<UIPanel>();
 
 	public OnClippingMoved onClipMove;
-	public RenderQueue renderQueue = RenderQueue.Automatic;
-	public int startingRenderQueue = 3000;
-	public bool softBorderPadding = true;
-	public bool cullWhileDragging = true;
-	public bool alwaysOnScreen = false;
 
 	[System.NonSerialized] public List<UIWidget> widgets = new List<UIWidget>();
 	[System.NonSerialized] public List<UIDrawCall> drawCalls = new List<UIDrawCall>();
@@ -121,21 +109,6 @@ public class UIPanel : UIRect
 	public bool hasClipping
 	{
 		get { return mClipping == UIDrawCall.Clipping.SoftClip; }
-	}
-
-	public bool hasCumulativeClipping
-	{
-		get
-		{
-			for (UIPanel p = this; p != null; p = p.parentPanel)
-			{
-				if (p.hasClipping)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
 	}
 
 	public UIPanel parentPanel
@@ -329,7 +302,7 @@ public class UIPanel : UIRect
 		float offsetY = cr.w * 0.5f;
 		Vector2 minArea = new Vector2(cr.x - offsetX, cr.y - offsetY);
 		Vector2 maxArea = new Vector2(cr.x + offsetX, cr.y + offsetY);
-		if (softBorderPadding && mClipping == UIDrawCall.Clipping.SoftClip)
+		if (mClipping == UIDrawCall.Clipping.SoftClip)
 		{
 			minArea.x += mClipSoftness.x;
 			minArea.y += mClipSoftness.y;
@@ -389,19 +362,6 @@ public class UIPanel : UIRect
 	{
 		mRebuild = true;
 		UpdateDrawCalls();
-	}
-
-	public void RebuildAllDrawCalls()
-	{
-		Refresh();
-	}
-
-	public static void RefreshAll()
-	{
-		foreach (UIPanel p in list.ToArray())
-		{
-			p.Refresh();
-		}
 	}
 
 	public void AddWidget(UIWidget w)
@@ -509,20 +469,16 @@ public class UIPanel : UIRect
 		UpdateRenderQueues();
 	}
 
-	/// <summary>Gives every draw call of every panel its render queue, panels in depth order.</summary>
+	/// <summary>Gives every draw call of every panel its render queue from 3000 up, panels in depth order.</summary>
 	static void UpdateRenderQueues()
 	{
 		list.Sort(CompareFunc);
 		int rq = 3000;
 		foreach (UIPanel p in list)
 		{
-			if (p.renderQueue != RenderQueue.Automatic)
-			{
-				rq = p.startingRenderQueue;
-			}
 			foreach (UIDrawCall dc in p.drawCalls)
 			{
-				dc.renderQueue = p.renderQueue == RenderQueue.Explicit ? p.startingRenderQueue : rq++;
+				dc.renderQueue = rq++;
 				dc.sortingOrder = p.mSortingOrder;
 			}
 		}

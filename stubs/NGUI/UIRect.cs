@@ -117,16 +117,6 @@ public abstract class UIRect : MonoBehaviour
 		get { return (leftAnchor.target || rightAnchor.target || topAnchor.target || bottomAnchor.target) && canBeAnchored; }
 	}
 
-	public virtual bool isAnchoredHorizontally
-	{
-		get { return leftAnchor.target || rightAnchor.target; }
-	}
-
-	public virtual bool isAnchoredVertically
-	{
-		get { return bottomAnchor.target || topAnchor.target; }
-	}
-
 	public virtual bool canBeAnchored
 	{
 		get { return true; }

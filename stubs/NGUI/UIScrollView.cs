@@ -124,20 +124,6 @@ public class UIScrollView : MonoBehaviour
 		get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
 	}
 
-	/// <summary>Whether the content is wider than the view.</summary>
-	public virtual bool shouldMoveHorizontally
-	{
-		get
-		{
-			float size = bounds.size.x;
-			if (panel.clipping == UIDrawCall.Clipping.SoftClip)
-			{
-				size += panel.clipSoftness.x * 2f;
-			}
-			return Mathf.RoundToInt(size - panel.width) > 0;
-		}
-	}
-
 	/// <summary>Whether the content is taller than the view.</summary>
 	public virtual bool shouldMoveVertically
 	{

@@ -6,8 +6,6 @@ using UnityEngine;
 
 public class UIToggle : UIWidgetContainer
 {
-	public delegate bool Validate(bool choice);
-
 	public static BetterList<UIToggle> list = new BetterList<UIToggle>();
 
 	/// <summary>The toggle whose onChange list is running.</summary>
@@ -15,16 +13,13 @@ public class UIToggle : UIWidgetContainer
 
 	public int group = 0;
 	public UIWidget activeSprite;
-	public bool invertSpriteState = false;
 	public bool startsActive = false;
-	public bool instantTween = false;
-	public bool optionCanBeNone = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public Validate validator;
 
 	[System.NonSerialized] bool mIsActive = true;
 	[System.NonSerialized] bool mStarted = false;
 	[System.NonSerialized] bool mFirstStartUseOnChange = true;
+	[System.NonSerialized] bool mInstant = false;
 
 	/// <summary>On or off. Before the toggle has started this sets the state it starts in.</summary>
 	public bool value
@@ -36,7 +31,7 @@ public class UIToggle : UIWidgetContainer
 			{
 				startsActive = value;
 			}
-			else if (group == 0 || value || optionCanBeNone || !mStarted)
+			else if (group == 0 || value)
 			{
 				Set(value, true);
 			}
@@ -58,20 +53,6 @@ public class UIToggle : UIWidgetContainer
 		mFirstStartUseOnChange = use;
 	}
 
-	/// <summary>The toggle of the group that is on.</summary>
-	public static UIToggle GetActiveToggle(int group)
-	{
-		for (int i = 0; i < list.size; ++i)
-		{
-			UIToggle toggle = list.buffer[i];
-			if (toggle != null && toggle.group == group && toggle.mIsActive)
-			{
-				return toggle;
-			}
-		}
-		return null;
-	}
-
 	void OnEnable()
 	{
 		list.Add(this);
@@ -90,10 +71,9 @@ public class UIToggle : UIWidgetContainer
 		}
 		mIsActive = !startsActive;
 		mStarted = true;
-		bool instant = instantTween;
-		instantTween = true;
+		mInstant = true;
 		Set(startsActive, mFirstStartUseOnChange);
-		instantTween = instant;
+		mInstant = false;
 	}
 
 	void OnClick()
@@ -116,10 +96,6 @@ public class UIToggle : UIWidgetContainer
 	/// <summary>Turns the toggle on or off; turning one of a group on turns the others off.</summary>
 	public void Set(bool state, bool notify)
 	{
-		if (validator != null && !validator(state))
-		{
-			return;
-		}
 		if (!mStarted)
 		{
 			mIsActive = state;
@@ -152,7 +128,7 @@ public class UIToggle : UIWidgetContainer
 		mIsActive = state;
 		if (activeSprite != null)
 		{
-			if (instantTween || !NGUITools.GetActive(this))
+			if (mInstant || !NGUITools.GetActive(this))
 			{
 				activeSprite.alpha = SpriteAlpha(state);
 			}
@@ -179,8 +155,8 @@ public class UIToggle : UIWidgetContainer
 		}
 	}
 
-	float SpriteAlpha(bool state)
+	static float SpriteAlpha(bool state)
 	{
-		return invertSpriteState ? (state ? 0f : 1f) : (state ? 1f : 0f);
+		return state ? 1f : 0f;
 	}
 }

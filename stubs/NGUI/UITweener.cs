@@ -62,12 +62,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	public Direction direction
 	{
 		get { return amountPerDelta < 0f ? Direction.Reverse : Direction.Forward; }

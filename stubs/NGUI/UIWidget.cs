@@ -162,20 +162,6 @@ public class UIWidget : UIRect
 		}
 	}
 
-	/// <summary>The pivot without moving anything.</summary>
-	public Pivot rawPivot
-	{
-		get { return mPivot; }
-		set
-		{
-			if (mPivot != value)
-			{
-				mPivot = value;
-				mChanged = true;
-			}
-		}
-	}
-
 	public Vector2 pivotOffset
 	{
 		get { return NGUIMath.GetPivotOffset(pivot); }
@@ -287,18 +273,6 @@ public class UIWidget : UIRect
 				corners[i] = t.TransformPoint(corners[i]);
 			}
 			return corners;
-		}
-	}
-
-	/// <summary>The rectangle as (left, bottom, right, top) in the widget's own space.</summary>
-	public virtual Vector4 drawingDimensions
-	{
-		get
-		{
-			Vector2 offset = pivotOffset;
-			float x0 = -offset.x * mWidth;
-			float y0 = -offset.y * mHeight;
-			return new Vector4(x0, y0, x0 + mWidth, y0 + mHeight);
 		}
 	}
 
