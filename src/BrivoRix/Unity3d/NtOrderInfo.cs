@@ -86,6 +86,21 @@ namespace BrivoRix.Unity3d
             return order;
         }
 
+        /// <summary>The order under the names FromJsonData reads.</summary>
+        public JsonData ToJsonData()
+        {
+            JsonData json = new JsonData();
+            json["orderId"] = orderId;
+            json["sdkOrderId"] = sdkOrderId;
+            json["productId"] = productId;
+            json["productCount"] = productCount;
+            json["orderDesc"] = orderDesc;
+            json["serverID"] = serverID;
+            json["aID"] = aID;
+            json["orderStatus"] = (int)orderStatus;
+            return json;
+        }
+
         private static string GetString(JsonData json, string key)
         {
             return json != null && json.IsObject && json.ContainsKey(key) && json[key] != null ? json[key].ToString() : "";
