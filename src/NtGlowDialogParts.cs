@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard;
-using Wizard.ToolboxGame;
+using static Wizard.ToolboxGame;
 
 public class NtGlowDialogParts : MonoBehaviour
 {

@@ -12,7 +12,7 @@ using Wizard.Battle.Manager;
 using Wizard.Battle.Recovery;
 using Wizard.ErrorDialog;
 using Wizard.RoomMatch;
-using Wizard.ToolboxGame;
+using static Wizard.ToolboxGame;
 using BestHTTP.SocketIO.JsonEncoders;
 using BestHTTP.SocketIO;
 using BestHTTP.SocketIO.Events;

@@ -169,7 +169,7 @@ namespace Wizard
 			if (!string.IsNullOrEmpty(item.opponent_country_code))
 			{
 				var countoryPath = ResourcesManager.GetAssetTypePath(item.opponent_country_code, Cute.ResourcesManager.AssetLoadPathType.Country_S);
-				_countoryTexture.mainTexture = ToolboxGame.ResourcesManager.LoadObject<Texture>(countoryPath);
+				_countoryTexture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(countoryPath);
 				_countoryTexture.gameObject.SetActive(true);
 			}
 			else

@@ -1,9 +1,9 @@
 using System.Collections;
-using ToolboxGame;
 using UnityEngine;
 
 namespace Wizard.Title
 {
+    using static Wizard.ToolboxGame;
     /// <summary>
     /// ゲーム設定初期化
     /// </summary>
