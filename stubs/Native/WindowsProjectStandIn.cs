@@ -1,4 +1,4 @@
-// Stand-in for the sign-in SDK's native library "windowsProject" (the imports of BrivoRix.Unity3d.SdkU3d): the same calls in managed code; nobody signs in.
+// Stand-in for the sign-in SDK's native library "windowsProject" (the imports of BrivoRix.Unity3d.SdkU3d): the same calls in managed code, reached through stubs/Native/native.c; Login signs in a local account.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -7,7 +7,8 @@ namespace NativeStandIns
 {
     /// <summary>
     /// The SDK's calls, one for each import. Init answers "OnFinishInit" through the SDK callback on the next
-    /// RunLoop, as the library does; Login opens no sign-in here, so no account signs in and HasLogin stays false.
+    /// RunLoop, as the library does; Login signs in this machine's local account (UID, SESSION) and answers
+    /// "OnLoginDone".
     /// </summary>
     public static class WindowsProject
     {
@@ -15,8 +16,9 @@ namespace NativeStandIns
         private static readonly Dictionary<string, int> s_IntProps = new Dictionary<string, int>();
         private static readonly Dictionary<string, IntPtr> s_Strings = new Dictionary<string, IntPtr>();
         private static readonly Queue<KeyValuePair<string, string>> s_Pending = new Queue<KeyValuePair<string, string>>();
-        private static Delegate s_LogCallback;
-        private static Delegate s_SdkCallback;
+        private static IntPtr s_LogCallback;
+        private static IntPtr s_SdkCallback;
+        private static bool s_LoggedIn;
         private static string s_CommandLine;
         private static bool s_Initialized;
 
@@ -25,12 +27,12 @@ namespace NativeStandIns
             return true;
         }
 
-        public static void SetCallback(Delegate callback)
+        public static void SetCallback(IntPtr callback)
         {
             s_LogCallback = callback;
         }
 
-        public static void SetUniSDKCallback(Delegate callback)
+        public static void SetUniSDKCallback(IntPtr callback)
         {
             s_SdkCallback = callback;
         }
@@ -56,25 +58,32 @@ namespace NativeStandIns
             while (s_Pending.Count > 0)
             {
                 KeyValuePair<string, string> message = s_Pending.Dequeue();
-                if (s_SdkCallback != null)
+                if (s_SdkCallback != IntPtr.Zero)
                 {
-                    s_SdkCallback.DynamicInvoke(0, message.Key, message.Value);
+                    NativeBridge.CallSdkCallback(s_SdkCallback, 0, message.Key, message.Value);
                 }
             }
         }
 
         public static void Login()
         {
-            Log("login: no sign-in is available here");
+            s_LoggedIn = true;
+            s_StringProps["UID"] = "local-" + Environment.UserName.ToLowerInvariant();
+            s_StringProps["SESSION"] = Guid.NewGuid().ToString("N");
+            s_StringProps["SAUTH_JSON"] = "{}";
+            s_Pending.Enqueue(new KeyValuePair<string, string>("OnLoginDone", ""));
         }
 
         public static bool HasLogin()
         {
-            return false;
+            return s_LoggedIn;
         }
 
         public static void Logout()
         {
+            s_LoggedIn = false;
+            s_StringProps.Remove("UID");
+            s_StringProps.Remove("SESSION");
             s_Pending.Enqueue(new KeyValuePair<string, string>("onLogoutDone", ""));
         }
 
@@ -131,10 +140,11 @@ namespace NativeStandIns
             return Ansi("pc");
         }
 
-        /// <summary>An order check finds no order: there is no billing here.</summary>
+        /// <summary>An order check answers unpaid (the SDK found the order not paid): there is no billing here.</summary>
         public static void NtCheckOrder(string pid)
         {
-            s_Pending.Enqueue(new KeyValuePair<string, string>("OnOrderCheck", ""));
+            string order = "{\"productId\":\"" + pid + "\",\"orderStatus\":\"3\"}";
+            s_Pending.Enqueue(new KeyValuePair<string, string>("OnOrderCheck", order));
         }
 
         /// <summary>Takes the data report; 0 as the library returns for a report it accepted.</summary>
@@ -151,9 +161,9 @@ namespace NativeStandIns
 
         private static void Log(string message)
         {
-            if (s_LogCallback != null)
+            if (s_LogCallback != IntPtr.Zero)
             {
-                s_LogCallback.DynamicInvoke(message);
+                NativeBridge.CallLogCallback(s_LogCallback, message);
             }
         }
 
