@@ -16,6 +16,7 @@ namespace GameServer
     ///   /app/API           the application server (POST, JSON body, answers data_headers and data)
     ///   /patch/FILE        the resource and version servers (files of Data/patch)
     ///   /serverlist        the server list, pointing every address at this server
+    ///   /socket.io/        the node (realtime) server: Socket.IO for battles (NodeEndpoint)
     /// </summary>
     public sealed class Server : IDisposable
     {
@@ -25,6 +26,7 @@ namespace GameServer
 
         private readonly HttpListener _listener = new HttpListener();
         private readonly Apis _apis;
+        private readonly NodeEndpoint _node;
         private readonly string _patchDir;
         private Task _loop;
 
@@ -49,6 +51,7 @@ namespace GameServer
             Port = port > 0 ? port : FreePort();
             Users = new UserStore(stateFile);
             _apis = new Apis(this);
+            _node = new NodeEndpoint(new NodeBattles(Users));
             _listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
         }
 
@@ -111,6 +114,10 @@ namespace GameServer
                 else if (path.StartsWith(PatchPath, StringComparison.Ordinal))
                 {
                     ServeFile(context, path.Substring(PatchPath.Length));
+                }
+                else if (path.StartsWith(NodeEndpoint.Path, StringComparison.Ordinal))
+                {
+                    await _node.Handle(context).ConfigureAwait(false);
                 }
                 else if (path == ServerListPath)
                 {
