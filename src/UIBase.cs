@@ -1,0 +1,106 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// 画面のベースクラス
+/// One screen of the game, made and switched by UIManager. onFirstStart runs once after the
+/// screen is made; onOpen each time it is shown and onClose each time it is left.
+/// </summary>
+public class UIBase : MonoBehaviour
+{
+	/// <summary>
+	/// Whether the footer menu shows while this screen is open.
+	/// </summary>
+	public bool IsShowFooterMenu { get; set; }
+
+	public UIManager.ViewScene ViewScene { get; private set; }
+
+	public bool IsFirstStarted { get; private set; }
+
+	public bool IsOpened { get; private set; }
+
+	/// <summary>
+	/// Called by UIManager once, after the screen is made.
+	/// </summary>
+	public void FirstStart(UIManager.ViewScene scene)
+	{
+		ViewScene = scene;
+		IsFirstStarted = true;
+		onFirstStart();
+	}
+
+	/// <summary>
+	/// Shows the screen and runs onOpen.
+	/// </summary>
+	public void Open()
+	{
+		gameObject.SetActive(true);
+		IsOpened = true;
+		onOpen();
+	}
+
+	/// <summary>
+	/// Runs onClose and hides the screen.
+	/// </summary>
+	public void Close()
+	{
+		IsOpened = false;
+		onClose();
+		gameObject.SetActive(false);
+	}
+
+	public virtual void onFirstStart()
+	{
+	}
+
+	protected virtual void onOpen()
+	{
+	}
+
+	protected virtual void onClose()
+	{
+	}
+
+	/// <summary>
+	/// Called when the screen moves within itself (a page change without a view change).
+	/// </summary>
+	public virtual void onMove()
+	{
+	}
+
+	/// <summary>
+	/// Called when the screen's atlases have loaded.
+	/// </summary>
+	public virtual void assetBundleEnd()
+	{
+	}
+
+	/// <summary>
+	/// Whether the shared background shows behind this screen.
+	/// </summary>
+	public virtual bool IsUseCommonBackground()
+	{
+		return false;
+	}
+
+	/// <summary>
+	/// Whether the screen can be left now. A screen that must ask first returns false and runs
+	/// backupExec once the player agrees.
+	/// </summary>
+	public virtual bool IsGetOutOfScene(Action backupExec)
+	{
+		return true;
+	}
+
+	/// <summary>
+	/// The back button: goes to the screen left last.
+	/// </summary>
+	public virtual void PushTurnButton()
+	{
+		UIManager.GetInstance().BackViewScene();
+	}
+
+	protected virtual void OnDestroy()
+	{
+	}
+}
