@@ -149,7 +149,7 @@ public class BattleControl : MonoBehaviour
             if (callback != null)
                 callback();
             GameMgr.GetIns().isCallingBattleEnd = false;
-			Wizard.UIManager.GetInstance().CloseInSceneLoadingBattle();
+			UIManager.GetInstance().CloseInSceneLoadingBattle();
         };
         // Runs after the default hooks, so replacing OnChange also drops the flag reset and the
         // loading close.

@@ -345,6 +345,20 @@ public partial class UIManager
 
 	#endregion
 
+	#region 読み込み演出
+	/// <summary>
+	/// Plays vfx with the center loading up, taken down when it ends.
+	/// </summary>
+	public Wizard.Battle.View.Vfx.VfxBase CreateNowLoadingVfx(Wizard.Battle.View.Vfx.VfxBase vfx)
+	{
+		Wizard.Battle.View.Vfx.SequentialVfxPlayer player = Wizard.Battle.View.Vfx.SequentialVfxPlayer.Create();
+		player.Register(Wizard.Battle.View.Vfx.InstantVfx.Create(() => createInSceneCenterLoading(false, false, true)));
+		player.Register(vfx);
+		player.Register(Wizard.Battle.View.Vfx.InstantVfx.Create(() => closeInSceneCenterLoading(true)));
+		return player;
+	}
+	#endregion
+
 	#region 動画配信
 	private VideoHostingHUD _videoHostingHUD;
 

@@ -33,7 +33,7 @@ namespace Wizard
                 if ((UserGoods.Type)rewardInfo.Type == UserGoods.Type.Sleeve)
                 {
                     var sleeve = Data.Master.SleeveMgr.Get(rewardInfo.UserGoodsId);
-                    Wizard.UIManager.GetInstance().getUIBase_CardManager().SetSleeveTexture(this.RewardTexture, sleeve.sleeve_id);
+                    UIManager.GetInstance().getUIBase_CardManager().SetSleeveTexture(this.RewardTexture, sleeve.sleeve_id);
                 }
                 else if ((UserGoods.Type)rewardInfo.Type == UserGoods.Type.Emblem)
                 {

@@ -95,7 +95,7 @@ namespace Wizard
 		{
 			SystemText systemText	= Data.SystemText;
 
-			Wizard.DialogBase dialog = Wizard.UIManager.GetInstance().CreateDialogClose();
+			DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
 
 			dialog.SetTitleLabel(systemText.Get("TwoPick_Resume_0001"));
 			dialog.SetText(systemText.Get("TwoPick_Resume_0002"));
