@@ -1625,7 +1625,7 @@ public class RealTimeNetworkAgent : MonoBehaviour {
     /// </summary>
     /// <param name="uri">URI パラメータ.</param>
     /// <returns>The emit data.</returns>
-    public Dictionary<string, object> CreateEmitData(string uri, Dictionary<string, object> sendData, bool isTrySend = true)
+    public Dictionary<string, object> CreateEmitData(string uri, Dictionary<string, object> sendData = null, bool isTrySend = true)
     {
         if (sendData == null)
         {

@@ -466,8 +466,8 @@ namespace BestHTTP.SocketIO
                 return;
             }
             bool wasOpen = State == States.Open;
+            // Acks stay: events still waiting are sent, and their acks come, once it is open again.
             DropTransport();
-            Socket.ClearAcks();
             if (Options.Reconnection && ReconnectAttempts < Options.ReconnectionAttempts)
             {
                 State = States.Reconnecting;
