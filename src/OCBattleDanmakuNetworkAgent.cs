@@ -1,4 +1,3 @@
-using AdvanceWebRequest;
 using BestHTTP.SocketIO;
 using Cute;
 using LitJson;
