@@ -30,7 +30,7 @@ public static class NGUITools
 	}
 
 	/// <summary>A copy of the prefab as a child of the parent, on the parent's layer, with its name kept.</summary>
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	public static GameObject AddChild(this GameObject parent, GameObject prefab)
 	{
 		if (prefab == null)
 		{
