@@ -72,22 +72,22 @@ namespace Wizard
 		}
 
 		/// <summary>The name of the kind of battle, as shown in lists.</summary>
-		public static string GetBattleTypeName(BattleType battleType)
+		public static string GetBattleTypeName(DataMgr.BattleType battleType)
 		{
 			SystemText systemText = Data.SystemText;
 			switch (battleType)
 			{
-			case BattleType.FreeBattle:
+			case DataMgr.BattleType.FreeBattle:
 				return systemText.Get("Battle_0005");
-			case BattleType.RankBattle:
+			case DataMgr.BattleType.RankBattle:
 				return systemText.Get("Battle_0006");
-			case BattleType.RoomBattle:
-			case BattleType.RoomTwoPick:
+			case DataMgr.BattleType.RoomBattle:
+			case DataMgr.BattleType.RoomTwoPick:
 				return systemText.Get("Battle_0007");
-			case BattleType.TwoPick:
-			case BattleType.TwoPickBackdraft:
-			case BattleType.TwoPickLeague:
-			case BattleType.FreeTwoPick:
+			case DataMgr.BattleType.TwoPick:
+			case DataMgr.BattleType.TwoPickBackdraft:
+			case DataMgr.BattleType.TwoPickLeague:
+			case DataMgr.BattleType.FreeTwoPick:
 				return systemText.Get("Battle_0004");
 			default:
 				return systemText.Get("BattleName_" + battleType.ToString());
@@ -107,14 +107,14 @@ namespace Wizard
 		/// <summary>Whether the battle type number of a shared replay is one of the two-pick battles.</summary>
 		public static bool IsTwoPickForReplayNt(int battleType)
 		{
-			switch ((BattleType)battleType)
+			switch ((DataMgr.BattleType)battleType)
 			{
-			case BattleType.RoomTwoPick:
-			case BattleType.TwoPick:
-			case BattleType.TwoPickBackdraft:
-			case BattleType.TwoPickLeague:
-			case BattleType.FreeTwoPick:
-			case BattleType.ColosseumTwoPick:
+			case DataMgr.BattleType.RoomTwoPick:
+			case DataMgr.BattleType.TwoPick:
+			case DataMgr.BattleType.TwoPickBackdraft:
+			case DataMgr.BattleType.TwoPickLeague:
+			case DataMgr.BattleType.FreeTwoPick:
+			case DataMgr.BattleType.ColosseumTwoPick:
 				return true;
 			default:
 				return false;
