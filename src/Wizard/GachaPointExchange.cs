@@ -302,7 +302,7 @@ namespace Wizard
                 ? SPRITE_CLASS_TAB_NEUTRAL
                 : "class_tab_" + i.ToString("00");
 
-                UITab tab = _tabListClass.AddTab(g =>
+                UI.Common.Tab tab = _tabListClass.AddTab(g =>
                 {
                     // Tapping the tab that is already shown does nothing, so its cards are not
                     // reloaded.

@@ -1,6 +1,6 @@
 using System.Linq;
 using UnityEngine;
-using UI.Common;
+using Wizard.UI.Common;
 
 namespace Wizard
 {
