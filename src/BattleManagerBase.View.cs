@@ -1,0 +1,122 @@
+using UnityEngine;
+using Wizard;
+using Wizard.Battle;
+using Wizard.Battle.Mulligan;
+using Wizard.Battle.UI;
+using Wizard.Battle.View;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// The battle manager's scene side: the containers cards and UI hang from, the camera, the touch
+/// control, the detail panel and the side logs.
+/// </summary>
+public abstract partial class BattleManagerBase
+{
+    protected BattleCamera _battleCamera;
+    protected BackGroundBase _backGround;
+
+    public BattleCamera BattleCamera { get { return _battleCamera; } }
+    public BattleCamera Camera { get { return _battleCamera; } }
+    public TouchControl TouchControl { get; protected set; }
+    public Prediction Prediction { get; protected set; }
+    public DetailMgr DetailMgr { get; protected set; }
+    public PanelMgr PanelMgr { get; protected set; }
+    public BattleUIContainer BattleUIContainer { get; protected set; }
+    public SBattleLoad SBattleLoad { get; protected set; }
+    public BattleResultControl BattleResultControl { get; protected set; }
+    public ArrowControl ArrowControl { get; protected set; }
+    public ITurnPanelControl TurnPanelControl { get; protected set; }
+    public SideLogControl PSideLogControl { get; protected set; }
+    public SideLogControl ESideLogControl { get; protected set; }
+    public SideLogControl ESelectSkillSideLogControl { get; protected set; }
+
+    public GameObject CardHolder { get; protected set; }
+    public GameObject ECardHolder { get; protected set; }
+    public GameObject ChoiceCardHolder { get; protected set; }
+    public GameObject PCardPlace { get; protected set; }
+    public GameObject BtlContainer { get; protected set; }
+    public GameObject BtlUIContainer { get; protected set; }
+    public GameObject Battle3DContainer { get; protected set; }
+    public GameObject CutInContainer { get; protected set; }
+    public GameObject AlertDialogue { get; protected set; }
+    public UILabel AlertDialogueLabel { get; protected set; }
+    public GameObject MenuButtonObject { get; protected set; }
+    public GameObject AttackArrowHead { get; protected set; }
+    public UITweener SubUIOverLayBG { get; protected set; }
+
+    public BattleControl GetBattleControl()
+    {
+        return GameMgr.GetIns().GetBattleCtrl();
+    }
+
+    /// <summary>
+    /// Makes the card's object under its side's card holder; it stays hidden until drawn.
+    /// </summary>
+    protected GameObject CreateBaseCardGameObject(CardParameter cardParameter, bool isPlayer, int index)
+    {
+        var holder = isPlayer ? CardHolder : ECardHolder;
+        var cardObject = new GameObject("Card" + index);
+        if (holder != null)
+        {
+            cardObject.transform.SetParent(holder.transform, false);
+        }
+        cardObject.SetActive(false);
+        return cardObject;
+    }
+
+    /// <summary>Loads what the opponent's side shows; the effect ends when it is ready.</summary>
+    public virtual VfxBase LoadOpponentObjects()
+    {
+        return BattleEnemy.Class != null ? BattleEnemy.Class.LoadResource() : NullVfx.GetInstance();
+    }
+
+    public virtual IInnerOptionsBuilder CreateEnemyInnerOptionsBuilder()
+    {
+        return new EnemyAIInnerOptionsBuilder();
+    }
+
+    public virtual void SetupEnemyAI()
+    {
+    }
+
+    public virtual void SetBattleMenuBtnVisibility()
+    {
+        if (MenuButtonObject != null)
+        {
+            MenuButtonObject.SetActive(true);
+        }
+    }
+
+    /// <summary>The evolve confirmation opens for a card that may evolve now.</summary>
+    public bool CanOpenEvolutionConfirmation(BattleCardBase card)
+    {
+        return card != null && card.CanEvolution(false, true) && !IsStopOperate;
+    }
+
+    /// <summary>
+    /// Makes the card a transform skill turns the given card into, for the player to see before
+    /// choosing.
+    /// </summary>
+    public BattleCardBase CreateTransformCardRegisterVfx(BattleCardBase card, int transformId, bool isPlayer)
+    {
+        var created = CreateBattleCardWithGameObject(new CardCreateInfo(transformId, isPlayer), new IndexInfo(-1), -1, true);
+        created.Value.TransformBaseCard = card;
+        return created.Value;
+    }
+
+    /// <summary>Destroys the scene objects the battle made.</summary>
+    public virtual void DisposeBattleGameObj()
+    {
+        foreach (var holder in new[] { CardHolder, ECardHolder, ChoiceCardHolder, BtlContainer, BtlUIContainer, Battle3DContainer, CutInContainer })
+        {
+            if (holder != null)
+            {
+                Object.Destroy(holder);
+            }
+        }
+        if (_instance == this)
+        {
+            _instance = null;
+        }
+    }
+}

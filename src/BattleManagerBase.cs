@@ -1,0 +1,531 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard;
+using Wizard.Battle;
+using Wizard.Battle.Mulligan;
+using Wizard.Battle.Phase;
+using Wizard.Battle.Resource;
+using Wizard.Battle.View;
+using Wizard.Battle.View.Vfx;
+using Wizard.BattleMgr;
+
+/// <summary>
+/// Runs one battle: builds the two sides and their decks, steps through the phases (opening,
+/// mulligan, turns, result), passes the turn, and ends the battle when a leader falls, a deck runs
+/// out or a side retires.
+/// </summary>
+public abstract partial class BattleManagerBase
+{
+    public enum FINISH_TYPE
+    {
+        NONE,
+        CLASS_DEAD,
+        DECK_OUT,
+        RETIRE,
+        SPECIAL_WIN,
+        DISCONNECT,
+    }
+
+    public enum BATTLE_RESULT_TYPE
+    {
+        NONE,
+        WIN,
+        LOSE,
+        CONSISTENCY,
+    }
+
+    public enum GameObjectLayerType
+    {
+        Default = 0,
+        CutInCard = 14,
+    }
+
+    /// <summary>Which card to make, and for which side.</summary>
+    public class CardCreateInfo
+    {
+        public int Id { get; private set; }
+        public bool IsPlayer { get; private set; }
+        public bool IsChosenCard { get; private set; }
+        public NetworkBattleDefine.NetworkCardPlaceState PlaceState { get; private set; }
+        public bool IsToken { get; private set; }
+        public SkillBase Skill { get; private set; }
+
+        public CardCreateInfo(int id, bool isPlayer, bool isChosenCard = false, NetworkBattleDefine.NetworkCardPlaceState placeState = NetworkBattleDefine.NetworkCardPlaceState.None, bool isToken = false, SkillBase skill = null)
+        {
+            Id = id;
+            IsPlayer = isPlayer;
+            IsChosenCard = isChosenCard;
+            PlaceState = placeState;
+            IsToken = isToken;
+            Skill = skill;
+        }
+    }
+
+    /// <summary>The index a new card takes; -1 asks for the next free one.</summary>
+    public class IndexInfo
+    {
+        public int AddIndex { get; private set; }
+        public int OpponentIndex { get; private set; }
+        public bool IsDeck { get; private set; }
+        public int DeckIndex { get; private set; }
+
+        public IndexInfo(int addIndex, int opponentIndex = -1, bool isDeck = false, int deckIndex = -1)
+        {
+            AddIndex = addIndex;
+            OpponentIndex = opponentIndex;
+            IsDeck = isDeck;
+            DeckIndex = deckIndex;
+        }
+    }
+
+    private static BattleManagerBase _instance;
+
+    public static bool IsTutorial { get; protected set; }
+    public static bool IsForecast { get; set; }
+    public static bool UseCustomMouse { get; protected set; }
+
+    protected IPhase _phase;
+    private int _nextCardIndex;
+    private FINISH_TYPE _finishType = FINISH_TYPE.NONE;
+    private bool _isBattleEnd;
+    private bool _isPlayerWin;
+
+    public static BattleManagerBase GetIns()
+    {
+        return _instance;
+    }
+
+    protected BattleManagerBase(IBattleMgrContentsCreator contentsCreator)
+    {
+        _instance = this;
+        ContentsCreator = contentsCreator;
+        RandomSeed = contentsCreator.RandomSeed;
+        Random = new System.Random(RandomSeed);
+        BattleResourceMgr = contentsCreator.CreateResourceMgr();
+        VfxMgr = contentsCreator.CreateVfxMgr();
+        PhaseCreator = contentsCreator.CreatePhaseCreator(this);
+        BattlePlayer = CreateBattlePlayer();
+        BattleEnemy = CreateBattleEnemy();
+        OperateMgr = new OperateMgr(this);
+        MulliganMgr = new SingleMulliganMgr();
+    }
+
+    public IBattleMgrContentsCreator ContentsCreator { get; private set; }
+    public int RandomSeed { get; private set; }
+    /// <summary>The battle's one source of chance, seeded so a battle can be replayed.</summary>
+    public System.Random Random { get; private set; }
+    public IBattleResourceMgr BattleResourceMgr { get; private set; }
+    public VfxMgr VfxMgr { get; private set; }
+    public IPhaseCreator PhaseCreator { get; private set; }
+    public OperateMgr OperateMgr { get; protected set; }
+    public IMulliganMgr MulliganMgr { get; protected set; }
+    public SingleMulliganMgr SingleMulliganMgr { get { return MulliganMgr as SingleMulliganMgr; } }
+    /// <summary>Plays the enemy's turns; none until a battle sets one up.</summary>
+    public EnemyAI EnemyAI { get; protected set; }
+
+    public BattlePlayer BattlePlayer { get; private set; }
+    public BattleEnemy BattleEnemy { get; private set; }
+
+    public bool IsRecovery { get; set; }
+    public virtual bool IsPuzzleMgr { get { return false; } }
+    public virtual bool IsVirtualBattle { get { return false; } }
+    protected virtual bool IsStoryTutorial { get { return false; } }
+    protected virtual bool DisableCustomMouse { get { return false; } }
+    public bool IsFirst { get; private set; }
+    public bool IsPlayerRetire { get; private set; }
+    public bool HasFocus { get; set; } = true;
+    public bool IsStopOperate { get; set; }
+    public bool IsPaused { get; private set; }
+    public int DamageCount { get; set; }
+    public int isStorySuccessful { get; set; }
+
+    protected virtual BattlePlayer CreateBattlePlayer()
+    {
+        return new BattlePlayer(this);
+    }
+
+    protected virtual BattleEnemy CreateBattleEnemy()
+    {
+        return new BattleEnemy(this);
+    }
+
+    #region sides
+
+    public BattlePlayerBase GetBattlePlayer(bool isPlayer)
+    {
+        return isPlayer ? (BattlePlayerBase)BattlePlayer : BattleEnemy;
+    }
+
+    /// <summary>The given side as "self" and the other as "opponent".</summary>
+    public BattlePlayerReadOnlyInfoPair GetBattlePlayerPair(bool isSelf)
+    {
+        return new BattlePlayerReadOnlyInfoPair(GetBattlePlayer(isSelf), GetBattlePlayer(!isSelf));
+    }
+
+    public BattlePlayerReadOnlyInfoPair GetBattlePlayerInfoPair(bool isPlayer)
+    {
+        return GetBattlePlayerPair(isPlayer);
+    }
+
+    /// <summary>The side whose turn it is.</summary>
+    public BattlePlayerBase TurnPlayer { get { return BattlePlayer.IsSelfTurn ? (BattlePlayerBase)BattlePlayer : BattleEnemy; } }
+
+    public bool IsTurnEnd { get { return !BattlePlayer.IsSelfTurn && !BattleEnemy.IsSelfTurn; } }
+
+    public virtual int GetMaxDeckCount(bool isSelf)
+    {
+        var deck = isSelf ? GameMgr.GetIns().GetDataMgr().GetCurrentDeckData() : GameMgr.GetIns().GetDataMgr().GetCurrentEnemyDeckData();
+        return deck != null ? deck.Count : 0;
+    }
+
+    #endregion
+
+    #region cards
+
+    /// <summary>The next free card index; indexes tell the cards of a battle apart.</summary>
+    protected int SetupCardIndex(BattlePlayerBase battlePlayer, int addIndex)
+    {
+        if (addIndex >= 0)
+        {
+            _nextCardIndex = Math.Max(_nextCardIndex, addIndex + 1);
+            return addIndex;
+        }
+        return _nextCardIndex++;
+    }
+
+    /// <summary>Makes the card object of the right kind for the card's type.</summary>
+    protected BattleCardBase CreateBattleCard(int cardId, bool isPlayer, GameObject cardObject, CardParameter cardParameter, BattlePlayerBase battlePlayer, int index)
+    {
+        var buildInfo = new BattleCardBase.BuildInfo(cardId, isPlayer, cardObject, cardParameter, battlePlayer, GetBattlePlayer(!isPlayer), index, BattleResourceMgr, BattleCamera, _backGround, cardObject == null);
+        BattleCardBase card;
+        switch (cardParameter.CharType)
+        {
+            case CardBasePrm.CharaType.SPELL:
+                card = new SpellBattleCard(buildInfo);
+                break;
+            case CardBasePrm.CharaType.FIELD:
+            case CardBasePrm.CharaType.CHANT_FIELD:
+                card = new FieldBattleCard(buildInfo);
+                break;
+            default:
+                card = new UnitBattleCard(buildInfo);
+                break;
+        }
+        SetupCardEvent(card);
+        battlePlayer.SetupCard(card);
+        return card;
+    }
+
+    public virtual VfxWith<BattleCardBase> CreateBattleCardWithGameObject(CardCreateInfo info, IndexInfo indexInfo, int repeatCount = -1, bool isVirtual = false, bool isActualCard = false)
+    {
+        CardParameter cardParameter = CardMaster.GetInstanceForBattle().GetCardParameterFromId(info.Id);
+        BattlePlayerBase battlePlayer = GetBattlePlayer(info.IsPlayer);
+        int index = SetupCardIndex(battlePlayer, indexInfo.AddIndex);
+        GameObject cardObject = isVirtual ? null : CreateBaseCardGameObject(cardParameter, info.IsPlayer, index);
+        BattleCardBase card = CreateBattleCard(info.Id, info.IsPlayer, cardObject, cardParameter, battlePlayer, index);
+        return new VfxWith<BattleCardBase>(isVirtual ? NullVfx.GetInstance() : card.LoadResource(), card);
+    }
+
+    public virtual VfxWith<BattleCardBase> MetamorphoseCard(int cardId, bool isPlayer, int addIndex, SkillBase skill)
+    {
+        return CreateBattleCardWithGameObject(new CardCreateInfo(cardId, isPlayer, false, NetworkBattleDefine.NetworkCardPlaceState.None, false, skill), new IndexInfo(addIndex));
+    }
+
+    /// <summary>Fills a side's deck from card ids and shuffles it.</summary>
+    protected VfxBase BuildDeck(BattlePlayerBase battlePlayer, IEnumerable<int> cardIds)
+    {
+        var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
+        foreach (int id in cardIds)
+        {
+            var created = CreateBattleCardWithGameObject(new CardCreateInfo(id, battlePlayer.IsPlayer), new IndexInfo(-1));
+            battlePlayer.AddDeck(created.Value);
+            parallel.Register(created.Vfx);
+        }
+        battlePlayer.ShuffleDeck();
+        return parallel;
+    }
+
+    /// <summary>Makes both leaders and both decks from what the data manager holds.</summary>
+    public virtual VfxBase SetupBattlePlayers()
+    {
+        var dataMgr = GameMgr.GetIns().GetDataMgr();
+        BattlePlayer.SetupClass(dataMgr.GetPlayerCharaId());
+        BattleEnemy.SetupClass(dataMgr.GetEnemyCharaId());
+        var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
+        parallel.Register(BuildDeck(BattlePlayer, dataMgr.GetCurrentDeckData() ?? new List<int>()));
+        parallel.Register(BuildDeck(BattleEnemy, dataMgr.GetCurrentEnemyDeckData() ?? new List<int>()));
+        SetupEvent();
+        SetupBattlePlayersEvent();
+        return parallel;
+    }
+
+    public virtual void SetupCardEvent(BattleCardBase card)
+    {
+    }
+
+    protected virtual void SetupEvent()
+    {
+        BattlePlayer.OnShortageDeck += () => VfxMgr.RegisterSequentialVfx(BattlePlayer.SendShortageDeck());
+        BattleEnemy.OnShortageDeck += () => VfxMgr.RegisterSequentialVfx(BattleEnemy.SendShortageDeck());
+    }
+
+    public virtual void SetupBattlePlayersEvent()
+    {
+    }
+
+    protected virtual void SetupInstantEndTurnConditions()
+    {
+    }
+
+    #endregion
+
+    #region phases
+
+    public IPhase GetCurrentPhase()
+    {
+        return _phase;
+    }
+
+    /// <summary>Ends the current phase and starts the next; the effects run one after the other.</summary>
+    public virtual VfxBase ChangePhase(IPhase phase)
+    {
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        if (_phase != null)
+        {
+            sequence.Register(_phase.Teardown());
+        }
+        _phase = phase;
+        if (phase != null)
+        {
+            sequence.Register(phase.Setup());
+        }
+        return sequence;
+    }
+
+    /// <summary>
+    /// Decides who goes first (0: the player, 1: the enemy, anything else: by chance) and starts
+    /// the opening.
+    /// </summary>
+    public virtual void StartOpening(int FirstAttack)
+    {
+        bool isPlayerFirst = FirstAttack == 0 || (FirstAttack != 1 && Random.Next(2) == 0);
+        var special = GameMgr.GetIns().GetDataMgr().SpecialBattleSettingInfo;
+        if (special != null)
+        {
+            isPlayerFirst = special.PlayerPlayFirst;
+        }
+        DecideFirst(isPlayerFirst);
+        VfxMgr.RegisterSequentialVfx(ChangePhase(PhaseCreator.CreateOpeningPhase()));
+    }
+
+    public void DecideFirst(bool isPlayerFirst)
+    {
+        IsFirst = isPlayerFirst;
+        BattlePlayer.SetGameFirst(isPlayerFirst);
+        BattleEnemy.SetGameFirst(!isPlayerFirst);
+    }
+
+    /// <summary>
+    /// Deals the opening hands: three cards each, and the side going second draws one more at its
+    /// first turn like every turn.
+    /// </summary>
+    public VfxBase DealFirstHands()
+    {
+        BattlePlayer.DrawCards(BattlePlayerBase.FIRST_HAND_COUNT);
+        BattleEnemy.DrawCards(BattlePlayerBase.FIRST_HAND_COUNT);
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>The player is done choosing the cards to swap.</summary>
+    public virtual void MulliganSubmit()
+    {
+        OnSubmitMulligan?.Invoke();
+    }
+
+    public event Action OnSubmitMulligan;
+
+    /// <summary>Starts the first turn, of the side that goes first.</summary>
+    public virtual VfxBase StartBattle()
+    {
+        var first = IsFirst ? (BattlePlayerBase)BattlePlayer : BattleEnemy;
+        return TurnStart(first);
+    }
+
+    public virtual void Update(float dt)
+    {
+        if (IsPaused)
+        {
+            return;
+        }
+        VfxMgr.Update(dt);
+        if (_phase == null)
+        {
+            return;
+        }
+        var next = _phase.Update(dt);
+        if (next != null)
+        {
+            VfxMgr.RegisterSequentialVfx(next.Vfx);
+            if (next.Value != null && next.Value != _phase)
+            {
+                VfxMgr.RegisterSequentialVfx(ChangePhase(next.Value));
+            }
+        }
+    }
+
+    public void Pause()
+    {
+        IsPaused = true;
+        if (_phase != null)
+        {
+            _phase.Pause();
+        }
+    }
+
+    public void Resume()
+    {
+        IsPaused = false;
+    }
+
+    #endregion
+
+    #region turns
+
+    /// <summary>Starts a side's turn. Starting a turn with an empty deck loses the battle.</summary>
+    public VfxBase TurnStart(BattlePlayerBase battlePlayer)
+    {
+        if (IsBattleEnd)
+        {
+            return NullVfx.GetInstance();
+        }
+        battlePlayer.TurnStart();
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>
+    /// Ends the turn of the side whose turn it is. The next turn starts when the side reports the
+    /// end finished (see ControlTurnStartPlayer and ControlTurnStartOpponent).
+    /// </summary>
+    public VfxBase TurnEnd(BattlePlayerBase battlePlayer)
+    {
+        if (!battlePlayer.IsSelfTurn || IsBattleEnd)
+        {
+            return NullVfx.GetInstance();
+        }
+        return battlePlayer.TurnEnd(new SkillProcessor());
+    }
+
+    /// <summary>After the player's turn ends, the enemy's starts (or the player's again on an extra turn).</summary>
+    protected void ControlTurnStartOpponent()
+    {
+        VfxMgr.RegisterSequentialVfx(TurnStart(BattlePlayer.IsExtraTurn ? (BattlePlayerBase)BattlePlayer : BattleEnemy));
+        BattlePlayer.IsExtraTurn = false;
+    }
+
+    /// <summary>After the enemy's turn ends, the player's starts (or the enemy's again on an extra turn).</summary>
+    protected void ControlTurnStartPlayer()
+    {
+        VfxMgr.RegisterSequentialVfx(TurnStart(BattleEnemy.IsExtraTurn ? (BattlePlayerBase)BattleEnemy : BattlePlayer));
+        BattleEnemy.IsExtraTurn = false;
+    }
+
+    /// <summary>
+    /// On the enemy's turn the computer plays it; with no computer player set up, the enemy
+    /// passes at once.
+    /// </summary>
+    public virtual void UpdateEnemyTurn(float dt)
+    {
+        if (!BattleEnemy.IsSelfTurn)
+        {
+            return;
+        }
+        if (EnemyAI != null && BattleEnemy.EnableEnemyAI)
+        {
+            EnemyAI.ExecuteEnemyAI(false);
+            return;
+        }
+        VfxMgr.RegisterSequentialVfx(OperateMgr.TurnEndOperation(false));
+    }
+
+    #endregion
+
+    #region end of battle
+
+    /// <summary>The battle ends when a leader has no life left, a deck ran dry, or a side retired.</summary>
+    public virtual bool IsBattleEnd
+    {
+        get
+        {
+            if (_isBattleEnd)
+            {
+                return true;
+            }
+            return (BattlePlayer.Class != null && BattlePlayer.Class.IsDead) || (BattleEnemy.Class != null && BattleEnemy.Class.IsDead)
+                || BattlePlayer.IsShortageDeckLose || BattleEnemy.IsShortageDeckLose;
+        }
+    }
+
+    public FINISH_TYPE FinishType { get { return _finishType; } }
+    public bool IsPlayerWin { get { return _isPlayerWin; } }
+
+    /// <summary>
+    /// A side has lost: its leader fell, its deck ran out, or it retired. The battle ends and the
+    /// result phase starts.
+    /// </summary>
+    public VfxBase DeadClass(bool isPlayer, FINISH_TYPE finishType)
+    {
+        if (_isBattleEnd)
+        {
+            return NullVfx.GetInstance();
+        }
+        _finishType = finishType;
+        if (isPlayer && finishType == FINISH_TYPE.RETIRE)
+        {
+            IsPlayerRetire = true;
+        }
+        return EndBattle(!isPlayer);
+    }
+
+    /// <summary>
+    /// Works out who won once a change may have ended the battle. Both leaders falling at once is
+    /// a loss for the side whose turn it is.
+    /// </summary>
+    public virtual VfxBase JudgeBattleResult()
+    {
+        if (_isBattleEnd || !IsBattleEnd)
+        {
+            return NullVfx.GetInstance();
+        }
+        bool playerLost = (BattlePlayer.Class != null && BattlePlayer.Class.IsDead) || BattlePlayer.IsShortageDeckLose;
+        bool enemyLost = (BattleEnemy.Class != null && BattleEnemy.Class.IsDead) || BattleEnemy.IsShortageDeckLose;
+        bool playerWins = playerLost && enemyLost ? !BattlePlayer.IsSelfTurn : enemyLost;
+        _finishType = BattlePlayer.IsShortageDeckLose || BattleEnemy.IsShortageDeckLose ? FINISH_TYPE.DECK_OUT : FINISH_TYPE.CLASS_DEAD;
+        return EndBattle(playerWins);
+    }
+
+    private VfxBase EndBattle(bool isPlayerWin)
+    {
+        _isBattleEnd = true;
+        _isPlayerWin = isPlayerWin;
+        FinishBattle();
+        return ChangePhase(PhaseCreator.CreateResultPhase(isPlayerWin));
+    }
+
+    public virtual void InitiateGameEndSequence(bool hasWon)
+    {
+        VfxMgr.RegisterSequentialVfx(DeadClass(!hasWon, hasWon ? FINISH_TYPE.CLASS_DEAD : FINISH_TYPE.RETIRE));
+    }
+
+    public virtual void PlayRetire()
+    {
+        VfxMgr.RegisterSequentialVfx(DeadClass(true, FINISH_TYPE.RETIRE));
+    }
+
+    public virtual void FinishBattle()
+    {
+    }
+
+    #endregion
+}

@@ -1,0 +1,340 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// The moves a side makes on its turn: play a card, attack, evolve, choose targets and end the
+/// turn. Each checks the rules, changes the battle, and returns the effect that shows it.
+/// </summary>
+public class OperateMgr
+{
+    private readonly BattleManagerBase _battleMgr;
+    private TouchControl _touchControl;
+    private BattleCardBase _selectingCard;
+    private readonly List<BattleCardBase> _selectedCards = new List<BattleCardBase>();
+
+    /// <summary>Runs when a side ends its turn through this manager.</summary>
+    public event Action OnTurnEnd;
+
+    public OperateMgr(BattleManagerBase battleMgr)
+    {
+        _battleMgr = battleMgr;
+    }
+
+    public void SetTouchControl(TouchControl touchControl)
+    {
+        _touchControl = touchControl;
+    }
+
+    public void SetUpRecoveryEvent(OperateMgr recoveryOperateMgr)
+    {
+        recoveryOperateMgr.OnTurnEnd += () => OnTurnEnd?.Invoke();
+    }
+
+    #region play
+
+    /// <summary>
+    /// Puts a card from hand onto the field (or into the cemetery for a spell) and pays for it.
+    /// The card's skills run when PlayCard follows.
+    /// </summary>
+    public VfxBase InitSetCard(BattleCardBase card, bool isSelfTurn, bool hasSelectSkill, bool isRecovery = false, bool isVirtual = false, bool isShowTransformEffect = false, bool triggerFanfare = true, bool isConfirmFusion = false, bool playSoundConfirmation = true)
+    {
+        if (!isSelfTurn || _battleMgr.IsBattleEnd)
+        {
+            return NullVfx.GetInstance();
+        }
+        var player = card.SelfBattlePlayer;
+        if (!player.PlayCard(card))
+        {
+            return NullVfx.GetInstance();
+        }
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(player.UsePp());
+        if (!isVirtual)
+        {
+            sequence.Register(InstantVfx.Create(() => player.BattleView.RegisterPlayCard(card)));
+        }
+        if (triggerFanfare && !hasSelectSkill)
+        {
+            sequence.Register(PlayCard(card, isSelfTurn, null, isRecovery));
+        }
+        return sequence;
+    }
+
+    /// <summary>
+    /// The card has been set: its play is complete. With a card still in hand it is set first.
+    /// Then the battle result is judged, since a played card can end the battle.
+    /// </summary>
+    public VfxBase PlayCard(BattleCardBase card, bool isSelfTurn, List<BattleCardBase> skillTargetList, bool isRecovery, SkillBase selectSkill = null)
+    {
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        if (card.IsInHand)
+        {
+            if (!isSelfTurn || !card.SelfBattlePlayer.PlayCard(card))
+            {
+                return NullVfx.GetInstance();
+            }
+            sequence.Register(card.SelfBattlePlayer.UsePp());
+        }
+        if (skillTargetList != null)
+        {
+            card.SelfBattlePlayer.LastTargetCardsList.Clear();
+            card.SelfBattlePlayer.LastTargetCardsList.AddRange(skillTargetList);
+        }
+        sequence.Register(card.SelfBattlePlayer.UpdateHandCardsCost(false));
+        sequence.Register(_battleMgr.JudgeBattleResult());
+        return sequence;
+    }
+
+    public VfxBase FusionCard(BattleCardBase card, bool isSelfTurn, List<BattleCardBase> ingredientCards)
+    {
+        if (!isSelfTurn || !card.IsInHand || ingredientCards == null)
+        {
+            return NullVfx.GetInstance();
+        }
+        foreach (var ingredient in ingredientCards.Where(c => c.IsInHand && c != card))
+        {
+            ingredient.DeathTypeInfo.UseFusionIngredient = true;
+            card.SelfBattlePlayer.Discard(ingredient);
+        }
+        return card.SelfBattlePlayer.UpdateHandCardsCost(false);
+    }
+
+    #endregion
+
+    #region attack
+
+    /// <summary>Whether the attacker may attack the target now.</summary>
+    public bool CanAttack(BattleCardBase attacker, BattleCardBase target)
+    {
+        if (attacker == null || target == null || _battleMgr.IsBattleEnd)
+        {
+            return false;
+        }
+        if (!attacker.Attackable || !attacker.AreCanAttackConditionsFulfilled)
+        {
+            return false;
+        }
+        if (target.SelfBattlePlayer == attacker.SelfBattlePlayer || !(target.IsInplay && (target.IsUnit || target.IsClass)))
+        {
+            return false;
+        }
+        if (!target.AreCanBeAttackedConditionsFulfilled)
+        {
+            return false;
+        }
+        return !target.CantBeFocusedAttack(attacker);
+    }
+
+    /// <summary>
+    /// One card attacks another: each deals its attack to the other, a leader strikes no blow
+    /// back. Cards left without life are destroyed, and the battle result is judged.
+    /// </summary>
+    public VfxBase Attack(BattleCardBase attacker, BattleCardBase target, bool isSelfTurn)
+    {
+        if (!isSelfTurn || !CanAttack(attacker, target))
+        {
+            return NullVfx.GetInstance();
+        }
+        attacker.CountAttack();
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
+
+        int toTarget = attacker.Atk;
+        int toAttacker = target.IsClass ? 0 : target.Atk;
+        sequence.Register(target.Damage(toTarget, false));
+        if (toAttacker > 0)
+        {
+            sequence.Register(attacker.Damage(toAttacker, false));
+        }
+        if (target.IsClass)
+        {
+            target.SelfBattlePlayer.DamageClassFromOpponent += toTarget;
+        }
+        else
+        {
+            target.SelfBattlePlayer.DamageUnitFromOpponent += toTarget;
+            attacker.SelfBattlePlayer.DamageUnitFromOpponent += toAttacker;
+        }
+        sequence.Register(DestroyDeadCards());
+        sequence.Register(_battleMgr.JudgeBattleResult());
+        return sequence;
+    }
+
+    /// <summary>Every follower without life left goes to its owner's cemetery.</summary>
+    public VfxBase DestroyDeadCards()
+    {
+        var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
+        foreach (var player in new BattlePlayerBase[] { _battleMgr.BattlePlayer, _battleMgr.BattleEnemy })
+        {
+            foreach (var card in player.InPlayCards.Where(c => c.IsDead).ToList())
+            {
+                parallel.Register(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
+                player.DestroyInPlay(card);
+            }
+        }
+        return parallel;
+    }
+
+    #endregion
+
+    #region evolution
+
+    public void BeforeEvolutionCard(BattleCardBase card)
+    {
+        _selectingCard = card;
+    }
+
+    /// <summary>
+    /// Evolves a follower with an evolution point: it may attack followers at once, and the
+    /// evolution is counted for the turn.
+    /// </summary>
+    public VfxBase EvolutionCard(BattleCardBase card, bool isSelfTurn, List<BattleCardBase> skillTargetList, SkillBase selectSkill = null)
+    {
+        if (!isSelfTurn || !card.CanEvolution(false, true))
+        {
+            return NullVfx.GetInstance();
+        }
+        var player = card.SelfBattlePlayer;
+        player.UseEp();
+        player.RecordEvolve(card);
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(card.Evolve());
+        if (skillTargetList != null)
+        {
+            player.LastTargetCardsList.Clear();
+            player.LastTargetCardsList.AddRange(skillTargetList);
+        }
+        sequence.Register(DestroyDeadCards());
+        sequence.Register(_battleMgr.JudgeBattleResult());
+        _selectingCard = null;
+        return sequence;
+    }
+
+    #endregion
+
+    #region choosing targets
+
+    public VfxBase StartSelectCard(BattleCardBase actCard, bool isEvolve)
+    {
+        _selectingCard = actCard;
+        _selectedCards.Clear();
+        return NullVfx.GetInstance();
+    }
+
+    public VfxBase SelectCard(BattleCardBase target, bool isEvolve)
+    {
+        if (!_selectedCards.Contains(target))
+        {
+            _selectedCards.Add(target);
+        }
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>The targets are chosen: the card being played or evolved finishes with them.</summary>
+    public VfxBase CompleteSelectCard(BattleCardBase target, bool isEvolve)
+    {
+        SelectCard(target, isEvolve);
+        var card = _selectingCard;
+        var targets = new List<BattleCardBase>(_selectedCards);
+        _selectingCard = null;
+        _selectedCards.Clear();
+        if (card == null)
+        {
+            return NullVfx.GetInstance();
+        }
+        return isEvolve ? EvolutionCard(card, card.IsSelfTurn, targets) : PlayCard(card, card.IsSelfTurn, targets, false);
+    }
+
+    public VfxBase CancelSelect(bool isEvolve)
+    {
+        _selectingCard = null;
+        _selectedCards.Clear();
+        return NullVfx.GetInstance();
+    }
+
+    public VfxBase SelectCancel(BattleCardBase actCard)
+    {
+        if (_selectingCard == actCard)
+        {
+            _selectingCard = null;
+        }
+        _selectedCards.Clear();
+        return NullVfx.GetInstance();
+    }
+
+    public VfxBase StartChoiceCard(BattleCardBase actCard, bool isEvolve)
+    {
+        return StartSelectCard(actCard, isEvolve);
+    }
+
+    public VfxBase CompleteChoiceCard(BattleCardBase chosenCard, bool isEvolve, List<BattleCardBase> chosenCards)
+    {
+        if (chosenCards != null)
+        {
+            foreach (var card in chosenCards)
+            {
+                SelectCard(card, isEvolve);
+            }
+        }
+        return CompleteSelectCard(chosenCard, isEvolve);
+    }
+
+    public VfxBase CancelChoice(bool isEvolve)
+    {
+        return CancelSelect(isEvolve);
+    }
+
+    public VfxBase StartFusionSelect(BattleCardBase actCard)
+    {
+        return StartSelectCard(actCard, false);
+    }
+
+    public VfxBase CancelFusion()
+    {
+        return CancelSelect(false);
+    }
+
+    /// <summary>A card chose its targets by itself (as the computer or a replay does).</summary>
+    public VfxBase BattleCardSelect(BattleCardBase actCard, List<BattleCardBase> targets, bool isSelfTurn, bool isEvolve, bool isAccelerate = false)
+    {
+        return isEvolve ? EvolutionCard(actCard, isSelfTurn, targets) : PlayCard(actCard, isSelfTurn, targets, false);
+    }
+
+    public VfxBase BattleCardSelect(BattleCardBase actCard, BattleCardBase target, bool isSelfTurn, bool isEvolve)
+    {
+        return BattleCardSelect(actCard, new List<BattleCardBase> { target }, isSelfTurn, isEvolve);
+    }
+
+    #endregion
+
+    #region turn end
+
+    /// <summary>The side whose turn it is ends it; the other side's turn starts.</summary>
+    public VfxBase TurnEndOperation(bool isPlayer)
+    {
+        var player = _battleMgr.GetBattlePlayer(isPlayer);
+        if (!player.IsSelfTurn || _battleMgr.IsBattleEnd)
+        {
+            return NullVfx.GetInstance();
+        }
+        OnTurnEnd?.Invoke();
+        return _battleMgr.TurnEnd(player);
+    }
+
+    /// <summary>The user ends their turn.</summary>
+    public VfxBase PlayerTurnEnd(bool isAuto)
+    {
+        return TurnEndOperation(true);
+    }
+
+    /// <summary>Clears the selection UI of both sides.</summary>
+    public void AllClearBattleView()
+    {
+        _battleMgr.BattlePlayer.BattleView.AllClear();
+        _battleMgr.BattleEnemy.BattleView.AllClear();
+    }
+
+    #endregion
+}
