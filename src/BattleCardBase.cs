@@ -123,6 +123,10 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public List<CardBasePrm.TribeType> Tribe { get; set; }
     public BattleCardBase TransformBaseCard { get; set; }
     public int DestroyedTurn { get; set; }
+    /// <summary>Destroyed on its owner's own turn.</summary>
+    public bool IsDestroySelfTurn { get; set; }
+    /// <summary>An earth rite was carried out when this card was played.</summary>
+    public bool IsExecutedEarthRite { get; set; }
     public bool IsShowBuffDetail { get; set; }
     public int ChantCount { get; set; }
     public int SpellChargeCount { get; set; }
@@ -475,6 +479,8 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public bool HasFusionSkill { get { return Skills != null && Skills.Any(s => s is Skill_fusion); } }
     public bool IsFusionable { get { return HasFusionSkill && IsInHand && IsSelfTurn; } }
     public bool HasSpellCharge { get { return Skills != null && Skills.Any(s => s is Skill_spell_charge); } }
+    public bool HasSkyboundArt { get { return Skills != null && Skills.Any(s => s.IsSkyboundArt); } }
+    public bool IsCantActivateFanfare { get { return SkillApplyInformation.IsCantActivateFanfare; } }
     public bool HasUnionBurst { get { return Skills != null && Skills.Any(s => s is Skill_union_burst); } }
     public bool HasSuperSkyboundArt { get { return Skills != null && Skills.Any(s => s is Skill_super_skybound_art); } }
 
@@ -709,6 +715,14 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
         _buffValues.Clear();
         _buffInfoList.Clear();
         Skills = NormalSkills;
+    }
+
+    /// <summary>Takes the card off its owner's field and shows it leave.</summary>
+    public virtual VfxBase RemoveFromInPlay()
+    {
+        var vfx = VfxCreator.CreateDestroy(DeathTypeInfo, SelfBattlePlayer);
+        SelfBattlePlayer.DestroyInPlay(this);
+        return vfx;
     }
 
     public VfxBase DestroyInHand()

@@ -97,6 +97,19 @@ public abstract partial class BattleManagerBase
         return _instance;
     }
 
+    /// <summary>
+    /// Makes the manager for a battle against the computer. Network battles are made by the
+    /// title steps, which know the connection; for them this gives null.
+    /// </summary>
+    public static BattleManagerBase Create(DataMgr.BattleType battleType)
+    {
+        if (!DataMgr.IsSingleBattleType(battleType))
+        {
+            return null;
+        }
+        return new SingleBattleMgr(new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager()));
+    }
+
     protected BattleManagerBase(IBattleMgrContentsCreator contentsCreator)
     {
         _instance = this;
@@ -140,6 +153,41 @@ public abstract partial class BattleManagerBase
     public bool IsPaused { get; private set; }
     public int DamageCount { get; set; }
     public int isStorySuccessful { get; set; }
+
+    /// <summary>Turns played so far by both sides together.</summary>
+    public int CurrentTurn { get { return BattlePlayer.Turn + BattleEnemy.Turn; } }
+
+    /// <summary>Raised when the opening starts, with whether the player goes first.</summary>
+    public event Action<bool> OnStartOpening;
+
+    /// <summary>
+    /// A number from 0 below max drawn from the battle's seeded source, so a replay or a resume
+    /// draws the same.
+    /// </summary>
+    public int StableRandom(int max)
+    {
+        return max <= 0 ? 0 : Random.Next(max);
+    }
+
+    /// <summary>Forgets the special rules of a story battle once it is over.</summary>
+    public void OnBattleSettingInfoClearIsNullClear()
+    {
+        GameMgr.GetIns().GetDataMgr().ClearSpecialBattleSettingInfo();
+    }
+
+    /// <summary>Starts recording the battle so it can be resumed.</summary>
+    public virtual void StartRecoveryRecording()
+    {
+        var dataMgr = GameMgr.GetIns().GetDataMgr();
+        ContentsCreator.RecoveryRecordManager.SetupRecording(this, dataMgr.m_BattleType, RandomSeed, dataMgr.GetSoroPlay3DFieldID());
+    }
+
+    /// <summary>Gives each side its evolution points for the order of play.</summary>
+    public void SetupEvolCount(bool didPlayerGoFirst)
+    {
+        BattlePlayer.SetupEp(didPlayerGoFirst);
+        BattleEnemy.SetupEp(!didPlayerGoFirst);
+    }
 
     protected virtual BattlePlayer CreateBattlePlayer()
     {
@@ -317,6 +365,7 @@ public abstract partial class BattleManagerBase
             isPlayerFirst = special.PlayerPlayFirst;
         }
         DecideFirst(isPlayerFirst);
+        OnStartOpening?.Invoke(isPlayerFirst);
         VfxMgr.RegisterSequentialVfx(ChangePhase(PhaseCreator.CreateOpeningPhase()));
     }
 

@@ -1,5 +1,4 @@
 using Wizard.Battle.Player.Emotion;
-using Wizard.Battle.UI;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 
@@ -13,7 +12,29 @@ public class BattlePlayer : BattlePlayerBase
 
     public IPlayerView PlayerBattleView { get { return BattleView as IPlayerView; } }
     public IPlayerEmotion PlayerEmotion { get { return Emotion as IPlayerEmotion; } }
-    public IClassInfomationUI ClassInformationUIController { get; set; }
+    /// <summary>Play points at the player's first turn, for the result report.</summary>
+    public int NtFisrtPp { get; private set; }
+    /// <summary>The most play points the player reached, for the result report.</summary>
+    public int NtMaxPp { get; private set; }
+    /// <summary>How often the player touched a card to play it.</summary>
+    public int PlayCardTouchCount;
+
+    public override System.Collections.Generic.List<BattleCardBase> TurnStart()
+    {
+        var drawn = base.TurnStart();
+        if (Turn == 1)
+        {
+            NtFisrtPp = PpTotal;
+        }
+        NtMaxPp = System.Math.Max(NtMaxPp, PpTotal);
+        return drawn;
+    }
+
+    /// <summary>Whether any follower on the field may attack now.</summary>
+    public bool CheckAttackableCards()
+    {
+        return InPlayCards.Exists(c => c.Attackable);
+    }
 
     public void SetView(IPlayerView view, IPlayerEmotion emotion)
     {

@@ -6,6 +6,8 @@ using UnityEngine;
 using Wizard;
 using Wizard.Battle;
 using Wizard.Battle.Player.Emotion;
+using Wizard.Battle.Resource;
+using Wizard.Battle.UI;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 
@@ -109,6 +111,15 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public int _cumulativeReturnCount;
     public int _cumulativeEvolutionCount;
     public List<BattleCardBase> LastTargetCardsList { get; private set; }
+    public bool IsShowSideLog { get; set; }
+    public bool IsShowBuffDetail { get; set; }
+    public IClassInfomationUI ClassInformationUIController { get; set; }
+
+    /// <summary>Raised with the cards a side put back at the mulligan and the indexes it got, to record them.</summary>
+    public event Action<List<BattleCardBase>, IList<int>> OnRecordingMulligan;
+
+    /// <summary>Followers evolved by a skill, without spending an evolution point.</summary>
+    private readonly List<BattleCardBase> _notConsumeEpCards = new List<BattleCardBase>();
 
     public event Action OnShortageDeck;
     public event Func<SkillProcessor, VfxBase> OnTurnStartBeforeDraw;
@@ -146,6 +157,9 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public List<BattleCardBase> CemeteryList { get { return _cemeteryList; } }
     public List<BattleCardBase> BanishList { get { return _banishList; } }
     public List<BattleCardBase> GameDrawCards { get { return _gameDrawCards; } }
+
+    /// <summary>The deck, where some skills act from.</summary>
+    public List<BattleCardBase> DeckSkillCardList { get { return _deckCardList; } }
     public List<BattleCardBase> TurnDrawCards { get { return _turnDrawCards; } }
 
     /// <summary>The leader first, then the field from left to right.</summary>
@@ -456,6 +470,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
             return;
         }
         card.DestroyedTurn = Turn;
+        card.IsDestroySelfTurn = IsSelfTurn;
         card.ResetOnLeave();
         _destroyCards.Add(new TurnAndCard(Turn, card));
         _leftCards.Add(card);
@@ -503,6 +518,46 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public void AddRallyCount(int count)
     {
         RallyCount += count;
+    }
+
+    public void CallRecordingMulligan(List<BattleCardBase> changeCardList, IList<int> afterCardIndexList)
+    {
+        OnRecordingMulligan?.Invoke(changeCardList, afterCardIndexList);
+    }
+
+    /// <summary>Forgets the cards destroyed so far, as a skill may ask.</summary>
+    public VfxBase ClearDestroyedCardList(SkillBase skill)
+    {
+        _destroyCards.Clear();
+        return NullVfx.GetInstance();
+    }
+
+    /// <summary>Whether the follower evolved without spending an evolution point.</summary>
+    public bool CheckNotConsumeEpCard(BattleCardBase card)
+    {
+        return _notConsumeEpCards.Contains(card);
+    }
+
+    public void RecordNotConsumeEpEvolve(BattleCardBase card)
+    {
+        _notConsumeEpCards.Add(card);
+        RecordEvolve(card);
+    }
+
+    /// <summary>
+    /// Works out again, for every card in hand, the other costs its skills let it be played for.
+    /// </summary>
+    public void ApplyFixedUseCostInfo()
+    {
+        foreach (var card in _handCardList)
+        {
+            card.UseCostList.Clear();
+            if (card.Skills == null)
+            {
+                continue;
+            }
+            card.UseCostList.AddRange(card.Skills.OfType<Skill_pp_fixeduse>().Select(s => s._fixedUsePP).Distinct().OrderBy(c => c));
+        }
     }
 
     public void RecordEvolve(BattleCardBase card)
@@ -655,6 +710,12 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         {
             card.BattleCardView.UpdateMovability();
         }
+    }
+
+    /// <summary>Loads what the side's leader shows.</summary>
+    public VfxBase LoadResources(IBattleResourceMgr resourceMgr)
+    {
+        return Class != null ? Class.LoadResource() : NullVfx.GetInstance();
     }
 
     public void SetupCard(BattleCardBase card)

@@ -80,6 +80,12 @@ public class ClassBattleCardBase : BattleCardBase
         }
     }
 
+    /// <summary>A leader is never on the field as a card; its fall only shows.</summary>
+    public override VfxBase RemoveFromInPlay()
+    {
+        return VfxCreator.CreateDestroy(DeathTypeInfo, SelfBattlePlayer);
+    }
+
     /// <summary>The side gives up: the leader's life goes to zero.</summary>
     public VfxBase Retire()
     {

@@ -16,6 +16,12 @@ public class OperateMgr
 
     /// <summary>Runs when a side ends its turn through this manager.</summary>
     public event Action OnTurnEnd;
+    /// <summary>The player's own moves, as a tutorial follows them.</summary>
+    public event Action OnBeforePlayerTurnEnd;
+    public event Action OnPlayerSetCard;
+    public event Action<BattleCardBase, BattleCardBase> OnPlayerAttack;
+    public event Action OnPlayerEvolve;
+    public event Action OnPlayerBattleCardSelect;
 
     public OperateMgr(BattleManagerBase battleMgr)
     {
@@ -48,6 +54,10 @@ public class OperateMgr
         if (!player.PlayCard(card))
         {
             return NullVfx.GetInstance();
+        }
+        if (player.IsPlayer)
+        {
+            OnPlayerSetCard?.Invoke();
         }
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(player.UsePp());
@@ -138,6 +148,10 @@ public class OperateMgr
             return NullVfx.GetInstance();
         }
         attacker.CountAttack();
+        if (attacker.IsPlayer)
+        {
+            OnPlayerAttack?.Invoke(attacker, target);
+        }
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
 
@@ -199,6 +213,10 @@ public class OperateMgr
         var player = card.SelfBattlePlayer;
         player.UseEp();
         player.RecordEvolve(card);
+        if (player.IsPlayer)
+        {
+            OnPlayerEvolve?.Invoke();
+        }
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(card.Evolve());
         if (skillTargetList != null)
@@ -299,6 +317,10 @@ public class OperateMgr
     /// <summary>A card chose its targets by itself (as the computer or a replay does).</summary>
     public VfxBase BattleCardSelect(BattleCardBase actCard, List<BattleCardBase> targets, bool isSelfTurn, bool isEvolve, bool isAccelerate = false)
     {
+        if (actCard.IsPlayer)
+        {
+            OnPlayerBattleCardSelect?.Invoke();
+        }
         return isEvolve ? EvolutionCard(actCard, isSelfTurn, targets) : PlayCard(actCard, isSelfTurn, targets, false);
     }
 
@@ -318,6 +340,10 @@ public class OperateMgr
         if (!player.IsSelfTurn || _battleMgr.IsBattleEnd)
         {
             return NullVfx.GetInstance();
+        }
+        if (isPlayer)
+        {
+            OnBeforePlayerTurnEnd?.Invoke();
         }
         OnTurnEnd?.Invoke();
         return _battleMgr.TurnEnd(player);

@@ -13,6 +13,16 @@ namespace Wizard.Battle
         bool IsSelfTurn { get; }
         bool IsClass { get; }
         bool IsUnit { get; }
+        bool IsSpell { get; }
+        bool IsField { get; }
+        bool IsDead { get; }
+        int DestroyedTurn { get; }
+        bool IsDestroySelfTurn { get; }
+        bool IsExecutedEarthRite { get; }
+        bool IsCantActivateFanfare { get; }
+        bool HasSkyboundArt { get; }
+        bool HasSuperSkyboundArt { get; }
+        bool HasUnionBurst { get; }
         bool IsEvolution { get; }
         bool IsInHand { get; }
         int Cost { get; }

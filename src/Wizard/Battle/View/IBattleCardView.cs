@@ -92,5 +92,7 @@ namespace Wizard.Battle.View
         void InitHandParameter();
         void UpdateCostViewStrategy(bool isForceUpdate = false);
         void InitHandParameterIconPos(HandParameter.IconLayout layout);
+        void ResetPlayQueueFlags();
+        void SetCutInLayerNormalObject();
     }
 }
