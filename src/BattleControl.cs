@@ -137,7 +137,7 @@ public class BattleControl : MonoBehaviour
         var param = new UIManager.ChangeViewSceneParam();
         param.OnBeforeChange = () =>
         {
-            Wizard.Battle.BattleManagerBase.GetIns().DisposeBattleGameObj();
+            BattleManagerBase.GetIns().DisposeBattleGameObj();
         };
         param.OnChange = () =>
         {
@@ -171,7 +171,7 @@ public class BattleControl : MonoBehaviour
         {
             GameMgr.GetIns().GetEffectMgr().DestroyBattleEffectContainer();
             GameMgr.GetIns().GetDataMgr().ResetEnemyData();
-            Wizard.Battle.BattleManagerBase.GetIns().DisposeBattleGameObj();
+            BattleManagerBase.GetIns().DisposeBattleGameObj();
             GameMgr.GetIns().DestroyBattleManagements();
             GameMgr.GetIns().GetGameObjMgr().GetUIContainer().SetActive(false);
             OCFastCompetitionDanmakuUI.RemoveUI();

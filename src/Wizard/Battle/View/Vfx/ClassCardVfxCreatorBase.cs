@@ -41,7 +41,7 @@ namespace Wizard.Battle.View.Vfx
             }
         }
 
-        protected ClassCardVfxCreatorBase(bool isPlayer, ClassBattleCardViewBase battleCardView, IBattlePlayerView battleView, IBattleResourceMgr resourceMgr)
+        protected ClassCardVfxCreatorBase(bool isPlayer, ClassBattleCardViewBase battleCardView, IBattlePlayerView battleView, Resource.IBattleResourceMgr resourceMgr)
             : base(isPlayer, battleCardView, resourceMgr)
         {
             _classBattleCardView = battleCardView;

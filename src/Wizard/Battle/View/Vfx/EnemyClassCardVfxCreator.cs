@@ -5,7 +5,7 @@ namespace Wizard.Battle.View.Vfx
 {
     public class EnemyClassCardVfxCreator : ClassCardVfxCreatorBase
     {
-        public EnemyClassCardVfxCreator(ClassBattleCardViewBase battleCardView, IBattlePlayerView battleView, IBattleResourceMgr resourceMgr)
+        public EnemyClassCardVfxCreator(ClassBattleCardViewBase battleCardView, IBattlePlayerView battleView, Resource.IBattleResourceMgr resourceMgr)
             : base(false, battleCardView, battleView, resourceMgr)
         {
         }

@@ -1,7 +1,7 @@
 using static Cute.Toolbox;
 using UnityEngine;
 
-using BattleIns     = Wizard.Battle.BattleManagerBase;
+using BattleIns     = global::BattleManagerBase;
 using BattleFx      = Wizard.Battle.Fx;
 using BattleResource = Wizard.Battle.Resource;
 using SBattleLoad = Wizard.Battle.Load;

@@ -5,7 +5,7 @@ namespace Wizard.Battle.View.Vfx
         /// <summary>
         /// Always flagged as the player's side.
         /// </summary>
-        public PlayerClassCardVfxCreator(ClassBattleCardViewBase battleCardView, IBattlePlayerView battleView, IBattleResourceMgr resourceMgr)
+        public PlayerClassCardVfxCreator(ClassBattleCardViewBase battleCardView, IBattlePlayerView battleView, Resource.IBattleResourceMgr resourceMgr)
             : base(true, battleCardView, battleView, resourceMgr)
         {
         }

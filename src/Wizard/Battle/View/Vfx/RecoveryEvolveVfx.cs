@@ -1,7 +1,7 @@
 using static Cute.Toolbox;
 using UnityEngine;
 
-using BattleIns     = Wizard.Battle.BattleManagerBase;
+using BattleIns     = global::BattleManagerBase;
 using BattleLoad    = Wizard.Battle.Load;
 using BattleFx      = Wizard.Battle.Fx;
 using BattleResource  = Wizard.Battle.Resource;

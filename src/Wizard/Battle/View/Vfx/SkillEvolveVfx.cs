@@ -3,7 +3,7 @@ using System;
 using static Cute.Toolbox;
 using UnityEngine;
 
-using BattleIns     = Wizard.Battle.BattleManagerBase;
+using BattleIns     = global::BattleManagerBase;
 using BattleFx      = Wizard.Battle.Fx;
 using BattleResource      = Wizard.Battle.Resource;
 namespace Wizard.Battle.View.Vfx

@@ -6,7 +6,7 @@ namespace Wizard.Battle.View.Vfx
     {
         private Func<bool> isActionCard;
 
-        public SpellCardVfxCreator(bool isPlayer, IBattleCardView battleCardView, IBattleResourceMgr resourceMgr, Func<bool> isActionCard)
+        public SpellCardVfxCreator(bool isPlayer, IBattleCardView battleCardView, Resource.IBattleResourceMgr resourceMgr, Func<bool> isActionCard)
             : base(isPlayer, battleCardView, resourceMgr)
         {
             this.isActionCard = isActionCard;
