@@ -6,7 +6,7 @@ using Wizard;
 public class BattleLogTextBuilderAttachCantPlay : Wizard.BattleLogTextBuilderAttachSkill
 {
 	/// <summary>バフが付いた時の文章を作成。個別で実装する</summary>
-	override public string BuildTextAttachSkill(Wizard.Battle.SkillBase attachedSkill, bool isBuffText, bool isNow)
+	override public string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
 	{
 		// The period text comes from the attached skill and fills the one placeholder in
 		// BattleLog_0104.

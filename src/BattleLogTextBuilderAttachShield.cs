@@ -2,7 +2,7 @@ using Wizard;
 
 public class BattleLogTextBuilderAttachShield : BattleLogTextBuilderAttachSkill
 {
-	public override string BuildTextAttachSkill(Wizard.Battle.SkillBase attachedSkill, bool isBuffText, bool isNow)
+	public override string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
 	{
 		// Only ShieldAll and ShieldSkill have a log line. Any other gain type yields an empty
 		// string, so callers get no text rather than an error.

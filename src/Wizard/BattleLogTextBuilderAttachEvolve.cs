@@ -7,7 +7,7 @@ namespace Wizard
 {
 	public class BattleLogTextBuilderAttachEvolve : BattleLogTextBuilderAttachSkill
 	{
-		public override string BuildTextAttachSkill(Wizard.Battle.SkillBase attachedSkill, bool isBuffText, bool isNow)
+		public override string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
 		{
 			// The text is fixed and ignores the skill and both flags.
 			return SystemText.Get("BattleLog_0258");

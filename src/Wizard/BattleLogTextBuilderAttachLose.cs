@@ -7,7 +7,7 @@ namespace Wizard
     /// </summary>
     public class BattleLogTextBuilderAttachLose : BattleLogTextBuilderAttachSkill
     {
-		override public string BuildTextAttachSkill(Wizard.Battle.SkillBase attachedSkill, bool isBuffText, bool isNow)
+		override public string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
 		{
             // This line is a literal and is not looked up through SystemText.
             return "効果を全て失う";

@@ -7,7 +7,7 @@ namespace Wizard
 	/// <summary>変容状態の時</summary>
 	public class BattleLogTextBuilderAttachMetamorphose : BattleLogTextBuilderAttachSkill
 	{
-		public override string BuildTextAttachSkill(Wizard.Battle.SkillBase attachedSkill, bool isBuffText, bool isNow)
+		public override string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
 		{
 			// Attaching this state always produces an empty line, whatever isBuffText and isNow
 			// hold.

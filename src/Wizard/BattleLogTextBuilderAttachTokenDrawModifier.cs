@@ -7,7 +7,7 @@ namespace Wizard
 {
 	public class BattleLogTextBuilderAttachTokenDrawModifier : BattleLogTextBuilderAttachSkill
 	{
-		public override string BuildTextAttachSkill(Wizard.Battle.SkillBase attachedSkill, bool isBuffText, bool isNow)
+		public override string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
 		{
 			// The attached skill must be a Skill_token_draw_modifier. The as-cast gives null for
 			// any other type, and the call then throws.

@@ -13,6 +13,10 @@ namespace Wizard.Battle
         bool IsSelfTurn { get; }
         bool IsClass { get; }
         bool IsUnit { get; }
+        bool IsSpell { get; }
+        bool IsField { get; }
+        bool IsChantField { get; }
+        List<CardBasePrm.TribeType> Tribe { get; }
         bool IsEvolution { get; }
         bool IsInHand { get; }
         int Cost { get; }
