@@ -11,7 +11,7 @@ namespace Wizard
 		/// <summary>
 		/// デッキ一覧受信データのパース
 		/// </summary>
-		public static List<DeckData> ParseDeckListJson(JsonData responseData, Database.Format format, GameCache.DeckAttributeType deckAttributeType)
+		public static List<DeckData> ParseDeckListJson(JsonData responseData, Format format, DeckAttributeType deckAttributeType)
 		{
 			List<DeckData> result = new List<DeckData>();
 
@@ -40,25 +40,25 @@ namespace Wizard
 			string title;
 			switch (deckData.DeckAttributeType)
 			{
-				case GameCache.DeckAttributeType.DefaultDeck:
+				case DeckAttributeType.DefaultDeck:
 					title = Data.SystemText.Get("Card_0004");
 					break;
 
-				case GameCache.DeckAttributeType.TrialDeck:
+				case DeckAttributeType.TrialDeck:
 					title = Data.SystemText.Get("Card_0255");
 					break;
 
-				case GameCache.DeckAttributeType.BuildDeck:
+				case DeckAttributeType.BuildDeck:
 					// Only build and custom decks append pageNum, with no separator: page 3 gives
 					// the looked-up text followed by "3".
 					title = Data.SystemText.Get("Story_0056") + pageNum;
 					break;
 
-				case GameCache.DeckAttributeType.CustomDeck:
+				case DeckAttributeType.CustomDeck:
 					title = Data.SystemText.Get("Card_0005") + pageNum;
 					break;
 
-				case GameCache.DeckAttributeType.RecommendDeck:
+				case DeckAttributeType.RecommendDeck:
 					title = Data.SystemText.Get("Nt_BattleFail_006");
 					break;
 

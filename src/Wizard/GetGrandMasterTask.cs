@@ -18,7 +18,7 @@ namespace Wizard
             // An empty data object marks grand master as unavailable. Any other reply must hold
             // user_period_master_point for every format.
             if (ResponseData["data"].Count != 0) {
-                for (int i = 0; i < (int)Format.MAX; i++) {
+                for (int i = 0; i < (int)Format.Max; i++) {
                     // Each format index i is mapped to its API key, and entry j fills slot j of
                     // that format's arrays.
                     var eachData = ResponseData["data"]["user_period_master_point"][Data.FormatConvertApi((Format)i).ToString()];

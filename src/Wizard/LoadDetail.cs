@@ -16,7 +16,7 @@ namespace Wizard
 		public UserCrystalCount _userCrystalCount = new UserCrystalCount();
 		public UserConfig _userConfig = new UserConfig();
 		public ChallengeConfig _challengeConfig = new ChallengeConfig();
-		public UserRank[] _userRank = new UserRank[(int)Format.Max];
+		public UserRank[] _userRank = NewUserRanks();
 		public List<UserCard> UserCardList = new List<UserCard>();
 		public Dictionary<int, int> _userItemDict = new Dictionary<int, int>();
 		public Dictionary<int, DateTime> UserItemExpireTimeDictionary = new Dictionary<int, DateTime>();
@@ -105,6 +105,33 @@ namespace Wizard
 			{
 				_userItemDict[Int(row, "item_id")] = Int(row, "number");
 			}
+			// user_rank is keyed by the format's server code
+			if (Has(data, "user_rank"))
+			{
+				for (int i = 0; i < _userRank.Length; i++)
+				{
+					string code = Data.FormatConvertApi((Format)i).ToString();
+					if (Has(data["user_rank"], code))
+					{
+						_userRank[i].Initialize(data["user_rank"][code]);
+					}
+				}
+			}
+			_classCharaExpList = new List<ClassCharaExp>();
+			foreach (JsonData row in Rows(data, "user_class_list"))
+			{
+				_classCharaExpList.Add(new ClassCharaExp { level = Int(row, "level"), accumulate_exp = Int(row, "exp") });
+			}
+			if (Has(data, "user_class_list") && GameMgr.GetIns() != null && GameMgr.GetIns().GetDataMgr() != null)
+			{
+				GameMgr.GetIns().GetDataMgr().SetClassPrm(data["user_class_list"], Has(data, "user_rank_match_list") ? data["user_rank_match_list"] : null);
+			}
+			RotationCardSetList = new List<int>();
+			foreach (JsonData row in Rows(data, "rotation_card_set_id_list"))
+			{
+				RotationCardSetList.Add(int.Parse(row.ToString()));
+			}
+			OpenBattleFieldIdList = new List<string>();
 			foreach (JsonData row in Rows(data, "open_battle_field_id_list"))
 			{
 				OpenBattleFieldIdList.Add(row.ToString());
@@ -115,6 +142,16 @@ namespace Wizard
 				CardMasterUpdateInfo = new CardMasterUpdateInfo(Str(update, "card_master_hash"), Bool(update, "is_update"));
 			}
 			_lastEntryDate = DateTime.Now;
+		}
+
+		private static UserRank[] NewUserRanks()
+		{
+			UserRank[] ranks = new UserRank[(int)Format.Max];
+			for (int i = 0; i < ranks.Length; i++)
+			{
+				ranks[i] = new UserRank();
+			}
+			return ranks;
 		}
 
 		public void InitRecoveryStatus()

@@ -63,7 +63,7 @@ namespace Wizard
 
                 var loadData = Data.Load.data;
                 // ランク数値を更新
-                for (int i = 0; i < (int)Format.MAX; ++i) {
+                for (int i = 0; i < (int)Format.Max; ++i) {
                     var userRank = loadData._userRank[i];
                     // user_rank is keyed by 1-based strings: format index 0 reads key "1", and
                     // index 1 reads "2".
