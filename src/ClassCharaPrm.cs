@@ -27,10 +27,15 @@ public class ClassCharaPrm
 		LOSE,
 		STORY_LOSE,
 		RETIRE,
-		DAMAGE_S_,
-		DAMAGE_L_,
-		EVOLUTION_,
-		INVALID_PRESS_CHARA_,
+		DAMAGE_S_1,
+		DAMAGE_S_2,
+		DAMAGE_S_3,
+		DAMAGE_L_1,
+		DAMAGE_L_2,
+		EVOLUTION_1,
+		EVOLUTION_2,
+		EVOLUTION_3,
+		INVALID_PRESS_CHARA_3_2,
 	}
 
 	public enum MotionType
@@ -41,7 +46,8 @@ public class ClassCharaPrm
 
 	public enum FaceType
 	{
-		skin_,
+		skin_01,
+		skin_02,
 	}
 
 	public int class_id;

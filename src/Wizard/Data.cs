@@ -7,6 +7,7 @@ using Wizard.Scripts.Network.Data.TaskData.ItemPurchase;
 using Wizard.Scripts.Network.Data.TaskData.Ranking;
 using Wizard.Scripts.Network.Data.TaskData.SkinPurchase;
 using Wizard.Scripts.Network.Data.TaskData.SleevePurchase;
+using DeckBuilder;
 
 namespace Wizard
 {
