@@ -105,6 +105,7 @@ public class DataMgr
 	private IDictionary<int, IList<int>> m_RecommendCachedDeckList = new Dictionary<int, IList<int>>();
 	private Dictionary<int, ClassCharaPrm> m_ClassPrmDic = new Dictionary<int, ClassCharaPrm>();
 	private Wizard.Battle.Recovery.RecoveryOperationInfo m_RecoveryData;
+	private deckSelectEnd m_DeckSelectEnd = new deckSelectEnd();
 
 	/// <summary>
 	/// Readies what is read before the first scene; the class levels come later with SetClassPrm.
@@ -448,6 +449,12 @@ public class DataMgr
 
 	public Dictionary<int, DeckData> GetRecommendDeckList() { return m_RecommendDeckDataDict; }
 
+	// 選んだデッキにカードがない
+	public bool IsSelectEmptyDeck() { return m_CurrentDeckData.Count == 0; }
+
+	// デッキ選択の終わりの処理
+	public deckSelectEnd GetDeckSelectData() { return m_DeckSelectEnd; }
+
 	#endregion
 
 	#region 所持カード
@@ -479,6 +486,11 @@ public class DataMgr
 	public Dictionary<int, int> ClonePossessionCardDictionary(bool isIncludingSpotCard)
 	{
 		return new Dictionary<int, int>(GetUserOwnCardData(isIncludingSpotCard));
+	}
+
+	public IList<int> GetPossessionCardIdList(bool isIncludingSpotCard)
+	{
+		return GetUserOwnCardData(isIncludingSpotCard).Where(pair => pair.Value > 0).Select(pair => pair.Key).ToList();
 	}
 
 	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
@@ -597,6 +609,30 @@ public class DataMgr
 
 	#endregion
 
+	#region 敵データ
+
+	/// <summary>
+	/// Loads the emotion table of the enemy's leader (its emotion set, or else its skin) unless
+	/// it is loaded already.
+	/// </summary>
+	public void LoadEnemyClassData()
+	{
+		string key = m_EnemyEmotionId != "" ? m_EnemyEmotionId : GetEnemySkinId().ToString();
+		var names = new List<string>();
+		Data.Master.GetEmotionTypePath(key, ref names);
+		Data.Master.DynamicLoadEmoteData(names, new List<string> { key });
+	}
+
+	/// <summary>
+	/// Readies the enemy once its character and deck are set.
+	/// </summary>
+	public void LoadEnemy()
+	{
+		LoadEnemyClassData();
+	}
+
+	#endregion
+
 	#region AI・復帰
 
 	public void RegisterAllAIData()
@@ -617,6 +653,23 @@ public class DataMgr
 	public Wizard.Battle.Recovery.RecoveryOperationInfo GetRecoveryData()
 	{
 		return m_RecoveryData;
+	}
+
+	public Wizard.Battle.Recovery.RecoveryOperationInfo RecoveryData
+	{
+		get { return m_RecoveryData; }
+	}
+
+	/// <summary>
+	/// Keeps the single battle's recovery record before its file is deleted.
+	/// </summary>
+	public void CacheSingleRecovryData()
+	{
+		string path = Wizard.Battle.Recovery.OperationRecorderBase.RecordDirectoryPath + Wizard.Battle.Recovery.RecoveryRecordManagerBase.SingleRecoveryWrapper;
+		if (System.IO.File.Exists(path))
+		{
+			m_RecoveryData = Wizard.Battle.Recovery.RecoveryOperationInfo.ReadRecoveryFile(path);
+		}
 	}
 
 	#endregion
