@@ -91,6 +91,10 @@ namespace Wizard
 			{
 				_userCrystalCount.rupy = int.Parse(data["user_rupy_count"].ToString());
 			}
+			if (Has(data, "user_red_ether_count"))
+			{
+				_userCrystalCount.red_ether = int.Parse(data["user_red_ether_count"].ToString());
+			}
 			if (Has(data, "user_config"))
 			{
 				_userConfig.Parse(data["user_config"]);

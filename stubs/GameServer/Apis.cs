@@ -32,6 +32,19 @@ namespace GameServer
         // Tutorial step at which the tutorial counts as done.
         public const int TUTORIAL_CLEAR_STEP = 100;
 
+        // Format codes: the client's Format value plus one.
+        public const int FORMAT_ROTATION = 1;
+        public const int FORMAT_UNLIMITED = 2;
+        public const int FORMAT_ALL = 101;
+        public static readonly int[] RANKED_FORMATS = { FORMAT_ROTATION, FORMAT_UNLIMITED };
+
+        // The classes a user plays (the client's CardBasePrm.ClanType ELF to NEMESIS).
+        public const int CLASS_ID_MIN = 1;
+        public const int CLASS_ID_MAX = 8;
+
+        // Cards of one deck.
+        public const int DECK_CARD_NUM = 40;
+
         private const int SAUTH_CODE_OK = 200;
         private const int SAUTH_CODE_AUTH_FAIL = 401;
 
@@ -51,6 +64,7 @@ namespace GameServer
                 { "download_time/end", DownloadFinish },
                 { "account/update_name", UpdateName },
                 { "tutorial/update", TutorialUpdate },
+                { "deck/my_list", DeckMyList },
             };
         }
 
@@ -112,11 +126,22 @@ namespace GameServer
             return Result(OK, null, null);
         }
 
-        /// <summary>A new user starts with the starter cards of the card master.</summary>
+        /// <summary>
+        /// A new user starts with the starter cards of the card master, every class at level 1
+        /// and the lowest rank of each ranked format.
+        /// </summary>
         private void FirstSetup(User user)
         {
             user.Crystal = 0;
             user.Rupy = 0;
+            for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
+            {
+                user.Classes[classId] = new ClassState();
+            }
+            foreach (int format in RANKED_FORMATS)
+            {
+                user.Ranks[format] = new RankState();
+            }
             JsonArray cards = ReadCardMaster()["card_list"] as JsonArray;
             if (cards == null)
             {
@@ -257,6 +282,7 @@ namespace GameServer
 
             data["user_crystal_count"] = user.Crystal;
             data["user_rupy_count"] = user.Rupy;
+            data["user_red_ether_count"] = user.RedEther;
 
             JsonArray cards = new JsonArray();
             foreach (KeyValuePair<int, int> card in user.Cards)
@@ -278,22 +304,46 @@ namespace GameServer
             }
             data["user_item_list"] = items;
 
-            JsonArray decks = new JsonArray();
-            foreach (Deck deck in user.Decks)
+            JsonArray classes = new JsonArray();
+            foreach (KeyValuePair<int, ClassState> chara in user.Classes)
             {
                 JsonObject row = new JsonObject();
-                row["deck_no"] = deck.DeckNo;
-                row["class_id"] = deck.ClassId;
-                row["deck_name"] = deck.Name;
-                JsonArray ids = new JsonArray();
-                foreach (int id in deck.CardIds)
-                {
-                    ids.Add(id);
-                }
-                row["card_id_array"] = ids;
-                decks.Add(row);
+                row["class_id"] = chara.Key;
+                row["level"] = chara.Value.Level;
+                row["exp"] = chara.Value.Exp;
+                row["leader_skin_id"] = chara.Value.LeaderSkinId;
+                classes.Add(row);
             }
-            data["user_deck_list"] = decks;
+            data["user_class_list"] = classes;
+
+            JsonObject ranks = new JsonObject();
+            foreach (KeyValuePair<int, RankState> rank in user.Ranks)
+            {
+                JsonObject row = new JsonObject();
+                row["rank"] = rank.Value.Rank;
+                row["battle_point"] = rank.Value.BattlePoint;
+                row["master_point"] = rank.Value.MasterPoint;
+                row["max_successive_win_number"] = rank.Value.MaxSuccessiveWin;
+                ranks[rank.Key.ToString()] = row;
+            }
+            data["user_rank"] = ranks;
+
+            JsonArray fields = new JsonArray();
+            foreach (string field in user.OpenBattleFieldIds)
+            {
+                fields.Add(field);
+            }
+            data["open_battle_field_id_list"] = fields;
+
+            // Every card set of the card master is in rotation here.
+            JsonArray rotationSets = new JsonArray();
+            foreach (int cardSetId in CardSetIds())
+            {
+                rotationSets.Add(cardSetId);
+            }
+            data["rotation_card_set_id_list"] = rotationSets;
+
+            data["user_deck_list"] = DeckRows(user, 0);
 
             JsonObject update = new JsonObject();
             update["card_master_hash"] = hash;
@@ -319,6 +369,76 @@ namespace GameServer
             data["card_master"] = Convert.ToBase64String(packed);
             data["card_master_hash"] = CardMasterHash();
             return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// The user's decks of a format (deck_format, a format code), or with the code for all
+        /// formats the rotation and unlimited decks apart.
+        /// </summary>
+        private JsonObject DeckMyList(Request request, User user)
+        {
+            int format = request.Int("deck_format");
+            JsonObject data = new JsonObject();
+            if (format == FORMAT_ALL)
+            {
+                data["user_deck_rotation"] = DeckRows(user, FORMAT_ROTATION);
+                data["user_deck_unlimited"] = DeckRows(user, FORMAT_UNLIMITED);
+            }
+            else
+            {
+                data["user_deck"] = DeckRows(user, format);
+            }
+            data["maintenance_card_list"] = new JsonArray();
+            return Result(OK, user, data);
+        }
+
+        /// <summary>The user's decks as the client reads them; format 0 takes every format.</summary>
+        private static JsonArray DeckRows(User user, int format)
+        {
+            JsonArray decks = new JsonArray();
+            foreach (Deck deck in user.Decks)
+            {
+                if (format != 0 && deck.Format != format)
+                {
+                    continue;
+                }
+                JsonObject row = new JsonObject();
+                row["deck_no"] = deck.DeckNo;
+                row["deck_format"] = deck.Format;
+                row["class_id"] = deck.ClassId;
+                row["deck_name"] = deck.Name;
+                row["sleeve_id"] = deck.SleeveId;
+                row["leader_skin_id"] = deck.LeaderSkinId;
+                JsonArray ids = new JsonArray();
+                foreach (int id in deck.CardIds)
+                {
+                    ids.Add(id);
+                }
+                row["card_id_array"] = ids;
+                row["is_complete_deck"] = deck.CardIds.Count == DECK_CARD_NUM;
+                decks.Add(row);
+            }
+            return decks;
+        }
+
+        /// <summary>The card sets of the card master.</summary>
+        private List<int> CardSetIds()
+        {
+            List<int> ids = new List<int>();
+            JsonArray cards = ReadCardMaster()["card_list"] as JsonArray;
+            if (cards == null)
+            {
+                return ids;
+            }
+            foreach (JsonNode card in cards)
+            {
+                int cardSetId = card["card_set_id"] == null ? 0 : (int)card["card_set_id"];
+                if (cardSetId != 0 && !ids.Contains(cardSetId))
+                {
+                    ids.Add(cardSetId);
+                }
+            }
+            return ids;
         }
 
         private JsonObject DownloadStart(Request request, User user)

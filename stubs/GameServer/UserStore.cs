@@ -24,6 +24,7 @@ namespace GameServer
         public int KorAuthorityAgreedId { get; set; }
         public int Crystal { get; set; }
         public int Rupy { get; set; }
+        public int RedEther { get; set; }
         public long CreatedAt { get; set; }
         public long LastLoginAt { get; set; }
         public long DownloadStartedAt { get; set; }
@@ -32,6 +33,27 @@ namespace GameServer
         public Dictionary<int, int> Cards { get; set; } = new Dictionary<int, int>();
         public Dictionary<int, int> Items { get; set; } = new Dictionary<int, int>();
         public List<Deck> Decks { get; set; } = new List<Deck>();
+        /// <summary>Each class's level, experience and leader skin, by class id.</summary>
+        public Dictionary<int, ClassState> Classes { get; set; } = new Dictionary<int, ClassState>();
+        /// <summary>The rank in each ranked format, by the format's code (the client's Format + 1).</summary>
+        public Dictionary<int, RankState> Ranks { get; set; } = new Dictionary<int, RankState>();
+        /// <summary>The battle fields the user has opened.</summary>
+        public List<string> OpenBattleFieldIds { get; set; } = new List<string>();
+    }
+
+    public sealed class ClassState
+    {
+        public int Level { get; set; } = 1;
+        public int Exp { get; set; }
+        public int LeaderSkinId { get; set; }
+    }
+
+    public sealed class RankState
+    {
+        public int Rank { get; set; } = 1;
+        public int BattlePoint { get; set; }
+        public int MasterPoint { get; set; }
+        public int MaxSuccessiveWin { get; set; }
     }
 
     public sealed class Deck
@@ -39,6 +61,10 @@ namespace GameServer
         public int DeckNo { get; set; }
         public int ClassId { get; set; }
         public string Name { get; set; } = "";
+        /// <summary>The deck's format code (the client's Format + 1).</summary>
+        public int Format { get; set; } = 1;
+        public long SleeveId { get; set; }
+        public int LeaderSkinId { get; set; }
         public List<int> CardIds { get; set; } = new List<int>();
     }
 
