@@ -3,7 +3,7 @@ using UnityEngine;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Wizard.CardParameter;
+using static Wizard.CardParameter;
 
 /// <summary>
 /// Attack sequence: the colour flash and spin, then loading the attack effect, then playing it from
