@@ -13,7 +13,7 @@ namespace Wizard.RoomMatch
     {
         private List<DeckData> _multiDeckRuleDeck;
         private DeckListDialog _deckSelectDialog;
-        public Action<List<Wizard.DeckData>> OnDecide { get; set; }
+        public Action<List<DeckData>> OnDecide { get; set; }
         public Action OnClose;
 
         private int _deckCount;
