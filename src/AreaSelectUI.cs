@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Wizard;
-using Wizard.Master;
+using static Wizard.Master;
 using Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase;
 
 public class AreaSelectUI : UIBase

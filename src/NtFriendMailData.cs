@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Wizard;
 using Wizard.UIFriend;
-using Wizard.UIFriend.Friend;
+using static Wizard.UIFriend.Friend;
 using Zenvalor;
 
 public class NtFriendMailData : UIBase

@@ -1,4 +1,4 @@
-using Master;
+using static Wizard.Master;
 using Wizard;
 using Wizard.UI;
 using LitJson;

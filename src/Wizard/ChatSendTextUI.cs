@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using static Cute.Toolbox;
 using Facebook.Unity;
 using Cute.UI;
-using Cute.Coroutine;
 using DG.Tweening;
 
 namespace Wizard

@@ -6,7 +6,7 @@ using Cute;
 using DeckBuilder;
 using NetworkTask = Cute.NetworkTask;
 using WhizUtility;
-using Wizard.UIFriend.Friend;
+using static Wizard.UIFriend.Friend;
 
 namespace Wizard {
 	/// <summary>

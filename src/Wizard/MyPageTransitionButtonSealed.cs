@@ -1,5 +1,5 @@
 using static Cute.Toolbox;
-using MyPage;
+using static Wizard.MyPage;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Container;
 using Wizard.Scripts.Network.Data.TaskData.Task.PackWebApi;

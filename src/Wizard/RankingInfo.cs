@@ -4,7 +4,7 @@ using Wizard.Scripts.Network.Data.TableData.Ranking;
 using Wizard.Scripts.Network.Data.TaskData.Ranking;
 using Wizard.Scripts.Network.DataAccess.Ranking;
 
-using BaseTask = Wizard.Scripts.Network.DataAccess.BaseTask;
+using BaseTask = Wizard.BaseTask;
 
 namespace Wizard
 {

@@ -2,7 +2,7 @@ using System.Collections;
 using Wizard.Scripts.Network.Data;
 using UnityEngine;
 using static Cute.Toolbox;
-using Format = Master.ValueDefine.Format;
+using Format = Wizard.Format;
 using Wizard.Scripts.Network.Data.TaskData.Task.PackWebApi;
 
 namespace Wizard

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Master;
+using static Wizard.Master;
 using Cute;
 using Monster;
 using NaughtyAttributes;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Cute;
 using System.Linq;
 using System.Collections.Generic;
-using Wizard.UIFriend.Friend;
+using static Wizard.UIFriend.Friend;
 using System;
 
 namespace Wizard.RoomMatch

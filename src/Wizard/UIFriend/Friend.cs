@@ -1,5 +1,5 @@
 using Cute;
-using CardMaster;
+using static Wizard.CardMaster;
 using System;
 using System.Linq;
 using System.Collections;

@@ -2,7 +2,7 @@ using Cute;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Friend;
+using static Wizard.UIFriend.Friend;
 
 namespace Wizard.UIFriend
 {

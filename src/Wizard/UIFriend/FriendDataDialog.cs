@@ -1,7 +1,7 @@
 using Cute;
 using UnityEngine;
 using System.Collections.Generic;
-using Friend;
+using static Wizard.UIFriend.Friend;
 
 namespace Wizard.UIFriend
 {

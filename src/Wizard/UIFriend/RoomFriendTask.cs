@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Wizard.ErrorDialog;
 using Wizard.RoomMatch;
 using System;
-using Friend;
+using static Wizard.UIFriend.Friend;
 using Wizard.UIFriend;
 
 namespace Wizard.UIFriend

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard.Dialog.Setting;
-using Wizard.Zenvalor;
+using Zenvalor;
 using Cute;
 
 namespace Wizard.Dialog.Setting

@@ -23,7 +23,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Ranking
         /// Keeps a period only if histories has the format's API id as a key and that entry holds
         /// the period's id; empty data or no match leaves an empty list, never null.
         /// </summary>
-        public MyMasterPointHistories(JsonData data, Definitions.Format inFormat)
+        public MyMasterPointHistories(JsonData data, Format inFormat)
         {
             Initialize();
             if (data.Count < 1)
@@ -119,8 +119,8 @@ namespace Wizard.Scripts.Network.Data.TaskData.Ranking
 
             // Rotation and Standard show the rank for the current format; any other format shows
             // the highest rank across formats.
-            if (Wizard.Data.CurrentFormat == Definitions.Format.Rotation
-                || Wizard.Data.CurrentFormat == Definitions.Format.Standard)
+            if (Wizard.Data.CurrentFormat == Format.Rotation
+                || Wizard.Data.CurrentFormat == Format.Standard)
             {
                 data["rank"] = PlayerStaticData.UserRankCurrentFormat();
             }

@@ -1,0 +1,6 @@
+namespace Wizard.Lottery
+{
+    public class LotteryApplyData
+    {
+    }
+}

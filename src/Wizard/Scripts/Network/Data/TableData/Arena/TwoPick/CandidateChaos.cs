@@ -1,0 +1,91 @@
+namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
+{
+    using LitJson;
+
+    /// <summary>
+    /// The three chaos leaders offered in a chaos draft, and the one chosen.
+    /// </summary>
+    public class CandidateChaos
+    {
+        public const int CANDIDATE_NUM = 3;
+
+        /// <summary>
+        /// One chaos leader: its chaos id, class, leader and the classes its cards come from.
+        /// </summary>
+        public class ChaosCharaData
+        {
+            public int ChaosId { get; set; }
+            public int ClassId { get; set; }
+            public int CharaId { get; set; }
+            public int[] SourceClassIds { get; set; }
+        }
+
+        public ChaosCharaData[] CharaData { get; set; }
+        public int SelectedChaosId { get; set; }
+        public int SelectedCharaId { get; set; }
+
+        /// <summary>The class of the chosen chaos leader (0 before the choice).</summary>
+        public int SelectedClassId
+        {
+            get
+            {
+                ChaosCharaData chosen = GetChaosCharaData(SelectedChaosId);
+                return chosen != null ? chosen.ClassId : 0;
+            }
+        }
+
+        public CandidateChaos()
+        {
+            CharaData = new ChaosCharaData[0];
+        }
+
+        /// <summary>
+        /// From chaos_id_N, class_id_N, leader_skin_id_N and source_class_ids_N (N = 1..3) and
+        /// the optional choice (selected_chaos_id, selected_leader_skin_id).
+        /// </summary>
+        public CandidateChaos(JsonData data)
+        {
+            CharaData = new ChaosCharaData[CANDIDATE_NUM];
+            for (int i = 0; i < CANDIDATE_NUM; i++)
+            {
+                string n = (i + 1).ToString();
+                ChaosCharaData chara = new ChaosCharaData();
+                chara.ChaosId = data["chaos_id_" + n].ToInt();
+                chara.ClassId = data.Keys.Contains("class_id_" + n) ? data["class_id_" + n].ToInt() : 0;
+                chara.CharaId = data.Keys.Contains("leader_skin_id_" + n) ? data["leader_skin_id_" + n].ToInt() : 0;
+                if (data.Keys.Contains("source_class_ids_" + n))
+                {
+                    JsonData sources = data["source_class_ids_" + n];
+                    chara.SourceClassIds = new int[sources.Count];
+                    for (int j = 0; j < sources.Count; j++)
+                    {
+                        chara.SourceClassIds[j] = sources[j].ToInt();
+                    }
+                }
+                else
+                {
+                    chara.SourceClassIds = new int[0];
+                }
+                CharaData[i] = chara;
+            }
+            SelectedChaosId = data.Keys.Contains("selected_chaos_id") ? data["selected_chaos_id"].ToInt() : 0;
+            SelectedCharaId = data.Keys.Contains("selected_leader_skin_id") ? data["selected_leader_skin_id"].ToInt() : 0;
+        }
+
+        public ChaosCharaData GetChaosCharaData(int chaosId)
+        {
+            if (chaosId == 0 || CharaData == null)
+            {
+                return null;
+            }
+            foreach (ChaosCharaData chara in CharaData)
+            {
+                if (chara.ChaosId == chaosId)
+                {
+                    return chara;
+                }
+            }
+            return null;
+        }
+    }
+}

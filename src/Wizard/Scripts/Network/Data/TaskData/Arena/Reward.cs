@@ -1,0 +1,6 @@
+namespace Wizard.Scripts.Network.Data.TaskData.Arena
+{
+    public class Reward
+    {
+    }
+}
