@@ -49,11 +49,13 @@ namespace GameServer
         private const int SAUTH_CODE_AUTH_FAIL = 401;
 
         private readonly Server _server;
+        private readonly PresentBox Presents;
         private readonly Dictionary<string, Func<Request, User, JsonObject>> _sessionApis;
 
         public Apis(Server server)
         {
             _server = server;
+            Presents = new PresentBox(server);
             _sessionApis = new Dictionary<string, Func<Request, User, JsonObject>>()
             {
                 { "game_start_check", GameStartCheck },
@@ -65,6 +67,8 @@ namespace GameServer
                 { "account/update_name", UpdateName },
                 { "tutorial/update", TutorialUpdate },
                 { "deck/my_list", DeckMyList },
+                { "gift/top", Presents.Top },
+                { "gift/receive_gift", Presents.Receive },
             };
         }
 
@@ -93,13 +97,13 @@ namespace GameServer
             return api(request, user);
         }
 
-        private static long Now()
+        internal static long Now()
         {
             return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
         /// <summary>An answer: data_headers (result code, server time, the user's session) and data.</summary>
-        private static JsonObject Result(int resultCode, User user, JsonObject data)
+        internal static JsonObject Result(int resultCode, User user, JsonObject data)
         {
             JsonObject headers = new JsonObject();
             headers["result_code"] = resultCode;

@@ -39,6 +39,25 @@ namespace GameServer
         public Dictionary<int, RankState> Ranks { get; set; } = new Dictionary<int, RankState>();
         /// <summary>The battle fields the user has opened.</summary>
         public List<string> OpenBattleFieldIds { get; set; } = new List<string>();
+        /// <summary>Presents waiting in the present box, and those already received.</summary>
+        public List<Present> Presents { get; set; } = new List<Present>();
+        public List<Present> PresentHistory { get; set; } = new List<Present>();
+        public int NextPresentId { get; set; } = 1;
+        /// <summary>The day (days since 1970, server time) of the last daily login bonus, and how many were given.</summary>
+        public long LoginBonusDay { get; set; }
+        public int LoginBonusCount { get; set; }
+    }
+
+    /// <summary>One present of the present box: goods of a kind, how many, and its message.</summary>
+    public sealed class Present
+    {
+        public int PresentId { get; set; }
+        public int RewardType { get; set; }
+        public long RewardDetailId { get; set; }
+        public int RewardCount { get; set; }
+        public string Message { get; set; } = "";
+        public long CreatedAt { get; set; }
+        public long ReceivedAt { get; set; }
     }
 
     public sealed class ClassState

@@ -1,0 +1,233 @@
+// Stand-in for the game server's present box: presents wait until the user receives them (each
+// once), and a daily login bonus is put into the box once a day.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed class PresentBox
+    {
+        // The client's UserGoods.Type values the box gives.
+        public const int GOODS_CRYSTAL = 1;
+        public const int GOODS_CRYSTAL_FREE = 2;
+        public const int GOODS_RUPY = 3;
+        public const int GOODS_RED_ETHER = 4;
+        public const int GOODS_ITEM = 5;
+        public const int GOODS_CARD = 6;
+
+        // MailReadTask's states.
+        public const int STATE_RECEIVE = 1;
+        public const int STATE_DELETE = 3;
+
+        public const int PAGE_SIZE = 50;
+
+        /// <summary>The daily login bonus: rupies, put into the present box.</summary>
+        public const int LOGIN_BONUS_RUPY = 100;
+
+        /// <summary>The server's day starts at midnight of UTC+8 (the client reads server times as that zone).</summary>
+        private static readonly TimeSpan ServerZone = TimeSpan.FromHours(8);
+
+        private readonly Server _server;
+
+        public PresentBox(Server server)
+        {
+            _server = server;
+        }
+
+        public static long ServerDay(long unixSeconds)
+        {
+            return (long)Math.Floor((unixSeconds + ServerZone.TotalSeconds) / 86400.0);
+        }
+
+        private static string ServerTimeText(long unixSeconds)
+        {
+            return DateTimeOffset.FromUnixTimeSeconds(unixSeconds).ToOffset(ServerZone).ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
+        /// <summary>Puts the day's login bonus into the box unless it was given today already.</summary>
+        public void GiveDailyLoginBonus(User user, long now)
+        {
+            long today = ServerDay(now);
+            if (user.LoginBonusDay == today)
+            {
+                return;
+            }
+            _server.Users.Update(user, u =>
+            {
+                u.LoginBonusDay = today;
+                u.LoginBonusCount++;
+                Add(u, GOODS_RUPY, 0, LOGIN_BONUS_RUPY, "Login bonus, day " + u.LoginBonusCount, now);
+            });
+        }
+
+        /// <summary>Adds a present to a user's box (called inside an update of that user).</summary>
+        public static Present Add(User user, int rewardType, long rewardDetailId, int count, string message, long now)
+        {
+            Present present = new Present();
+            present.PresentId = user.NextPresentId++;
+            present.RewardType = rewardType;
+            present.RewardDetailId = rewardDetailId;
+            present.RewardCount = count;
+            present.Message = message;
+            present.CreatedAt = now;
+            user.Presents.Add(present);
+            return present;
+        }
+
+        /// <summary>gift/top: the page (from 1) of waiting presents and of received ones, newest first.</summary>
+        public JsonObject Top(Request request, User user)
+        {
+            GiveDailyLoginBonus(user, Apis.Now());
+            int page = Math.Max(1, request.Int("page"));
+            return Apis.Result(Apis.OK, user, Lists(user, page));
+        }
+
+        /// <summary>
+        /// gift/receive_gift: receives (state 1) or deletes (state 3) the named presents still
+        /// waiting; presents received before are skipped, so each gives its goods once.
+        /// </summary>
+        public JsonObject Receive(Request request, User user)
+        {
+            int state = request.Int("state");
+            JsonArray ids = request.Params["present_id_array"] as JsonArray;
+            if (ids == null || (state != STATE_RECEIVE && state != STATE_DELETE))
+            {
+                return Apis.Result(Apis.INVALID_PARAMETER, user, null);
+            }
+            HashSet<int> wanted = new HashSet<int>();
+            foreach (JsonNode id in ids)
+            {
+                int value;
+                if (id != null && int.TryParse(id.ToString(), out value))
+                {
+                    wanted.Add(value);
+                }
+            }
+            long now = Apis.Now();
+            List<Present> taken = new List<Present>();
+            _server.Users.Update(user, u =>
+            {
+                foreach (Present present in u.Presents.Where(p => wanted.Contains(p.PresentId)).ToList())
+                {
+                    u.Presents.Remove(present);
+                    if (state == STATE_RECEIVE)
+                    {
+                        Grant(u, present);
+                        present.ReceivedAt = now;
+                        u.PresentHistory.Add(present);
+                        taken.Add(present);
+                    }
+                }
+            });
+
+            JsonObject data = Lists(user, 1);
+            JsonArray totals = new JsonArray();
+            JsonArray owned = new JsonArray();
+            foreach (var group in taken.GroupBy(p => new { p.RewardType, p.RewardDetailId }))
+            {
+                JsonObject total = new JsonObject();
+                total["reward_type"] = group.Key.RewardType;
+                total["reward_detail_id"] = group.Key.RewardDetailId;
+                total["reward_count"] = group.Sum(p => p.RewardCount);
+                total["item_type"] = 0;
+                totals.Add(total);
+
+                JsonObject have = new JsonObject();
+                have["reward_type"] = group.Key.RewardType;
+                have["reward_detail_id"] = group.Key.RewardDetailId;
+                have["reward_number"] = Owned(user, group.Key.RewardType, group.Key.RewardDetailId);
+                owned.Add(have);
+            }
+            data["total_receive_count_list"] = totals;
+            data["reward_list"] = owned;
+            return Apis.Result(Apis.OK, user, data);
+        }
+
+        private static void Grant(User user, Present present)
+        {
+            switch (present.RewardType)
+            {
+            case GOODS_CRYSTAL:
+            case GOODS_CRYSTAL_FREE:
+                user.Crystal += present.RewardCount;
+                break;
+            case GOODS_RUPY:
+                user.Rupy += present.RewardCount;
+                break;
+            case GOODS_RED_ETHER:
+                user.RedEther += present.RewardCount;
+                break;
+            case GOODS_ITEM:
+                AddCount(user.Items, (int)present.RewardDetailId, present.RewardCount);
+                break;
+            case GOODS_CARD:
+                AddCount(user.Cards, (int)present.RewardDetailId, present.RewardCount);
+                break;
+            }
+        }
+
+        private static void AddCount(Dictionary<int, int> counts, int id, int count)
+        {
+            int have;
+            counts.TryGetValue(id, out have);
+            counts[id] = have + count;
+        }
+
+        private static int Owned(User user, int rewardType, long id)
+        {
+            int have;
+            switch (rewardType)
+            {
+            case GOODS_CRYSTAL:
+            case GOODS_CRYSTAL_FREE:
+                return user.Crystal;
+            case GOODS_RUPY:
+                return user.Rupy;
+            case GOODS_RED_ETHER:
+                return user.RedEther;
+            case GOODS_ITEM:
+                return user.Items.TryGetValue((int)id, out have) ? have : 0;
+            case GOODS_CARD:
+                return user.Cards.TryGetValue((int)id, out have) ? have : 0;
+            default:
+                return 0;
+            }
+        }
+
+        private static JsonObject Lists(User user, int page)
+        {
+            JsonObject data = new JsonObject();
+            data["present_list"] = Page(user.Presents.OrderByDescending(p => p.CreatedAt).ThenByDescending(p => p.PresentId), page, false);
+            data["present_history_list"] = Page(user.PresentHistory.OrderByDescending(p => p.ReceivedAt).ThenByDescending(p => p.PresentId), page, true);
+            data["is_unreceived_present"] = user.Presents.Count > 0;
+            return data;
+        }
+
+        private static JsonArray Page(IEnumerable<Present> presents, int page, bool isHistory)
+        {
+            JsonArray list = new JsonArray();
+            foreach (Present present in presents.Skip((page - 1) * PAGE_SIZE).Take(PAGE_SIZE))
+            {
+                JsonObject row = new JsonObject();
+                row["present_id"] = present.PresentId;
+                row["message"] = present.Message;
+                row["reward_type"] = present.RewardType;
+                row["reward_detail_id"] = present.RewardDetailId;
+                row["reward_count"] = present.RewardCount;
+                row["msg_type"] = 0;
+                row["url"] = "";
+                row["item_type"] = 0;
+                row["create_time"] = ServerTimeText(present.CreatedAt);
+                if (!isHistory)
+                {
+                    row["present_limit_type"] = 0;
+                    row["reward_limit_time"] = 0;
+                }
+                list.Add(row);
+            }
+            return list;
+        }
+    }
+}
