@@ -11,6 +11,8 @@ namespace Tutorial
         NtBigHandTop = 3,
         NtBigHandBottom = 4,
         MAX = 5,
+        NtBigHandNone = None,
+        Max = MAX,
     }
 
     public enum NtForceTutorialLastStep
@@ -41,6 +43,8 @@ namespace Tutorial
         NtSmallHandTop = 3,
         NtSmallHandBottom = 4,
         MAX = 5,
+        NtSmallHandNone = None,
+        Max = MAX,
     }
 
     /// <summary>
@@ -91,6 +95,7 @@ namespace Tutorial
         StoryMainPage = 14,
         StorySelectCharacter = 15,
         MAX = 16,
+        PageMax = MAX,
         FreshManId = 30,
     }
 
@@ -117,5 +122,9 @@ namespace Tutorial
         HighLightTop = 15,
         HighLightBottom = 16,
         MAX = 17,
+        Max = MAX,
+        // The bounds of the panel arrows: the types after UIError through ArrowRight (the last arrow).
+        UIError = None,
+        ArrowRight = ArrowBottom_Left,
     }
 }

@@ -46,7 +46,11 @@ namespace Wizard
             /// </summary>
             ENDWAIT,                // シーン終了待ち
 
-            MAX
+            MAX,
+
+            // What the timed transition asks for: the next command, or the end of this scenario.
+            Exec_Next_Command = EXEC,
+            Waiting_For_Next_Scnenario = ALL_END,
         }
 
 
