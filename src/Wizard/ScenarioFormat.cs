@@ -108,6 +108,7 @@ namespace Wizard
 			キャラスチルの位置オフセットY, //キャラスチル系位置調整
 			背景のスケール値,            //背景エフェクト系スケール
 			MAX,
+			UNKNOWN = ヘッダ,
 		}
 		#endregion
 
@@ -131,6 +132,34 @@ namespace Wizard
 			動画定義,
 			_3Dオブジェクト定義,
 			MAX,
+		}
+
+		/// <summary>The definition groups by the names the setup table uses.</summary>
+		public enum DEF_KEY
+		{
+			HEADER = DEF_GROUP.ヘッダ,
+			BGM_LOAD = DEF_GROUP.BGM定義,
+			ENV_SOUND_LOAD = DEF_GROUP.環境音定義,
+			VOICE_CUESHEET_LOAD = DEF_GROUP.ボイスのキューシート定義,
+			SE_LOAD = DEF_GROUP.SEのキューシート定義,
+			BG_LOAD = DEF_GROUP.背景定義,
+			CHARA_LOAD = DEF_GROUP.キャラ定義,
+			PREFAB_LOAD = DEF_GROUP.Prefab定義,
+			UNUSED_0 = DEF_GROUP.背景エフェクト定義,
+			UNUSED_1 = DEF_GROUP.キャラエフェクト定義,
+			MESSAGE_DEF = DEF_GROUP.メッセージ定義,
+			SCENARIO_DEF = DEF_GROUP.シナリオ定義,
+			SCENARIO_DEF_END = DEF_GROUP.シナリオ定義区切り,
+			ENDING_DEF = DEF_GROUP.エンディング定義,
+			MOVIE_DEF = DEF_GROUP.動画定義,
+			_3D_OBJECT_DEF = DEF_GROUP._3Dオブジェクト定義,
+			MAX = DEF_GROUP.MAX,
+		}
+
+		/// <summary>The rows of a scenario's parameter file, coded as the definition groups.</summary>
+		public enum PARAM_TYPE
+		{
+			VOICE = DEF_GROUP.ボイスのキューシート定義,
 		}
 		#endregion
 
@@ -184,6 +213,46 @@ namespace Wizard
 			選択肢,
 			ナレーション,
 			MAX,
+		}
+
+		/// <summary>The command ids by the names the command table uses.</summary>
+		public enum COMMAND_TYPE
+		{
+			BGM_VOLUME = SETTING_TYPE.BGM_音量,
+			BGM_PLAY = SETTING_TYPE.BGM_再生,
+			BGM_STOP = SETTING_TYPE.BGM_停止,
+			BGM_CROSSFADE = SETTING_TYPE.BGM_クロスフェード,
+			ENV_SOUND_VOLUME = SETTING_TYPE.環境音_音量,
+			ENV_SOUND_PLAY = SETTING_TYPE.環境音_再生,
+			ENV_SOUND_STOP = SETTING_TYPE.環境音_停止,
+			VOICE = SETTING_TYPE.ボイス,
+			SE_PLAY = SETTING_TYPE.SE_再生,
+			SE_STOP = SETTING_TYPE.SE_停止,
+			BG = SETTING_TYPE.背景,
+			CHARA = SETTING_TYPE.キャラ,
+			PREFAB = SETTING_TYPE.Prefab,
+			UNKNOWN_1 = SETTING_TYPE.背景エフェクト,
+			UNKNOWN_2 = SETTING_TYPE.キャラエフェクト,
+			MESSAGE = SETTING_TYPE.メッセージ,
+			TRANS_CONDITION = SETTING_TYPE.遷移条件,
+			FADEIN_BLACK = SETTING_TYPE.フェードイン_黒,
+			FADEOUT_BLACK = SETTING_TYPE.フェードアウト_黒,
+			FADEIN_WHITE = SETTING_TYPE.フェードイン_白,
+			FADEOUT_WHITE = SETTING_TYPE.フェードアウト_白,
+			ENDING_PLAY = SETTING_TYPE.エンディング_再生,
+			MOVIE_VOLUME = SETTING_TYPE.動画_音量,
+			MOVIE_PLAY = SETTING_TYPE.動画_再生,
+			BG_SWING = SETTING_TYPE.揺れ_背景,
+			_3DCAMERA = SETTING_TYPE._3Dカメラ,
+			_3DOBJECT = SETTING_TYPE._3Dオブジェクト,
+			TEXTBOX_SHOW = SETTING_TYPE.テキストボックス_表示,
+			UI_CHANGE = SETTING_TYPE.UI切り替え,
+			FORCED_TERMINATION = SETTING_TYPE.強制終了,
+			TAGREGISTER = SETTING_TYPE.タグ_登録,
+			TAGJUMP = SETTING_TYPE.タグ_ジャンプ,
+			CHOICES = SETTING_TYPE.選択肢,
+			NARRATION = SETTING_TYPE.ナレーション,
+			MAX = SETTING_TYPE.MAX,
 		}
 		#endregion
 
@@ -378,6 +447,7 @@ namespace Wizard
 			背景エフェクト,
 			キャラエフェクト,
 			MAX,
+			地形エフェクト = 背景エフェクト,
 		}
 
 		/// <summary>
@@ -650,6 +720,9 @@ namespace Wizard
 			レイヤー49,
 			レイヤー50,
 			MAX,
+			// The speaking character in front, the others behind it.
+			手前 = 前,
+			ショートカット = 中間,
 		}
 		// キャラ有効期間
 		public enum CHARA_VALID_PERIOD
