@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// UIWrapContent whose items can be laid out again from the start, for a list whose length or
-/// contents changed.
+/// contents changed. Children added after the last layout are taken in on the next wrap.
 /// </summary>
 public class UIWrapContentWizard : UIWrapContent
 {
@@ -18,5 +18,27 @@ public class UIWrapContentWizard : UIWrapContent
 			return;
 		}
 		WrapContent();
+	}
+
+	public override bool WrapContent()
+	{
+		if (mTrans != null && CountChildren() != mChildren.Count)
+		{
+			SortBasedOnScrollMovement();
+		}
+		return base.WrapContent();
+	}
+
+	private int CountChildren()
+	{
+		int count = 0;
+		for (int i = 0; i < mTrans.childCount; i++)
+		{
+			if (!hideInactive || mTrans.GetChild(i).gameObject.activeInHierarchy)
+			{
+				count++;
+			}
+		}
+		return count;
 	}
 }
