@@ -22,23 +22,11 @@ public class UIWrapContentWizard : UIWrapContent
 
 	public override bool WrapContent()
 	{
-		if (mTrans != null && CountChildren() != mChildren.Count)
+		// With hideInactive the count changes as children are culled, so only a plain list is checked.
+		if (mTrans != null && !hideInactive && mTrans.childCount != mChildren.Count)
 		{
 			SortBasedOnScrollMovement();
 		}
 		return base.WrapContent();
-	}
-
-	private int CountChildren()
-	{
-		int count = 0;
-		for (int i = 0; i < mTrans.childCount; i++)
-		{
-			if (!hideInactive || mTrans.GetChild(i).gameObject.activeInHierarchy)
-			{
-				count++;
-			}
-		}
-		return count;
 	}
 }
