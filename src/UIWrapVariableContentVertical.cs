@@ -273,6 +273,20 @@ public class UIWrapVariableContentVertical : UIWrapContent
 		return Mathf.Max(0, _itemParamList.Count - 1);
 	}
 
+	/// <summary>The last item whose top is above the view's bottom.</summary>
+	private int GetLastVisibleIndex()
+	{
+		float viewBottom = GetViewBottom();
+		for (int i = _itemParamList.Count - 1; i >= 0; i--)
+		{
+			if (_itemParamList[i].Position > viewBottom)
+			{
+				return i;
+			}
+		}
+		return 0;
+	}
+
 	protected override void ResetChildPositions()
 	{
 		_childItemIndex.Clear();
@@ -281,7 +295,8 @@ public class UIWrapVariableContentVertical : UIWrapContent
 	}
 
 	/// <summary>
-	/// Lays the pool over the items from one above the first one in view: item i goes to child
+	/// Lays the pool over the items from one above the first one in view (from the first one when
+	/// the pool would not reach the last one in view otherwise): item i goes to child
 	/// i % pool size. A child whose item changed, or every child after the items changed, is
 	/// filled again. True when no child was filled again.
 	/// </summary>
@@ -297,7 +312,14 @@ public class UIWrapVariableContentVertical : UIWrapContent
 			return true;
 		}
 		int count = _itemParamList.Count;
-		int start = Mathf.Clamp(GetFirstVisibleIndex() - 1, 0, Mathf.Max(0, count - poolSize));
+		int first = GetFirstVisibleIndex();
+		int start = Mathf.Max(0, first - 1);
+		// The item above the view is kept only while the pool still reaches the view's last item.
+		if (GetLastVisibleIndex() - start + 1 > poolSize)
+		{
+			start = first;
+		}
+		start = Mathf.Clamp(start, 0, Mathf.Max(0, count - poolSize));
 		bool moved = false;
 		for (int item = start; item < start + poolSize; item++)
 		{
