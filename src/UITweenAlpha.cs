@@ -2,70 +2,85 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// アルファのトゥイーン
-/// Fades the widget or panel on its object from _from to _to over _endTime seconds, after
-/// _delayTime, with the alpha taken from _curve at the elapsed fraction. Reverse plays it from
-/// _to back to _from. _finishCallBack runs when it ends.
+/// Fades the alpha of the object's UIRect (widget or panel) from _from to _to over _endTime
+/// seconds after _delayTime, along _curve, and runs _finishCallBack when it gets there.
 /// </summary>
 public class UITweenAlpha : MonoBehaviour
 {
 	public AnimationCurve _curve;
+
 	public float _from = 1f;
-	public float _to = 1f;
+
+	public float _to = 0f;
+
+	/// <summary>Length of the fade in seconds.</summary>
 	public float _endTime = 1f;
-	public float _delayTime;
+
+	public float _delayTime = 0f;
+
 	public Action<UITweenAlpha> _finishCallBack;
 
 	private UIRect _rect;
-	private bool _isPlaying;
+
+	private float _time = 0f;
+
+	private float _delayLeft = 0f;
+
 	private bool _isForward = true;
-	private float _time;
 
-	public bool IsPlaying { get { return _isPlaying; } }
+	private bool _isPlaying = false;
 
-	private UIRect Rect
+	public bool IsPlaying
 	{
-		get
-		{
-			if (_rect == null)
-			{
-				_rect = GetComponent<UIRect>();
-			}
-			return _rect;
-		}
+		get { return _isPlaying; }
 	}
 
-	/// <summary>
-	/// Plays from _from to _to; with isRestart from the start even while playing.
-	/// </summary>
-	public void PlayForward(bool isRestart = false)
+	/// <summary>Plays from _from to _to; with isReset it starts again from the beginning.</summary>
+	public void PlayForward(bool isReset = false)
 	{
-		Play(true, isRestart);
+		Play(true, isReset);
 	}
 
-	public void PlayReverse(bool isRestart = false)
+	/// <summary>Plays from _to back to _from; with isReset it starts again from the end.</summary>
+	public void PlayReverse(bool isReset = false)
 	{
-		Play(false, isRestart);
+		Play(false, isReset);
 	}
 
-	private void Play(bool isForward, bool isRestart)
-	{
-		if (isRestart || !_isPlaying || _isForward != isForward)
-		{
-			_time = 0f;
-		}
-		_isForward = isForward;
-		_isPlaying = true;
-		enabled = true;
-		SetAlpha(0f);
-	}
-
-	/// <summary>
-	/// Stops where it is, keeping the alpha it has now; no callback runs.
-	/// </summary>
+	/// <summary>Stops the fade where it is, keeping the current alpha, without the finish callback.</summary>
 	public void End()
 	{
 		_isPlaying = false;
+		_delayLeft = 0f;
+	}
+
+	private void Play(bool isForward, bool isReset)
+	{
+		_isForward = isForward;
+		if (isReset || !_isPlaying)
+		{
+			if (isReset)
+			{
+				_time = isForward ? 0f : _endTime;
+			}
+			else
+			{
+				_time = Mathf.Clamp(_time, 0f, _endTime);
+				// A finished fade played again in the same direction starts over.
+				if (isForward && _time >= _endTime)
+				{
+					_time = 0f;
+				}
+				else if (!isForward && _time <= 0f)
+				{
+					_time = _endTime;
+				}
+			}
+			_delayLeft = _delayTime;
+		}
+		_isPlaying = true;
+		enabled = true;
+		Apply();
 	}
 
 	private void Update()
@@ -74,15 +89,25 @@ public class UITweenAlpha : MonoBehaviour
 		{
 			return;
 		}
-		_time += Time.deltaTime;
-		float elapsed = _time - _delayTime;
-		if (elapsed < 0f)
+		float delta = Time.deltaTime;
+		if (_delayLeft > 0f)
 		{
-			return;
+			_delayLeft -= delta;
+			if (_delayLeft > 0f)
+			{
+				return;
+			}
+			delta = -_delayLeft;
+			_delayLeft = 0f;
 		}
-		float fraction = _endTime > 0f ? Mathf.Clamp01(elapsed / _endTime) : 1f;
-		SetAlpha(fraction);
-		if (fraction >= 1f)
+		_time += _isForward ? delta : -delta;
+		bool isFinished = _isForward ? _time >= _endTime : _time <= 0f;
+		if (isFinished)
+		{
+			_time = _isForward ? _endTime : 0f;
+		}
+		Apply();
+		if (isFinished)
 		{
 			_isPlaying = false;
 			if (_finishCallBack != null)
@@ -92,13 +117,25 @@ public class UITweenAlpha : MonoBehaviour
 		}
 	}
 
-	private void SetAlpha(float fraction)
+	private void Apply()
 	{
-		if (Rect == null)
+		if (_rect == null)
 		{
-			return;
+			_rect = GetComponent<UIRect>();
+			if (_rect == null)
+			{
+				_rect = GetComponentInChildren<UIRect>(true);
+			}
+			if (_rect == null)
+			{
+				return;
+			}
 		}
-		float value = _curve != null ? _curve.Evaluate(fraction) : fraction;
-		Rect.alpha = _isForward ? Mathf.LerpUnclamped(_from, _to, value) : Mathf.LerpUnclamped(_to, _from, value);
+		float rate = _endTime > 0f ? Mathf.Clamp01(_time / _endTime) : (_isForward ? 1f : 0f);
+		if (_curve != null)
+		{
+			rate = _curve.Evaluate(rate);
+		}
+		_rect.alpha = Mathf.LerpUnclamped(_from, _to, rate);
 	}
 }
