@@ -137,6 +137,13 @@ public class OperateMgr
         return !target.CantBeFocusedAttack(attacker);
     }
 
+    /// <summary>The damage each side of an attack takes; a leader strikes no blow back.</summary>
+    public static void AttackDamage(BattleCardBase attacker, BattleCardBase target, out int damageToTarget, out int damageToAttacker)
+    {
+        damageToTarget = attacker.Atk;
+        damageToAttacker = target.IsClass ? 0 : target.Atk;
+    }
+
     /// <summary>
     /// One card attacks another: each deals its attack to the other, a leader strikes no blow
     /// back. Cards left without life are destroyed, and the battle result is judged.
@@ -155,8 +162,8 @@ public class OperateMgr
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
 
-        int toTarget = attacker.Atk;
-        int toAttacker = target.IsClass ? 0 : target.Atk;
+        int toTarget, toAttacker;
+        AttackDamage(attacker, target, out toTarget, out toAttacker);
         sequence.Register(target.Damage(toTarget, false));
         if (toAttacker > 0)
         {

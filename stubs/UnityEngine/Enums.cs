@@ -68,8 +68,13 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
+        Tab = 9,
+        Return = 13,
         Escape = 27,
+        E = 101,
         Z = 122,
+        RightArrow = 275,
+        LeftArrow = 276,
         Home = 278,
         Menu = 319
     }
