@@ -36,6 +36,9 @@ namespace Wizard.Battle.Mulligan
         {
             _mulliganInfo = mulliganInfo;
             _view = view;
+            var battleMgr = BattleManagerBase.GetIns();
+            PlayerMlgCtrl = new PlayerMulliganCtrl(battleMgr.BattlePlayer, mulliganInfo, view);
+            OpponentMlgCtrl = new OpponentMulliganCtrl(battleMgr.BattleEnemy);
             return NullVfx.GetInstance();
         }
 
@@ -53,7 +56,16 @@ namespace Wizard.Battle.Mulligan
             battleMgr.BattleEnemy.DrawCards(BattlePlayerBase.FIRST_HAND_COUNT);
             AbandonList.Clear();
             _isSubmitted = false;
-            return NullVfx.GetInstance();
+            var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+            if (PlayerMlgCtrl != null)
+            {
+                sequence.Register(PlayerMlgCtrl.StartMulliganVfx(skillProcessor));
+            }
+            if (OpponentMlgCtrl != null)
+            {
+                sequence.Register(OpponentMlgCtrl.StartMulliganVfx(skillProcessor));
+            }
+            return sequence;
         }
 
         /// <summary>Deals the given deck positions to each side, as a replay or resume does.</summary>
@@ -83,10 +95,12 @@ namespace Wizard.Battle.Mulligan
             }
             _isSubmitted = true;
             var player = m_BtlMgrIns.BattlePlayer;
-            var abandon = AbandonList.Where(c => player.HandCardList.Contains(c)).ToList();
+            var chosen = PlayerMlgCtrl != null ? AbandonList.Union(PlayerMlgCtrl.AbandonList) : AbandonList;
+            var abandon = chosen.Where(c => player.HandCardList.Contains(c)).Distinct().ToList();
             player.DrawCards(abandon.Count);
             player.MoveToDeck(abandon);
             AbandonList.Clear();
+            player.CallRecordingMulligan(abandon, player.HandCardList.Select(c => c.Index).ToList());
             OnSubmit?.Invoke();
             return NullVfx.GetInstance();
         }
