@@ -66,6 +66,8 @@ public class SkillApplyInformation : ISkillApplyInformation
 	private int _cantAttackUnitCount;
 	private int _cantAttackClassCount;
 	private int _cantEvolutionCount;
+	private int _attackByLifeCount;
+	private int _cantActivateFanfareCount;
 	private int _forceAttackUnitCount;
 	private int _indestructibleCount;
 	private int _destroyByBanishCount;
@@ -78,7 +80,9 @@ public class SkillApplyInformation : ISkillApplyInformation
 
 	private readonly List<string> _untouchableTypes = new List<string>();
 	private readonly List<AddTargetInfo> _addTargets = new List<AddTargetInfo>();
-	private readonly List<int> _attackCountAdds = new List<int>();
+	private readonly List<int> _addDamages = new List<int>();
+	private readonly List<TokenDrawModifier> _tokenDrawModifiers = new List<TokenDrawModifier>();
+	private readonly List<int> _consumeEpModifiers = new List<int>();
 	private readonly List<int> _damageCuts = new List<int>();
 	private readonly List<string> _shieldTypes = new List<string>();
 	private readonly List<Func<BattleCardBase, bool>> _cantPlayFilters = new List<Func<BattleCardBase, bool>>();
@@ -130,6 +134,8 @@ public class SkillApplyInformation : ISkillApplyInformation
 	public bool IsSkillCantAtkClass { get { return _cantAttackClassCount > 0; } }
 	public bool IsCantAttackClass { get { return IsSkillCantAtkClass; } }
 	public bool IsCantEvolution { get { return _cantEvolutionCount > 0; } }
+	public bool IsAttackByLife { get { return _attackByLifeCount > 0; } }
+	public bool IsCantActivateFanfare { get { return _cantActivateFanfareCount > 0; } }
 
 	/// <summary>
 	/// Can attack no unit unless it has guard.
@@ -182,6 +188,10 @@ public class SkillApplyInformation : ISkillApplyInformation
 	public VfxBase DepriveCantAttackClass() { return Change(ref _cantAttackClassCount, -1, null, null); }
 	public VfxBase GiveCantEvolution() { return Change(ref _cantEvolutionCount, 1, null, null); }
 	public VfxBase DepriveCantEvolution() { return Change(ref _cantEvolutionCount, -1, null, null); }
+	public VfxBase GiveAttackByLife() { return Change(ref _attackByLifeCount, 1, null, null); }
+	public VfxBase DepriveAttackByLife() { return Change(ref _attackByLifeCount, -1, null, null); }
+	public VfxBase GiveCantActivateFanfare() { return Change(ref _cantActivateFanfareCount, 1, null, null); }
+	public VfxBase DepriveCantActivateFanfare() { return Change(ref _cantActivateFanfareCount, -1, null, null); }
 	public VfxBase GiveForceAttackUnit() { return Change(ref _forceAttackUnitCount, 1, null, null); }
 	public VfxBase DepriveForceAttackUnit() { return Change(ref _forceAttackUnitCount, -1, null, null); }
 	public VfxBase GiveIndestructible() { return Change(ref _indestructibleCount, 1, null, null); }
@@ -271,24 +281,6 @@ public class SkillApplyInformation : ISkillApplyInformation
 	#region values
 
 	/// <summary>
-	/// Attacks the card may make in a turn beyond the first.
-	/// </summary>
-	public int AttackCountAdd
-	{
-		get { return _attackCountAdds.Sum(); }
-	}
-
-	public void GiveAttackCount(int add)
-	{
-		_attackCountAdds.Add(add);
-	}
-
-	public void DepriveAttackCount(int add)
-	{
-		_attackCountAdds.Remove(add);
-	}
-
-	/// <summary>
 	/// Damage taken off each hit the card takes.
 	/// </summary>
 	public int DamageCut
@@ -304,6 +296,68 @@ public class SkillApplyInformation : ISkillApplyInformation
 	public void DepriveDamageCut(int cut)
 	{
 		_damageCuts.Remove(cut);
+	}
+
+	/// <summary>
+	/// Damage added to the damage the card's side deals with skills.
+	/// </summary>
+	public int AddDamage
+	{
+		get { return _addDamages.Sum(); }
+	}
+
+	public void GiveAddDamage(int add)
+	{
+		_addDamages.Add(add);
+	}
+
+	public void DepriveAddDamage(int add)
+	{
+		_addDamages.Remove(add);
+	}
+
+	/// <summary>
+	/// Change to the evolution points evolving costs the card's side.
+	/// </summary>
+	public int ConsumeEpModifier
+	{
+		get { return _consumeEpModifiers.Sum(); }
+	}
+
+	public void GiveConsumeEpModifier(int change)
+	{
+		_consumeEpModifiers.Add(change);
+	}
+
+	public void DepriveConsumeEpModifier(int change)
+	{
+		_consumeEpModifiers.Remove(change);
+	}
+
+	/// <summary>
+	/// Given to a class: its side gets more of a token card when skills draw it.
+	/// </summary>
+	public void GiveTokenDrawModifier(TokenDrawModifier modifier)
+	{
+		_tokenDrawModifiers.Add(modifier);
+	}
+
+	public void DepriveTokenDrawModifier(TokenDrawModifier modifier)
+	{
+		_tokenDrawModifiers.Remove(modifier);
+	}
+
+	/// <summary>
+	/// How many of a token card its side gets for each one a skill draws.
+	/// </summary>
+	public int GetTokenDrawMultiply(int cardId)
+	{
+		int multiply = 1;
+		foreach (var modifier in _tokenDrawModifiers.Where(m => m.CardId == cardId))
+		{
+			multiply *= modifier.MultiplyCount;
+		}
+		return multiply;
 	}
 
 	/// <summary>
@@ -644,12 +698,14 @@ public class SkillApplyInformation : ISkillApplyInformation
 		{
 			_guardCount = _killerCount = _drainCount = _sneakCount = _quickCount = _rushCount = 0;
 			_ignoreGuardCount = _notBeAttackedCount = _cantAttackCount = _cantAttackUnitCount = _cantAttackClassCount = _cantEvolutionCount = 0;
+			_attackByLifeCount = _cantActivateFanfareCount = 0;
 			_forceAttackUnitCount = _indestructibleCount = _destroyByBanishCount = _triggerCount = 0;
 			if (!isKeepUntouchable)
 			{
 				_untouchableTypes.Clear();
 			}
-			_attackCountAdds.Clear();
+			_addDamages.Clear();
+			_consumeEpModifiers.Clear();
 			_damageCuts.Clear();
 			_shieldTypes.Clear();
 			_addTargets.Clear();

@@ -85,6 +85,8 @@ public abstract class SkillBase
 	public const string TIMING_WHEN_PP_HEAL = "when_pp_heal";
 	public const string TIMING_WHEN_RETURN_OTHER = "when_return_other";
 	public const string TIMING_WHEN_HEALING_SELF_AND_OTHER = "when_healing_self_and_other";
+	public const string TIMING_WHEN_ACCELERATE = "when_accelerate";
+	public const string TIMING_WHEN_DRAW = "when_draw";
 
 	/// <summary>
 	/// A skill that lasts while its card is in play (no timing of its own): it starts when the card
@@ -287,6 +289,8 @@ public abstract class SkillBase
 	public uint OnWhenReturnOtherStart { get { return TimingFlag(TIMING_WHEN_RETURN_OTHER); } }
 	public uint OnWhenHealingSelfAndOtherStart { get { return TimingFlag(TIMING_WHEN_HEALING_SELF_AND_OTHER); } }
 	public uint OnWhenEvolveStart { get { return TimingFlag(TIMING_WHEN_EVOLVE); } }
+	public uint OnWhenAccelerate { get { return TimingFlag(TIMING_WHEN_ACCELERATE); } }
+	public uint OnWhenDraw { get { return TimingFlag(TIMING_WHEN_DRAW); } }
 
 	#endregion
 
@@ -331,6 +335,14 @@ public abstract class SkillBase
 	public virtual bool IsTargetIndicate
 	{
 		get { return true; }
+	}
+
+	/// <summary>
+	/// The card a transforming skill turns its card into (the card_id option), 0 for none.
+	/// </summary>
+	public int TransformId
+	{
+		get { return OptionValue.GetInt(SkillFilterCreator.ContentKeyword.card_id, 0); }
 	}
 
 	/// <summary>
@@ -419,11 +431,17 @@ public abstract class SkillBase
 	/// <summary>
 	/// Runs the skill: checks its conditions and preprocesses, runs the preprocesses, then starts
 	/// the skill on its targets as many times as it is called for. Gives nothing when the skill may
-	/// not run.
+	/// not run, and a skill of playing the card does not run while its side's class may not
+	/// activate those.
 	/// </summary>
 	public VfxBase Execute(SkillProcessor skillProcessor, SkillConditionCheckerOption option)
 	{
 		option = option ?? new SkillConditionCheckerOption();
+		var ownerClass = SkillPrm.selfBattlePlayer != null ? SkillPrm.selfBattlePlayer.Class : null;
+		if (IsWhenPlaySkill && ownerClass != null && ownerClass.SkillApplyInformation.IsCantActivateFanfare)
+		{
+			return NullVfx.GetInstance();
+		}
 		var playerInfoPair = CreatePlayerInfoPair();
 		if (!CheckCondition(playerInfoPair, null, option))
 		{
@@ -513,6 +531,26 @@ public abstract class SkillBase
 			card.AddBuff(buffInfo, 0, 0);
 		}
 		return buffInfo;
+	}
+
+	/// <summary>
+	/// Puts the units left without life into their cemeteries, after a skill changed life.
+	/// </summary>
+	protected VfxBase DestroyDeadCards()
+	{
+		var battleMgr = SkillPrm.selfBattlePlayer.BattleMgr;
+		return battleMgr != null && battleMgr.OperateMgr != null ? battleMgr.OperateMgr.DestroyDeadCards() : NullVfx.GetInstance();
+	}
+
+	/// <summary>
+	/// Makes a token card of the id for a side, made by this skill.
+	/// </summary>
+	protected VfxWith<BattleCardBase> CreateToken(int cardId, bool isPlayer)
+	{
+		var battleMgr = SkillPrm.selfBattlePlayer.BattleMgr;
+		return battleMgr.CreateBattleCardWithGameObject(
+			new BattleManagerBase.CardCreateInfo(cardId, isPlayer, isToken: true, skill: this),
+			new BattleManagerBase.IndexInfo(-1));
 	}
 
 	#endregion

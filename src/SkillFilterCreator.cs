@@ -182,6 +182,8 @@ public static class SkillFilterCreator
 		preprocess,
 		option,
 		voice,
+		key,
+		multiply_count,
 		effect_path,
 		se_path,
 		effect_time,

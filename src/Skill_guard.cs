@@ -1,0 +1,21 @@
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// Guard: the opposing units must attack a guarding unit first.
+/// </summary>
+public class Skill_guard : SkillAbilityBase
+{
+	public Skill_guard(SkillParameter skillPrm, string option) : base(skillPrm, option)
+	{
+	}
+
+	protected override VfxBase Give(BattleCardBase card)
+	{
+		return card.SkillApplyInformation.GiveGuard();
+	}
+
+	protected override VfxBase Deprive(BattleCardBase card)
+	{
+		return card.SkillApplyInformation.DepriveGuard();
+	}
+}

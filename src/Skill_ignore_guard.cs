@@ -1,0 +1,21 @@
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// The unit attacks past guarding units.
+/// </summary>
+public class Skill_ignore_guard : SkillAbilityBase
+{
+	public Skill_ignore_guard(SkillParameter skillPrm, string option) : base(skillPrm, option)
+	{
+	}
+
+	protected override VfxBase Give(BattleCardBase card)
+	{
+		return card.SkillApplyInformation.GiveIgnoreGuard();
+	}
+
+	protected override VfxBase Deprive(BattleCardBase card)
+	{
+		return card.SkillApplyInformation.DepriveIgnoreGuard();
+	}
+}
