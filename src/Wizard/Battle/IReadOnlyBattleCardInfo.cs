@@ -23,6 +23,8 @@ namespace Wizard.Battle
         bool HasSkyboundArt { get; }
         bool HasSuperSkyboundArt { get; }
         bool HasUnionBurst { get; }
+        bool IsChantField { get; }
+        List<CardBasePrm.TribeType> Tribe { get; }
         bool IsEvolution { get; }
         bool IsInHand { get; }
         int Cost { get; }
