@@ -392,7 +392,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
         {
             return false;
         }
-        if (SkillApplyInformation.IsCantPlay)
+        if (SelfBattlePlayer.Class != null && SelfBattlePlayer.Class.SkillApplyInformation.IsCantPlay(this))
         {
             return false;
         }
@@ -475,8 +475,8 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public bool HasFusionSkill { get { return Skills != null && Skills.Any(s => s is Skill_fusion); } }
     public bool IsFusionable { get { return HasFusionSkill && IsInHand && IsSelfTurn; } }
     public bool HasSpellCharge { get { return Skills != null && Skills.Any(s => s is Skill_spell_charge); } }
-    public bool HasUnionBurst { get { return Skills != null && Skills.Any(s => s is Skill_union_burst); } }
-    public bool HasSuperSkyboundArt { get { return Skills != null && Skills.Any(s => s is Skill_super_skybound_art); } }
+    public bool HasUnionBurst { get { return Skills != null && Skills.Any(s => s.HasTiming(SkillBase.TIMING_UNION_BURST)); } }
+    public bool HasSuperSkyboundArt { get { return Skills != null && Skills.Any(s => s.HasTiming(SkillBase.TIMING_SUPER_SKYBOUND_ART)); } }
 
     public List<SkillBase> GetSelectTypeSkill(bool isEvolve = false, bool isFusion = false, bool isChoice = false, bool isAccelerate = false)
     {

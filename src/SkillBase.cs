@@ -89,6 +89,13 @@ public abstract class SkillBase
 	public const string TIMING_WHEN_DRAW = "when_draw";
 
 	/// <summary>
+	/// Special attacks that run when their count, lowered turn by turn, reaches zero.
+	/// </summary>
+	public const string TIMING_UNION_BURST = "union_burst";
+	public const string TIMING_SKYBOUND_ART = "skybound_art";
+	public const string TIMING_SUPER_SKYBOUND_ART = "super_skybound_art";
+
+	/// <summary>
 	/// A skill that lasts while its card is in play (no timing of its own): it starts when the card
 	/// comes into play and stops when the card leaves.
 	/// </summary>

@@ -1,10 +1,11 @@
+using System.Linq;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
 /// Puts the target cards (from the deck, the hand or the cemetery) into play on their owners'
-/// side, while there is room.
+/// side; a card that finds no room goes to the cemetery.
 /// </summary>
-public class Skill_summon_card : SkillBase
+public class Skill_summon_card : SkillBaseSummon
 {
 	public Skill_summon_card(SkillParameter skillPrm, string option) : base(skillPrm, option)
 	{
@@ -21,16 +22,7 @@ public class Skill_summon_card : SkillBase
 	public override VfxWithLoading Start(CallParameter parameter)
 	{
 		var vfx = VfxWithLoadingSequential.Create();
-		foreach (BattleCardBase card in parameter.targetCards)
-		{
-			var player = card.SelfBattlePlayer;
-			if (card.IsInplay || player.IsInPlayFull)
-			{
-				continue;
-			}
-			player.RemoveFromPlaces(card);
-			player.AddInPlay(card, true, parameter.skillProcessor);
-		}
+		Summon(parameter.targetCards.Where(c => !c.IsInplay && !c.IsClass), parameter.skillProcessor, false);
 		return vfx;
 	}
 }

@@ -3,10 +3,10 @@ using Wizard.Battle.View.Vfx;
 
 /// <summary>
 /// Puts new token cards into play for the owner's side: the cards of the summon_token option
-/// ("id:id"), repeat_count times. A token for a full field is not made. With the owner as target
-/// ("target=self"), the tokens are copies of the owner.
+/// ("id:id"), repeat_count times. A token that finds no room vanishes. With the
+/// owner as target ("target=self"), the tokens are copies of the owner.
 /// </summary>
-public class Skill_summon_token : SkillBase
+public class Skill_summon_token : SkillBaseSummon
 {
 	public Skill_summon_token(SkillParameter skillPrm, string option) : base(skillPrm, option)
 	{
@@ -20,19 +20,17 @@ public class Skill_summon_token : SkillBase
 			: SkillOptionValue.ParseOptionTokenID(OptionValue.GetOption(SkillFilterCreator.ContentKeyword.summon_token, string.Empty)).ToList();
 		int repeat = System.Math.Max(1, OptionValue.GetInt(SkillFilterCreator.ContentKeyword.repeat_count, 1));
 		var player = SkillPrm.selfBattlePlayer;
+		var tokens = new System.Collections.Generic.List<BattleCardBase>();
 		for (int r = 0; r < repeat; r++)
 		{
 			foreach (int id in ids)
 			{
-				if (player.IsInPlayFull)
-				{
-					break;
-				}
 				var created = CreateToken(id, player.IsPlayer);
 				vfx.RegisterToLoadingVfx(created.Vfx);
-				player.AddInPlay(created.Value, true, parameter.skillProcessor);
+				tokens.Add(created.Value);
 			}
 		}
+		Summon(tokens, parameter.skillProcessor, true);
 		return vfx;
 	}
 }
