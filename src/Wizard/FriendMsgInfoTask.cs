@@ -40,7 +40,7 @@ namespace Wizard
 			}
 			if (data.Keys.Contains("msg_list"))
 			{
-				Wizard.LitJson.JsonData shieldList = data["msg_list"];
+				LitJson.JsonData shieldList = data["msg_list"];
 				// The message list is replaced, not merged, so an empty msg_list clears the stored
 				// history.
 				Wizard.Data.Load.data._chatMessages = new List<Wizard.UIFriend.Friend.FriendChatData>();

@@ -36,7 +36,7 @@ namespace Wizard
 
 			if (data.Keys.Contains("msg_list"))
 			{
-				Wizard.LitJson.JsonData shieldList = data["msg_list"];
+				LitJson.JsonData shieldList = data["msg_list"];
 				// The stored history is replaced by the list in the response, not appended to.
 				Wizard.Data.Load.data._chatMessages = new List<Wizard.UIFriend.Friend.FriendChatData>();
 				for (int index = 0; index < shieldList.Count; index++)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cute;
-using Wizard.LitJson;
+using LitJson;
 
 namespace Wizard
 {

@@ -1,6 +1,6 @@
 using System;
 using Cute;
-using Wizard.LitJson;
+using LitJson;
 
 namespace Wizard
 {

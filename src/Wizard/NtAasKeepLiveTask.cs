@@ -1,6 +1,6 @@
 using Cute;
 using NtAas;
-using Wizard.LitJson;
+using LitJson;
 
 namespace Wizard
 {

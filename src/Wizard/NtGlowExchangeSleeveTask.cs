@@ -1,7 +1,7 @@
 using Wizard.Template.Data;
 using System;
 using Cute;
-using Wizard.LitJson;
+using LitJson;
 
 namespace Wizard
 {

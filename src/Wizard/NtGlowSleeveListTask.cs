@@ -2,7 +2,7 @@ using Wizard.Template.Data;
 using System;
 using System.Collections.Generic;
 using Cute;
-using Wizard.LitJson;
+using LitJson;
 
 namespace Wizard
 {

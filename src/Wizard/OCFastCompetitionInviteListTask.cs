@@ -29,7 +29,7 @@ namespace Wizard
 				var keys = inviteData.Keys;
 				foreach(var key in keys)
 				{
-					var invitor = OCFastCompetitionInvitor.ParseFromJson(inviteData[key] as Wizard.LitJson.JsonData);
+					var invitor = OCFastCompetitionInvitor.ParseFromJson(inviteData[key] as LitJson.JsonData);
 					// invite_list is keyed by room ID, so each key becomes the invitor's room_id.
 					// A key that is not a number makes int.Parse throw.
 					invitor.room_id = int.Parse(key);
