@@ -1,4 +1,4 @@
-// Stand-in for the smaller Unity namespaces the game imports: Assertions, Serialization, EventSystems and GameCenter.
+// Stand-in for the smaller Unity namespaces the game imports: Assertions, Serialization, EventSystems, GameCenter, and the editor's (UnityEditor, which a player has none of).
 using System;
 
 namespace UnityEngine.Assertions
@@ -78,6 +78,22 @@ namespace UnityEngine.SocialPlatforms.GameCenter
     {
         public static void ShowDefaultAchievementCompletionBanner(bool value)
         {
+        }
+    }
+}
+
+namespace UnityEditor
+{
+    /// <summary>The editor's pair of values.</summary>
+    public class Tuple<T1, T2>
+    {
+        public T1 first;
+        public T2 second;
+
+        public Tuple(T1 first, T2 second)
+        {
+            this.first = first;
+            this.second = second;
         }
     }
 }
