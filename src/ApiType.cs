@@ -289,6 +289,8 @@ public class ApiType
 		// バトル関連
 		RankBattleDoMatchingRotation,		//!< ローテーション ランクマッチ対戦相手の検索
 		RankBattleDoMatchingUnlimited,		//!< アンリミテッド ランクマッチ対戦相手の検索
+		DO_MATCHING_RANK_ROTATION,
+		DO_MATCHING_RANK_UNLIMITED,
 		RankBattleFinishLoadRotation,		//!< ローテーション ランクマッチ対戦相手のロード時間とランク帯を取得
 		RankBattleFinishLoadUnlimited,		//!< アンリミ テッドランクマッチ対戦相手のロード時間とランク帯を取得
 		/// <summary>
@@ -1244,6 +1246,8 @@ public class ApiType
 		{Type.RankMatchFinishUnlimited, "unlimited_rank_battle/finish"},
 		{Type.RankBattleDoMatchingRotation, "rotation_rank_battle/do_matching"},
 		{Type.RankBattleDoMatchingUnlimited, "unlimited_rank_battle/do_matching"},
+		{Type.DO_MATCHING_RANK_ROTATION, "rotation_rank_battle/do_matching"},
+		{Type.DO_MATCHING_RANK_UNLIMITED, "unlimited_rank_battle/do_matching"},
 		{Type.RankBattleFinishLoadRotation, "rotation_rank_battle/finish_load"},
 		{Type.RankBattleFinishLoadUnlimited, "unlimited_rank_battle/finish_load"},
 		{Type.RankBattleForceFinish, "rank_battle/force_finish"},

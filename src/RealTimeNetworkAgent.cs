@@ -46,6 +46,12 @@ public class RealTimeNetworkAgent : MonoBehaviour {
         StartLoad = 30,
         //ボタン押下状態後、カットイン完了まで
         Loaded = 40,
+        //バトル準備（ルール確定）
+        Rule = 45,
+        //BattleStart待ち
+        WaitStarting = 46,
+        //BattleStart受信
+        Starting = 48,
         //ボタン押下完了状態
         Prepared = 50,
         //切断中
