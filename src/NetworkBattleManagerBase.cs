@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cute;
 using Wizard;
 using Wizard.Battle;
 using Wizard.Battle.Phase;
@@ -16,6 +17,9 @@ using Wizard.BattleMgr;
 /// </summary>
 public abstract partial class NetworkBattleManagerBase : BattleManagerBase
 {
+    /// <summary>Seconds a received emote stays on screen.</summary>
+    private const float CHAT_STAMP_SHOW_TIME = 2f;
+
     protected readonly IBattleMgrContentsCreator _contentsCreator;
 
     public bool IsShowDisconnectPanel { get; protected set; }
@@ -638,7 +642,8 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
 
     public virtual void ReceiveChatStamp(NetworkBattleReceiver.ReceiveData receiveData)
     {
-        GetBattlePlayer(receiveData.IsPlayer).Emotion.Play(receiveData.GetInt(NetworkBattleDefine.NetworkParameter.stampId, 0));
+        ClassCharaPrm.EmotionType emotion = (ClassCharaPrm.EmotionType)receiveData.GetInt(NetworkBattleDefine.NetworkParameter.stampId, 0);
+        VfxMgr.RegisterSequentialVfx(GetBattlePlayer(receiveData.IsPlayer).Emotion.PlayEmotion(emotion, CHAT_STAMP_SHOW_TIME));
     }
 
     public virtual void ReceiveOpponentDisconnect()
