@@ -65,7 +65,76 @@ namespace GameServer
                 { "account/update_name", UpdateName },
                 { "tutorial/update", TutorialUpdate },
                 { "deck/my_list", DeckMyList },
+                { "open_room/create_room", CreateRoom },
+                { "open_room/enter_room", EnterRoom },
             };
+            foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
+            {
+                string name = queue;
+                _sessionApis[name + "/do_matching"] = (request, user) => DoMatching(request, user, name);
+            }
+        }
+
+        /// <summary>
+        /// do_matching: waiting (3003) until a second player of the same API comes, then the
+        /// battle id and where its node server is (3004; 3007 for the one who waited).
+        /// </summary>
+        private JsonObject DoMatching(Request request, User user, string queue)
+        {
+            Matchmaking.Entry entry = queue == "open_room_battle" ? _server.Matching.Find(user.ViewerId) : _server.Matching.DoMatching(user, queue, request.Int("deck_no"));
+            JsonObject data = new JsonObject();
+            bool matched = entry != null && entry.BattleId != null && _server.Matching.Opponent(user.ViewerId) != null;
+            data["matching_state"] = !matched ? Matchmaking.MATCHING_WAITING : entry.IsOwner ? Matchmaking.MATCHING_SUCCEEDED_OWNER : Matchmaking.MATCHING_SUCCEEDED;
+            data["timeout_period"] = Matchmaking.TIMEOUT_PERIOD;
+            data["retry_period"] = Matchmaking.RETRY_PERIOD;
+            if (matched)
+            {
+                data["battle_id"] = entry.BattleId;
+                data["node_server_url"] = "ws://" + _server.HostAndPort;
+                data["battle_state"] = 1;
+            }
+            return Result(OK, user, data);
+        }
+
+        private JsonObject CreateRoom(Request request, User user)
+        {
+            Matchmaking.Entry entry = _server.Matching.CreateRoom(user, request.Int("deck_no"));
+            JsonObject data = new JsonObject();
+            data["battle_id"] = entry.BattleId;
+            data["node_server_url"] = "ws://" + _server.HostAndPort;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>Enters a room by its battle id: the owner's info, or result_reason 1 for no such room.</summary>
+        private JsonObject EnterRoom(Request request, User user)
+        {
+            string battleId = request.Text("battle_id");
+            Matchmaking.Entry entry = _server.Matching.EnterRoom(user, battleId, request.Int("deck_no"));
+            JsonObject data = new JsonObject();
+            data["result_reason"] = entry == null ? 1 : 0;
+            data["guild_id"] = 0;
+            data["oppo_guild_id"] = 0;
+            if (entry != null)
+            {
+                Matchmaking.Entry owner = _server.Matching.Opponent(user.ViewerId);
+                User ownerUser = _server.Users.Find(owner.ViewerId);
+                JsonObject oppo = new JsonObject();
+                oppo["oppoId"] = owner.ViewerId;
+                oppo["battlePoint"] = 0;
+                oppo["degreeId"] = 0;
+                oppo["emblemId"] = 0;
+                oppo["honourId"] = 0;
+                oppo["country_code"] = "";
+                oppo["rank"] = 1;
+                oppo["max_rank"] = 1;
+                oppo["userName"] = ownerUser != null ? ownerUser.Name : "";
+                oppo["isOfficial"] = 0;
+                data["oppo_info"] = oppo;
+                data["is_friend"] = 0;
+                data["battle_id"] = battleId;
+                data["node_server_url"] = "ws://" + _server.HostAndPort;
+            }
+            return Result(OK, user, data);
         }
 
         /// <summary>The answer to a request, or null for an API this server does not have.</summary>

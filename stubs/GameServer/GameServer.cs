@@ -33,6 +33,8 @@ namespace GameServer
         public int Port { get; private set; }
         public string DataDir { get; private set; }
         public UserStore Users { get; private set; }
+        /// <summary>Who waits for a battle, who is paired, and the open rooms.</summary>
+        public Matchmaking Matching { get; private set; }
 
         /// <summary>When set, every answer of the application server waits this long first.</summary>
         public TimeSpan AnswerDelay { get; set; }
@@ -50,8 +52,9 @@ namespace GameServer
             _patchDir = Path.Combine(DataDir, "patch");
             Port = port > 0 ? port : FreePort();
             Users = new UserStore(stateFile);
+            Matching = new Matchmaking(Users);
             _apis = new Apis(this);
-            _node = new NodeEndpoint(new NodeBattles(Users));
+            _node = new NodeEndpoint(new NodeBattles(Users, Matching));
             _listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
         }
 

@@ -47,13 +47,15 @@ namespace GameServer
 
         private readonly object _lock = new object();
         private readonly UserStore _users;
+        private readonly Matchmaking _matching;
         private readonly Dictionary<string, Battle> _battles = new Dictionary<string, Battle>();
         private readonly Dictionary<NodeSession, Player> _players = new Dictionary<NodeSession, Player>();
         private int _nextBattleId = 1;
 
-        public NodeBattles(UserStore users)
+        public NodeBattles(UserStore users, Matchmaking matching = null)
         {
             _users = users;
+            _matching = matching ?? new Matchmaking(users);
         }
 
         public void Connected(NodeSession session)
@@ -267,13 +269,10 @@ namespace GameServer
             return info;
         }
 
+        /// <summary>The player's name, class, character, sleeve and deck as matching kept them.</summary>
         private JsonObject PlayerInfo(Player player)
         {
-            User user = _users.Find(player.ViewerId);
-            JsonObject info = new JsonObject();
-            info["viewerId"] = player.ViewerId;
-            info["name"] = user != null ? user.Name : "";
-            return info;
+            return _matching.PlayerInfo(player.ViewerId);
         }
 
         private void OnHand(NodeSession session, byte[] data, int ack)

@@ -1,0 +1,179 @@
+// Stand-in for the game server's matching: do_matching pairs two waiting players into a battle of
+// the node server, and open rooms are made and entered by their battle id.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed class Matchmaking
+    {
+        // matching_state values (the client's Matching.DoMatchingResult).
+        public const int MATCHING_WAITING = 3003;
+        public const int MATCHING_SUCCEEDED = 3004;
+        public const int MATCHING_SUCCEEDED_OWNER = 3007;
+
+        /// <summary>Seconds the client waits for a match, and between its do_matching calls.</summary>
+        public const int TIMEOUT_PERIOD = 60;
+        public const int RETRY_PERIOD = 1;
+
+        /// <summary>The field every battle of this server is fought on.</summary>
+        public const int FIELD_ID = 1;
+
+        /// <summary>What a player brings to a battle: the deck chosen when matching.</summary>
+        public sealed class Entry
+        {
+            public int ViewerId;
+            public string Queue;
+            public Deck Deck;
+            public string BattleId;
+            public bool IsOwner;
+            public int Seed;
+        }
+
+        private readonly object _lock = new object();
+        private readonly UserStore _users;
+        private readonly Dictionary<int, Entry> _entries = new Dictionary<int, Entry>();
+        private readonly Random _random = new Random();
+        private int _nextBattleId = 100001;
+
+        public Matchmaking(UserStore users)
+        {
+            _users = users;
+        }
+
+        /// <summary>
+        /// A do_matching call: the player waits in the queue of its API until a second one comes;
+        /// then both are given the same new battle id (the first to wait owns the battle).
+        /// </summary>
+        public Entry DoMatching(User user, string queue, int deckNo)
+        {
+            lock (_lock)
+            {
+                Entry entry;
+                if (_entries.TryGetValue(user.ViewerId, out entry) && entry.BattleId != null && entry.Queue == queue)
+                {
+                    return entry;
+                }
+                entry = new Entry { ViewerId = user.ViewerId, Queue = queue, Deck = FindDeck(user, deckNo) };
+                _entries[user.ViewerId] = entry;
+                Entry waiting = _entries.Values.FirstOrDefault(e => e != entry && e.Queue == queue && e.BattleId == null);
+                if (waiting != null)
+                {
+                    Pair(waiting, entry);
+                }
+                return entry;
+            }
+        }
+
+        /// <summary>An open room: its owner waits under a new battle id until a guest enters.</summary>
+        public Entry CreateRoom(User user, int deckNo)
+        {
+            lock (_lock)
+            {
+                Entry entry = new Entry { ViewerId = user.ViewerId, Queue = "room", Deck = FindDeck(user, deckNo), IsOwner = true, Seed = _random.Next(1, int.MaxValue) };
+                entry.BattleId = (_nextBattleId++).ToString();
+                _entries[user.ViewerId] = entry;
+                return entry;
+            }
+        }
+
+        /// <summary>Enters the room of the battle id; null when there is none or it is full.</summary>
+        public Entry EnterRoom(User user, string battleId, int deckNo)
+        {
+            lock (_lock)
+            {
+                Entry owner = _entries.Values.FirstOrDefault(e => e.Queue == "room" && e.BattleId == battleId && e.IsOwner);
+                if (owner == null || _entries.Values.Any(e => e != owner && e.BattleId == battleId))
+                {
+                    return null;
+                }
+                Entry entry = new Entry { ViewerId = user.ViewerId, Queue = "room", Deck = FindDeck(user, deckNo), BattleId = battleId, Seed = owner.Seed };
+                _entries[user.ViewerId] = entry;
+                return entry;
+            }
+        }
+
+        /// <summary>The other player of a battle, or null.</summary>
+        public Entry Opponent(int viewerId)
+        {
+            lock (_lock)
+            {
+                Entry entry;
+                if (!_entries.TryGetValue(viewerId, out entry) || entry.BattleId == null)
+                {
+                    return null;
+                }
+                return _entries.Values.FirstOrDefault(e => e != entry && e.BattleId == entry.BattleId);
+            }
+        }
+
+        public Entry Find(int viewerId)
+        {
+            lock (_lock)
+            {
+                Entry entry;
+                return _entries.TryGetValue(viewerId, out entry) ? entry : null;
+            }
+        }
+
+        /// <summary>The battle is over: its players may match again.</summary>
+        public void Finish(int viewerId)
+        {
+            lock (_lock)
+            {
+                _entries.Remove(viewerId);
+            }
+        }
+
+        private void Pair(Entry owner, Entry guest)
+        {
+            string battleId = (_nextBattleId++).ToString();
+            int seed = _random.Next(1, int.MaxValue);
+            owner.BattleId = battleId;
+            owner.IsOwner = true;
+            owner.Seed = seed;
+            guest.BattleId = battleId;
+            guest.Seed = seed;
+        }
+
+        private static Deck FindDeck(User user, int deckNo)
+        {
+            return user.Decks.FirstOrDefault(d => d.DeckNo == deckNo) ?? user.Decks.FirstOrDefault() ?? new Deck();
+        }
+
+        /// <summary>
+        /// A player as the realtime messages name it (Matched, BattleStart): who it is, its class,
+        /// character, sleeve and deck, and the battle's seed and field.
+        /// </summary>
+        public JsonObject PlayerInfo(int viewerId)
+        {
+            User user = _users.Find(viewerId);
+            Entry entry = Find(viewerId);
+            Deck deck = entry != null ? entry.Deck : new Deck();
+            JsonObject info = new JsonObject();
+            info["viewerId"] = viewerId;
+            info["name"] = user != null ? user.Name : "";
+            info["classId"] = deck.ClassId;
+            info["charaId"] = deck.LeaderSkinId != 0 ? deck.LeaderSkinId : deck.ClassId;
+            info["sleeveId"] = deck.SleeveId;
+            RankState rank;
+            if (user != null && user.Ranks.TryGetValue(deck.Format, out rank))
+            {
+                info["rank"] = rank.Rank;
+                info["battlePoint"] = rank.BattlePoint;
+                info["masterPoint"] = rank.MasterPoint;
+            }
+            info["seed"] = entry != null ? entry.Seed : 0;
+            info["fieldId"] = FIELD_ID;
+            JsonArray cards = new JsonArray();
+            for (int i = 0; i < deck.CardIds.Count; i++)
+            {
+                cards.Add(new JsonObject { ["cardId"] = deck.CardIds[i], ["idx"] = i + 1 });
+            }
+            info["deck"] = cards;
+            return info;
+        }
+    }
+}
