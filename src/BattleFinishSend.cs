@@ -1,4 +1,5 @@
 using Cute;
+using Wizard;
 using System;
 
 public class BattleFinishSendBase
