@@ -160,7 +160,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
         OpponentBattlePlayer = buildInfo.OpponentBattlePlayer;
         DamagedCounter = new DamagedCounter();
         DeathTypeInfo = new DeathTypeInformation();
-        Tribe = BaseParameter != null && BaseParameter.Tribe != null ? new List<CardBasePrm.TribeType>(BaseParameter.Tribe) : new List<CardBasePrm.TribeType>();
+        Tribe = ParseTribe(BaseParameter);
         UseCostList = new List<int>();
         FixedUseCost = -1;
         ExecutedFixedUseCostIndex = -1;
@@ -176,6 +176,25 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
             EvolutionSkills = skillCreator.CreateSkillCollection(true);
             Skills = NormalSkills;
         }
+    }
+
+    /// <summary>The card's tribes, found by their names in the card's tribe text.</summary>
+    private static List<CardBasePrm.TribeType> ParseTribe(CardParameter parameter)
+    {
+        var tribes = new List<CardBasePrm.TribeType>();
+        if (parameter == null || string.IsNullOrEmpty(parameter.TribeName))
+        {
+            return tribes;
+        }
+        for (var tribe = CardBasePrm.TribeType.LORD; tribe < CardBasePrm.TribeType.MAX; tribe++)
+        {
+            string name = DataMgr.GetTribeNameByKey((int)tribe);
+            if (!string.IsNullOrEmpty(name) && parameter.TribeName.Contains(name))
+            {
+                tribes.Add(tribe);
+            }
+        }
+        return tribes;
     }
 
     private BattleCardView.BuildInfo CreateViewBuildInfo()
@@ -479,7 +498,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public bool HasFusionSkill { get { return Skills != null && Skills.Any(s => s is Skill_fusion); } }
     public bool IsFusionable { get { return HasFusionSkill && IsInHand && IsSelfTurn; } }
     public bool HasSpellCharge { get { return Skills != null && Skills.Any(s => s is Skill_spell_charge); } }
-    public bool HasSkyboundArt { get { return Skills != null && Skills.Any(s => s.IsSkyboundArt); } }
+    public bool HasSkyboundArt { get { return Skills != null && Skills.Any(s => s.HasTiming(SkillBase.TIMING_SKYBOUND_ART)); } }
     public bool IsCantActivateFanfare { get { return SkillApplyInformation.IsCantActivateFanfare; } }
     public bool HasUnionBurst { get { return Skills != null && Skills.Any(s => s.HasTiming(SkillBase.TIMING_UNION_BURST)); } }
     public bool HasSuperSkyboundArt { get { return Skills != null && Skills.Any(s => s.HasTiming(SkillBase.TIMING_SUPER_SKYBOUND_ART)); } }

@@ -446,6 +446,39 @@ public abstract partial class BattleManagerBase
 
     #endregion
 
+    #region skills
+
+    /// <summary>
+    /// Runs the skills of a timing on the given cards, in the order of the cards and of their
+    /// skills; skills they call in turn run after them.
+    /// </summary>
+    public VfxBase CallSkills(IEnumerable<BattleCardBase> cards, string timing, SkillConditionCheckerOption option)
+    {
+        var skillProcessor = new SkillProcessor();
+        foreach (var card in cards.ToList())
+        {
+            if (card.Skills != null)
+            {
+                card.Skills.Call(timing, skillProcessor, option);
+            }
+        }
+        return skillProcessor.IsEmpty ? NullVfx.GetInstance() : skillProcessor.Execute();
+    }
+
+    /// <summary>Starts the skills that last while the card is on the field.</summary>
+    public VfxBase CallInPlaySkills(BattleCardBase card, SkillConditionCheckerOption option)
+    {
+        if (card.Skills == null)
+        {
+            return NullVfx.GetInstance();
+        }
+        var skillProcessor = new SkillProcessor();
+        card.Skills.CallInPlay(skillProcessor, option);
+        return skillProcessor.IsEmpty ? NullVfx.GetInstance() : skillProcessor.Execute();
+    }
+
+    #endregion
+
     #region turns
 
     /// <summary>Starts a side's turn. Starting a turn with an empty deck loses the battle.</summary>
@@ -455,8 +488,16 @@ public abstract partial class BattleManagerBase
         {
             return NullVfx.GetInstance();
         }
+        var opponent = GetBattlePlayer(!battlePlayer.IsPlayer);
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(SkillProcessor.StopTimedSkills(battlePlayer.IsPlayer, false));
         battlePlayer.TurnStart();
-        return NullVfx.GetInstance();
+        var option = new SkillConditionCheckerOption();
+        sequence.Register(CallSkills(battlePlayer.ClassAndInPlayCardList, SkillBase.TIMING_SELF_TURN_START, option));
+        sequence.Register(CallSkills(opponent.ClassAndInPlayCardList, SkillBase.TIMING_OP_TURN_START, option));
+        sequence.Register(OperateMgr.DestroyDeadCards());
+        sequence.Register(JudgeBattleResult());
+        return sequence;
     }
 
     /// <summary>
@@ -469,7 +510,20 @@ public abstract partial class BattleManagerBase
         {
             return NullVfx.GetInstance();
         }
-        return battlePlayer.TurnEnd(new SkillProcessor());
+        var opponent = GetBattlePlayer(!battlePlayer.IsPlayer);
+        var option = new SkillConditionCheckerOption();
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(CallSkills(battlePlayer.ClassAndInPlayCardList, SkillBase.TIMING_SELF_TURN_END, option));
+        sequence.Register(CallSkills(opponent.ClassAndInPlayCardList, SkillBase.TIMING_OP_TURN_END, option));
+        sequence.Register(SkillProcessor.StopTimedSkills(battlePlayer.IsPlayer, true));
+        sequence.Register(OperateMgr.DestroyDeadCards());
+        sequence.Register(JudgeBattleResult());
+        if (IsBattleEnd)
+        {
+            return sequence;
+        }
+        sequence.Register(battlePlayer.TurnEnd(new SkillProcessor()));
+        return sequence;
     }
 
     /// <summary>After the player's turn ends, the enemy's starts (or the player's again on an extra turn).</summary>

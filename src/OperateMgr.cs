@@ -92,7 +92,25 @@ public class OperateMgr
             card.SelfBattlePlayer.LastTargetCardsList.Clear();
             card.SelfBattlePlayer.LastTargetCardsList.AddRange(skillTargetList);
         }
-        sequence.Register(card.SelfBattlePlayer.UpdateHandCardsCost(false));
+        var player = card.SelfBattlePlayer;
+        var option = CreateOption(card, skillTargetList, selectSkill ?? card.GetSelectTypeSkill().FirstOrDefault());
+        option.PlayedCard = card;
+        if (card.IsSpell)
+        {
+            sequence.Register(_battleMgr.CallSkills(new[] { card }, SkillBase.TIMING_WHEN_PLAY, option));
+        }
+        else
+        {
+            // A card coming onto the field starts its lasting skills, then its fanfare; the cards
+            // already there hear of the summon.
+            option.SummonedCard = card;
+            sequence.Register(_battleMgr.CallInPlaySkills(card, option));
+            sequence.Register(_battleMgr.CallSkills(new[] { card }, SkillBase.TIMING_WHEN_PLAY, option));
+            sequence.Register(_battleMgr.CallSkills(AllInPlayCards().Where(c => c != card), SkillBase.TIMING_WHEN_SUMMON_OTHER, option));
+        }
+        sequence.Register(_battleMgr.CallSkills(player.ClassAndInPlayCardList.Where(c => c != card), SkillBase.TIMING_WHEN_PLAY_OTHER, option));
+        sequence.Register(DestroyDeadCards());
+        sequence.Register(player.UpdateHandCardsCost(false));
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
     }
@@ -112,6 +130,27 @@ public class OperateMgr
     }
 
     #endregion
+
+    /// <summary>The option skills are called with: the targets chosen, each for the skill that chose it.</summary>
+    private static SkillConditionCheckerOption CreateOption(BattleCardBase card, List<BattleCardBase> targets, SkillBase selectSkill)
+    {
+        var option = new SkillConditionCheckerOption();
+        if (targets != null)
+        {
+            foreach (var target in targets)
+            {
+                option.SelectedCards.Add(new SkillConditionCheckerOption.SkillAndSelectTarget(target, selectSkill));
+            }
+        }
+        return option;
+    }
+
+    /// <summary>Both leaders and both fields, the side whose turn it is first.</summary>
+    private IEnumerable<BattleCardBase> AllInPlayCards()
+    {
+        var turnPlayer = _battleMgr.TurnPlayer;
+        return turnPlayer.ClassAndInPlayCardList.Concat(_battleMgr.GetBattlePlayer(!turnPlayer.IsPlayer).ClassAndInPlayCardList);
+    }
 
     #region attack
 
@@ -160,6 +199,19 @@ public class OperateMgr
             OnPlayerAttack?.Invoke(attacker, target);
         }
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        var option = new SkillConditionCheckerOption();
+        option.AttackerCard = attacker;
+        option.AttackTargetCard = target;
+        sequence.Register(_battleMgr.CallSkills(new[] { attacker }, SkillBase.TIMING_BEFORE_ATTACK, option));
+        sequence.Register(_battleMgr.CallSkills(AllInPlayCards(), SkillBase.TIMING_BEFORE_ATTACK_SELF_AND_OTHER, option));
+        if (attacker.IsDead || !target.IsInplay)
+        {
+            // A skill before the blow removed one of them: the attack does not land.
+            sequence.Register(DestroyDeadCards());
+            sequence.Register(_battleMgr.JudgeBattleResult());
+            return sequence;
+        }
+        sequence.Register(_battleMgr.CallSkills(target.IsClass ? new[] { attacker } : new[] { attacker, target }, SkillBase.TIMING_WHEN_FIGHT, option));
         sequence.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
 
         int toTarget, toAttacker;
@@ -178,24 +230,46 @@ public class OperateMgr
             target.SelfBattlePlayer.DamageUnitFromOpponent += toTarget;
             attacker.SelfBattlePlayer.DamageUnitFromOpponent += toAttacker;
         }
+        if (!attacker.IsDead)
+        {
+            sequence.Register(_battleMgr.CallSkills(new[] { attacker }, SkillBase.TIMING_AFTER_ATTACK, option));
+        }
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
     }
 
-    /// <summary>Every follower without life left goes to its owner's cemetery.</summary>
+    /// <summary>
+    /// Every follower without life left goes to its owner's cemetery: its lasting skills stop,
+    /// its last words run, and the other cards hear of it. Last words that destroy more are
+    /// followed until no card is left without life.
+    /// </summary>
     public VfxBase DestroyDeadCards()
     {
-        var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
-        foreach (var player in new BattlePlayerBase[] { _battleMgr.BattlePlayer, _battleMgr.BattleEnemy })
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        var dead = AllInPlayCards().Where(c => !c.IsClass && c.IsDead).ToList();
+        while (dead.Count > 0)
         {
-            foreach (var card in player.InPlayCards.Where(c => c.IsDead).ToList())
+            foreach (var card in dead)
             {
-                parallel.Register(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
+                var player = card.SelfBattlePlayer;
+                if (card.Skills != null)
+                {
+                    sequence.Register(card.Skills.StopAll());
+                }
+                sequence.Register(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
                 player.DestroyInPlay(card);
             }
+            foreach (var card in dead)
+            {
+                var option = new SkillConditionCheckerOption();
+                option.DestroyedCard = card;
+                sequence.Register(_battleMgr.CallSkills(new[] { card }, SkillBase.TIMING_WHEN_DESTROY, option));
+                sequence.Register(_battleMgr.CallSkills(AllInPlayCards(), SkillBase.TIMING_WHEN_DESTROY_OTHER, option));
+            }
+            dead = AllInPlayCards().Where(c => !c.IsClass && c.IsDead).ToList();
         }
-        return parallel;
+        return sequence;
     }
 
     #endregion
@@ -225,7 +299,15 @@ public class OperateMgr
             OnPlayerEvolve?.Invoke();
         }
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        if (card.NormalSkills != null)
+        {
+            sequence.Register(card.NormalSkills.StopAll());
+        }
         sequence.Register(card.Evolve());
+        var option = CreateOption(card, skillTargetList, selectSkill ?? card.GetSelectTypeSkill(true).FirstOrDefault());
+        option.EvolutionCards = new List<BattleCardBase> { card };
+        sequence.Register(_battleMgr.CallInPlaySkills(card, option));
+        sequence.Register(_battleMgr.CallSkills(new[] { card }, SkillBase.TIMING_WHEN_EVOLVE, option));
         if (skillTargetList != null)
         {
             player.LastTargetCardsList.Clear();
