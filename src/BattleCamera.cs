@@ -10,6 +10,9 @@ public class BattleCamera
 
     public Camera Camera { get; private set; }
 
+    /// <summary>The camera that shows cut-ins over the field.</summary>
+    public Camera m_CutInCamera;
+
     /// <summary>Where the camera rests, in its parent's space.</summary>
     public Vector3 BattleCameraPos { get; private set; }
     public Vector3 BattleCameraRot { get; private set; }

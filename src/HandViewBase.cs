@@ -90,6 +90,23 @@ public abstract class HandViewBase
         RearrangeHand(REARRANGE_TIME);
     }
 
+    /// <summary>Hides the faces of the given cards, as the opponent's hand must not show them.</summary>
+    public static VfxBase CreateHideCardMeshesVfx(IEnumerable<BattleCardBase> cards)
+    {
+        var targets = new List<BattleCardBase>(cards);
+        return InstantVfx.Create(() =>
+        {
+            foreach (var card in targets)
+            {
+                var template = card.BattleCardView.CardTemplate;
+                if (template != null && template.CardNormalTemp != null)
+                {
+                    template.CardNormalTemp.gameObject.SetActive(false);
+                }
+            }
+        });
+    }
+
     public virtual VfxBase HandFocus()
     {
         return InstantVfx.Create(() =>

@@ -3,7 +3,6 @@ using System;
 using DragSystem;
 using System.Collections.Generic;
 using System.Linq;
-using BattleEnum;
 
 namespace Wizard
 {
