@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
@@ -12,6 +13,25 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public abstract partial class BattleManagerBase
 {
+    /// <summary>The card objects of a side's deck model.</summary>
+    public class CardParameterListInfo
+    {
+        public List<GameObject> HolderCards { get; private set; }
+
+        public CardParameterListInfo()
+        {
+            HolderCards = new List<GameObject>();
+        }
+    }
+
+    private readonly CardParameterListInfo _playerDeckModel = new CardParameterListInfo();
+    private readonly CardParameterListInfo _enemyDeckModel = new CardParameterListInfo();
+
+    public CardParameterListInfo GetCardParameterListInfo(bool isPlayer)
+    {
+        return isPlayer ? _playerDeckModel : _enemyDeckModel;
+    }
+
     protected BattleCamera _battleCamera;
     protected BackGroundBase _backGround;
 

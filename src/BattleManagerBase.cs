@@ -422,7 +422,10 @@ public abstract partial class BattleManagerBase
         var next = _phase.Update(dt);
         if (next != null)
         {
-            VfxMgr.RegisterSequentialVfx(next.Vfx);
+            if (!ReferenceEquals(next.Vfx, NullVfx.GetInstance()))
+            {
+                VfxMgr.RegisterSequentialVfx(next.Vfx);
+            }
             if (next.Value != null && next.Value != _phase)
             {
                 VfxMgr.RegisterSequentialVfx(ChangePhase(next.Value));

@@ -1,0 +1,111 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Loads the battle scene: the opponent's assets, the cards of the decks, the turn end button,
+/// then starts the battle. The battle may end only once loading has finished.
+/// </summary>
+public class SBattleLoad : MonoBehaviour
+{
+    /// <summary>The frame materials, by the name the card views use.</summary>
+    public class CardFrameMaterialHolder : Wizard.Battle.Load.CardFrameMaterialHolder
+    {
+    }
+
+    /// <summary>A card of the deck model at each side's deck place.</summary>
+    public GameObject m_DeckCardTemplate;
+    public GameObject m_TurnEndBtnUI;
+
+    /// <summary>True once everything the battle shows has loaded.</summary>
+    public bool isLoadEnd { get; private set; }
+
+    /// <summary>Raised once WaitCallBack has seen the loading end.</summary>
+    public event Action OnEndWaitCallBack;
+
+    private void Awake()
+    {
+        isLoadEnd = false;
+    }
+
+    /// <summary>Starts the battle: the manager builds its sides and the opening begins.</summary>
+    public void StartBattleScene()
+    {
+        StartCoroutine(LoadBattle());
+    }
+
+    private IEnumerator LoadBattle()
+    {
+        var battleMgr = BattleManagerBase.GetIns();
+        if (battleMgr != null)
+        {
+            var phase = battleMgr.PhaseCreator.CreateFirstPhase();
+            battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.ChangePhase(phase));
+            while (!battleMgr.VfxMgr.IsEnd)
+            {
+                yield return null;
+            }
+        }
+        isLoadEnd = true;
+        var battleControl = GameMgr.GetIns().GetBattleCtrl();
+        if (battleControl != null)
+        {
+            battleControl.Init();
+        }
+    }
+
+    /// <summary>Waits for the loading to end, then tells whoever waits for it.</summary>
+    public void WaitCallBack()
+    {
+        StartCoroutine(WaitLoadEnd());
+    }
+
+    private IEnumerator WaitLoadEnd()
+    {
+        while (!isLoadEnd)
+        {
+            yield return null;
+        }
+        OnEndWaitCallBack?.Invoke();
+    }
+
+    /// <summary>Loads what the opponent's side shows, then runs onLoaded.</summary>
+    public void LoadOpponentAssets(Action onLoaded)
+    {
+        StartCoroutine(LoadOpponent(onLoaded));
+    }
+
+    private IEnumerator LoadOpponent(Action onLoaded)
+    {
+        var battleMgr = BattleManagerBase.GetIns();
+        if (battleMgr != null)
+        {
+            var vfx = battleMgr.LoadOpponentObjects();
+            battleMgr.VfxMgr.RegisterSequentialVfx(vfx);
+            while (!vfx.IsEnd)
+            {
+                yield return null;
+            }
+        }
+        onLoaded?.Invoke();
+    }
+
+    /// <summary>Puts more cards on a side's deck model, as a skill adds cards to the deck.</summary>
+    public void AddDeckCards(int count, bool isPlayer)
+    {
+        var battleMgr = BattleManagerBase.GetIns();
+        var info = battleMgr.GetCardParameterListInfo(isPlayer);
+        var holder = isPlayer ? battleMgr.CardHolder : battleMgr.ECardHolder;
+        for (int i = 0; i < count; i++)
+        {
+            var card = m_DeckCardTemplate != null ? Instantiate(m_DeckCardTemplate) : new GameObject("DeckCard");
+            if (holder != null)
+            {
+                card.transform.SetParent(holder.transform, false);
+            }
+            card.SetActive(true);
+            info.HolderCards.Add(card);
+        }
+    }
+}
