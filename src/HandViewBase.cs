@@ -77,10 +77,11 @@ public abstract class HandViewBase
         RearrangeHand(REARRANGE_TIME);
     }
 
-    public void UnhideCardFromView(IBattleCardView cardView)
+    /// <summary>Puts a card back into the hand's layout; it moves there in rearrangeTime.</summary>
+    public void UnhideCardFromView(IBattleCardView cardView, float rearrangeTime = REARRANGE_TIME)
     {
         cardView.isHiddenFromHandView = false;
-        RearrangeHand(REARRANGE_TIME);
+        RearrangeHand(rearrangeTime);
     }
 
     /// <summary>Lays the hand out again in its focused state.</summary>

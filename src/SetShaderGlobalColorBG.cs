@@ -14,6 +14,9 @@ public class SetShaderGlobalColorBG : MonoBehaviour
     /// <summary>Seconds a fade takes.</summary>
     public float fFadeTime = 0.3f;
 
+    /// <summary>True while the field is dark or going dark.</summary>
+    public bool IsFadeIn { get; private set; }
+
     private Color _from;
     private Color _to;
     private Color _current;
@@ -30,12 +33,14 @@ public class SetShaderGlobalColorBG : MonoBehaviour
     /// <summary>Fades the field dark.</summary>
     public void ChangeGlobalShaderColorFadeIn()
     {
+        IsFadeIn = true;
         FadeTo(colDark);
     }
 
     /// <summary>Fades the field back to its own colour.</summary>
     public void ChangeGlobalShaderColorFadeOut()
     {
+        IsFadeIn = false;
         FadeTo(colNormal);
     }
 
