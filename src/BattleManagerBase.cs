@@ -316,8 +316,12 @@ public abstract partial class BattleManagerBase
 
     protected virtual void SetupEvent()
     {
-        BattlePlayer.OnShortageDeck += () => VfxMgr.RegisterSequentialVfx(BattlePlayer.SendShortageDeck());
-        BattleEnemy.OnShortageDeck += () => VfxMgr.RegisterSequentialVfx(BattleEnemy.SendShortageDeck());
+    }
+
+    /// <summary>A side had to draw from an empty deck: it loses.</summary>
+    protected void OnShortageDeck(BattlePlayerBase battlePlayer)
+    {
+        VfxMgr.RegisterSequentialVfx(battlePlayer.SendShortageDeck());
     }
 
     public virtual void SetupBattlePlayersEvent()
@@ -375,17 +379,6 @@ public abstract partial class BattleManagerBase
         IsFirst = isPlayerFirst;
         BattlePlayer.SetGameFirst(isPlayerFirst);
         BattleEnemy.SetGameFirst(!isPlayerFirst);
-    }
-
-    /// <summary>
-    /// Deals the opening hands: three cards each, and the side going second draws one more at its
-    /// first turn like every turn.
-    /// </summary>
-    public VfxBase DealFirstHands()
-    {
-        BattlePlayer.DrawCards(BattlePlayerBase.FIRST_HAND_COUNT);
-        BattleEnemy.DrawCards(BattlePlayerBase.FIRST_HAND_COUNT);
-        return NullVfx.GetInstance();
     }
 
     /// <summary>The player is done choosing the cards to swap.</summary>

@@ -2,7 +2,7 @@ using Wizard.BattleMgr;
 
 /// <summary>
 /// A battle against the computer (practice, story, quests): the turns pass from one side to the
-/// other as each finishes its turn end.
+/// other as each finishes its turn end, and a side that must draw from an empty deck loses.
 /// </summary>
 public class SingleBattleMgr : BattleManagerBase
 {
@@ -13,6 +13,8 @@ public class SingleBattleMgr : BattleManagerBase
     protected override void SetupEvent()
     {
         base.SetupEvent();
+        BattlePlayer.OnShortageDeck += () => OnShortageDeck(BattlePlayer);
+        BattleEnemy.OnShortageDeck += () => OnShortageDeck(BattleEnemy);
         BattlePlayer.OnTurnEndFinish += ControlTurnStartOpponent;
         BattleEnemy.OnTurnEndFinish += ControlTurnStartPlayer;
     }

@@ -22,7 +22,5 @@ namespace Wizard.Battle.Phase
         {
             return Stay();
         }
-
-        public bool IsLoaded { get { return _loadVfx == null || _loadVfx.IsEnd; } }
     }
 }
