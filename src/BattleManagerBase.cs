@@ -129,12 +129,6 @@ public abstract partial class BattleManagerBase
     public int RandomSeed { get; private set; }
     /// <summary>The battle's one source of chance, seeded so a battle can be replayed.</summary>
     public System.Random Random { get; private set; }
-
-    /// <summary>A number from 0 to below max from the battle's source of chance.</summary>
-    public int StableRandom(int max)
-    {
-        return Random.Next(max);
-    }
     public IBattleResourceMgr BattleResourceMgr { get; private set; }
     public VfxMgr VfxMgr { get; private set; }
     public IPhaseCreator PhaseCreator { get; private set; }
