@@ -231,7 +231,8 @@ public abstract class SkillBase
 			ApplySelectFilter = new SkillSelectAllFilter();
 			return;
 		}
-		foreach (var target in buildInfo._parsedTargetNew)
+		// a skill without a target applies to its own card
+		foreach (var target in buildInfo._parsedTargetNew.DefaultIfEmpty(string.Empty))
 		{
 			var applyFilter = SkillFilterCreator.CreateApplyFilter(target, SkillPrm.ownerCard);
 			if (applyFilter.SelectType != SkillFilterCreator.ContentKeyword.none)
@@ -326,6 +327,14 @@ public abstract class SkillBase
 	public bool IsSelectType
 	{
 		get { return IsUserSelectType || IsChoiceType || IsBurialRite; }
+	}
+
+	/// <summary>
+	/// Whether the skill is a skybound art (runs when its count reaches zero).
+	/// </summary>
+	public bool IsSkyboundArt
+	{
+		get { return HasTiming(TIMING_SKYBOUND_ART); }
 	}
 
 	/// <summary>

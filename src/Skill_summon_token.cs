@@ -3,8 +3,8 @@ using Wizard.Battle.View.Vfx;
 
 /// <summary>
 /// Puts new token cards into play for the owner's side: the cards of the summon_token option
-/// ("id:id"), repeat_count times. A token that finds no room vanishes. With the
-/// owner as target ("target=self"), the tokens are copies of the owner.
+/// ("id:id"), repeat_count times. A token that finds no room vanishes. Without the option and
+/// with the owner as target, the tokens are copies of the owner.
 /// </summary>
 public class Skill_summon_token : SkillBaseSummon
 {
@@ -15,7 +15,7 @@ public class Skill_summon_token : SkillBaseSummon
 	public override VfxWithLoading Start(CallParameter parameter)
 	{
 		var vfx = VfxWithLoadingSequential.Create();
-		var ids = ApplyingTargetFilter is SkillTargetSelfFilter
+		var ids = !OptionValue.HasInfoByName(SkillFilterCreator.ContentKeyword.summon_token) && ApplyingTargetFilter is SkillTargetSelfFilter
 			? new[] { SkillPrm.ownerCard.CardId }.ToList()
 			: SkillOptionValue.ParseOptionTokenID(OptionValue.GetOption(SkillFilterCreator.ContentKeyword.summon_token, string.Empty)).ToList();
 		int repeat = System.Math.Max(1, OptionValue.GetInt(SkillFilterCreator.ContentKeyword.repeat_count, 1));

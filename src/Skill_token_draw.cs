@@ -4,7 +4,8 @@ using Wizard.Battle.View.Vfx;
 /// <summary>
 /// Puts new token cards into the owner side's hand: the cards of the token_draw option
 /// ("id:id"), repeat_count times, and more of a card when the side's class has a token draw
-/// modifier for it; with a full hand a token goes to the cemetery.
+/// modifier for it; with a full hand a token goes to the cemetery. Without the option and with
+/// the owner as target, the tokens are copies of the owner.
 /// </summary>
 public class Skill_token_draw : SkillBase
 {
@@ -15,7 +16,7 @@ public class Skill_token_draw : SkillBase
 	public override VfxWithLoading Start(CallParameter parameter)
 	{
 		var vfx = VfxWithLoadingSequential.Create();
-		var ids = ApplyingTargetFilter is SkillTargetSelfFilter
+		var ids = !OptionValue.HasInfoByName(SkillFilterCreator.ContentKeyword.token_draw) && ApplyingTargetFilter is SkillTargetSelfFilter
 			? new[] { SkillPrm.ownerCard.CardId }.ToList()
 			: SkillOptionValue.ParseOptionTokenID(OptionValue.GetOption(SkillFilterCreator.ContentKeyword.token_draw, string.Empty)).ToList();
 		int repeat = System.Math.Max(1, OptionValue.GetInt(SkillFilterCreator.ContentKeyword.repeat_count, 1));
