@@ -129,7 +129,6 @@ public abstract partial class BattleManagerBase
     public int RandomSeed { get; private set; }
     /// <summary>The battle's one source of chance, seeded so a battle can be replayed.</summary>
     public System.Random Random { get; private set; }
-
     public IBattleResourceMgr BattleResourceMgr { get; private set; }
     public VfxMgr VfxMgr { get; private set; }
     public IPhaseCreator PhaseCreator { get; private set; }
