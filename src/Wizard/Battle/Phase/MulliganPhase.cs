@@ -9,11 +9,11 @@ namespace Wizard.Battle.Phase
     /// </summary>
     public class MulliganPhase : PhaseBase
     {
-        private readonly SingleMulliganMgr _mulliganMgr;
+        private readonly MulliganMgrBase _mulliganMgr;
         private readonly System.Func<IPhase> _createNext;
         private bool _isSubmitted;
 
-        public MulliganPhase(BattleManagerBase battleMgr, SingleMulliganMgr mulliganMgr, System.Func<IPhase> createNext) : base(battleMgr)
+        public MulliganPhase(BattleManagerBase battleMgr, MulliganMgrBase mulliganMgr, System.Func<IPhase> createNext) : base(battleMgr)
         {
             _mulliganMgr = mulliganMgr;
             _createNext = createNext;
