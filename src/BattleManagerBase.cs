@@ -311,12 +311,26 @@ public abstract partial class BattleManagerBase
 
     public virtual void SetupCardEvent(BattleCardBase card)
     {
+        // a card that leaves play stops its lasting skills; a destroyed one runs its last skills
+        card.OnDestroy += (c, skillProcessor) => SkillProcessor.CallLeave(c, true);
+        card.OnBanish += (c, skillProcessor) => SkillProcessor.CallLeave(c, false);
+        card.OnReturnCard += (c, skillProcessor) => SkillProcessor.CallLeave(c, false);
+        card.OnMetamorphose += (c, skillProcessor) => SkillProcessor.CallLeave(c, false);
     }
 
     protected virtual void SetupEvent()
     {
         BattlePlayer.OnShortageDeck += () => VfxMgr.RegisterSequentialVfx(BattlePlayer.SendShortageDeck());
         BattleEnemy.OnShortageDeck += () => VfxMgr.RegisterSequentialVfx(BattleEnemy.SendShortageDeck());
+        // the skills that hear a card come into play and the turns start and end
+        SkillProcessor.ClearTimedStops();
+        foreach (var side in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
+        {
+            var player = side;
+            player.OnAddPlayCardEvent += (card, isGetoff, skillProcessor) => VfxMgr.RegisterSequentialVfx(SkillProcessor.CallEnterPlay(card));
+            player.OnTurnStartBeforeDraw += skillProcessor => SkillProcessor.CallTurnStart(player);
+            player.OnTurnEnd += skillProcessor => SkillProcessor.CallTurnEnd(player);
+        }
     }
 
     public virtual void SetupBattlePlayersEvent()

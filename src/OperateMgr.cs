@@ -92,6 +92,8 @@ public class OperateMgr
             card.SelfBattlePlayer.LastTargetCardsList.Clear();
             card.SelfBattlePlayer.LastTargetCardsList.AddRange(skillTargetList);
         }
+        sequence.Register(SkillProcessor.CallPlay(card, skillTargetList));
+        sequence.Register(DestroyDeadCards());
         sequence.Register(card.SelfBattlePlayer.UpdateHandCardsCost(false));
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
@@ -162,6 +164,7 @@ public class OperateMgr
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
 
+        sequence.Register(SkillProcessor.CallAttack(attacker, target, false));
         int toTarget, toAttacker;
         AttackDamage(attacker, target, out toTarget, out toAttacker);
         sequence.Register(target.Damage(toTarget, false));
@@ -178,6 +181,7 @@ public class OperateMgr
             target.SelfBattlePlayer.DamageUnitFromOpponent += toTarget;
             attacker.SelfBattlePlayer.DamageUnitFromOpponent += toAttacker;
         }
+        sequence.Register(SkillProcessor.CallAttack(attacker, target, true));
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
@@ -231,6 +235,7 @@ public class OperateMgr
             player.LastTargetCardsList.Clear();
             player.LastTargetCardsList.AddRange(skillTargetList);
         }
+        sequence.Register(SkillProcessor.CallEvolve(card, skillTargetList));
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         _selectingCard = null;
