@@ -739,9 +739,10 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     /// <summary>Takes the card off its owner's field and shows it leave.</summary>
     public virtual VfxBase RemoveFromInPlay()
     {
-        var vfx = VfxCreator.CreateDestroy(DeathTypeInfo, SelfBattlePlayer);
-        SelfBattlePlayer.DestroyInPlay(this);
-        return vfx;
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(VfxCreator.CreateDestroy(DeathTypeInfo, SelfBattlePlayer));
+        sequence.Register(SelfBattlePlayer.DestroyInPlay(this));
+        return sequence;
     }
 
     public VfxBase DestroyInHand()

@@ -311,10 +311,24 @@ public abstract partial class BattleManagerBase
 
     public virtual void SetupCardEvent(BattleCardBase card)
     {
+        // a card that leaves play stops its lasting skills; a destroyed one runs its last skills
+        card.OnDestroy += (c, skillProcessor) => SkillProcessor.CallLeave(c, true);
+        card.OnBanish += (c, skillProcessor) => SkillProcessor.CallLeave(c, false);
+        card.OnReturnCard += (c, skillProcessor) => SkillProcessor.CallLeave(c, false);
+        card.OnMetamorphose += (c, skillProcessor) => SkillProcessor.CallLeave(c, false);
     }
 
     protected virtual void SetupEvent()
     {
+        // The skills that hear a card come into play and the turns start and end.
+        SkillProcessor.ClearTimedStops();
+        foreach (var side in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
+        {
+            var player = side;
+            player.OnAddPlayCardEvent += (card, isGetoff, skillProcessor) => VfxMgr.RegisterSequentialVfx(SkillProcessor.CallEnterPlay(card));
+            player.OnTurnStartBeforeDraw += skillProcessor => SkillProcessor.CallTurnStart(player);
+            player.OnTurnEnd += skillProcessor => SkillProcessor.CallTurnEnd(player);
+        }
     }
 
     /// <summary>A side had to draw from an empty deck: it loses.</summary>
@@ -436,39 +450,6 @@ public abstract partial class BattleManagerBase
 
     #endregion
 
-    #region skills
-
-    /// <summary>
-    /// Runs the skills of a timing on the given cards, in the order of the cards and of their
-    /// skills; skills they call in turn run after them.
-    /// </summary>
-    public VfxBase CallSkills(IEnumerable<BattleCardBase> cards, string timing, SkillConditionCheckerOption option)
-    {
-        var skillProcessor = new SkillProcessor();
-        foreach (var card in cards.ToList())
-        {
-            if (card.Skills != null)
-            {
-                card.Skills.Call(timing, skillProcessor, option);
-            }
-        }
-        return skillProcessor.IsEmpty ? NullVfx.GetInstance() : skillProcessor.Execute();
-    }
-
-    /// <summary>Starts the skills that last while the card is on the field.</summary>
-    public VfxBase CallInPlaySkills(BattleCardBase card, SkillConditionCheckerOption option)
-    {
-        if (card.Skills == null)
-        {
-            return NullVfx.GetInstance();
-        }
-        var skillProcessor = new SkillProcessor();
-        card.Skills.CallInPlay(skillProcessor, option);
-        return skillProcessor.IsEmpty ? NullVfx.GetInstance() : skillProcessor.Execute();
-    }
-
-    #endregion
-
     #region turns
 
     /// <summary>Starts a side's turn. Starting a turn with an empty deck loses the battle.</summary>
@@ -478,13 +459,8 @@ public abstract partial class BattleManagerBase
         {
             return NullVfx.GetInstance();
         }
-        var opponent = GetBattlePlayer(!battlePlayer.IsPlayer);
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
-        sequence.Register(SkillProcessor.StopTimedSkills(battlePlayer.IsPlayer, false));
         battlePlayer.TurnStart();
-        var option = new SkillConditionCheckerOption();
-        sequence.Register(CallSkills(battlePlayer.ClassAndInPlayCardList, SkillBase.TIMING_SELF_TURN_START, option));
-        sequence.Register(CallSkills(opponent.ClassAndInPlayCardList, SkillBase.TIMING_OP_TURN_START, option));
         sequence.Register(OperateMgr.DestroyDeadCards());
         sequence.Register(JudgeBattleResult());
         return sequence;
@@ -500,19 +476,16 @@ public abstract partial class BattleManagerBase
         {
             return NullVfx.GetInstance();
         }
-        var opponent = GetBattlePlayer(!battlePlayer.IsPlayer);
-        var option = new SkillConditionCheckerOption();
+        // The turn end's skills run first (they may end the battle); then the turn passes.
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
-        sequence.Register(CallSkills(battlePlayer.ClassAndInPlayCardList, SkillBase.TIMING_SELF_TURN_END, option));
-        sequence.Register(CallSkills(opponent.ClassAndInPlayCardList, SkillBase.TIMING_OP_TURN_END, option));
-        sequence.Register(SkillProcessor.StopTimedSkills(battlePlayer.IsPlayer, true));
+        sequence.Register(battlePlayer.RunTurnEndSkills(new SkillProcessor()));
         sequence.Register(OperateMgr.DestroyDeadCards());
         sequence.Register(JudgeBattleResult());
         if (IsBattleEnd)
         {
             return sequence;
         }
-        sequence.Register(battlePlayer.TurnEnd(new SkillProcessor()));
+        battlePlayer.TurnEnd();
         return sequence;
     }
 
