@@ -462,12 +462,15 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         _banishList.Remove(card);
     }
 
-    /// <summary>A card on the field is destroyed: it leaves the field for the cemetery.</summary>
-    public void DestroyInPlay(BattleCardBase card)
+    /// <summary>
+    /// A card on the field is destroyed: it leaves the field for the cemetery, and what waits for
+    /// its destruction runs. Returns the effects of that.
+    /// </summary>
+    public VfxBase DestroyInPlay(BattleCardBase card)
     {
         if (!_inPlayCards.Remove(card))
         {
-            return;
+            return NullVfx.GetInstance();
         }
         card.DestroyedTurn = Turn;
         card.IsDestroySelfTurn = IsSelfTurn;
@@ -475,21 +478,21 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         _destroyCards.Add(new TurnAndCard(Turn, card));
         _leftCards.Add(card);
         AddCemetery(card);
-        card.InvokeOnDestroy(new SkillProcessor());
+        return card.InvokeOnDestroy(new SkillProcessor());
     }
 
     /// <summary>A card is banished from the field or the hand; it does not go to the cemetery.</summary>
-    public void Banish(BattleCardBase card)
+    public VfxBase Banish(BattleCardBase card)
     {
         RemoveFromPlaces(card);
         card.ResetOnLeave();
         _leftCards.Add(card);
         AddBanish(card);
-        card.InvokeOnBanish(new SkillProcessor());
+        return card.InvokeOnBanish(new SkillProcessor());
     }
 
     /// <summary>A card on the field returns to its owner's hand (or the cemetery if the hand is full).</summary>
-    public void ReturnToHand(BattleCardBase card)
+    public VfxBase ReturnToHand(BattleCardBase card)
     {
         _inPlayCards.Remove(card);
         card.ResetOnLeave();
@@ -503,7 +506,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         {
             _handCardList.Add(card);
         }
-        card.InvokeOnReturnCard(new SkillProcessor());
+        return card.InvokeOnReturnCard(new SkillProcessor());
     }
 
     public void Discard(BattleCardBase card)
@@ -661,8 +664,8 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         return drawn;
     }
 
-    /// <summary>Ends this side's turn; what waits for the turn end runs, then the turn passes.</summary>
-    public virtual VfxBase TurnEnd(SkillProcessor skillProcessor = null)
+    /// <summary>Runs what waits for this side's turn to end (its skills), with their effects.</summary>
+    public VfxBase RunTurnEndSkills(SkillProcessor skillProcessor)
     {
         var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
         if (OnTurnEnd != null)
@@ -672,10 +675,15 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
                 parallel.Register(handler(skillProcessor));
             }
         }
+        return parallel;
+    }
+
+    /// <summary>Ends this side's turn: it is no longer its turn, and the turn passes.</summary>
+    public virtual void TurnEnd()
+    {
         IsSelfTurn = false;
         OnTurnEndComplete?.Invoke();
         OnTurnEndFinish?.Invoke();
-        return parallel;
     }
 
     /// <summary>

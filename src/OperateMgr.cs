@@ -92,6 +92,8 @@ public class OperateMgr
             card.SelfBattlePlayer.LastTargetCardsList.Clear();
             card.SelfBattlePlayer.LastTargetCardsList.AddRange(skillTargetList);
         }
+        sequence.Register(SkillProcessor.CallPlay(card, skillTargetList));
+        sequence.Register(DestroyDeadCards());
         sequence.Register(card.SelfBattlePlayer.UpdateHandCardsCost(false));
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
@@ -112,6 +114,13 @@ public class OperateMgr
     }
 
     #endregion
+
+    /// <summary>Both leaders and both fields, the side whose turn it is first.</summary>
+    private IEnumerable<BattleCardBase> AllInPlayCards()
+    {
+        var turnPlayer = _battleMgr.TurnPlayer;
+        return turnPlayer.ClassAndInPlayCardList.Concat(_battleMgr.GetBattlePlayer(!turnPlayer.IsPlayer).ClassAndInPlayCardList);
+    }
 
     #region attack
 
@@ -160,8 +169,15 @@ public class OperateMgr
             OnPlayerAttack?.Invoke(attacker, target);
         }
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(SkillProcessor.CallAttack(attacker, target, false));
+        if (attacker.IsDead || !target.IsInplay)
+        {
+            // A skill before the blow removed one of them: the attack does not land.
+            sequence.Register(DestroyDeadCards());
+            sequence.Register(_battleMgr.JudgeBattleResult());
+            return sequence;
+        }
         sequence.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
-
         int toTarget, toAttacker;
         AttackDamage(attacker, target, out toTarget, out toAttacker);
         sequence.Register(target.Damage(toTarget, false));
@@ -178,24 +194,31 @@ public class OperateMgr
             target.SelfBattlePlayer.DamageUnitFromOpponent += toTarget;
             attacker.SelfBattlePlayer.DamageUnitFromOpponent += toAttacker;
         }
+        sequence.Register(SkillProcessor.CallAttack(attacker, target, true));
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
     }
 
-    /// <summary>Every follower without life left goes to its owner's cemetery.</summary>
+    /// <summary>
+    /// Every follower without life left goes to its owner's cemetery (its skills of leaving play
+    /// run as it goes). Skills that destroy more are followed until no card is left without life.
+    /// </summary>
     public VfxBase DestroyDeadCards()
     {
-        var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
-        foreach (var player in new BattlePlayerBase[] { _battleMgr.BattlePlayer, _battleMgr.BattleEnemy })
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        var dead = AllInPlayCards().Where(c => !c.IsClass && c.IsDead).ToList();
+        while (dead.Count > 0)
         {
-            foreach (var card in player.InPlayCards.Where(c => c.IsDead).ToList())
+            foreach (var card in dead)
             {
-                parallel.Register(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
-                player.DestroyInPlay(card);
+                var player = card.SelfBattlePlayer;
+                sequence.Register(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
+                sequence.Register(player.DestroyInPlay(card));
             }
+            dead = AllInPlayCards().Where(c => !c.IsClass && c.IsDead).ToList();
         }
-        return parallel;
+        return sequence;
     }
 
     #endregion
@@ -231,6 +254,7 @@ public class OperateMgr
             player.LastTargetCardsList.Clear();
             player.LastTargetCardsList.AddRange(skillTargetList);
         }
+        sequence.Register(SkillProcessor.CallEvolve(card, skillTargetList));
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         _selectingCard = null;
