@@ -12,10 +12,12 @@ namespace Wizard
         /// <summary>The API of this task (its path is ApiType.ApiList[type]).</summary>
         public ApiType.Type type;
 
-        /// <summary>Result codes as the tasks compare them.</summary>
-        public enum Result
+        /// <summary>Result codes as the tasks compare them with a parse result.</summary>
+        public static class Result
         {
-            OK = CuteNetworkDefine.ApiResultCode.OK,
+            public const int OK = (int)CuteNetworkDefine.ApiResultCode.OK;
+            public const int SUCCESS = OK;
+            public const int VALID = OK;
         }
 
         /// <summary>Outcome of a room request (data.room_result).</summary>

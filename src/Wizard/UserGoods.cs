@@ -3,7 +3,7 @@ namespace Wizard
 	/// <summary>
 	/// A kind of goods a user can hold or be given, with the id of the one meant.
 	/// </summary>
-	public class UserGoods
+	public partial class UserGoods
 	{
 		public enum Type
 		{
