@@ -33,11 +33,13 @@ namespace Wizard
 		public List<Wizard.UIFriend.Friend.FriendChatData> _chatMessages = new List<Wizard.UIFriend.Friend.FriendChatData>();
 		public List<MyPageBanner> _myPageBannerList = new List<MyPageBanner>();
 		public List<ExchangeSeries> _exchangeSeries = new List<ExchangeSeries>();
-		public List<List<ExchangeProduct>> _exchangeProducts = new List<List<ExchangeProduct>>();
+		public Dictionary<int, List<ExchangeProduct>> _exchangeProducts = new Dictionary<int, List<ExchangeProduct>>();
 		public List<ExchangeReward> _exchangeRewards = new List<ExchangeReward>();
-		public Dictionary<int, int> _exchangeCurrency = new Dictionary<int, int>();
+		public Dictionary<long, int> _exchangeCurrency = new Dictionary<long, int>();
+		public Dictionary<long, int> _exchangeOwnReward = new Dictionary<long, int>();
 		public int _exchangeProductAmountAfterBuy;
 		public int _exchangeCurrencyAmountAfterBuy;
+		public int _userTriggerLimit;
 		public List<BattlePassLevelInfo> BattlePassLevelInfoList = new List<BattlePassLevelInfo>();
 		public LoginBonusData NormalLoginBonusData;
 		public LoginBonusData ContinuousLoginBonusData;

@@ -10,7 +10,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-    public sealed class Apis
+    public sealed partial class Apis
     {
         // result_code values (the client's CuteNetworkDefine.ApiResultCode).
         public const int OK = 1;
@@ -66,6 +66,7 @@ namespace GameServer
                 { "tutorial/update", TutorialUpdate },
                 { "deck/my_list", DeckMyList },
             };
+            AddShopApis();
         }
 
         /// <summary>The answer to a request, or null for an API this server does not have.</summary>

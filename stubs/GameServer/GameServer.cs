@@ -33,6 +33,8 @@ namespace GameServer
         public int Port { get; private set; }
         public string DataDir { get; private set; }
         public UserStore Users { get; private set; }
+        /// <summary>The billing service the payments ask whether an order is paid.</summary>
+        public Billing Billing { get; private set; }
 
         /// <summary>When set, every answer of the application server waits this long first.</summary>
         public TimeSpan AnswerDelay { get; set; }
@@ -50,6 +52,7 @@ namespace GameServer
             _patchDir = Path.Combine(DataDir, "patch");
             Port = port > 0 ? port : FreePort();
             Users = new UserStore(stateFile);
+            Billing = new Billing(DataDir);
             _apis = new Apis(this);
             _node = new NodeEndpoint(new NodeBattles(Users));
             _listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
