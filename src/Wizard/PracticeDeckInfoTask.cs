@@ -36,7 +36,7 @@ namespace Wizard
 			DisplayDeckListParamData.AddDeckList (DeckListUtility.ParseDeckListJson (responseData ["user_deck_unlimited"],   Format.Unlimited,   DeckAttributeType.CustomDeck));
 			// Pre-rotation decks are added only when the key is present and the prerelease status
 			// is PRE_ROTATION; they are filed under Format.Max.
-			if (ResponseData ["data"].Keys.Contains ("user_deck_pre_rotation") && Cute.Prerelease.Status == Cute.Prerelease.eStatus.PRE_ROTATION) {
+			if (ResponseData ["data"].Keys.Contains ("user_deck_pre_rotation") && Prerelease.Status == Prerelease.eStatus.PRE_ROTATION) {
 				DisplayDeckListParamData.AddDeckListWithFormat (DeckListUtility.ParseDeckListJson (responseData ["user_deck_pre_rotation"], Format.PreRotation, DeckAttributeType.CustomDeck), Format.Max);
 			}
 			// Default decks are parsed with Format.Max and trial decks with Rotation; the order of
