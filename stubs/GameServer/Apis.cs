@@ -10,7 +10,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-    public sealed class Apis
+    public sealed partial class Apis
     {
         // result_code values (the client's CuteNetworkDefine.ApiResultCode).
         public const int OK = 1;
@@ -68,6 +68,7 @@ namespace GameServer
                 { "open_room/create_room", CreateRoom },
                 { "open_room/enter_room", EnterRoom },
             };
+            AddShopApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
