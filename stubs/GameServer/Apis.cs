@@ -49,11 +49,13 @@ namespace GameServer
         private const int SAUTH_CODE_AUTH_FAIL = 401;
 
         private readonly Server _server;
+        private readonly PresentBox Presents;
         private readonly Dictionary<string, Func<Request, User, JsonObject>> _sessionApis;
 
         public Apis(Server server)
         {
             _server = server;
+            Presents = new PresentBox(server);
             _sessionApis = new Dictionary<string, Func<Request, User, JsonObject>>()
             {
                 { "game_start_check", GameStartCheck },
@@ -67,6 +69,8 @@ namespace GameServer
                 { "deck/my_list", DeckMyList },
                 { "open_room/create_room", CreateRoom },
                 { "open_room/enter_room", EnterRoom },
+                { "gift/top", Presents.Top },
+                { "gift/receive_gift", Presents.Receive },
             };
             AddShopApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
@@ -163,13 +167,13 @@ namespace GameServer
             return api(request, user);
         }
 
-        private static long Now()
+        internal static long Now()
         {
             return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
         /// <summary>An answer: data_headers (result code, server time, the user's session) and data.</summary>
-        private static JsonObject Result(int resultCode, User user, JsonObject data)
+        internal static JsonObject Result(int resultCode, User user, JsonObject data)
         {
             JsonObject headers = new JsonObject();
             headers["result_code"] = resultCode;
