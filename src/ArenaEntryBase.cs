@@ -141,7 +141,7 @@ public abstract class ArenaEntryBase : MonoBehaviour
                 HeadLineObject.SetActive(false);
                 if (HeadLineObject2 != null) HeadLineObject2.SetActive(true);
                 // 再じゅん通信しないとだめぽ
-                NetworkManager.StartCoroutine(NetworkManager.Connect(new TopTask(), (result) =>
+                Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(new TopTask(), (result) =>
                 {
                     // The battle count shows results out of a fixed 5, for example "3/5". It is
                     // refreshed after TopTask returns.

@@ -156,7 +156,7 @@ class ColosseumCardPanel : MyPageCardPanel
                     var entryTask = new ColosseumEntryInfoTask();
                     // On success, the timer is set to 0.5 seconds so the new data is redrawn soon.
                     // Until then, the next minute tick repeats the request.
-                    UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(entryTask, ColosseumEntryInfoTaskSuccess));
+                    UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(entryTask, ColosseumEntryInfoTaskSuccess));
                 }
             }
             else

@@ -130,7 +130,7 @@ public class ColosseumEntry : ArenaEntryBase
 	{
 		ColosseumEntryTask colosseumEntryTask = new ColosseumEntryTask();
 		colosseumEntryTask.SetParameter(ArenaData.eARENA_PAY.Free);
-		base.StartCoroutine(NetworkManager.Connect(colosseumEntryTask, new Action<NetworkTask.ResultCode>(FreeEntryTaskSuccess), null, null, true, false, true, true));
+		base.StartCoroutine(Toolbox.NetworkManager.Connect(colosseumEntryTask, new Action<NetworkTask.ResultCode>(FreeEntryTaskSuccess), null, null, true, false, true, true));
 	}
 
 	/// <summary>
@@ -162,7 +162,7 @@ public class ColosseumEntry : ArenaEntryBase
 			Data.CurrentFormat = Data.ArenaData.ColosseumData.DeckFormat;
 			DeckInfoTask deckInfoTask = new DeckInfoTask();
 			deckInfoTask.SetParameter(Data.ArenaData.ColosseumData.DeckFormat);
-			UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(deckInfoTask, delegate(NetworkTask.ResultCode result)
+			UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(deckInfoTask, delegate(NetworkTask.ResultCode result)
 			{
 				// This is set before any deck dialog opens so the deck list acts in tournament
 				// mode.
@@ -188,7 +188,7 @@ public class ColosseumEntry : ArenaEntryBase
 		{
 			GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.ColosseumHof;
 			ColosseumHOFDeckInfoTask colosseumHOFDeckInfoTask = new ColosseumHOFDeckInfoTask();
-			UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(colosseumHOFDeckInfoTask, delegate(NetworkTask.ResultCode result)
+			UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(colosseumHOFDeckInfoTask, delegate(NetworkTask.ResultCode result)
 			{
 				// A special rule's decks come from the server task, not the player's own decks, so
 				// Format.Max is passed.
@@ -202,7 +202,7 @@ public class ColosseumEntry : ArenaEntryBase
 		{
 			GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.ColosseumWindFall;
 			ColosseumWindFallDeckInfoTask colosseumWindFallDeckInfoTask = new ColosseumWindFallDeckInfoTask();
-			UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(colosseumWindFallDeckInfoTask, delegate(NetworkTask.ResultCode result)
+			UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(colosseumWindFallDeckInfoTask, delegate(NetworkTask.ResultCode result)
 			{
 				DisplayDeckListParamData displayDeckListParamData = new DisplayDeckListParamData();
 				displayDeckListParamData.AddDeckList(colosseumWindFallDeckInfoTask.DeckList);
@@ -276,7 +276,7 @@ public class ColosseumEntry : ArenaEntryBase
 			colosseumDeckEntryTask.SetParameter(Data.ArenaData.ColosseumData.DeckList, inPublished);
 		}
 		// The scene changes in the callback whatever resultCode comes back.
-		UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(baseTask, delegate(NetworkTask.ResultCode resultCode)
+		UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(baseTask, delegate(NetworkTask.ResultCode resultCode)
 		{
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Colosseum, null, null);
 		}, null, null, true, false, true, true));
@@ -285,7 +285,7 @@ public class ColosseumEntry : ArenaEntryBase
 	public void OpenDetail()
 	{
 		ColosseumDetailTask task = new ColosseumDetailTask();
-		UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(task, new Action<NetworkTask.ResultCode>(this.DetailTaskSuccess), null, null, true, false, true, true));
+		UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(task, new Action<NetworkTask.ResultCode>(this.DetailTaskSuccess), null, null, true, false, true, true));
 	}
 
 	private void DetailTaskSuccess(NetworkTask.ResultCode inResultCode)

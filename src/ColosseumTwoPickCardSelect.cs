@@ -38,7 +38,7 @@ public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase {
 		var task = new ColosseumTwoPickCardSetTask();
 		task.SetParameter(selectedCardId);
 		// returnPost is sent whatever the result code is.
-		StartCoroutine(NetworkManager.Connect(task, (result) => {
+		StartCoroutine(Toolbox.NetworkManager.Connect(task, (result) => {
 			SendMessage ("returnPost");
 		}));
 	}

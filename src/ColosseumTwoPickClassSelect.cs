@@ -34,7 +34,7 @@ public class ColosseumTwoPickClassSelect : TwoPickClassSelectBase {
 		} else {
 			task.SetParameter(id);
 		}
-		StartCoroutine(NetworkManager.Connect(task, (result) => {
+		StartCoroutine(Toolbox.NetworkManager.Connect(task, (result) => {
 			// The given message goes to the given object once the request completes, whatever the
 			// result.
 			sendObj.SendMessage(msg);

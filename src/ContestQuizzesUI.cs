@@ -258,7 +258,7 @@ public class ContestQuizzesUI : UIBase
     {
         // The two requests run one after the other: the contest info request starts only after the
         // exchange info request has returned.
-        StartCoroutine(NetworkManager.Connect(new ExchangeInfoTask(), (code) =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(new ExchangeInfoTask(), (code) =>
         {
             StartCoroutine(NetworkManager.Connect(new ContestQuizzesInfoTask(), (result) =>
             {

@@ -121,7 +121,7 @@ public class GMSDK : MonoBehaviour
 		string propStr = SdkU3d.getPropStr(SdkU3d.getPropStr("UIN"));
 		mUid = propStr;
 		GMSDKTask t = new GMSDKTask();
-		StartCoroutine(NetworkManager.Connect(t, delegate
+		StartCoroutine(Toolbox.NetworkManager.Connect(t, delegate
 		{
 			string tk = t.ResponseData["data"]["token"].ToString();
 			token = tk;
@@ -231,7 +231,7 @@ public class GMSDK : MonoBehaviour
 			// The finish task is sent on every open until the saved GMSDKFinishTask flag equals 1.
 			if (Toolbox.SavedataManager.GetInt("GMSDKFinishTask") != 1)
 			{
-				StartCoroutine(NetworkManager.Connect(new GMSDKFinishTask()));
+				StartCoroutine(Toolbox.NetworkManager.Connect(new GMSDKFinishTask()));
 			}
 			Application.OpenURL(referURL);
 			currentStatus = GMStatus.Opening;
@@ -251,7 +251,7 @@ public class GMSDK : MonoBehaviour
 		{
 			if (Toolbox.SavedataManager.GetInt("GMSDKFinishTask") != 1)
 			{
-				StartCoroutine(NetworkManager.Connect(new GMSDKFinishTask()));
+				StartCoroutine(Toolbox.NetworkManager.Connect(new GMSDKFinishTask()));
 			}
 			if (!CheckIsOpening())
 			{
@@ -272,7 +272,7 @@ public class GMSDK : MonoBehaviour
 		{
 			if (Toolbox.SavedataManager.GetInt("GMSDKFinishTask") != 1)
 			{
-				StartCoroutine(NetworkManager.Connect(new GMSDKFinishTask()));
+				StartCoroutine(Toolbox.NetworkManager.Connect(new GMSDKFinishTask()));
 			}
 			if ((string.IsNullOrEmpty(TokenJson) || isOverExpireTime()) || forceRefreshToken)
 			{
@@ -295,7 +295,7 @@ public class GMSDK : MonoBehaviour
 		}
 		if (Toolbox.SavedataManager.GetInt("GMSDKFinishTask") != 1)
 		{
-			StartCoroutine(NetworkManager.Connect(new GMSDKFinishTask()));
+			StartCoroutine(Toolbox.NetworkManager.Connect(new GMSDKFinishTask()));
 		}
 		// Kept so the token callback can build the URL after a fetch. It is cleared once used.
 		operateParam = param;

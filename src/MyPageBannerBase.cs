@@ -619,7 +619,7 @@ public abstract class MyPageBannerBase : MonoBehaviour {
   /// </summary>
   private static void OpenColosseumRound() {
       ColosseumEntryInfoTask task = new ColosseumEntryInfoTask();
-      UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(
+      UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(
           task,
           ColosseumEntryInfoConnectSuccess,
           null,
@@ -750,7 +750,7 @@ public abstract class MyPageBannerBase : MonoBehaviour {
     VoteDataTask voteData = new VoteDataTask();
     int voteId = int.Parse(bannerInfo.Status);
     voteData.SetParameter(voteId);
-    StartCoroutine(NetworkManager.Connect(voteData, (r) => {
+    StartCoroutine(Toolbox.NetworkManager.Connect(voteData, (r) => {
       DialogBase dialog = UIManager.GetInstance().CreateDialogClose(true);
       dialog.SetSize(DialogBase.Size.M);
       dialog.SetTitleLabel(Data.VoteInfo.title_text);
@@ -821,7 +821,7 @@ public abstract class MyPageBannerBase : MonoBehaviour {
       dialog.SetText(sysText.Get("Account_0112"));
       dialog.onPushButton1 = () => {
         GetDataTranslateTask dataTranslateTask = new GetDataTranslateTask();
-        UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(dataTranslateTask, (NetworkTask.ResultCode r) => {
+        UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(dataTranslateTask, (NetworkTask.ResultCode r) => {
           NtDataTranslateManager manager = NtDataTranslateManager.GetInstance();
           if (manager.isTranslate) {
             manager.ShowRebind();
@@ -857,7 +857,7 @@ public abstract class MyPageBannerBase : MonoBehaviour {
     dialog.onPushButton1 = delegate {
       VoteTask voteTask = new VoteTask();
       voteTask.SetParameter(voteId, voteTargetId);
-      StartCoroutine(NetworkManager.Connect(voteTask, (r) => callback.Call()));
+      StartCoroutine(Toolbox.NetworkManager.Connect(voteTask, (r) => callback.Call()));
     };
   }
 

@@ -228,7 +228,7 @@ public class MyPageItemArena : MyPageItem
             if (_goColosseumStartTask)
             {
                 yield return UIManager.GetInstance().StartCoroutine(
-                    NetworkManager.Connect(new ColosseumEntryInfoTask(), ColosseumEntryInfoTaskSuccess));
+                    Toolbox.NetworkManager.Connect(new ColosseumEntryInfoTask(), ColosseumEntryInfoTaskSuccess));
             }
             else
             {
@@ -259,7 +259,7 @@ public class MyPageItemArena : MyPageItem
             // The convention info request must finish before either menu is built, since both read
             // the task's result; a null _goConventionInfo means the list menu was requested rather
             // than a single room.
-            yield return StartCoroutine(NetworkManager.Connect(task, result =>
+            yield return StartCoroutine(Toolbox.NetworkManager.Connect(task, result =>
             {
                 if(_goConventionInfo == null)
                 {
@@ -563,7 +563,7 @@ public class MyPageItemArena : MyPageItem
             var task = new GatheringCreateTask();
             task.SetParameter(rule, deckList);
             // The callback ignores its result code and always moves to the gathering view.
-            StartCoroutine(NetworkManager.Connect(task, code =>
+            StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
             {
                 OnSuccessCreateGathering();
             }));
@@ -572,7 +572,7 @@ public class MyPageItemArena : MyPageItem
         {
             var task = new GatheringTornamentCreateTask();
             task.SetParameter(rule, deckList);
-            StartCoroutine(NetworkManager.Connect(task, code =>
+            StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
             {
                 OnSuccessCreateGathering();
             }));
@@ -944,7 +944,7 @@ public class MyPageItemArena : MyPageItem
             CardAnimation.OnClicked(_colosseumCardPanel.Index, skipCardRotation: true);
         }
         ColosseumEntryInfoTask task = new ColosseumEntryInfoTask();
-        StartCoroutine(NetworkManager.Connect(
+        StartCoroutine(Toolbox.NetworkManager.Connect(
             task,
             ColosseumEntryInfoTaskSuccess
             ));
@@ -1082,7 +1082,7 @@ public class MyPageItemArena : MyPageItem
         FadeOutCardPanelAndNonActive(_colosseumCardPanel);
         TweenMoveTo(_conventionCardPanel.gameObject, CARD_PANEL_LEFT_POS.x, CARD_PANEL_LEFT_POS.y);
         ConventionInfoTask task = new ConventionInfoTask();
-        StartCoroutine(NetworkManager.Connect(task, result =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(task, result =>
         {
             ShowConventionListMenu(task);
         }));

@@ -730,7 +730,7 @@ public class MyPageItemBattle : MyPageItem
 
 		// The callback does not check the result code. The deck dialog opens with whatever list
 		// the task holds.
-		UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(task, (result) =>
+		UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(task, (result) =>
 		{
 			// デッキリクエストに成功していたら
 			System.Action<DialogBase, DeckData> callBack = new System.Action<DialogBase, DeckData>(deckSelectEnd.OnSelectDeck);
@@ -1333,7 +1333,7 @@ public class MyPageItemBattle : MyPageItem
 			// Server result-code popups are suppressed. The invite dialog opens whatever the
 			// result code.
 			task.SkipAllCuteResultCodeCheckErrorPopup();
-			StartCoroutine(NetworkManager.Connect(task, CreateInviteFriendDialog));
+			StartCoroutine(Toolbox.NetworkManager.Connect(task, CreateInviteFriendDialog));
 		}));
 	}
 

@@ -331,7 +331,7 @@ public class NtActivityExchange : UnityEngine.MonoBehaviour
                         // On the other side the special product is bought first, with quantity
                         // equal to the price, and the item itself is bought in its callback.
                         buy.SetParameter(specialProduct.product_id, productInfo.price);
-                        StartCoroutine(NetworkManager.Connect(buy, (result_code) =>
+                        StartCoroutine(Toolbox.NetworkManager.Connect(buy, (result_code) =>
                         {
                             onExchange();
                         }, null, null, true, false, true));
@@ -360,7 +360,7 @@ public class NtActivityExchange : UnityEngine.MonoBehaviour
         var exchange = new ExchangeBuyTask();
         exchange.SkipAllCuteResultCodeCheckErrorPopup();
         exchange.SetParameter(curProductInfo.product_id, 1);
-        StartCoroutine(NetworkManager.Connect(exchange, (result_code) =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(exchange, (result_code) =>
         {
             // The balance is reduced locally by the price, and the bought count is copied from the
             // data loaded by the request.

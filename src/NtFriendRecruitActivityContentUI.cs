@@ -170,7 +170,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
         {
             var request = new FriendRecruitAcceptHandleTask();
             request.SetParameter(playerInfo.ViewerId);
-            StartCoroutine(NetworkManager.Connect(request, resultCode =>
+            StartCoroutine(Toolbox.NetworkManager.Connect(request, resultCode =>
             {
                 UIManager.SetObjectToGrey(_inviteInviteBt, true);
                 SendInitTaskAndRefresh(playerItem);
@@ -209,7 +209,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
     private void SendInitTaskAndRefresh(NtFriendRecruitPlayerItem playerItem)
     {
         var request = new FriendRecruitActivityTask();
-        StartCoroutine(NetworkManager.Connect(request, (rCode) =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(request, (rCode) =>
         {
             playerItem.RefreshData();
             RefreshRedPoint();
@@ -240,7 +240,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
         {
             var request = new FriendRecruitRefuseHandleTask();
             request.SetParameter(playerInfo.ViewerId);
-            StartCoroutine(NetworkManager.Connect(request, resultCode =>
+            StartCoroutine(Toolbox.NetworkManager.Connect(request, resultCode =>
             {
                 _parent.StartCoroutine(RefreshSurePlayerData());
                 RefreshRedPoint();
@@ -466,7 +466,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
         var viewID = int.Parse(_input.value);
         var request = new FriendUserSearchTask();
         request.SetParameter(viewID);
-        StartCoroutine(NetworkManager.Connect(request, r =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(request, r =>
         {
             var user = Data.SearchUserInfo.data.user;
             RecruitFriend(user.name, user.viewerId);
@@ -481,7 +481,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
     {
         var request = new FriendRecruitGiftTask();
         request.SetParameter(Data.NtFriendRecruitActivityInfo.SelfType);
-        StartCoroutine(NetworkManager.Connect(request, (r) =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(request, (r) =>
         {
             _dialog = UIManager.GetInstance().CreateDialogClose();
             _dialog.SetSize(DialogBase.Size.M);
@@ -524,7 +524,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
         UIManager.GetInstance().createInSceneCenterLoading(false);
 
         var request = new FriendRecruitActivityTask();
-        yield return StartCoroutine(NetworkManager.Connect(request, (r) =>
+        yield return StartCoroutine(Toolbox.NetworkManager.Connect(request, (r) =>
         {
             var info = Data.NtFriendRecruitActivityInfo;
 
@@ -625,7 +625,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
         {
             var request = new FriendRecruitInviteHandleTask();
             request.SetParameter(viewID);
-            StartCoroutine(NetworkManager.Connect(request, rCode =>
+            StartCoroutine(Toolbox.NetworkManager.Connect(request, rCode =>
             {
                 // Records locally, under the invitee's ID, that this player invited them.
                 PlayerPrefs.SetInt(viewID.ToString(), PlayerStaticData.UserViewerID);
@@ -714,7 +714,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
         //active status
         var requestHander = new FriendRecruitAcceptHandleTask();
         requestHander.SetParameter(viewID);
-        StartCoroutine(NetworkManager.Connect(requestHander, resultCode =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(requestHander, resultCode =>
         {
             UIManager.SetObjectToGrey(_inviteInviteBt, true);
             StartCoroutine(RefreshInviteUI());
@@ -748,7 +748,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
     {
         var requestHander = new FriendRecruitRefuseHandleTask();
         requestHander.SetParameter(viewID);
-        StartCoroutine(NetworkManager.Connect(requestHander, resultCode =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(requestHander, resultCode =>
         {
             var request = new FriendRecruitActivityTask();
             StartCoroutine(NetworkManager.Connect(request, r => 

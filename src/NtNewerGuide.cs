@@ -84,7 +84,7 @@ public class NtNewerGuide : MonoBehaviour
 	void RequestData()
 	{
 		UIManager.GetInstance().createInSceneCenterLoading();
-		StartCoroutine(NetworkManager.Connect(new NtNewerGuideTask(),
+		StartCoroutine(Toolbox.NetworkManager.Connect(new NtNewerGuideTask(),
 		                                    	(Cute.NetworkTask.ResultCode r) => {
 			itemDatas = new List<ZenvalorNewerGuideItemData>();
 			itemObjs = new List<GameObject>();

@@ -337,8 +337,8 @@ public class OCFastCompetitionManager {
                 invitationTask.SkipCuteTimeOutPopup();
                 invitationTask.SkipCuteHttpStatusErrorPopup();
             }
-            NetworkManager.StartCoroutine(
-                NetworkManager.Connect(invitationTask, result => {
+            Toolbox.NetworkManager.StartCoroutine(
+                Toolbox.NetworkManager.Connect(invitationTask, result => {
                     var sendData = new Dictionary<string, object>();
                     sendData.Add("reserveViewerID", viewID);
                     EmitMsg(OCFAST_NOTIFY.RESERVE, sendData);
@@ -534,8 +534,8 @@ public class OCFastCompetitionManager {
     public void RecieveInvite(int ownerID, int roomID) {
         var invitationTask = new OCFastCompetitionRecieveInviteTask();
         invitationTask.SetParameter(ownerID, roomID);
-        NetworkManager.StartCoroutine(
-            NetworkManager.Connect(invitationTask, result=>
+        Toolbox.NetworkManager.StartCoroutine(
+            Toolbox.NetworkManager.Connect(invitationTask, result=>
             {
                 UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.OCFastCompetitionRoomHall);
                 callProtocolListener(EventType.RECEIVE_INVITE);
@@ -545,18 +545,18 @@ public class OCFastCompetitionManager {
 
     public void GetOCFastInviteList() {
         var task = new OCFastCompetitionInviteListTask();
-        var networkConnection = NetworkManager.Connect(task, result =>
+        var networkConnection = Toolbox.NetworkManager.Connect(task, result =>
         {
             callProtocolListener(EventType.INVITE_LIST_UPDATE);
         }, null, null, true, false, true, true);
-        NetworkManager.StartCoroutine(networkConnection);
+        Toolbox.NetworkManager.StartCoroutine(networkConnection);
     }
 
     public void EnterOCFastRoom(int room_id, string passwd, bool isInvite = false) {
         var task = new OCFastCompetitionEnterRoomTask();
         task.SetParameter(room_id, passwd, isInvite); 
-        NetworkManager.StartCoroutine(
-            NetworkManager.Connect(task, result =>
+        Toolbox.NetworkManager.StartCoroutine(
+            Toolbox.NetworkManager.Connect(task, result =>
             {
                 IsWatchBattle = false;
                 IsReplayBattle = false;
@@ -603,8 +603,8 @@ public class OCFastCompetitionManager {
         
         var task = new OCFastCompetitionCreateRoomTask();
         task.SetParameter((int)type, watchType, canTalk, maxCompetitor,desc,passwd,deckFormatAPI); 
-        NetworkManager.StartCoroutine(
-            NetworkManager.Connect(task, result =>
+        Toolbox.NetworkManager.StartCoroutine(
+            Toolbox.NetworkManager.Connect(task, result =>
             {
                 Action tempCall = () => {
                     IsWatchBattle = false;
@@ -1579,7 +1579,7 @@ public class OCFastCompetitionManager {
         {
             OCFastCompetitionRoomInfoTask task = new OCFastCompetitionRoomInfoTask();
             task.SetParameter(roomId,1);
-            UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(task,
+            UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(task,
                 (result) => {
                     OCFastCompetitionWatchUI.onWatchRoomHall();
                 },
@@ -2322,7 +2322,7 @@ public class OCFastCompetitionManager {
     public void OCFastRefuseReturn(Action callback) {
         var task = new OCFastCompetitionRefuseReturnTask();
         task.SkipAllCuteResultCodeCheckErrorPopup();
-        var networkConnection = NetworkManager.Connect(task, result =>
+        var networkConnection = Toolbox.NetworkManager.Connect(task, result =>
         {
             callback.Call();
         }, result =>
@@ -2331,7 +2331,7 @@ public class OCFastCompetitionManager {
         }, errorNo => {
             callback.Call();
         }, true, false, true, true);
-        NetworkManager.StartCoroutine(networkConnection);
+        Toolbox.NetworkManager.StartCoroutine(networkConnection);
     }
 
 
@@ -3207,7 +3207,7 @@ public class OCFastCompetitionManager {
                 param.IsOfflineWatch = true;
                 param.WatchOwnerID = ownerID;
                 WatchOwnerID = ownerID;
-                NetworkManager.StartCoroutine( JoinRoomWatch(param) );
+                Toolbox.NetworkManager.StartCoroutine( JoinRoomWatch(param) );
             };
 
             // Recovery is off until the player picks the second (yellow) button, which sets
@@ -3463,7 +3463,7 @@ public class OCFastCompetitionManager {
         var task = new Wizard.FriendApplySendTask();
         task.SetParameter(playerViewId);
         task.SkipAllCuteResultCodeCheckErrorPopup();
-        NetworkManager.StartCoroutine(NetworkManager.Connect(task, _FriendApplySuccess, null, _FriendApplyFailure, true, false, true, true));
+        Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, _FriendApplySuccess, null, _FriendApplyFailure, true, false, true, true));
     }
     protected DialogBase _friendApplyDialog;
     private void _FriendApplySuccess(NetworkTask.ResultCode in_ResultCode)
@@ -3750,7 +3750,7 @@ public class OCFastCompetitionManager {
     {
         var task = new OCFastCompetitionDanmakuTask();
         task.SetParameter(OCFastRoomId, msg, colorIndex);
-        NetworkManager.StartCoroutine(NetworkManager.Connect(task, null, null, null, true, false, false, true));
+        Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, null, null, null, true, false, false, true));
     }
 
     /// <summary>

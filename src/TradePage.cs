@@ -155,7 +155,7 @@ public class TradePage : UIBase
     void StartGetExchangeInfo(System.Action<NetworkTask.ResultCode> callbackOnSuccess)
     {
         var task = new ExchangeInfoTask();
-        StartCoroutine(NetworkManager.Connect(task, callbackOnSuccess));
+        StartCoroutine(Toolbox.NetworkManager.Connect(task, callbackOnSuccess));
     }
 
     void OnExchangeRequestFinished(NetworkTask.ResultCode resultCode)
@@ -495,11 +495,11 @@ public class TradePage : UIBase
             var itemPath = string.Empty;
             if (s.IsEmotionProduct())
             {
-                itemPath = ResourcesManager.GetAssetTypePath(tmpItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeEmotionItem, false);
+                itemPath = Toolbox.ResourcesManager.GetAssetTypePath(tmpItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeEmotionItem, false);
             }
             else
             {
-                itemPath = ResourcesManager.GetAssetTypePath(tmpItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeItem, false);
+                itemPath = Toolbox.ResourcesManager.GetAssetTypePath(tmpItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeItem, false);
             }
             if (!listResource.Contains(itemPath))
             {
@@ -508,7 +508,7 @@ public class TradePage : UIBase
 
 
             var tmpRewardItemImage = s.item_image;
-            var rewardItemPath = ResourcesManager.GetAssetTypePath(tmpRewardItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeItem, false);
+            var rewardItemPath = Toolbox.ResourcesManager.GetAssetTypePath(tmpRewardItemImage, Cute.ResourcesManager.AssetLoadPathType.ExchangeItem, false);
 
             if (!listResource.Contains(rewardItemPath))
             {
@@ -533,7 +533,7 @@ public class TradePage : UIBase
     {
         var task = new ExchangeBuyTask();
         task.SetParameter(ProductInfo.product_id, 1);
-        StartCoroutine(NetworkManager.Connect(task, resultCode =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(task, resultCode =>
         {
             var loadDetail = Wizard.Data.Load.data;
             // The owned amount comes from the buy response and is written over any previous value,
@@ -660,7 +660,7 @@ public class TradePage : UIBase
 		if (product.is_month_card) 
 		{
 			UIManager.GetInstance().StartCoroutine(
-				NetworkManager.Connect(new Wizard.MonthCardInfoTask()));
+				Toolbox.NetworkManager.Connect(new Wizard.MonthCardInfoTask()));
 		}
 		// The balance from the buy response is written back only when this currency id is already
 		// tracked; otherwise the top bar keeps its old value.

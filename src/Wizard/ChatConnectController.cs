@@ -145,7 +145,7 @@ namespace Wizard
 			if (PollingInterval <= _pollingIntervalCount)
 			{
                 // 通信中、またはネットワークのエラーダイアログ表示中は、ポーリングを行わずカウントをリセットする
-                if (NetworkManager.isConnect
+                if (Toolbox.NetworkManager.isConnect
                     || NetworkUI.GetInstance().IsOpenErrorDialog())
                 {
 					ResetPolling();
@@ -195,7 +195,7 @@ namespace Wizard
             }
 
             var parent = UIManager.GetInstance();
-            parent.StartCoroutine(NetworkManager.Connect(
+            parent.StartCoroutine(Toolbox.NetworkManager.Connect(
                                                         task,
                                                         code =>
                                                         {

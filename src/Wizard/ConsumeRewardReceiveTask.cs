@@ -93,7 +93,7 @@ namespace Wizard
                         {
                             LeaderSkinUpdateTask task = new LeaderSkinUpdateTask();
                             task.SetParameter(chara.class_id, skinId);
-                             NetworkManager.StartCoroutine(NetworkManager.Connect(task, (result_code) =>
+                             Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, (result_code) =>
                             {
                                 if(ProfileUI.Instance != null)
                                 {
@@ -107,7 +107,7 @@ namespace Wizard
                 else if (type == UserGoods.Type.Sleeve)
                 {
                     // The sleeve list is fetched again instead of being patched locally.
-                    NetworkManager.StartCoroutine(NetworkManager.Connect(new SleeveListTask()));
+                    Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(new SleeveListTask()));
                     continue;
                 }
                 else if (type == UserGoods.Type.Emblem)

@@ -363,7 +363,7 @@ namespace Wizard
 				setParamTask.SkipAllCuteResultCodeCheckErrorPopup();
 
 				StartCoroutine(
-					NetworkManager.Connect(
+					Toolbox.NetworkManager.Connect(
 						setParamTask,
 						FriendRemoveSuccess,
 						null,
@@ -415,7 +415,7 @@ namespace Wizard
 				setParamTask.SkipAllCuteResultCodeCheckErrorPopup();
 
 				StartCoroutine(
-					NetworkManager.Connect(
+					Toolbox.NetworkManager.Connect(
 						setParamTask,
 						FriendApplySuccess,
 						null,
@@ -447,7 +447,7 @@ namespace Wizard
 				task.SetParameter();
 
 				FriendClass.StartCoroutine(
-					NetworkManager.Connect(
+					Toolbox.NetworkManager.Connect(
 						task,
 						FriendClass.SetBattlePlayerList
 					)
@@ -479,7 +479,7 @@ namespace Wizard
 				setParamTask.SkipAllCuteResultCodeCheckErrorPopup();
 
 				StartCoroutine(
-					NetworkManager.Connect(
+					Toolbox.NetworkManager.Connect(
 						setParamTask,
 						FriendApplyRemoveSuccess,
 						null,
@@ -542,7 +542,7 @@ namespace Wizard
 				task.SetParameter(PlayerData.ApplyId);
 				task.SkipAllCuteResultCodeCheckErrorPopup();
 
-				StartCoroutine(NetworkManager.Connect(task,
+				StartCoroutine(Toolbox.NetworkManager.Connect(task,
 				code =>
 				{
 					FriendAddOk(task.RewardList);
@@ -586,7 +586,7 @@ namespace Wizard
 					task.SetParameter();
 
 					FriendClass.StartCoroutine(
-						NetworkManager.Connect(
+						Toolbox.NetworkManager.Connect(
 							task,
 							FriendClass.SetBattlePlayerList
 						)
@@ -675,7 +675,7 @@ namespace Wizard
 				setParamTask.SkipAllCuteResultCodeCheckErrorPopup();
 
 				StartCoroutine(
-					NetworkManager.Connect(
+					Toolbox.NetworkManager.Connect(
 						setParamTask,
 						FriendAddCancelSuccess,
 						null,
@@ -704,7 +704,7 @@ namespace Wizard
 					task.SetParameter();
 
 					FriendClass.StartCoroutine(
-						NetworkManager.Connect(
+						Toolbox.NetworkManager.Connect(
 							task,
 							FriendClass.SetBattlePlayerList
 						)
@@ -745,7 +745,7 @@ namespace Wizard
 					task.SetParameter();
 
 					FriendClass.StartCoroutine(
-						NetworkManager.Connect(
+						Toolbox.NetworkManager.Connect(
 							task,
 							FriendClass.SetBattlePlayerList
 						)
@@ -769,7 +769,7 @@ namespace Wizard
 						ReceiveFriendApplyInfoTask task = new ReceiveFriendApplyInfoTask();
 						task.SetParameter();
 
-						StartCoroutine(NetworkManager.Connect(task,
+						StartCoroutine(Toolbox.NetworkManager.Connect(task,
 							AddOkErrorExec
 						));
 						break;
@@ -785,7 +785,7 @@ namespace Wizard
 					task.SetParameter();
 
 					FriendClass.StartCoroutine(
-						NetworkManager.Connect(
+						Toolbox.NetworkManager.Connect(
 							task,
 							FriendClass.SetBattlePlayerList
 						)
@@ -825,7 +825,7 @@ namespace Wizard
 					task.SetParameter();
 
 					FriendClass.StartCoroutine(
-						NetworkManager.Connect(
+						Toolbox.NetworkManager.Connect(
 							task,
 							FriendClass.SetBattlePlayerList
 						)
@@ -847,7 +847,7 @@ namespace Wizard
 						FriendInfoTask task = new FriendInfoTask();
 						task.SetParameter();
 
-						StartCoroutine(NetworkManager.Connect(task,
+						StartCoroutine(Toolbox.NetworkManager.Connect(task,
 							ApplyRemoveErrorExec
 						));
 						break;

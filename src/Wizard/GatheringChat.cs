@@ -73,7 +73,7 @@ namespace Wizard
 			GatheringGetSelfInfoTask task = new GatheringGetSelfInfoTask(true);
 
 			UIManager.GetInstance().StartCoroutine(
-				NetworkManager.Connect(task,
+				Toolbox.NetworkManager.Connect(task,
 				new System.Action<NetworkTask.ResultCode>((code) =>
 				{
 					_chatSettings.SetGatheringInfo(task.Info, task.EntrySetting);
@@ -518,7 +518,7 @@ namespace Wizard
 			while (!isRoomReady)
 			{
 				GatheringRoomEnterVacancyRoomTask enterVacancyRoomTask = new GatheringRoomEnterVacancyRoomTask(gatheringInfo);
-				yield return UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(enterVacancyRoomTask));
+				yield return UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(enterVacancyRoomTask));
 
 				gatheringAutoJoinTaskInfo = enterVacancyRoomTask.GatheringAutoJoinTaskInfo;
 
@@ -585,7 +585,7 @@ namespace Wizard
 		{
 			GatheringRoomEnterTournamentRoomTask tournamentTask = new GatheringRoomEnterTournamentRoomTask(gatheringInfo);
 			UIManager.GetInstance().StartCoroutine(
-				NetworkManager.Connect(
+				Toolbox.NetworkManager.Connect(
 					tournamentTask,
 					(NetworkTask.ResultCode result) => //成功
 					{

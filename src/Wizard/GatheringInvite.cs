@@ -64,7 +64,7 @@ namespace Wizard
 			GatheringGetSelfInfoTask selfInfoTask = new GatheringGetSelfInfoTask( true );
 
 			StartCoroutine(
-				NetworkManager.Connect(
+				Toolbox.NetworkManager.Connect(
 					selfInfoTask
 					,delegate( NetworkTask.ResultCode selfInfoErrorCode )
 					{
@@ -143,7 +143,7 @@ namespace Wizard
 			inviteCancelTask.SetParameter( _inviteUserListTask.GetInviteIdFromViewerId( userInfo.ViewerId ) );
 					
 			StartCoroutine(
-				NetworkManager.Connect(
+				Toolbox.NetworkManager.Connect(
 					inviteCancelTask
 					,delegate( NetworkTask.ResultCode code )
 					{
@@ -164,7 +164,7 @@ namespace Wizard
 			GatheringFriendListTask task = new GatheringFriendListTask();
 			
 			StartCoroutine(
-				NetworkManager.Connect(
+				Toolbox.NetworkManager.Connect(
 					task
 					,delegate( NetworkTask.ResultCode code )
 					{
@@ -278,7 +278,7 @@ namespace Wizard
 			var task = new FriendUserSearchTask();
 			task.SetParameter( search_viewer_id );
 			StartCoroutine(
-				NetworkManager.Connect(
+				Toolbox.NetworkManager.Connect(
 					task
 					,delegate( NetworkTask.ResultCode code )
 					{
@@ -309,7 +309,7 @@ namespace Wizard
 			task.SetParameter( user.ViewerId.ToString() );
 
 			StartCoroutine(
-				NetworkManager.Connect(
+				Toolbox.NetworkManager.Connect(
 					task
 					,delegate( NetworkTask.ResultCode code )
 					{

@@ -54,7 +54,7 @@ namespace Wizard
 			// Hidden until the info arrives, so stale content is never shown.
 			_root.SetActive(false);
 			var getSelfInfoTask = new GatheringGetSelfInfoTask(isActiveStateOnly: true);
-			UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(getSelfInfoTask, (code) =>
+			UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(getSelfInfoTask, (code) =>
 			{
 				OnReceiveInfo(getSelfInfoTask);
 			}));
@@ -125,7 +125,7 @@ namespace Wizard
 			var task = new GatheringUpdateDescriptionTask();
 			task.SetParameter(text);
 
-			StartCoroutine(NetworkManager.Connect(task, errorCode =>
+			StartCoroutine(Toolbox.NetworkManager.Connect(task, errorCode =>
 			{
 				var dialog = UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Guild_Profile_0010"), "");
 				// Both closing paths reopen the category, so the new notice is fetched again.

@@ -110,7 +110,7 @@ namespace Wizard
         public void UpdateGuildInfo(System.Action callbackOnSuccess)
         {
             GuildInfoTask task = new GuildInfoTask();
-            StartCoroutine(NetworkManager.Connect(task, code =>
+            StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
             {
                 GuildInfo = task.GuildInfoData;
                 callbackOnSuccess.Call();

@@ -402,7 +402,7 @@ public class MyPageOtherButtons : UIBase
 		
 				var replayInfoTask = new ReplayInfoTask();
 				replayInfoTask.SetParameter ();
-				StartCoroutine( NetworkManager.Connect( replayInfoTask, delegate(NetworkTask.ResultCode r ) {
+				StartCoroutine( Toolbox.NetworkManager.Connect( replayInfoTask, delegate(NetworkTask.ResultCode r ) {
 						ReplayDialog.Create();
 				}));
 		}
@@ -458,7 +458,7 @@ public class MyPageOtherButtons : UIBase
 				var task = new ItemAcquireHistoryInfoTask();
 				task.SetParameter ();
 				
-				StartCoroutine (NetworkManager.Connect (task, _DisplayItemHistory,
+				StartCoroutine (Toolbox.NetworkManager.Connect (task, _DisplayItemHistory,
 				                                        BaseTask.OnRequestFailed, BaseTask.OnFailedErrorCode));
 		}
 
@@ -708,7 +708,7 @@ public class MyPageOtherButtons : UIBase
 			  giftCodeTask.SkipAllCuteResultCodeCheckErrorPopup ();
 				giftCodeTask.SetParameter (giftCode);
 				StartCoroutine (
-						NetworkManager.Connect (giftCodeTask,
+						Toolbox.NetworkManager.Connect (giftCodeTask,
 				                        OnSuccessCodeInput,
 				                        null,
 				                        OnErrorCodeInput));
@@ -728,7 +728,7 @@ public class MyPageOtherButtons : UIBase
 						// メールを受け取って画面遷移
 						MailTopTask task = GameMgr.GetIns ().GetMailTopTask ();
 						task.SetParameter (false);
-						StartCoroutine (NetworkManager.Connect (task, (NetworkTask.ResultCode result) => {
+						StartCoroutine (Toolbox.NetworkManager.Connect (task, (NetworkTask.ResultCode result) => {
 								UIManager.GetInstance ().ChangeViewScene (UIManager.ViewScene.Mail);
 						}));
 				};
@@ -879,7 +879,7 @@ public class MyPageOtherButtons : UIBase
 					GMSDK.instance.ServerMessage = string.Empty;
 
 					var gmMsgReadTask = new GMMsgReadTask();    
-					StartCoroutine(NetworkManager.Connect(gmMsgReadTask, null));
+					StartCoroutine(Toolbox.NetworkManager.Connect(gmMsgReadTask, null));
 				}
 		}
 		

@@ -86,7 +86,7 @@ namespace Wizard
                         {
                             LeaderSkinUpdateTask task = new LeaderSkinUpdateTask();
                             task.SetParameter(skin.class_id, skinId);
-                            NetworkManager.StartCoroutine(NetworkManager.Connect(task, (result_code) =>
+                            Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, (result_code) =>
                            {
                                if(ProfileUI.Instance != null)
                                {
@@ -101,7 +101,7 @@ namespace Wizard
                 {
                     // The sleeve list is fetched again from the server instead of being patched
                     // locally.
-                    NetworkManager.StartCoroutine(NetworkManager.Connect(new SleeveListTask()));
+                    Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(new SleeveListTask()));
                     continue;
                 }
                 else if (type == UserGoods.Type.Emblem)

@@ -151,15 +151,16 @@ namespace Wizard
 			LocalizeJson.Parse(TextDictionary, RegionCode, json, false);
 		}
 	}
+}
 
-	public static class SystemTextExtension
+/// <summary>
+/// Lets a held SystemText answer Get as the static one does (Data.SystemText.Get(key)); in the
+/// global namespace, so that files importing no namespace find it too.
+/// </summary>
+public static class SystemTextExtension
+{
+	public static string Get(this Wizard.SystemText self, string key, params object[] args)
 	{
-		/// <summary>
-		/// Lets a held SystemText answer Get as the static one does (Data.SystemText.Get(key)).
-		/// </summary>
-		public static string Get(this SystemText self, string key, params object[] args)
-		{
-			return self.GetText(key, args);
-		}
+		return self.GetText(key, args);
 	}
 }

@@ -267,7 +267,7 @@ namespace Zenvalor
                     task.SetParameter();
                     // The result code is passed to OpenMission, which ignores it, so the Mission
                     // scene opens even when the request fails.
-                    NetworkManager.StartCoroutine(NetworkManager.Connect(task, OpenMission));
+                    Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, OpenMission));
                 }
             }
         },
@@ -284,7 +284,7 @@ namespace Zenvalor
                 {
                     MissionInfoTask task = GameMgr.GetIns().GetMissionInfoTask();
                     task.SetParameter();
-                    NetworkManager.StartCoroutine(NetworkManager.Connect(task, OpenMissionAchievemnt));
+                    Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, OpenMissionAchievemnt));
                 }
             }
         },
@@ -301,7 +301,7 @@ namespace Zenvalor
                 {
                     MissionInfoTask task = GameMgr.GetIns().GetMissionInfoTask();
                     task.SetParameter();
-                    NetworkManager.StartCoroutine(NetworkManager.Connect(task, OpenMissionMonth));
+                    Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, OpenMissionMonth));
                 }
             }
         },
@@ -319,7 +319,7 @@ namespace Zenvalor
                         // is opened from its callback.
                         MailTopTask task = GameMgr.GetIns().GetMailTopTask();
                         task.SetParameter(false);
-                        NetworkManager.StartCoroutine(NetworkManager.Connect(task, OnRequestMail));
+                        Toolbox.NetworkManager.StartCoroutine(Toolbox.NetworkManager.Connect(task, OnRequestMail));
                     };
                 UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, param);
             }
@@ -672,7 +672,7 @@ namespace Zenvalor
                 CleanBeforeJump();
                 AreaSelectUI.AREASELECT_MODE = AreaSelectUI.AreaSelectMode.Story;
                 GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.Story;
-                UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(new StorySectionTask(), (code) => {
+                UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(new StorySectionTask(), (code) => {
                     StoryLeaderSelectTask task = new StoryLeaderSelectTask();
                     int sectionId = 1;
                     // Section ids of 1 or less, including the int default 0, fall back to section

@@ -156,7 +156,7 @@ namespace Wizard.Lottery
 			// The dialog closes whatever result code comes back, once the tweet data request
 			// finishes.
 			StartCoroutine(
-				NetworkManager.Connect(task,
+				Toolbox.NetworkManager.Connect(task,
 					(NetworkTask.ResultCode code) =>
 					{
 						//ローカルに保存しておく。

@@ -25,7 +25,7 @@ namespace Wizard.Title
             PreSignUpCheckTask task = new PreSignUpCheckTask();
             task.SetParameter(_base.Login_channel, _base.App_channel, _base.Platform);
             // A success marks the step finished. Either failure callback marks it canceled.
-            m_coroutineObj.StartCoroutine(NetworkManager.Connect(task, 
+            m_coroutineObj.StartCoroutine(Toolbox.NetworkManager.Connect(task, 
                 (result) => IsFinished = true, 
                 (a) => IsCanceled = true,
                 (a) => IsCanceled = true,

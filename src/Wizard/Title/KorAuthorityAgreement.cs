@@ -73,7 +73,7 @@ namespace Wizard.Title
             task.SetParameter(AcceptAgreementTask.Type.KorAuthority);
             // The step finishes only if the stored state reads Agreed after the request returns.
             // Otherwise it stays neither finished nor canceled.
-            _coroutineObj.StartCoroutine(NetworkManager.Connect(
+            _coroutineObj.StartCoroutine(Toolbox.NetworkManager.Connect(
                 task,
                 (result) =>
                 {

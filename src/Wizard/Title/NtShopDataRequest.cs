@@ -27,7 +27,7 @@ namespace Wizard.Title
             // The month card info is requested first. The purchase reward request starts only
             // after the first one calls back, and the step finishes only after the second. The
             // result codes are not examined, and this step never reports cancel.
-            this.m_coroutineBehaviour.StartCoroutine(NetworkManager.Connect(new MonthCardInfoTask(), (Cute.NetworkTask.ResultCode resultCode) =>
+            this.m_coroutineBehaviour.StartCoroutine(Toolbox.NetworkManager.Connect(new MonthCardInfoTask(), (Cute.NetworkTask.ResultCode resultCode) =>
             {
                 m_coroutineBehaviour.StartCoroutine(NetworkManager.Connect(new PurchaseRewardTask(), (Cute.NetworkTask.ResultCode resultCode1) =>
                 {

@@ -58,7 +58,7 @@ namespace Wizard.Title
             task.SetParameter(AcceptAgreementTask.Type.PrivacyPolicy);
             // Nothing here sets completion. The step finishes only when the stored state turns
             // Agreed.
-            _coroutineObj.StartCoroutine(NetworkManager.Connect(task));
+            _coroutineObj.StartCoroutine(Toolbox.NetworkManager.Connect(task));
         }
 
         /// <summary>

@@ -169,7 +169,7 @@ namespace Wizard.Title
                 task = new RoomAbortRecoveryTask();
             }
             
-            yield return UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(task, onRequestFinished, onRequestFailed, onFailedErrorCode, true, false, true, true));
+            yield return UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(task, onRequestFinished, onRequestFailed, onFailedErrorCode, true, false, true, true));
             while (status == 0)
             {
                 yield return null;

@@ -60,7 +60,7 @@ namespace Wizard.Title
             task.SetParameter(AcceptAgreementTask.Type.TOS);
             // No callback is passed here. Completion depends only on the stored terms state
             // becoming Agreed.
-            _coroutineObj.StartCoroutine(NetworkManager.Connect(task));
+            _coroutineObj.StartCoroutine(Toolbox.NetworkManager.Connect(task));
         }
 
         /// <summary>

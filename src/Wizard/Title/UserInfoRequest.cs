@@ -35,7 +35,7 @@ namespace Wizard.Title
         {
             LoadTask loadTask = new LoadTask();
             loadTask.SetParameter();
-            m_coroutineObj.StartCoroutine(NetworkManager.Connect(
+            m_coroutineObj.StartCoroutine(Toolbox.NetworkManager.Connect(
                 loadTask, (result) =>
                 {
                     CardMaster.InitializeCardMaster(Data.Load.data.CardMasterUpdateInfo, () =>

@@ -130,7 +130,7 @@ namespace Wizard.UI.ReportToManagement
             {
                 BattleReportTask task = new BattleReportTask();
                 task.SetParameter(_battleId, _selectedReportType, _inputtedReportDetail);
-                StartCoroutine(NetworkManager.Connect(task, OnReportFinished, null, null, true, false, true, true));
+                StartCoroutine(Toolbox.NetworkManager.Connect(task, OnReportFinished, null, null, true, false, true, true));
             };
 
         }
