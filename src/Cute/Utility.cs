@@ -25,10 +25,10 @@ namespace Cute
             return rows;
         }
 
-        public static List<string[]> ConvertCSV_Array(string text)
+        public static List<string[]> ConvertCSV_Array(string text, bool isTrim = false)
         {
             List<string[]> rows = new List<string[]>();
-            foreach (List<string> row in Parse(text, false))
+            foreach (List<string> row in Parse(text, isTrim))
             {
                 rows.Add(row.ToArray());
             }

@@ -12,7 +12,7 @@ namespace Wizard
 
         private int index = -1;
 
-        public Country(string[] columns, Dictionary<string, string> textDic)
+        public Country(string[] columns, IDictionary<string, string> textDic)
         {
             // Pre-increment from -1 reads column 0, then column 1; a missing text key throws.
             _countryId = columns[++index];

@@ -9,7 +9,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Wizard.CardPack;
 using Wizard.CharaStatus;
 
 namespace Wizard

@@ -1,0 +1,4 @@
+// Namespaces some files import whose types are not part of this source.
+namespace Wizard.Network { }
+namespace Wizard.CharaStatus { }
+namespace Pvp { }

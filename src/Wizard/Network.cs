@@ -1,2 +1,0 @@
-// The network namespace some files import; its types are not part of this source.
-namespace Wizard.Network { }
