@@ -1,0 +1,57 @@
+using System;
+using System.Collections;
+using Cute;
+using UnityEngine;
+
+namespace Wizard
+{
+	/// <summary>
+	/// The player's deck list of one format: the format the deck screens open in, the way to them,
+	/// and the reload of the decks after one of them changed.
+	/// </summary>
+	public class DeckListUI : MonoBehaviour
+	{
+		/// <summary>The format the deck screens show; set before they open.</summary>
+		public static Format CurrentFormat { get; private set; } = Format.Rotation;
+
+		/// <summary>The decks of CurrentFormat as last loaded.</summary>
+		public static DisplayDeckListParamData DisplayDeckListParamData { get; private set; }
+
+		public static void ntSetFormat(Format format)
+		{
+			CurrentFormat = format;
+		}
+
+		/// <summary>
+		/// Opens the deck screens in the format; a tournament's deck list (or the tournament
+		/// itself) bars the classes it lists.
+		/// </summary>
+		public static void ChangeSceneToDeckList(Format format, ConventionDeckList conventionDeckList = null, ConventionInfo conventionInfo = null)
+		{
+			ntSetFormat(format);
+			Data.CurrentFormat = format;
+			if (conventionDeckList == null && conventionInfo != null)
+			{
+				conventionDeckList = new ConventionDeckList(conventionInfo);
+			}
+			NtDeckCreatePage.ShowDeckCreatePage(conventionDeckList);
+		}
+
+		/// <summary>Loads the decks of the format (CurrentFormat when null) again, then onFinish.</summary>
+		public void Setup(Format? format, Action onFinish)
+		{
+			StartCoroutine(LoadDeckList(format ?? CurrentFormat, onFinish));
+		}
+
+		private IEnumerator LoadDeckList(Format format, Action onFinish)
+		{
+			DeckMyListTask task = new DeckMyListTask();
+			task.SetParameter(format);
+			yield return Toolbox.NetworkManager.Connect(task, result =>
+			{
+				DisplayDeckListParamData = task.DisplayDeckListParamData;
+				onFinish.Call();
+			});
+		}
+	}
+}
