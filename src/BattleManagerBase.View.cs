@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
@@ -12,6 +13,25 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public abstract partial class BattleManagerBase
 {
+    /// <summary>The card objects of a side's deck model.</summary>
+    public class CardParameterListInfo
+    {
+        public List<GameObject> HolderCards { get; private set; }
+
+        public CardParameterListInfo()
+        {
+            HolderCards = new List<GameObject>();
+        }
+    }
+
+    private readonly CardParameterListInfo _playerDeckModel = new CardParameterListInfo();
+    private readonly CardParameterListInfo _enemyDeckModel = new CardParameterListInfo();
+
+    public CardParameterListInfo GetCardParameterListInfo(bool isPlayer)
+    {
+        return isPlayer ? _playerDeckModel : _enemyDeckModel;
+    }
+
     protected BattleCamera _battleCamera;
     protected BackGroundBase _backGround;
 
@@ -23,7 +43,7 @@ public abstract partial class BattleManagerBase
     public PanelMgr PanelMgr { get; protected set; }
     public BattleUIContainer BattleUIContainer { get; protected set; }
     public SBattleLoad SBattleLoad { get; protected set; }
-    public BattleResultControl BattleResultControl { get; protected set; }
+    public BattleResultUIController BattleResultControl { get; protected set; }
     public ArrowControl ArrowControl { get; protected set; }
     public ITurnPanelControl TurnPanelControl { get; protected set; }
     public SideLogControl PSideLogControl { get; protected set; }

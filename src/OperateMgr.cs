@@ -92,6 +92,8 @@ public class OperateMgr
             card.SelfBattlePlayer.LastTargetCardsList.Clear();
             card.SelfBattlePlayer.LastTargetCardsList.AddRange(skillTargetList);
         }
+        sequence.Register(SkillProcessor.CallPlay(card, skillTargetList));
+        sequence.Register(DestroyDeadCards());
         sequence.Register(card.SelfBattlePlayer.UpdateHandCardsCost(false));
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
@@ -112,6 +114,13 @@ public class OperateMgr
     }
 
     #endregion
+
+    /// <summary>Both leaders and both fields, the side whose turn it is first.</summary>
+    private IEnumerable<BattleCardBase> AllInPlayCards()
+    {
+        var turnPlayer = _battleMgr.TurnPlayer;
+        return turnPlayer.ClassAndInPlayCardList.Concat(_battleMgr.GetBattlePlayer(!turnPlayer.IsPlayer).ClassAndInPlayCardList);
+    }
 
     #region attack
 
@@ -137,6 +146,13 @@ public class OperateMgr
         return !target.CantBeFocusedAttack(attacker);
     }
 
+    /// <summary>The damage each side of an attack takes; a leader strikes no blow back.</summary>
+    public static void AttackDamage(BattleCardBase attacker, BattleCardBase target, out int damageToTarget, out int damageToAttacker)
+    {
+        damageToTarget = attacker.Atk;
+        damageToAttacker = target.IsClass ? 0 : target.Atk;
+    }
+
     /// <summary>
     /// One card attacks another: each deals its attack to the other, a leader strikes no blow
     /// back. Cards left without life are destroyed, and the battle result is judged.
@@ -153,10 +169,17 @@ public class OperateMgr
             OnPlayerAttack?.Invoke(attacker, target);
         }
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(SkillProcessor.CallAttack(attacker, target, false));
+        if (attacker.IsDead || !target.IsInplay)
+        {
+            // A skill before the blow removed one of them: the attack does not land.
+            sequence.Register(DestroyDeadCards());
+            sequence.Register(_battleMgr.JudgeBattleResult());
+            return sequence;
+        }
         sequence.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
-
-        int toTarget = attacker.Atk;
-        int toAttacker = target.IsClass ? 0 : target.Atk;
+        int toTarget, toAttacker;
+        AttackDamage(attacker, target, out toTarget, out toAttacker);
         sequence.Register(target.Damage(toTarget, false));
         if (toAttacker > 0)
         {
@@ -171,24 +194,31 @@ public class OperateMgr
             target.SelfBattlePlayer.DamageUnitFromOpponent += toTarget;
             attacker.SelfBattlePlayer.DamageUnitFromOpponent += toAttacker;
         }
+        sequence.Register(SkillProcessor.CallAttack(attacker, target, true));
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
     }
 
-    /// <summary>Every follower without life left goes to its owner's cemetery.</summary>
+    /// <summary>
+    /// Every follower without life left goes to its owner's cemetery (its skills of leaving play
+    /// run as it goes). Skills that destroy more are followed until no card is left without life.
+    /// </summary>
     public VfxBase DestroyDeadCards()
     {
-        var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
-        foreach (var player in new BattlePlayerBase[] { _battleMgr.BattlePlayer, _battleMgr.BattleEnemy })
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        var dead = AllInPlayCards().Where(c => !c.IsClass && c.IsDead).ToList();
+        while (dead.Count > 0)
         {
-            foreach (var card in player.InPlayCards.Where(c => c.IsDead).ToList())
+            foreach (var card in dead)
             {
-                parallel.Register(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
-                player.DestroyInPlay(card);
+                var player = card.SelfBattlePlayer;
+                sequence.Register(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
+                sequence.Register(player.DestroyInPlay(card));
             }
+            dead = AllInPlayCards().Where(c => !c.IsClass && c.IsDead).ToList();
         }
-        return parallel;
+        return sequence;
     }
 
     #endregion
@@ -224,6 +254,7 @@ public class OperateMgr
             player.LastTargetCardsList.Clear();
             player.LastTargetCardsList.AddRange(skillTargetList);
         }
+        sequence.Register(SkillProcessor.CallEvolve(card, skillTargetList));
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         _selectingCard = null;
