@@ -1,0 +1,12 @@
+// Namespaces the AI files import; nothing of theirs is in use.
+namespace Extension
+{
+}
+
+namespace Schema
+{
+}
+
+namespace WhenPlayTeffects
+{
+}
