@@ -42,6 +42,80 @@ public class UIBase_CardManager : MonoBehaviour
 
 		public FavoriteBit Favorite = FavoriteBit.ALL;
 		public bool SortNew;
+		/// <summary>Words the card's name, tribe or skill text must hold (space separated).</summary>
+		public string Word = "";
+		/// <summary>1: only cards owned; 2: only cards not owned; 0: either.</summary>
+		public int Own;
+		/// <summary>1: only cards that can be crafted and destructed; 2: only those that cannot; 0: either.</summary>
+		public int Craftable;
+		/// <summary>Each list, when not empty, keeps only cards with one of its values.</summary>
+		public List<CardBasePrm.ClanType> Clans = new List<CardBasePrm.ClanType>();
+		/// <summary>Costs; COST_MAX_FILTER stands for that cost and above.</summary>
+		public List<int> Costs = new List<int>();
+		public List<int> Rarities = new List<int>();
+		public List<CardBasePrm.CharaType> CharTypes = new List<CardBasePrm.CharaType>();
+		public List<int> CardSets = new List<int>();
+		/// <summary>Only cards a deck of this format may hold (Format.All: any).</summary>
+		public Format Format = Format.All;
+		/// <summary>1: only foil cards; 2: only plain ones; 0: either.</summary>
+		public int Foil;
+
+		public const int COST_MAX_FILTER = 8;
+
+		/// <summary>Whether the card passes every condition but ownership and favourites.</summary>
+		public bool IsMatch(CardParameter card)
+		{
+			if (Clans.Count > 0 && !Clans.Contains(card.Clan))
+			{
+				return false;
+			}
+			if (Costs.Count > 0 && !Costs.Contains(Math.Min(card.Cost, COST_MAX_FILTER)))
+			{
+				return false;
+			}
+			if (Rarities.Count > 0 && !Rarities.Contains(card.Rarity))
+			{
+				return false;
+			}
+			if (CharTypes.Count > 0 && !CharTypes.Contains(card.CharType))
+			{
+				return false;
+			}
+			if (CardSets.Count > 0 && !CardSets.Contains(card.CardSetId))
+			{
+				return false;
+			}
+			if (Format != Format.All && !card.IsAvailableFormat(Format))
+			{
+				return false;
+			}
+			if ((Craftable == 1 && card.IsNotCraftDestruct) || (Craftable == 2 && !card.IsNotCraftDestruct))
+			{
+				return false;
+			}
+			if ((Foil == 1 && !card.IsFoil) || (Foil == 2 && card.IsFoil))
+			{
+				return false;
+			}
+			return IsWordMatch(card);
+		}
+
+		private bool IsWordMatch(CardParameter card)
+		{
+			if (string.IsNullOrEmpty(Word))
+			{
+				return true;
+			}
+			string text = string.Join("\n", card.CardName, card.TribeName, card.SkillDescription, card.EvoSkillDescription);
+			foreach (string word in Word.Split(new[] { ' ', '\u3000' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				if (text.IndexOf(word, StringComparison.OrdinalIgnoreCase) < 0)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
 
 		public bool IsFavoriteState(FavoriteBit bit)
 		{
@@ -180,6 +254,66 @@ public class UIBase_CardManager : MonoBehaviour
 				texture.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(path, true, false);
 			}
 		});
+	}
+
+	/// <summary>
+	/// The cards of the format's card master that pass the filter: ownership counts the cards
+	/// held (and spot cards when included); the crafting view (isCraft) lists every card a
+	/// deck of the format may hold.
+	/// </summary>
+	public IEnumerable<int> SelectAllCardIDInConditionMask(FilterParameter param, IFormatBehavior formatBehavior, bool isIncludingSpotCard, bool isCraft)
+	{
+		CardMaster master = CardMaster.GetInstance(formatBehavior.CardMasterId);
+		return SelectCardIDInConditionMask(master.GetAllCardIds(), param, formatBehavior, isIncludingSpotCard)
+			.Where(id => !isCraft || !master.GetCardParameterFromId(id).IsNotCraftDestruct);
+	}
+
+	/// <summary>The cards of the list (for example a pack's) that pass the filter.</summary>
+	public IEnumerable<int> SelectCardIDInConditionMask(IEnumerable<int> cardIds, FilterParameter param, IFormatBehavior formatBehavior, bool isIncludingSpotCard = false)
+	{
+		CardMaster master = CardMaster.GetInstance(formatBehavior.CardMasterId);
+		List<int> favorites = GameMgr.GetIns().GetDataMgr().FavoriteCardList;
+		foreach (int id in cardIds)
+		{
+			CardParameter card = master.GetCardParameterFromId(id);
+			if (card == null || !param.IsMatch(card))
+			{
+				continue;
+			}
+			int owned = formatBehavior.GetPossessionCardNum(id, isIncludingSpotCard);
+			if ((param.Own == 1 && owned <= 0) || (param.Own == 2 && owned > 0))
+			{
+				continue;
+			}
+			bool isFavorite = favorites != null && favorites.Contains(id);
+			if (!param.IsFavoriteState(isFavorite ? FilterParameter.FavoriteBit.FAVORITE : FilterParameter.FavoriteBit.NOT_FAVORITE))
+			{
+				continue;
+			}
+			yield return id;
+		}
+	}
+
+	private readonly Dictionary<string, List<int>> _keyWordCache = new Dictionary<string, List<int>>();
+
+	/// <summary>Forgets the cards found for search words, after the card master changed.</summary>
+	public void ClearKeyWordCache()
+	{
+		_keyWordCache.Clear();
+	}
+
+	/// <summary>Adds the material a premium sleeve is drawn with to the paths to load.</summary>
+	public void AddPremireSleevePath(ref List<string> pathList, Sleeve sleeve)
+	{
+		if (sleeve == null || !sleeve.IsPremiumSleeve)
+		{
+			return;
+		}
+		string path = Cute.Toolbox.ResourcesManager.GetAssetTypePath(sleeve.sleeve_id + "_material", Cute.ResourcesManager.AssetLoadPathType.SleeveTexture);
+		if (!pathList.Contains(path))
+		{
+			pathList.Add(path);
+		}
 	}
 
 	public void UnloadSleeveTexture()
