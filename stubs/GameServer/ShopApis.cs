@@ -18,6 +18,8 @@ namespace GameServer
 
         /// <summary>Copies of one card a deck may hold.</summary>
         public const int SAME_CARD_MAX = 3;
+        /// <summary>Decks a user may keep in one format.</summary>
+        public const int DECK_NUM_MAX = 40;
         /// <summary>Class id of the cards every class may use.</summary>
         public const int NEUTRAL_CLASS_ID = 0;
 
@@ -44,6 +46,7 @@ namespace GameServer
         private void AddShopApis()
         {
             _sessionApis.Add("deck/update", DeckUpdate);
+            _sessionApis.Add("deck/get_empty_deck_number", EmptyDeckNumber);
             _sessionApis.Add("card/create", CardCreate);
             _sessionApis.Add("card/destruct", CardDestruct);
             _sessionApis.Add("pack/info", PackInfo);
@@ -95,6 +98,24 @@ namespace GameServer
                 deck.CardIds = cardIds;
             });
             return Result(OK, user, DeckUpdateData());
+        }
+
+        /// <summary>The smallest deck number of the format with no deck, or 0 when all DECK_NUM_MAX are used.</summary>
+        private JsonObject EmptyDeckNumber(Request request, User user)
+        {
+            int format = request.Int("deck_format");
+            int empty = 0;
+            for (int deckNo = 1; deckNo <= DECK_NUM_MAX; deckNo++)
+            {
+                if (!user.Decks.Any(d => d.DeckNo == deckNo && d.Format == format))
+                {
+                    empty = deckNo;
+                    break;
+                }
+            }
+            JsonObject data = new JsonObject();
+            data["empty_deck_num"] = empty;
+            return Result(OK, user, data);
         }
 
         private static JsonObject DeckUpdateData()
