@@ -1268,7 +1268,7 @@ public class AreaSelectUI : UIBase
 		}
 		if (AREASELECT_MODE == AreaSelectMode.Tutorial || AREASELECT_MODE == AreaSelectMode.TutorialReplay || noBattle)
 		{
-			NtBattleLog nBattleLog = zenvalor.NtLogManager.GetInstance().getBattleLog();
+			NtBattleLog nBattleLog = NtLogManager.GetInstance().getBattleLog();
 			if (nBattleLog != null)
 			{
 				nBattleLog.cpu_enemy_class_id = 0;

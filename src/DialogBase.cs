@@ -3,7 +3,6 @@ using cuteNT.UI.Dialog.ScanQRCode;
 using NTScanBarCode;
 using UnityEngine;
 using Wizard;
-using Wizard.MyPage;
 using Wizard.UI;
 using Wizard.UI.Dialog.ImageSelection;
 using System.Collections;

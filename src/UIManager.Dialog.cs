@@ -242,6 +242,42 @@ public partial class UIManager
 	}
 
 	/// <summary>
+	/// The entry form of an offline race, titled with the race's name; callBack runs once the
+	/// entry was sent. A player already entered is told so.
+	/// </summary>
+	public void CheckSignUp(GameObject entryRoot, string title, Action callBack)
+	{
+		ArenaOfflineRaceData raceData = Data.ArenaData.OfflineRaceData;
+		if (raceData.isJoin)
+		{
+			CreateConfirmationDialog(Data.SystemText.Get("Nt_Arena_OfflineRace_007"), "");
+			return;
+		}
+		OfflineRaceEntry.MainType windowType = raceData.WindowType;
+		DialogBase dialog = CreateDialogClose(false);
+		dialog.SetSize(windowType == OfflineRaceEntry.MainType.MType1 ? DialogBase.Size.L : DialogBase.Size.M);
+		dialog.SetTitleLabel(title);
+		dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
+		dialog.SetButtonText(Data.SystemText.Get("Nt_Arena_OfflineRace_013"), Data.SystemText.Get("Common_0008"));
+		GameObject obj = Instantiate(entryRoot);
+		OfflineRaceEntry entry = obj.GetComponent<OfflineRaceEntry>();
+		entry.Init(windowType);
+		entry.callBack = callBack;
+		dialog.SetObj(obj);
+		dialog.isNotCloseWindowButton1 = true;
+		dialog.onPushButton1 = () => entry.Submit(callBack);
+		obj.SetActive(true);
+	}
+
+	/// <summary>
+	/// Opens the device's QR code scanner; the code read comes back through the SDK.
+	/// </summary>
+	public static void OpenQrCodeScan()
+	{
+		BrivoRix.Unity3d.SdkU3d.ntScannerQRCode("");
+	}
+
+	/// <summary>
 	/// The class skin picker, in a dialog; onChange runs after the chosen skin was sent.
 	/// </summary>
 	public DialogBase CreateSkinSelect(NtSkinSelectList original, int classId, Action<NetworkTask.ResultCode> onChange)

@@ -2,3 +2,5 @@
 namespace Wizard.Network { }
 namespace Wizard.CharaStatus { }
 namespace Pvp { }
+namespace cuteNT.UI.Dialog.ScanQRCode { }
+namespace NTScanBarCode { }
