@@ -129,12 +129,6 @@ public abstract partial class BattleManagerBase
     public int RandomSeed { get; private set; }
     /// <summary>The battle's one source of chance, seeded so a battle can be replayed.</summary>
     public System.Random Random { get; private set; }
-
-    /// <summary>A number from 0 to below max from the battle's source of chance.</summary>
-    public int StableRandom(int max)
-    {
-        return Random.Next(max);
-    }
     public IBattleResourceMgr BattleResourceMgr { get; private set; }
     public VfxMgr VfxMgr { get; private set; }
     public IPhaseCreator PhaseCreator { get; private set; }
@@ -317,12 +311,30 @@ public abstract partial class BattleManagerBase
 
     public virtual void SetupCardEvent(BattleCardBase card)
     {
+        // a card that leaves play stops its lasting skills; a destroyed one runs its last skills
+        card.OnDestroy += (c, skillProcessor) => SkillProcessor.CallLeave(c, true);
+        card.OnBanish += (c, skillProcessor) => SkillProcessor.CallLeave(c, false);
+        card.OnReturnCard += (c, skillProcessor) => SkillProcessor.CallLeave(c, false);
+        card.OnMetamorphose += (c, skillProcessor) => SkillProcessor.CallLeave(c, false);
     }
 
     protected virtual void SetupEvent()
     {
-        BattlePlayer.OnShortageDeck += () => VfxMgr.RegisterSequentialVfx(BattlePlayer.SendShortageDeck());
-        BattleEnemy.OnShortageDeck += () => VfxMgr.RegisterSequentialVfx(BattleEnemy.SendShortageDeck());
+        // The skills that hear a card come into play and the turns start and end.
+        SkillProcessor.ClearTimedStops();
+        foreach (var side in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
+        {
+            var player = side;
+            player.OnAddPlayCardEvent += (card, isGetoff, skillProcessor) => VfxMgr.RegisterSequentialVfx(SkillProcessor.CallEnterPlay(card));
+            player.OnTurnStartBeforeDraw += skillProcessor => SkillProcessor.CallTurnStart(player);
+            player.OnTurnEnd += skillProcessor => SkillProcessor.CallTurnEnd(player);
+        }
+    }
+
+    /// <summary>A side had to draw from an empty deck: it loses.</summary>
+    protected void OnShortageDeck(BattlePlayerBase battlePlayer)
+    {
+        VfxMgr.RegisterSequentialVfx(battlePlayer.SendShortageDeck());
     }
 
     public virtual void SetupBattlePlayersEvent()
@@ -382,17 +394,6 @@ public abstract partial class BattleManagerBase
         BattleEnemy.SetGameFirst(!isPlayerFirst);
     }
 
-    /// <summary>
-    /// Deals the opening hands: three cards each, and the side going second draws one more at its
-    /// first turn like every turn.
-    /// </summary>
-    public VfxBase DealFirstHands()
-    {
-        BattlePlayer.DrawCards(BattlePlayerBase.FIRST_HAND_COUNT);
-        BattleEnemy.DrawCards(BattlePlayerBase.FIRST_HAND_COUNT);
-        return NullVfx.GetInstance();
-    }
-
     /// <summary>The player is done choosing the cards to swap.</summary>
     public virtual void MulliganSubmit()
     {
@@ -422,7 +423,10 @@ public abstract partial class BattleManagerBase
         var next = _phase.Update(dt);
         if (next != null)
         {
-            VfxMgr.RegisterSequentialVfx(next.Vfx);
+            if (!ReferenceEquals(next.Vfx, NullVfx.GetInstance()))
+            {
+                VfxMgr.RegisterSequentialVfx(next.Vfx);
+            }
             if (next.Value != null && next.Value != _phase)
             {
                 VfxMgr.RegisterSequentialVfx(ChangePhase(next.Value));
@@ -455,8 +459,11 @@ public abstract partial class BattleManagerBase
         {
             return NullVfx.GetInstance();
         }
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         battlePlayer.TurnStart();
-        return NullVfx.GetInstance();
+        sequence.Register(OperateMgr.DestroyDeadCards());
+        sequence.Register(JudgeBattleResult());
+        return sequence;
     }
 
     /// <summary>
@@ -469,7 +476,17 @@ public abstract partial class BattleManagerBase
         {
             return NullVfx.GetInstance();
         }
-        return battlePlayer.TurnEnd(new SkillProcessor());
+        // The turn end's skills run first (they may end the battle); then the turn passes.
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(battlePlayer.RunTurnEndSkills(new SkillProcessor()));
+        sequence.Register(OperateMgr.DestroyDeadCards());
+        sequence.Register(JudgeBattleResult());
+        if (IsBattleEnd)
+        {
+            return sequence;
+        }
+        battlePlayer.TurnEnd();
+        return sequence;
     }
 
     /// <summary>After the player's turn ends, the enemy's starts (or the player's again on an extra turn).</summary>

@@ -1,0 +1,27 @@
+using Wizard.Battle.View;
+
+namespace Wizard.Battle.Mulligan
+{
+    /// <summary>The user's side of the mulligan.</summary>
+    public class PlayerMulliganCtrl : MulliganCtrlBase
+    {
+        protected readonly IPlayerView _view;
+        /// <summary>True once the opening hand lies in place and cards can be picked.</summary>
+        protected bool _isSetOnCard;
+
+        public PlayerMulliganCtrl(BattlePlayerBase player, MulliganInfoControl mulliganInfo, IPlayerView view)
+            : base(player, mulliganInfo)
+        {
+            _view = view;
+        }
+
+        public bool IsSetOnCard { get { return _isSetOnCard; } }
+
+        public override View.Vfx.VfxBase StartMulliganVfx(SkillProcessor skillProcessor)
+        {
+            var vfx = base.StartMulliganVfx(skillProcessor);
+            _isSetOnCard = true;
+            return vfx;
+        }
+    }
+}
