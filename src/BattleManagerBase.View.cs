@@ -117,9 +117,9 @@ public abstract partial class BattleManagerBase
     /// Makes the card a transform skill turns the given card into, for the player to see before
     /// choosing.
     /// </summary>
-    public BattleCardBase CreateTransformCardRegisterVfx(BattleCardBase card, int transformId, bool isPlayer)
+    public BattleCardBase CreateTransformCardRegisterVfx(BattleCardBase card, int transformId, bool isPlayer, SkillBase skill = null)
     {
-        var created = CreateBattleCardWithGameObject(new CardCreateInfo(transformId, isPlayer), new IndexInfo(-1), -1, true);
+        var created = CreateBattleCardWithGameObject(new CardCreateInfo(transformId, isPlayer, false, NetworkBattleDefine.NetworkCardPlaceState.None, false, skill), new IndexInfo(-1), -1, true);
         created.Value.TransformBaseCard = card;
         return created.Value;
     }

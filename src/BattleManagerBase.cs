@@ -207,9 +207,9 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>The given side as "self" and the other as "opponent".</summary>
-    public BattlePlayerReadOnlyInfoPair GetBattlePlayerPair(bool isSelf)
+    public BattlePlayerPair GetBattlePlayerPair(bool isSelf)
     {
-        return new BattlePlayerReadOnlyInfoPair(GetBattlePlayer(isSelf), GetBattlePlayer(!isSelf));
+        return new BattlePlayerPair(GetBattlePlayer(isSelf), GetBattlePlayer(!isSelf));
     }
 
     public BattlePlayerReadOnlyInfoPair GetBattlePlayerInfoPair(bool isPlayer)

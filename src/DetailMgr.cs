@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class DetailMgr
 {
-    private readonly Camera _camera;
+    private static Camera _camera;
 
     public DetailPanelControl DetailPanelControl { get; private set; }
     public DetailPanelControl SubDetailPanelControl { get; private set; }
@@ -26,8 +26,8 @@ public class DetailMgr
         DetailSkill = detailSkill;
     }
 
-    /// <summary>The camera the panels are drawn with, for touches on them.</summary>
-    public Camera GetCamera()
+    /// <summary>The camera the panels of the current battle are drawn with, for touches on them.</summary>
+    public static Camera GetCamera()
     {
         return _camera;
     }

@@ -105,6 +105,8 @@ public static class Global
 
 	// Card frame and effect colours.
 	public static readonly Color FRAME_COLOR_CAN_ACT = new Color(0.3f, 1f, 0.3f, 1f);
+	// A follower that may act but not attack the leader (on the turn it came into play).
+	public static readonly Color FRAME_COLOR_CAN_ACT_RESTRICTED = new Color(1f, 1f, 0.3f, 1f);
 	public static readonly Color FRAME_COLOR_SKILL_YELLOW = new Color(1f, 0.9f, 0.2f, 1f);
 	public static readonly Color FRAME_COLOR_SKILL_LIGHT_BLUE = new Color(0.4f, 0.85f, 1f, 1f);
 	public static readonly Color FRAME_COLOR_SELECTABLE = new Color(1f, 0.6f, 0.1f, 1f);

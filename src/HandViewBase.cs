@@ -85,10 +85,9 @@ public abstract class HandViewBase
     }
 
     /// <summary>Lays the hand out again in its focused state.</summary>
-    public void FocusRearrangeHandHand()
+    public VfxBase FocusRearrangeHandHand()
     {
-        _handControl.SetHandState(HandControl.HandState.Focus);
-        RearrangeHand(REARRANGE_TIME);
+        return HandFocus();
     }
 
     /// <summary>Hides the faces of the given cards, as the opponent's hand must not show them.</summary>

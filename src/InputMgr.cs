@@ -24,6 +24,8 @@ public class InputMgr
     public const float DRAG_DISTANCE = 10f;
     /// <summary>Moved this far on the field, a touch drags a card.</summary>
     public const float DRAG_DISTANCE_IN_PLAY = 30f;
+    /// <summary>Pixels a card from hand must be dragged before letting go plays it.</summary>
+    public const float DRAG_DISTANCE_HAND_PLAY = 60f;
 
     private State _state = State.None;
     private float _pressTime;
@@ -64,6 +66,7 @@ public class InputMgr
                     _state = State.Down;
                     _pressTime = 0f;
                     _downPos = _pos;
+                    WentOverDrag = false;
                 }
                 else
                 {
@@ -76,6 +79,10 @@ public class InputMgr
                 {
                     _state = State.Press;
                     _pressTime += Time.deltaTime;
+                    if (Vector3.Distance(_pos, _downPos) >= DRAG_DISTANCE)
+                    {
+                        WentOverDrag = true;
+                    }
                 }
                 else
                 {
@@ -114,7 +121,28 @@ public class InputMgr
         return Input.GetMouseButton(0) || Input.GetMouseButton(1) || Input.GetMouseButton(2);
     }
 
-    public Vector3 GetPos()
+    /// <summary>Whether the pointer went past the drag distance since it was last pressed.</summary>
+    public bool WentOverDrag { get; private set; }
+
+    /// <summary>Whether the pointer is held and has moved from where it was pressed.</summary>
+    public bool IsDownMoved()
+    {
+        return IsPress() && _pos != _downPos;
+    }
+
+    /// <summary>Whether a card held from hand is far enough from where it was pressed to be played.</summary>
+    public bool IsOverDragDistanceHandPlay()
+    {
+        return IsOverDragDistanceHandPlay(_downPos);
+    }
+
+    /// <summary>Whether the pointer is far enough from the given start to play a card from hand.</summary>
+    public bool IsOverDragDistanceHandPlay(Vector3 start)
+    {
+        return Vector3.Distance(_pos, start) >= DRAG_DISTANCE_HAND_PLAY;
+    }
+
+    public Vector2 GetPos()
     {
         return _pos;
     }

@@ -282,7 +282,7 @@ public class OperateMgr
     }
 
     /// <summary>The targets are chosen: the card being played or evolved finishes with them.</summary>
-    public VfxBase CompleteSelectCard(BattleCardBase target, bool isEvolve)
+    public VfxBase CompleteSelectCard(BattleCardBase target, bool isEvolve = false)
     {
         SelectCard(target, isEvolve);
         var card = _selectingCard;
@@ -303,13 +303,18 @@ public class OperateMgr
         return NullVfx.GetInstance();
     }
 
-    public VfxBase SelectCancel(BattleCardBase actCard)
+    /// <summary>The choice of targets for the card was given up (or, completed, is over).</summary>
+    public VfxBase SelectCancel(BattleCardBase actCard, bool isEvolve = false, bool isServer = true, bool completed = false, bool isTransformSkill = false)
     {
         if (_selectingCard == actCard)
         {
             _selectingCard = null;
         }
         _selectedCards.Clear();
+        if (actCard != null)
+        {
+            actCard.SelfBattlePlayer.BattleView.StopShowSelect(actCard, completed, false, isTransformSkill);
+        }
         return NullVfx.GetInstance();
     }
 
@@ -345,19 +350,33 @@ public class OperateMgr
         return CancelSelect(false);
     }
 
-    /// <summary>A card chose its targets by itself (as the computer or a replay does).</summary>
-    public VfxBase BattleCardSelect(BattleCardBase actCard, List<BattleCardBase> targets, bool isSelfTurn, bool isEvolve, bool isAccelerate = false)
+    /// <summary>
+    /// A target is picked for the card's skill (by the user, the computer or a replay). The card is
+    /// played or evolved with its targets afterwards; recorded picks go with it.
+    /// </summary>
+    public VfxBase BattleCardSelect(BattleCardBase actCard, List<BattleCardBase> targets, bool isPlayCard, bool isRecordCard, bool isAccelerate = false)
     {
+        if (isRecordCard && targets != null)
+        {
+            if (_selectingCard == null)
+            {
+                _selectingCard = actCard;
+            }
+            foreach (var target in targets)
+            {
+                SelectCard(target, !isPlayCard);
+            }
+        }
         if (actCard.IsPlayer)
         {
             OnPlayerBattleCardSelect?.Invoke();
         }
-        return isEvolve ? EvolutionCard(actCard, isSelfTurn, targets) : PlayCard(actCard, isSelfTurn, targets, false);
+        return NullVfx.GetInstance();
     }
 
-    public VfxBase BattleCardSelect(BattleCardBase actCard, BattleCardBase target, bool isSelfTurn, bool isEvolve)
+    public VfxBase BattleCardSelect(BattleCardBase actCard, BattleCardBase target, bool isPlayCard, bool isRecordCard, bool isTransformSkill = false)
     {
-        return BattleCardSelect(actCard, new List<BattleCardBase> { target }, isSelfTurn, isEvolve);
+        return BattleCardSelect(actCard, target != null ? new List<BattleCardBase> { target } : null, isPlayCard, isRecordCard);
     }
 
     #endregion

@@ -69,6 +69,10 @@ public class PanelMgr : MonoBehaviour {
         BishopInfomation,
         DisconnectInfomation,
         DisconnectInfomationMulligan,
+        SKILL_ONLY_OUR_CARDS_4,
+        SKILL_ONLY_OUR_CARDS_5,
+        SelectFusionCards3,
+        SelectFusionCards4,
         None
     }
 
@@ -148,6 +152,17 @@ public class PanelMgr : MonoBehaviour {
 
             case BattleAlertType.SelectChoiceCard:
                 this.DialogueReposition(0, PanelMgr.SELECT_CHOICE_Y, text, 0, PanelWidth, false, false, SIZE_SMALL, PanelMgr.DEPTH_CHOICE);
+                break;
+
+            // The caller's text, above a row of up to four selectable cards or of more.
+            case BattleAlertType.SKILL_ONLY_OUR_CARDS_4:
+            case BattleAlertType.SelectFusionCards3:
+                this.DialogueReposition(0, PanelMgr.SELECT_POSITION_Y, text, 0, PanelWidth, false, false, SIZE_SMALL, PanelMgr.DEPTH_NORMAL);
+                break;
+
+            case BattleAlertType.SKILL_ONLY_OUR_CARDS_5:
+            case BattleAlertType.SelectFusionCards4:
+                this.DialogueReposition(0, PanelMgr.SELECT_OVER_POSITION_Y, text, 0, PanelWidth, false, false, SIZE_SMALL, PanelMgr.DEPTH_NORMAL);
                 break;
 
             case BattleAlertType.GuardExisted:

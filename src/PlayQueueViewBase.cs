@@ -38,7 +38,10 @@ public abstract class PlayQueueViewBase
     protected abstract Vector3 GetScreenTopCornerOffset(float aspectRatio);
     protected abstract Vector3 GetScreenBottomCornerOffset(float aspectRatio);
 
-    public int QueueCount { get { return _queue.Count; } }
+    public int QueueCount()
+    {
+        return _queue.Count;
+    }
 
     public bool IsCardInQueue(IBattleCardView cardView)
     {

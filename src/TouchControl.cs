@@ -28,7 +28,7 @@ public class TouchControl
     /// <summary>The connection is down: touches wait.</summary>
     public bool IsDisconnect { get; set; }
     /// <summary>The card whose warning stays shown.</summary>
-    public BattleCardBase KeepAlertCard { get; set; }
+    public static BattleCardBase KeepAlertCard { get; set; }
 
     public event Action OnEvolveFocus;
     public event Action OnEvolveUnfocus;
@@ -168,9 +168,9 @@ public class TouchControl
     }
 
     /// <summary>A follower on the field may be dragged to attack when it may attack now.</summary>
-    public bool CanInPlayCardBeDragged(BattleCardBase card, BattlePlayerBase battlePlayer)
+    public static bool CanInPlayCardBeDragged(BattleCardBase card, BattlePlayerBase battlePlayer)
     {
-        return card.SelfBattlePlayer == battlePlayer && battlePlayer.IsSelfTurn && card.Attackable && card.AreCanAttackConditionsFulfilled && !_battleMgr.IsStopOperate;
+        return card.SelfBattlePlayer == battlePlayer && battlePlayer.IsSelfTurn && card.Attackable && card.AreCanAttackConditionsFulfilled && !battlePlayer.BattleMgr.IsStopOperate;
     }
 
     /// <summary>Whether letting go now would play the card being dragged from hand.</summary>

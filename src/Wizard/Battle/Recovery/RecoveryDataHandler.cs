@@ -9,6 +9,7 @@ using UnityEngine;
 using Wizard.Battle.Mulligan;
 using Wizard.Battle.Operation;
 using Wizard.Battle.Phase;
+using Wizard.Battle.Touch;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 

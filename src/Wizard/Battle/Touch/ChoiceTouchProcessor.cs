@@ -7,7 +7,6 @@ using UnityEngine;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Player;
 using Wizard.Battle.View.Vfx;
-using Wizard.Detail;
 using Object = UnityEngine.Object;
 
 namespace Wizard.Battle.Touch
@@ -48,7 +47,7 @@ namespace Wizard.Battle.Touch
             BattleCardBase actCard,
             Prediction prediction,
             List<SkillBase> choiceSkills,
-            bool isEvolve,
+            bool isEvolve = false,
             BattleCardBase accelerateCard = null)
         {
             _battleManager = battleMgr;
@@ -149,7 +148,7 @@ namespace Wizard.Battle.Touch
                 UIButton choiceButton = null;
                 GameObject selectButtonObj = null;
                 _battlePlayer.PlayerBattleView
-                    .GetCardSelectedWithButton(DetailMgr.GetCamera(), out choiceButton, out _chosenCard, out selectButtonObj);
+                    .GetCardSelectedWithButton(DetailMgr.GetCamera(), ref choiceButton, ref _chosenCard, ref selectButtonObj);
 
                 if (_chosenCard == null)
                 {
@@ -259,7 +258,7 @@ namespace Wizard.Battle.Touch
             BattleCardBase skillInstallCard = null;
 
             bool isAccelerateChoice = _accelerateCard != null;
-            var select = NullVfx.GetInstance();
+            VfxBase select = NullVfx.GetInstance();
             // A stop wins over completion. Completing and then hitting battle end still takes the
             // cancel path.
             if (_choiceCompleteFlag && !_stopFlag)

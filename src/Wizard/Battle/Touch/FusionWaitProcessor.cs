@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
+using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Touch

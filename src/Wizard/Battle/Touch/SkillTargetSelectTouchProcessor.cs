@@ -418,7 +418,7 @@ namespace Wizard.Battle.Touch
             }
             else
             {
-                return new PlayCardProcessor(_battleManager, _actCard, _selectSkills, _prediction, _selectedCards, autoMode: true);
+                return new PlayCardProcessor(_battleManager, _actCard, _selectSkills, _prediction, _selectedCards, ignoreStopFlag: true);
             }
         }
         

@@ -140,7 +140,7 @@ namespace Wizard.Battle.View
 			// running.
 			if (!BattleMgr.IsRecovery && !OCFastCompetitionManager.GetInstance().IsWatchRecovery)
 			{
-				iTween.MoveTo(hash: iTween.Hash("z", -100f, "time", timeToReachTopPosition, "islocal", true, "easetype", iTween.EaseType.easeOutExpo), go: cardInvolvedInAttack.CardWrapObject);
+				iTween.MoveTo(cardInvolvedInAttack.CardWrapObject, iTween.Hash("z", -100f, "time", timeToReachTopPosition, "islocal", true, "easetype", iTween.EaseType.easeOutExpo));
 			}
 		}
 
@@ -260,7 +260,7 @@ namespace Wizard.Battle.View
 				// then unhidden in the hand.
 				cardObject.transform.SetParent(HandDeck.transform);
 				cardObject.SetActive(value: true);
-				PlayQueueView.RemoveCardFromView(fusionCardView, isStretchPlayQueue: false);
+				PlayQueueView.RemoveCardFromView(fusionCardView, false);
 				HandView.UnhideCardFromView(fusionCardView, FUSION_CARD_HAND_BACK_TIME);
 			}));
 			sequentialVfxPlayer.Register(WaitVfx.Create(0.25f));

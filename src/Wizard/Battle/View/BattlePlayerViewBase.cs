@@ -5,14 +5,12 @@ using System.Linq;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
-using Wizard.Battle.Data;
 using Wizard.Battle.View;
 using Wizard.Battle.Touch;
 using Wizard.Battle.Presenter;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Event;
 using Wizard.General;
-using Wizard.Util;
 using Cute;
 
 namespace Wizard.Battle.View

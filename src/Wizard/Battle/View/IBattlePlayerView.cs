@@ -34,7 +34,7 @@ namespace Wizard.Battle.View
         void HideAlertDialogue(PanelMgr.BattleAlertType alertType);
         bool IsShowingAlert();
         void ClearPlayQueue();
-        void ShowAlert(PanelMgr.BattleAlertType AlertType, bool isClass, string text = null);
+        void ShowAlert(PanelMgr.BattleAlertType AlertType, bool animFlag = false, string text = null);
         VfxBase RearrangeHand();
         void StopShowSelect(BattleCardBase actCard, bool isAct, bool isTurnEnd, bool isTransformskill = false);
         void RegisterPlayCard(BattleCardBase actCard);
@@ -71,7 +71,7 @@ namespace Wizard.Battle.View
         VfxBase RecoveryBattleUI();
         VfxBase CreateStopAttackFloatVfx(IBattleCardView battleCardView);
         System.Action OnCancelSkillTargetSelect { get; set; }
-        VfxBase CreateStopShowSelectVfx(BattleCardBase actCard, bool isAct, bool isTurnEnd, bool stopChoiceSelectUiImmediately = true, bool isTransformskill = false );
+        VfxBase CreateStopShowSelectVfx(BattleCardBase actCard, bool isAct = true, bool isTurnEnd = false, bool stopChoiceSelectUiImmediately = true, bool isTransformskill = false );
         void ClearSelectSkillActCard();
         VfxBase StartShowSelect(BattleCardBase actCard, SkillBase skill, IEnumerable<BattleCardBase> selectableCards, bool isEvol);
         void CancelPlayCard(BattleCardBase actCard, bool isPlay = false);

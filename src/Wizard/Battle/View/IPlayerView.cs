@@ -22,7 +22,7 @@ namespace Wizard.Battle.View
         bool IsEvolutionStart { get; set; }
         bool IsMenuOpen { get; set; }
         void ShowTurnEndButton(bool showEffect = true);
-        void MoveCardCancel(BattleCardBase hitCard, Vector3 position, Quaternion rotation, bool IsPress);
+        void MoveCardCancel(BattleCardBase hitCard, Vector3 position, Quaternion rotation, bool IsPress = false);
         bool IsDetailOn();
         BattleCardBase DetailOpenCard { get; }
         void MoveCardStart(BattleCardBase moveCard,bool isEffectAndSoundOn);

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using static Wizard.Battle.View.Global;
+using static Global;
 
 namespace Wizard.Battle.View
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.View.Presenter;
-using static Wizard.Battle.View.Global;
+using static Global;
 
 namespace Wizard.Battle.View
 {

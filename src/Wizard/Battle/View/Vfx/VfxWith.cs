@@ -13,6 +13,11 @@ namespace Wizard.Battle.View.Vfx
 			Vfx = vfx;
 			Value = value;
 		}
+
+		/// <summary>A vfx with no value alongside it.</summary>
+		public VfxWith(VfxBase vfx) : this(vfx, default(T))
+		{
+		}
 	}
 
 	public class VfxWith<T1, T2>
