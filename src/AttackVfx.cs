@@ -1,4 +1,5 @@
 using System.Linq;
+using Wizard;
 using UnityEngine;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;

@@ -701,7 +701,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     #region hand view
 
     /// <summary>Shows the current cost of every card in hand.</summary>
-    public VfxBase UpdateHandCardsCost(bool playEffect)
+    public VfxBase UpdateHandCardsCost(bool playEffect = true)
     {
         var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
         foreach (var card in _handCardList)

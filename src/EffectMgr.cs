@@ -201,7 +201,10 @@ public class EffectMgr
         STT_LOOP_UNSELECTED_1 = 186,
         STT_LOOP_HEAVENLYAEGIS_1 = 187,
 
-        MAX = 188
+        SKL_CHARGE_CARD = 188,
+        SKL_CHARGE_CARD_LD = 189,
+
+        MAX = 190
     }
 
     public enum EngineType

@@ -574,9 +574,9 @@ public abstract class SkillBase
 	#region effects
 
 	/// <summary>
-	/// The skill's effect (named in the card's data) on each target, or once when isEachTarget is
-	/// false; nothing when the skill has none. Nothing is drawn: the effect takes its time, one
-	/// target after another.
+	/// The skill's effect (named in the card's data), from its card to each target, or once when
+	/// isEachTarget is false; nothing when the skill has none. The effect is loaded first and then
+	/// plays, one target after another. Without a resource manager it only takes its time.
 	/// </summary>
 	protected VfxWithLoading CreateSkillEffect(IBattleResourceMgr resourceMgr, IEnumerable<BattleCardBase> targetCards, bool isEachTarget = true)
 	{
@@ -586,12 +586,66 @@ public abstract class SkillBase
 		{
 			return vfx;
 		}
-		int count = isEachTarget ? targetCards.Count() : Math.Min(1, targetCards.Count());
+		var targets = targetCards.ToList();
+		int count = isEachTarget ? targets.Count : Math.Min(1, targets.Count);
+		var ownerCard = SkillPrm.ownerCard;
 		for (int i = 0; i < count; i++)
 		{
-			vfx.RegisterToMainVfx(WaitVfx.Create(buildInfo._effectTime));
+			if (resourceMgr == null)
+			{
+				vfx.RegisterToMainVfx(WaitVfx.Create(buildInfo._effectTime));
+				continue;
+			}
+			var target = targets[i];
+			EffectBattle effect = null;
+			vfx.RegisterToLoadingVfx(new WaitEffectLoadVfx(buildInfo._effectPath, EffectMgr.EngineType.SHURIKEN, buildInfo._sePath, resourceMgr, eb => effect = eb));
+			vfx.RegisterToMainVfx(new DelaySetupVfx(() => new SkillEffectBattleVfx(
+				effect,
+				() => ownerCard.BattleCardView.Transform != null ? ownerCard.BattleCardView.Transform.position : UnityEngine.Vector3.zero,
+				resourceMgr,
+				() => target.BattleCardView.Transform != null ? target.BattleCardView.Transform.position : UnityEngine.Vector3.zero,
+				0f,
+				ownerCard.IsPlayer,
+				SkillPrm,
+				target.BattleCardView)));
 		}
 		return vfx;
+	}
+
+	/// <summary>
+	/// Loads a battle effect and makes its object; ends when it is ready and hands it on.
+	/// </summary>
+	public class WaitEffectLoadVfx : VfxBase
+	{
+		private readonly VfxBase _loadVfx;
+
+		/// <summary>The effect being loaded, as the loading log names it.</summary>
+		public string EffectPath { get; private set; }
+
+		public WaitEffectLoadVfx(string effectPath, EffectMgr.EngineType engineType, string sePath, IBattleResourceMgr resourceMgr, Action<EffectBattle> onLoaded)
+		{
+			EffectPath = effectPath;
+			_loadVfx = string.IsNullOrEmpty(effectPath) || resourceMgr == null
+				? NullVfx.GetInstance()
+				: resourceMgr.LoadAndCreateEffectBattleInstance(effectPath, engineType, sePath, onLoaded);
+		}
+
+		public override bool IsEnd
+		{
+			get { return _loadVfx.IsEnd; }
+		}
+
+		public override void Play()
+		{
+			base.Play();
+			_loadVfx.Play();
+		}
+
+		public override void Update(float dt, List<IEffectVfx> effectVfxList)
+		{
+			base.Update(dt, effectVfxList);
+			_loadVfx.Update(dt, effectVfxList);
+		}
 	}
 
 	#endregion

@@ -12,7 +12,7 @@ public abstract class SkillBaseSummon : SkillBase
 	/// The cards a summon put into play and the cards it could not, each with the effect of its
 	/// arrival (null for none).
 	/// </summary>
-	public class SummonedCardsList
+	public class SummonedCardsList : IEnumerable<BattleCardBase>
 	{
 		public class CardEffectPair
 		{
@@ -57,6 +57,17 @@ public abstract class SkillBaseSummon : SkillBase
 		public void AddOverflow(BattleCardBase card, VfxBase summonEffect)
 		{
 			_overflow.Add(new CardEffectPair(card, summonEffect));
+		}
+
+		/// <summary>The cards that came into play.</summary>
+		public IEnumerator<BattleCardBase> GetEnumerator()
+		{
+			return summonedCards.GetEnumerator();
+		}
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
 		}
 	}
 

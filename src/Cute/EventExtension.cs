@@ -38,5 +38,11 @@ namespace Cute
                 action(arg1, arg2, arg3);
             }
         }
+
+        /// <summary>The function's result, or the type's default when it is not set.</summary>
+        public static TResult Call<T, TResult>(this Func<T, TResult> func, T arg)
+        {
+            return func != null ? func(arg) : default(TResult);
+        }
     }
 }

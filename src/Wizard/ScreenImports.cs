@@ -20,7 +20,6 @@ namespace Monster { }
 namespace NativeExtension { }
 namespace NetworkHandler.Chat { }
 namespace Wizard.ChatLogDrawer { }
-namespace Wizard.Effect { }
 namespace Wizard.Event { }
 namespace Wizard.Foundation.Runtime.Logger { }
 namespace Wizard.Game { }

@@ -60,7 +60,7 @@ namespace Wizard
                 {
                     // Hand cards can't be touched until End after the 0.2 s wait, while the
                     // targets fly back.
-                    CanNotTouchCardVfx handCardHideVfx = new CanNotTouchCardVfx(isHide: true, isHideEffect: false);
+                    CanNotTouchCardVfx handCardHideVfx = new CanNotTouchCardVfx(true);
                     ret.Register(InstantVfx.Create(() =>
                     {
                         BattleManagerBase.GetIns().VfxMgr.RegisterImmediateVfx(handCardHideVfx);

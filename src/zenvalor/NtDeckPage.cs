@@ -1,7 +1,6 @@
 using Zenvalor;
 using Wizard.View;
 using UnityEngine;
-using Wizard.Effect;
 using Wizard;
 
 namespace Zenvalor

@@ -17,6 +17,10 @@ namespace Zenvalor
         Midium = 2,
         High = 3,
         Max = 4,
+        // The battle effect settings by the levels they are stored as.
+        NT_SIMPLE = Low,
+        NT_CLOSE = Midium,
+        NT_NORMAL = High,
     }
 
     /// <summary>

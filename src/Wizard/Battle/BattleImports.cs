@@ -10,6 +10,7 @@ namespace SinobiFight { }
 namespace Sound { }
 namespace TcgRenderer { }
 namespace brameren.Extensions { }
+namespace Cute.Effect { }
 namespace velvoVan.Tutorial { }
 namespace Wizard.Battle.Controller { }
 namespace Wizard.Battle.Defines { }
@@ -30,6 +31,7 @@ namespace Wizard.Battle.View.CardPanel.Info { }
 namespace Wizard.Battle.View.Player { }
 namespace Wizard.Battle.View.Skill { }
 namespace Wizard.Battle.View.Touch { }
+namespace Wizard.Battle.View.Vfx.Mgr { }
 namespace Wizard.Battle.View.Vfx.Summon { }
 namespace Wizard.Battle.View.Zoom { }
 namespace Wizard.Dialog.Info { }

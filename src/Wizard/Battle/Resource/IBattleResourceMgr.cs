@@ -11,7 +11,7 @@ namespace Wizard.Battle.Resource
     public interface IBattleResourceMgr
     {
         VfxBase LoadAsset(string path, AssetLoadPathType pathType, System.Action action);
-        VfxBase LoadAsset(string fullPath, System.Action action);
+        VfxBase LoadAsset(string fullPath, System.Action action = null);
 
         VfxBase LoadCardImageMaterial(int cardId, bool isFull, bool isEvolved);
         Material GetCardImageMaterial(int cardId, bool isFull, bool isEvolved);

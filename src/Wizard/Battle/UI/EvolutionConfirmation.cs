@@ -44,7 +44,7 @@ namespace Wizard.Battle.UI
             };
 
             // Blocks card touches while the dialog is open; OnClose ends the block.
-            var canNotTouchVfx = new CanNotTouchCardVfx(isGuard: true, isNecessaryTouchPanelDisable: false);
+            var canNotTouchVfx = new CanNotTouchCardVfx(true);
             BattleManagerBase.GetIns().VfxMgr.RegisterImmediateVfx(canNotTouchVfx);
 
             SystemText text = Data.SystemText;

@@ -61,7 +61,7 @@ namespace Wizard.Battle.View
         void ShowInHandFrameEffect(bool enable, HandCardFrameEffectType type);
         GameObject GetCardMeshGameObject();
         VfxBase ResetCardView(CardParameter baseParameter);
-        void UpdateParameterView(int offence, int life, int cost, string name, bool isOnField, bool isRecovery = false);
+        void UpdateParameterView(int offence, int life, int cost, string name, bool isOnField = true, bool isRecovery = false);
         void UpdateOffence(int offence);
         void UpdateLife(int life);
         void UpdateCost(int cost, bool isGenerateInHand = true, bool playEffect = true, bool isForceUpdate = false);

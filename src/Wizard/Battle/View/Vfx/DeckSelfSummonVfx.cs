@@ -36,8 +36,7 @@ namespace Wizard.Battle.View.Vfx
 				//演出プレイ
 				Register(new PlayEffectAndSeVfx(
 					() => brightEffect,
-					() => deckHolder.transform.position,
-					isSetEffectRotation:false
+					() => deckHolder.transform.position
 				));
 				// Gives the flash 0.3 seconds before the card is prepared.
 				Register(WaitVfx.Create(DECK_BRIGHT_TIME));

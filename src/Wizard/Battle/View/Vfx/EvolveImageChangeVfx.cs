@@ -4,7 +4,6 @@ using UnityEngine;
 using BattleIns     = global::BattleManagerBase;
 using BattleFx      = Wizard.Battle.Fx;
 using BattleResource = Wizard.Battle.Resource;
-using SBattleLoad = Wizard.Battle.Load;
 
 
 namespace Wizard.Battle.View.Vfx {

@@ -29,7 +29,7 @@ namespace Wizard.Battle.View.Vfx
         /// <param name="criSeName"></param>
         /// <param name="baseTransform">基準となるキャラクター</param>
         /// <param name="waitTime"></param>
-        public LoadAndPlayEffectVfx(string fileName, string criSeName, Transform baseTransform, float waitTime)
+        public LoadAndPlayEffectVfx(string fileName, string criSeName, Transform baseTransform, float waitTime = 0f)
         {
             // The position is read from the transform each time the lambda runs, so the effect
             // starts where the character is at play time, not where it was at construction.
@@ -56,7 +56,7 @@ namespace Wizard.Battle.View.Vfx
         /// <param name="criSeName"></param>
         /// <param name="position">エフェクトを再生する座標</param>
         /// <param name="waitTime"></param>
-        public LoadAndPlayEffectVfx(string fileName, string criSeName, Vector3 position, float waitTime)
+        public LoadAndPlayEffectVfx(string fileName, string criSeName, Vector3 position, float waitTime = 0f)
         {
             // The position is captured once, so the effect always plays at this fixed point.
             Setup(fileName, criSeName, () => position, waitTime);

@@ -60,7 +60,7 @@ namespace Wizard.Battle.View.Vfx
 
         private readonly bool _isUpdateForce;
 
-        public RefreshCardParamScale(FuncGetLabel funcGetLabel, int newParam, bool isUpdateForce) : base(funcGetLabel, newParam)
+        public RefreshCardParamScale(FuncGetLabel funcGetLabel, int newParam = 0, bool isUpdateForce = false) : base(funcGetLabel, newParam)
         {
             _isUpdateForce = isUpdateForce;
         }

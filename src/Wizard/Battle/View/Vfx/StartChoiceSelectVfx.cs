@@ -232,8 +232,8 @@ namespace Wizard.Battle.View.Vfx
 			//選択演出開始
 			var actCardVfx = new SkillSelectHandCardsVfx(
 				_targetCards, isEvolve
-					? SkillSelectHandCardsVfx.Kind.EVOLVE
-					: SkillSelectHandCardsVfx.Kind.SELECT);
+					? SkillSelectHandCardsVfx.Kind.ChoiceEvolution
+					: SkillSelectHandCardsVfx.Kind.Choice);
 
 			paP.Register(actCardVfx);
 
