@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// UIWrapContent whose items can be laid out again from the start, for a list whose length or
-/// contents changed.
+/// contents changed. Children added after the last layout are taken in on the next wrap.
 /// </summary>
 public class UIWrapContentWizard : UIWrapContent
 {
@@ -18,5 +18,15 @@ public class UIWrapContentWizard : UIWrapContent
 			return;
 		}
 		WrapContent();
+	}
+
+	public override bool WrapContent()
+	{
+		// With hideInactive the count changes as children are culled, so only a plain list is checked.
+		if (mTrans != null && !hideInactive && mTrans.childCount != mChildren.Count)
+		{
+			SortBasedOnScrollMovement();
+		}
+		return base.WrapContent();
 	}
 }
