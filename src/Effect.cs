@@ -1,0 +1,148 @@
+using UnityEngine;
+
+/// <summary>
+/// One pooled effect of the effect manager: its kind, played at a place (or following an object)
+/// with its sound, on until its particles end or it is stopped, and faded in or out.
+/// </summary>
+public class Effect : EffectIdx
+{
+	private EffectMgr.EffectType _type;
+	private bool _isPool;
+	private string _sePath;
+	private bool _isFollowScale;
+	private bool _isOn;
+	private GameObject _chaseObj;
+	private ParticleSystem[] _particles = new ParticleSystem[0];
+
+	/// <summary>Sets the effect up as one of the pool: its kind, its sound, and whether it takes the followed object's scale.</summary>
+	public void Init(EffectMgr.EffectType type, bool isPool, string sePath, bool isFollowScale)
+	{
+		_type = type;
+		_isPool = isPool;
+		_sePath = sePath;
+		_isFollowScale = isFollowScale;
+		_particles = GetComponentsInChildren<ParticleSystem>(true);
+		gameObject.SetActive(false);
+	}
+
+	public EffectMgr.EffectType GetEffectType()
+	{
+		return _type;
+	}
+
+	public bool IsOn()
+	{
+		return _isOn;
+	}
+
+	public GameObject GetGameObjIns()
+	{
+		return gameObject;
+	}
+
+	/// <summary>The object the effect follows, or null.</summary>
+	public GameObject GetChaseObjIns()
+	{
+		return _chaseObj;
+	}
+
+	public void Play()
+	{
+		Play(transform.position, (GameObject)null);
+	}
+
+	public void Play(float x, float y, float z)
+	{
+		Play(new Vector3(x, y, z), (GameObject)null);
+	}
+
+	public void Play(Vector3 position, Quaternion rotation)
+	{
+		transform.rotation = rotation;
+		Play(position, (GameObject)null);
+	}
+
+	/// <summary>Plays at the position, following chaseObj when given.</summary>
+	public void Play(Vector3 position, GameObject chaseObj)
+	{
+		_chaseObj = chaseObj;
+		if (chaseObj != null && _isFollowScale)
+		{
+			transform.localScale = chaseObj.transform.lossyScale;
+		}
+		transform.position = position;
+		gameObject.SetActive(true);
+		_isOn = true;
+		foreach (ParticleSystem particle in _particles)
+		{
+			particle.Play();
+		}
+		if (!string.IsNullOrEmpty(_sePath))
+		{
+			GameMgr.GetIns().GetSoundMgr().PlaySeByStr(_sePath);
+		}
+	}
+
+	public void Stop()
+	{
+		foreach (ParticleSystem particle in _particles)
+		{
+			particle.Stop();
+		}
+		_isOn = false;
+		_chaseObj = null;
+		if (_isPool)
+		{
+			gameObject.SetActive(false);
+		}
+	}
+
+	public void FadeIn()
+	{
+		SetAlpha(1f);
+	}
+
+	public void FadeOut()
+	{
+		SetAlpha(0f);
+		Stop();
+	}
+
+	private void SetAlpha(float alpha)
+	{
+		foreach (UIWidget widget in GetComponentsInChildren<UIWidget>(true))
+		{
+			widget.alpha = alpha;
+		}
+	}
+
+	public void ChangeParticleColor(Color color)
+	{
+		MotionUtils.ChangeParticleSystemColor(gameObject, color);
+	}
+
+	private void Update()
+	{
+		if (!_isOn)
+		{
+			return;
+		}
+		if (_chaseObj != null)
+		{
+			transform.position = _chaseObj.transform.position;
+		}
+		bool isAlive = false;
+		foreach (ParticleSystem particle in _particles)
+		{
+			if (particle.isPlaying)
+			{
+				isAlive = true;
+				break;
+			}
+		}
+		if (_particles.Length > 0 && !isAlive)
+		{
+			Stop();
+		}
+	}
+}
