@@ -36,6 +36,33 @@ namespace Wizard.DeckCardEdit
 		/// <summary>The number of copies of every kind, whatever the filter.</summary>
 		public int TotalCardNum { get { return _cardList.Sum(card => card.TotalCardNum); } }
 
+		/// <summary>Copies of every kind, whatever the filter.</summary>
+		public int CountSum { get { return TotalCardNum; } }
+
+		/// <summary>Card id to number of copies.</summary>
+		public Dictionary<int, int> DictCardIdNum
+		{
+			get { return _cardList.ToDictionary(card => card.CardId, card => card.TotalCardNum); }
+		}
+
+		public CardObject FindWithObject(UnityEngine.GameObject cardObj)
+		{
+			return cardObj == null ? null : _cardList.Find(card => card.CardObj == cardObj);
+		}
+
+		/// <summary>Takes every kind out, destroying the objects showing them.</summary>
+		public void DestroyAll()
+		{
+			foreach (CardObject card in _cardList)
+			{
+				if (card.CardObj != null)
+				{
+					UnityEngine.Object.Destroy(card.CardObj);
+				}
+			}
+			_cardList.Clear();
+		}
+
 		public CardObject FindWithCardId(int cardId)
 		{
 			return _cardList.Find(card => card.CardId == cardId);
