@@ -1,6 +1,6 @@
 using Cute;
 using static Cute.Toolbox;
-using DeckCardEdit;
+using Wizard.DeckCardEdit;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
