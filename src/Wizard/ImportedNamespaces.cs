@@ -4,3 +4,4 @@ namespace Wizard.CharaStatus { }
 namespace Pvp { }
 namespace cuteNT.UI.Dialog.ScanQRCode { }
 namespace NTScanBarCode { }
+namespace Illusion { }

@@ -28,8 +28,11 @@ namespace Zenvalor
         /// polling loop.
         /// </summary>
         bool IsTaskEnd;
+        // The queue being waited in, for the queue's popups.
+        public static LoginQueueManager Current { get; private set; }
         public void Init()
         {
+            Current = this;
             IsEnded = false;
             IsPause = false;
             IsFinished = false;

@@ -92,7 +92,7 @@ namespace Wizard.Title
                 #endregion
 
                 #region //NTAPI_07_02_03 aas data load
-                new Wizard.Title.NtAas.NtAasBeforeProc(),
+                new NtAas.NtAasBeforeProc(),
                 #endregion
 
                 #region //待ち行列
@@ -104,7 +104,7 @@ namespace Wizard.Title
                 #endregion
 
                 #region //NTAPI_07_02_03 aas data load
-                new Wizard.Title.NtAas.NtAasProc(),
+                new NtAas.NtAasProc(),
                 #endregion
 
                 #region //アセットダウンロード

@@ -648,7 +648,7 @@ namespace Wizard.Title
 		{
 			m_coroutineObj.StartCoroutine(AssetManager.PreDownloadListCoroutine(downloadList => {
 				
-				if (Zenvalor.OpenFlagMgr.IsEnabled(OpenFlagType.JP_DOWNLOAD))
+				if (global::Zenvalor.OpenFlagMgr.IsEnabled(OpenFlagType.JP_DOWNLOAD))
 				{
 					m_assetList = downloadList;
 					// Progress counters are reset only when the list is replaced by a freshly
