@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using Wizard;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;

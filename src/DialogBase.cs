@@ -156,6 +156,15 @@ public class DialogBase : MonoBehaviour
 		ERASE,	   // 表示シーン：消去
 	}
 
+	/// <summary>
+	/// ダイアログのパネルの深度 (for SetPanelDepth)
+	/// </summary>
+	public static class DialogDepth
+	{
+		// チュートリアルの表示より前
+		public const int DEPTH_TUTORIAL = 9000;
+	}
+
 	public enum KeyboardDialogSelect
 	{
 		Button1,

@@ -34,6 +34,17 @@ public partial class MyPageMenu : UIBase
     public  const int DECK_INDEX    = 4;
     public  const int SHOP_INDEX    = 5;
     public  const int OTHER_INDEX   = 6;
+    // フッターのページ (インデックスの順)
+    public enum PageTab
+    {
+        Page0 = HOME_INDEX,
+        Page1 = STORY_INDEX,
+        Page2 = BATTLE_INDEX,
+        Page3 = ARENA_INDEX,
+        Page4 = DECK_INDEX,
+        Page5 = SHOP_INDEX,
+        Page6 = OTHER_INDEX,
+    }
 
     private const int   MYPAGE_ITEM_MAX = 7;
 
@@ -239,7 +250,7 @@ public partial class MyPageMenu : UIBase
             this.OpenSetup();
             this.StartCoroutine(this.Setup());
             CommonBackGround.Instance.ChangeMyPageBG();
-            this.assetSetting();
+            this.StartCoroutine(this.assetSetting());
         }
     }
 

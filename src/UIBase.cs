@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -73,6 +74,29 @@ public class UIBase : MonoBehaviour
 	/// </summary>
 	public virtual void assetBundleEnd()
 	{
+	}
+
+	/// <summary>
+	/// Waits for the scene's atlases to load, then gives them to the screen's sprites.
+	/// </summary>
+	protected IEnumerator assetSetting()
+	{
+		while (!UIManager.GetInstance().getAssetBundleEnd())
+		{
+			yield return null;
+		}
+		UIManager.GetInstance().AttachAtlas(gameObject);
+	}
+
+	/// <summary>
+	/// Takes the atlases from the screen's sprites, so that the scene's atlases can go.
+	/// </summary>
+	protected void resetAssetBaundleSetting()
+	{
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>(true))
+		{
+			sprite.atlas = null;
+		}
 	}
 
 	/// <summary>

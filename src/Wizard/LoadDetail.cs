@@ -31,7 +31,7 @@ namespace Wizard
 		public List<int> _emotionList = new List<int>();
 		public List<int> _acquiredNtHonourList = new List<int>();
 		public List<Wizard.UIFriend.Friend.FriendChatData> _chatMessages = new List<Wizard.UIFriend.Friend.FriendChatData>();
-		public List<MyPageBanner> _myPageBannerList = new List<MyPageBanner>();
+		public List<NtMyPageBannerListWrap.BannerInfo> _myPageBannerList = new List<NtMyPageBannerListWrap.BannerInfo>();
 		public List<ExchangeInfoTask.ExchangeSeries> _exchangeSeries = new List<ExchangeInfoTask.ExchangeSeries>();
 		public Dictionary<int, List<ExchangeInfoTask.ExchangeProduct>> _exchangeProducts = new Dictionary<int, List<ExchangeInfoTask.ExchangeProduct>>();
 		public List<ExchangeInfoTask.ExchangeProductReward> _exchangeRewards = new List<ExchangeInfoTask.ExchangeProductReward>();

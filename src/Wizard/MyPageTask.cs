@@ -422,6 +422,21 @@ namespace Wizard
 		}
 
         const string MAINTENANCE_TIME_KEY = "maintenance_time";
+
+        /// <summary>
+        /// A maintenance time (China standard time) in the answer shows the maintenance notice
+        /// on the home screen while that time is still to come.
+        /// </summary>
+        private void CheckDisplayMaintenanceNotice()
+        {
+            JsonData data = ResponseData["data"];
+            Data.MyPage.DisplayMaintenanceNotice = false;
+            if (data.Keys.Contains(MAINTENANCE_TIME_KEY) && data[MAINTENANCE_TIME_KEY] != null)
+            {
+                Data.MyPage.MaintenanceTime = ConvertTime.DateTimeToUnixTime(TimeUtil.CstToUtc(data[MAINTENANCE_TIME_KEY].ToString()));
+                Data.MyPage.DisplayMaintenanceNotice = Data.MyPage.MaintenanceTime > TimeUtil.GetTimeStamp(true);
+            }
+        }
         /// <summary>
         /// Collects home screen tips and calls ShowNotification only when at least one tip exists.
         /// </summary>

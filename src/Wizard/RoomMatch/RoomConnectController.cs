@@ -294,6 +294,10 @@ namespace Wizard.RoomMatch
             VISITOR,
             WATCHER,
             NT_NONE = 99,
+            // Other names callers give the owner and the visitor
+            Host = OWNER,
+            Guest = VISITOR,
+            MEMBER = VISITOR,
         }
         public const int SERVER_ROOM_TYPE_NORMAL = 1;
         public const int SERVER_ROOM_TYPE_TWOPICK = 2;
