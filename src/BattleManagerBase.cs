@@ -463,6 +463,7 @@ public abstract partial class BattleManagerBase
         battlePlayer.TurnStart();
         sequence.Register(OperateMgr.DestroyDeadCards());
         sequence.Register(JudgeBattleResult());
+        sequence.Register(InstantVfx.Create(battlePlayer.TurnStartEffectEnd));
         return sequence;
     }
 
@@ -490,17 +491,19 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>After the player's turn ends, the enemy's starts (or the player's again on an extra turn).</summary>
-    protected void ControlTurnStartOpponent()
+    public virtual VfxBase ControlTurnStartOpponent()
     {
-        VfxMgr.RegisterSequentialVfx(TurnStart(BattlePlayer.IsExtraTurn ? (BattlePlayerBase)BattlePlayer : BattleEnemy));
+        var next = BattlePlayer.IsExtraTurn ? (BattlePlayerBase)BattlePlayer : BattleEnemy;
         BattlePlayer.IsExtraTurn = false;
+        return TurnStart(next);
     }
 
     /// <summary>After the enemy's turn ends, the player's starts (or the enemy's again on an extra turn).</summary>
-    protected void ControlTurnStartPlayer()
+    public virtual VfxBase ControlTurnStartPlayer()
     {
-        VfxMgr.RegisterSequentialVfx(TurnStart(BattleEnemy.IsExtraTurn ? (BattlePlayerBase)BattleEnemy : BattlePlayer));
+        var next = BattleEnemy.IsExtraTurn ? (BattlePlayerBase)BattleEnemy : BattlePlayer;
         BattleEnemy.IsExtraTurn = false;
+        return TurnStart(next);
     }
 
     /// <summary>

@@ -19,6 +19,15 @@ public class BattlePlayer : BattlePlayerBase
     /// <summary>How often the player touched a card to play it.</summary>
     public int PlayCardTouchCount;
 
+    /// <summary>The player's turn start has played out: the player may act now.</summary>
+    public event System.Action OnPlayerActive;
+
+    public override void TurnStartEffectEnd()
+    {
+        base.TurnStartEffectEnd();
+        OnPlayerActive?.Invoke();
+    }
+
     public override System.Collections.Generic.List<BattleCardBase> TurnStart()
     {
         var drawn = base.TurnStart();

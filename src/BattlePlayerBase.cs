@@ -101,7 +101,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     /// <summary>True from the turn start until its effects have played.</summary>
     public bool IsTurnStartEffectNotFinished { get; protected set; }
 
-    public void TurnStartEffectEnd()
+    public virtual void TurnStartEffectEnd()
     {
         IsTurnStartEffectNotFinished = false;
     }
@@ -126,7 +126,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public event Func<VfxBase> OnAfterPlayerTurnStart;
     public event Action OnTurnStartComplete;
     public event Action OnTurnEndComplete;
-    public event Action OnTurnEndFinish;
+    public event Func<VfxBase> OnTurnEndFinish;
     public event Func<SkillProcessor, VfxBase> OnTurnEnd;
     public event Action<int> OnChangePP;
     public event Action<int, int> OnPpChange;
@@ -683,7 +683,13 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     {
         IsSelfTurn = false;
         OnTurnEndComplete?.Invoke();
-        OnTurnEndFinish?.Invoke();
+        if (OnTurnEndFinish != null)
+        {
+            foreach (Func<VfxBase> handler in OnTurnEndFinish.GetInvocationList())
+            {
+                BattleMgr.VfxMgr.RegisterSequentialVfx(handler());
+            }
+        }
     }
 
     /// <summary>

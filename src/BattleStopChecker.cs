@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Wizard.CommonData.Common;
 
 public class BattleStopChecker : NetworkBattleIntervalCheckerBase {
 

@@ -41,13 +41,13 @@ public class DataMgr
 	public class SpecialBattleSetting
 	{
 		public bool PlayerPlayFirst;
-		public string PlayerAttachSkill;
-		public string EnemyAttachSkill;
-		public int PlayerStartPP;
-		public int EnemyStartPP;
+		public string PlayerAttachSkillText;
+		public string EnemyAttachSkillText;
+		public int PlayerStartPp;
+		public int EnemyStartPp;
 		public int PlayerStartLife;
 		public int EnemyStartLife;
-		public string IdOverrideInBattleLog;
+		public string IdOverrideInBattleLogText;
 		public bool ResultSkip;
 	}
 
@@ -104,7 +104,7 @@ public class DataMgr
 	private HashSet<int> m_NewCardIds = new HashSet<int>();
 	private IDictionary<int, IList<int>> m_RecommendCachedDeckList = new Dictionary<int, IList<int>>();
 	private Dictionary<int, ClassCharaPrm> m_ClassPrmDic = new Dictionary<int, ClassCharaPrm>();
-	private Wizard.Battle.Recovery.RecoveryOperationInfo m_RecoveryData;
+	private LitJson.JsonData m_RecoveryData;
 	private deckSelectEnd m_DeckSelectEnd = new deckSelectEnd();
 
 	/// <summary>
@@ -299,6 +299,8 @@ public class DataMgr
 
 	public void SetPlayerEmotionId(string emotionId) { m_PlayerEmotionId = emotionId ?? ""; }
 	public void SetEnemyEmotionId(string emotionId) { m_EnemyEmotionId = emotionId ?? ""; }
+	public string GetPlayerEmotionId() { return m_PlayerEmotionId; }
+	public string GetEnemyEmotionId() { return m_EnemyEmotionId; }
 
 	public Dictionary<ClassCharaPrm.EmotionType, Emotion> GetEmotionDataBySkinId(string skinId)
 	{
@@ -585,13 +587,13 @@ public class DataMgr
 		SpecialBattleSettingInfo = new SpecialBattleSetting
 		{
 			PlayerPlayFirst = playerPlayFirst,
-			PlayerAttachSkill = playerAttachSkill,
-			EnemyAttachSkill = enemyAttachSkill,
-			PlayerStartPP = playerStartPP,
-			EnemyStartPP = enemyStartPP,
+			PlayerAttachSkillText = playerAttachSkill,
+			EnemyAttachSkillText = enemyAttachSkill,
+			PlayerStartPp = playerStartPP,
+			EnemyStartPp = enemyStartPP,
 			PlayerStartLife = playerStartLife,
 			EnemyStartLife = enemyStartLife,
-			IdOverrideInBattleLog = idOverrideInBattleLog,
+			IdOverrideInBattleLogText = idOverrideInBattleLog,
 			ResultSkip = resultSkip,
 		};
 		SkipStorySpecialBatlleResult = resultSkip;
@@ -645,17 +647,17 @@ public class DataMgr
 		UnityEngine.Debug.Log("AI data: " + m_AIDataLibrary.Count);
 	}
 
-	public void SetRecoveryData(Wizard.Battle.Recovery.RecoveryOperationInfo data)
+	public void SetRecoveryData(LitJson.JsonData data)
 	{
 		m_RecoveryData = data;
 	}
 
-	public Wizard.Battle.Recovery.RecoveryOperationInfo GetRecoveryData()
+	public LitJson.JsonData GetRecoveryData()
 	{
 		return m_RecoveryData;
 	}
 
-	public Wizard.Battle.Recovery.RecoveryOperationInfo RecoveryData
+	public LitJson.JsonData RecoveryData
 	{
 		get { return m_RecoveryData; }
 	}

@@ -11,11 +11,19 @@ public partial class GameMgr
 	private BattleControl m_BattleControl = null;
 	private NetworkUserInfoData m_NetworkUserInfoData = null;
 
-	public bool IsNetworkBattle { get { return m_BattleMgr is NetworkBattleManagerBase; } }
-	public bool IsAINetwork { get { return m_BattleMgr is AINetworkBattleManager; } }
-	public bool IsWatchBattle { get { return m_BattleMgr is NetworkWatchBattleMgr; } }
-	public bool IsReplayBattle { get { return m_BattleMgr is NetworkReplayBattleMgr; } }
-	public bool IsAdmin { get { return HasAuthAdmin; } }
+	// Set by the matching and watch steps before the battle manager is made; until then (and
+	// after the battle) the kind of the battle manager says.
+	private bool? m_IsNetworkBattle;
+	private bool? m_IsAINetwork;
+	private bool? m_IsWatchBattle;
+	private bool? m_IsReplayBattle;
+	private bool? m_IsAdmin;
+
+	public bool IsNetworkBattle { get { return m_IsNetworkBattle ?? m_BattleMgr is NetworkBattleManagerBase; } set { m_IsNetworkBattle = value; } }
+	public bool IsAINetwork { get { return m_IsAINetwork ?? m_BattleMgr is AINetworkBattleManager; } set { m_IsAINetwork = value; } }
+	public bool IsWatchBattle { get { return m_IsWatchBattle ?? m_BattleMgr is NetworkWatchBattleMgr; } set { m_IsWatchBattle = value; } }
+	public bool IsReplayBattle { get { return m_IsReplayBattle ?? m_BattleMgr is NetworkReplayBattleMgr; } set { m_IsReplayBattle = value; } }
+	public bool IsAdmin { get { return m_IsAdmin ?? HasAuthAdmin; } set { m_IsAdmin = value; } }
 	public bool IsAdminWatch { get { return HasAuthAdmin && IsWatchBattle; } }
 
 	public void SetBattleMgr(BattleManagerBase battleMgr)
@@ -37,6 +45,11 @@ public partial class GameMgr
 	public void DestroyBattleManagements()
 	{
 		m_BattleMgr = null;
+		m_IsNetworkBattle = null;
+		m_IsAINetwork = null;
+		m_IsWatchBattle = null;
+		m_IsReplayBattle = null;
+		m_IsAdmin = null;
 		m_BattleControl = null;
 		isCallingBattleEnd = false;
 	}
@@ -52,12 +65,12 @@ public partial class GameMgr
 		m_NetworkUserInfoData = new NetworkUserInfoData();
 	}
 
-	public void SettingSelfInfo(Dictionary<string, object> info, bool isRoom)
+	public void SettingSelfInfo(Dictionary<string, object> info, bool isRoom = false)
 	{
 		m_NetworkUserInfoData.SetSelfInfo(info, isRoom);
 	}
 
-	public void SettingOpponentInfo(Dictionary<string, object> info, bool isRoom)
+	public void SettingOpponentInfo(Dictionary<string, object> info, bool isRoom = false)
 	{
 		m_NetworkUserInfoData.SetOpponentInfo(info, isRoom);
 	}

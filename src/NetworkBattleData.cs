@@ -14,6 +14,9 @@ public class NetworkBattleData
     public bool isEnemyFirstTurn;
     /// <summary>Set while the received operation is the turn end's (TurnEndActions).</summary>
     public bool isReceiveTurnEndAction;
+    /// <summary>The indexes of the cards each side gave back in its mulligan, once known.</summary>
+    public List<int> playerSwapIndexes;
+    public List<int> oppoSwapIndexes;
 
     public NetworkBattleData(NetworkBattleManagerBase battleMgr)
     {

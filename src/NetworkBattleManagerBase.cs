@@ -284,6 +284,8 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     {
         base.SetupEvent();
         SetupNetworkEvent(IsRecovery);
+        SetupNetworkActionProcessorEvent(OperateMgr.GetActionProcessor(true), true);
+        SetupNetworkActionProcessorEvent(OperateMgr.GetActionProcessor(false), false);
     }
 
     public override void SetupBattlePlayersEvent()
@@ -335,13 +337,29 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         battlePlayer.OnShortageDeck += () => RegisterActionManager.Add(new RegisterShortageDeckWin(false));
     }
 
+    /// <summary>This side's plays, attacks and evolutions are registered and sent as they run.</summary>
     protected virtual void SetupNetworkActionProcessorEvent(ActionProcessor processor, bool isPlayer)
     {
         if (!isPlayer)
         {
             return;
         }
-        processor.OnActionEnd += () => SendPlayAction();
+        processor.OnPlayCard += (card, targets) => RegisterAndSend(new RegisterPlayCard(RegisterTool.OrderListParameter.playCard, card, targets));
+        processor.OnAttack += (attacker, target) => RegisterAndSend(new RegisterPlayCard(RegisterTool.OrderListParameter.attack, attacker, new[] { target }));
+        processor.OnEvolve += (card, targets) => RegisterAndSend(new RegisterPlayCard(RegisterTool.OrderListParameter.evolution, card, targets));
+    }
+
+    private void RegisterAndSend(RegisterActionBase action)
+    {
+        if (IsVirtualBattle || IsRecovery || GameMgr.GetIns().IsWatchBattle)
+        {
+            return;
+        }
+        RegisterActionManager.Add(action);
+        if (!_isEchoWait)
+        {
+            SendPlayAction();
+        }
     }
 
     /// <summary>The field of a rebuilt battle (the AI battle restores its views here).</summary>
@@ -382,6 +400,10 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     public override void StartOpening(int FirstAttack)
     {
         base.StartOpening(GameMgr.GetIns().GetNetworkUserInfoData().TurnState == 0 ? 0 : 1);
+        if (BattlePlayer.PlayerBattleView != null)
+        {
+            turnEndTimeController = new TurnEndTimeController(this, BattlePlayer, BattlePlayer.PlayerBattleView.TurnEndButtonUI);
+        }
         FirstRecoverySetting();
     }
 
@@ -394,6 +416,7 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         return base.ChangePhase(phase);
     }
 
+    /// <summary>The turns begin (after both mulligans): the main phase, and the first turn if it is this side's.</summary>
     public override VfxBase StartBattle()
     {
         SequentialVfxPlayer play = SequentialVfxPlayer.Create();
@@ -403,11 +426,11 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     }
 
     /// <summary>Starts this side's turn and tells the opponent.</summary>
-    public new VfxBase ControlTurnStartPlayer()
+    public override VfxBase ControlTurnStartPlayer()
     {
-        BattleEnemy.IsExtraTurn = false;
         if (BattleEnemy.IsExtraTurn)
         {
+            BattleEnemy.IsExtraTurn = false;
             return TurnStart(BattleEnemy);
         }
         if (!IsRecovery)
@@ -418,7 +441,7 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     }
 
     /// <summary>Starts the opponent's turn; its operations come in as messages.</summary>
-    public new VfxBase ControlTurnStartOpponent()
+    public override VfxBase ControlTurnStartOpponent()
     {
         if (BattlePlayer.IsExtraTurn)
         {
@@ -493,9 +516,18 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         }
     }
 
+    /// <summary>The opponent's turn is played by its messages, not here.</summary>
+    public override void UpdateEnemyTurn(float dt)
+    {
+    }
+
     public override void Update(float dt)
     {
         base.Update(dt);
+        if (turnEndTimeController != null && !IsPaused)
+        {
+            turnEndTimeController.Update(dt);
+        }
     }
 
     public override void PlayRetire()
@@ -522,14 +554,17 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         networkBattleData.CheckReceivedCards(receiveData.cards, receiveData.IsPlayer, NotReplaceCardList);
     }
 
+    /// <summary>A side's mulligan swap: kept until the mulligan phase makes both swaps in turn order.</summary>
     public virtual void ReceiveSwap(NetworkBattleReceiver.ReceiveData receiveData)
     {
         if (receiveData.IsPlayer)
         {
+            networkBattleData.playerSwapIndexes = receiveData.swapIndexes;
             networkBattleData.isPlayerMulliganEnd = true;
         }
         else
         {
+            networkBattleData.oppoSwapIndexes = receiveData.swapIndexes;
             networkBattleData.isOppoMulliganEnd = true;
         }
         networkBattleData.CheckReceivedCards(receiveData.cards, receiveData.IsPlayer, NotReplaceCardList);
@@ -600,6 +635,10 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     public virtual void ReceiveEcho(NetworkBattleReceiver.ReceiveData receiveData)
     {
         _isEchoWait = false;
+        if (RegisterActionManager.Count > 0 && BattlePlayer.IsSelfTurn)
+        {
+            SendPlayAction();
+        }
     }
 
     /// <summary>The opponent asks for the judgement: this side answers with what it sees.</summary>

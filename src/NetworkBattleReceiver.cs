@@ -50,6 +50,8 @@ public class NetworkBattleReceiver
         public int turn;
         public List<Dictionary<string, object>> actions = new List<Dictionary<string, object>>();
         public List<CardDataModel> cards = new List<CardDataModel>();
+        /// <summary>The indexes of the cards given back in a mulligan (Swap).</summary>
+        public List<int> swapIndexes = new List<int>();
 
         public ReceiveData(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> data, bool isPlayer)
         {
@@ -69,6 +71,10 @@ public class NetworkBattleReceiver
                 {
                     playCardIndex = Convert.ToInt32(first["idx"]);
                 }
+            }
+            if (Data.TryGetValue(NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.swap], out value) && value is IEnumerable<object>)
+            {
+                swapIndexes = ((IEnumerable<object>)value).Select(v => Convert.ToInt32(v)).ToList();
             }
             if (Data.TryGetValue(NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.cards], out value) && value is IEnumerable<object>)
             {

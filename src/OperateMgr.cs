@@ -13,6 +13,8 @@ public class OperateMgr
     private TouchControl _touchControl;
     private BattleCardBase _selectingCard;
     private readonly List<BattleCardBase> _selectedCards = new List<BattleCardBase>();
+    private readonly Wizard.Battle.ActionProcessor _playerActionProcessor = new Wizard.Battle.ActionProcessor();
+    private readonly Wizard.Battle.ActionProcessor _enemyActionProcessor = new Wizard.Battle.ActionProcessor();
 
     /// <summary>Runs when a side ends its turn through this manager.</summary>
     public event Action OnTurnEnd;
@@ -26,6 +28,12 @@ public class OperateMgr
     public OperateMgr(BattleManagerBase battleMgr)
     {
         _battleMgr = battleMgr;
+    }
+
+    /// <summary>Tells what the given side's actions were once they ran.</summary>
+    public Wizard.Battle.ActionProcessor GetActionProcessor(bool isPlayer)
+    {
+        return isPlayer ? _playerActionProcessor : _enemyActionProcessor;
     }
 
     public void SetTouchControl(TouchControl touchControl)
@@ -93,6 +101,7 @@ public class OperateMgr
             card.SelfBattlePlayer.LastTargetCardsList.AddRange(skillTargetList);
         }
         sequence.Register(SkillProcessor.CallPlay(card, skillTargetList));
+        GetActionProcessor(card.IsPlayer).PlayCard(card, skillTargetList);
         sequence.Register(DestroyDeadCards());
         sequence.Register(card.SelfBattlePlayer.UpdateHandCardsCost(false));
         sequence.Register(_battleMgr.JudgeBattleResult());
@@ -168,6 +177,7 @@ public class OperateMgr
         {
             OnPlayerAttack?.Invoke(attacker, target);
         }
+        GetActionProcessor(attacker.IsPlayer).Attack(attacker, target);
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(SkillProcessor.CallAttack(attacker, target, false));
         if (attacker.IsDead || !target.IsInplay)
@@ -255,6 +265,7 @@ public class OperateMgr
             player.LastTargetCardsList.AddRange(skillTargetList);
         }
         sequence.Register(SkillProcessor.CallEvolve(card, skillTargetList));
+        GetActionProcessor(card.IsPlayer).Evolve(card, skillTargetList);
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         _selectingCard = null;

@@ -62,3 +62,16 @@ public class ReplayOperateReceive : OperateReceive
     {
     }
 }
+
+/// <summary>Touches while a battle is rebuilt: the recorded ones are past, so they are not shown.</summary>
+public class RecoveryOperateReceive : OperateReceive
+{
+    public RecoveryOperateReceive(NetworkBattleManagerBase battleMgr, RegisterActionManager registerActionManager, OperateMgr operateMgr, NetworkBattleData networkBattleData)
+        : base(battleMgr, registerActionManager, operateMgr, networkBattleData)
+    {
+    }
+
+    public override void ReceiveTouch(NetworkBattleReceiver.ReceiveData receiveData)
+    {
+    }
+}

@@ -2,16 +2,12 @@ using UnityEngine;
 
 using System.Linq;
 
-using SmartMath;
 
 using Wizard.Battle;
 using Wizard.Battle.UI;
 using Wizard.Battle.View;
-using MagicaVoxel;
 using Wizard.Battle.Touch;
-using Wizard.Battle.View.Suika;
 using Wizard.Battle.View.Vfx;
-using Wizard.Battle.BattleMagic;
 
 /// <summary>
 /// 観戦用タッチ制御クラス

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Wizard.Battle.Recovery;
-using Wizard.AutoTest;
 using Cute;
 
 namespace Wizard.Title

@@ -1,6 +1,4 @@
 using Wizard.Battle.Recovery;
-using Wizard.Battle.Enums;
-using Wizard.Battle.ETimer;
 
 namespace Wizard.Battle.Operation
 {

@@ -3,10 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using Wizard.APIs;
-using Wizard.Battle.DataMgr;
+using BattleType = DataMgr.BattleType;
 using Wizard.Battle.View.Vfx;
-using Wizard.Utility;
 
 namespace Wizard.Battle.Recovery
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Wizard.Battle.Action;
 using Wizard.Battle.Operation;
 using Wizard.Battle.View.Vfx;
 using UnityEngine;

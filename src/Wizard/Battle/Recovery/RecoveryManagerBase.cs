@@ -1,3 +1,4 @@
+using Cute;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,7 +44,7 @@ namespace Wizard.Battle.Recovery
 
         protected RecoveryManagerBase(string filePath)
         {
-            _operationInfo = RecoveryOperationInfo.ReadRecoveryFile(filePath);
+            _operationInfo = System.IO.File.Exists(filePath) ? new RecoveryOperationInfo(filePath) : null;
             if (_operationInfo == null)
             {
                 return;
@@ -122,6 +123,49 @@ namespace Wizard.Battle.Recovery
         }
 
         public abstract VfxBase Recovery(BattlePlayer battlePlayer, BattleEnemy battleEnemy, Func<IEnumerator, Coroutine> startCoroutine);
+
+        /// <summary>The recorded operations are all made again: nothing more to replay.</summary>
+        protected void EndDataRecovery()
+        {
+            _needUpdate = false;
+            EndDataRecoveryEvent.Call();
+        }
+
+        /// <summary>The turn panel shows the running turn again.</summary>
+        protected void RecoveryTurnStartPanel()
+        {
+            BattleManagerBase battleMgr = BattleManagerBase.GetIns();
+            if (battleMgr.TurnPanelControl != null)
+            {
+                BattlePlayerBase turnPlayer = battleMgr.TurnPlayer;
+                battleMgr.TurnPanelControl.StartUI(turnPlayer.Turn, turnPlayer.CurrentEpCount, turnPlayer.IsPlayer);
+            }
+        }
+
+        /// <summary>Both leaders stand idle again, whatever the replay left them doing.</summary>
+        protected void ResetLeaderAnimation(BattlePlayer battlePlayer, BattleEnemy battleEnemy)
+        {
+            foreach (BattlePlayerBase side in new BattlePlayerBase[] { battlePlayer, battleEnemy })
+            {
+                Wizard.Battle.View.IClassBattleCardView view = side.Class != null ? side.Class.BattleCardView as Wizard.Battle.View.IClassBattleCardView : null;
+                if (view != null && view.ClassCharacter != null)
+                {
+                    view.ClassCharacter.PlayMotion(ClassCharaPrm.MotionType.idle);
+                }
+            }
+        }
+
+        /// <summary>The rebuilt state of both sides goes to the trace log.</summary>
+        protected void Dump(BattlePlayer battlePlayer, BattleEnemy battleEnemy)
+        {
+            foreach (BattlePlayerBase side in new BattlePlayerBase[] { battlePlayer, battleEnemy })
+            {
+                LocalLog.AccumulateTraceLog(string.Format("recovered {0}: turn {1} life {2} hand [{3}] field [{4}]",
+                    side.IsPlayer ? "player" : "enemy", side.Turn, side.Class != null ? side.Class.Life : 0,
+                    string.Join(",", side.HandCardList.ConvertAll(c => c.Index.ToString()).ToArray()),
+                    string.Join(",", side.InPlayCards.ConvertAll(c => c.Index.ToString()).ToArray())));
+            }
+        }
 
         public abstract VfxBase UpdateRecovery();
 

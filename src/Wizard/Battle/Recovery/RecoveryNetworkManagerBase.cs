@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Wizard.Battle.Action;
 using Wizard.Battle.Operation;
 using Wizard.Battle.View.Vfx;
 using UnityEngine;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Wizard.Battle.Action;
 using Wizard.Battle.Operation;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View;
@@ -147,7 +146,7 @@ namespace Wizard.Battle.Recovery
 
 			_battleEnemy.BattleEnemyView.ClearPlayQueue();
 
-			VfxBase backgroundVfx = ParallelVfxPlayer.Create(
+			var backgroundVfx = ParallelVfxPlayer.Create(
 				InstantVfx.Create(() =>
 				{
 					GameMgr.GetIns().GetBattleCtrl().StartCoroutine(FontChanger.FontChange(null));
