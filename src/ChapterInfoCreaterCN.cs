@@ -1,5 +1,5 @@
 using UnityEngine;
-using AreaSelectUI;
+using static AreaSelectUI;
 
 /// <summary>「ストーリー」シーンにてスマホ上で表示する章情報のコレクターを生成する。</summary>
 public class ChapterInfoCreaterCN

@@ -7,6 +7,9 @@ namespace Wizard
     {
         Rotation = 0,
         Unlimited = 1,
+        // Other names the ranking and colosseum screens use for the two formats
+        Reset = Rotation,
+        Standard = Unlimited,
         /// <summary>
         /// Max and None are both 2, so Format.Max == Format.None and one switch cannot case both.
         /// </summary>

@@ -327,7 +327,7 @@ namespace Wizard
         {
             // Reset so closing the dialog restores the selection unless an update is running.
             _isChangingEmblem = false;
-            DialogBase d = DialogBase.CreateFilteringImageSelectionDialog(_emblemSelection, "Profile_0004", DialogBase.Size.XL, isPriorityNormal: false, isCloseBtn: true);
+            DialogBase d = DialogBase.CreateFilteringImageSelectionDialog(_emblemSelection, "Profile_0004", DialogBase.Size.XL);
             _emblemSelection.changeBtn.SetActive(false);//この画面では不要なので操作ができないように非表示にしておく
             d.onPushButton1 += () =>
             {

@@ -216,6 +216,12 @@ namespace Wizard
 			PlayerPrefs.Save();
 		}
 
+		public static void SetValue(KeyValuePair<string, bool> key, int value)
+		{
+			PlayerPrefs.SetInt(key.Key, value);
+			PlayerPrefs.Save();
+		}
+
 		/// <summary>
 		/// The stages the player switched off, saved as their ids joined by commas. The flags run in
 		/// the order of the open stage list.

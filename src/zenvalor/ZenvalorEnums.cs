@@ -17,6 +17,10 @@ namespace Zenvalor
         Midium = 2,
         High = 3,
         Max = 4,
+        // The battle effect levels saved as NT_SIMPLE_BATTLE_EFFECT
+        NT_SIMPLE = 1,
+        NT_NORMAL = 2,
+        NT_CLOSE = 3,
     }
 
     /// <summary>
