@@ -1,6 +1,7 @@
 using System.Linq;
 using Wizard;
 using UnityEngine;
+using Wizard;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;

@@ -6,61 +6,62 @@ using Wizard.Battle.UI;
 
 namespace Zenvalor
 {
-    /// <summary>
-    /// The simple battle effects: whether the battle shows its effects in the simple form (the
-    /// stored battle effect level), whether the device is one that should (by its memory), and the
-    /// texts of why a card cannot attack, which the simple effects show.
-    /// </summary>
-    public class NtSimpleEffectMgr
-    {
-        /// <summary>Devices with less memory than this (in megabytes) show the simple effects.</summary>
-        private const int LOW_LEVEL_MEMORY_SIZE = 3072;
+	/// <summary>
+	/// The level of the battle effects (1: simple, 2: middle, 3: full), chosen by the device's
+	/// performance the first time and by the player afterwards, and the texts the battle log
+	/// gave for each kind of attack a card cannot make.
+	/// </summary>
+	public class NtSimpleEffectMgr
+	{
+		public const int LEVEL_SIMPLE = 1;
+		public const int LEVEL_FULL = 3;
+		// これ未満のメモリ (MB) の端末は低スペックとみなす
+		private const int LOW_LEVEL_MEMORY_SIZE = 3072;
 
-        private static NtSimpleEffectMgr _instance;
+		private static NtSimpleEffectMgr _instance;
 
-        private readonly Dictionary<CantAttackType, string> _attackTypeTexts = new Dictionary<CantAttackType, string>();
+		private readonly Dictionary<CantAttackType, string> _attackTypeTexts = new Dictionary<CantAttackType, string>();
 
-        public static NtSimpleEffectMgr GetInstance()
-        {
-            if (_instance == null)
-            {
-                _instance = new NtSimpleEffectMgr();
-            }
-            return _instance;
-        }
+		public static NtSimpleEffectMgr GetInstance()
+		{
+			if (_instance == null)
+			{
+				_instance = new NtSimpleEffectMgr();
+			}
+			return _instance;
+		}
 
-        /// <summary>Whether the battle shows its effects in the simple form.</summary>
-        public bool isShowSimpleEffect()
-        {
-            return PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT) == (int)NtSimpleEffectType.NT_SIMPLE;
-        }
+		public bool isLowLevelMachine()
+		{
+			return SystemInfo.systemMemorySize < LOW_LEVEL_MEMORY_SIZE;
+		}
 
-        public bool isLowLevelMachine()
-        {
-            return Global.getSystemMemorySize() < LOW_LEVEL_MEMORY_SIZE;
-        }
+		/// <summary>
+		/// With no level chosen yet, a device of low performance gets the simple effects and any
+		/// other the full ones.
+		/// </summary>
+		public void FirstCheckDevicePerformance()
+		{
+			if (PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT) == 0)
+			{
+				PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT, isLowLevelMachine() ? LEVEL_SIMPLE : LEVEL_FULL);
+			}
+		}
 
-        /// <summary>The first time, the battle effect level is set for the device: simple on a low one.</summary>
-        public void FirstCheckDevicePerformance()
-        {
-            if (PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT) != (int)NtSimpleEffectType.None)
-            {
-                return;
-            }
-            var level = isLowLevelMachine() ? NtSimpleEffectType.NT_SIMPLE : NtSimpleEffectType.NT_NORMAL;
-            PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT, (int)level);
-        }
+		public IEnumerator CorointeFirstCheckDevicePerformance()
+		{
+			FirstCheckDevicePerformance();
+			yield break;
+		}
 
-        public IEnumerator CorointeFirstCheckDevicePerformance()
-        {
-            FirstCheckDevicePerformance();
-            yield return null;
-        }
+		public bool isShowSimpleEffect()
+		{
+			return PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT) == LEVEL_SIMPLE;
+		}
 
-        /// <summary>Keeps the text of a reason a card cannot attack.</summary>
-        public void AddAttackType(string text, CantAttackType type)
-        {
-            _attackTypeTexts[type] = text;
-        }
-    }
+		public void AddAttackType(string text, CantAttackType type)
+		{
+			_attackTypeTexts[type] = text;
+		}
+	}
 }
