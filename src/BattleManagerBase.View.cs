@@ -85,6 +85,12 @@ public abstract partial class BattleManagerBase
         return cardObject;
     }
 
+    /// <summary>The field the battle is fought on: the one chosen for a battle against the computer.</summary>
+    protected virtual int CreateBackgroundId()
+    {
+        return GameMgr.GetIns().GetDataMgr().GetSoroPlay3DFieldID();
+    }
+
     /// <summary>Loads what the opponent's side shows; the effect ends when it is ready.</summary>
     public virtual VfxBase LoadOpponentObjects()
     {

@@ -281,7 +281,16 @@ public abstract partial class BattleManagerBase
         return CreateBattleCardWithGameObject(new CardCreateInfo(cardId, isPlayer, false, NetworkBattleDefine.NetworkCardPlaceState.None, false, skill), new IndexInfo(addIndex));
     }
 
-    /// <summary>Fills a side's deck from card ids and shuffles it.</summary>
+    /// <summary>
+    /// Draws take a card at random from the deck rather than its top card. A scripted battle keeps
+    /// its deck in order and draws from the top until it sets this.
+    /// </summary>
+    public bool IsRandomDraw { get; protected set; }
+
+    /// <summary>Whether the decks are the script's, kept in the order given.</summary>
+    protected virtual bool IsScriptedDeck { get { return false; } }
+
+    /// <summary>Fills a side's deck from card ids and shuffles it (a scripted deck keeps its order).</summary>
     protected VfxBase BuildDeck(BattlePlayerBase battlePlayer, IEnumerable<int> cardIds)
     {
         var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
@@ -291,7 +300,10 @@ public abstract partial class BattleManagerBase
             battlePlayer.AddDeck(created.Value);
             parallel.Register(created.Vfx);
         }
-        battlePlayer.ShuffleDeck();
+        if (!IsScriptedDeck)
+        {
+            battlePlayer.ShuffleDeck();
+        }
         return parallel;
     }
 

@@ -343,6 +343,18 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         NowTurnEvol = true;
     }
 
+    /// <summary>The turn of its own from which the side may evolve, as a scripted battle sets it.</summary>
+    public void SetEvolveWaitTurnCount(int turn)
+    {
+        EvolveWaitTurnCount = turn;
+    }
+
+    /// <summary>Gives (or, with a negative number, takes) evolution points; never below none.</summary>
+    public void AddEp(int addEp)
+    {
+        CurrentEpCount = Math.Max(0, CurrentEpCount + addEp);
+    }
+
     #endregion
 
     #region moves between places
@@ -362,8 +374,9 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
                 OnShortageDeck?.Invoke();
                 break;
             }
-            var card = _deckCardList[0];
-            _deckCardList.RemoveAt(0);
+            int index = BattleMgr.IsRandomDraw ? BattleMgr.Random.Next(_deckCardList.Count) : 0;
+            var card = _deckCardList[index];
+            _deckCardList.RemoveAt(index);
             _gameDrawCards.Add(card);
             _turnDrawCards.Add(card);
             if (_handCardList.Count >= MAX_HAND)

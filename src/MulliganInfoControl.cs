@@ -17,6 +17,7 @@ public class MulliganInfoControl : MonoBehaviour
     [SerializeField] private GameObject _timerUI;
     [SerializeField] private UILabel _timerLabel;
     [SerializeField] private UIWidget _abandonZonePlayer;
+    [SerializeField] private GameObject _keepZonePlayer;
 
     private float _timeLeft = MULLIGAN_TIME;
     private bool _isTimerRunning;
@@ -34,6 +35,12 @@ public class MulliganInfoControl : MonoBehaviour
     public UIWidget GetAbandonZonePlayer()
     {
         return _abandonZonePlayer;
+    }
+
+    /// <summary>Where the player's opening hand lies.</summary>
+    public GameObject GetKeepZonePlayer()
+    {
+        return _keepZonePlayer;
     }
 
     public void ShowMulliganUI()

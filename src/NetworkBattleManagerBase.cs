@@ -382,7 +382,7 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     }
 
     /// <summary>Both sides load the field the server chose.</summary>
-    protected virtual int CreateBackgroundId()
+    protected override int CreateBackgroundId()
     {
         return GameMgr.GetIns().GetNetworkUserInfoData().GetFieldId();
     }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Wizard.Battle.Mulligan;
+using Wizard.Battle.Phase;
 using Wizard.Battle.Touch;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
@@ -20,6 +22,8 @@ public class TouchControl
     private readonly Prediction _prediction;
     private ITouchProcessor _touchProcessor;
     private bool _isEnableTouch = true;
+    private MulliganOperateControl _mulliganOperateControl;
+    private PlayerMulliganCtrl _mulliganCtrl;
 
     /// <summary>The touch is given up (a turn end or the battle's end came first).</summary>
     public bool IsTouchCancel { get; set; }
@@ -73,6 +77,11 @@ public class TouchControl
     public virtual void Update(float dt)
     {
         var camera = _battleCamera != null ? _battleCamera.Camera : null;
+        if (_battleMgr.GetCurrentPhase() is MulliganPhase)
+        {
+            UpdateMulligan(camera);
+            return;
+        }
         if (_touchProcessor != null)
         {
             _battleMgr.VfxMgr.RegisterImmediateVfx(_touchProcessor.Update(dt, camera));
@@ -103,6 +112,27 @@ public class TouchControl
         {
             RegisterTouchProcessor(processor);
         }
+    }
+
+    /// <summary>During the mulligan the touches pick the cards to put back.</summary>
+    private void UpdateMulligan(Camera camera)
+    {
+        var mulliganCtrl = _battleMgr.MulliganMgr != null ? _battleMgr.MulliganMgr.PlayerMlgCtrl : null;
+        if (mulliganCtrl == null || !_isEnableTouch)
+        {
+            return;
+        }
+        if (_mulliganCtrl != mulliganCtrl)
+        {
+            _mulliganCtrl = mulliganCtrl;
+            _mulliganOperateControl = CreateMulliganOperateControl(mulliganCtrl);
+        }
+        _battleMgr.VfxMgr.RegisterImmediateVfx(_mulliganOperateControl.Update(camera));
+    }
+
+    protected virtual MulliganOperateControl CreateMulliganOperateControl(PlayerMulliganCtrl mulliganCtrl)
+    {
+        return new MulliganOperateControl(mulliganCtrl);
     }
 
     /// <summary>The processor for a touch on the given card; none for a touch on nothing.</summary>

@@ -329,7 +329,7 @@ namespace Tutorial
 		/// Ids missing from the master table are skipped; if none match, no event fires and only
 		/// m_curMb is updated.
 		/// </summary>
-		public void OpenPreChaterTutorial(List<int> list, MonoBehaviour mb)
+		public void OpenPreChaterTutorial(List<int> list, MonoBehaviour mb = null)
 		{
 			//记录当前的mono
 			NewToutrialObj();

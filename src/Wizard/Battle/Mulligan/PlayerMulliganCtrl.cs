@@ -13,15 +13,23 @@ namespace Wizard.Battle.Mulligan
             : base(player, mulliganInfo)
         {
             _view = view;
+            MulliganView = new MulliganViewBase(mulliganInfo != null ? mulliganInfo.GetKeepZonePlayer() : null, mulliganInfo);
         }
+
+        /// <summary>How the opening hand lies on the mulligan screen.</summary>
+        public MulliganViewBase MulliganView { get; private set; }
 
         public bool IsSetOnCard { get { return _isSetOnCard; } }
 
         public override View.Vfx.VfxBase StartMulliganVfx(SkillProcessor skillProcessor)
         {
             var vfx = base.StartMulliganVfx(skillProcessor);
-            _isSetOnCard = true;
-            return vfx;
+            if (MulliganView.KeepZone == null)
+            {
+                _isSetOnCard = true;
+                return vfx;
+            }
+            return View.Vfx.SequentialVfxPlayer.Create(vfx, MulliganView.SortFirstDrawsToKeepZone(_firstDrawList), View.Vfx.InstantVfx.Create(() => _isSetOnCard = true));
         }
     }
 }

@@ -32,25 +32,25 @@ namespace Wizard.Battle.Tutorial
             // Both sides start at 20 with 5, and the player goes first; the values are fixed so
             // each scripted step has a known board to act on.
             SetupInitialGameState(
-                ftp: true,
-                ftop: false,
-                php0: 20,
-                pmp0: 5,
-                ehp0: 20,
-                emp0: 5,
+                isPlayerFirstAttack: true,
+                IsPhaseSuccess: false,
+                playerHealthDanger: 20,
+                playerHealthNormal: 5,
+                enemyHealthDanger: 20,
+                enemyHealthNormal: 5,
 
-                pcc: 0,
-                ecc: 0,
-                pwc: 0,
-                ewc: 0,
+                playerNumberOfRings: 0,
+                enemyNumberOfRings: 0,
+                playerNumberOfCardEvolvePossible: 0,
+                enemyNumberOfCardEvolvePossible: 0,
 
-				php: 9,
-                pmp: 9,
-                ewhp: 0,
-                encc: 0,
-                ptrc: 0,
+				turnCountMax: 9,
+                turnCountEnemyMax: 9,
+                numberOfAddPlayerDeckForApb: 0,
+                numberOfAddEnemyDeckForApb: 0,
+                numberOfAddEnemyDeckForAi: 0,
 
-                haveEvolved: false
+                isThreeEvoAble: false
             );
         }
 

@@ -29,25 +29,25 @@ namespace Wizard.Battle.Tutorial
             // The player starts with 4 and 8, and pcc is 1 here while the other two class
             // tutorials use 0.
             SetupInitialGameState(
-                ftp:    true,
-                ftop:   false,
-                php0:   20,
-                pmp0:   4,
-                ehp0:   20,
-                emp0:   4,
+                isPlayerFirstAttack:    true,
+                IsPhaseSuccess:   false,
+                playerHealthDanger:   20,
+                playerHealthNormal:   4,
+                enemyHealthDanger:   20,
+                enemyHealthNormal:   4,
 
-                pcc:    1,
-                ecc:    0,
-                pwc:    0,
-                ewc:    0,
+                playerNumberOfRings:    1,
+                enemyNumberOfRings:    0,
+                playerNumberOfCardEvolvePossible:    0,
+                enemyNumberOfCardEvolvePossible:    0,
 
-				php:    8,
-                pmp:    8,
-                ewhp:   0,
-                encc:   0,
-                ptrc:   0,
+				turnCountMax:    8,
+                turnCountEnemyMax:    8,
+                numberOfAddPlayerDeckForApb:   0,
+                numberOfAddEnemyDeckForApb:   0,
+                numberOfAddEnemyDeckForAi:   0,
 
-                haveEvolved: false
+                isThreeEvoAble: false
             );
         }
 

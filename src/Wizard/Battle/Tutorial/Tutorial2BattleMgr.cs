@@ -23,7 +23,7 @@ namespace Wizard.Battle.Tutorial
 			base.StartOpening(FirstAttack);
 			// The ten numbers after the two flags are passed straight to the base setup; their
 			// meaning lives in SetupInitialGameState.
-			SetupInitialGameState(isFirst:true, isSteamLeader:false, 10, 9, 10, 9, 2, 3, 3, 2, 3, 3);
+			SetupInitialGameState(isPlayerFirstAttack:true, IsPhaseSuccess:false, 10, 9, 10, 9, 2, 3, 3, 2, 3, 3);
 		}
 
 		//--------------------------------

@@ -35,7 +35,7 @@ namespace Wizard.Battle.Tutorial
 		public override void StartOpening(int FirstAttack)
 		{
 			base.StartOpening(FirstAttack);
-			SetupInitialGameState(isFirst:false, isSteamLeader:false, 20, 10);
+			SetupInitialGameState(isPlayerFirstAttack:false, IsPhaseSuccess:false, 20, 10);
 			// The field is static and survives between matches, so it is reset for each opening.
 			round = 1;
 		}
@@ -153,7 +153,7 @@ namespace Wizard.Battle.Tutorial
 
 			dataMgr.SetEnemyCharaId(EnemyCharaID);
 			AreaSelectUI._selectStoryEnemyClassId = EnemyClassID;
-			var aiSettingData = Data.Master.PracticeAISettingList.GetSettingData();
+			var aiSettingData = Data.Master.PracticeAISettingList.GetSettingData(0, 0);
 			dataMgr.SetCurrentEnemyDeckDataFromAIDeck(0, aiSettingData.Difficulty , aiSettingData.LogicLevel, aiSettingData.MaxLife, aiSettingData.DeckId, aiSettingData.StyleId, aiSettingData.EmoteId);
 			dataMgr.LoadEnemy();
 		}

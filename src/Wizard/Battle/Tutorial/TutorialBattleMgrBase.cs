@@ -65,6 +65,8 @@ namespace Wizard.Battle.Tutorial
 
 		protected override bool DisableCustomMouse { get { return true; } }
 
+		protected override bool IsScriptedDeck { get { return true; } }
+
 		/// <summary>
 		/// A retire or skip sets wasTutorialMissionFailed, and that ends the battle even if the
 		/// normal end conditions are not met.
@@ -139,6 +141,50 @@ namespace Wizard.Battle.Tutorial
 
 			Wizard.Battle.View.Vfx.VfxBase vfx = ChangePhase(PhaseCreator.CreateOpeningPhase());
 			VfxMgr.RegisterSequentialVfx(vfx);
+		}
+
+		/// <summary>
+		/// The scripted start of a tutorial battle: who goes first, each leader's life, each side's
+		/// play points (full), and each side's evolution points and the turn from which it may
+		/// evolve. A negative number leaves that value as the battle set it. The turn limits and the
+		/// cards added to the decks are the script's own (its decks and turn actions), and the phase
+		/// flag is taken as given; they change nothing here.
+		/// </summary>
+		protected void SetupInitialGameState(bool isPlayerFirstAttack, bool IsPhaseSuccess,
+			int playerHealthDanger, int playerHealthNormal,
+			int enemyHealthDanger = -1, int enemyHealthNormal = -1,
+			int playerNumberOfRings = -1, int enemyNumberOfRings = -1,
+			int playerNumberOfCardEvolvePossible = -1, int enemyNumberOfCardEvolvePossible = -1,
+			int turnCountMax = -1, int turnCountEnemyMax = -1,
+			int numberOfAddPlayerDeckForApb = 0, int numberOfAddEnemyDeckForApb = 0, int numberOfAddEnemyDeckForAi = 0,
+			bool isThreeEvoAble = false)
+		{
+			DecideFirst(isPlayerFirstAttack);
+			SetupSideInitialState(BattlePlayer, playerHealthDanger, playerHealthNormal, playerNumberOfRings, playerNumberOfCardEvolvePossible);
+			SetupSideInitialState(BattleEnemy,
+				enemyHealthDanger >= 0 ? enemyHealthDanger : playerHealthDanger,
+				enemyHealthNormal >= 0 ? enemyHealthNormal : playerHealthNormal,
+				enemyNumberOfRings, enemyNumberOfCardEvolvePossible);
+		}
+
+		private void SetupSideInitialState(BattlePlayerBase side, int life, int pp, int ep, int evolveWaitTurn)
+		{
+			if (life >= 0)
+			{
+				side.SetClassStartLife(life);
+			}
+			if (pp >= 0)
+			{
+				VfxMgr.RegisterSequentialVfx(side.SetPpTotal(pp, true));
+			}
+			if (ep >= 0)
+			{
+				side.AddEp(ep - side.CurrentEpCount);
+			}
+			if (evolveWaitTurn >= 0)
+			{
+				side.SetEvolveWaitTurnCount(evolveWaitTurn);
+			}
 		}
 
 		public override void SetBattleMenuBtnVisibility()
@@ -444,7 +490,7 @@ namespace Wizard.Battle.Tutorial
 		/// </summary>
 		/// <param name="timeBeforePopupIsDisplayed">ポップアップが出るまでの演出時間（秒）</param>
 		/// <param name="onCloseAction">閉じるときに実行する動作</param>
-		protected void DisplayTutorialPopup(float timeBeforePopupIsDisplayed, System.Action onCloseAction = null)
+		protected void DisplayTutorialPopup(float timeBeforePopupIsDisplayed = 0f, System.Action onCloseAction = null)
 		{
 			var vfx = CreateTutorialPopupVfx(timeBeforePopupIsDisplayed, onCloseAction);
 			VfxMgr.RegisterSequentialVfx(vfx);
@@ -760,7 +806,7 @@ namespace Wizard.Battle.Tutorial
 			return InstantVfx.Create(() => ExecuteTutorialAction(TutorialAction.ActionType.WAIT));
 		}
 
-		protected void SetUpArrowAnimationEvents(TutorialAction tutorialAction, bool setupHandCardEvents = false, EffectMgr.EffectType arrowType = EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1)
+		protected void SetUpArrowAnimationEvents(TutorialAction tutorialAction, bool isArrow01 = false, EffectMgr.EffectType arrowType = EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1)
 		{
 			tutorialAction.OnBecomeCurrentAction += () =>
 			{
@@ -805,7 +851,7 @@ namespace Wizard.Battle.Tutorial
 				ShowDragText(_dragAndDropAnchorRelativeOffsetInPlay);
 			};
 
-			SetupFingerReleaseAnimationEvents(tutorialAction, setupHandCardEvents);
+			SetupFingerReleaseAnimationEvents(tutorialAction, isArrow01);
 		}
 
 		protected void SetupFingerAnimationEvents(TutorialAction tutorialAction, float rotationAroundZ = 0f, bool playAfterCurrentAnimationEnds = false)
@@ -1485,6 +1531,12 @@ namespace Wizard.Battle.Tutorial
 			{
 				Queue.Enqueue(item);
 				return item;
+			}
+
+			/// <summary>The step added last.</summary>
+			public T Last()
+			{
+				return Queue.Last();
 			}
 		}
 
