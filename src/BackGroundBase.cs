@@ -57,7 +57,11 @@ public abstract class BackGroundBase
 
     protected abstract void BattleFieldBuild();
     protected abstract IEnumerator RunFieldOpening();
-    protected abstract IEnumerator RunFieldGimic(GameObject obj);
+    /// <summary>A tap on one of the field's props; a field without such props does nothing.</summary>
+    protected virtual IEnumerator RunFieldGimic(GameObject obj)
+    {
+        yield break;
+    }
     protected abstract IEnumerator RunFieldShake();
 
     /// <summary>Assets the field loads from outside its own folders; they are released with it.</summary>

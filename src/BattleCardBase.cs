@@ -134,7 +134,8 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public int ExecutedFixedUseCostIndex { get; set; }
     public List<int> UseCostList { get; private set; }
 
-    public event Action OnPlay;
+    /// <summary>Raised when the card is played; the effects the handlers give play with it.</summary>
+    public event Func<VfxBase> OnPlay;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnDestroy;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnBanish;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnReturnCard;
@@ -544,8 +545,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
 
     public VfxBase Play()
     {
-        OnPlay?.Invoke();
-        return NullVfx.GetInstance();
+        return OnPlay.GetAllFuncVfxResults();
     }
 
     #endregion

@@ -132,7 +132,8 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public event Action<int, int> OnPpChange;
     public event Action<BattleCardBase, bool, SkillProcessor> OnAddPlayCardEvent;
     public event Action OnAddPlayCardAfterEvent;
-    public event Action OnAddCemeteryAfterEvent;
+    /// <summary>Raised when a card goes to the cemetery; the handlers' effects play then.</summary>
+    public event Func<VfxBase> OnAddCemeteryAfterEvent;
     public event Action OnAddHandCardAfterEvent;
     public event Action<BattleCardBase> OnAddBanishAfterEvent;
     public event Action<int, SkillProcessor, List<BattleCardBase>> OnChangeDeckAfterEvent;
@@ -456,7 +457,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public void AddCemetery(BattleCardBase card)
     {
         _cemeteryList.Add(card);
-        OnAddCemeteryAfterEvent?.Invoke();
+        BattleMgr.VfxMgr.RegisterSequentialVfx(OnAddCemeteryAfterEvent.GetAllFuncVfxResults());
     }
 
     public void AddBanish(BattleCardBase card)
@@ -611,7 +612,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         TurnPlayCardCount = TurnPlayCardCount + 1;
         _turnPlayCards.Add(card);
         _gamePlayCards.Add(card);
-        card.Play();
+        BattleMgr.VfxMgr.RegisterSequentialVfx(card.Play());
         if (card.IsSpell)
         {
             AddCemetery(card);

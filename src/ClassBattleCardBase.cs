@@ -19,7 +19,8 @@ public class ClassBattleCardBase : BattleCardBase
 
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnRetire;
     public event Action OnDamageDestroy;
-    public event Action<bool> OnBerserkCheck;
+    /// <summary>Raised when vengeance starts or ends (with whether a skill forced it); the handlers' effects play then.</summary>
+    public event Func<bool, VfxBase> OnBerserkCheck;
 
     public ClassBattleCardBase(BuildInfo buildInfo, int charaId) : base(buildInfo)
     {
@@ -76,7 +77,7 @@ public class ClassBattleCardBase : BattleCardBase
         if (isBerserk != _isBerserk)
         {
             _isBerserk = isBerserk;
-            OnBerserkCheck?.Invoke(isForce);
+            SelfBattlePlayer.BattleMgr.VfxMgr.RegisterSequentialVfx(OnBerserkCheck.GetAllFuncVfxResults(isForce));
         }
     }
 

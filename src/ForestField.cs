@@ -86,7 +86,7 @@ public class ForestField : BackGroundBase
                 // The load counts as done only after the shader change has finished and the colour
                 // manager has been found.
                 IsLoadDone = true;
-            }, isChangeOrder: true);
+            }, true, true);
 
         }));
     }

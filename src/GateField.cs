@@ -73,7 +73,7 @@ public class GateField : BackGroundBase
                 // Loading is marked done only after the shader change finishes and the colour
                 // manager is found.
                 IsLoadDone = true;
-            }, isChangeOrder: true);
+            }, true, true);
 
         }));
     }

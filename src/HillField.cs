@@ -61,7 +61,7 @@ public class HillField : BackGroundBase
                 // フィールド変更用マネージャー
                 SetShaderGlobalColorBG = Field.transform.Find("SetMaterialColorBGManager").GetComponent<SetShaderGlobalColorBG>();
                 IsLoadDone = true;
-            }, isChangeOrder: true);
+            }, true, true);
         }));
     }
 

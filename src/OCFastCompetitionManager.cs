@@ -150,6 +150,18 @@ public class OCFastCompetitionManager {
 		NONE = -1,
 	}
 
+	/// <summary>The watch types as the battle's class panels name them.</summary>
+	public static class OC_FAST_WATCH_TYPE {
+		// Two players watched with neither hand shown.
+		public const RoomWatchType F_2P = RoomWatchType.BOTH_NOT;
+	}
+
+	/// <summary>The watch types as the opponent's hand names them.</summary>
+	public static class E_FAST_COMPETITION_TYPE_WATCH {
+		// Only the watched player's own side is shown.
+		public const RoomWatchType SELF = RoomWatchType.ONE_SIDE;
+	}
+
 	public enum EventType {
 		ROOM_INFO = 0,
         INVITE_LIST_UPDATE,

@@ -23,7 +23,7 @@ public class OperateMgr
     public event Action OnPlayerSetCard;
     public event Action<BattleCardBase, BattleCardBase> OnPlayerAttack;
     public event Action OnPlayerEvolve;
-    public event Action OnPlayerBattleCardSelect;
+    public event Func<VfxBase> OnPlayerBattleCardSelect;
 
     public OperateMgr(BattleManagerBase battleMgr)
     {
@@ -378,11 +378,7 @@ public class OperateMgr
                 SelectCard(target, !isPlayCard);
             }
         }
-        if (actCard.IsPlayer)
-        {
-            OnPlayerBattleCardSelect?.Invoke();
-        }
-        return NullVfx.GetInstance();
+        return actCard.IsPlayer ? OnPlayerBattleCardSelect.GetAllFuncVfxResults() : NullVfx.GetInstance();
     }
 
     public VfxBase BattleCardSelect(BattleCardBase actCard, BattleCardBase target, bool isPlayCard, bool isRecordCard, bool isTransformSkill = false)

@@ -17,6 +17,8 @@ public class SBattleLoad : MonoBehaviour
     /// <summary>A card of the deck model at each side's deck place.</summary>
     public GameObject m_DeckCardTemplate;
     public GameObject m_TurnEndBtnUI;
+    /// <summary>The icon a leader's life is shown in, cloned for each side.</summary>
+    public GameObject LifePoolIcon;
 
     /// <summary>True once everything the battle shows has loaded.</summary>
     public bool isLoadEnd { get; private set; }

@@ -22,6 +22,9 @@ namespace Wizard
 		private bool _isAcquired;
 		private bool _isNew;
 
+		/// <summary>The mesh the leader stands on in battle, beside its frame and shield ("md_Encampment_*").</summary>
+		public string path { get { return "md_Encampment_Base"; } }
+
 		public int CharaId { get { return chara_id; } }
 		public bool IsAcquired { get { return _isAcquired || IsBaseCharacter; } }
 		public bool IsNew { get { return _isNew; } }
