@@ -745,6 +745,19 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
         return sequence;
     }
 
+    /// <summary>
+    /// The card is destroyed where it stands (a leader falls): it leaves the field, with its effect
+    /// shown when asked. A card leaves the same way whatever skill destroyed it.
+    /// </summary>
+    public VfxBase DestroyInPlay(SkillProcessor skillProcessor, bool isShowEffect, SkillBase destroySkill)
+    {
+        if (isShowEffect)
+        {
+            return RemoveFromInPlay();
+        }
+        return IsClass ? NullVfx.GetInstance() : SelfBattlePlayer.DestroyInPlay(this);
+    }
+
     public VfxBase DestroyInHand()
     {
         return VfxCreator.CreateDestroyHand(DeathTypeInfo, SelfBattlePlayer);

@@ -224,19 +224,19 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoGameSuperSkyboundArtCards { get { return _gamePlayCards.Where(c => c.HasSuperSkyboundArt); } }
 
     /// <summary>
-    /// Cards destroyed on a turn counted back from now: "self" counts this side's turns, anything
+    /// Cards destroyed on a turn counted back from now: "me" counts this side's turns, anything
     /// else the opponent's.
     /// </summary>
     public IEnumerable<IReadOnlyBattleCardInfo> GetSpecificTurnDestroyCards(string target, int turnOffset)
     {
-        var owner = target == "self" ? this : Opponent;
+        var owner = target == SkillTurnDestroyedFilter.TARGET_ME ? this : Opponent;
         int turn = owner.Turn - turnOffset;
         return owner._destroyCards.Where(t => t.Turn == turn).Select(t => t.Card);
     }
 
     public int GetSpecificTurnWhenHealingCount(string target, int turnOffset, bool isTextKeyword)
     {
-        var owner = target == "self" ? this : Opponent;
+        var owner = target == SkillTurnDestroyedFilter.TARGET_ME ? this : Opponent;
         return turnOffset == 0 ? owner._healingCards.Count : 0;
     }
 

@@ -191,9 +191,15 @@ public class OperateMgr
         int toTarget, toAttacker;
         AttackDamage(attacker, target, out toTarget, out toAttacker);
         sequence.Register(target.Damage(toTarget, false));
+        RecordAttackDamage(attacker, target, toTarget);
         if (toAttacker > 0)
         {
             sequence.Register(attacker.Damage(toAttacker, false));
+            RecordAttackDamage(target, attacker, toAttacker);
+        }
+        if (attacker.SkillApplyInformation.IsDrain && toTarget > 0)
+        {
+            sequence.Register(DrainHeal(attacker, toTarget));
         }
         if (target.IsClass)
         {
@@ -208,6 +214,33 @@ public class OperateMgr
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
+    }
+
+    /// <summary>The blow is kept in both cards' records: damage taken and damage dealt.</summary>
+    private static void RecordAttackDamage(BattleCardBase dealer, BattleCardBase taker, int damage)
+    {
+        if (damage <= 0)
+        {
+            return;
+        }
+        taker.SkillApplyInformation.AddDamageRecord(damage);
+        dealer.SkillApplyInformation.AddCausedDamageRecord(damage);
+    }
+
+    /// <summary>A follower with drain heals its leader by the damage it dealt; the heal is recorded.</summary>
+    private static VfxBase DrainHeal(BattleCardBase attacker, int damage)
+    {
+        var player = attacker.SelfBattlePlayer;
+        var leader = player.Class;
+        if (leader == null)
+        {
+            return NullVfx.GetInstance();
+        }
+        int before = leader.Life;
+        var vfx = leader.Healing(damage);
+        leader.SkillApplyInformation.AddHealRecord(leader.Life - before, true);
+        player.RecordHealing(leader);
+        return vfx;
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Linq;
+using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
@@ -15,6 +16,12 @@ public abstract class SkillAbilityBase : SkillBase
 	protected abstract VfxBase Give(BattleCardBase card);
 
 	protected abstract VfxBase Deprive(BattleCardBase card);
+
+	/// <summary>What the targets gain, as the battle log names it (none: no entry).</summary>
+	protected virtual SkillGainType GainType
+	{
+		get { return SkillGainType.Null; }
+	}
 
 	public override VfxWithLoading Start(CallParameter parameter)
 	{
@@ -37,6 +44,10 @@ public abstract class SkillAbilityBase : SkillBase
 				card.RemoveBuffInfo(buff);
 				return Deprive(card);
 			};
+		}
+		if (IsBattleLog && GainType != SkillGainType.Null && parameter.targetCards.Count > 0)
+		{
+			BattleLogManager.GetInstance().AddLogSkillGain(parameter.targetCards.ToList(), this, GainType);
 		}
 		return vfx;
 	}

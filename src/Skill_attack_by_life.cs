@@ -9,6 +9,11 @@ public class Skill_attack_by_life : SkillAbilityBase
 	{
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return Wizard.Battle.UI.SkillGainType.AttackByLife; }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		return card.SkillApplyInformation.GiveAttackByLife();

@@ -17,6 +17,11 @@ public class Skill_attack_count : SkillAbilityBase
 		return OptionValue.GetInt(SkillFilterCreator.ContentKeyword.count, 2);
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return Wizard.Battle.UI.SkillGainType.AttackCount; }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		card.AddAttackableCount(GetSetAttackCount() - 1);

@@ -9,6 +9,11 @@ public class Skill_cant_activate_fanfare : SkillAbilityBase
 	{
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return Wizard.Battle.UI.SkillGainType.CantActivateFanfare; }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		return card.SkillApplyInformation.GiveCantActivateFanfare();

@@ -11,6 +11,11 @@ public class Skill_consume_ep_modifier : SkillAbilityBase
 	{
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return Wizard.Battle.UI.SkillGainType.DontConsumeEp; }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		_change = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add, 0);

@@ -11,6 +11,11 @@ public class Skill_damage_cut : SkillAbilityBase
 	{
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return Wizard.Battle.UI.SkillGainType.DamageCut; }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		_cutAmount = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.cut_amount, 0);

@@ -11,6 +11,11 @@ public class Skill_damage_modifier : SkillAbilityBase
 	{
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return Wizard.Battle.UI.SkillGainType.AddDamage; }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		_addDamage = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_damage, 0);

@@ -9,6 +9,11 @@ public class Skill_killer : SkillAbilityBase
 	{
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return Wizard.Battle.UI.SkillGainType.Killer; }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		return card.SkillApplyInformation.GiveKiller();

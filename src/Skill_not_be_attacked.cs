@@ -9,6 +9,11 @@ public class Skill_not_be_attacked : SkillAbilityBase
 	{
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return Wizard.Battle.UI.SkillGainType.NotBeAttacked; }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		return card.SkillApplyInformation.GiveNotBeAttacked();

@@ -9,6 +9,11 @@ public class Skill_quick : SkillAbilityBase
 	{
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return Wizard.Battle.UI.SkillGainType.Quick; }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		return card.SkillApplyInformation.GiveQuick();

@@ -14,6 +14,11 @@ public class Skill_shield : SkillAbilityBase
 		get { return OptionValue.GetString(SkillFilterCreator.ContentKeyword.type, SkillFilterCreator.ContentKeyword.all.ToStringCustom()); }
 	}
 
+	protected override Wizard.Battle.UI.SkillGainType GainType
+	{
+		get { return OptionValue.GetShieldSkillGainType(SkillFilterCreator.ContentKeyword.type); }
+	}
+
 	protected override VfxBase Give(BattleCardBase card)
 	{
 		card.SkillApplyInformation.GiveShield(Type);
