@@ -107,7 +107,12 @@ public abstract partial class BattleManagerBase
         {
             return null;
         }
-        return new SingleBattleMgr(new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager()));
+        var contentsCreator = new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager());
+        if (battleType == DataMgr.BattleType.Quest && GameMgr.GetIns().GetDataMgr().PuzzleQuestId != 0)
+        {
+            return new PuzzleBattleManager(contentsCreator);
+        }
+        return new SingleBattleMgr(contentsCreator);
     }
 
     protected BattleManagerBase(IBattleMgrContentsCreator contentsCreator)
@@ -592,10 +597,17 @@ public abstract partial class BattleManagerBase
         return EndBattle(playerWins);
     }
 
+    /// <summary>Raised when the battle ends in the player's win.</summary>
+    public event Action OnWin;
+
     private VfxBase EndBattle(bool isPlayerWin)
     {
         _isBattleEnd = true;
         _isPlayerWin = isPlayerWin;
+        if (isPlayerWin)
+        {
+            OnWin?.Invoke();
+        }
         FinishBattle();
         return ChangePhase(PhaseCreator.CreateResultPhase(isPlayerWin));
     }

@@ -208,8 +208,14 @@ public partial class SkillCreator
 			return null;
 		}
 		skill.GetAttachSkill = attachSkill;
-		skill.IsBattleLog = isBattleLog;
+		skill.IsBattleLog = isBattleLog && IsWriteBattleLog;
 		return skill;
+	}
+
+	/// <summary>Whether the skills made write in the battle log; a simulated battle's do not.</summary>
+	protected virtual bool IsWriteBattleLog
+	{
+		get { return true; }
 	}
 
 	/// <summary>

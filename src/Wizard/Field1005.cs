@@ -51,10 +51,10 @@ namespace Wizard
                             ()=>
                             {
                                 this.SetShaderGlobalColorBG = this.Field.transform.Find("SetMaterialColorBGManager").GetComponent<SetShaderGlobalColorBG>();
-                                this.IsLoadDone = true;
+                                IsLoadDone = true;
                             },
-                            isUnscaledTime: true,
-                            isBack: true);
+                            true,
+                            true);
                     }));
         }
 

@@ -26,6 +26,7 @@ namespace Wizard.Battle.Model.CardDataAccess { }
 namespace Wizard.Battle.Presenter { }
 namespace Wizard.Battle.Skill { }
 namespace Wizard.Battle.TransitionDestination { }
+namespace Wizard.Battle.View.Battle { }
 namespace Wizard.Battle.View.CardPanel { }
 namespace Wizard.Battle.View.CardPanel.Info { }
 namespace Wizard.Battle.View.Player { }

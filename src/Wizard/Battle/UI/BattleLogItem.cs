@@ -1384,7 +1384,7 @@ namespace Wizard.Battle.UI
         {
             _logSkill = skill;
             string text = num > 0 ? "+" + num : num.ToString();
-            _SetInnerOnSkillTarget(isTotal ? LogType.MaxPP : LogType.CurPP, false, null, text);
+            _SetInnerOnSkillTarget(isTotal ? LogType.PPMax : LogType.PP, false, null, text);
         }
 
         /// <summary>
@@ -1535,7 +1535,7 @@ namespace Wizard.Battle.UI
             int newLife = addLife != -1 && gainLife == -1 ? addLife : -gainLife;
             string leftValueText = BattleLogUtility.BuildTextBuffAdd(newAttack, newLife, false, false);
 
-            LogType logType = isInHand ? LogType.BuffAddInHand : LogType.BuffAdd;
+            LogType logType = isInHand ? LogType.BuffInHandAdd : LogType.BuffAdd;
             _SetInnerOnSkillTarget(logType, false, null, leftValueText);
         }
 
