@@ -350,7 +350,7 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
     /// Queued as vfx so the reset plays in order with the destroy, banish, return, transform or
     /// get-on effect. It is an empty parallel player when the card is not highlighted.
     /// </summary>
-    public VfxBase CreateVfxResetPositionByCardBase(BattleCardBase card, SkillProcessor skill)
+    public VfxBase CreateVfxResetPositionByCardBase(BattleCardBase card, SkillProcessor skill = null)
     {
         var vfxPlayer = ParallelVfxPlayer.Create();
         if (_cardSelectedByOwner != null && _cardSelectedByOwner.CardBase == card)

@@ -148,12 +148,20 @@ public class OCFastCompetitionManager {
 		BOTH = 1,
 		ONE_SIDE = 2,
 		NONE = -1,
+		// One side watched: the enemy's hand is not shown.
+		ENEMY_HAND = ONE_SIDE,
 	}
 
 	/// <summary>The watch types as the battle's class panels name them.</summary>
 	public static class OC_FAST_WATCH_TYPE {
 		// Two players watched with neither hand shown.
 		public const RoomWatchType F_2P = RoomWatchType.BOTH_NOT;
+	}
+
+	/// <summary>The watch types as the battle's effects name them.</summary>
+	public static class OCFastWatchBattleType {
+		// The quick watch, where neither hand is shown and the effects are skipped.
+		public const RoomWatchType Fast = RoomWatchType.BOTH_NOT;
 	}
 
 	/// <summary>The watch types as the opponent's hand names them.</summary>
