@@ -118,7 +118,7 @@ namespace Wizard {
 		/// slots.
 		/// </summary>
 		public static void ExecuteBurialRite(AISituationInfo situation, AIVirtualCard owner, AIVirtualField field, bool isEvol) {
-			var tagType = isEvol ? AIPlayTagType.BurialSelectEvol : AIPlayTagType.BurialSelect;
+			var tagType = isEvol ? AIPlayTagType.EvoBurialSelect : AIPlayTagType.BurialSelect;
 
 			var tag = owner.TagCollectionContainer.GetTagCollection(tagType, true) as BurialSelectTagCollection;
 			var burialCount = tag.GetBurialCount(owner, field, situation, isEvol);

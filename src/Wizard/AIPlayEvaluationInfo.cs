@@ -7,7 +7,7 @@ namespace Wizard
 		/// <summary>
 		/// Fusion may be null. Discard info is set after the base constructor has run.
 		/// </summary>
-		public AIPlayEvaluationInfo( AIVirtualCard actor, AISelectedTargetInfoSet targets, AIFusionSituationInfo fusion, AIDiscardInfo discard ) :
+		public AIPlayEvaluationInfo( AIVirtualCard actor, AISelectedTargetInfoSet targets, AIFusionSituationInfo fusion, AIDiscardInfo discard = null ) :
 		base( actor, AIOperationType.PLAY, targets )
 		{
 			FusionSituation = fusion;

@@ -80,6 +80,15 @@ namespace Wizard
 		}
 
 		/// <summary>
+		/// The value of the expression at the index; 0 when there is none.
+		/// </summary>
+		public float EvalArg(int index, AIVirtualCard owner, List<int> playPtn, AIVirtualField field, AISituationInfo situation = null)
+		{
+			AIPolishConvertedExpression expression = GetExpression(index);
+			return expression == null ? 0f : expression.EvalArg(owner, playPtn, field, situation);
+		}
+
+		/// <summary>
 		/// Runs the effect for the owner on the field. An argument list with no effect of its own
 		/// changes nothing.
 		/// </summary>

@@ -57,7 +57,7 @@ namespace Wizard
             var targets = AIFilteringUtility.MultipleFiltering<AIVirtualCard> (field.CardListSet.BothClassAndInplayCards, arg.Filters, tagOwner, field.BestPlayPtn);
 			if (null != targets && targets.Count > 0) {
 				// Any damage type other than SKILL_DAMAGE is treated as battle damage.
-				AIDamageType damageType = (arg.DamageType == AIScriptTokenArgType.SKILL_DAMAGE) ? AIDamageType.SKILL : AIDamageType.BATTLE;
+				AIDamageType damageType = (arg.DamageType == AIScriptTokenArgType.SKILL_DAMAGE) ? AIDamageType.Skill : AIDamageType.Attack;
 				// The evaluated amount is cut to an int before use.
 				int cutOrClippingValue = (int)arg.CutOrClippingValue.EvalArg (tagOwner, field.BestPlayPtn, field);
                 // Barrier types other than DAMAGE_CLIP and DAMAGE_CUT leave targets unchanged.
@@ -116,7 +116,7 @@ namespace Wizard
                 // Unlike the live path, the range is evaluated for every barrier type. 9999 is
                 // used when it is not set.
                 int clippingRange = (arg.ClippingRange == null) ? 9999 : (int)arg.ClippingRange.EvalArg(tagOwner, playPtn, field);
-                AIDamageType damageType = (arg.DamageType == AIScriptTokenArgType.SKILL_DAMAGE) ? AIDamageType.SKILL : AIDamageType.BATTLE;
+                AIDamageType damageType = (arg.DamageType == AIScriptTokenArgType.SKILL_DAMAGE) ? AIDamageType.Skill : AIDamageType.Attack;
                 for (int i = 0; i < targets.Count; ++i)
                 {
                     AIRemoveBarrierSimulationInfo removeInfo = null;
