@@ -3,7 +3,6 @@ using cuteNT.UI.Dialog.ScanQRCode;
 using NTScanBarCode;
 using UnityEngine;
 using Wizard;
-using Wizard.MyPage;
 using Wizard.UI;
 using Wizard.UI.Dialog.ImageSelection;
 using System.Collections;
@@ -155,6 +154,15 @@ public class DialogBase : MonoBehaviour
 		CLOSE,	// 表示シーン：クローズ演出中
 		END,	// 表示シーン：クローズ完了
 		ERASE,	   // 表示シーン：消去
+	}
+
+	/// <summary>
+	/// ダイアログのパネルの深度 (for SetPanelDepth)
+	/// </summary>
+	public static class DialogDepth
+	{
+		// チュートリアルの表示より前
+		public const int DEPTH_TUTORIAL = 9000;
 	}
 
 	public enum KeyboardDialogSelect

@@ -77,10 +77,11 @@ public abstract class HandViewBase
         RearrangeHand(REARRANGE_TIME);
     }
 
-    public void UnhideCardFromView(IBattleCardView cardView)
+    /// <summary>Puts a card back into the hand's layout; it moves there in rearrangeTime.</summary>
+    public void UnhideCardFromView(IBattleCardView cardView, float rearrangeTime = REARRANGE_TIME)
     {
         cardView.isHiddenFromHandView = false;
-        RearrangeHand(REARRANGE_TIME);
+        RearrangeHand(rearrangeTime);
     }
 
     /// <summary>Lays the hand out again in its focused state.</summary>
@@ -88,6 +89,23 @@ public abstract class HandViewBase
     {
         _handControl.SetHandState(HandControl.HandState.Focus);
         RearrangeHand(REARRANGE_TIME);
+    }
+
+    /// <summary>Hides the faces of the given cards, as the opponent's hand must not show them.</summary>
+    public static VfxBase CreateHideCardMeshesVfx(IEnumerable<BattleCardBase> cards)
+    {
+        var targets = new List<BattleCardBase>(cards);
+        return InstantVfx.Create(() =>
+        {
+            foreach (var card in targets)
+            {
+                var template = card.BattleCardView.CardTemplate;
+                if (template != null && template.CardNormalTemp != null)
+                {
+                    template.CardNormalTemp.gameObject.SetActive(false);
+                }
+            }
+        });
     }
 
     public virtual VfxBase HandFocus()

@@ -13,6 +13,8 @@ public class OperateMgr
     private TouchControl _touchControl;
     private BattleCardBase _selectingCard;
     private readonly List<BattleCardBase> _selectedCards = new List<BattleCardBase>();
+    private readonly Wizard.Battle.ActionProcessor _playerActionProcessor = new Wizard.Battle.ActionProcessor();
+    private readonly Wizard.Battle.ActionProcessor _enemyActionProcessor = new Wizard.Battle.ActionProcessor();
 
     /// <summary>Runs when a side ends its turn through this manager.</summary>
     public event Action OnTurnEnd;
@@ -26,6 +28,12 @@ public class OperateMgr
     public OperateMgr(BattleManagerBase battleMgr)
     {
         _battleMgr = battleMgr;
+    }
+
+    /// <summary>Tells what the given side's actions were once they ran.</summary>
+    public Wizard.Battle.ActionProcessor GetActionProcessor(bool isPlayer)
+    {
+        return isPlayer ? _playerActionProcessor : _enemyActionProcessor;
     }
 
     public void SetTouchControl(TouchControl touchControl)
@@ -92,6 +100,9 @@ public class OperateMgr
             card.SelfBattlePlayer.LastTargetCardsList.Clear();
             card.SelfBattlePlayer.LastTargetCardsList.AddRange(skillTargetList);
         }
+        sequence.Register(SkillProcessor.CallPlay(card, skillTargetList));
+        GetActionProcessor(card.IsPlayer).PlayCard(card, skillTargetList);
+        sequence.Register(DestroyDeadCards());
         sequence.Register(card.SelfBattlePlayer.UpdateHandCardsCost(false));
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
@@ -112,6 +123,13 @@ public class OperateMgr
     }
 
     #endregion
+
+    /// <summary>Both leaders and both fields, the side whose turn it is first.</summary>
+    private IEnumerable<BattleCardBase> AllInPlayCards()
+    {
+        var turnPlayer = _battleMgr.TurnPlayer;
+        return turnPlayer.ClassAndInPlayCardList.Concat(_battleMgr.GetBattlePlayer(!turnPlayer.IsPlayer).ClassAndInPlayCardList);
+    }
 
     #region attack
 
@@ -159,9 +177,17 @@ public class OperateMgr
         {
             OnPlayerAttack?.Invoke(attacker, target);
         }
+        GetActionProcessor(attacker.IsPlayer).Attack(attacker, target);
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        sequence.Register(SkillProcessor.CallAttack(attacker, target, false));
+        if (attacker.IsDead || !target.IsInplay)
+        {
+            // A skill before the blow removed one of them: the attack does not land.
+            sequence.Register(DestroyDeadCards());
+            sequence.Register(_battleMgr.JudgeBattleResult());
+            return sequence;
+        }
         sequence.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
-
         int toTarget, toAttacker;
         AttackDamage(attacker, target, out toTarget, out toAttacker);
         sequence.Register(target.Damage(toTarget, false));
@@ -178,24 +204,31 @@ public class OperateMgr
             target.SelfBattlePlayer.DamageUnitFromOpponent += toTarget;
             attacker.SelfBattlePlayer.DamageUnitFromOpponent += toAttacker;
         }
+        sequence.Register(SkillProcessor.CallAttack(attacker, target, true));
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
     }
 
-    /// <summary>Every follower without life left goes to its owner's cemetery.</summary>
+    /// <summary>
+    /// Every follower without life left goes to its owner's cemetery (its skills of leaving play
+    /// run as it goes). Skills that destroy more are followed until no card is left without life.
+    /// </summary>
     public VfxBase DestroyDeadCards()
     {
-        var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
-        foreach (var player in new BattlePlayerBase[] { _battleMgr.BattlePlayer, _battleMgr.BattleEnemy })
+        var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
+        var dead = AllInPlayCards().Where(c => !c.IsClass && c.IsDead).ToList();
+        while (dead.Count > 0)
         {
-            foreach (var card in player.InPlayCards.Where(c => c.IsDead).ToList())
+            foreach (var card in dead)
             {
-                parallel.Register(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
-                player.DestroyInPlay(card);
+                var player = card.SelfBattlePlayer;
+                sequence.Register(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
+                sequence.Register(player.DestroyInPlay(card));
             }
+            dead = AllInPlayCards().Where(c => !c.IsClass && c.IsDead).ToList();
         }
-        return parallel;
+        return sequence;
     }
 
     #endregion
@@ -231,6 +264,8 @@ public class OperateMgr
             player.LastTargetCardsList.Clear();
             player.LastTargetCardsList.AddRange(skillTargetList);
         }
+        sequence.Register(SkillProcessor.CallEvolve(card, skillTargetList));
+        GetActionProcessor(card.IsPlayer).Evolve(card, skillTargetList);
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         _selectingCard = null;
