@@ -98,6 +98,9 @@ namespace Wizard
 		{
 			switch (type)
 			{
+			case AIPlayTagType.AttackDamage:
+			case AIPlayTagType.ModifyDamage:
+				return new AIFiltersAndValueArgument(text);
 			case AIPlayTagType.AddDeck:
 			case AIPlayTagType.LastwordAddDeck:
 				return new AIAddDeck(text);

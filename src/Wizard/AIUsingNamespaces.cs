@@ -10,3 +10,11 @@ namespace Schema
 namespace WhenPlayTeffects
 {
 }
+
+namespace Wizard.Memory
+{
+}
+
+namespace Wizard.Battle.View.Anim
+{
+}

@@ -166,6 +166,22 @@ namespace Wizard
 		}
 
 		/// <summary>
+		/// A skill evolves the follower: no evolution point is spent.
+		/// </summary>
+		public bool EvolveBySkill(AIVirtualCard card, AISituationInfo situation)
+		{
+			if (card == null || card.IsDead || card.IsEvolved || !card.IsUnit)
+			{
+				return false;
+			}
+			card.Evolve();
+			ExecuteTags(card, EVOLUTION_EFFECT_TAGS, BestPlayPtn, situation ?? new AIVirtualEvolutionInfo(card));
+			ExecuteTagsWhenCardDestroyed();
+			CardListSet.MarkDirty();
+			return true;
+		}
+
+		/// <summary>
 		/// The attacker attacks the target; false when the attack did not happen.
 		/// </summary>
 		public bool SimulateAttack(AIVirtualCard attacker, AIVirtualCard target, bool useAttackLeaderPreCheck)

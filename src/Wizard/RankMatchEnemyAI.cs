@@ -2,7 +2,7 @@ using System.Collections;   // IEnumerator使用に必要
 using System.Collections.Generic;   // List操作
 using System.Diagnostics;
 using UnityEngine;  // Random使用に必要
-using ClassCharaPrm;    // CharacterのenumのEmotionTypeを使用
+using static ClassCharaPrm;    // CharacterのenumのEmotionTypeを使用
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View.Anim;
