@@ -244,7 +244,7 @@ namespace Wizard
         /// コスト解決状態, プレイタイプを記録したPlayedCardInfoの記録があるので参照する。
         /// 指定したプレイ順を今まで解決していない場合はavailablePpと等価。
         /// </summary>
-        public int GetRestPp(AIVirtualField field, List<int> playPtn, AISituationInfo situation)
+        public int GetRestPp(AIVirtualField field, List<int> playPtn, AISituationInfo situation = null)
 		{
 			int restPp = 0;
 			restPp = field.AllyPp;

@@ -64,7 +64,7 @@ namespace Wizard
         /// <param name="situation">状況情報</param>
         /// <param name="isCheckCondition">発動条件のチェックをするかどうか</param>
         /// <returns>トークンIDのリスト 発生するものがない場合はnullを返す</returns>
-        public static List<int> GetAllTokenIdsWhenPlay(AIVirtualField field, AIVirtualCard playedCard, List<int> playPtn, AISituationInfo situation, bool isCheckCondition)
+        public static List<int> GetAllTokenIdsWhenPlay(AIVirtualField field, AIVirtualCard playedCard, List<int> playPtn, AISituationInfo situation = null, bool isCheckCondition = true)
         {
             List<int> resultIds = null; List<int> fanfareOrPlayTokenIds = null;
 

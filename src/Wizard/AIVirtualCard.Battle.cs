@@ -20,6 +20,45 @@ namespace Wizard
 		}
 
 		/// <summary>
+		/// The card goes to its owner's hand (the AI's hand holds only the AI's own cards; the
+		/// opponent's returned cards are only counted as gone).
+		/// </summary>
+		public void AddToHand()
+		{
+			IsInHand = true;
+			IsOnField = false;
+			_isDestroyed = false;
+			if (_field != null && IsAlly && !_field.AllyHandCards.Contains(this) && _field.CountAllyHandCards() < BattlePlayerBase.MAX_HAND)
+			{
+				_field.AllyHandCards.Add(this);
+				_field.CardListSet.MarkDirty();
+			}
+		}
+
+		/// <summary>
+		/// The card loses what happened to it in play: stats, evolution and the abilities it was
+		/// given go back to the printed card.
+		/// </summary>
+		public void ResetToPrinted()
+		{
+			if (BaseCard == null || BaseCard.BaseParameter == null)
+			{
+				return;
+			}
+			CardParameter printed = BaseCard.BaseParameter;
+			Attack = printed.Atk;
+			Life = printed.Life;
+			MaxLife = printed.Life;
+			Cost = printed.Cost;
+			IsEvolved = false;
+			BuffCount = 0;
+			DamagedIncrement = 0;
+			_tempAttackBuff = 0;
+			_tempLifeBuff = 0;
+			_isCantAttackClass = false;
+		}
+
+		/// <summary>
 		/// The card comes into play now; it may not attack this turn unless an ability lets it.
 		/// </summary>
 		public void EnterField()
@@ -442,7 +481,7 @@ namespace Wizard
 		#region clashes
 
 		/// <summary>
-		/// Effects of the card that fire when it attacks a follower.
+		/// The card attacks a follower: its attack buffs apply, then what fires on attacking.
 		/// </summary>
 		public void ActivateSkillsWhenAttackFollower(AISituationInfo situation)
 		{
@@ -450,6 +489,23 @@ namespace Wizard
 			{
 				return;
 			}
+			if (TagCollectionContainer.HasTag(AIPlayTagType.AttackBuff))
+			{
+				TagCollection attackBuff = TagCollectionContainer.GetTagCollection(AIPlayTagType.AttackBuff);
+				for (int i = 0; i < attackBuff.TagList.Count; i++)
+				{
+					AIPlayTag tag = attackBuff.TagList[i];
+					if (tag.Type == AIPlayTagType.AttackBuff && tag.CheckCondition(this, _field.BestPlayPtn, _field, situation))
+					{
+						Buff((int)tag.EvalArg(this, _field.BestPlayPtn, _field, situation, 0), (int)tag.EvalArg(this, _field.BestPlayPtn, _field, situation, 1), true);
+					}
+				}
+			}
+			ActivateSkillsWhenAttack(situation);
+		}
+
+		private void ActivateSkillsWhenAttack(AISituationInfo situation)
+		{
 			if (TagCollectionContainer.HasTag(AIPlayTagType.GiveTag))
 			{
 				(TagCollectionContainer.GetTagCollection(AIPlayTagType.GiveTag) as GiveTagTagCollection).ExecuteGiveTag(this, _field.BestPlayPtn, AIScriptTokenArgType.WHEN_ATTACK, situation);
@@ -499,7 +555,7 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// Effects that change the card before it hits the leader: buffs and damage it deals itself.
+		/// Effects that fire before the card hits the leader (its attack buffs came with the attack).
 		/// </summary>
 		public void BeforeAttackProcess(AISituationInfo situation)
 		{
@@ -507,19 +563,8 @@ namespace Wizard
 			{
 				return;
 			}
-			if (TagCollectionContainer.HasTag(AIPlayTagType.AttackBuff))
-			{
-				TagCollection attackBuff = TagCollectionContainer.GetTagCollection(AIPlayTagType.AttackBuff);
-				for (int i = 0; i < attackBuff.TagList.Count; i++)
-				{
-					AIPlayTag tag = attackBuff.TagList[i];
-					if (tag.Type == AIPlayTagType.AttackBuff && tag.CheckCondition(this, _field.BestPlayPtn, _field, situation))
-					{
-						Buff((int)tag.EvalArg(this, _field.BestPlayPtn, _field, situation, 0), (int)tag.EvalArg(this, _field.BestPlayPtn, _field, situation, 1), true);
-					}
-				}
-			}
-			ActivateSkillsWhenAttackFollower(situation);
+			// The attack buffs were applied by the attack itself (GetBuffInfoListWhenCertainAttack).
+			ActivateSkillsWhenAttack(situation);
 		}
 
 		#endregion

@@ -132,6 +132,84 @@ namespace Wizard
 		}
 
 		/// <summary>
+		/// The card in play goes back to its owner's hand as it is printed; with the hand full it
+		/// goes to the cemetery instead. No last words run.
+		/// </summary>
+		public void ReturnToHand(AIVirtualCard card)
+		{
+			List<AIVirtualCard> inplay = GetInplayCards(card.IsAlly);
+			if (!inplay.Remove(card))
+			{
+				return;
+			}
+			card.Leave();
+			CardListSet.MarkDirty();
+			SkillActivateCountRecorder.UpdateWhenLeaveCardInSimulation(card);
+			if (card.IsAlly && CountAllyHandCards() < BattlePlayerBase.MAX_HAND)
+			{
+				card.ResetToPrinted();
+				card.AddToHand();
+			}
+			else
+			{
+				VirtualCemetery.AddCard(card.IsAlly);
+			}
+		}
+
+		/// <summary>
+		/// The card becomes the card of the id in its place: the old one leaves without its last
+		/// words and the new one comes in as if just summoned. An unknown id changes nothing.
+		/// </summary>
+		public void Metamorphose(AIVirtualCard card, int cardId, AISituationInfo situation)
+		{
+			if (card == null || card.IsLeader || card.IsDead || AI == null || AI.tokenManager == null)
+			{
+				return;
+			}
+			AIVirtualCard after = ParamQuery.processToken(AI.tokenManager.GetTokenFromId(cardId, card.IsAlly), this, situation);
+			if (after == null)
+			{
+				return;
+			}
+			List<AIVirtualCard> inplay = GetInplayCards(card.IsAlly);
+			int index = inplay.IndexOf(card);
+			if (index >= 0)
+			{
+				card.Leave();
+				SkillActivateCountRecorder.UpdateWhenLeaveCardInSimulation(card);
+				after.EnterField();
+				inplay[index] = after;
+				SkillActivateCountRecorder.UpdateWhenSummonCardInSimulation(after);
+				CardListSet.MarkDirty();
+				return;
+			}
+			index = AllyHandCards.IndexOf(card);
+			if (index >= 0 && card.IsInHand)
+			{
+				card.LeaveHand();
+				after.AddToHand();
+				AllyHandCards[index] = after;
+				CardListSet.MarkDirty();
+			}
+		}
+
+		/// <summary>
+		/// How many cards the ally holds now (cards played in the simulation are no longer held).
+		/// </summary>
+		public int CountAllyHandCards()
+		{
+			int count = 0;
+			for (int i = 0; i < AllyHandCards.Count; i++)
+			{
+				if (AllyHandCards[i].IsInHand)
+				{
+					count++;
+				}
+			}
+			return count;
+		}
+
+		/// <summary>
 		/// Evolves the follower with an evolution point and runs its effects on evolving. False when
 		/// it cannot evolve now.
 		/// </summary>

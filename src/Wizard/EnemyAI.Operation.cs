@@ -92,7 +92,8 @@ namespace Wizard
 					battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.OperateMgr.InitSetCard(card, isSelfTurn, hasTarget));
 					if (hasTarget)
 					{
-						battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.OperateMgr.BattleCardSelect(card, targets, isSelfTurn, false));
+						// The card is set; it is played with the targets picked for it.
+						battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.OperateMgr.PlayCard(card, isSelfTurn, targets, false));
 					}
 				});
 			}
