@@ -5,3 +5,6 @@ namespace Pvp { }
 namespace cuteNT.UI.Dialog.ScanQRCode { }
 namespace NTScanBarCode { }
 namespace Illusion { }
+namespace Wizard.Scripts.Network.Task.MailTop { }
+namespace Wizard.ColosseumData { }
+namespace Wizard.TourDataManager { }

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using Cute;
 using static Cute.Toolbox;
-using Timer = Cute.Timer;
 
 using Zenvalor;
 using NtAas;
