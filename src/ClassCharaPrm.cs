@@ -71,6 +71,16 @@ public class ClassCharaPrm
 		rank_match_lose = Int(data, "lose_count");
 	}
 
+	public int GetClassCharaLv()
+	{
+		return class_chara_level;
+	}
+
+	public int GetClassCharaExp()
+	{
+		return class_chara_experience;
+	}
+
 	private static int Int(JsonData data, string key)
 	{
 		return data.IsObject && data.Keys.Contains(key) && data[key] != null ? int.Parse(data[key].ToString()) : 0;

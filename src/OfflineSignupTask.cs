@@ -47,7 +47,7 @@ public class OfflineSignupTask : BaseTask
         int result = base.Parse();
         // The message is cleared on every response so that text from an earlier 98402 failure is
         // never shown again after a later call.
-        OfflineRaceData.SignUpTaskBackMsg = "";
+        Data.ArenaData.OfflineRaceData.SignUpTaskBackMsg = "";
 
         switch (result)
         {
@@ -61,7 +61,7 @@ public class OfflineSignupTask : BaseTask
             // the message empty.
             case 98402:
             {
-                OfflineRaceData.SignUpTaskBackMsg = ResponseData["data"]
+                Data.ArenaData.OfflineRaceData.SignUpTaskBackMsg = ResponseData["data"]
                                                                 ["err_msg"].ToString();
                 break;
             }

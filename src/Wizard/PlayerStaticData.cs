@@ -27,6 +27,8 @@ namespace Wizard
 			GACHA,
 			TWOPICK,
 			SEALED,
+			COLOSSEUM,
+			SPECIAL_CRYSTAL,
 		}
 
 		public enum Friend_MsgType
@@ -347,7 +349,7 @@ namespace Wizard
 
 		public static void LoadUserCountryTexture()
 		{
-			s_CountryTexture = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(UserCountryCode, Cute.ResourcesManager.AssetLoadPathType.CountryIcon), true) as Texture;
+			s_CountryTexture = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(UserCountryCode, Cute.ResourcesManager.AssetLoadPathType.Country_M), true) as Texture;
 		}
 
 		public static void LoadUserRankTexture(Format format)
