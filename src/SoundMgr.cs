@@ -98,6 +98,14 @@ public class SoundMgr
         m_Se.Load(Se.TYPE.SYS_TOGGLE_ON, "se_sys_button_toggle_on");
         // スイッチボタン(オフ)
         m_Se.Load(Se.TYPE.SYS_TOGGLE_OFF, "se_sys_button_toggle_off");
+        // 絞り込みとポップアップのチェック (オン・オフ)
+        m_Se.Load(Se.TYPE.INSTRUCTION_ASSAULT, "se_sys_button_toggle_on");
+        m_Se.Load(Se.TYPE.INSTRUCTION_FRONT, "se_sys_button_toggle_off");
+        m_Se.Load(Se.TYPE.SE_POPUP_CHECK_ON, "se_sys_button_toggle_on");
+        m_Se.Load(Se.TYPE.SE_POPUP_CHECK_OFF, "se_sys_button_toggle_off");
+        // バトルフィールドの選択と戻る
+        m_Se.Load(Se.TYPE.SYS_BTN_DECIDE_BATTLE_FIELD, "se_sys_button");
+        m_Se.Load(Se.TYPE.SYS_BTN_BACK_BATTLE_FIELD, "se_sys_cancel");
         // スライドボタン
         m_Se.Load(Se.TYPE.SYS_SLIDE_BTN, "se_sys_slide");
         // カード情報表示

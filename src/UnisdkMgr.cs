@@ -24,6 +24,7 @@ public class UnisdkMgr : MonoBehaviour {
 	/// <summary>ゲームの状態</summary>
 	public enum GameStatus {
 		NOT_INIT = 0,  // 未初始化
+		None = NOT_INIT,
 		INIT,          // 初始化済（未ログイン）
 		LOGIN,         // ログイン済
 		LEVELUP,       // 呼出状態

@@ -165,6 +165,7 @@ namespace Wizard
         {
             TITLE,
             OTHER,
+            Title = TITLE,
         }
         public DialogBase Init(DisplayType type, TransitionOriginalScreen from, Action close_callback = null)
         {

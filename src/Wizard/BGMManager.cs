@@ -1,5 +1,5 @@
 using Wizard;
-using Bgm;
+using static Bgm;
 using static Cute.Toolbox;
 
 namespace Wizard

@@ -8,3 +8,8 @@ namespace Illusion { }
 namespace Wizard.Scripts.Network.Task.MailTop { }
 namespace Wizard.ColosseumData { }
 namespace Wizard.TourDataManager { }
+namespace Rehash { }
+namespace SmartPhone { }
+namespace Wizard.Scripts.Network.Data.SktTaskData { }
+namespace WizardLeader { }
+namespace WWUtil { }

@@ -159,7 +159,7 @@ namespace Wizard
             }
 
             // Any non-Down line state picks the upper sprite.
-            return Data.Line == TournamentCellData.LineState.Down ? _lineDownSprite : _lineUpSprite;
+            return Data.Line == TournamentCellData.LineType.Down ? _lineDownSprite : _lineUpSprite;
         }
 
         public void SetLineEndTransform(Transform lineEndTransform)
