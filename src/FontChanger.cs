@@ -12,7 +12,7 @@ public class FontChanger
 	/// Caches the language font bundle, waits for the callback, then loads the font. The callback
 	/// runs whether or not the font was found.
 	/// </summary>
-	public static IEnumerator FontChange(Action callback)
+	public static IEnumerator FontChange(Action callback = null)
 	{
 		string font = FontChanger.getFont();
 		string text = "font_" + font + ".unity3d";

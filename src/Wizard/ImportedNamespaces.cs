@@ -13,3 +13,4 @@ namespace SmartPhone { }
 namespace Wizard.Scripts.Network.Data.SktTaskData { }
 namespace WizardLeader { }
 namespace WWUtil { }
+namespace Wizard.AutoTest { }

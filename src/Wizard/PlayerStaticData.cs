@@ -81,7 +81,7 @@ namespace Wizard
 		private static LoadDetail Detail { get { return Data.Load.data; } }
 
 		public static int UserViewerID { get { return Detail._userInfo.viewer_id; } }
-		public static string UserName { get { return Detail._userInfo.name; } }
+		public static string UserName { get { return Detail._userInfo.name; } set { Detail._userInfo.name = value; } }
 		public static long UserEmblemID { get { return Detail._userInfo.selected_emblem_id; } }
 		public static int UserDegreeID { get { return Detail._userInfo.selected_degree_id; } }
 		public static string UserCountryCode { get { return Detail._userInfo.country_code; } }

@@ -84,10 +84,15 @@ namespace Wizard
 			}
 		}
 
-		public DialogBase OpenWebView(WebViewType type, Action<DialogBase> onOpen = null, Action onClose = null, string url = null, string title = null)
+		/// <summary>
+		/// Shows the page of the type; onPushButton1 and onPushButton2 answer the dialog's buttons
+		/// (an agreement's agree and cancel) when given.
+		/// </summary>
+		public DialogBase OpenWebView(WebViewType type, Action<DialogBase> onOpen = null, Action onClose = null, Action onPushButton1 = null, Action onPushButton2 = null)
 		{
-			return OpenWebViewZenvalor(string.IsNullOrEmpty(url) ? GetUrl(type) : url,
-				string.IsNullOrEmpty(title) ? Data.SystemText.Get(GetWebViewDialogTitleId(type)) : title, onOpen, onClose);
+			DialogBase dialog = OpenWebViewZenvalor(GetUrl(type), Data.SystemText.Get(GetWebViewDialogTitleId(type)), onOpen, onClose);
+			dialog.SetButtonDelegate(onPushButton1, onPushButton2);
+			return dialog;
 		}
 
 		/// <summary>

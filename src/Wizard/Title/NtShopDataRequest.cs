@@ -29,7 +29,7 @@ namespace Wizard.Title
             // result codes are not examined, and this step never reports cancel.
             this.m_coroutineBehaviour.StartCoroutine(Toolbox.NetworkManager.Connect(new MonthCardInfoTask(), (Cute.NetworkTask.ResultCode resultCode) =>
             {
-                m_coroutineBehaviour.StartCoroutine(NetworkManager.Connect(new PurchaseRewardTask(), (Cute.NetworkTask.ResultCode resultCode1) =>
+                m_coroutineBehaviour.StartCoroutine(Toolbox.NetworkManager.Connect(new PurchaseRewardTask(), (Cute.NetworkTask.ResultCode resultCode1) =>
                 {
                     IsFinished = true;
                 }));
