@@ -14,3 +14,5 @@ namespace Wizard.Scripts.Network.Data.SktTaskData { }
 namespace WizardLeader { }
 namespace WWUtil { }
 namespace Wizard.AutoTest { }
+namespace Wizard.NEWSTAGE.UI { }
+namespace Wizard.Scripts.NEWSTAGE { }

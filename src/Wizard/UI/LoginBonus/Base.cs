@@ -139,13 +139,13 @@ namespace Wizard.UI.LoginBonus
             id = user_goods.Id;
             switch(user_goods.GoodsType){
             case UserGoods.Type.Emblem:
-                EmblemMgr.SetNew(id);
+                Data.Master.EmblemMgr.SetNew(id);
                 break;
             case UserGoods.Type.Degree:
-                DegreeMgr.SetNew((int)id);
+                Data.Master.DegreeMgr.SetNew((int)id);
                 break;
             case UserGoods.Type.Sleeve:
-                SleeveMgr.SetNew(id);
+                Data.Master.SleeveMgr.SetNew(id);
                 break;
             }
         }
