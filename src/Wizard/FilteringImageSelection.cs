@@ -8,8 +8,7 @@ using UnityEngine;
 namespace Wizard
 {
     /// <summary>
-    /// 画像選択（シリーズ絞り込みあり）: pages of image items that can be narrowed to one series;
-    /// tapping an item selects it (emblems, degrees, sleeves, backgrounds, music).
+    /// 画像選択（シリーズ絞り込みあり）: pages of images filtered by series, one of them selected.
     /// </summary>
     public class FilteringImageSelection : MonoBehaviour
     {
@@ -63,7 +62,7 @@ namespace Wizard
         [SerializeField]
         private GameObject _noItemText = null;
 
-        // 選択を変えるボタン（画面によっては隠す）
+        /// <summary>選択を決定するボタン（画面によって使わないものは非表示にする）</summary>
         public GameObject changeBtn = null;
 
         [Header("Settings")]
@@ -89,6 +88,9 @@ namespace Wizard
         #region 変数
 
         private List<FilteringImageSelectionItem> _itemList = null;
+
+        /// <summary>表示中のページで使われているアイテム</summary>
+        protected List<FilteringImageSelectionItem> activeItemList = new List<FilteringImageSelectionItem>();
         private List<ItemData> _dataList = null;
         private List<ItemData> _nextDataList = new List<ItemData>();
 
@@ -136,14 +138,6 @@ namespace Wizard
         }
 
         public bool IsDuringReset { get; private set; }
-
-        /// <summary>
-        /// The items shown on the page now.
-        /// </summary>
-        protected List<FilteringImageSelectionItem> activeItemList
-        {
-            get { return _itemList == null ? new List<FilteringImageSelectionItem>() : _itemList.FindAll(item => item.gameObject.activeSelf); }
-        }
 
         #endregion
         #region 初期化
@@ -198,52 +192,35 @@ namespace Wizard
 
         public void AddItem(
             string key,
-            int series,
-            bool isSelectable,
-            string loadTexturePath,
-            string fetchTexturePath,
-            bool isDisplaySprite,
-            string name,
-            string[] texts,
-            Func<bool> isNewItemFunc,
-            Action onDisplayAction,
-            bool isTimeLimit = false,
-            bool isPremium = false)
+            int seriesId,
+            bool isOwned,
+            string tmpPath,
+            string path,
+            bool isUseMaterial,
+            string getNameStr,
+            string[] getDescriptionStrList,
+            Func<bool> isNewFunc,
+            Action onShow,
+            bool isTimeLimit,
+            bool isPremium)
         {
-            if (_dataList == null)
-            {
-                return;
-            }
-
-            var data = new ItemData(
-                key,
-                series,
-                isSelectable,
-                loadTexturePath,
-                fetchTexturePath,
-                isDisplaySprite,
-                name,
-                texts,
-                isNewItemFunc,
-                onDisplayAction,
-                isTimeLimit,
-                isPremium);
-            _dataList.Add(data);
+            AddItem(key, seriesId, isOwned, tmpPath != null ? new List<string>() { tmpPath } : null, path, isUseMaterial,
+                getNameStr, getDescriptionStrList, isNewFunc, onShow, isTimeLimit, isPremium);
         }
 
         public void AddItem(
             string key,
-            int series,
-            bool isSelectable,
-            List<string> loadTexturePaths,
-            string fetchTexturePath,
-            bool isDisplaySprite,
-            string name,
-            string[] texts,
-            Func<bool> isNewItemFunc,
-            Action onDisplayAction,
-            bool isTimeLimit = false,
-            bool isPremium = false)
+            int seriesId,
+            bool isOwned,
+            List<string> tmpPath,
+            string path,
+            bool isUseMaterial,
+            string getNameStr,
+            string[] getDescriptionStrList,
+            Func<bool> isNewFunc,
+            Action onShow,
+            bool isTimeLimit,
+            bool isPremium)
         {
             if (_dataList == null)
             {
@@ -252,15 +229,15 @@ namespace Wizard
 
             var data = new ItemData(
                 key,
-                series,
-                isSelectable,
-                loadTexturePaths,
-                fetchTexturePath,
-                isDisplaySprite,
-                name,
-                texts,
-                isNewItemFunc,
-                onDisplayAction,
+                seriesId,
+                isOwned,
+                tmpPath,
+                path,
+                isUseMaterial,
+                getNameStr,
+                getDescriptionStrList,
+                isNewFunc,
+                onShow,
                 isTimeLimit,
                 isPremium);
             _dataList.Add(data);
@@ -326,11 +303,22 @@ namespace Wizard
             return _selectedItemData._key;
         }
 
-        public void Open()
+        /// <summary>
+        /// isShowAll opens on every series; otherwise the series chosen last time stays.
+        /// notDisplay opens on the first page instead of the page of the selected item.
+        /// </summary>
+        public void Open(bool isShowAll = false, bool notDisplay = false)
         {
             UpdateIsNewItem();
-            SetSeries(SERIES_ALL_INDEX);
-            SetTargetPage(_selectedItemData);
+            if (isShowAll || _selectedSeriesIndex >= _seriesList.Count)
+            {
+                SetSeries(SERIES_ALL_INDEX);
+            }
+            else
+            {
+                SetSeries(_selectedSeriesIndex);
+            }
+            SetTargetPage(notDisplay ? null : _selectedItemData);
         }
 
         /// <summary>
@@ -668,6 +656,7 @@ namespace Wizard
                 yield return null;
             }
 
+            activeItemList.Clear();
             for (int i = 0; i < _itemNumPerPage; i++)
             {
                 var item = _itemList[i];
@@ -680,6 +669,8 @@ namespace Wizard
 
                     continue;
                 }
+
+                activeItemList.Add(item);
 
                 itemObj.SetActive(true);
                 item.SetVisible(true);
@@ -745,6 +736,12 @@ namespace Wizard
 
         }
 
+        /// <summary>ページのアイテムを更新し終えた時</summary>
+        protected virtual void OnFinish()
+        {
+
+        }
+
         private void UpdateSelectMark()
         {
             for (int i = 0, count = _itemList.Count; i < count; i++)
@@ -767,20 +764,13 @@ namespace Wizard
             if (_selectedItemTexture != null)
             {
                 _selectedItemTexture.mainTexture = data.Texture;
-                _selectedItemTexture.enabled = true;
+                _selectedItemTexture.enabled = data.Texture != null;
             }
 
             if (_selectedItemNameLabel != null)
             {
                 _selectedItemNameLabel.SetWrapText(data._name);
             }
-        }
-
-        /// <summary>
-        /// Runs each time the page's items have been set up.
-        /// </summary>
-        protected virtual void OnFinish()
-        {
         }
 
         #endregion
@@ -1009,7 +999,6 @@ namespace Wizard
             public readonly Func<bool> _isNewFunc;
             public readonly Action _onDisplayAction;
 
-            // 期間限定か、プレミアムか
             public readonly bool _isTimeLimit;
             public readonly bool _isPremium;
 
@@ -1026,39 +1015,6 @@ namespace Wizard
                 string key,
                 int series,
                 bool isSelectable,
-                string loadTexturePath,
-                string fetchTexturePath,
-                bool isDisplaySprite,
-                string name,
-                string[] texts,
-                Func<bool> isNewFunc,
-                Action onDisplayAction,
-                bool isTimeLimit,
-                bool isPremium)
-            {
-                _key = key;
-                _isTimeLimit = isTimeLimit;
-                _isPremium = isPremium;
-                _series = series;
-                _isSelectable = isSelectable;
-                _loadTexturePaths = loadTexturePath != null ? new List<string>() { loadTexturePath } : null;
-                _fetchTexturePath = fetchTexturePath;
-                _isDisplaySprite = isDisplaySprite;
-                _name = name;
-                _texts = texts;
-                _isNewFunc = isNewFunc;
-                _onDisplayAction = onDisplayAction;
-
-                UpdateIsNewItem();
-
-                IsUnuseTexture = _loadTexturePaths == null && _fetchTexturePath == null;
-                Texture = null;
-            }
-
-            public ItemData(
-                string key,
-                int series,
-                bool isSelectable,
                 List<string> loadTexturePaths,
                 string fetchTexturePath,
                 bool isDisplaySprite,
@@ -1070,8 +1026,6 @@ namespace Wizard
                 bool isPremium)
             {
                 _key = key;
-                _isTimeLimit = isTimeLimit;
-                _isPremium = isPremium;
                 _series = series;
                 _isSelectable = isSelectable;
                 _loadTexturePaths = loadTexturePaths;
@@ -1081,6 +1035,8 @@ namespace Wizard
                 _texts = texts;
                 _isNewFunc = isNewFunc;
                 _onDisplayAction = onDisplayAction;
+                _isTimeLimit = isTimeLimit;
+                _isPremium = isPremium;
 
                 UpdateIsNewItem();
 
