@@ -43,6 +43,8 @@ public abstract partial class BattleManagerBase
     public PanelMgr PanelMgr { get; protected set; }
     public BattleUIContainer BattleUIContainer { get; protected set; }
     public SBattleLoad SBattleLoad { get; protected set; }
+    /// <summary>The battle's start screen (both players' panels); a realtime battle starts once it is ready.</summary>
+    public BattleStartControl BattleStartControl { get; protected set; }
     public BattleResultUIController BattleResultControl { get; protected set; }
     public ArrowControl ArrowControl { get; protected set; }
     public ITurnPanelControl TurnPanelControl { get; protected set; }

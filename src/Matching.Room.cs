@@ -1,7 +1,6 @@
 using Cute;
 using Wizard;
 using Wizard.RoomMatch;
-using Wizard.Convention;
 using Wizard.ErrorDialog;
 using System;
 using System.Collections;
@@ -110,12 +109,12 @@ public class Matching_Room : Matching
             {
                 // At matching_state 3009 nothing is stored and onFinished is not called, so the
                 // flow simply stops here.
-                if (RoomBattleMatching.data.matching_state != 3009)
+                if (Wizard.Data.RoomBattleMatching.data.matching_state != 3009)
                 {
                     // The state is cast directly; a server value outside 0 to 3 gives an unnamed
                     // GAME_STATE, which falls to the default branch below.
-                    _gameState = (GAME_STATE)RoomBattleMatching.data.battle_state;
-                    _doMatchingResultKind = (DoMatchingResult)RoomBattleMatching.data.matching_state;
+                    _gameState = (GAME_STATE)Wizard.Data.RoomBattleMatching.data.battle_state;
+                    _doMatchingResultKind = (DoMatchingResult)Wizard.Data.RoomBattleMatching.data.matching_state;
 
                     onFinished.Call();
 

@@ -4,7 +4,7 @@ using Wizard;
 /// <summary>
 /// MonoBehaviour with no members; it only gives coroutines a component to run on.
 /// </summary>
-public class MatchingCoroutine :MonoBehaviour
+public partial class MatchingCoroutine :MonoBehaviour
 {
 
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Empty component that only serves as the host for coroutines started by Matching; it needs no
 /// members since MonoBehaviour provides the coroutine methods.
 /// </summary>
-public class MatchingCoroutine : MonoBehaviour
+public partial class MatchingCoroutine : MonoBehaviour
 {
 
 }

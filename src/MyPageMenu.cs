@@ -37,6 +37,26 @@ public partial class MyPageMenu : UIBase
 
     private const int   MYPAGE_ITEM_MAX = 7;
 
+    /// <summary>The pages of the menu, as a view change names them.</summary>
+    public enum MENU
+    {
+        HOME = HOME_INDEX,
+        STORY = STORY_INDEX,
+        BATTLE = BATTLE_INDEX,
+        ARENA = ARENA_INDEX,
+        DECK_SELECT = DECK_INDEX,
+        SHOP = SHOP_INDEX,
+        OTHER = OTHER_INDEX,
+    }
+
+    /// <summary>The pages a battle returns to: room matches are on the battle page, conventions on the arena page.</summary>
+    public enum MENU_INDEX
+    {
+        HOME = HOME_INDEX,
+        ROOMMATCH = BATTLE_INDEX,
+        CONVENTION = ARENA_INDEX,
+    }
+
     private const float TWEEN_DISTANCE_X_MOVE_NAME_FRAME = 500f;
     private const float TWEEN_DELAY_MOVE_NAME_FRAME = 0.0f;
 

@@ -825,7 +825,7 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     }
 
     /// <summary>The end shown after the result is reported: the loser's leader falls.</summary>
-    public virtual void FinishBattleEffect(bool classDead)
+    public virtual void FinishBattleEffect(bool classDead = false)
     {
         bool isWin = IsWinResult(JudgeResultReceiveCode);
         VfxMgr.RegisterSequentialVfx(DeadClass(!isWin, GetFinishTypeByStatus()));

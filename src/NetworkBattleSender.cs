@@ -57,6 +57,7 @@ public class NetworkBattleSender
         RecoveryError = 11,
         ReplayRetireDiff = 12,
         NodeError = 13,
+        RecoveryBattleFinishToJudge = 14,
     }
 
     /// <summary>A message as it was sent, kept so that it can be sent again.</summary>

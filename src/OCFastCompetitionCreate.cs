@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.OC.Protocol;
 using Cute;
 
 public class OCFastCompetitionCreate : UIBase

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UiUtil;
-using OC;
 using Cute;
 using Wizard;
 

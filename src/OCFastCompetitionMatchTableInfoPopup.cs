@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using OC;
 using Wizard;
-using UiUtil;
-using OCMaster.Network.structures;
 
 /// <summary>
 /// Detail popup for one bracket table: status text, score, both seats' ranks and points, and the

@@ -1,7 +1,5 @@
 using UnityEngine;
-using OC;
 using Wizard;
-using OCMaster.Network.structures;
 using Cute;
 using System.Collections.Generic;
 

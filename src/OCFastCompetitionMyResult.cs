@@ -1,5 +1,4 @@
 using UnityEngine;
-using OC;
 
 /// <summary>
 /// Result panel row for one opponent, showing the name and an add-friend button.

@@ -7,16 +7,6 @@ using Cute;
 using UnityEngine.Assertions;
 using Wizard;
 using Wizard.RoomMatch;
-using Wizard.BattleMain.Command;
-using Wizard.BattleMain;
-using Wizard.BattleMain.Actor;
-using Wizard.BattleMain.Skill;
-using Wizard.BattleMain.Skill.DataStore;
-using Wizard.BattleMain.Skill.Group;
-using Wizard.BattleMain.Skill.Handler;
-using Wizard.BattleMain.Skill.Timing;
-using Wizard.BattleMain.Skill.Type;
-using Wizard.BattleMain.Utility;
 
 public class OCFastCompetitionRoomUI : UIBase
 {

@@ -5,7 +5,6 @@ using System;
 using Cute;
 using Wizard;
 using static Cute.Toolbox;
-using UILogic;
 
 /// <summary>
 /// League赛程任务

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UILogic;
 using Cute;
 using static Cute.Toolbox;
 using Wizard;

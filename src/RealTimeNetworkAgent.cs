@@ -8,7 +8,6 @@ using System.Linq;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
-using Wizard.Battle.Manager;
 using Wizard.Battle.Recovery;
 using Wizard.ErrorDialog;
 using Wizard.RoomMatch;
@@ -18,7 +17,7 @@ using BestHTTP.SocketIO;
 using BestHTTP.SocketIO.Events;
 using BestHTTP.SocketIO.Transports;
 using MessagePack;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 
 public class RealTimeNetworkAgent : MonoBehaviour {
 
@@ -34,6 +33,17 @@ public class RealTimeNetworkAgent : MonoBehaviour {
         Debug = 7,
         Replay = 8,
         HandleResultCode = 9
+    }
+
+    /// <summary>Error codes the node server answers a message with (the matching stops on them).</summary>
+    public enum EMIT_ERROR_CODE
+    {
+        ERROR_MATCHINGTIMEOUT = 5001,
+        ERROR_NODESERVERFAIL = 5100,
+        FAIL_OPPONENT_LEAVED = 5101,
+        ERROR_INVALID_COMMAND = 5102,
+        ERROR_COMMAND_FORMAT = 5103,
+        ERROR_INVALID_BATTLE = 5104,
     }
 
     public enum MatchingStatus
@@ -1808,7 +1818,7 @@ public class RealTimeNetworkAgent : MonoBehaviour {
                         {
                             GameMgr.GetIns().SettingBattleStartSelfInfo(selfInfo);
                             //情報があがったタイミングでドラフトデータのDataをかえる
-                            RoomTwoPickBeforeBattleInfo.SelfInfoClasIdCopyTwoPickDraftData();
+                            Wizard.Data.RoomTwoPickBeforeBattleInfo.SelfInfoClasIdCopyTwoPickDraftData();
                         }
                         break;
                     }

@@ -106,7 +106,12 @@ public partial class UIManager : MonoBehaviour
 		/// <summary>Every view but the next one is hidden.</summary>
 		public bool IsInactive_AllView;
 		/// <summary>The change does not wait for the view to call OnReadyViewScene.</summary>
-		public bool NotWait;
+		public bool IsNotWait;
+
+		public void NotWait()
+		{
+			IsNotWait = true;
+		}
 		public bool IsUpdateFooterMenuTexture;
 		public bool IsCutCardMotion;
 		public bool IsShow_CardIntroduction;
@@ -492,7 +497,7 @@ public partial class UIManager : MonoBehaviour
 
 		// A simple change, or one that does not wait, shows the view at once; any other waits
 		// for the view to say it is ready.
-		if (param.IsSimpleChange || param.NotWait || view == null)
+		if (param.IsSimpleChange || param.IsNotWait || view == null)
 		{
 			_isReadyViewScene = true;
 			if (!param.IsSimpleChange)

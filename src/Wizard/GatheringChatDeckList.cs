@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Cute;
-using Server;
 using UnityEngine;
 
 namespace Wizard

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
-using Wizard.Scripts.Network.AttributeHelper;
-using Wizard.Scripts.Network.Object.Api;
 
 namespace Wizard
 {

@@ -1,7 +1,4 @@
 using LitJson;
-using Wizard.Scripts.Network.AttributeHelper;
-using Wizard.Scripts.Network.Object.Api;
-using Wizard.Scripts.Request;
 
 namespace Wizard
 {

@@ -1,5 +1,4 @@
 using Cute;
-using RCVJson;
 using System;
 using System.Collections.Generic;
 using System.Linq;

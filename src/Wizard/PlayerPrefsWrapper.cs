@@ -45,7 +45,7 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> HOME_CENTER_CARD_INDEX = new KeyValuePair<string, int>("HOME_CENTER_CARD_INDEX", 0);
 		public static readonly KeyValuePair<string, string> INSTALL_REGION_CODE = new KeyValuePair<string, string>("INSTALL_REGION_CODE", "");
 		public static readonly KeyValuePair<string, bool> IS_COPY_SLEEVE_AND_SKIN = new KeyValuePair<string, bool>("IS_COPY_SLEEVE_AND_SKIN", false);
-		public static readonly KeyValuePair<string, int> IS_IN_ROOM_BATTLE = new KeyValuePair<string, int>("IS_IN_ROOM_BATTLE", 0);
+		public static readonly KeyValuePair<string, bool> IS_IN_ROOM_BATTLE = new KeyValuePair<string, bool>("IS_IN_ROOM_BATTLE", false);
 		public static readonly KeyValuePair<string, int> IS_PLAY_STORY_VOICE = new KeyValuePair<string, int>("IS_PLAY_STORY_VOICE", 0);
 		public static readonly KeyValuePair<string, bool> IS_SKIP_CLEARED_STORY_BATTLE = new KeyValuePair<string, bool>("IS_SKIP_CLEARED_STORY_BATTLE", false);
 		public static readonly KeyValuePair<string, int> JOINING_GUILD_ID = new KeyValuePair<string, int>("JOINING_GUILD_ID", -1);
@@ -194,6 +194,16 @@ namespace Wizard
 		{
 			PlayerPrefs.SetFloat(key.Key, value);
 			PlayerPrefs.Save();
+		}
+
+		public static bool GetValue(KeyValuePair<string, bool> key)
+		{
+			return GetBool(key);
+		}
+
+		public static void SetValue(KeyValuePair<string, bool> key, bool value)
+		{
+			SetBool(key, value);
 		}
 
 		public static void SetValue(KeyValuePair<string, string> key, string value)

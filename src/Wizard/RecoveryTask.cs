@@ -1,5 +1,4 @@
 using Wizard.Scripts.Network.Data.TaskData.Arena;
-using Wizard.Scripts.Network.Object.Api;
 
 namespace Wizard
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using Cute.UI;
-using Cute.Layout;
 using Wizard;
 using Wizard.Replay;
 using Zenvalor;

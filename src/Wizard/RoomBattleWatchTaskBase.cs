@@ -1,4 +1,3 @@
-using BattleServerStruct;
 using LitJson;
 using System.Collections.Generic;
 

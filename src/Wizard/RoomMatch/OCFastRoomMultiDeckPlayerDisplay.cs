@@ -1,4 +1,3 @@
-using Deck;
 using Wizard;
 using Wizard.RoomMatch;
 

@@ -387,7 +387,7 @@ namespace Wizard.RoomMatch
             if (NeedGoToHomeRoomNotFoundError(in_ErrorNo))
             {
                 // ROOM_NOT_FOUNDエラーはOKボタンでホームへ戻る
-                errorDialog = Dialog.Create(in_ErrorNo);
+                errorDialog = ErrorDialog.Dialog.Create(in_ErrorNo);
                 errorDialog.SetButtonText(Data.SystemText.Get("System_0010"), null, null);
                 errorDialog.onPushButton1 = () =>
                 {
@@ -407,7 +407,7 @@ namespace Wizard.RoomMatch
             }
             else
             {
-                errorDialog = Dialog.Create(in_ErrorNo);
+                errorDialog = ErrorDialog.Dialog.Create(in_ErrorNo);
             }
 
             // Only dialogs created in this method are pushed here.
@@ -484,13 +484,13 @@ namespace Wizard.RoomMatch
             {
                 // During a create or enter request, Exit and Close cannot be sent, so only the
                 // error dialog is shown, without a scene change.
-                Dialog.Create(resultCode);
+                ErrorDialog.Dialog.Create(resultCode);
                 return;
             }
 
             System.Action createDialog = () =>
               {
-                  var errorDialog = Dialog.Create(resultCode);
+                  var errorDialog = ErrorDialog.Dialog.Create(resultCode);
                   // Deep panel depth keeps this dialog above the room screens.
                   errorDialog.SetPanelDepth(5400);
                   errorDialog.onPushButton1 = () =>

@@ -53,7 +53,7 @@ namespace Wizard.RoomMatch
 			}
 			// Runs after the deck updates so a spectator never sees the deck widgets they just
 			// re-enabled.
-			if (global::RoomBase.ConnectController.IsWatch)
+			if (RoomBase.ConnectController.IsWatch)
 			{
 				this.HideForWatcher();
 			}
@@ -69,7 +69,7 @@ namespace Wizard.RoomMatch
 			// for the seated player. The enemy panel's ready root is left as the prefab set it.
 			if (!base.IsEnemy)
 			{
-				this._readyRoot.SetActive(global::RoomBase.ConnectController.IsWatch);
+				this._readyRoot.SetActive(RoomBase.ConnectController.IsWatch);
 			}
 		}
 

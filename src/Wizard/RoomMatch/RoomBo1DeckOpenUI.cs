@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Wizard.Scripts.GameManager;
 using UnityEngine;
 
 
@@ -36,8 +35,8 @@ namespace Wizard.RoomMatch
 		{
 			this._playerDisplay = NGUITools.AddChild(this._basePanel.gameObject, this._playerDisplayPrefab).GetComponent<RoomBo1DeckOpenPlayerDisplay>();
 			this._enemyDisplay = NGUITools.AddChild(this._basePanel.gameObject, this._enemyDisplayPrefab).GetComponent<RoomBo1DeckOpenPlayerDisplay>();
-			this._playerDisplay.Initialize(this, global::RoomBase.ConnectController.OwnCtrl.Target);
-			this._enemyDisplay.Initialize(this, global::RoomBase.ConnectController.OppoCtrl.Target);
+			this._playerDisplay.Initialize(this, RoomBase.ConnectController.OwnCtrl.Target);
+			this._enemyDisplay.Initialize(this, RoomBase.ConnectController.OppoCtrl.Target);
 			this._roomDisplayBasePlayer = this._playerDisplay;
 			this._roomDisplayBaseEnemy = this._enemyDisplay;
 		}
@@ -51,26 +50,26 @@ namespace Wizard.RoomMatch
 				DeckData deck2 = deck;
 				Action<DeckData, bool> onConfirmedAction = new Action<DeckData, bool>(this.OnConfirmedDeck);
 				List<DeckData> convenctionDeckList = this.ConventionDeckList;
-				bool canUseNonPossessionCard = global::RoomBase.ConnectController.CanUseNonPossessionCard;
+				bool canUseNonPossessionCard = RoomBase.ConnectController.CanUseNonPossessionCard;
 				this.deckSelectEnd.OnSelectDeckWithConfirmAction(dialog2, deck2, onConfirmedAction, convenctionDeckList, null, null, null, null, canUseNonPossessionCard);
-			}, null, global::RoomBase.ConnectController.ConventionInfo, Format.Max, null, false, false, global::RoomBase.ConnectController.CanUseNonPossessionCard, EnableFirstViewLastUseDeck).Dialog;
+			}, null, RoomBase.ConnectController.ConventionInfo, Format.Max, null, false, false, RoomBase.ConnectController.CanUseNonPossessionCard, EnableFirstViewLastUseDeck).Dialog;
 			this._deckDialog.OnCloseStart = delegate()
 			{
 				// The dialog may close after the room has been torn down, when the controller is
 				// gone.
-				if (global::RoomBase.ConnectController != null)
+				if (RoomBase.ConnectController != null)
 				{
-					global::RoomBase.ConnectController.OwnCtrl.SelectDeckClose();
+					RoomBase.ConnectController.OwnCtrl.SelectDeckClose();
 				}
 			};
 			// Sent after the close hook is set, so every open notice is followed by a close notice
 			// when the dialog shuts.
-			global::RoomBase.ConnectController.OwnCtrl.SelectDeckOpen();
+			RoomBase.ConnectController.OwnCtrl.SelectDeckOpen();
 		}
 
 		private void OnConfirmedDeck(DeckData deck, bool isBattleEnd)
 		{
-			global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = deck;
+			RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = deck;
 			base.UpdateUI();
 		}
 
@@ -78,36 +77,36 @@ namespace Wizard.RoomMatch
 		{
 			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 			// Saved locally before sending so the deck can be restored after a battle ends.
-			this._deckSerialize.SavePlayerDeck(global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
-			(global::RoomBase.ConnectController.OwnCtrl as global::PlayerControllerForOwn).SendSetDeckForDeckOpenBo1(global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
+			this._deckSerialize.SavePlayerDeck(RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
+			(RoomBase.ConnectController.OwnCtrl as PlayerControllerForOwn).SendSetDeckForDeckOpenBo1(RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
 			base.UpdateUI();
 		}
 
 		protected override IEnumerator RecoveryRoom()
 		{
 			yield return base.RecoveryRoom();
-			if (global::RoomBase.ConnectController != null)
+			if (RoomBase.ConnectController != null)
 			{
 				if (base.RecoveryTask.SelfDeckList != null)
 				{
 					// Only the first list entry is used; an empty list would throw here.
-					global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = base.RecoveryTask.SelfDeckList[0];
+					RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = base.RecoveryTask.SelfDeckList[0];
 					// Marked as sent so GetState moves past DeckSelect after recovery.
-					global::RoomBase.ConnectController.OwnCtrl.Target.IsDeckListSendFinish = true;
-					if (global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
+					RoomBase.ConnectController.OwnCtrl.Target.IsDeckListSendFinish = true;
+					if (RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
 					{
-						PlayerControllerForOwn playerControllerForOwn = global::RoomBase.ConnectController.OwnCtrl as PlayerControllerForOwn;
+						PlayerControllerForOwn playerControllerForOwn = RoomBase.ConnectController.OwnCtrl as PlayerControllerForOwn;
 						if (playerControllerForOwn != null)
 						{
 							// Re-sent because the opponent may have lost the deck during the
 							// reconnect.
-							playerControllerForOwn.SendSetDeckForDeckOpenBo1(global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
+							playerControllerForOwn.SendSetDeckForDeckOpenBo1(RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
 						}
 					}
 				}
 				if (base.RecoveryTask.OpponentDeckList != null)
 				{
-					global::RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck = base.RecoveryTask.OpponentDeckList[0];
+					RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck = base.RecoveryTask.OpponentDeckList[0];
 				}
 			}
 			yield break;
@@ -115,22 +114,22 @@ namespace Wizard.RoomMatch
 
 		protected override IEnumerator SetupFinish(bool isBattleEnd)
 		{
-			if (global::RoomBase.ConnectController != null && !global::RoomBase.ConnectController.IsWatch)
+			if (RoomBase.ConnectController != null && !RoomBase.ConnectController.IsWatch)
 			{
 				if (isBattleEnd)
 				{
 					// After a battle the decks come from local storage, and the own deck counts as
 					// already sent, so the room opens past the selection step.
-					global::RoomBase.ConnectController.OwnCtrl.Target.IsDeckListSendFinish = true;
-					global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = this._deckSerialize.LoadPlayerDeckSingle(this);
-					global::RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck = this._deckSerialize.LoadEnemyDeckSingle();
+					RoomBase.ConnectController.OwnCtrl.Target.IsDeckListSendFinish = true;
+					RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = this._deckSerialize.LoadPlayerDeckSingle(this);
+					RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck = this._deckSerialize.LoadEnemyDeckSingle();
 				}
-				if (global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
+				if (RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
 				{
-					PlayerControllerForOwn playerControllerForOwn = global::RoomBase.ConnectController.OwnCtrl as PlayerControllerForOwn;
+					PlayerControllerForOwn playerControllerForOwn = RoomBase.ConnectController.OwnCtrl as PlayerControllerForOwn;
 					if (playerControllerForOwn != null)
 					{
-						playerControllerForOwn.SendSetDeckForDeckOpenBo1(global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
+						playerControllerForOwn.SendSetDeckForDeckOpenBo1(RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
 					}
 				}
 			}
@@ -140,16 +139,16 @@ namespace Wizard.RoomMatch
 		protected override void OnChangeReady(bool ready)
 		{
 			base.OnChangeReady(ready);
-			if (ready && global::RoomBase.ConnectController != null && global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
+			if (ready && RoomBase.ConnectController != null && RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
 			{
-				base.SetBattleDeckData(global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
+				base.SetBattleDeckData(RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck);
 			}
 		}
 
 		protected override void AttachPlayerEvent()
 		{
 			base.AttachPlayerEvent();
-			global::Player target = global::RoomBase.ConnectController.OwnCtrl.Target;
+			Player target = RoomBase.ConnectController.OwnCtrl.Target;
 			target.EventHolder.OnSelectDeckOpen = delegate()
 			{
 				this.UpdateUI();
@@ -158,7 +157,7 @@ namespace Wizard.RoomMatch
 			{
 				this.UpdateUI();
 			};
-			global::RoomBase.ConnectController.OppoCtrl.Target.EventHolder.OnMultiDeck = delegate(List<DeckData> deckList)
+			RoomBase.ConnectController.OppoCtrl.Target.EventHolder.OnMultiDeck = delegate(List<DeckData> deckList)
 			{
 				this.OnDeckReceive(deckList);
 			};
@@ -170,8 +169,8 @@ namespace Wizard.RoomMatch
 		/// </summary>
 		private RoomBo1DeckOpenUI.State GetState()
 		{
-			global::Player target = global::RoomBase.ConnectController.OwnCtrl.Target;
-			global::Player target2 = global::RoomBase.ConnectController.OppoCtrl.Target;
+			Player target = RoomBase.ConnectController.OwnCtrl.Target;
+			Player target2 = RoomBase.ConnectController.OppoCtrl.Target;
 			if (!target2.IsValid)
 			{
 				return RoomBo1DeckOpenUI.State.NoGuest;
@@ -190,8 +189,8 @@ namespace Wizard.RoomMatch
 		protected override void UpdateUIBody()
 		{
 			base.UpdateUIBody();
-			global::Player target = global::RoomBase.ConnectController.OwnCtrl.Target;
-			global::Player target2 = global::RoomBase.ConnectController.OppoCtrl.Target;
+			Player target = RoomBase.ConnectController.OwnCtrl.Target;
+			Player target2 = RoomBase.ConnectController.OppoCtrl.Target;
 			RoomBo1DeckOpenUI.State state = this.GetState();
 			this.UpdateCenterButton(state);
 			this.UpdateDeckSelectButton(state);
@@ -206,15 +205,15 @@ namespace Wizard.RoomMatch
 		protected override List<string> GetResourcePathList()
 		{
 			List<string> resourcePathList = base.GetResourcePathList();
-			if (global::RoomBase.ConnectController != null && global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
+			if (RoomBase.ConnectController != null && RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
 			{
-				resourcePathList.AddRange(RoomDeckDisplay.GetDeckTexturePath(global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck, true));
+				resourcePathList.AddRange(RoomDeckDisplay.GetDeckTexturePath(RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck, true));
 			}
-			if (global::RoomBase.ConnectController != null && global::RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck != null)
+			if (RoomBase.ConnectController != null && RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck != null)
 			{
 				// The opponent deck is also loaded as own (true), matching how it is shown face
 				// up.
-				resourcePathList.AddRange(RoomDeckDisplay.GetDeckTexturePath(global::RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck, true));
+				resourcePathList.AddRange(RoomDeckDisplay.GetDeckTexturePath(RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck, true));
 			}
 			return resourcePathList;
 		}
@@ -238,7 +237,7 @@ namespace Wizard.RoomMatch
 
 		private void UpdateCenterButton(RoomBo1DeckOpenUI.State state)
 		{
-			global::Player target = global::RoomBase.ConnectController.OwnCtrl.Target;
+			Player target = RoomBase.ConnectController.OwnCtrl.Target;
 			base.SetReadyButtonGameObjectActive(false);
 			this._deckSelectEndButton.gameObject.SetActive(false);
 			if (base.OwnRole == RoomConnectController.PositionMode.WATCHER)
@@ -277,7 +276,7 @@ namespace Wizard.RoomMatch
 		{
 			// Only the first deck in the received list is kept; an empty list would throw.
 			this._deckSerialize.SaveEnemyDeck(deckList[0]);
-			global::RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck = deckList[0];
+			RoomBase.ConnectController.OppoCtrl.Target.SelectedDeck = deckList[0];
 			this.UpdateUI();
 		}
 

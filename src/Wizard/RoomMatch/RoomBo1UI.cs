@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Wizard.Scripts.GameManager;
-using Wizard.Scripts.Network.Data.TableData.User;
 using UnityEngine;
 
 
@@ -24,7 +22,7 @@ namespace Wizard.RoomMatch
 			{
 				this.OnBtnSelectDeck(null);
 			};
-			if (global::RoomBase.ConnectController.IsWatch && this._deckButton != null)
+			if (RoomBase.ConnectController.IsWatch && this._deckButton != null)
 			{
 				this._deckButton.SetActive(false);
 			}
@@ -33,8 +31,8 @@ namespace Wizard.RoomMatch
 		protected override void UpdateUIBody()
 		{
 			base.UpdateUIBody();
-			global::Player target = global::RoomBase.ConnectController.OwnCtrl.Target;
-			global::Player target2 = global::RoomBase.ConnectController.OppoCtrl.Target;
+			Player target = RoomBase.ConnectController.OwnCtrl.Target;
+			Player target2 = RoomBase.ConnectController.OppoCtrl.Target;
 			this._roomSingleDeckDisplayPlayer.UpdateUI(target);
 			if (!target2.IsFriendInviting)
 			{
@@ -61,13 +59,13 @@ namespace Wizard.RoomMatch
 			}
 			base.SetReadyButtonGameObjectActive(true);
 			// Ready needs both an opponent and a selected deck.
-			base.ReadyButtonEnable = (global::RoomBase.ConnectController.OppoCtrl.Target.IsValid && global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null);
+			base.ReadyButtonEnable = (RoomBase.ConnectController.OppoCtrl.Target.IsValid && RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null);
 		}
 
 		private void UpdateDeckSelectButton()
 		{
-			global::Player target = global::RoomBase.ConnectController.OwnCtrl.Target;
-			if (global::RoomBase.ConnectController.IsWatch)
+			Player target = RoomBase.ConnectController.OwnCtrl.Target;
+			if (RoomBase.ConnectController.IsWatch)
 			{
 				this._selectDeckDisplay.gameObject.SetActive(false);
 				return;
@@ -83,9 +81,9 @@ namespace Wizard.RoomMatch
 		protected override List<string> GetResourcePathList()
 		{
 			List<string> resourcePathList = base.GetResourcePathList();
-			if (global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
+			if (RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null)
 			{
-				resourcePathList.AddRange(RoomDeckDisplay.GetDeckTexturePath(global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck, true));
+				resourcePathList.AddRange(RoomDeckDisplay.GetDeckTexturePath(RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck, true));
 			}
 			return resourcePathList;
 		}
@@ -100,7 +98,7 @@ namespace Wizard.RoomMatch
 
 		protected override void CreateDisplayPrefabInstance()
 		{
-			if (global::RoomBase.ConnectController.IsWatch)
+			if (RoomBase.ConnectController.IsWatch)
 			{
 				this._roomSingleDeckDisplayPlayer = this.CreateDisplayPrefab(this._watchPlayerDisplayPrefab).GetComponent<RoomSingleDeckPlayerDisplay>();
 				this._roomSingleDeckDisplayEnemy = this.CreateDisplayPrefab(this._watchEnemyDisplayPrefab).GetComponent<RoomSingleDeckPlayerDisplay>();
@@ -109,7 +107,7 @@ namespace Wizard.RoomMatch
 			{
 				this._roomSingleDeckDisplayPlayer = this.CreateDisplayPrefab(this._playerDisplayPrefab).GetComponent<RoomSingleDeckPlayerDisplay>();
 				// Convention and gathering rooms use their own opponent panel.
-				if (global::RoomBase.ConnectController.IsConvention || global::RoomBase.ConnectController.IsGathering)
+				if (RoomBase.ConnectController.IsConvention || RoomBase.ConnectController.IsGathering)
 				{
 					this._roomSingleDeckDisplayEnemy = this.CreateDisplayPrefab(this._conventionEnemyDisplayPrefab).GetComponent<RoomSingleDeckPlayerDisplay>();
 				}
@@ -120,10 +118,10 @@ namespace Wizard.RoomMatch
 			}
 			this._roomDisplayBasePlayer = this._roomSingleDeckDisplayPlayer;
 			this._roomDisplayBaseEnemy = this._roomSingleDeckDisplayEnemy;
-			global::Player target = null;
-			global::Player target2 = null;
-			target = global::RoomBase.ConnectController.OwnCtrl.Target;
-			target2 = global::RoomBase.ConnectController.OppoCtrl.Target;
+			Player target = null;
+			Player target2 = null;
+			target = RoomBase.ConnectController.OwnCtrl.Target;
+			target2 = RoomBase.ConnectController.OppoCtrl.Target;
 			this._roomSingleDeckDisplayPlayer.Initialize(this, target);
 			this._roomSingleDeckDisplayEnemy.Initialize(this, target2);
 		}
@@ -183,20 +181,20 @@ namespace Wizard.RoomMatch
 					DeckData deck2 = deck;
 					Action<DeckData, bool> onConfirmedAction = new Action<DeckData, bool>(this.OnConfirmedDeck);
 					List<DeckData> convenctionDeckList = this.ConventionDeckList;
-					bool canUseNonPossessionCard = global::RoomBase.ConnectController.CanUseNonPossessionCard;
+					bool canUseNonPossessionCard = RoomBase.ConnectController.CanUseNonPossessionCard;
 					this.deckSelectEnd.OnSelectDeckWithConfirmAction(dialog2, deck2, onConfirmedAction, convenctionDeckList, null, null, null, null, canUseNonPossessionCard);
-				}, null, global::RoomBase.ConnectController.ConventionInfo, Format.Max, null, false, false, global::RoomBase.ConnectController.CanUseNonPossessionCard, EnableFirstViewLastUseDeck).Dialog;
+				}, null, RoomBase.ConnectController.ConventionInfo, Format.Max, null, false, false, RoomBase.ConnectController.CanUseNonPossessionCard, EnableFirstViewLastUseDeck).Dialog;
 			}
 			this._deckDialog.OnCloseStart = delegate()
 			{
-				global::RoomBase.ConnectController.OwnCtrl.SelectDeckClose();
+				RoomBase.ConnectController.OwnCtrl.SelectDeckClose();
 			};
-			global::RoomBase.ConnectController.OwnCtrl.SelectDeckOpen();
+			RoomBase.ConnectController.OwnCtrl.SelectDeckOpen();
 		}
 
 		public DeckData GetDeckData()
 		{
-			return global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck;
+			return RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck;
 		}
 
 		public void SetDeckData(DeckData deck)
@@ -213,8 +211,8 @@ namespace Wizard.RoomMatch
 			{
 				PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.CONVENTION_LAST_SELECT_DECK_ID, dataMgr.GetSelectDeckId());
 			}
-			global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = deck;
-			global::RoomBase.ConnectController.OwnCtrl.SelectDeck(deck, deck.IsDefaultDeck());
+			RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = deck;
+			RoomBase.ConnectController.OwnCtrl.SelectDeck(deck, deck.IsDefaultDeck());
 		}
 
 		protected override void OnChangeReady(bool ready)
@@ -226,7 +224,7 @@ namespace Wizard.RoomMatch
 		protected override void AttachPlayerEvent()
 		{
 			base.AttachPlayerEvent();
-			global::RoomBase.ConnectController.OppoCtrl.Target.EventHolder.OnRoomRecovery = delegate(bool isReady)
+			RoomBase.ConnectController.OppoCtrl.Target.EventHolder.OnRoomRecovery = delegate(bool isReady)
 			{
 				if (!isReady)
 				{
@@ -239,7 +237,7 @@ namespace Wizard.RoomMatch
 		protected void SetLastUseDeck(bool isBattleEnd)
 		{
 			DeckData lastUseDeck = null;
-			if (global::RoomBase.ConnectController.IsWatch)
+			if (RoomBase.ConnectController.IsWatch)
 			{
 				return;
 			}
@@ -247,7 +245,7 @@ namespace Wizard.RoomMatch
 			bool isTrialDeck = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.LAST_BATTLE_IS_TRIALDECK);
 			int lastDeckId = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.LAST_BATTLE_DECK_ID);
 			// In a convention the default-deck choice is ignored and the convention id is used.
-			if (global::RoomBase.ConnectController.IsConvention)
+			if (RoomBase.ConnectController.IsConvention)
 			{
 				isDefaultDeck = false;
 				lastDeckId = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.CONVENTION_LAST_SELECT_DECK_ID);
@@ -266,7 +264,7 @@ namespace Wizard.RoomMatch
 				// deck.IsDeckAttributeMatch would then throw.
 				lastUseDeck = this.GetDeckByDeckId(lastDeckId);
 			}
-			global::RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = lastUseDeck;
+			RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = lastUseDeck;
 			this.SetDeckData(lastUseDeck);
 		}
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Wizard.Scripts.GameManager;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
 using UnityEngine;
@@ -65,11 +64,11 @@ namespace Wizard.RoomMatch
 
 		protected override void ConnectTask(int selectedCardId)
 		{
-			if (global::RoomBase.IsConnectControllerActive())
+			if (RoomBase.IsConnectControllerActive())
 			{
 				if (!this.isWatch)
 				{
-					(global::RoomBase.ConnectController.OwnCtrl as global::PlayerControllerForOwn).Send2PickSelectCardAPIAfterEmit(selectedCardId, delegate()
+					(RoomBase.ConnectController.OwnCtrl as PlayerControllerForOwn).Send2PickSelectCardAPIAfterEmit(selectedCardId, delegate()
 					{
 						// The callback can fire after the object is destroyed; Unity's == null
 						// check catches that.

@@ -1,5 +1,4 @@
 using Cute;
-using Cute.CModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using System.Collections;
 using UnityEngine;
 using Wizard.Scripts.Network.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
-using Wizard.Scripts.Network.Data.TableData.Common;
-using Wizard.Scripts.Network.Tasks.Member;
 
 namespace Wizard.RoomMatch {
 	/// <summary>

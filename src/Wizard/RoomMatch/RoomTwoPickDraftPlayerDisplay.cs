@@ -6,8 +6,6 @@ using UnityEngine;
 
 using Wizard.Scripts.Network.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
-using Wizard.Scripts.Network.Data.TableData.Common;
-using Wizard.Scripts.Network.Tasks.Member;
 
 namespace Wizard.RoomMatch {
 

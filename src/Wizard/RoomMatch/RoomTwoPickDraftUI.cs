@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard.Scripts.Network;
-using NetworkDefine;
 using Wizard.RoomMatch;
 
 namespace Wizard.RoomMatch

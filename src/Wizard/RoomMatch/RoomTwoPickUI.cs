@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Wizard.Room;
 using Wizard.Scripts.Network.Data.TableData;
 
 namespace Wizard.RoomMatch

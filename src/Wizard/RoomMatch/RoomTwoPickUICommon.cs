@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Tion.Util;
 using UnityEngine;
-using Wizard.MainMenu;
-using Wizard.Room;
 using Wizard.Scripts.Network.Data.TableData;
-using Wizard.Scripts.Sequence;
 
 namespace Wizard.RoomMatch
 {

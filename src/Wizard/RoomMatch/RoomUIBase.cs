@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using UnityEngine;
-using Wizard.Room;
 using Wizard.Scripts.Network.Data.TableData;
 
 namespace Wizard.RoomMatch

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wizard.Room;
 
 namespace Wizard.RoomMatch
 { 
