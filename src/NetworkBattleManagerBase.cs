@@ -521,8 +521,18 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     {
     }
 
+    /// <summary>Whether the realtime connection is open; touches wait while it is not.</summary>
+    protected virtual bool isNetworkOepn()
+    {
+        return ToolboxGame.RealTimeNetworkAgent != null && ToolboxGame.RealTimeNetworkAgent.IsOpen();
+    }
+
     public override void Update(float dt)
     {
+        if (TouchControl != null)
+        {
+            TouchControl.IsDisconnect = !isNetworkOepn();
+        }
         base.Update(dt);
         if (turnEndTimeController != null && !IsPaused)
         {

@@ -88,8 +88,8 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 						{
 								UIManager.GetInstance().StartCoroutine(GameMgr.GetIns().GetBattleCtrl().BattleEnd(() =>
 								{
-									UIManager.ViewScene nextScene = ReplayBattleInfo.ReplayEndBackScene;
-									UIManager.ChangeViewSceneParam nextSceneParam = ReplayBattleInfo.ReplayEndBackSceneParam;
+									UIManager.ViewScene nextScene = Data.ReplayBattleInfo.ReplayEndBackScene;
+									UIManager.ChangeViewSceneParam nextSceneParam = Data.ReplayBattleInfo.ReplayEndBackSceneParam;
 
 									if (nextSceneParam != null)
 									{
@@ -98,9 +98,9 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 										{
 											// The flag is cleared before the fetch, so later scene
 											// changes do not reopen the dialog.
-											if (ReplayInfo.IsOtherReplay)
+											if (Data.ReplayInfo.IsOtherReplay)
 											{	//　他人のリプレイ視聴の場合
-												ReplayInfo.IsOtherReplay = false;
+												Data.ReplayInfo.IsOtherReplay = false;
 
 												//　他人の情報を再度取り直し　＋　ダイアログ表示
 												var task = new ReplayInfoTask();
@@ -147,9 +147,9 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 	{
 		// If the result rebuilt from the replay matches the recorded one, finish with
 		// ReplayRetireDiff; only a mismatch goes through the base retire handling.
-		if(isWin == ReplayBattleInfo.is_win)
+		if(isWin == Data.ReplayBattleInfo.is_win)
 		{	// リプレイから復元した勝敗が正しかった場合
-			FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.ReplayRetireDiff, ReplayBattleInfo.is_win);
+			FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.ReplayRetireDiff, Data.ReplayBattleInfo.is_win);
 			return;
 		}
 		base.ReceiveRetire(isWin);
@@ -163,7 +163,7 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 	protected override void FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS log, bool isWin = false, bool isNotRetry = false)
 	{
 		//リプレイの場合は勝者を反転させると不具合が起こる為、勝者はリプレイ情報を使用する
-		isWin = ReplayBattleInfo.is_win;
+		isWin = Data.ReplayBattleInfo.is_win;
 
 		// Every caller's isWin is replaced by the recorded result, so the winner is never flipped
 		// here.

@@ -150,7 +150,7 @@ namespace Wizard.Battle.Recovery
             }
             if (IsExistsNetworkRecoveryFile())
             {
-                return Data.BattleRecoveryInfo != null && Data.BattleRecoveryInfo.roomId != 0 ? DataMgr.BattleType.RoomBattle : DataMgr.BattleType.RankBattle;
+                return Data.BattleRecoveryInfo != null && !string.IsNullOrEmpty(Data.BattleRecoveryInfo.roomId) ? DataMgr.BattleType.RoomBattle : DataMgr.BattleType.RankBattle;
             }
             return DataMgr.BattleType.None;
         }
