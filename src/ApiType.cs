@@ -1089,6 +1089,14 @@ public class ApiType
 		/// Maps to "introduce_deck/basic", next to DeckIntroduction's "introduce_deck/info".
 		/// </summary>
 		NtDeckIntroduction,         //!< デッキ紹介記事
+		/// <summary>
+		/// The start of a battle against the computer that matching gave instead of a player: the
+		/// rank or free battle of the format, under that battle's root.
+		/// </summary>
+		AI_BATTLE_START_RANK_ROTATION,
+		AI_BATTLE_START_RANK_UNLIMITED,
+		AI_BATTLE_START_FREE_ROTATION,
+		AI_BATTLE_START_FREE_UNLIMITED,
 	}
 
 	//==================================================================
@@ -1248,6 +1256,10 @@ public class ApiType
 		{Type.RankBattleDoMatchingUnlimited, "unlimited_rank_battle/do_matching"},
 		{Type.DO_MATCHING_RANK_ROTATION, "rotation_rank_battle/do_matching"},
 		{Type.DO_MATCHING_RANK_UNLIMITED, "unlimited_rank_battle/do_matching"},
+		{Type.AI_BATTLE_START_RANK_ROTATION, "rotation_rank_battle/ai_battle_start"},
+		{Type.AI_BATTLE_START_RANK_UNLIMITED, "unlimited_rank_battle/ai_battle_start"},
+		{Type.AI_BATTLE_START_FREE_ROTATION, "rotation_free_battle/ai_battle_start"},
+		{Type.AI_BATTLE_START_FREE_UNLIMITED, "unlimited_free_battle/ai_battle_start"},
 		{Type.RankBattleFinishLoadRotation, "rotation_rank_battle/finish_load"},
 		{Type.RankBattleFinishLoadUnlimited, "unlimited_rank_battle/finish_load"},
 		{Type.RankBattleForceFinish, "rank_battle/force_finish"},

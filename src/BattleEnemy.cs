@@ -5,6 +5,9 @@ using Wizard.Battle.View.Vfx;
 /// <summary>The opposing side, played by the computer or by the other device.</summary>
 public class BattleEnemy : BattlePlayerBase
 {
+    /// <summary>How long the computer is shown thinking when a rebuilt battle resumes in its turn.</summary>
+    private const float THINKING_SECONDS = 1f;
+
     public BattleEnemy(BattleManagerBase battleMgr) : base(battleMgr, false)
     {
         BattleView = new NullBattlePlayerView();
@@ -24,5 +27,18 @@ public class BattleEnemy : BattlePlayerBase
     public VfxBase Recovery()
     {
         return BattleView.Recovery(IsGameFirst);
+    }
+
+    /// <summary>
+    /// The computer is shown thinking over its turn (a rebuilt battle resumed in it): a pause
+    /// before it acts again.
+    /// </summary>
+    public VfxBase CreateThinkingVfx(BattleManagerBase battleMgr)
+    {
+        if (battleMgr == null || battleMgr.IsBattleEnd || !IsSelfTurn)
+        {
+            return NullVfx.GetInstance();
+        }
+        return WaitVfx.Create(THINKING_SECONDS);
     }
 }

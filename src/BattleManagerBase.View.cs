@@ -86,6 +86,16 @@ public abstract partial class BattleManagerBase
         return cardObject;
     }
 
+    /// <summary>The card's object is named for its card, so that its view finds it.</summary>
+    protected void SetupCardObjectMaterials(GameObject cardObject, BattleCardBase card)
+    {
+        if (cardObject == null || card == null || card.BaseParameter == null)
+        {
+            return;
+        }
+        cardObject.name = "Card" + card.Index + "_" + card.BaseParameter.CardId;
+    }
+
     /// <summary>Loads what the opponent's side shows; the effect ends when it is ready.</summary>
     public virtual VfxBase LoadOpponentObjects()
     {

@@ -121,7 +121,7 @@ public abstract partial class BattleManagerBase
         PhaseCreator = contentsCreator.CreatePhaseCreator(this);
         BattlePlayer = CreateBattlePlayer();
         BattleEnemy = CreateBattleEnemy();
-        OperateMgr = new OperateMgr(this);
+        OperateMgr = CreateOperateMgr();
         MulliganMgr = new SingleMulliganMgr();
     }
 
@@ -136,7 +136,7 @@ public abstract partial class BattleManagerBase
     public IMulliganMgr MulliganMgr { get; protected set; }
     public SingleMulliganMgr SingleMulliganMgr { get { return MulliganMgr as SingleMulliganMgr; } }
     /// <summary>Plays the enemy's turns; none until a battle sets one up.</summary>
-    public EnemyAI EnemyAI { get; protected set; }
+    public IEnemyAI EnemyAI { get; protected set; }
 
     public BattlePlayer BattlePlayer { get; private set; }
     public BattleEnemy BattleEnemy { get; private set; }
@@ -197,6 +197,11 @@ public abstract partial class BattleManagerBase
     protected virtual BattleEnemy CreateBattleEnemy()
     {
         return new BattleEnemy(this);
+    }
+
+    protected OperateMgr CreateOperateMgr()
+    {
+        return new OperateMgr(this);
     }
 
     #region sides

@@ -62,6 +62,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     private readonly List<BattleCardBase> _metamorphosedCards = new List<BattleCardBase>();
     private readonly List<BattleCardBase> _skillSummonedCards = new List<BattleCardBase>();
     private readonly List<BattleCardBase> _healingCards = new List<BattleCardBase>();
+    private readonly List<BattleCardBase> _reservedCardList = new List<BattleCardBase>();
 
     private int _pp;
     private int _ppTotal;
@@ -139,6 +140,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public event Action<List<BattleCardBase>, SkillProcessor, int> OnNecromance;
     public event Action<BattleCardBase> OnSpellPlayEvent;
     public event Action<BattleCardBase> OnSetupCardEvent;
+    public event Action<BattleCardBase> OnSetupClassEvent;
 
     protected BattlePlayerBase(BattleManagerBase battleMgr, bool isPlayer)
     {
@@ -157,6 +159,8 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public List<BattleCardBase> CemeteryList { get { return _cemeteryList; } }
     public List<BattleCardBase> BanishList { get { return _banishList; } }
     public List<BattleCardBase> GameDrawCards { get { return _gameDrawCards; } }
+    /// <summary>Cards set aside out of every zone, to come back later.</summary>
+    public List<BattleCardBase> ReservedCardList { get { return _reservedCardList; } }
 
     /// <summary>The deck, where some skills act from.</summary>
     public List<BattleCardBase> DeckSkillCardList { get { return _deckCardList; } }
@@ -622,6 +626,18 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     }
 
     /// <summary>
+    /// The battle starts this side's turn (the caller names itself for the trace log).
+    /// </summary>
+    public VfxBase StartTurnControl(string caller = null)
+    {
+        if (!string.IsNullOrEmpty(caller))
+        {
+            LocalLog.AccumulateTraceLog("StartTurnControl:" + caller);
+        }
+        return BattleMgr.TurnStart(this);
+    }
+
+    /// <summary>
     /// Starts this side's turn: one more play point (up to ten) and all of them back, the field
     /// may attack again, and one card is drawn.
     /// </summary>
@@ -735,6 +751,18 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public void SetupCard(BattleCardBase card)
     {
         OnSetupCardEvent?.Invoke(card);
+    }
+
+    /// <summary>
+    /// The side is set up against its opponent once the battle's handlers are hooked: its leader
+    /// gets its events (OnSetupClassEvent). The cards get theirs as they are made.
+    /// </summary>
+    public void Setup(BattlePlayerBase opponent)
+    {
+        if (Class != null && opponent != null && opponent != this)
+        {
+            OnSetupClassEvent?.Invoke(Class);
+        }
     }
 
     #endregion

@@ -20,6 +20,9 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     /// <summary>Seconds a received emote stays on screen.</summary>
     private const float CHAT_STAMP_SHOW_TIME = 2f;
 
+    /// <summary>The field fought on when none was chosen.</summary>
+    private const int DEFAULT_STAGE_ID = 1;
+
     protected readonly IBattleMgrContentsCreator _contentsCreator;
 
     public bool IsShowDisconnectPanel { get; protected set; }
@@ -249,6 +252,16 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         BattleFinishToStopIntervalChecker();
     }
 
+    /// <summary>
+    /// The battle ends on a connection error: judged a win or a loss by disconnection and reported
+    /// without retrying; the result is shown when the report is answered.
+    /// </summary>
+    protected void JudgeErrorDialog(bool isWin)
+    {
+        JudgeResultReceiveCode = isWin ? NetworkBattleReceiver.RESULT_CODE.DisconnectWin : NetworkBattleReceiver.RESULT_CODE.DisconnectLose;
+        FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Disconnect, isWin, true);
+    }
+
     /// <summary>The server could not keep the battle: it ends with no contest.</summary>
     public void NodeErrorToNocontest()
     {
@@ -302,6 +315,41 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         {
             _networkBattleSetupCardEventBase.SetupCardEvent(this, RegisterActionManager, card, RegisterUnapprovedList);
         }
+    }
+
+    /// <summary>The leaders get the events of any card of their side (BattlePlayerBase.OnSetupClassEvent).</summary>
+    protected void SetupPlayerClassEvent(BattleCardBase classCard)
+    {
+        SetupCardEvent(classCard);
+    }
+
+    protected void SetupOpponentClassEvent(BattleCardBase classCard)
+    {
+        SetupCardEvent(classCard);
+    }
+
+    /// <summary>
+    /// Whether the cards made now are only virtual (without objects): while a battle is rebuilt
+    /// from its record.
+    /// </summary>
+    protected bool IsCreateVirtualBattleCard { get; private set; }
+
+    protected void SetupCreateBattleCardFunc(bool isRecovery)
+    {
+        IsCreateVirtualBattleCard = isRecovery;
+    }
+
+    /// <summary>
+    /// The streams of chance that change the card indexes, one a side, seeded from the record so
+    /// that a rebuilt battle or a replay repeats them; null where no seed was recorded.
+    /// </summary>
+    public System.Random PlayerIdxChangeRandom { get; private set; }
+    public System.Random OpponentIdxChangeRandom { get; private set; }
+
+    protected void CreateXorShift(int mySeed, int oppoSeed)
+    {
+        PlayerIdxChangeRandom = mySeed >= 0 ? new System.Random(mySeed) : null;
+        OpponentIdxChangeRandom = oppoSeed >= 0 ? new System.Random(oppoSeed) : null;
     }
 
     /// <summary>
@@ -362,6 +410,13 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         }
     }
 
+    /// <summary>What was registered to send while the battle was replayed is dropped: it was sent before.</summary>
+    protected void ClearRegisterCardList()
+    {
+        RegisterActionManager.Clear();
+        RegisterUnapprovedList.Clear();
+    }
+
     /// <summary>The field of a rebuilt battle (the AI battle restores its views here).</summary>
     public virtual void SetupFieldAndHandAfterRecovery(Action onEndRecoveryCallback, RecoveryOperationInfo aiBattleRecoveryData = null)
     {
@@ -371,6 +426,20 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
             BattleEnemy.BattleView.Recovery(false),
             InstantVfx.Create(() => onEndRecoveryCallback.Call()),
         }));
+    }
+
+    /// <summary>The cards of a rebuilt battle load what they show again.</summary>
+    protected void RecreateCardViews(IEnumerable<BattleCardBase> cards)
+    {
+        var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
+        foreach (BattleCardBase card in cards)
+        {
+            if (card != null && card.BattleCardView != null)
+            {
+                parallel.Register(card.LoadResource());
+            }
+        }
+        VfxMgr.RegisterSequentialVfx(parallel);
     }
 
     protected virtual void FirstRecoverySetting()
@@ -385,6 +454,13 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     protected virtual int CreateBackgroundId()
     {
         return GameMgr.GetIns().GetNetworkUserInfoData().GetFieldId();
+    }
+
+    /// <summary>The field of a battle no server chose one for: the one set for battles against the computer.</summary>
+    protected int CalculationRandomStage()
+    {
+        int fieldId = GameMgr.GetIns().GetDataMgr().GetSoroPlay3DFieldID();
+        return fieldId > 0 ? fieldId : DEFAULT_STAGE_ID;
     }
 
     public virtual void RecoveryRecordSkillTarget(IEnumerable<BattleCardBase> targetCards)

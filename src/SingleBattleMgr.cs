@@ -1,3 +1,4 @@
+using Wizard;
 using Wizard.BattleMgr;
 
 /// <summary>
@@ -17,5 +18,15 @@ public class SingleBattleMgr : BattleManagerBase
         BattleEnemy.OnShortageDeck += () => OnShortageDeck(BattleEnemy);
         BattlePlayer.OnTurnEndFinish += ControlTurnStartOpponent;
         BattleEnemy.OnTurnEndFinish += ControlTurnStartPlayer;
+    }
+
+    /// <summary>The computer plays the enemy's side, with the deck, style and level set for the battle.</summary>
+    public override void SetupEnemyAI()
+    {
+        var enemyAI = new EnemyAI();
+        enemyAI.LoadBufferedBattleState();
+        EnemyAI = enemyAI;
+        EnemyAI.InitOnGame(BattleEnemy, BattlePlayer);
+        BattleEnemy.EnableEnemyAI = true;
     }
 }

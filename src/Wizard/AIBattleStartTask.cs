@@ -19,7 +19,7 @@ namespace Wizard
             
             // The friend battle type overrides the rank choice with the free endpoint, so this
             // check must stay after the default assignment.
-            if (GameMgr.GetIns().GetDataMgr().m_BattleType == GameDataManager.BattleType.FRIEND)
+            if (GameMgr.GetIns().GetDataMgr().m_BattleType == DataMgr.BattleType.FreeBattle)
             {
                 type = Data.CurrentFormat == Format.Rotation
                     ? ApiType.Type.AI_BATTLE_START_FREE_ROTATION

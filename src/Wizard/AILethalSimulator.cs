@@ -85,7 +85,7 @@ namespace Wizard
             }
 
             //エボルヴ可能な場合、サモンとエボルヴの検証を分ける必要がある。
-            loopNum = sourcePair.Self.IsEvolve ? loopNum : 0;
+            loopNum = sourcePair.Self.CanEvolveThisTurn ? loopNum : 0;
 
             //仮想フィールドと盤面情報のデフォルトを作成
             var beforePlayIndexs = sourcePair.Self.ClassAndInPlayCardList.Select(c => c.Index).ToList();
