@@ -6,8 +6,8 @@ namespace Wizard.Battle.Mulligan
 {
     /// <summary>
     /// The mulligan against the computer: the user puts back the cards in AbandonList and draws as
-    /// many; the computer keeps its hand. When the time to choose runs out, the choice so far is
-    /// submitted.
+    /// many; the computer puts back what its AI chooses. When the time to choose runs out, the
+    /// choice so far is submitted.
     /// </summary>
     public class SingleMulliganMgr : MulliganMgrBase
     {
@@ -52,9 +52,18 @@ namespace Wizard.Battle.Mulligan
             return vfx;
         }
 
-        /// <summary>The computer keeps its opening hand: nothing is swapped.</summary>
+        /// <summary>The computer puts back the cards its AI chooses (with no AI it keeps its hand).</summary>
         public override VfxBase EnemyChangeCardVfx(BattleManagerBase btlMgrIns)
         {
+            if (btlMgrIns.EnemyAI != null)
+            {
+                var chosen = new List<BattleCardBase>();
+                btlMgrIns.EnemyAI.Mulligan(chosen, btlMgrIns.BattleEnemy, btlMgrIns.BattlePlayer);
+                foreach (var card in chosen)
+                {
+                    _opponentMulliganControl.RegisterAbandonCard(card);
+                }
+            }
             List<BattleCardBase> changeCardList = null;
             List<int> abandonPosIndex = null;
             _opponentMulliganControl.GetAbandonCardList(btlMgrIns, ref changeCardList, ref abandonPosIndex);
