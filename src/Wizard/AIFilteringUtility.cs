@@ -253,7 +253,7 @@ namespace Wizard
 			case AIScriptTokenArgType.BUFFED_FOLLOWER:
 				return card.IsFollower(playPtn) && card.BuffCount > 0;
 			case AIScriptTokenArgType.CHILDREN_TOKEN:
-				return card.BaseCard != null && card.BaseCard.BaseParameter.Rarity <= 0;
+				return card.BaseCard != null && card.BaseCard.BaseParameter != null && card.BaseCard.BaseParameter.Rarity <= 0;
 			case AIScriptTokenArgType.TARGET_ID:
 				return card.BaseId == bound;
 			case AIScriptTokenArgType.IN_HAND:

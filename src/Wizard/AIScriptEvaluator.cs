@@ -111,7 +111,7 @@ namespace Wizard
 			{
 				return true;
 			}
-			if (card.BaseCard != null && !string.IsNullOrEmpty(card.BaseCard.BaseParameter.TribeName)
+			if (card.BaseCard != null && card.BaseCard.BaseParameter != null && !string.IsNullOrEmpty(card.BaseCard.BaseParameter.TribeName)
 				&& card.BaseCard.BaseParameter.TribeName.IndexOf(tribeName, System.StringComparison.OrdinalIgnoreCase) >= 0)
 			{
 				return true;
@@ -700,7 +700,7 @@ namespace Wizard
 			{
 				for (int j = 0; j < args.Count; j++)
 				{
-					if (args[j] is AIScriptIDToken && (cards[i].BaseParameter.BaseCardId == ((AIScriptIDToken)args[j]).ID || cards[i].CardId == ((AIScriptIDToken)args[j]).ID))
+					if (args[j] is AIScriptIDToken && ((cards[i].BaseParameter != null && cards[i].BaseParameter.BaseCardId == ((AIScriptIDToken)args[j]).ID) || cards[i].CardId == ((AIScriptIDToken)args[j]).ID))
 					{
 						count++;
 						break;

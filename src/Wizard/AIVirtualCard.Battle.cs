@@ -463,7 +463,7 @@ namespace Wizard
 			{
 				return;
 			}
-			int attackGain = EvolutionAttack - (BaseCard != null ? BaseCard.BaseParameter.Atk : Attack);
+			int attackGain = EvolutionAttack - (BaseCard != null && BaseCard.BaseParameter != null ? BaseCard.BaseParameter.Atk : Attack);
 			int lifeGain = EvolutionLife - DefLife;
 			if (EvolutionAttack <= 0 && EvolutionLife <= 0)
 			{

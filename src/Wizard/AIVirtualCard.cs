@@ -226,13 +226,14 @@ namespace Wizard
 		{
 			InitializeFromBattleCardBaseBasic(origin);
 			CardIndex = origin.Index;
-			CardName = origin.BaseParameter.CardName;
-			BaseId = origin.BaseParameter.BaseCardId;
+			// A leader has no card parameter: its id is its character's.
+			CardName = origin.BaseParameter != null ? origin.BaseParameter.CardName : string.Empty;
+			BaseId = origin.BaseParameter != null ? origin.BaseParameter.BaseCardId : origin.CardId;
 			IsPlayer = origin.IsPlayer;
 			IsLeader = origin.IsClass;
 			Cost = origin.Cost;
 			BattleSkills = origin.Skills;
-			BattleSkillHashList = CardSkillHashUtility.GetSingleSkillHashStringList(BattleSkills);
+			BattleSkillHashList = BattleSkills != null ? CardSkillHashUtility.GetSingleSkillHashStringList(BattleSkills) : null;
 			if (origin.Tribe != null)
 			{
 				for (int i = 0; i < origin.Tribe.Count; i++)
@@ -259,7 +260,7 @@ namespace Wizard
 			BaseCard = origin;
 			BaseCost = origin.BaseCost;
 			Cost = origin.Cost;
-			Clan = origin.BaseParameter.Clan;
+			Clan = GetClan(origin);
 			IsUnit = origin.IsUnit;
 			IsSpell = origin.IsSpell;
 			IsAmulet = origin.IsField || origin.IsChantField;
@@ -269,9 +270,9 @@ namespace Wizard
 			Attack = origin.Atk;
 			Life = origin.Life;
 			MaxLife = origin.MaxLife;
-			DefLife = origin.BaseParameter.Life;
-			EvolutionAttack = origin.BaseParameter.EvoAtk;
-			EvolutionLife = origin.BaseParameter.EvoLife;
+			DefLife = origin.BaseParameter != null ? origin.BaseParameter.Life : origin.MaxLife;
+			EvolutionAttack = origin.BaseParameter != null ? origin.BaseParameter.EvoAtk : 0;
+			EvolutionLife = origin.BaseParameter != null ? origin.BaseParameter.EvoLife : 0;
 			IsEvolved = origin.IsEvolution;
 			MaxAttackableCount = origin.MaxAttackableCount;
 			AttackableCount = origin.IsInplay ? origin.AttackableCount : origin.MaxAttackableCount;
@@ -303,6 +304,22 @@ namespace Wizard
 				SelfTurnDamagedCount = origin.DamagedCounter.GetDamageCount(true);
 				OpponentTurnDamagedCount = origin.DamagedCounter.GetDamageCount(false);
 			}
+		}
+
+		/// <summary>
+		/// The card's class; a leader's is its character's class.
+		/// </summary>
+		protected static CardBasePrm.ClanType GetClan(BattleCardBase origin)
+		{
+			if (origin.BaseParameter != null)
+			{
+				return origin.BaseParameter.Clan;
+			}
+			var leader = origin as ClassBattleCardBase;
+			GameMgr gameMgr = GameMgr.GetIns();
+			DataMgr dataMgr = gameMgr != null ? gameMgr.GetDataMgr() : null;
+			ClassCharacterMasterData chara = leader != null && dataMgr != null ? dataMgr.GetCharaPrmByCharaId(leader.CharaId) : null;
+			return chara != null ? chara.clan : default(CardBasePrm.ClanType);
 		}
 
 		public void AppendTribe(CardBasePrm.TribeType tribe)

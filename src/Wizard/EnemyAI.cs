@@ -322,6 +322,7 @@ namespace Wizard
 			StartWeakLogicTimer();
 			RegisterEmote(_emoteCtrl.OnAllyTurnStart());
 			int guard = 0;
+			string lastStateKey = null;
 			while (!IsBattleEnd && SELF.IsSelfTurn && !IsStopThinkingLogic && guard++ < 200)
 			{
 				while (!IsBattleEnd && (!battleMgr.VfxMgr.IsEnd || IsThinkingInterval || !_isSetCardReady))
@@ -332,6 +333,13 @@ namespace Wizard
 				{
 					break;
 				}
+				// An action the battle did not take changes nothing: deciding again would pick it again.
+				string stateKey = GetBattleStateKey();
+				if (stateKey == lastStateKey)
+				{
+					break;
+				}
+				lastStateKey = stateKey;
 				_enabledThinkingCounter = true;
 				UpdateAICurrentVirtualField();
 				AISituationInfo action = ThinkNextAction();
@@ -357,6 +365,27 @@ namespace Wizard
 			}
 			_isTurnRunning = false;
 			_turnCoroutine = null;
+		}
+
+		/// <summary>
+		/// What the AI's actions change in the battle: points, hand, the cards in play and how often
+		/// they may attack, the opposing leader's life.
+		/// </summary>
+		private string GetBattleStateKey()
+		{
+			var key = new System.Text.StringBuilder();
+			key.Append(SELF.Pp).Append('/').Append((int)SELF.CurrentEpCount).Append('/').Append(SELF.HandCardList.Count).Append('/').Append(OPPONENT.Class.Life);
+			for (int i = 0; i < SELF.InPlayCards.Count; i++)
+			{
+				BattleCardBase card = SELF.InPlayCards[i];
+				key.Append('|').Append(card.Index).Append(':').Append(card.AttackableCount).Append(':').Append(card.IsEvolution ? 1 : 0);
+			}
+			for (int i = 0; i < OPPONENT.InPlayCards.Count; i++)
+			{
+				BattleCardBase card = OPPONENT.InPlayCards[i];
+				key.Append('|').Append(card.Index).Append(':').Append(card.Life);
+			}
+			return key.ToString();
 		}
 
 		private void StartWeakLogicTimer()
