@@ -24,6 +24,9 @@ public class UIBase_CardManager : MonoBehaviour
 		public string Atks = "";
 		public string lifes = "";
 		public bool isPremiere;
+		/// <summary>How many of the card the deck holds, and how many it lacks (shown as virtual cards).</summary>
+		public int mainCardNum;
+		public int cardNumVirtual;
 	}
 
 	/// <summary>
@@ -209,7 +212,7 @@ public class UIBase_CardManager : MonoBehaviour
 	/// <summary>
 	/// Sorts the ids by cost, then by id; with isNewSort the newest (largest) ids come first.
 	/// </summary>
-	public List<int> SortIDList(List<int> idList, CardMaster.CardMasterId masterId, bool isNewSort = false)
+	public List<int> SortIDList(List<int> idList, CardMaster.CardMasterId masterId = CardMaster.CardMasterId.Default, bool isNewSort = false)
 	{
 		CardMaster master = CardMaster.GetInstance();
 		IOrderedEnumerable<int> sorted = isNewSort

@@ -336,7 +336,7 @@ public partial class UIManager
 	/// <summary>
 	/// The report form for that player, in a dialog.
 	/// </summary>
-	public DialogBase CreateReportDialog(long reportId, NtReport reportOriginal, GameObject button, string reportName)
+	public DialogBase CreateReportDialog(long reportId, GameObject reportOriginal, GameObject button, string reportName)
 	{
 		if (reportOriginal == null)
 		{

@@ -1,3 +1,5 @@
+namespace Wizard
+{
 /// <summary>
 /// A row of the Zenvalor item master: an item's type, name, images and where it is had
 /// (outputPath, the text shown as its source).
@@ -26,4 +28,5 @@ public class ZenvalorItemData : ZenvalorCommonData
 		currency_path = columns[index++];
 		outputPath = columns[index++];
 	}
+}
 }

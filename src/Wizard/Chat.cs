@@ -192,7 +192,7 @@ namespace Wizard
             var reviewResult = EnvSDK.instance.ReviewWords("0", "0", 5, text, null, false);
             if (!reviewResult)
             {
-                Dialog.Create(207);
+                ErrorDialog.Dialog.Create(207);
                 return;
             }
 

@@ -247,7 +247,7 @@ namespace Wizard
             {
                 // The error dialog is shown only while the chat is open, but polling is stopped
                 // either way.
-                Dialog.Create(error);
+                ErrorDialog.Dialog.Create(error);
             }
             _isConnectPolling = false;
 		    StopPolling();

@@ -726,7 +726,7 @@ namespace Wizard
 				{
 					// If the server says the two players are no longer friends, the removal has
 					// already happened. The success path runs so the local lists match the server.
-					case (int)Cute.Wizard.ErrorCode.CODE_1557_FRIEND_NOT_FRIEND: //フレンド関係違反
+					case (int)ErrorCode.CODE_1557_FRIEND_NOT_FRIEND: //フレンド関係違反
 						FriendRemoveSuccess(NetworkTask.ResultCode.Success);
 						break;
 					default:
@@ -764,7 +764,7 @@ namespace Wizard
 					// The received request is no longer on the server. The friend and received
 					// lists are reloaded, and the error dialog is shown only after the reload
 					// finishes in AddOkErrorExec.
-					case (int)Cute.Wizard.ErrorCode.CODE_1559_FRIEND_APPLY_NOT_FOUND: //申請情報が見つからない
+					case (int)ErrorCode.CODE_1559_FRIEND_APPLY_NOT_FOUND: //申請情報が見つからない
 						FriendClass.SetGetServerData(Friend.CATEGORY.FRIEND);
 						ReceiveFriendApplyInfoTask task = new ReceiveFriendApplyInfoTask();
 						task.SetParameter();
@@ -802,7 +802,7 @@ namespace Wizard
 				FriendClass.SetApplyRecivedPlayerList();
 				// Shown only after the received list has been rebuilt, so the dialog appears over
 				// the updated list.
-				Wizard.ErrorDialog.Dialog.Create((int)Cute.Wizard.ErrorCode.CODE_1559_FRIEND_APPLY_NOT_FOUND);
+				Wizard.ErrorDialog.Dialog.Create((int)ErrorCode.CODE_1559_FRIEND_APPLY_NOT_FOUND);
 
 			}
 
@@ -812,7 +812,7 @@ namespace Wizard
 				{
 					// A request that is already gone counts as rejected. The success path removes
 					// it locally and lowers the badge count.
-					case (int)Cute.Wizard.ErrorCode.CODE_1559_FRIEND_APPLY_NOT_FOUND: //申請情報が見つからない
+					case (int)ErrorCode.CODE_1559_FRIEND_APPLY_NOT_FOUND: //申請情報が見つからない
 						FriendAddCancelSuccess(NetworkTask.ResultCode.Success);
 						break;
 					default:
@@ -843,7 +843,7 @@ namespace Wizard
 				{
 					// The sent request is missing on the server. Friend info is fetched again to
 					// tell whether the other player accepted it or it vanished some other way.
-					case (int)Cute.Wizard.ErrorCode.CODE_1559_FRIEND_APPLY_NOT_FOUND: //申請情報が見つからない
+					case (int)ErrorCode.CODE_1559_FRIEND_APPLY_NOT_FOUND: //申請情報が見つからない
 						FriendInfoTask task = new FriendInfoTask();
 						task.SetParameter();
 

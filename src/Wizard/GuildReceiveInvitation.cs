@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using UnityEngine;
-using Scripts.Network.Data.TaskData.Guild;
+using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
 {

@@ -19,6 +19,7 @@ namespace Modules { }
 namespace Monster { }
 namespace NativeExtension { }
 namespace NetworkHandler.Chat { }
+namespace Wizard.Arena { }
 namespace Wizard.ChatLogDrawer { }
 namespace Wizard.Effect { }
 namespace Wizard.Event { }
@@ -38,3 +39,7 @@ namespace Wizard.ui { }
 namespace Wizard.View { }
 namespace brokenjp.CsvParser { }
 namespace wizard.solaire.Scripts.RMT.Game.Battle { }
+
+// Types the tasks name in using aliases but do not call.
+public static class ConvertNumber { }
+public static class MasterExtensions { }

@@ -94,6 +94,24 @@ namespace Wizard
 			}
 		}
 
+		/// <summary>The name of the kind of battle a battle parameter of the servers holds.</summary>
+		public static string GetBattleTypeName(NetworkDefine.ServerBattleType battleType)
+		{
+			switch (battleType)
+			{
+			case NetworkDefine.ServerBattleType.Free:
+				return GetBattleTypeName(DataMgr.BattleType.FreeBattle);
+			case NetworkDefine.ServerBattleType.TwoPick:
+				return GetBattleTypeName(DataMgr.BattleType.TwoPick);
+			case NetworkDefine.ServerBattleType.OpenRoom:
+				return GetBattleTypeName(DataMgr.BattleType.RoomBattle);
+			case NetworkDefine.ServerBattleType.RoomTwoPick:
+				return GetBattleTypeName(DataMgr.BattleType.RoomTwoPick);
+			default:
+				return Data.SystemText.Get("BattleName_" + battleType.ToString());
+			}
+		}
+
 		/// <summary>Whether a replay is shown as a plain two-pick battle (the cube and chaos drafts have names of their own).</summary>
 		public static bool IsTwoPickForReplay(BattleParameter battleParameter)
 		{

@@ -13,6 +13,12 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>Base of the attributes that change how a field shows in the inspector.</summary>
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public abstract class PropertyAttribute : Attribute
+    {
+    }
+
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {

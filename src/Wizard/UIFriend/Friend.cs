@@ -682,7 +682,7 @@ namespace Wizard.UIFriend
         /// <summary>
         /// カテゴリーの表示更新（対戦等で帰ってきた際に使用）
         /// </summary>
-        public void CategoryMenuUpdate(bool in_ScrollReset)
+        public void CategoryMenuUpdate(bool in_ScrollReset = false)
         {
             if (ChoiceCategory == CATEGORY.SEARCH)
             {
@@ -1998,7 +1998,7 @@ namespace Wizard.UIFriend
                                    roomInvite.InviteFriend = friendData;
 
                                    //相手情報を透過表示にする
-                                   roomInvite.SetGrayEnemyInfo(friendData);
+                                   roomInvite.SetGrayEnemyInfo(friendData, true);
                                    //メッセージ送る
                                    FriendSendMsgTask task = new FriendSendMsgTask();
                                    task.SetParameter(friendData.ViewerId,

@@ -174,7 +174,7 @@ namespace Wizard.UIFriend
 		{
 			if(_dialogStopFlg == false)
 			{
-				_dialog = Dialog.Create(in_ErrorNo);
+				_dialog = ErrorDialog.Dialog.Create(in_ErrorNo);
 			}
 		}
 	}
