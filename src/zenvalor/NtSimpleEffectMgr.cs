@@ -1,75 +1,67 @@
 using System.Collections;
 using System.Collections.Generic;
-using Cute;
+using UnityEngine;
 using Wizard;
 using Wizard.Battle.UI;
 
 namespace Zenvalor
 {
-    /// <summary>
-    /// The simple battle effect level (NT_SIMPLE_BATTLE_EFFECT) and the device check that sets it
-    /// the first time: a low-level machine starts with the simple effects.
-    /// </summary>
-    public class NtSimpleEffectMgr
-    {
-        private static NtSimpleEffectMgr m_inst;
+	/// <summary>
+	/// The level of the battle effects (1: simple, 2: middle, 3: full), chosen by the device's
+	/// performance the first time and by the player afterwards, and the texts the battle log
+	/// gave for each kind of attack a card cannot make.
+	/// </summary>
+	public class NtSimpleEffectMgr
+	{
+		public const int LEVEL_SIMPLE = 1;
+		public const int LEVEL_FULL = 3;
+		// これ未満のメモリ (MB) の端末は低スペックとみなす
+		private const int LOW_LEVEL_MEMORY_SIZE = 3072;
 
-        private bool m_isChecked;
+		private static NtSimpleEffectMgr _instance;
 
-        // The text shown for each reason a follower cannot attack, as the battle log last built it.
-        private Dictionary<CantAttackType, string> m_attackTypeTexts = new Dictionary<CantAttackType, string>();
+		private readonly Dictionary<CantAttackType, string> _attackTypeTexts = new Dictionary<CantAttackType, string>();
 
-        private NtSimpleEffectMgr() { }
+		public static NtSimpleEffectMgr GetInstance()
+		{
+			if (_instance == null)
+			{
+				_instance = new NtSimpleEffectMgr();
+			}
+			return _instance;
+		}
 
-        public static NtSimpleEffectMgr GetInstance()
-        {
-            if (m_inst == null)
-            {
-                m_inst = new NtSimpleEffectMgr();
-            }
-            return m_inst;
-        }
+		public bool isLowLevelMachine()
+		{
+			return SystemInfo.systemMemorySize < LOW_LEVEL_MEMORY_SIZE;
+		}
 
-        /// <summary>Low graphics memory or low system memory, the rule of the first quality setting.</summary>
-        public bool isLowLevelMachine()
-        {
-            return QualityManager.GetGPUQualityLevel() < QualityManager.GPUQualityLevel.High
-                || QualityManager.GetMemoryQualityLevel() == QualityManager.MemoryQualityLevel.Low;
-        }
+		/// <summary>
+		/// With no level chosen yet, a device of low performance gets the simple effects and any
+		/// other the full ones.
+		/// </summary>
+		public void FirstCheckDevicePerformance()
+		{
+			if (PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT) == 0)
+			{
+				PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT, isLowLevelMachine() ? LEVEL_SIMPLE : LEVEL_FULL);
+			}
+		}
 
-        /// <summary>
-        /// With no level saved yet, saves the simple level on a low-level machine and the normal one
-        /// elsewhere. A saved level is kept.
-        /// </summary>
-        public void FirstCheckDevicePerformance()
-        {
-            if (m_isChecked)
-            {
-                return;
-            }
-            m_isChecked = true;
-            if (PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT) != (int)NtSimpleEffectType.None)
-            {
-                return;
-            }
-            NtSimpleEffectType type = isLowLevelMachine() ? NtSimpleEffectType.NT_SIMPLE : NtSimpleEffectType.NT_NORMAL;
-            PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT, (int)type);
-        }
+		public IEnumerator CorointeFirstCheckDevicePerformance()
+		{
+			FirstCheckDevicePerformance();
+			yield break;
+		}
 
-        public IEnumerator CorointeFirstCheckDevicePerformance()
-        {
-            yield return null;
-            FirstCheckDevicePerformance();
-        }
+		public bool isShowSimpleEffect()
+		{
+			return PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT) == LEVEL_SIMPLE;
+		}
 
-        public bool isShowSimpleEffect()
-        {
-            return PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT) == (int)NtSimpleEffectType.NT_SIMPLE;
-        }
-
-        public void AddAttackType(string text, CantAttackType type)
-        {
-            m_attackTypeTexts[type] = text;
-        }
-    }
+		public void AddAttackType(string text, CantAttackType type)
+		{
+			_attackTypeTexts[type] = text;
+		}
+	}
 }
