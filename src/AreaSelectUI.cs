@@ -842,7 +842,7 @@ public class AreaSelectUI : UIBase
 
 
 		//初始化时自动跳过也存储成了用户习惯
-		KeyValuePair<string, int> prefsKey = PlayerPrefsWrapper.IS_SKIP_CLEARED_STORY_BATTLE;
+		KeyValuePair<string, bool> prefsKey = PlayerPrefsWrapper.IS_SKIP_CLEARED_STORY_BATTLE;
 		this.CN_Skip_Toggle.Set(PlayerPrefsWrapper.GetBool(prefsKey));
 		// The skip toggle is stored as the player's preference on every change.
 		EventDelegate.Add(this.CN_Skip_Toggle.onChange, delegate ()
@@ -1409,7 +1409,7 @@ public class AreaSelectUI : UIBase
 			else
 			{
 				//PreBuildDeckはDecideDeckAndStartStory内で保存しているので、ここでは保存しない
-				this.deckSelectEnd.OnSelectDeckWithConfirmAction(dialogDeckList, deck, DecideDeckAndStartStory, null, null);
+				deckSelectEnd.OnSelectDeckWithConfirmAction(dialogDeckList, deck, DecideDeckAndStartStory, null, null);
 			}
 		};
 		this.CreateDeckSelectForStory(onSelectDeck, storyDetailData.story_id, ableDeckClassIdList, storyDetailData.DictDeckSkinIdOverride, true, true, false);
@@ -1772,6 +1772,33 @@ public class AreaSelectUI : UIBase
 	private void _MoveToScreenSelectChara(bool isIn, bool isImmediate)
 	{
 		this.MoveToScreenObj(this.SelectCharaTexture.gameObject, isIn ? CLASSTEXTURE_X_IN : CLASSTEXTURE_X_OUT, isImmediate ? 0f : 0.5f, null);
+	}
+
+	// オブジェクトのローカルXの移動: 時間0なら即時、それ以外はその時間をかけて動かし、終わったらonEnd
+	private void MoveToScreenObj(GameObject target, float localPosX, float time, Action onEnd)
+	{
+		if (Mathf.Approximately(time, 0f))
+		{
+			Vector3 localPos = target.transform.localPosition;
+			localPos.x = localPosX;
+			target.transform.localPosition = localPos;
+			if (onEnd != null)
+			{
+				onEnd();
+			}
+			return;
+		}
+		iTween.MoveTo(target, iTween.Hash(iT.MoveTo.islocal, true, iT.MoveTo.x, localPosX, iT.MoveTo.time, time));
+		if (onEnd != null)
+		{
+			base.StartCoroutine(this.CallAfterMove(time, onEnd));
+		}
+	}
+
+	private IEnumerator CallAfterMove(float time, Action onEnd)
+	{
+		yield return new WaitForSeconds(time);
+		onEnd();
 	}
 #endregion
 

@@ -192,7 +192,7 @@ public class BgModifyUI : UIBase
 		}
 		for (int k = 0; k < this.bgmDatas.Count; k++)
 		{
-			((Wizard.FilteringImageSelection)this.bgmSelection).AddItem(this.bgmDatas[k].id.ToString(), this.bgmDatas[k].series_id, true, (System.Collections.Generic.List<string>)null, null, false, null, new string[]
+			((Wizard.FilteringImageSelection)this.bgmSelection).AddItem(this.bgmDatas[k].id.ToString(), this.bgmDatas[k].series_id, true, null, null, false, null, new string[]
 			{
 				this.bgmDatas[k].bgm_name
 			}, null, null, false, false);

@@ -56,6 +56,10 @@ public class ClassCharaPrm
 	public int skin_id;
 	public int rank_match_win;
 	public int rank_match_lose;
+	// Battles and wins with the class, and its longest run of wins
+	public int class_chara_battle_count;
+	public int class_chara_win;
+	public int continue_win_number;
 
 	public ClassCharaPrm(JsonData data)
 	{
@@ -63,6 +67,34 @@ public class ClassCharaPrm
 		class_chara_level = Int(data, "level");
 		class_chara_experience = Int(data, "exp");
 		skin_id = Int(data, "leader_skin_id");
+		class_chara_battle_count = Int(data, "battle_count");
+		class_chara_win = Int(data, "win_count");
+		continue_win_number = Int(data, "max_successive_win_number");
+	}
+
+	public int GetClassCharaWin()
+	{
+		return class_chara_win;
+	}
+
+	public void AddClassCharaWin()
+	{
+		class_chara_win++;
+	}
+
+	public void AddClassCharaBattleCount()
+	{
+		class_chara_battle_count++;
+	}
+
+	public int GetContinueWinNumber()
+	{
+		return continue_win_number;
+	}
+
+	public void SetContinueWinNumber(int number)
+	{
+		continue_win_number = number;
 	}
 
 	public void SetRankMatch(JsonData data)

@@ -84,8 +84,8 @@ public class DataMgr
 
 	private int m_PlayerCharaId;
 	private int m_EnemyCharaId;
-	private int m_PlayerSleeveId;
-	private int m_EnemySleeveId;
+	private long m_PlayerSleeveId;
+	private long m_EnemySleeveId;
 	private string m_PlayerEmotionId = "";
 	private string m_EnemyEmotionId = "";
 	private int m_EnemyClassIdOverride = -1;
@@ -292,10 +292,10 @@ public class DataMgr
 		return chara != null ? chara.battle_skill_reverse : 0;
 	}
 
-	public void SetPlayerSleeveId(int sleeveId) { m_PlayerSleeveId = sleeveId; }
-	public int GetPlayerSleeveId() { return m_PlayerSleeveId; }
-	public void SetEnemySleeveId(int sleeveId) { m_EnemySleeveId = sleeveId; }
-	public int GetEnemySleeveId() { return m_EnemySleeveId; }
+	public void SetPlayerSleeveId(long sleeveId) { m_PlayerSleeveId = sleeveId; }
+	public long GetPlayerSleeveId() { return m_PlayerSleeveId; }
+	public void SetEnemySleeveId(long sleeveId) { m_EnemySleeveId = sleeveId; }
+	public long GetEnemySleeveId() { return m_EnemySleeveId; }
 
 	public void SetPlayerEmotionId(string emotionId) { m_PlayerEmotionId = emotionId ?? ""; }
 	public void SetEnemyEmotionId(string emotionId) { m_EnemyEmotionId = emotionId ?? ""; }

@@ -14,6 +14,10 @@ using Spine.Unity;
 
 public class NtFriendMailView : UIBase
 {
+    // The master tables and the load data of Wizard.Data, by the names the view uses
+    private static Master Master { get { return Data.Master; } }
+    private static Load Load { get { return Data.Load; } }
+
     public enum FilterType
     {
         OwnEmotion,
@@ -188,7 +192,7 @@ public class NtFriendMailView : UIBase
     private GameObject copyViewIdObj;
 
     private Friend   friendParent     = null;
-    private Friend.PlayerData currentFriend     = null;
+    private Friend.PlayerData currentFriend;
 
     protected List<string>     LoadedList       = new List<string>();
 
@@ -1527,7 +1531,7 @@ public class NtFriendMailView : UIBase
         topLeftPanel.SetLayer(LayerMask.NameToLayer("FrontUI"));
     }
 
-    public static string EmotionPathWrapper(string id, bool isSmall)
+    public static string EmotionPathWrapper(string id, bool isSmall = false)
     {
         string suffix = isSmall? "s" : "m";
         return string.Format("nt_stamp_{0}_{1}", id, suffix);

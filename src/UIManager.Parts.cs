@@ -265,7 +265,7 @@ public partial class UIManager
 	/// <summary>
 	/// Greys the object's widgets out, or back; with isDisableCollider its colliders follow.
 	/// </summary>
-	public static void SetObjectToGrey(GameObject obj, bool isGrey, bool isDisableCollider = false)
+	public static void SetObjectToGrey(GameObject obj, bool isGrey = true, bool isDisableCollider = false)
 	{
 		if (obj == null)
 		{

@@ -85,6 +85,12 @@ namespace Cute
             return resultCode == (int)CuteNetworkDefine.ApiResultCode.OK;
         }
 
+        /// <summary>Whether the task has had its successful answer (callers wait on it).</summary>
+        public bool IsResultSuccess
+        {
+            get { return isServerResultCodeOK(); }
+        }
+
         /// <summary>Error dialogs are left out for this result code; only the error callback runs.</summary>
         public void AddSkipCuteCheckResultCode(int code)
         {

@@ -15,7 +15,7 @@ namespace Cute
         /// line breaks and doubled quotes; empty lines are skipped. With isTrim the spaces around
         /// each field are removed.
         /// </summary>
-        public static ArrayList ConvertCSV(string text, bool isTrim = false)
+        public static ArrayList ConvertCSV(this string text, bool isTrim = false)
         {
             ArrayList rows = new ArrayList();
             foreach (List<string> row in Parse(text, isTrim))

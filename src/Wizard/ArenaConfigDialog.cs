@@ -10,6 +10,10 @@ namespace Wizard
 	/// </summary>
 	public class ArenaConfigDialog : UnityEngine.MonoBehaviour
 	{
+		// The master tables and the load data of Data, by the names the dialog uses
+		private static Master Master { get { return Data.Master; } }
+		private static Load Load { get { return Data.Load; } }
+
 		#region フィールド
 
 		#region インスペクタ設定項目

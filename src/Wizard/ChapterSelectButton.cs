@@ -84,7 +84,7 @@ namespace Wizard
         /// Story-章节もくじ-章节标题图片资源路径
         /// </summary>
         /// <param name="chapterData">章节数据</param>
-        public static string GetHeaderPath(AreaSelectUI.ChapterData chapterData, bool isFetch)
+        public static string GetHeaderPath(AreaSelectUI.ChapterData chapterData, bool isFetch = false)
         {
             // The :00 format pads the id to two digits. For example 3 becomes
             // story_chapter_header_03, while 12 and 123 stay as they are.

@@ -190,29 +190,34 @@ namespace Wizard
             _seriesList.Add(data);
         }
 
-        public void AddItem(
-            string key,
-            int seriesId,
-            bool isOwned,
-            string tmpPath,
-            string path,
-            bool isUseMaterial,
-            string getNameStr,
-            string[] getDescriptionStrList,
-            Func<bool> isNewFunc,
-            Action onShow,
-            bool isTimeLimit,
-            bool isPremium)
+        /// <summary>
+        /// The paths of the textures an item loads: one path, a list of them, or none (null).
+        /// </summary>
+        public class TexturePaths
         {
-            AddItem(key, seriesId, isOwned, tmpPath != null ? new List<string>() { tmpPath } : null, path, isUseMaterial,
-                getNameStr, getDescriptionStrList, isNewFunc, onShow, isTimeLimit, isPremium);
+            public readonly List<string> _paths;
+
+            private TexturePaths(List<string> paths)
+            {
+                _paths = paths;
+            }
+
+            public static implicit operator TexturePaths(string path)
+            {
+                return new TexturePaths(path != null ? new List<string>() { path } : null);
+            }
+
+            public static implicit operator TexturePaths(List<string> paths)
+            {
+                return new TexturePaths(paths);
+            }
         }
 
         public void AddItem(
             string key,
             int seriesId,
             bool isOwned,
-            List<string> tmpPath,
+            TexturePaths tmpPath,
             string path,
             bool isUseMaterial,
             string getNameStr,
@@ -231,7 +236,7 @@ namespace Wizard
                 key,
                 seriesId,
                 isOwned,
-                tmpPath,
+                tmpPath != null ? tmpPath._paths : null,
                 path,
                 isUseMaterial,
                 getNameStr,

@@ -224,7 +224,7 @@ namespace Wizard
                     return;
                 }
 
-                UIManager.GetInstance().createInSceneCenterLoading(isTouchCancel: false, isClosetimer: false, isSkip: true, null);
+                UIManager.GetInstance().createInSceneCenterLoading(false, false, true, null);
                 StartCoroutine(LoadEmblemImage(() =>
                 {
                     SetGuildInfomation();
@@ -391,7 +391,7 @@ namespace Wizard
 
         private void UpdateGuildEmblem()
         {
-            UIManager.GetInstance().createInSceneCenterLoading(isTouchCancel: false, isClosetimer: false, isSkip: true, null);
+            UIManager.GetInstance().createInSceneCenterLoading(false, false, true, null);
             StartCoroutine(LoadEmblemImage(() =>
             {
                 SetGuildInfomation();

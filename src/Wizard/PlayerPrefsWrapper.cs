@@ -46,7 +46,7 @@ namespace Wizard
 		public static readonly KeyValuePair<string, string> INSTALL_REGION_CODE = new KeyValuePair<string, string>("INSTALL_REGION_CODE", "");
 		public static readonly KeyValuePair<string, bool> IS_COPY_SLEEVE_AND_SKIN = new KeyValuePair<string, bool>("IS_COPY_SLEEVE_AND_SKIN", false);
 		public static readonly KeyValuePair<string, int> IS_IN_ROOM_BATTLE = new KeyValuePair<string, int>("IS_IN_ROOM_BATTLE", 0);
-		public static readonly KeyValuePair<string, int> IS_PLAY_STORY_VOICE = new KeyValuePair<string, int>("IS_PLAY_STORY_VOICE", 0);
+		public static readonly KeyValuePair<string, bool> IS_PLAY_STORY_VOICE = new KeyValuePair<string, bool>("IS_PLAY_STORY_VOICE", false);
 		public static readonly KeyValuePair<string, bool> IS_SKIP_CLEARED_STORY_BATTLE = new KeyValuePair<string, bool>("IS_SKIP_CLEARED_STORY_BATTLE", false);
 		public static readonly KeyValuePair<string, int> JOINING_GUILD_ID = new KeyValuePair<string, int>("JOINING_GUILD_ID", -1);
 		public static readonly KeyValuePair<string, string> LAST_BATTLE_DECK_CARD_LIST = new KeyValuePair<string, string>("LAST_BATTLE_DECK_CARD_LIST", "");
@@ -214,6 +214,16 @@ namespace Wizard
 		{
 			PlayerPrefs.SetInt(key.Key, value ? 1 : 0);
 			PlayerPrefs.Save();
+		}
+
+		public static bool GetValue(KeyValuePair<string, bool> key)
+		{
+			return GetBool(key);
+		}
+
+		public static void SetValue(KeyValuePair<string, bool> key, bool value)
+		{
+			SetBool(key, value);
 		}
 
 		public static void SetValue(KeyValuePair<string, bool> key, int value)

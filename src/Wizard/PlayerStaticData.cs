@@ -79,14 +79,16 @@ namespace Wizard
 		private static LoadDetail Detail { get { return Data.Load.data; } }
 
 		public static int UserViewerID { get { return Detail._userInfo.viewer_id; } }
-		public static string UserName { get { return Detail._userInfo.name; } }
-		public static long UserEmblemID { get { return Detail._userInfo.selected_emblem_id; } }
-		public static int UserDegreeID { get { return Detail._userInfo.selected_degree_id; } }
-		public static string UserCountryCode { get { return Detail._userInfo.country_code; } }
+		public static string UserName { get { return Detail._userInfo.name; } set { Detail._userInfo.name = value; } }
+		public static long UserEmblemID { get { return Detail._userInfo.selected_emblem_id; } set { Detail._userInfo.selected_emblem_id = value; } }
+		public static int UserDegreeID { get { return Detail._userInfo.selected_degree_id; } set { Detail._userInfo.selected_degree_id = value; } }
+		public static string UserCountryCode { get { return Detail._userInfo.country_code; } set { Detail._userInfo.country_code = value; } }
 		public static string UserBirthDay { get { return Detail._userInfo.birth_day; } }
 		public static long UserCreateTime { get { return Detail._userInfo.create_time; } }
 		public static bool IsOfficialUser { get; set; }
-		public static bool IsOfficialUserDisplay { get { return IsOfficialUser; } }
+		// Whether the official mark is shown; an official user shows it until they choose otherwise
+		private static bool? s_isOfficialUserDisplay;
+		public static bool IsOfficialUserDisplay { get { return s_isOfficialUserDisplay ?? IsOfficialUser; } set { s_isOfficialUserDisplay = value; } }
 
 		public static int UserCrystalCount { get { return Detail._userCrystalCount.total_crystal; } }
 		public static int UserGachaCrystalCount { get { return Detail._userCrystalCount.total_crystal; } }

@@ -140,7 +140,7 @@ namespace Wizard
             _temporaryVoiceDownloadSize = 0;
 
             UIManager uiMgr = UIManager.GetInstance();
-            uiMgr.createInSceneCenterLoading(isLock: true, isFrame: false);
+            uiMgr.createInSceneCenterLoading(true, false);
 
             ResourcesManager resMgr = Toolbox.ResourcesManager;
 
@@ -794,7 +794,7 @@ namespace Wizard
 
                 ResourceDownloader assetDownloader = new ResourceDownloader(uiMgr);
 
-                UIManager.GetInstance().createInSceneCenterLoading(isLock: false, isFrame: false, text: Data.SystemText.Get("System_0057"));
+                UIManager.GetInstance().createInSceneCenterLoading(false, false, true, Data.SystemText.Get("System_0057"));
                 assetDownloader.CalculatePredownloadList((List<string> downloadList) =>
                 {
                     UIManager.GetInstance().closeInSceneCenterLoading();

@@ -7,7 +7,7 @@ namespace Wizard {
         /// <summary>
         /// isLimited selects the limited-story endpoint instead of the regular one.
         /// </summary>
-        public StoryLeaderSelectTask(bool isLimited) {
+        public StoryLeaderSelectTask(bool isLimited = false) {
             this.type = isLimited
                             ? global::Wizard.ApiType.Type.LimitedStoryLeaderSelect
                             : global::Wizard.ApiType.Type.StoryLeaderSelect;

@@ -2,7 +2,7 @@ namespace Wizard {
     public class StorySectionTask : BaseTask {
         #region Constructors
 
-        public StorySectionTask(bool isLimited) {
+        public StorySectionTask(bool isLimited = false) {
             this.type = isLimited
                             ? global::Wizard.ApiType.Type.LimitedStorySection
                             : global::Wizard.ApiType.Type.StorySection;

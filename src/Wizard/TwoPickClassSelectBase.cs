@@ -205,7 +205,7 @@ namespace Wizard
             loadAssetList.Add(ResourcesManager.GetAssetTypePath("cmn_ui_btn_1",
                 ResourcesManager.AssetLoadPathType.Effect2D, false));
             UIManager.GetInstance()
-                .createInSceneCenterLoading(isNonCancel: false, isFullScreen: false, isSync: true);
+                .createInSceneCenterLoading(false, false, true);
             UIManager.GetInstance().StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadAssetList, () =>
             {
                 UIManager.GetInstance().closeInSceneCenterLoading(isDelay: true, isFullScreen: false);
@@ -305,7 +305,7 @@ namespace Wizard
             loadAssetList.Add(ResourcesManager.GetAssetTypePath("cmn_ui_btn_1",
                 ResourcesManager.AssetLoadPathType.Effect2D, false));
             UIManager.GetInstance()
-                .createInSceneCenterLoading(isNonCancel: false, isFullScreen: false, isSync: true);
+                .createInSceneCenterLoading(false, false, true);
             UIManager.GetInstance().StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadAssetList, () =>
             {
                 UIManager.GetInstance().closeInSceneCenterLoading(isDelay: true, isFullScreen: false);

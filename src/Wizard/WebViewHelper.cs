@@ -92,8 +92,10 @@ namespace Wizard
 
 		/// <summary>
 		/// Shows the page at url under title; onOpen gets the dialog, onClose runs once it closes.
+		/// onMessage takes the messages the page posts ("ex_url:..." and the like); the page is shown
+		/// as its address here, so none come. webViewType names the kind of browser asked for.
 		/// </summary>
-		public DialogBase OpenWebViewZenvalor(string url, string title, Action<DialogBase> onOpen = null, Action onClose = null, int depth = 0, Action onLoaded = null)
+		public DialogBase OpenWebViewZenvalor(string url, string title = "", Action<DialogBase> onOpen = null, Action onClose = null, int depth = 0, Action<string> onMessage = null, WebViewType webViewType = WebViewType.NONE)
 		{
 			CloseWebViewDialog(false);
 			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
@@ -120,10 +122,6 @@ namespace Wizard
 			if (onOpen != null)
 			{
 				onOpen(dialog);
-			}
-			if (onLoaded != null)
-			{
-				onLoaded();
 			}
 			return dialog;
 		}

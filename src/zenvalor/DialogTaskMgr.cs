@@ -28,11 +28,11 @@ namespace Zenvalor
             {
                 guide = go.AddComponent<DialogTaskGuide1>();
             }
-            dialog.SetObj(go, null, null);
-            dialog.SetSize(DialogBase.Size.M, null);
+            dialog.SetObj(go);
+            dialog.SetSize(DialogBase.Size.M);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.GrayBtn);
             dialog.SetButtonText(Wizard.Data.SystemText.Get("Common_0004"), null, null, null);
-            dialog.SetTitleLabel(systemText.Get("NtTask_010"), null);
+            dialog.SetTitleLabel(systemText.Get("NtTask_010"));
             // Layering: the dialog panel sits at depth d, the guide content at d+1, and its scroll
             // panel at d+2.
             int dialogCorrectDetph = ZenvalorDpethMgr.GetInstance().GetDialogCorrectDetph();
@@ -57,11 +57,11 @@ namespace Zenvalor
             {
                 guide = go.AddComponent<DialogTaskGuide2>();
             }
-            dialog.SetObj(go, null, null);
-            dialog.SetSize(DialogBase.Size.M, null);
+            dialog.SetObj(go);
+            dialog.SetSize(DialogBase.Size.M);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.GrayBtn);
             dialog.SetButtonText(Wizard.Data.SystemText.Get("Common_0004"), null, null, null);
-            dialog.SetTitleLabel(systemText.Get("NtTask_010"), null);
+            dialog.SetTitleLabel(systemText.Get("NtTask_010"));
             int dialogCorrectDetph = ZenvalorDpethMgr.GetInstance().GetDialogCorrectDetph();
             dialog.SetPanelDepth(dialogCorrectDetph);
             guide.SetDetph(dialogCorrectDetph + 1);
@@ -103,11 +103,11 @@ namespace Zenvalor
             {
                 awardTipsDialog = go.AddComponent<DialogTaskAwardTips>();
             }
-            dialog.SetObj(go, null, null);
-            dialog.SetSize(DialogBase.Size.M, null);
+            dialog.SetObj(go);
+            dialog.SetSize(DialogBase.Size.M);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.GrayBtn);
             dialog.SetButtonText(Wizard.Data.SystemText.Get("Common_0004"), null, null, null);
-            dialog.SetTitleLabel(systemText.Get("NtTask_017"), null);
+            dialog.SetTitleLabel(systemText.Get("NtTask_017"));
             // Same layering as the guide dialogs: the tips content goes one depth above the dialog
             // panel.
             int dialogCorrectDetph = ZenvalorDpethMgr.GetInstance().GetDialogCorrectDetph();

@@ -661,7 +661,7 @@ namespace Zenvalor
                 {
                     // Feature flag gate: when the flag is off, the code shows an error dialog and
                     // stays on the current scene after cleanup.
-                    ErrorDialog.Dialog.Create(99950);
+                    Wizard.ErrorDialog.Dialog.Create(99950);
                     return;
                 }
                 UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.ContestQuizzes);
@@ -679,7 +679,7 @@ namespace Zenvalor
                     // 1.
                     if(obj.section_id > 1) sectionId = obj.section_id;
                     task.SetParameter(sectionId);
-                        UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(task, (res) =>
+                        UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(task, (res) =>
                         {
                             AreaSelectUI._selectSectionId = sectionId;
                             AreaSelectUI._selectCharaId = obj.selectClassId;
@@ -706,7 +706,7 @@ namespace Zenvalor
                     {
                         // Friend.instance is only valid after the Friend scene loads, hence the
                         // deferred call. Footer index 6 is set to match.
-                        UIFriend.Friend.instance.CategoryMenuInst.BattleButtonCallBack();
+                        Wizard.UIFriend.Friend.instance.CategoryMenuInst.BattleButtonCallBack();
                         UIManager.GetInstance()._Footer.UpdateCurrentIndex(6);
                     };
 

@@ -13,6 +13,11 @@ namespace Wizard.UI.Ranking
 {
     public class RankingUI : UIBase
     {
+        // The managers of the master tables, by the names the screen uses
+        private static DegreeMgr DegreeMgr { get { return Data.Master.DegreeMgr; } }
+        private static EmblemMgr EmblemMgr { get { return Data.Master.EmblemMgr; } }
+        private static NtHonourMgr NtHonourMgr { get { return Data.Master.NtHonourMgr; } }
+
         /// <summary> ランキングタイプ </summary>
         public enum RANKING_TYPE
         {
@@ -371,7 +376,7 @@ namespace Wizard.UI.Ranking
                 BaseRanking old = _useRankingCompo;
                 // Types whose display format is Normal use the normal list. All other types use
                 // the class list with tabs. Only the active component stays visible.
-                _useRankingCompo = _dispRankingInfo.DisplayFormat == CommonDefine.RankingDisplayFormat.Normal ? (BaseRanking)_normalRankingCompo : (BaseRanking)_classRankingCompo;
+                _useRankingCompo = _dispRankingInfo.DisplayFormat == RankingInfo.eDisplayFormat.Normal ? (BaseRanking)_normalRankingCompo : (BaseRanking)_classRankingCompo;
                 if (_useRankingCompo != old)
                 {
                     _useRankingCompo.SetActive(true);
