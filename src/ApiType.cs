@@ -1089,6 +1089,14 @@ public class ApiType
 		/// Maps to "introduce_deck/basic", next to DeckIntroduction's "introduce_deck/info".
 		/// </summary>
 		NtDeckIntroduction,         //!< デッキ紹介記事
+		/// <summary>Maps to "card/comment_num": the number of comments on each card.</summary>
+		CardCommentNum,
+		/// <summary>Both map to "pack/info" and "pack/info_tutorial_end", read by PackInfoTask.</summary>
+		SHOP_PACK_INFO_V2,
+		SHOP_PACK_INFO_V2_TUTORIAL_END,
+		/// <summary>The story's stage decks: "story/deck_info", and "story/limited_deck_info" for the limited ones.</summary>
+		StageDeckInfo,
+		LimitedStageDeckInfo,
 	}
 
 	//==================================================================
@@ -1652,6 +1660,11 @@ public class ApiType
 
 		{Type.NtDeckIntroduction, "introduce_deck/basic"},
 		{Type.NtGetLoadText, "tool/loadtext"},
+		{Type.CardCommentNum, "card/comment_num"},
+		{Type.SHOP_PACK_INFO_V2, "pack/info"},
+		{Type.SHOP_PACK_INFO_V2_TUTORIAL_END, "pack/info_tutorial_end"},
+		{Type.StageDeckInfo, "story/deck_info"},
+		{Type.LimitedStageDeckInfo, "story/limited_deck_info"},
 	};
 }
 }

@@ -1309,7 +1309,7 @@ public partial class CardDetailUI : UIBase {
 	/// Does nothing while any animation runs. Closing goes out one level at a time: full
 	/// illustration first, then card view mode, and only then the detail itself.
 	/// </summary>
-	public void CloseDefault(bool playSe) {
+	public void CloseDefault(bool playSe = true) {
 		if (!isDetailOn || isAnimation || IsAnimationPlaying) {
 			return;
 		} else if (isDetailShowing) {

@@ -48,6 +48,17 @@ public class CardMake : MonoBehaviour
 		StartDestruct(cardIdNum, onFinish, true);
 	}
 
+	/// <summary>The same, with the card ids and numbers as text.</summary>
+	public void StartDestructAll(IDictionary<string, string> cardIdNum, Action onFinish)
+	{
+		Dictionary<int, int> dict = new Dictionary<int, int>();
+		foreach (KeyValuePair<string, string> pair in cardIdNum)
+		{
+			dict[int.Parse(pair.Key)] = int.Parse(pair.Value);
+		}
+		StartDestructAll(dict, onFinish);
+	}
+
 	private void StartDestruct(Dictionary<int, int> cardIdNum, Action onFinish, bool isAll)
 	{
 		if (_isConnecting || cardIdNum == null || cardIdNum.Count == 0)

@@ -1,4 +1,5 @@
 using static Cute.Toolbox;
+using static Cute.EventExtension;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -207,10 +207,34 @@ namespace Wizard
 
 		public void UpdateCardCommentNum()
 		{
+			CommentNum = Zenvalor.CardCommentNtManager.GetInstance().GetCommentNum(CardId);
 			if (_commentNumLabel != null)
 			{
 				_commentNumLabel.text = CommentNum.ToString();
 			}
+		}
+
+		/// <summary>
+		/// The template in its plainest form: the picture, the frame, the labels and the marks the
+		/// lists set.
+		/// </summary>
+		public static GameObject BuildPrefab()
+		{
+			GameObject root = new GameObject("CardListTemplate");
+			CardListTemplate template = root.AddComponent<CardListTemplate>();
+			template._cardTexture = PrefabBuilder.Texture(root, "CardTexture", 200, 260);
+			template._frameSprite = PrefabBuilder.Sprite(root, "Frame", 200, 260);
+			template._costLabel = PrefabBuilder.Label(root, "Cost");
+			template._atkLabel = PrefabBuilder.Label(root, "Atk");
+			template._lifeLabel = PrefabBuilder.Label(root, "Life");
+			template._nameLabel = PrefabBuilder.Label(root, "Name");
+			template._numLabel = PrefabBuilder.Label(root, "Num");
+			template._spotCardNumLabel = PrefabBuilder.Label(root, "SpotCardNum");
+			template._newLabel = PrefabBuilder.Sprite(root, "New", 60, 30);
+			template._commentObj = PrefabBuilder.Child(root, "Comment");
+			template._commentNumLabel = PrefabBuilder.Label(template._commentObj, "CommentNum");
+			template._commentObj.SetActive(false);
+			return root;
 		}
 	}
 }

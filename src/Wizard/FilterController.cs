@@ -114,7 +114,7 @@ namespace Wizard
 		}
 
 		/// <summary>A pack's card list: its cards' card set is fixed, so that row is off.</summary>
-		public void InitializeFilterForGachaUI(int[] packCardIds)
+		public void InitializeFilterForGachaUI(IList<int> packCardIds)
 		{
 			SetPackButtonsToGray(true);
 			SetButtonsToGray(eFILTER_TYPE.FORMAT, true);

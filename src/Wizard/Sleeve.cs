@@ -8,6 +8,8 @@ namespace Wizard {
 		public int _categoryId { get; private set; }
 		/// <summary>A premium sleeve is drawn with its own material as well as its texture.</summary>
 		public bool IsPremiumSleeve { get; private set; }
+		public bool IsAcquired { get; private set; }
+		public bool IsNew { get; private set; }
 
 		public Sleeve(string[] columns)
 		{
@@ -16,6 +18,21 @@ namespace Wizard {
 			sleeve_name = Wizard.Data.Master.GetSleeveText(columns[index++]);
 			_categoryId = columns.Length > index ? int.Parse(columns[index++]) : 0;
 			IsPremiumSleeve = columns.Length > index && columns[index++] == "1";
+		}
+
+		public void Acquired()
+		{
+			IsAcquired = true;
+		}
+
+		public void SetNew()
+		{
+			IsNew = true;
+		}
+
+		public void UnsetNew()
+		{
+			IsNew = false;
 		}
 	}
 }

@@ -50,6 +50,8 @@ namespace GameServer
             _sessionApis.Add("card/create", CardCreate);
             _sessionApis.Add("card/destruct", CardDestruct);
             _sessionApis.Add("pack/info", PackInfo);
+            _sessionApis.Add("pack/info_tutorial_end", PackInfo);
+            _sessionApis.Add("card/comment_num", CardCommentNum);
             _sessionApis.Add("pack/open", PackOpen);
             _sessionApis.Add("deck_code", GenerateDeckCode);
             _sessionApis.Add("deck", DeckFromCode);
@@ -98,6 +100,14 @@ namespace GameServer
                 deck.CardIds = cardIds;
             });
             return Result(OK, user, DeckUpdateData());
+        }
+
+        /// <summary>The number of comments on each card: the stand-in keeps no comments, so none has any.</summary>
+        private JsonObject CardCommentNum(Request request, User user)
+        {
+            JsonObject data = new JsonObject();
+            data["comment_num_list"] = new JsonObject();
+            return Result(OK, user, data);
         }
 
         /// <summary>The smallest deck number of the format with no deck, or 0 when all DECK_NUM_MAX are used.</summary>
