@@ -552,7 +552,7 @@ public class OCFastCompetitionManager {
         Toolbox.NetworkManager.StartCoroutine(networkConnection);
     }
 
-    public void EnterOCFastRoom(int room_id, string passwd, bool isInvite = false) {
+    public void EnterOCFastRoom(int room_id, string passwd = "", bool isInvite = false) {
         var task = new OCFastCompetitionEnterRoomTask();
         task.SetParameter(room_id, passwd, isInvite); 
         Toolbox.NetworkManager.StartCoroutine(

@@ -24,6 +24,13 @@ public class OCFastCompetitionRoomInfoTask : Cute.NetworkTask
         }
     }
 
+    /// <summary>The is_first_time sent: a repeated poll of the room, or a member coming into it.</summary>
+    public enum RoomInfoMode
+    {
+        Update = 0,
+        Member = 1,
+    }
+
     public void SetParameter(int roomID, int is_first_time)
     {
         var param = new OCFastCompetitionRoomInfoTaskParam();

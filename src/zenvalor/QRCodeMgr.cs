@@ -592,7 +592,7 @@ namespace Zenvalor
                         new Wizard.BattleParameter(Wizard.NetworkDefine.ServerBattleType.Free, Wizard.Format.Rotation, Wizard.TwoPickFormat.None,
                         Wizard.RoomMatch.RoomConnectController.BattleRule.Bo1, false), room_id);
 
-                    UIManager.GetInstance().StartCoroutine(Zenvalor.MyPageMenu.Instance.BattleMenu.JoinRoom(parm, false));
+                    UIManager.GetInstance().StartCoroutine(MyPageMenu.Instance.BattleMenu.JoinRoom(parm, false));
                     // Watch mode is a one-shot flag: it is cleared right after the join coroutine
                     // starts, so the next room scan joins as a player unless it is set again.
                     RoomBattleIsWatch = false;
@@ -605,7 +605,7 @@ namespace Zenvalor
                     param.MyPageMenuIndex = (int)Zenvalor.MyPageMenuType.BattleMenu;
                     param.OnFinishChangeView = delegate ()
                     {
-                        Zenvalor.MyPageMenu.Instance.GoToRoomMatch();
+                        MyPageMenu.Instance.GoToRoomMatch();
                         joinRoom.Call();
                     };
                     UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, param);
@@ -642,12 +642,12 @@ namespace Zenvalor
 
 
                     Wizard.DeckCardEdit.DeckCardEditUI.SetBuildDeckEditParameter(data, null, ediData);
-                    Zenvalor.UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckCardEdit);
+                    UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckCardEdit);
                 }
                 else
                 {
 
-                    DialogBase data = (DialogBase)Zenvalor.UIManager.GetInstance().CreateDialogClose(false);
+                    DialogBase data = (DialogBase)UIManager.GetInstance().CreateDialogClose(false);
                     data.SetText(Wizard.Data.SystemText.Get("Dia_BuyBuildDeck_005_Body"));
                     data.SetTitleLabel(Wizard.Data.SystemText.Get("Dia_BuyBuildDeck_005_Title"));
                     data.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
@@ -674,13 +674,13 @@ namespace Zenvalor
             };
 
             // 効果音
-            Zenvalor.GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_CANCEL);
+            GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_CANCEL);
 
             // ダイアログの作成
 
             if (dialog == null)
             {
-                dialog = Zenvalor.UIManager.GetInstance().CreateDialogClose(false);
+                dialog = UIManager.GetInstance().CreateDialogClose(false);
             }
 
 
@@ -846,7 +846,7 @@ namespace Zenvalor
 
             Wizard.SystemText st = Wizard.Data.SystemText;
 
-            DialogBase db = (DialogBase)Zenvalor.UIManager.GetInstance().CreateDialogClose(false);
+            DialogBase db = (DialogBase)UIManager.GetInstance().CreateDialogClose(false);
             db.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
             db.SetTextAlignment(NGUIText.Alignment.Center);
             db.SetSize(DialogBase.Size.S);

@@ -297,6 +297,8 @@ namespace Wizard.RoomMatch
             // Other names callers give the owner and the visitor
             Host = OWNER,
             Guest = VISITOR,
+            Aggressor = VISITOR,
+            Watch = WATCHER,
             MEMBER = VISITOR,
         }
         public const int SERVER_ROOM_TYPE_NORMAL = 1;
