@@ -3,11 +3,11 @@ using System.Collections.Generic;
 namespace Wizard
 {
 	/// <summary>
-	/// The card sleeves of the master, by id, with the ones the player has acquired.
+	/// Every sleeve of the master, by id; an unknown id resolves to the default sleeve.
 	/// </summary>
 	public class SleeveMgr
 	{
-		private List<Sleeve> _list = new List<Sleeve>();
+		private readonly List<Sleeve> _list = new List<Sleeve>();
 
 		public void Add(Sleeve sleeve)
 		{
@@ -19,19 +19,19 @@ namespace Wizard
 			return _list.Find(x => x.sleeve_id == id) != null;
 		}
 
-		/// <summary>
-		/// An unknown id gives the default sleeve.
-		/// </summary>
 		public Sleeve Get(long id)
 		{
 			Sleeve sleeve = _list.Find(x => x.sleeve_id == id);
 			if (sleeve == null && id != Cute.ResourcesManager.DEFAULT_SLEEVE_ID)
 			{
-				sleeve = _list.Find(x => x.sleeve_id == Cute.ResourcesManager.DEFAULT_SLEEVE_ID);
+				sleeve = Get(Cute.ResourcesManager.DEFAULT_SLEEVE_ID);
 			}
 			return sleeve;
 		}
 
+		/// <summary>
+		/// The sleeves the player has, in master order.
+		/// </summary>
 		public List<Sleeve> GetAcquiredList()
 		{
 			return _list.FindAll(x => x.IsAcquired);
