@@ -46,7 +46,7 @@ namespace Wizard
 		public static readonly KeyValuePair<string, string> INSTALL_REGION_CODE = new KeyValuePair<string, string>("INSTALL_REGION_CODE", "");
 		public static readonly KeyValuePair<string, bool> IS_COPY_SLEEVE_AND_SKIN = new KeyValuePair<string, bool>("IS_COPY_SLEEVE_AND_SKIN", false);
 		public static readonly KeyValuePair<string, bool> IS_IN_ROOM_BATTLE = new KeyValuePair<string, bool>("IS_IN_ROOM_BATTLE", false);
-		public static readonly KeyValuePair<string, bool> IS_PLAY_STORY_VOICE = new KeyValuePair<string, bool>("IS_PLAY_STORY_VOICE", false);
+		public static readonly KeyValuePair<string, bool> IS_PLAY_STORY_VOICE = new KeyValuePair<string, bool>("IS_PLAY_STORY_VOICE", true);
 		public static readonly KeyValuePair<string, bool> IS_SKIP_CLEARED_STORY_BATTLE = new KeyValuePair<string, bool>("IS_SKIP_CLEARED_STORY_BATTLE", false);
 		public static readonly KeyValuePair<string, int> JOINING_GUILD_ID = new KeyValuePair<string, int>("JOINING_GUILD_ID", -1);
 		public static readonly KeyValuePair<string, string> LAST_BATTLE_DECK_CARD_LIST = new KeyValuePair<string, string>("LAST_BATTLE_DECK_CARD_LIST", "");
