@@ -169,7 +169,7 @@ public class DeckIntroduction : MonoBehaviour
         // never fires this coroutine never ends.
         bool isSuccess = false;
         yield return StartCoroutine(Cute.Toolbox.NetworkManager.Connect(_introductionTask,
-            ret => isSuccess = true, isATight: true, isAsync: false));
+            ret => isSuccess = true));
         while (!isSuccess)
         {
             yield return null;

@@ -67,7 +67,7 @@ public class MyPageCardPanel : MonoBehaviour
     /// </summary>
     /// <param name="isfetch">OpenFetáchならtrue</param>
     /// <returns>パネルのリソースパス</returns>
-    public virtual string GetResourcePath(bool isfetch)
+    public virtual string GetResourcePath(bool isfetch = false)
     {
         return Toolbox.ResourcesManager.GetAssetTypePath(FilePath, ResourcesManager.AssetLoadPathType.CardMenu, isfetch);
     }

@@ -34,6 +34,18 @@ public partial class MyPageMenu : UIBase
     public  const int DECK_INDEX    = 4;
     public  const int SHOP_INDEX    = 5;
     public  const int OTHER_INDEX   = 6;
+    // 画面の種類 (開くページのインデックス; ルームは対戦のページから)
+    public enum TYPE
+    {
+        HOME = HOME_INDEX,
+        STORY = STORY_INDEX,
+        BATTLE = BATTLE_INDEX,
+        ARENA = ARENA_INDEX,
+        DECK = DECK_INDEX,
+        SHOP = SHOP_INDEX,
+        OTHER = OTHER_INDEX,
+        ROOM = BATTLE_INDEX,
+    }
     // フッターのページ (インデックスの順)
     public enum PageTab
     {

@@ -307,8 +307,7 @@ public class TwoPickUI : ArenaUIBase
 			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task,
 				GenerateDeckCodeSuccessful,
 				Wizard.BaseTask.OnRequestFailed,
-				Wizard.BaseTask.OnFailedErrorCode,
-				is_first_load: false, is_from_topPage: false, is_load_data: true, is_imitateLogin: true));
+				Wizard.BaseTask.OnFailedErrorCode));
 		}));
 
 		RetireBtnObj.buttons[0].onClick.Clear();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Cute;
 using LitJson;
 
@@ -34,11 +35,17 @@ namespace Wizard
 		public int MaxBoxNum { get; private set; }
 		public BOX_GRADE BoxGrade { get; private set; }
 		public eBoxStatus BoxStatus { get; private set; }
+		public List<CampaignRewardInfo> RewardList { get; private set; }
+
+		public CampaignBattleWin()
+		{
+			Clear();
+		}
 
 		/// <summary>
 		/// Reads the treasure info: begin_time and end_time (China standard time), get_box_num,
-		/// max_box_num, box_grade and box_status. The campaign is in session while the server
-		/// time is within the period.
+		/// max_box_num, box_grade, box_status and reward_list. The campaign is in session while
+		/// the server time is within the period.
 		/// </summary>
 		public void Parse(JsonData data)
 		{
@@ -49,6 +56,14 @@ namespace Wizard
 			MaxBoxNum = data.GetValueOrDefault("max_box_num", 0);
 			BoxGrade = (BOX_GRADE)data.GetValueOrDefault("box_grade", 0);
 			BoxStatus = (eBoxStatus)data.GetValueOrDefault("box_status", 0);
+			JsonData rewards;
+			if (data.TryGetValue("reward_list", out rewards) && rewards != null && rewards.IsArray)
+			{
+				for (int i = 0; i < rewards.Count; i++)
+				{
+					RewardList.Add(new CampaignRewardInfo(rewards[i]));
+				}
+			}
 			long now = TimeUtil.GetTimeStamp(true);
 			IsInSessionCampaign = StartUnixTime <= now && now < EndUnixTime;
 		}
@@ -62,6 +77,7 @@ namespace Wizard
 			MaxBoxNum = 0;
 			BoxGrade = BOX_GRADE.GRADE_NONE;
 			BoxStatus = eBoxStatus.NONE;
+			RewardList = new List<CampaignRewardInfo>();
 		}
 
 		/// <summary>

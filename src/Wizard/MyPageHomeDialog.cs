@@ -15,7 +15,7 @@ namespace Wizard {
 		/// Builds the frame hidden and shows a loading indicator. The instance's Start loads the
 		/// image, and only then attaches the content and shows the dialog.
 		/// </summary>
-		public static void Create (GameObject prefab, MyPageHomeDialogData data, System.Action onFinish) {
+		public static void Create (GameObject prefab, MyPageHomeDialogData data, System.Action onFinish = null) {
 			var dialog = UIManager.GetInstance().CreateDialogClose(false);
 			var dialogObj = Object.Instantiate(prefab);
 

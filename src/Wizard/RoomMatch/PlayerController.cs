@@ -308,7 +308,7 @@ namespace Wizard.RoomMatch
                 callBack(code);
                 RoomConnectController.RoomDialog.PermissionDialogCreate = true;
             }, (NetworkTask.ResultCode error) => { NetWorkConnectError(error); }, (in_ErrorNo) => { ServerError(in_ErrorNo); },
-            isRetry: true, isShowErrorDialog: false, isShowSystemError: true));
+            retryAllErrorFor1Min: true, isFrashErrorWindow: false));
         }
 
         public void ConnectAPIWithFailedCallBack(BaseTask task, System.Action callback, System.Action failedCallBack)
@@ -335,7 +335,7 @@ namespace Wizard.RoomMatch
                 callBack(code);
                 RoomConnectController.RoomDialog.PermissionDialogCreate = true;
             }, failedCallBackConnectErrorCheck, (in_ErrorNo) => { ServerError(in_ErrorNo); },
-            isRetry: true, isShowErrorDialog: false, isShowSystemError: true));
+            retryAllErrorFor1Min: true, isFrashErrorWindow: false));
         }
 
         public virtual void Release()

@@ -212,7 +212,7 @@ namespace Wizard.RoomMatch
                 {
                     isThrough = true;
                 }
-            }, ignoreConnectCtrl: true));
+            }, isLockNetworkState: false));
 		
             while (!isSuccess && !isThrough)
             {
