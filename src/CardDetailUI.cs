@@ -511,7 +511,7 @@ public partial class CardDetailUI : UIBase {
 		/// change of evolution state restarts at the first voice of the other list; a new card
 		/// rebuilds the data and swaps banks before playing.
 		/// </summary>
-		public void SequentiallyPlay(CardParameter cardParam, bool isPlayEvoVoice, CardMaster.CardMasterId cardMasterId) {
+		public void SequentiallyPlay(CardParameter cardParam, bool isPlayEvoVoice, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default) {
 			var cardId = cardParam.CardId;
 
 			if (cardId == _cardId) {
@@ -3186,7 +3186,7 @@ public partial class CardDetailUI : UIBase {
 	/// <summary>
 	/// True when the card exists and has at least one playable voice in the chosen evolution state.
 	/// </summary>
-	public static bool IsExistVoice(int cardId, bool isEvolCard, CardMaster.CardMasterId cardMasterId)
+	public static bool IsExistVoice(int cardId, bool isEvolCard, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
 	{
 		var cardData = CardMaster.GetInstance(cardMasterId).GetCardParameterFromId(cardId);
 

@@ -466,7 +466,7 @@ public class MyPageCenterCard : MonoBehaviour
 		}
 
 		// カードのデータからゲームオブジェクトと見た目を参照
-		Transform card = _cardList [nowIndex].CardObj.transform;
+		Transform cardTransform = _cardList [nowIndex].CardObj.transform;
 		GameObject cardObj = null;
 		LODGroup card_lod = null;
 		LODGroup lod = null;
@@ -475,17 +475,17 @@ public class MyPageCenterCard : MonoBehaviour
 		case CardBasePrm.CharaType.FIELD:
 		case CardBasePrm.CharaType.CHANT_FIELD:
 			cardObj = _amuletCardObj.gameObject;
-			card_lod = card.GetComponent<LODGroup>();
+			card_lod = cardTransform.GetComponent<LODGroup>();
 			lod = _amuletCardTransform.GetComponent<LODGroup>();
 			break;
 		case CardBasePrm.CharaType.NORMAL:
 			cardObj = _followerCardObj.gameObject;
-			card_lod = card.GetComponent<LODGroup>();
+			card_lod = cardTransform.GetComponent<LODGroup>();
 			lod = _followerTransform.GetComponent<LODGroup>();
 			break;
 		case CardBasePrm.CharaType.SPELL:
 			cardObj = _spellCardObj.gameObject;
-			card_lod = card.GetComponent<LODGroup>();
+			card_lod = cardTransform.GetComponent<LODGroup>();
 			lod = _spellCardTransform.GetComponent<LODGroup>();
 			break;
 		}

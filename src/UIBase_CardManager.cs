@@ -23,6 +23,14 @@ public class UIBase_CardManager : MonoBehaviour
 		public string Cost = "";
 		public string Atks = "";
 		public string lifes = "";
+		// 進化後の表示
+		public string Evo_Names = "";
+		public string Evo_Costs = "";
+		public string Evo_Atks = "";
+		public string Evo_lifes = "";
+		public CardBasePrm.ClanType clan;
+		// 進化できる (フォロワー) か
+		public bool EvolOk;
 		public bool isPremiere;
 	}
 
@@ -127,6 +135,7 @@ public class UIBase_CardManager : MonoBehaviour
 
 	private readonly List<CardObjData> _cardList = new List<CardObjData>();
 	private List<CardObjData> _selectCardList;
+	private long _sleeveId = Cute.ResourcesManager.DEFAULT_SLEEVE_ID;
 	private bool _isCreateEnd = true;
 	private readonly List<string> _sleeveTexturePaths = new List<string>();
 
@@ -151,7 +160,7 @@ public class UIBase_CardManager : MonoBehaviour
 	/// <summary>
 	/// Makes the cards of the ids under parent on the layer; onCreated runs once all are made.
 	/// </summary>
-	public void CreateSelectCards(GameObject parent, List<int> cardIdList, int layer, bool is2D, Action onCreated, bool isPremium,
+	public void CreateSelectCards(GameObject parent, IList<int> cardIdList, int layer, bool is2D, Action onCreated, bool isPremium,
 		CardMaster.CardMasterId masterId, long sleeveId = Cute.ResourcesManager.DEFAULT_SLEEVE_ID)
 	{
 		_isCreateEnd = false;
@@ -203,6 +212,20 @@ public class UIBase_CardManager : MonoBehaviour
 		data.ids = cardId;
 		data.CardObj = obj;
 		data.isPremiere = isPremiere;
+		CardParameter card = CardMaster.GetInstance().GetCardParameterFromId(cardId);
+		if (card != null)
+		{
+			data.Names = card.CardName;
+			data.Cost = card.Cost.ToString();
+			data.Atks = card.Atk.ToString();
+			data.lifes = card.Life.ToString();
+			data.Evo_Names = card.CardName;
+			data.Evo_Costs = card.Cost.ToString();
+			data.Evo_Atks = card.EvoAtk.ToString();
+			data.Evo_lifes = card.EvoLife.ToString();
+			data.clan = card.Clan;
+			data.EvolOk = card.CharType == CardBasePrm.CharaType.NORMAL;
+		}
 		return data;
 	}
 
@@ -236,8 +259,18 @@ public class UIBase_CardManager : MonoBehaviour
 		SetSleeveTextureWithoutPremium(texture, sleeveId);
 	}
 
+	/// <summary>
+	/// The material of the card back: the sleeve last put on a texture, or the default one.
+	/// </summary>
+	public Material GetUIBaseSleeveTexture()
+	{
+		string path = Cute.Toolbox.ResourcesManager.GetAssetTypePath(_sleeveId.ToString(), Cute.ResourcesManager.AssetLoadPathType.SleeveMaterial, true);
+		return Cute.Toolbox.ResourcesManager.LoadObject<Material>(path, true, false);
+	}
+
 	public void SetSleeveTextureWithoutPremium(UITexture texture, long sleeveId)
 	{
+		_sleeveId = sleeveId;
 		if (texture == null)
 		{
 			return;

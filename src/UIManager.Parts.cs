@@ -220,7 +220,7 @@ public partial class UIManager
 		yield return StartCoroutine(getUIBase_CardManager().LoadResident());
 	}
 
-	public void CardLoadSelect(GameObject parent, List<int> cardIdList, int layer, bool is2D = false, Action onCreated = null, bool isPremium = false, CardMaster.CardMasterId masterId = CardMaster.CardMasterId.Default)
+	public void CardLoadSelect(GameObject parent, IList<int> cardIdList, int layer, bool is2D = false, Action onCreated = null, bool isPremium = false, CardMaster.CardMasterId masterId = CardMaster.CardMasterId.Default)
 	{
 		getUIBase_CardManager().CreateSelectCards(parent, cardIdList, layer, is2D, onCreated, isPremium, masterId);
 	}
