@@ -237,6 +237,7 @@ public partial class UIManager : MonoBehaviour
 		ApplicationHasFocus = true;
 		DontDestroyOnLoad(gameObject);
 		UIManagerBuilder.BuildLayers(this);
+		UIPrefabs.Register();
 
 		DialogManager = new DialogManager();
 		LoadingViewManager = new LoadingViewManager();
