@@ -173,6 +173,11 @@ public partial class UIManager
 		_atlasManager.AttachAtlas(new List<GameObject> { obj }, isTargetChildren);
 	}
 
+	public void AttachAtlas(List<GameObject> objList, bool isTargetChildren = true)
+	{
+		_atlasManager.AttachAtlas(objList, isTargetChildren);
+	}
+
 	public void AddResidentAtlas(UIAtlasManager.AssetBundleNames atlasName)
 	{
 		_atlasManager.AddResidentAtlas(atlasName);
