@@ -1,4 +1,4 @@
-using NetworkBattleDefine;
+using static NetworkBattleDefine;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Wizard
 {
-    public class Field1005 : Wizard.BackGroundBase
+    public class Field1005 : BackGroundBase
     {
         public Field1005(string bgmId = "NONE") : base(bgmId)
         {
