@@ -110,6 +110,12 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public int CardId { get; private set; }
     public int Index { get; private set; }
     public bool IsPlayer { get; private set; }
+
+    /// <summary>Whether other is this same card of the battle (same side, same index).</summary>
+    public bool EquelsID(BattleCardBase other)
+    {
+        return other != null && other.Index == Index && other.IsPlayer == IsPlayer;
+    }
     public BattlePlayerBase SelfBattlePlayer { get; private set; }
     public BattlePlayerBase OpponentBattlePlayer { get; private set; }
     public IBattleCardView BattleCardView { get; protected set; }
