@@ -1,40 +1,40 @@
 namespace Wizard
 {
-    /// <summary>
-    /// The policies of one AI policy type, in a collection of that type's own class.
-    /// </summary>
-    public class PolicyCollectionWithSingleType : PolicyCollectionWithTypeBase
-    {
-        private readonly AIPolicyType _type;
+	/// <summary>
+	/// The policies of one type, in the collection that reads that type.
+	/// </summary>
+	public class PolicyCollectionWithSingleType : PolicyCollectionWithTypeBase
+	{
+		public AIPolicyType PolicyType { get; private set; }
 
-        public PolicyCollectionWithSingleType( AIPolicyType type, AIPolicyCollection collection )
-        {
-            _type = type;
-            PolicyCollection = collection;
-        }
+		public PolicyCollectionWithSingleType(AIPolicyType type, AIPolicyCollection collection)
+		{
+			PolicyType = type;
+			PolicyCollection = collection;
+		}
 
-        public override bool IsUnderManagement( AIPolicyType type )
-        {
-            return type == _type;
-        }
+		public override bool IsUnderManagement(AIPolicyType type)
+		{
+			return type == PolicyType;
+		}
 
-        public override void AddPolicy( AIPolicyData policy )
-        {
-            PolicyCollection.AddPolicy( policy );
-        }
+		public override void AddPolicy(AIPolicyData policy)
+		{
+			if (policy != null && policy.PolicyType == PolicyType)
+			{
+				PolicyCollection.AddPolicy(policy);
+			}
+		}
 
-        public override bool HasTag( AIPolicyType type )
-        {
-            return type == _type && PolicyCollection.HasPolicy;
-        }
+		public override bool HasTag(AIPolicyType type)
+		{
+			return type == PolicyType && PolicyCollection.HasPolicy;
+		}
 
-        /// <summary>
-        /// Removes the policy; true when none of the type is left.
-        /// </summary>
-        public override bool RemovePolicyAndCheckIsNoLongerHoldThisType( AIPolicyData policy )
-        {
-            PolicyCollection.RemovePolicy( policy );
-            return !PolicyCollection.HasPolicy;
-        }
-    }
+		public override bool RemovePolicyAndCheckIsNoLongerHoldThisType(AIPolicyData policy)
+		{
+			PolicyCollection.RemovePolicy(policy);
+			return !PolicyCollection.HasPolicy;
+		}
+	}
 }
