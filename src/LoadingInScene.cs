@@ -471,7 +471,7 @@ public class LoadingInScene : MonoBehaviour
             return true;
         }
 
-        if (Load.data.LoadingExclusionCardList.Contains(id))
+        if (Data.Load.data.LoadingExclusionCardList.Contains(id))
         {
             return true;
         }

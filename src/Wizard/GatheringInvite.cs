@@ -76,7 +76,7 @@ namespace Wizard
 						GatheringInviteUserListTask inviteListTask = new GatheringInviteUserListTask();
 
 						StartCoroutine(
-							NetworkManager.Connect(
+							Toolbox.NetworkManager.Connect(
 								inviteListTask
 								,delegate( NetworkTask.ResultCode code )
 								{

@@ -54,6 +54,7 @@ namespace Wizard
 		public int _friendChatSkinID;
 		public DateTime _lastEntryDate = DateTime.MinValue;
 		public DateTime _masterResetNextTime = DateTime.MinValue;
+		public List<int> LoadingExclusionCardList = new List<int>();
 		public int ResourceDlViewID;
 		public long DefaultEmblemId;
 		public int DefaultDegreeId;
@@ -136,6 +137,12 @@ namespace Wizard
 			foreach (JsonData row in Rows(data, "rotation_card_set_id_list"))
 			{
 				RotationCardSetList.Add(int.Parse(row.ToString()));
+			}
+			// ローディング画面に出さないカード
+			LoadingExclusionCardList = new List<int>();
+			foreach (JsonData row in Rows(data, "loading_exclusion_card_list"))
+			{
+				LoadingExclusionCardList.Add(int.Parse(row.ToString()));
 			}
 			OpenBattleFieldIdList = new List<string>();
 			foreach (JsonData row in Rows(data, "open_battle_field_id_list"))
