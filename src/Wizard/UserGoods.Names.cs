@@ -9,6 +9,17 @@ namespace Wizard
 			get { return GetUserGoodsImageName(GoodsType, Id, false); }
 		}
 
+		public string Name
+		{
+			get { return getUserGoodsName(GoodsType, Id); }
+		}
+
+		/// <summary>The image the reward lists of the Zenvalor screens show (the item master's).</summary>
+		public string ThumbnailNt
+		{
+			get { return GetUserGoodsImageName(GoodsType, Id, false); }
+		}
+
 		/// <summary>The image of this one sleeve, emblem or card rather than of its kind.</summary>
 		public string GetUserGoodsIndividualImageName()
 		{

@@ -41,16 +41,5 @@ namespace Wizard
 			GoodsType = type;
 			Id = id;
 		}
-
-		public string Name
-		{
-			get { return getUserGoodsName(GoodsType, Id); }
-		}
-
-		/// <summary>The image the reward lists of the Zenvalor screens show (the item master's).</summary>
-		public string ThumbnailNt
-		{
-			get { return GetUserGoodsImageName(GoodsType, Id, false); }
-		}
 	}
 }
