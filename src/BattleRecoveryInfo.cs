@@ -18,6 +18,8 @@ public class BattleRecoveryInfo
     public int first_turn;
     public List<object> deck;
     public Format deck_format;
+    /// <summary>The battle's messages so far, to play again.</summary>
+    public Dictionary<string, object> play_list;
 
     public int viewer_id;
     public string name;
@@ -78,6 +80,7 @@ public class BattleRecoveryInfo
             deck = MiniJSON.Json.Deserialize(data["deck"].ToJson()) as List<object> ?? new List<object>();
         }
         deck_format = (Format)ReadInt(data, "deck_format");
+        play_list = Has(data, "play_list") ? MiniJSON.Json.Deserialize(data["play_list"].ToJson()) as Dictionary<string, object> : null;
 
         viewer_id = ReadInt(data, "viewer_id");
         name = ReadString(data, "name");

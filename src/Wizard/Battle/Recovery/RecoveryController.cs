@@ -229,7 +229,7 @@ namespace Wizard.Battle.Recovery
       dialogBase.SetSize(DialogBase.Size.M);
       dialogBase.SetTitleLabel(systemText.Get("ErrorHeader_0012"));
       dialogBase.SetText(systemText.Get("Error_0012"), false);
-      dialogBase.AddButton(DialogBase.ButtonType.BackToTitle, true, (Action) null);
+      dialogBase.AddButton(DialogBase.ButtonType.BackToTitle, true, null);
       // Depth 6000 with fade disabled keeps the dialog above loading screens and lets it close
       // only through its button.
       dialogBase.SetPanelDepth(6000);
@@ -312,7 +312,7 @@ namespace Wizard.Battle.Recovery
         DeckData deckData = new DeckData(Format.Max, DeckAttributeType.TrialDeck);
         deckData.SetDeckID(selectDeckId);
         deckData.SetDeckClassID(playerClassId);
-        deckData.SetCardIdList((IEnumerable<int>) intList, false);
+        deckData.SetCardIdList(intList, false);
         deckData.SetDeckName(PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.LAST_BATTLE_NAME_TRIALDECK));
         dataMgr.SetSelectDeckId(deckData.GetDeckID());
         dataMgr.SetSelectDefDeck(false);
@@ -328,7 +328,7 @@ namespace Wizard.Battle.Recovery
         // id is forced to 0.
         deckData.SetDeckSleeveID(3000011L);
         deckData.SetDeckName(GameMgr.GetIns().GetDataMgr().GetClanNameByKey(playerClassId));
-        deckData.SetCardIdList((IEnumerable<int>) intList, false);
+        deckData.SetCardIdList(intList, false);
         dataMgr.SetSelectDeckId(deckData.GetDeckID());
         dataMgr.SetSelectDefDeck(false);
         // In Chaos the character comes straight from the recovered chara_id, because the skin

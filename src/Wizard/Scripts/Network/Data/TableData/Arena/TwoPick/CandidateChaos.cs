@@ -24,14 +24,21 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
         public int SelectedChaosId { get; set; }
         public int SelectedCharaId { get; set; }
 
-        /// <summary>The class of the chosen chaos leader (0 before the choice).</summary>
+        private int? _selectedClassId;
+
+        /// <summary>The class of the chosen chaos leader (0 before the choice), unless one was set (a rebuilt battle sets it).</summary>
         public int SelectedClassId
         {
             get
             {
+                if (_selectedClassId.HasValue)
+                {
+                    return _selectedClassId.Value;
+                }
                 ChaosCharaData chosen = GetChaosCharaData(SelectedChaosId);
                 return chosen != null ? chosen.ClassId : 0;
             }
+            set { _selectedClassId = value; }
         }
 
         public CandidateChaos()

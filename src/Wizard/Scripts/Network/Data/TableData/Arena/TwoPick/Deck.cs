@@ -11,6 +11,8 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
         public int skinId;
         public int[] cardIds;
         public bool isSelectCompleted;
+        /// <summary>The entry of the draft the deck belongs to (0 when none).</summary>
+        public int entryId;
 
         public Deck()
         {
@@ -30,6 +32,7 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
                 this.cardIds[i] = cards[i].ToInt();
             }
             this.isSelectCompleted = data.Keys.Contains("is_select_completed") && data["is_select_completed"].ToBoolean();
+            this.entryId = data.Keys.Contains("entry_id") ? data["entry_id"].ToInt() : 0;
         }
     }
 }
