@@ -134,7 +134,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public int ExecutedFixedUseCostIndex { get; set; }
     public List<int> UseCostList { get; private set; }
 
-    public event Action OnPlay;
+    public event Func<VfxBase> OnPlay;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnDestroy;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnBanish;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnReturnCard;
@@ -544,8 +544,16 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
 
     public VfxBase Play()
     {
-        OnPlay?.Invoke();
-        return NullVfx.GetInstance();
+        if (OnPlay == null)
+        {
+            return NullVfx.GetInstance();
+        }
+        var sequence = SequentialVfxPlayer.Create();
+        foreach (Func<VfxBase> handler in OnPlay.GetInvocationList())
+        {
+            sequence.Register(handler());
+        }
+        return sequence;
     }
 
     #endregion

@@ -121,7 +121,8 @@ public class NetworkBattleReceiver
     /// A message of the battle. In a live battle every message comes from the opponent; while a
     /// battle is rebuilt or watched, isPlayer says whose it was.
     /// </summary>
-    public virtual void ReceivedMessage(NetworkBattleDefine.NetworkBattleURI uri, bool isSequence, Dictionary<string, object> data, bool isPlayer = false)
+    /// <param name="handler">The stream of a watched or replayed battle the message came from, if any.</param>
+    public virtual void ReceivedMessage(NetworkBattleDefine.NetworkBattleURI uri, bool isSequence, Dictionary<string, object> data, bool isPlayer = false, WatchDataHandler handler = null)
     {
         if (_isStop)
         {
@@ -206,14 +207,14 @@ public class NetworkWatchBattleReceiver : NetworkBattleReceiver
     {
     }
 
-    public override void ReceivedMessage(NetworkBattleDefine.NetworkBattleURI uri, bool isSequence, Dictionary<string, object> data, bool isPlayer = false)
+    public override void ReceivedMessage(NetworkBattleDefine.NetworkBattleURI uri, bool isSequence, Dictionary<string, object> data, bool isPlayer = false, WatchDataHandler handler = null)
     {
         // A watcher answers no judgement; the players' own JudgeResult decides.
         if (uri == NetworkBattleDefine.NetworkBattleURI.Judge || uri == NetworkBattleDefine.NetworkBattleURI.Echo)
         {
             return;
         }
-        base.ReceivedMessage(uri, isSequence, data, isPlayer);
+        base.ReceivedMessage(uri, isSequence, data, isPlayer, handler);
     }
 }
 
@@ -224,13 +225,13 @@ public class NetworkReplayBattleReceiver : NetworkWatchBattleReceiver
     {
     }
 
-    public override void ReceivedMessage(NetworkBattleDefine.NetworkBattleURI uri, bool isSequence, Dictionary<string, object> data, bool isPlayer = false)
+    public override void ReceivedMessage(NetworkBattleDefine.NetworkBattleURI uri, bool isSequence, Dictionary<string, object> data, bool isPlayer = false, WatchDataHandler handler = null)
     {
         // A record has no live connection to lose.
         if (uri == NetworkBattleDefine.NetworkBattleURI.OppoDisconnect)
         {
             return;
         }
-        base.ReceivedMessage(uri, isSequence, data, isPlayer);
+        base.ReceivedMessage(uri, isSequence, data, isPlayer, handler);
     }
 }

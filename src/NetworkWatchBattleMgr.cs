@@ -259,6 +259,19 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
         }
     }
 
+    /// <summary>
+    /// The messages stored while the watcher was away are played: the watch goes on live, and
+    /// the screen is put right before onEnd runs.
+    /// </summary>
+    public void OfflineWatchRecoveryEnd(System.Action onEnd)
+    {
+        IsRecovery = false;
+        VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(
+            BattlePlayer.BattleView.Recovery(IsFirst),
+            BattleEnemy.BattleView.Recovery(!IsFirst),
+            InstantVfx.Create(() => Cute.EventExtension.Call(onEnd))));
+    }
+
     protected override void FirstRecoverySetting()
 	{
         // 完全なる放置
@@ -296,7 +309,7 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
         // 情報表示(PC用）ボタンを表示
         if (GameMgr.GetIns().IsAdminWatch)
         {
-            ESelectSkillSideLog.SetActive(true);
+            ESelectSkillSideLogControl.gameObject.SetActive(true);
         }
     }
 
@@ -350,7 +363,7 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
     /// Queued as vfx so the reset plays in order with the destroy, banish, return, transform or
     /// get-on effect. It is an empty parallel player when the card is not highlighted.
     /// </summary>
-    public VfxBase CreateVfxResetPositionByCardBase(BattleCardBase card, SkillProcessor skill)
+    public VfxBase CreateVfxResetPositionByCardBase(BattleCardBase card, SkillProcessor skill = null)
     {
         var vfxPlayer = ParallelVfxPlayer.Create();
         if (_cardSelectedByOwner != null && _cardSelectedByOwner.CardBase == card)

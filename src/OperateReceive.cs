@@ -38,6 +38,16 @@ public class OperateReceive
         bool onOwnSide = receiveData.GetInt(NetworkBattleDefine.NetworkParameter.isSelf, 1) != 0;
         BattlePlayerBase side = _battleMgr.GetBattlePlayer(onOwnSide ? receiveData.IsPlayer : !receiveData.IsPlayer);
         TouchedCard = side.HandCardList.Concat(side.InPlayCards).FirstOrDefault(c => c != null && c.Index == index);
+        if (receiveData.Uri == NetworkBattleDefine.NetworkBattleURI.SlideObject)
+        {
+            NetworkBattleSender.SLIDE_OBJECT_TYPE type = NetworkBattleSender.SLIDE_OBJECT_TYPE.Cancel;
+            object value;
+            if (receiveData.Data.TryGetValue(NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.status], out value) && value != null)
+            {
+                System.Enum.TryParse(value.ToString(), out type);
+            }
+            SlideObjectReceiveCtrl.ReceiveSlide(TouchedCard, type);
+        }
     }
 }
 

@@ -28,7 +28,7 @@ public class WatchPlayCardAction : PlayHandCardReflection
     {
         // In a fast-competition watch with no watch type set and no admin rights, the card play
         // falls back to the base animation unchanged.
-        if (OCFastCompetitionManager.GetInstance().IsWatchBattle && OCFastCompetitionManager.GetInstance().OCFastWatchType == OCFastWatchType.NONE && !GameMgr.GetIns().IsAdmin)
+        if (OCFastCompetitionManager.GetInstance().IsWatchBattle && OCFastCompetitionManager.GetInstance().OCFastWatchType == OCFastCompetitionManager.RoomWatchType.NONE && !GameMgr.GetIns().IsAdmin)
         {
             base.PlayMove(playedCard, isPlayer, choiceId, isChoice);
             return;
@@ -66,14 +66,14 @@ public class WatchPlayCardAction : PlayHandCardReflection
         }
 
         //cardViewをセットする
-        sequentialVfx.Register(_operateMgr.InitSetCard(playedCard, isPlayer, is_damage_used: true));
+        sequentialVfx.Register(_operateMgr.InitSetCard(playedCard, isPlayer, true));
 
         //プレイ動作
         sequentialVfx.Register(_operateMgr.PlayCard(playedCard,
             isPlayer,
             null,
             false,
-            choiceId));
+            null));
 
         _battleMgr.VfxMgr.RegisterSequentialVfx(sequentialVfx);
     }
@@ -97,7 +97,7 @@ public class WatchPlayCardAction : PlayHandCardReflection
         // Reached only for the local side or an admin. A local side in a non-admin
         // fast-competition watch with no watch type gets the base animation; every other case
         // replays nothing here.
-        if (OCFastCompetitionManager.GetInstance().IsWatchBattle && OCFastCompetitionManager.GetInstance().OCFastWatchType == OCFastWatchType.NONE && !GameMgr.GetIns().IsAdmin)
+        if (OCFastCompetitionManager.GetInstance().IsWatchBattle && OCFastCompetitionManager.GetInstance().OCFastWatchType == OCFastCompetitionManager.RoomWatchType.NONE && !GameMgr.GetIns().IsAdmin)
         {
             base.PlayActionMove(receivedCard, targetCards, isPlayer, choiceId);
             return;
@@ -142,7 +142,7 @@ public class WatchPlayCardAction : PlayHandCardReflection
         }));
 
         //プレイカードセット
-        sequentialVfx.Register(_operateMgr.InitSetCard(playedCard, isPlayer, true, is_change_transform: isAccelerateOrCrystallize));
+        sequentialVfx.Register(_operateMgr.InitSetCard(playedCard, isPlayer, true, isShowTransformEffect: isAccelerateOrCrystallize));
 
         //プレイカード動作
         sequentialVfx.Register(CreateStartSelectVfx(playedCard, false, false, transformSkill));
@@ -213,7 +213,7 @@ public class WatchPlayCardAction : PlayHandCardReflection
             isPlayer,
             _selectedCards,
             false,
-            selectedChoiceCardIds);        
+            null);        
     }
     #endregion
 

@@ -222,7 +222,7 @@ namespace Wizard.RoomMatch
 				}
 
 				//　プレイヤー視点観戦の時はDealの送られる順が違うため事前処理を行わない
-				if (OCFastCompetitionManager.GetInstance().IsWatchBattle && OCFastCompetitionManager.GetInstance().OCFastWatchType == OCFastCompetitionWatchType.player && !GameMgr.GetIns().IsAdmin)
+				if (OCFastCompetitionManager.GetInstance().IsWatchBattle && OCFastCompetitionManager.GetInstance().OCFastWatchType == OCFastCompetitionManager.RoomWatchType.ONE_SIDE && !GameMgr.GetIns().IsAdmin)
 				{
 					return;
 				}
