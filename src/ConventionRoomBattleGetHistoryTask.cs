@@ -1,7 +1,6 @@
 using Wizard;
 using LitJson;
 using System.Collections.Generic;
-using Wizard.Battle.Scene;
 
 public class ConventionRoomBattleGetHistoryTask : RoomBattleGetHistoryTaskBase
 {	
@@ -100,7 +99,7 @@ public class RoomBattleGetHistoryTaskBase : BaseTask
 		OppoResultMap = OpenRoomInitilizeRoomBattle.GetResultMap(Data, "opponent_battle_result");
 
 		//フレンドの持っていないカードをはじくかどうか
-		InitializeRoomBattle.IsUsedDeck = (Data.Keys.Contains("owner_available_deck") && Data["owner_available_deck"].ToInt() == 1) ? false : true;
+		Wizard.Data.InitializeRoomBattle.IsUsedDeck = (Data.Keys.Contains("owner_available_deck") && Data["owner_available_deck"].ToInt() == 1) ? false : true;
 		return ret;
 	}
 }

@@ -1,8 +1,4 @@
 using LitJson;
-using Wizard.Scripts.Network.AttributeHelper;
-using Wizard.Scripts.Network.Object.Api;
-using Wizard.Scripts.Network.Task.Converter.Base.Api;
-using Wizard.Scripts.Network.Task.Converter.Version020100;
 
 namespace Wizard
 {

@@ -40,6 +40,12 @@ namespace Wizard
             get { return string.Format("{0}{1}", CustomPreference.GetApplicationServerURL(), ApiType.ApiList[type]); }
         }
 
+        /// <summary>Whether the task's answer came back with the success code.</summary>
+        public bool IsResultSuccess
+        {
+            get { return isServerResultCodeOK(); }
+        }
+
         /// <summary>Whether a parse result is an error that ends the reading of the answer.</summary>
         protected bool IsEffectiveErrorCode(int code)
         {

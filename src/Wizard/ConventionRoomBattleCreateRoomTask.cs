@@ -1,8 +1,6 @@
 using System;
 using LitJson;
 using Wizard.RoomMatch;
-using Wizard.Scripts.Network.AttributeHelper;
-using Wizard.Scripts.Network.Object.Api;
 
 namespace Wizard
 {

@@ -1,7 +1,5 @@
 using System;
 using LitJson;
-using Wizard.Scripts.Network.AttributeHelper;
-using Wizard.Scripts.Network.Object.Api;
 
 namespace Wizard
 {

@@ -1,5 +1,3 @@
-using Wizard.Scripts.Network.AttributeHelper;
-using Wizard.Scripts.Network.Object.Api;
 
 namespace Wizard
 {

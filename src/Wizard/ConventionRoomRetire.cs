@@ -1,6 +1,4 @@
 using LitJson;
-using Wizard.Scripts.Network.AttributeHelper;
-using Wizard.Scripts.Network.Object.Api;
 
 namespace Wizard
 {

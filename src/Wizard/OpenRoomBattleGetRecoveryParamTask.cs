@@ -5,7 +5,6 @@ using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Format = ApiType.Format;
 
 namespace Wizard
 {

@@ -24,7 +24,7 @@ namespace Wizard
         #region members
         public long OwnerSleeveIdForTwoPick { get; private set; }
 
-        public ApiType.Format Format { get; private set; }
+        public Format Format { get; private set; }
         #endregion
 
         #region methods

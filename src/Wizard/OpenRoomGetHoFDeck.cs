@@ -1,4 +1,3 @@
-using ApiType;
 using System;
 using System.Collections.Generic;
 

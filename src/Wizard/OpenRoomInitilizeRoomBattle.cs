@@ -1,4 +1,3 @@
-using BattleServerStruct;
 using LitJson;
 using System;
 using System.Collections.Generic;

@@ -298,6 +298,12 @@ namespace Wizard.RoomMatch
             Host = OWNER,
             Guest = VISITOR,
             MEMBER = VISITOR,
+            HOST = OWNER,
+            GUEST = VISITOR,
+            Entry = OWNER,
+            Aggressor = VISITOR,
+            Spectator = WATCHER,
+            Watch = WATCHER,
         }
         public const int SERVER_ROOM_TYPE_NORMAL = 1;
         public const int SERVER_ROOM_TYPE_TWOPICK = 2;
@@ -320,7 +326,11 @@ namespace Wizard.RoomMatch
             OWNER_FIRST_TURN,   // オーナーが常に先攻.
             OWNER_SECOND_TURN,  // オーナーが常に後攻.
 
-            MAX
+            MAX,
+
+            // Other names callers give
+            GUEST_FIRST_TURN = OWNER_SECOND_TURN,
+            NOT_RECEIVE = -1,
         }
 
         /// <summary>

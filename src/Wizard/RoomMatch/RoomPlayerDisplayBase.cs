@@ -88,7 +88,7 @@ namespace Wizard.RoomMatch
             }
         }
 
-        public Wizard.Player AttachPlayer { get; private set; }
+        public Player AttachPlayer { get; private set; }
 
         /// <summary>
         /// Setting this to true clears the grey and setting it to false greys the button. It only
@@ -149,7 +149,7 @@ namespace Wizard.RoomMatch
         /// watch-mode hiding runs, and the rest of the slot keeps its previous contents behind
         /// _emptyRoot.
         /// </summary>
-        protected void UpdateDisplayBase(Wizard.Player player)
+        protected void UpdateDisplayBase(Player player)
         {
             AttachPlayer = player;
             this.SetExist(player.IsValid);
@@ -201,7 +201,7 @@ namespace Wizard.RoomMatch
         /// these are used without null checks. The enemy branch also uses _friendAddButton without
         /// a check.
         /// </summary>
-        protected void SetPlayerData(Wizard.Player player)
+        protected void SetPlayerData(Player player)
         {
             this._playerName.text = player.Name;
             bool isWatch = RoomBase.ConnectController.IsWatch;
@@ -275,7 +275,7 @@ namespace Wizard.RoomMatch
         /// invalid player needs nothing. The number formats must match the ones used when the
         /// assets are loaded, for example emblem 12 becomes "000012" and degree 7 becomes "0007".
         /// </summary>
-        public virtual List<string> GetResourcePathList(Wizard.Player player)
+        public virtual List<string> GetResourcePathList(Player player)
         {
             if (!player.IsValid)
             {
@@ -299,7 +299,7 @@ namespace Wizard.RoomMatch
         /// Shows a friend who has been invited but has not joined yet. The slot is greyed, shows
         /// zero wins and has no emote, and only the cancel button can be used.
         /// </summary>
-        public virtual void SetInviteDisplay(Wizard.Player player)
+        public virtual void SetInviteDisplay(Player player)
         {
             this.SetExist(true);
             this.SetPlayerData(player);
@@ -397,7 +397,7 @@ namespace Wizard.RoomMatch
         /// Wires the button handlers through onClick.Add without clearing first, so this must run
         /// only once per instance or every click will fire more than once.
         /// </summary>
-        protected void InitializeBase(RoomBase room, Wizard.Player player)
+        protected void InitializeBase(RoomBase room, Player player)
         {
             this.parent = room;
             AttachPlayer = player;
@@ -594,7 +594,7 @@ namespace Wizard.RoomMatch
         /// The dialog prefab comes from the competition room when fast competition is running, and
         /// from RoomRoot otherwise.
         /// </summary>
-        private void OnClickGuildInvite(Wizard.Player player)
+        private void OnClickGuildInvite(Player player)
         {
             GuildInviteUserDialog component = null;
             if (!OCFastCompetitionManager.GetInstance().IsInOCFastCompetition())
@@ -631,7 +631,7 @@ namespace Wizard.RoomMatch
         /// Opens a chooser dialog. Either choice closes the chooser first, then goes on to the
         /// friend request or the guild invite.
         /// </summary>
-        private void OnClickGuildAndFriendInvite(Wizard.Player player)
+        private void OnClickGuildAndFriendInvite(Player player)
         {
             DialogBase dialog = this.parent.CreateDialog(Data.SystemText.Get("RoomBattle_0119"), string.Empty, null);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
@@ -661,12 +661,12 @@ namespace Wizard.RoomMatch
         /// set first is always replaced by one of the three branches after it. An invalid player
         /// leaves the label unchanged.
         /// </summary>
-        protected void UpdateReadyLabelBase(Wizard.Player player)
+        protected void UpdateReadyLabelBase(Player player)
         {
             if (player.IsValid)
             {
-                Wizard.Player target = RoomBase.ConnectController.OwnCtrl.Target;
-                Wizard.Player player3 = RoomBase.ConnectController.OppoCtrl.Target;
+                Player target = RoomBase.ConnectController.OwnCtrl.Target;
+                Player player3 = RoomBase.ConnectController.OppoCtrl.Target;
                 if (!target.IsValid || !player3.IsValid)
                 {
                     this.SetReadyLabel(Data.SystemText.Get("RoomBattle_0023"));

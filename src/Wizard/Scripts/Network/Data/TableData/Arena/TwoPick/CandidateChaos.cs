@@ -79,6 +79,27 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
             SelectedCharaId = data.Keys.Contains("selected_leader_skin_id") ? data["selected_leader_skin_id"].ToInt() : 0;
         }
 
+        /// <summary>One chaos leader as the draft's chaos_info names it (class_id, leader_skin_id, source_class_ids under its id).</summary>
+        public static ChaosCharaData GetChaosCharaData(JsonData chaosInfo, string chaosId)
+        {
+            JsonData info = chaosInfo.Keys.Contains(chaosId) ? chaosInfo[chaosId] : null;
+            ChaosCharaData chara = new ChaosCharaData();
+            chara.ChaosId = int.Parse(chaosId);
+            chara.ClassId = info != null && info.Keys.Contains("class_id") ? info["class_id"].ToInt() : 0;
+            chara.CharaId = info != null && info.Keys.Contains("leader_skin_id") ? info["leader_skin_id"].ToInt() : 0;
+            chara.SourceClassIds = new int[0];
+            if (info != null && info.Keys.Contains("source_class_ids"))
+            {
+                JsonData sources = info["source_class_ids"];
+                chara.SourceClassIds = new int[sources.Count];
+                for (int j = 0; j < sources.Count; j++)
+                {
+                    chara.SourceClassIds[j] = sources[j].ToInt();
+                }
+            }
+            return chara;
+        }
+
         public ChaosCharaData GetChaosCharaData(int chaosId)
         {
             if (chaosId == 0 || CharaData == null)
