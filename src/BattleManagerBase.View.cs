@@ -43,6 +43,7 @@ public abstract partial class BattleManagerBase
     public PanelMgr PanelMgr { get; protected set; }
     public BattleUIContainer BattleUIContainer { get; protected set; }
     public SBattleLoad SBattleLoad { get; protected set; }
+    /// <summary>The battle's start screen (both players' panels); a realtime battle starts once it is ready.</summary>
     public BattleStartControl BattleStartControl { get; protected set; }
     public BattleResultUIController BattleResultControl { get; protected set; }
     public ArrowControl ArrowControl { get; protected set; }
@@ -89,6 +90,16 @@ public abstract partial class BattleManagerBase
     protected virtual int CreateBackgroundId()
     {
         return GameMgr.GetIns().GetDataMgr().GetSoroPlay3DFieldID();
+    }
+
+    /// <summary>The card's object is named for its card, so that its view finds it.</summary>
+    protected void SetupCardObjectMaterials(GameObject cardObject, BattleCardBase card)
+    {
+        if (cardObject == null || card == null || card.BaseParameter == null)
+        {
+            return;
+        }
+        cardObject.name = "Card" + card.Index + "_" + card.BaseParameter.CardId;
     }
 
     /// <summary>Loads what the opponent's side shows; the effect ends when it is ready.</summary>

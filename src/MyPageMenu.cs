@@ -34,6 +34,18 @@ public partial class MyPageMenu : UIBase
     public  const int DECK_INDEX    = 4;
     public  const int SHOP_INDEX    = 5;
     public  const int OTHER_INDEX   = 6;
+    // 画面の種類 (開くページのインデックス; ルームは対戦のページから)
+    public enum TYPE
+    {
+        HOME = HOME_INDEX,
+        STORY = STORY_INDEX,
+        BATTLE = BATTLE_INDEX,
+        ARENA = ARENA_INDEX,
+        DECK = DECK_INDEX,
+        SHOP = SHOP_INDEX,
+        OTHER = OTHER_INDEX,
+        ROOM = BATTLE_INDEX,
+    }
     // フッターのページ (インデックスの順)
     public enum PageTab
     {
@@ -47,6 +59,26 @@ public partial class MyPageMenu : UIBase
     }
 
     private const int   MYPAGE_ITEM_MAX = 7;
+
+    /// <summary>The pages of the menu, as a view change names them.</summary>
+    public enum MENU
+    {
+        HOME = HOME_INDEX,
+        STORY = STORY_INDEX,
+        BATTLE = BATTLE_INDEX,
+        ARENA = ARENA_INDEX,
+        DECK_SELECT = DECK_INDEX,
+        SHOP = SHOP_INDEX,
+        OTHER = OTHER_INDEX,
+    }
+
+    /// <summary>The pages a battle returns to: room matches are on the battle page, conventions on the arena page.</summary>
+    public enum MENU_INDEX
+    {
+        HOME = HOME_INDEX,
+        ROOMMATCH = BATTLE_INDEX,
+        CONVENTION = ARENA_INDEX,
+    }
 
     private const float TWEEN_DISTANCE_X_MOVE_NAME_FRAME = 500f;
     private const float TWEEN_DELAY_MOVE_NAME_FRAME = 0.0f;

@@ -259,6 +259,19 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
         }
     }
 
+    /// <summary>
+    /// The messages stored while the watcher was away are played: the watch goes on live, and
+    /// the screen is put right before onEnd runs.
+    /// </summary>
+    public void OfflineWatchRecoveryEnd(System.Action onEnd)
+    {
+        IsRecovery = false;
+        VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(
+            BattlePlayer.BattleView.Recovery(IsFirst),
+            BattleEnemy.BattleView.Recovery(!IsFirst),
+            InstantVfx.Create(() => Cute.EventExtension.Call(onEnd))));
+    }
+
     protected override void FirstRecoverySetting()
 	{
         // 完全なる放置
@@ -296,7 +309,7 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
         // 情報表示(PC用）ボタンを表示
         if (GameMgr.GetIns().IsAdminWatch)
         {
-            ESelectSkillSideLog.SetActive(true);
+            ESelectSkillSideLogControl.gameObject.SetActive(true);
         }
     }
 

@@ -46,7 +46,7 @@ namespace Wizard
 		public static readonly KeyValuePair<string, string> INSTALL_REGION_CODE = new KeyValuePair<string, string>("INSTALL_REGION_CODE", "");
 		public static readonly KeyValuePair<string, bool> IS_COPY_SLEEVE_AND_SKIN = new KeyValuePair<string, bool>("IS_COPY_SLEEVE_AND_SKIN", false);
 		public static readonly KeyValuePair<string, bool> IS_IN_ROOM_BATTLE = new KeyValuePair<string, bool>("IS_IN_ROOM_BATTLE", false);
-		public static readonly KeyValuePair<string, int> IS_PLAY_STORY_VOICE = new KeyValuePair<string, int>("IS_PLAY_STORY_VOICE", 0);
+		public static readonly KeyValuePair<string, bool> IS_PLAY_STORY_VOICE = new KeyValuePair<string, bool>("IS_PLAY_STORY_VOICE", true);
 		public static readonly KeyValuePair<string, bool> IS_SKIP_CLEARED_STORY_BATTLE = new KeyValuePair<string, bool>("IS_SKIP_CLEARED_STORY_BATTLE", false);
 		public static readonly KeyValuePair<string, int> JOINING_GUILD_ID = new KeyValuePair<string, int>("JOINING_GUILD_ID", -1);
 		public static readonly KeyValuePair<string, string> LAST_BATTLE_DECK_CARD_LIST = new KeyValuePair<string, string>("LAST_BATTLE_DECK_CARD_LIST", "");
@@ -65,10 +65,10 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT2", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT3", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT4 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT4", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_ROOM1 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_ROOM1", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_ROOM2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_ROOM2", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_ROOM3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_ROOM3", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_ROOM4 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_ROOM4", 0);
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM1 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM1", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM2 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM2", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM3 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM3", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM4 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM4", "");
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CLASSID = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CLASSID", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CLASS_ID_MULTI_DECK_ROOM1 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CLASS_ID_MULTI_DECK_ROOM1", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CLASS_ID_MULTI_DECK_ROOM2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CLASS_ID_MULTI_DECK_ROOM2", 0);
@@ -82,10 +82,10 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM2", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM3", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM4 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM4", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM1 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM1", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM2", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM3", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM4 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM4", 0);
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM1 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM1", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM2 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM2", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM3 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM3", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM4 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM4", "");
 		public static readonly KeyValuePair<string, bool> LAST_BATTLE_IS_DEFAULT_DECK_FOR_MYPAGE = new KeyValuePair<string, bool>("LAST_BATTLE_IS_DEFAULT_DECK_FOR_MYPAGE", false);
 		public static readonly KeyValuePair<string, bool> LAST_BATTLE_IS_DEFDECK = new KeyValuePair<string, bool>("LAST_BATTLE_IS_DEFDECK", false);
 		public static readonly KeyValuePair<string, bool> LAST_BATTLE_IS_TRIALDECK = new KeyValuePair<string, bool>("LAST_BATTLE_IS_TRIALDECK", false);
@@ -136,7 +136,7 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> READ_LATEST_GATHERING_CHAT_MESSAGE_ID = new KeyValuePair<string, int>("READ_LATEST_GATHERING_CHAT_MESSAGE_ID", 0);
 		public static readonly KeyValuePair<string, int> READ_LATEST_GUILD_CHAT_MESSAGE_ID = new KeyValuePair<string, int>("READ_LATEST_GUILD_CHAT_MESSAGE_ID", 0);
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK = new KeyValuePair<string, int>("ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK", 0);
-		public static readonly KeyValuePair<string, int> ROOM_MATCH_DISPLAY_ID = new KeyValuePair<string, int>("ROOM_MATCH_DISPLAY_ID", 0);
+		public static readonly KeyValuePair<string, string> ROOM_MATCH_DISPLAY_ID = new KeyValuePair<string, string>("ROOM_MATCH_DISPLAY_ID", "");
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_EMOTE_ENEMY = new KeyValuePair<string, int>("ROOM_MATCH_EMOTE_ENEMY", -1);
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_EMOTE_MINE = new KeyValuePair<string, int>("ROOM_MATCH_EMOTE_MINE", -1);
 		public static readonly KeyValuePair<string, bool> ROOM_MATCH_ENEMY_IS_FRIEND = new KeyValuePair<string, bool>("ROOM_MATCH_ENEMY_IS_FRIEND", false);
@@ -196,6 +196,16 @@ namespace Wizard
 			PlayerPrefs.Save();
 		}
 
+		public static bool GetValue(KeyValuePair<string, bool> key)
+		{
+			return GetBool(key);
+		}
+
+		public static void SetValue(KeyValuePair<string, bool> key, bool value)
+		{
+			SetBool(key, value);
+		}
+
 		public static void SetValue(KeyValuePair<string, string> key, string value)
 		{
 			PlayerPrefs.SetString(key.Key, value ?? string.Empty);
@@ -214,16 +224,6 @@ namespace Wizard
 		{
 			PlayerPrefs.SetInt(key.Key, value ? 1 : 0);
 			PlayerPrefs.Save();
-		}
-
-		public static bool GetValue(KeyValuePair<string, bool> key)
-		{
-			return GetBool(key);
-		}
-
-		public static void SetValue(KeyValuePair<string, bool> key, bool value)
-		{
-			SetBool(key, value);
 		}
 
 		public static void SetValue(KeyValuePair<string, bool> key, int value)

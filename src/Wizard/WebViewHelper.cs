@@ -84,16 +84,23 @@ namespace Wizard
 			}
 		}
 
-		public DialogBase OpenWebView(WebViewType type, Action<DialogBase> onOpen = null, Action onClose = null, string url = null, string title = null)
+		/// <summary>
+		/// Shows the page of the type; onPushButton1 and onPushButton2 answer the dialog's buttons
+		/// (an agreement's agree and cancel) when given.
+		/// </summary>
+		public DialogBase OpenWebView(WebViewType type, Action<DialogBase> onOpen = null, Action onClose = null, Action onPushButton1 = null, Action onPushButton2 = null)
 		{
-			return OpenWebViewZenvalor(string.IsNullOrEmpty(url) ? GetUrl(type) : url,
-				string.IsNullOrEmpty(title) ? Data.SystemText.Get(GetWebViewDialogTitleId(type)) : title, onOpen, onClose);
+			DialogBase dialog = OpenWebViewZenvalor(GetUrl(type), Data.SystemText.Get(GetWebViewDialogTitleId(type)), onOpen, onClose);
+			dialog.SetButtonDelegate(onPushButton1, onPushButton2);
+			return dialog;
 		}
 
 		/// <summary>
 		/// Shows the page at url under title; onOpen gets the dialog, onClose runs once it closes.
+		/// onMessage takes the messages the page posts ("ex_url:..." and the like); the page is shown
+		/// as its address here, so none come. webViewType names the kind of browser asked for.
 		/// </summary>
-		public DialogBase OpenWebViewZenvalor(string url, string title, Action<DialogBase> onOpen = null, Action onClose = null, int depth = 0, Action onLoaded = null)
+		public DialogBase OpenWebViewZenvalor(string url, string title = "", Action<DialogBase> onOpen = null, Action onClose = null, int depth = 0, Action<string> onMessage = null, WebViewType webViewType = WebViewType.NONE)
 		{
 			CloseWebViewDialog(false);
 			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
@@ -120,10 +127,6 @@ namespace Wizard
 			if (onOpen != null)
 			{
 				onOpen(dialog);
-			}
-			if (onLoaded != null)
-			{
-				onLoaded();
 			}
 			return dialog;
 		}

@@ -1,5 +1,4 @@
 using Cute;
-using Cute.CModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -212,7 +211,7 @@ namespace Wizard.RoomMatch
                 {
                     isThrough = true;
                 }
-            }, ignoreConnectCtrl: true));
+            }, isLockNetworkState: false));
 		
             while (!isSuccess && !isThrough)
             {
