@@ -12,13 +12,29 @@ public class AttackSelectControl
     /// <summary>An attacker and the card it attacks.</summary>
     public class AttackPair
     {
+        /// <summary>One card of the pair, and whether it stands ready for the attack's effect.</summary>
+        public class Participant
+        {
+            public IBattleCardView _cardView;
+            public bool _isReady;
+
+            public Participant(IBattleCardView cardView)
+            {
+                _cardView = cardView;
+            }
+        }
+
         public IBattleCardView AttackInitiator { get; private set; }
         public IBattleCardView AttackTarget { get; private set; }
+        public Participant _attackInitiator;
+        public Participant _attackTarget;
 
         public AttackPair(IBattleCardView attackInitiator, IBattleCardView attackTarget)
         {
             AttackInitiator = attackInitiator;
             AttackTarget = attackTarget;
+            _attackInitiator = new Participant(attackInitiator);
+            _attackTarget = new Participant(attackTarget);
         }
 
         public AttackPair(AttackPair attackPair) : this(attackPair.AttackInitiator, attackPair.AttackTarget)

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -15,7 +16,7 @@ public class Effect : EffectIdx
 	private ParticleSystem[] _particles = new ParticleSystem[0];
 
 	/// <summary>Sets the effect up as one of the pool: its kind, its sound, and whether it takes the followed object's scale.</summary>
-	public void Init(EffectMgr.EffectType type, bool isPool, string sePath, bool isFollowScale)
+	public void Init(EffectMgr.EffectType type, bool isPool, string sePath, bool isFollowScale = false)
 	{
 		_type = type;
 		_isPool = isPool;
@@ -94,6 +95,50 @@ public class Effect : EffectIdx
 		if (_isPool)
 		{
 			gameObject.SetActive(false);
+		}
+	}
+
+	/// <summary>Whether the effect still plays: on, and with particles left alive (an effect without particles plays until stopped).</summary>
+	public bool IsPlay()
+	{
+		return _isOn && (_particles.Length == 0 || _particles.Any(p => p.isPlaying));
+	}
+
+	/// <summary>Marks the effect as done without touching its object.</summary>
+	public void Off()
+	{
+		_isOn = false;
+		_chaseObj = null;
+	}
+
+	/// <summary>A buff's effect: it plays on the object and follows it.</summary>
+	public void PlayBuff(GameObject obj)
+	{
+		Play(obj.transform.position, obj);
+	}
+
+	public void StopBuff()
+	{
+		Stop();
+	}
+
+	/// <summary>Plays on fromObject, following it and turned toward toObject.</summary>
+	public void StartLookAtEffect(GameObject fromObject, GameObject toObject)
+	{
+		Play(fromObject.transform.position, fromObject);
+		if (toObject != null)
+		{
+			transform.LookAt(toObject.transform);
+		}
+	}
+
+	/// <summary>Plays on fromObject, following it and turned toward the camera.</summary>
+	public void StartLookAtCameraEffect(GameObject fromObject, Camera toCamera)
+	{
+		Play(fromObject.transform.position, fromObject);
+		if (toCamera != null)
+		{
+			transform.LookAt(toCamera.transform);
 		}
 	}
 

@@ -72,8 +72,8 @@ public class EmotionTouchProcessor : ITouchProcessor {
 				var none = NullVfx.GetInstance();
 
 				_emotion.CancelShowButtons();
-				var vfx2 = ParallelVfxPlayer.Create()
-					.Register(none);
+				var vfx2 = ParallelVfxPlayer.Create();
+				vfx2.Register(none);
 
 				// 非表示エモーションボタン
 				VfxBase emotionHide = (_focusIconObject != null) ? _emotion.HideButtons(_focusIconObject) : _emotion.HideButtons();
@@ -113,8 +113,8 @@ public class EmotionTouchProcessor : ITouchProcessor {
 			}
 
 			_emotion.CancelShowButtons();
-			var vfx2 = ParallelVfxPlayer.Create()
-				.Register(vfx);
+			var vfx2 = ParallelVfxPlayer.Create();
+			vfx2.Register(vfx);
 
 			// 非表示エモーションボタン
 			VfxBase emotionHide = (_focusIconObject != null) ? _emotion.HideButtons(_focusIconObject) : _emotion.HideButtons();
