@@ -1788,7 +1788,7 @@ public class AreaSelectUI : UIBase
 			}
 			return;
 		}
-		iTween.MoveTo(target, iTween.Hash(iT.MoveTo.islocal, true, iT.MoveTo.x, localPosX, iT.MoveTo.time, time));
+		iTween.MoveTo(target, iTween.Hash("islocal", true, "x", localPosX, "time", time));
 		if (onEnd != null)
 		{
 			base.StartCoroutine(this.CallAfterMove(time, onEnd));

@@ -45,7 +45,7 @@ public class ArenaResultReporter :IBattleResultReporter
         get
         {
             // Arena never applies a lottery, so story code that checks IsEnable skips it.
-            return Lottery.LotteryApplyData.EmptyData();
+            return Wizard.Lottery.LotteryApplyData.EmptyData();
         }
     }
 

@@ -235,7 +235,7 @@ public class ColosseumEntry : ArenaEntryBase
 				cardList.SetMaxCardNum(Data.ArenaData.ColosseumData.DeckMaxNumber);
 			}
 		};
-		this.deckSelectEnd.OnSelectDeckWithConfirmAction(dialogBase, inDeckData, new Action<DeckData, bool>(this.DeckSetAndMoveColosseum), null, setScrollSelectableAction, setCardListAction, null, null, false);
+		deckSelectEnd.OnSelectDeckWithConfirmAction(dialogBase, inDeckData, new Action<DeckData, bool>(this.DeckSetAndMoveColosseum), null, setScrollSelectableAction, setCardListAction, null, null, false);
 	}
 
 	private void DeckSetAndMoveColosseum(DeckData inDeckData, bool isBattleEnd)
@@ -247,7 +247,7 @@ public class ColosseumEntry : ArenaEntryBase
 		// deck.
 		if (!Data.ArenaData.ColosseumData.IsSpecialDeckSelectRule)
 		{
-			this.deckSelectEnd.SaveLastSelectDeck(inDeckData.GetDeckID(), false, false, Data.ArenaData.ColosseumData.DeckFormat, false);
+			deckSelectEnd.SaveLastSelectDeck(inDeckData.GetDeckID(), false, false, Data.ArenaData.ColosseumData.DeckFormat, false);
 		}
 		bool inPublished = false;
 		// The published setting is read only in the final stage and only the normal entry task

@@ -53,7 +53,7 @@ public class ColosseumEntryDialog : ArenaEntryDialogBase
 		EntryTask.SetParameter( _payType );
 
 		// 起動... 
-		StartCoroutine(NetworkManager.Connect(EntryTask,
+		StartCoroutine(Toolbox.NetworkManager.Connect(EntryTask,
 			resultCode => EntryTaskSuccess(resultCode),
 			null, null, true, false, true // リトライしながらエラーダイアログもだしゃう
 			));
@@ -97,7 +97,7 @@ public class ColosseumEntryDialog : ArenaEntryDialogBase
 
 		// Started on the UIManager rather than this dialog, so the coroutine keeps running if the
 		// dialog is destroyed meanwhile.
-		UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(Task,
+		UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(Task,
 			resultCode =>
 			{
 				// コロに移動

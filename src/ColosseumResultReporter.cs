@@ -45,7 +45,7 @@ public class ColosseumResultReporter : IBattleResultReporter
         get
         {
             // Colosseum never applies a lottery, so LotteryData.IsEnable is always false.
-            return Lottery.LotteryApplyData.EmptyData();
+            return Wizard.Lottery.LotteryApplyData.EmptyData();
         }
     }
 

@@ -6,7 +6,10 @@ public class ContestQuizzesItemInfo {
     public enum VoteType
     {
         USE_ITEM = 0,//使用道具
-        NO_ITEM = 1   //未使用道具
+        NO_ITEM = 1,   //未使用道具
+        // The tabs of the current vote and the past ones, by the same indexes
+        Now = 0,
+        Past = 1,
     }
 
     public int voteId = 0;

@@ -260,7 +260,7 @@ public class ContestQuizzesUI : UIBase
         // exchange info request has returned.
         StartCoroutine(Toolbox.NetworkManager.Connect(new ExchangeInfoTask(), (code) =>
         {
-            StartCoroutine(NetworkManager.Connect(new ContestQuizzesInfoTask(), (result) =>
+            StartCoroutine(Toolbox.NetworkManager.Connect(new ContestQuizzesInfoTask(), (result) =>
             {
                 callback.Call();
             }));

@@ -609,7 +609,7 @@ public class EffectMgr
     /// them, loads the 3D assets, and finally runs callback. Objects stay inactive unless both
     /// isBattle and isField are true, so only battle field effects remain shown.
     /// </summary>
-    public List<string> SetUIParticleShader(List<GameObject> effectObjList, Action callback, bool isBattle = false, bool isField = false)
+    public List<string> SetUIParticleShader(List<GameObject> effectObjList, Action callback = null, bool isBattle = false, bool isField = false)
     {
 
         List<string> effectPathList = new List<string>();
@@ -776,7 +776,7 @@ public class EffectMgr
     /// "&amp;" attaches its material without checking the load list. The group load is called with
     /// false as its last argument, where the other calls pass true.
     /// </summary>
-    public List<string> SetUIParticleShader(GameObject effectObj, Action callback, bool isBattle = false, bool isField = false)
+    public List<string> SetUIParticleShader(GameObject effectObj, Action callback = null, bool isBattle = false, bool isField = false)
     {
         List<string> effectPathList = new List<string>();
 

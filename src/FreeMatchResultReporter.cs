@@ -29,7 +29,7 @@ public class FreeMatchResultReporter : IBattleResultReporter
     /// <summary>
     /// Free matches give no lottery, so an empty data object is returned instead of null.
     /// </summary>
-    public Lottery.LotteryApplyData LotteryData { get { return Lottery.LotteryApplyData.EmptyData(); } }
+    public Wizard.Lottery.LotteryApplyData LotteryData { get { return Wizard.Lottery.LotteryApplyData.EmptyData(); } }
     public MyPageHomeDialogData HomeDialogData { get { return null; } }
     /// <summary>
     /// Needs the data to be present and processed; IsEnd only needs it to be present.

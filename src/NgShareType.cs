@@ -4,5 +4,7 @@ public enum NgShareType
 	/// ShotPic is 0, so an unset field reads as ShotPic.
 	/// </summary>
 	ShotPic,
-	Link
+	Link,
+	// The shot shared as one picture
+	Picture = ShotPic,
 }

@@ -588,7 +588,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
             () =>
             {
                 var request = new FriendRecruitBuyGiftTask();
-                StartCoroutine(NetworkManager.Connect(request, (r) =>
+                StartCoroutine(Toolbox.NetworkManager.Connect(request, (r) =>
                 {
                     // The count is raised locally rather than fetched again. The button stays
                     // enabled only while PurchaseCount < PurchaseLimit; with a limit of 1 it greys
@@ -629,7 +629,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
             {
                 // Records locally, under the invitee's ID, that this player invited them.
                 PlayerPrefs.SetInt(viewID.ToString(), PlayerStaticData.UserViewerID);
-                SavedataManager.Save();
+                Toolbox.SavedataManager.Save();
                 StartCoroutine(RefreshInviteUI());
 
                 UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Nt_FriendRecruit_0011"), Data.SystemText.Get("Nt_FriendRecruit_0012")); // 成功发送, 请等待对方回应
@@ -672,7 +672,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
                     {
 
                         PlayerPrefs.SetInt(viewID.ToString(), PlayerStaticData.UserViewerID);
-                        SavedataManager.Save();
+                        Toolbox.SavedataManager.Save();
                         StartCoroutine(RefreshInviteUI());
                     }
                     //已收到回复
@@ -751,7 +751,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
         StartCoroutine(Toolbox.NetworkManager.Connect(requestHander, resultCode =>
         {
             var request = new FriendRecruitActivityTask();
-            StartCoroutine(NetworkManager.Connect(request, r => 
+            StartCoroutine(Toolbox.NetworkManager.Connect(request, r => 
             {
                 RefreshRedPoint();
             }));

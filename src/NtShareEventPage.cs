@@ -121,7 +121,7 @@ public class NtShareEventPage: UIBase
 			Wizard.NtShareEventInfoTask task = new Wizard.NtShareEventInfoTask();
 			task.SetParameter();
 			UIManager.GetInstance().StartCoroutine(
-				NetworkManager.Connect(task, error =>
+				Toolbox.NetworkManager.Connect(task, error =>
 				{
 					UIManager.ChangeViewSceneParam changeParam = new UIManager.ChangeViewSceneParam();
 					changeParam.MyPageMenuIndex = 0;
@@ -866,7 +866,7 @@ public class NtShareEventPage: UIBase
         Wizard.NtShareEventReceiveRewardTask task = new Wizard.NtShareEventReceiveRewardTask();
         task.SetParameter(t_activity_id, t_level);
         yield return StartCoroutine(
-            NetworkManager.Connect(task, afterGetReward)
+            Toolbox.NetworkManager.Connect(task, afterGetReward)
         );
     }
 

@@ -30,7 +30,7 @@ public class PracticeResultReporter : IBattleResultReporter
     /// <summary>
     /// Reads the practice finish data directly, so it is only valid after IsEnd is true.
     /// </summary>
-    public Lottery.LotteryApplyData LotteryData { get { return Data.PracticeFinish.data.AchievedInfo._lotteryData; } }
+    public Wizard.Lottery.LotteryApplyData LotteryData { get { return Data.PracticeFinish.data.AchievedInfo._lotteryData; } }
     public MyPageHomeDialogData HomeDialogData { get { return null; } }
     /// <summary>
     /// Always true, since the data comes from the finish request this class sent itself.

@@ -26,7 +26,7 @@ public class QuestResultReporter : IBattleResultReporter {
     /// <summary>
     /// Only valid after the finish request has completed.
     /// </summary>
-    public Lottery.LotteryApplyData LotteryData { get { return Data.QuestFinish.data.AchievedInfo._lotteryData; } }
+    public Wizard.Lottery.LotteryApplyData LotteryData { get { return Data.QuestFinish.data.AchievedInfo._lotteryData; } }
 	public MyPageHomeDialogData HomeDialogData { get { return null; } }
 	public bool IsDataExist { get { return true; } }
 	

@@ -17,7 +17,7 @@ public class RankMatchResultReporter : IBattleResultReporter {
     public List<UserMission> UserMission { get { return GetUserMissionList(); } }
     public List<ReceivedReward> MissionRewards { get { return Data.RankMatchFinish.data._missionRewards; } }
     public List<ReceivedReward> VictoryRewards { get { return Data.RankMatchFinish.data._victoryRewards; } }
-    public Lottery.LotteryApplyData LotteryData { get { return Data.RankMatchFinish.data.AchievedInfo._lotteryData; } }
+    public Wizard.Lottery.LotteryApplyData LotteryData { get { return Data.RankMatchFinish.data.AchievedInfo._lotteryData; } }
     /// <summary>
     /// Only ranked matches return victory rewards and home dialog data; the other reporters return
     /// null for these.

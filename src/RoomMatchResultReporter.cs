@@ -30,7 +30,7 @@ public class RoomMatchResultReporter : IBattleResultReporter
     /// <summary>
     /// No null check, so read this only after IsDataExist is true.
     /// </summary>
-    public Lottery.LotteryApplyData LotteryData { get { return Data.RoomMatchFinish.data.AchievedInfo._lotteryData; } }
+    public Wizard.Lottery.LotteryApplyData LotteryData { get { return Data.RoomMatchFinish.data.AchievedInfo._lotteryData; } }
     public RoomMatchResultReporter()
     {
         m_reportEndAgentObj = new GameObject();

@@ -24,7 +24,7 @@ public class StoryResultReporter : IBattleResultReporter
     public List<UserMission> UserMission { get { return GetUserMissionList(); } }
     public List<ReceivedReward> MissionRewards { get { return GetRewardsList(); } }
     public List<ReceivedReward> VictoryRewards { get { return null; } }
-    public Lottery.LotteryApplyData LotteryData { get { return Data.StoryFinish.data.AchievedInfo._lotteryData; } }
+    public Wizard.Lottery.LotteryApplyData LotteryData { get { return Data.StoryFinish.data.AchievedInfo._lotteryData; } }
     public MyPageHomeDialogData HomeDialogData { get { return null; } }
     /// <summary>
     /// Always true, since the data comes from the finish request this class sent itself.

@@ -119,7 +119,7 @@ public class TopBar : MonoBehaviour
 	/// <summary>
 	/// What the back button does: an event when given, else a change to backScene.
 	/// </summary>
-	public void SetBackButtonEvent(GameObject uiBaseObject, UIManager.ViewScene backScene, EventDelegate overrideEvent, UIManager.ChangeViewSceneParam param = null)
+	public void SetBackButtonEvent(GameObject uiBaseObject, UIManager.ViewScene backScene, EventDelegate overrideEvent = null, UIManager.ChangeViewSceneParam param = null)
 	{
 		_backScene = backScene;
 		_backParam = param;

@@ -14,8 +14,6 @@ namespace Cute
         // Server times without a zone are China Standard Time (UTC+8).
         private static readonly TimeSpan CstOffset = TimeSpan.FromHours(8);
 
-        private const string TimeFormat = "yyyy-MM-dd HH:mm:ss";
-
         // Server clock minus device clock.
         private static TimeSpan _serverOffset = TimeSpan.Zero;
 
@@ -57,17 +55,17 @@ namespace Cute
         }
 
         /// <summary>
-        /// A server time text in China Standard Time ("yyyy-MM-dd HH:mm:ss") as the same text in
-        /// UTC; text that is no time is returned as it is.
+        /// A server time text in China Standard Time ("yyyy-MM-dd HH:mm:ss") as the same time in
+        /// UTC (kind Utc); text that is no time gives DateTime.MinValue.
         /// </summary>
-        public static string CstToUtc(string cstTime)
+        public static DateTime CstToUtc(string cstTime)
         {
             DateTime time;
             if (!DateTime.TryParse(cstTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out time))
             {
-                return cstTime;
+                return DateTime.SpecifyKind(DateTime.MinValue, DateTimeKind.Utc);
             }
-            return (time - CstOffset).ToString(TimeFormat, CultureInfo.InvariantCulture);
+            return DateTime.SpecifyKind(time - CstOffset, DateTimeKind.Utc);
         }
 
         /// <summary>Seconds from one time to another.</summary>

@@ -75,7 +75,7 @@ namespace NtAas
             this.last_pingTime = Time.time;
             this.isKeepingLive = true;
 
-            NtAasKeepLiveTask task = new NtAasKeepLiveTask();
+            Wizard.NtAasKeepLiveTask task = new Wizard.NtAasKeepLiveTask();
             // Seconds are truncated, so 59.9 s of play is sent as 59.
             task.SetParameter((int)game_time);
             task.SkipCuteTimeOutPopup();

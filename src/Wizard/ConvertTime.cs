@@ -53,10 +53,14 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// A time the caller already holds in local time, as text.
+		/// A time as local time text; a UTC time (kind Utc) is turned into local time first.
 		/// </summary>
 		public static string ToLocal(DateTime time, FORMAT format)
 		{
+			if (time.Kind == DateTimeKind.Utc)
+			{
+				time = time.ToLocalTime();
+			}
 			return time.ToString(FormatText(format), CultureInfo.InvariantCulture);
 		}
 

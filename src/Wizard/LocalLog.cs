@@ -186,18 +186,23 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// Sends the saved last log, if any, and forgets it once the server has it.
+		/// Sends the saved last log, if any, and forgets it once the server has it; onFinished runs
+		/// after the answer, or at once when there is nothing to send.
 		/// </summary>
-		public static void SendLastTraceLog()
+		public static void SendLastTraceLog(Action onFinished = null)
 		{
 			string last = LastLog();
 			if (last.Length == 0)
 			{
+				if (onFinished != null)
+				{
+					onFinished();
+				}
 				return;
 			}
 			var task = new SendTraceLogTask(TRACELOG_TYPE.TRACE_LAST_LOG);
 			task.SetParameter(last);
-			Send(task, null, ClearLastLogKey);
+			Send(task, onFinished, ClearLastLogKey);
 		}
 
 		public static void SendClientInfoTraceLog(Action onFinished)

@@ -46,7 +46,7 @@ namespace Wizard {
 		/// <param name="label">対象のUILabel</param>
 		/// <param name="isDeleteSavedParam">反映後に削除を行うかどうか</param>
 		/// <returns>trueなら反映成功、falseなら反映失敗</returns>
-		public static bool RestoreParam(UILabel label, bool isDeleteSavedParam) {
+		public static bool RestoreParam(UILabel label, bool isDeleteSavedParam = true) {
 			Param param;
 			// Nothing saved: the label is left untouched and false is returned.
 			if (!_savedParamDic.TryGetValue(label, out param)) {

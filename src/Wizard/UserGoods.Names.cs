@@ -9,6 +9,18 @@ namespace Wizard
 			get { return GetUserGoodsImageName(GoodsType, Id, false); }
 		}
 
+		/// <summary>The image as this client's lists load it (an Item asset): the same image name.</summary>
+		public string ThumbnailNt
+		{
+			get { return Thumbnail; }
+		}
+
+		/// <summary>The name of these goods.</summary>
+		public string Name
+		{
+			get { return getUserGoodsName(GoodsType, Id); }
+		}
+
 		/// <summary>The image of this one sleeve, emblem or card rather than of its kind.</summary>
 		public string GetUserGoodsIndividualImageName()
 		{

@@ -74,6 +74,9 @@ namespace Wizard
         SEALED_CLASS_VAMPIRE_EFFECT_COLOR,
         SEALED_CLASS_BISHOP_EFFECT_COLOR,
         SEALED_CLASS_NEMESIS_EFFECT_COLOR,
+
+        DECISION_BTN_COLOR,
+        GP_SP_DECISION_BTN_COLOR,
         
         /// <summary>
         /// MAX equals the number of colour codes only while it stays last and no member gets an
