@@ -9,6 +9,9 @@ using Wizard;
 
 public class NtFriendShareCode : MonoBehaviour
 {
+	// The managers of the master tables, by the names the code uses
+	private static Wizard.EmblemMgr EmblemMgr { get { return Wizard.Data.Master.EmblemMgr; } }
+
 	private DialogBase dialogBase;
 	//プレイヤー情報
 	public UITexture TexHead;

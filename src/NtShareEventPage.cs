@@ -309,7 +309,7 @@ public class NtShareEventPage: UIBase
                         else if((int)Wizard.UserGoods.Type.NT_CHARA_SKIN == reward.reward_type)
                         {
                             //主体
-                            loadPath = ResourcesManager.GetAssetTypePath(reward.displayReward.UserGoodsData.ThumbnailNt, ResourcesManager.AssetLoadPathType.Item);
+                            loadPath = Toolbox.ResourcesManager.GetAssetTypePath(reward.displayReward.UserGoodsData.ThumbnailNt, ResourcesManager.AssetLoadPathType.Item);
                             // A skin reward needs two assets, its item thumbnail and its character
                             // skin thumbnail. The first is added here and the second by the shared
                             // check below.
@@ -741,7 +741,7 @@ public class NtShareEventPage: UIBase
         Wizard.SystemText text = Wizard.Data.SystemText;
 
         //赋值
-        img.mainTexture = ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath(reward.UserGoodsData.ThumbnailNt, ResourcesManager.AssetLoadPathType.Item, true)) as Texture;
+        img.mainTexture = Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(reward.UserGoodsData.ThumbnailNt, ResourcesManager.AssetLoadPathType.Item, true)) as Texture;
         txtDesc.text = text.Get("NtShareEvent_005");
         txtShareTimesLimit.text = text.Get("NtShareEvent_006", Global.GetNumberForChinese(eventRewardData.progress));
 		// A count is shown only when there is more than one.

@@ -1,3 +1,4 @@
+using Cute;
 using System.Collections;
 using System.Collections.Generic;
 using Wizard;

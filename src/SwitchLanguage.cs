@@ -1,3 +1,4 @@
+using Cute;
 using UnityEngine;
 using Wizard;
 using System;

@@ -437,6 +437,12 @@ public class TitleUI : UIBase
 		this.m_gameSetup = new GameSetup(this);
 		UIEventListener.Get(this.BtnTouchStart.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickStartButton);
 		UIManager.GetInstance().CreatFadeOpen(null);
+		// After a reset asked to start on its own, the title goes on without waiting for a tap.
+		if (DebugInfo.Info.autoTitleStart)
+		{
+			DebugInfo.Info.autoTitleStart = false;
+			this.OnClickStartButton(this.BtnTouchStart.gameObject);
+		}
 		if (UIManager.IsIphoneX)
 		{
 			UIAnchor component = base.transform.Find("TopPanelContent/AnchorTL").GetComponent<UIAnchor>();

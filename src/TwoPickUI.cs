@@ -308,7 +308,7 @@ public class TwoPickUI : ArenaUIBase
 				GenerateDeckCodeSuccessful,
 				Wizard.BaseTask.OnRequestFailed,
 				Wizard.BaseTask.OnFailedErrorCode,
-				is_first_load: false, is_from_topPage: false, is_load_data: true, is_imitateLogin: true));
+				false, false, true, true));
 		}));
 
 		RetireBtnObj.buttons[0].onClick.Clear();

@@ -31,7 +31,7 @@ public class TwoPickUIClassSelect : TwoPickClassSelectBase
 
     protected override Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.CandidateClass GetClassInfo()
     {
-        return TwoPickInfo.classInfo;
+        return Data.TwoPickInfo.classInfo;
     }
 
     protected override void ConnectTask(GameObject sendObj, string msg, int classId)

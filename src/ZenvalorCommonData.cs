@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Tutorial;
 
 /// <summary>
@@ -6,6 +7,14 @@ using Tutorial;
 /// </summary>
 public class ZenvalorCommonData
 {
+	/// <summary>
+	/// Puts the texts of the table's text in place of their keys where the loader's own
+	/// replacement of whole fields does not reach; rows with no such text leave it as it is.
+	/// </summary>
+	public virtual void InitText(IDictionary<string, string> txtDic)
+	{
+	}
+
 	public static float SafeConvert(string cell)
 	{
 		float value;

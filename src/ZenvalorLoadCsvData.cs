@@ -57,6 +57,11 @@ public class ZenvalorLoadCsvData
 			if (textDic != null)
 			{
 				ReplaceTexts(row, textDic);
+				ZenvalorCommonData common = row as ZenvalorCommonData;
+				if (common != null)
+				{
+					common.InitText(textDic);
+				}
 			}
 			rows.Add(row);
 		}

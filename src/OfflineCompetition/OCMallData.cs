@@ -134,9 +134,9 @@ namespace OfflineCompetition
             OCFastCompetitionManager instanmce = OCFastCompetitionManager.GetInstance();
             Dictionary<int, OCFastCompetitor> curCompetitotDic = instanmce.GetAllCompetitorDic();
             int curPlayerNum = curCompetitotDic.Count;
-            if (curCompetitotDic.ContainsKey(PlayerStaticData.UserViewerID))
+            if (curCompetitotDic.ContainsKey(Wizard.PlayerStaticData.UserViewerID))
             {
-                OCFastCompetitorList.Add(curCompetitotDic[PlayerStaticData.UserViewerID]);
+                OCFastCompetitorList.Add(curCompetitotDic[Wizard.PlayerStaticData.UserViewerID]);
             }
 
             if (curCompetitotDic.ContainsKey(instanmce.OwnerViewID))
@@ -146,7 +146,7 @@ namespace OfflineCompetition
 
             foreach (KeyValuePair<int, OCFastCompetitor> pair in curCompetitotDic)
             {
-                if ((pair.Key != PlayerStaticData.UserViewerID) && (pair.Key != instanmce.OwnerViewID))
+                if ((pair.Key != Wizard.PlayerStaticData.UserViewerID) && (pair.Key != instanmce.OwnerViewID))
                 {
                     OCFastCompetitorList.Add(pair.Value);
                 }

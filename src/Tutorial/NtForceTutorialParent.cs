@@ -175,7 +175,7 @@ namespace Tutorial
             this.mMb = mb;
             if(this.mTutorialId > 0)
             {
-                IDictionary<int,ZenvalorTutorialData> dict = Master.ZenvalorTutorialDic;
+                IDictionary<int,ZenvalorTutorialData> dict = Data.Master.ZenvalorTutorialDic;
                 if(dict.ContainsKey(this.mTutorialId) == true)
                 {
                     List<ZenvalorTutorialData> list = new List<ZenvalorTutorialData>();

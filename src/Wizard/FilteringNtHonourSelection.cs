@@ -9,6 +9,9 @@ namespace Wizard
 {
     public class FilteringNtHonourSelection : MonoBehaviour
     {
+        // The managers of the master tables, by the names the code uses
+        private static NtHonourMgr NtHonourMgr { get { return Data.Master.NtHonourMgr; } }
+
         #region 定数
 
         private const int LOAD_GENERATION_MAX = 1 << 10;

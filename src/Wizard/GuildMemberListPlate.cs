@@ -1,3 +1,4 @@
+using Cute;
 using System;
 using UnityEngine;
 using Zenvalor;
@@ -6,6 +7,10 @@ namespace Wizard
 {
 	public class GuildMemberListPlate : MonoBehaviour
 	{
+		// The managers of the master tables, by the names the code uses
+		private static EmblemMgr EmblemMgr { get { return Data.Master.EmblemMgr; } }
+		private static DegreeMgr DegreeMgr { get { return Data.Master.DegreeMgr; } }
+
 		[SerializeField]
 		UILabel _labelRole = null;
 		[SerializeField]

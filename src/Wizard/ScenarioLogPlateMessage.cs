@@ -1,3 +1,4 @@
+using Cute;
 using System;
 using UnityEngine;
 

@@ -18,6 +18,7 @@ namespace MELVEFEN.Main.Voice { }
 namespace Modules { }
 namespace Monster { }
 namespace NativeExtension { }
+namespace Network.ArenaClassChooseResultData { }
 namespace NetworkHandler.Chat { }
 namespace Wizard.Arena { }
 namespace Wizard.ChatLogDrawer { }

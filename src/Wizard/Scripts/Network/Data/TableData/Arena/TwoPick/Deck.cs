@@ -7,6 +7,8 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
     /// </summary>
     public class Deck
     {
+        /// <summary>The number the battle knows the drafted deck by.</summary>
+        public int entryId;
         public int classId;
         public int skinId;
         public int[] cardIds;
@@ -17,10 +19,12 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
         }
 
         /// <summary>
-        /// From class_id, the optional leader_skin_id, card_id_list and is_select_completed.
+        /// From class_id, the optional entry_id and leader_skin_id, card_id_list and
+        /// is_select_completed.
         /// </summary>
         public Deck(JsonData data)
         {
+            this.entryId = data.Keys.Contains("entry_id") ? data["entry_id"].ToInt() : 0;
             this.classId = data["class_id"].ToInt();
             this.skinId = data.Keys.Contains("leader_skin_id") ? data["leader_skin_id"].ToInt() : 0;
             JsonData cards = data["card_id_list"];
