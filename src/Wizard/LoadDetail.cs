@@ -142,6 +142,31 @@ namespace Wizard
 			{
 				OpenBattleFieldIdList.Add(row.ToString());
 			}
+			// The login bonuses given with this load, for the login bonus screen to show
+			NormalLoginBonusData = null;
+			ContinuousLoginBonusData = null;
+			_newLoginBonusData = null;
+			SpecialLoginBonusDataList = new List<UI.LoginBonus.SpecialData>();
+			if (Has(data, "login_bonus"))
+			{
+				JsonData bonus = data["login_bonus"];
+				if (Has(bonus, "normal"))
+				{
+					NormalLoginBonusData = new UI.LoginBonus.NormalData(bonus["normal"]);
+				}
+				if (Has(bonus, "continuous"))
+				{
+					ContinuousLoginBonusData = new UI.LoginBonus.ContinuousData(bonus["continuous"]);
+				}
+				if (Has(bonus, "new"))
+				{
+					_newLoginBonusData = new UI.LoginBonus.NormalData(bonus["new"]);
+				}
+				foreach (JsonData row in Rows(bonus, "special"))
+				{
+					SpecialLoginBonusDataList.Add(new UI.LoginBonus.SpecialData(row));
+				}
+			}
 			if (Has(data, "card_master_update_info"))
 			{
 				JsonData update = data["card_master_update_info"];

@@ -50,12 +50,16 @@ namespace GameServer
 
         private readonly Server _server;
         private readonly PresentBox Presents;
+        private readonly Missions Missions;
+        private readonly Friends Friends;
         private readonly Dictionary<string, Func<Request, User, JsonObject>> _sessionApis;
 
         public Apis(Server server)
         {
             _server = server;
-            Presents = new PresentBox(server);
+            Missions = new Missions(server);
+            Presents = new PresentBox(server, Missions);
+            Friends = new Friends(server, Missions);
             _sessionApis = new Dictionary<string, Func<Request, User, JsonObject>>()
             {
                 { "game_start_check", GameStartCheck },
@@ -73,6 +77,8 @@ namespace GameServer
                 { "gift/receive_gift", Presents.Receive },
             };
             AddShopApis();
+            Missions.AddApis(_sessionApis);
+            Friends.AddApis(_sessionApis);
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
@@ -334,8 +340,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The user's data: account, tutorial, goods, cards, decks, and whether the client's card
-        /// master (card_master_hash) is the current one.
+        /// The user's data: account, tutorial, goods, cards, decks, the login bonus given with this
+        /// load, and whether the client's card master (card_master_hash) is the current one.
         /// </summary>
         private JsonObject Load(Request request, User user)
         {
@@ -418,6 +424,12 @@ namespace GameServer
             data["rotation_card_set_id_list"] = rotationSets;
 
             data["user_deck_list"] = DeckRows(user, 0);
+
+            // The day's login bonus is given with the first load of the day, and shown then.
+            if (Presents.GiveDailyLoginBonus(user, Now()))
+            {
+                data["login_bonus"] = PresentBox.LoginBonusData(user);
+            }
 
             JsonObject update = new JsonObject();
             update["card_master_hash"] = hash;

@@ -26,14 +26,31 @@ namespace GameServer
         /// <summary>The daily login bonus: rupies, put into the present box.</summary>
         public const int LOGIN_BONUS_RUPY = 100;
 
+        /// <summary>
+        /// The login bonus of each day of a week's round (type, id, count): rupies, and red ether
+        /// on the seventh day.
+        /// </summary>
+        public static readonly int[][] LoginBonusCycle =
+        {
+            new[] { GOODS_RUPY, 0, LOGIN_BONUS_RUPY },
+            new[] { GOODS_RUPY, 0, LOGIN_BONUS_RUPY },
+            new[] { GOODS_RUPY, 0, LOGIN_BONUS_RUPY },
+            new[] { GOODS_RUPY, 0, LOGIN_BONUS_RUPY },
+            new[] { GOODS_RUPY, 0, LOGIN_BONUS_RUPY },
+            new[] { GOODS_RUPY, 0, LOGIN_BONUS_RUPY },
+            new[] { GOODS_RED_ETHER, 0, 50 },
+        };
+
         /// <summary>The server's day starts at midnight of UTC+8 (the client reads server times as that zone).</summary>
         private static readonly TimeSpan ServerZone = TimeSpan.FromHours(8);
 
         private readonly Server _server;
+        private readonly Missions _missions;
 
-        public PresentBox(Server server)
+        public PresentBox(Server server, Missions missions)
         {
             _server = server;
+            _missions = missions;
         }
 
         public static long ServerDay(long unixSeconds)
@@ -41,25 +58,70 @@ namespace GameServer
             return (long)Math.Floor((unixSeconds + ServerZone.TotalSeconds) / 86400.0);
         }
 
-        private static string ServerTimeText(long unixSeconds)
+        internal static string ServerTimeText(long unixSeconds)
         {
             return DateTimeOffset.FromUnixTimeSeconds(unixSeconds).ToOffset(ServerZone).ToString("yyyy-MM-dd HH:mm:ss");
         }
 
-        /// <summary>Puts the day's login bonus into the box unless it was given today already.</summary>
-        public void GiveDailyLoginBonus(User user, long now)
+        /// <summary>
+        /// Puts the day's login bonus (the day of the round the user is on) into the box unless it
+        /// was given today already; true when it is given now.
+        /// </summary>
+        public bool GiveDailyLoginBonus(User user, long now)
         {
             long today = ServerDay(now);
             if (user.LoginBonusDay == today)
             {
-                return;
+                return false;
             }
             _server.Users.Update(user, u =>
             {
                 u.LoginBonusDay = today;
                 u.LoginBonusCount++;
-                Add(u, GOODS_RUPY, 0, LOGIN_BONUS_RUPY, "Login bonus, day " + u.LoginBonusCount, now);
+                int[] reward = LoginBonusCycle[LoginBonusCycleIndex(u)];
+                Add(u, reward[0], reward[1], reward[2], "Login bonus, day " + u.LoginBonusCount, now);
             });
+            _missions.Progress(user, Missions.KIND_LOGIN, 1);
+            return true;
+        }
+
+        /// <summary>Where in the round the user's last login bonus was (0 for its first day).</summary>
+        public static int LoginBonusCycleIndex(User user)
+        {
+            return (Math.Max(1, user.LoginBonusCount) - 1) % LoginBonusCycle.Length;
+        }
+
+        /// <summary>
+        /// The login bonus as the load answer shows it: the round's rewards, which of them was given
+        /// today (now_count, from 1), and that another follows.
+        /// </summary>
+        public static JsonObject LoginBonusData(User user)
+        {
+            JsonObject normal = new JsonObject();
+            normal["campaign_id"] = 1;
+            normal["name"] = "Login bonus";
+            normal["title"] = "Day " + user.LoginBonusCount;
+            normal["now_count"] = LoginBonusCycleIndex(user) + 1;
+            normal["is_next_reward"] = true;
+            normal["img"] = "bg_mypage_day";
+            normal["sleeve_id"] = 0;
+            normal["navi_id"] = 0;
+            normal["display_type"] = 0;
+            JsonArray rewards = new JsonArray();
+            for (int i = 0; i < LoginBonusCycle.Length; i++)
+            {
+                JsonObject reward = new JsonObject();
+                reward["reward_type"] = LoginBonusCycle[i][0];
+                reward["reward_detail_id"] = LoginBonusCycle[i][1];
+                reward["reward_number"] = LoginBonusCycle[i][2];
+                // The last day of the round plays the large stamp.
+                reward["effect_id"] = i == LoginBonusCycle.Length - 1 ? 2 : 1;
+                rewards.Add(reward);
+            }
+            normal["reward"] = rewards;
+            JsonObject loginBonus = new JsonObject();
+            loginBonus["normal"] = normal;
+            return loginBonus;
         }
 
         /// <summary>Adds a present to a user's box (called inside an update of that user).</summary>
@@ -121,6 +183,7 @@ namespace GameServer
                     }
                 }
             });
+            _missions.Progress(user, Missions.KIND_RECEIVE_PRESENT, taken.Count);
 
             JsonObject data = Lists(user, 1);
             JsonArray totals = new JsonArray();

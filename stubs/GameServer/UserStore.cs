@@ -46,6 +46,28 @@ namespace GameServer
         /// <summary>The day (days since 1970, server time) of the last daily login bonus, and how many were given.</summary>
         public long LoginBonusDay { get; set; }
         public int LoginBonusCount { get; set; }
+        /// <summary>The viewer ids of the user's friends.</summary>
+        public List<int> Friends { get; set; } = new List<int>();
+        /// <summary>Friend requests the user sent and those sent to them, waiting for an answer.</summary>
+        public List<FriendApply> SentApplies { get; set; } = new List<FriendApply>();
+        public List<FriendApply> ReceivedApplies { get; set; } = new List<FriendApply>();
+        public int NextFriendApplyId { get; set; } = 1;
+        /// <summary>The missions the user has now, with how far each is done.</summary>
+        public List<MissionState> Missions { get; set; } = new List<MissionState>();
+    }
+
+    /// <summary>A friend request: its id (given by the one asked), the other player and when it was sent.</summary>
+    public sealed class FriendApply
+    {
+        public int ApplyId { get; set; }
+        public int ViewerId { get; set; }
+        public long CreatedAt { get; set; }
+    }
+
+    public sealed class MissionState
+    {
+        public int MissionId { get; set; }
+        public int Count { get; set; }
     }
 
     /// <summary>One present of the present box: goods of a kind, how many, and its message.</summary>
