@@ -521,8 +521,18 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     {
     }
 
+    /// <summary>Whether the realtime connection is open; touches wait while it is not.</summary>
+    protected virtual bool isNetworkOepn()
+    {
+        return ToolboxGame.RealTimeNetworkAgent != null && ToolboxGame.RealTimeNetworkAgent.IsOpen();
+    }
+
     public override void Update(float dt)
     {
+        if (TouchControl != null)
+        {
+            TouchControl.IsDisconnect = !isNetworkOepn();
+        }
         base.Update(dt);
         if (turnEndTimeController != null && !IsPaused)
         {
@@ -825,7 +835,7 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     }
 
     /// <summary>The end shown after the result is reported: the loser's leader falls.</summary>
-    public virtual void FinishBattleEffect(bool classDead)
+    public virtual void FinishBattleEffect(bool classDead = false)
     {
         bool isWin = IsWinResult(JudgeResultReceiveCode);
         VfxMgr.RegisterSequentialVfx(DeadClass(!isWin, GetFinishTypeByStatus()));

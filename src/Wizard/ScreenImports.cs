@@ -22,7 +22,6 @@ namespace Network.ArenaClassChooseResultData { }
 namespace NetworkHandler.Chat { }
 namespace Wizard.Arena { }
 namespace Wizard.ChatLogDrawer { }
-namespace Wizard.Effect { }
 namespace Wizard.Event { }
 namespace Wizard.Foundation.Runtime.Logger { }
 namespace Wizard.Game { }
