@@ -847,7 +847,7 @@ public partial class CardDetailUI : UIBase {
 	/// The layer must be set before InitializeCard, because the card objects built there take
 	/// LayerDetail; the button list is taken last so it includes the buttons set up before it.
 	/// </summary>
-	public void Initialize(int DetailLayer, CardMaster.CardMasterId cardMasterId, IFormatBehavior formatBehaviorForCardPoolChange = null) {
+	public void Initialize(int DetailLayer, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default, IFormatBehavior formatBehaviorForCardPoolChange = null) {
 		_formatBehaviorForCardPoolChange = formatBehaviorForCardPoolChange;
 		ChangeCardMaster(cardMasterId);
 		LayerDetail = DetailLayer;

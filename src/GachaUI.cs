@@ -387,7 +387,7 @@ public class GachaUI : UIBase
     // players use the tutorial-end variant.
     PackInfoTask task = new PackInfoTask(isNotTutorialEnd ? ApiType.Type.SHOP_PACK_INFO_V2 : ApiType.Type.SHOP_PACK_INFO_V2_TUTORIAL_END);
     task.SetParameter();
-    StartCoroutine(NetworkManager.Connect(task, (code) =>
+    StartCoroutine(Toolbox.NetworkManager.Connect(task, (code) =>
     {
       StartLoadCardPack(task.PackFirstTransitionData);
       UIManager.GetInstance()._Footer.SetShopBadgeIconVisible(task.NeedsFooterBadgeIcon);
@@ -874,7 +874,7 @@ public class GachaUI : UIBase
     {
       footer.SetButtonEnableColorChange(i, !isTutorial);
     }
-    footer.SetButtonEnable((int)ButtonType.Shop, !isTutorial);
+    footer.SetButtonEnable((int)Footer.Kind.Shop, !isTutorial);
     float alpa = 1.0f;
     if (!isTutorial)
     {
@@ -1497,7 +1497,7 @@ public class GachaUI : UIBase
   {
     GetSelectSkinOwnedStatusTask task = new GetSelectSkinOwnedStatusTask();
     task.SetParameter(packConfig.PackId);
-    StartCoroutine(NetworkManager.Connect(task, (code) =>
+    StartCoroutine(Toolbox.NetworkManager.Connect(task, (code) =>
     {
       bool isAnySkinCard = false;
       // Every clan from MIN up to but not including MAX is read from the dictionary, so the
@@ -1581,7 +1581,7 @@ public class GachaUI : UIBase
 
         GachaCrystalBuyTask task = new GachaCrystalBuyTask();
         task.SetParameter(buyGachaNum);
-        StartCoroutine(NetworkManager.Connect(task, (code) =>
+        StartCoroutine(Toolbox.NetworkManager.Connect(task, (code) =>
         {
           PurchasePack(packConfig, gachaInfo, MAX_CARD_PACK_NAM, excludeCardList);
         }));
@@ -1636,7 +1636,7 @@ public class GachaUI : UIBase
         }
       }
 
-      StartCoroutine(NetworkManager.Connect(connector, (code) =>
+      StartCoroutine(Toolbox.NetworkManager.Connect(connector, (code) =>
       {
         _isBuyConnect = false;
 
@@ -1653,7 +1653,7 @@ public class GachaUI : UIBase
   {
     _isBuyConnect = false;
 
-    UIManager.closeInSceneLoading(true);
+    UIManager.GetInstance().closeInSceneLoading(true);
     UIManager.GetInstance().CreatFadeOpen();
   }
 
@@ -1888,7 +1888,7 @@ public class GachaUI : UIBase
   {
     GachaCrystalBuyTask connector = new GachaCrystalBuyTask();
     connector.SetParameter(buy_num);
-    StartCoroutine(NetworkManager.Connect(connector, OnRequestSuccessBuyGachaCrystal));
+    StartCoroutine(Toolbox.NetworkManager.Connect(connector, OnRequestSuccessBuyGachaCrystal));
   }
 
   private void OnRequestSuccessBuyGachaCrystal(NetworkTask.ResultCode error)

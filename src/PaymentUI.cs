@@ -71,7 +71,6 @@ using Wizard.Req.Lottery;
 using Wizard.Req.Message;
 using Wizard.Req.Quest;
 using Wizard.Res.Level;
-using Wizard.Sound;
 using Wizard.StoryActor;
 using Wizard.StoryData.Actors.ActorDecorations;
 using Wizard.StoryData.Actors.Components;
@@ -122,7 +121,6 @@ using Wizard.UIData.Social.Disaster;
 using Wizard.UIData.Status;
 using Wizard.UIData.UpgradeBoard;
 using Wizard.UIData.Xuanya;
-using Wizard.Voice;
 
 /// <summary>
 /// Shows the payment flow's results, confirmations, timeouts and loading state as modal dialogs
@@ -248,11 +246,11 @@ public class PaymentUI {
         string message = "";
 
         if (amount <= sum) {
-            message = Data.SystemText.Get("Shop_0110", name, sum.ToString());
+            message = Wizard.Data.SystemText.Get("Shop_0110", name, sum.ToString());
             dialog.SetButtonDelegate(new EventDelegate(() => { PaymentPC.GetInstance().purchaceFinish(productId); }), null, null, null);
         }
         else {
-            message = Data.SystemText.Get("Shop_0111", name, sum.ToString());
+            message = Wizard.Data.SystemText.Get("Shop_0111", name, sum.ToString());
             dialog.SetButtonDelegate(new EventDelegate(() => { Application.OpenURL("https://point.dmm.com/choice/pay"); }), null, null, null);
         }
 

@@ -29,7 +29,7 @@ public partial class UIManager
 	/// <summary>
 	/// Fades to black; onFinish runs once the screen is black.
 	/// </summary>
-	public void CreatFadeClose(Action onFinish)
+	public void CreatFadeClose(Action onFinish = null)
 	{
 		_fadeManager.setFadeClose(onFinish);
 	}

@@ -19,6 +19,12 @@ namespace Wizard
 			template.SetParentAndResetPos(parent);
 			template.SetScale(scale);
 			template.SetId(cardId);
+			CharIdx charIdx = obj.GetComponent<CharIdx>();
+			if (charIdx == null)
+			{
+				charIdx = obj.AddComponent<CharIdx>();
+			}
+			charIdx.SetCardId(cardId);
 			if (parent != null)
 			{
 				obj.layer = parent.gameObject.layer;

@@ -16,7 +16,7 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> BATTLE_WINNER_REWARD_GRADE = new KeyValuePair<string, int>("BATTLE_WINNER_REWARD_GRADE", 0);
 		public static readonly KeyValuePair<string, string> BATTLE_WINNER_REWARD_STRING = new KeyValuePair<string, string>("BATTLE_WINNER_REWARD_STRING", "");
 		public static readonly KeyValuePair<string, float> BGM_VOLUME = new KeyValuePair<string, float>("BGM_VOLUME", 1.0f);
-		public static readonly KeyValuePair<string, int> CARDPACK_CARD_AUTO_OPEN = new KeyValuePair<string, int>("CARDPACK_CARD_AUTO_OPEN", 0);
+		public static readonly KeyValuePair<string, bool> CARDPACK_CARD_AUTO_OPEN = new KeyValuePair<string, bool>("CARDPACK_CARD_AUTO_OPEN", false);
 		public static readonly KeyValuePair<string, bool> CARD_COMMENT_SHOW_CN = new KeyValuePair<string, bool>("CARD_COMMENT_SHOW_CN", true);
 		public static readonly KeyValuePair<string, int> CLASS_SELECTION_CN = new KeyValuePair<string, int>("CLASS_SELECTION_CN", 0);
 		public static readonly KeyValuePair<string, bool> COLOSSEUM_PUBLISHED_SETTING = new KeyValuePair<string, bool>("COLOSSEUM_PUBLISHED_SETTING", false);
