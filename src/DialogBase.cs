@@ -1337,7 +1337,7 @@ public class DialogBase : MonoBehaviour
 	/// <param name="msg_btn3">ボタン3の場合のメッセージ</param>
 	/// <param name="msg_close">ボタン押さずに閉じた場合のメッセージ</param>
 	/// <param name="msg_btn4">ボタン4の場合のメッセージ</param>
-	public void SetReturnMsg(GameObject obj, string msg_btn1, string msg_btn2 = "", string msg_btn3 = "", string msg_close = "", string msg_btn4 = "")
+	public void SetReturnMsg(GameObject obj, string msg_btn1 = "", string msg_btn2 = "", string msg_btn3 = "", string msg_close = "", string msg_btn4 = "")
 	{
 		returnObj = obj;
 		returnMsg_Btn1 = msg_btn1;

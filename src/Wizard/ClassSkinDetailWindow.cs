@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.SkinPurchase;
-using static Wizard.ClassCharaPrm;
+using static ClassCharaPrm;
 
 namespace Wizard
 {

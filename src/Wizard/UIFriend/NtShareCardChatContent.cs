@@ -42,7 +42,7 @@ namespace Wizard.UIFriend
 
       int classInt = data.clan_id;
 
-      _spriteClassIcon.spriteName = Wizard.ClassCharaPrm.GetNtIconSpriteName((CardBasePrm.ClanType)classInt);
+      _spriteClassIcon.spriteName = ClassCharaPrm.GetNtIconSpriteName((CardBasePrm.ClanType)classInt);
       _deckNameLabel.text = deckName;
       _currentCardNumLabel.text = data.card_ids.Length.ToString();
       // The maximum shown is the shared deck's own card count, so the two numbers always match.

@@ -17,7 +17,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.SkinPurchase
         /// <summary>
         /// SalesType is stored as its int value; item_id may be null and is copied unchanged.
         /// </summary>
-        public void SetParameter(int productId, ShopCommonUtility.SalesType sales_type, long? item_id)
+        public void SetParameter(int productId, ShopCommonUtility.SalesType sales_type, long? item_id = null)
         {
             var parameter = new SkinBuySingleTaskParam();
             parameter.product_id = productId;

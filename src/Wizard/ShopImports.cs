@@ -1,4 +1,6 @@
-// The namespaces the payment screen imports whose types are not part of this source.
+// The namespaces the shop's files import whose types are not part of this source.
+namespace UnitySharedCode.Exceptions { }
+namespace Wizard.Scripts.UI { }
 namespace Wizard.CommonData.Battle.Balance.ConstData { }
 namespace Wizard.CommonData.Battle.ServerBattle.Item { }
 namespace Wizard.CommonData.Common { }
