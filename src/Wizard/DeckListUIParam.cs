@@ -10,7 +10,7 @@ namespace Wizard
 		/// <summary>
 		/// 対象フォーマット
 		/// </summary>
-		public Format Format { get; set; } = null;
+		public Format Format { get; set; }
 		/// <summary>
 		/// 大会情報
 		/// </summary>
@@ -19,7 +19,7 @@ namespace Wizard
 		/// <summary>
 		/// インスタンス生成
 		/// </summary>
-		public DeckListUIParam(Format format, ConventionInfo conventionInfo)
+		public DeckListUIParam(Format format, ConventionInfo conventionInfo = null)
 		{
 			// Both values are stored exactly as passed; afterwards only Format can be replaced
 			// from outside.

@@ -103,7 +103,7 @@ namespace Wizard
 		/// <param name="cardDetail">UIからカード詳細を開くので渡す</param>
 		/// <param name="useLargeDetailDialog">新しいカード詳細を使いたい時はここはtrue</param>
 		/// <param name="attachBottomObj">Dialogの下に追加するオブジェクト</param>
-		public static DialogBase Create(List<PurchaseRewardInfo> purchaseRewardsList, CardDetailUI cardDetail, bool useLargeDetailDialog, Layout layout, GameObject attachBottomObj = null, string detailDialogTitleOverride = null)
+		public static DialogBase Create(List<PurchaseRewardInfo> purchaseRewardsList, CardDetailUI cardDetail, bool useLargeDetailDialog = false, Layout layout = Layout.NORMAL, GameObject attachBottomObj = null, string detailDialogTitleOverride = null)
 		{
 			// The prefab must carry this component; the dialog frame is built before Initialize so
 			// the content can be attached to it.

@@ -63,7 +63,7 @@ namespace Wizard
 		/// example an item plus a sleeve, or zero rewards) leave every layout hidden and only the
 		/// Nth label set.
 		/// </summary>
-		public void SetUserGoods(PurchaseRewardInfo purchaseReward, bool useLargeDetailDialog, GameObject cardObj)
+		public void SetUserGoods(PurchaseRewardInfo purchaseReward, bool useLargeDetailDialog, GameObject cardObj = null)
 		{
 			SetPurchaseNthLabel(purchaseReward.PurchaseNthText);
 

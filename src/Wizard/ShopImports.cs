@@ -1,5 +1,9 @@
 // The namespaces the shop's files import whose types are not part of this source.
+namespace CuteGirl { }
+namespace Database { }
+namespace ExternalPlugins { }
 namespace UnitySharedCode.Exceptions { }
+namespace WizardDatabase { }
 namespace Wizard.Scripts.UI { }
 namespace Wizard.CommonData.Battle.Balance.ConstData { }
 namespace Wizard.CommonData.Battle.ServerBattle.Item { }

@@ -91,7 +91,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
             this._LabelProductName.text = ShopCommonUtility.TrimProductName(productInfo.saleInfo.name, maxCharLength);
             ClassCharaPrm.SetClassLabelSetting(this._LabelProductName, data.ClassColorId);
 
-            string texturePath = ResourcesManager.GetAssetTypePath(productInfo.saleInfo.path, ResourcesManager.AssetLoadPathType.ShopBuildDeckThumbnail, true);
+            string texturePath = Toolbox.ResourcesManager.GetAssetTypePath(productInfo.saleInfo.path, ResourcesManager.AssetLoadPathType.ShopBuildDeckThumbnail, true);
             this._uiDeckTexture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(texturePath);
             this._spriteClassColorIcon.gameObject.SetActive(true);
 
@@ -147,7 +147,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
                 {
                     itemNum = PlayerStaticData.GetItemNum((int)productInfo.saleInfo.costTicketItemId.Value);
                     this._labelCostTicket.text = SystemText.Get("Shop_0189", new string[] { productInfo.saleInfo.costTicket.Value.ToString() });
-                    this._leaderSkinTicketIcon.mainTexture = ResourcesManager.LoadObject<Texture>(ShopCommonUtility.GetTicketIconPath(productInfo.saleInfo.costTicketItemId.Value.ToString(), true));
+                    this._leaderSkinTicketIcon.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(ShopCommonUtility.GetTicketIconPath(productInfo.saleInfo.costTicketItemId.Value.ToString(), true));
                 }
             }
 

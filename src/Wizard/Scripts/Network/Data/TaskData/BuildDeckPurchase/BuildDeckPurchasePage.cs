@@ -645,7 +645,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 			//ローディングの表示
 			UIManager.GetInstance().LoadingViewManager.CreateInSceneCenter(false, false, true);
 
-			string filePath = Wizard.Lottery.LotteryApplyDialog.GetLotteryTexturePath(_buyTask.LotteryData);
+			string filePath = Wizard.Lottery.LotteryApplyDialog.GetLotteryTexturePath(_buyTask.LotteryData, false);
 			// Added to _loadResource so the lottery texture is released with the page resources on
 			// close or reload.
 			_loadResource.Add(filePath);
@@ -653,7 +653,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 			StartCoroutine(ResourcesManager.LoadAssetAsync(filePath, () => {
 				UIManager.GetInstance().closeInSceneCenterLoading(true, false);
 
-				Wizard.Lottery.LotteryApplyDialog dialog = Wizard.Lottery.LotteryApplyDialog.Create(_buyTask.LotteryData);
+				DialogBase dialog = Wizard.Lottery.LotteryApplyDialog.Create(_buyTask.LotteryData);
 				dialog.OnClose = () => {
 					// The lottery dialog comes first, then rewards, then the purchase complete
 					// dialog.
