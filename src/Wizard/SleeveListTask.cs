@@ -18,7 +18,7 @@ namespace Wizard {
                 long sleeveId = jsonData[index]["sleeve_id"].ToLong();
                 // Each id is marked acquired and appended, and the list is never cleared here.
                 Data.Master.SleeveMgr.Acquired(sleeveId);
-                Data.Load.data._acquiredSleeveList.Add(sleeveId);
+                Data.Load.data._acquiredSleeveList.Add((int)sleeveId);
             }
 
             return num;

@@ -57,6 +57,7 @@ namespace GameServer
             _sessionApis.Add("deck", DeckFromCode);
             _sessionApis.Add("payment_start", PaymentStart);
             _sessionApis.Add("payment_finish", PaymentFinish);
+            AddShopGoodsApis();
         }
 
         /// <summary>

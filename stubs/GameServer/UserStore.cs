@@ -33,6 +33,11 @@ namespace GameServer
         public Dictionary<int, int> Cards { get; set; } = new Dictionary<int, int>();
         public Dictionary<int, int> Items { get; set; } = new Dictionary<int, int>();
         public List<Deck> Decks { get; set; } = new List<Deck>();
+        /// <summary>The sleeves and leader skins the user owns.</summary>
+        public List<long> Sleeves { get; set; } = new List<long>();
+        public List<int> LeaderSkins { get; set; } = new List<int>();
+        /// <summary>How many times each item shop product was bought, by purchase id.</summary>
+        public Dictionary<int, int> ItemPurchases { get; set; } = new Dictionary<int, int>();
         /// <summary>Each class's level, experience and leader skin, by class id.</summary>
         public Dictionary<int, ClassState> Classes { get; set; } = new Dictionary<int, ClassState>();
         /// <summary>The rank in each ranked format, by the format's code (the client's Format + 1).</summary>

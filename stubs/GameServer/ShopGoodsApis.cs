@@ -1,0 +1,382 @@
+// Stand-in for the game server's sleeve, leader skin and item shops: the products come from the
+// shop data files; a purchase takes its price in crystals, rupies or a ticket from what the user
+// holds, refuses what the user cannot pay or already owns, and gives the product's goods.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Apis
+    {
+        public const int GOODS_SLEEVE = 7;
+        public const int GOODS_SKIN = 10;
+
+        // sales_type values (the client's ShopCommonUtility.SalesType).
+        public const int SALES_FREE = 0;
+        public const int SALES_CRYSTAL = 1;
+        public const int SALES_RUPY = 2;
+        public const int SALES_TICKET = 3;
+
+        /// <summary>The sleeve every user has.</summary>
+        public const long DEFAULT_SLEEVE_ID = 3000011;
+
+        private void AddShopGoodsApis()
+        {
+            _sessionApis.Add("sleeve/info", SleeveInfo);
+            _sessionApis.Add("sleeve/buy", SleeveBuy);
+            _sessionApis.Add("sleeve/sleeve_list", SleeveList);
+            _sessionApis.Add("leader_skin/products", SkinProducts);
+            _sessionApis.Add("leader_skin/buy", SkinBuy);
+            _sessionApis.Add("leader_skin/buy_set", SkinBuySet);
+            _sessionApis.Add("leader_skin/ids", SkinIds);
+            _sessionApis.Add("item_purchase/info", ItemPurchaseInfo);
+            _sessionApis.Add("item_purchase/purchase", ItemPurchase);
+        }
+
+        /// <summary>The sleeve series on sale; a product is purchased once its sleeves are all owned.</summary>
+        private JsonObject SleeveInfo(Request request, User user)
+        {
+            JsonArray list = new JsonArray();
+            foreach (JsonObject series in ShopRows("sleeve_products.json", "sleeve_list"))
+            {
+                JsonObject row = (JsonObject)series.DeepClone();
+                foreach (JsonObject product in ((JsonArray)row["product_info"]).OfType<JsonObject>())
+                {
+                    product["is_purchased_product"] = IsOwned(user, (JsonArray)product["rewards"]);
+                }
+                list.Add(row);
+            }
+            JsonObject data = new JsonObject();
+            data["sleeve_list"] = list;
+            return Result(OK, user, data);
+        }
+
+        private JsonObject SleeveBuy(Request request, User user)
+        {
+            JsonObject series = ShopRows("sleeve_products.json", "sleeve_list").FirstOrDefault(s => (int)s["series_id"] == request.Int("series_id"));
+            JsonObject product = series == null ? null
+                : ((JsonArray)series["product_info"]).OfType<JsonObject>().FirstOrDefault(p => (int)p["product_id"] == request.Int("product_id"));
+            return Buy(user, product, request.Int("sales_type"), 0, product == null ? null : (JsonArray)product["rewards"]);
+        }
+
+        /// <summary>The sleeves the user owns (the default one always), as the data array.</summary>
+        private JsonObject SleeveList(Request request, User user)
+        {
+            JsonArray list = new JsonArray();
+            foreach (long id in new[] { DEFAULT_SLEEVE_ID }.Concat(user.Sleeves).Distinct())
+            {
+                JsonObject row = new JsonObject();
+                row["sleeve_id"] = id;
+                list.Add(row);
+            }
+            JsonObject answer = Result(OK, user, null);
+            answer["data"] = list;
+            return answer;
+        }
+
+        /// <summary>The leader skin series on sale, with the skins of each sold one by one.</summary>
+        private JsonObject SkinProducts(Request request, User user)
+        {
+            JsonArray list = new JsonArray();
+            foreach (JsonObject series in ShopRows("skin_products.json", "leader_skin_list"))
+            {
+                JsonObject row = (JsonObject)series.DeepClone();
+                bool allOwned = true;
+                foreach (JsonObject product in ((JsonArray)row["product_info"]).OfType<JsonObject>())
+                {
+                    bool owned = IsOwned(user, (JsonArray)product["rewards"]);
+                    product["is_purchased_product"] = owned;
+                    allOwned &= owned;
+                }
+                row["is_purchased_series"] = allOwned;
+                list.Add(row);
+            }
+            JsonObject data = new JsonObject();
+            data["leader_skin_list"] = list;
+            return Result(OK, user, data);
+        }
+
+        private JsonObject SkinBuy(Request request, User user)
+        {
+            JsonObject product = ShopRows("skin_products.json", "leader_skin_list")
+                .SelectMany(s => ((JsonArray)s["product_info"]).OfType<JsonObject>())
+                .FirstOrDefault(p => (int)p["product_id"] == request.Int("product_id"));
+            return Buy(user, product, request.Int("sales_type"), request.Int("item_id"), product == null ? null : (JsonArray)product["rewards"]);
+        }
+
+        /// <summary>Buys a whole series at its own price: the goods of every skin of it.</summary>
+        private JsonObject SkinBuySet(Request request, User user)
+        {
+            JsonObject series = ShopRows("skin_products.json", "leader_skin_list").FirstOrDefault(s => (int)s["series_id"] == request.Int("series_id"));
+            JsonArray rewards = null;
+            if (series != null)
+            {
+                rewards = new JsonArray();
+                foreach (JsonObject product in ((JsonArray)series["product_info"]).OfType<JsonObject>())
+                {
+                    foreach (JsonNode reward in (JsonArray)product["rewards"])
+                    {
+                        rewards.Add(reward.DeepClone());
+                    }
+                }
+            }
+            return Buy(user, series, request.Int("sales_type"), request.Int("item_id"), rewards);
+        }
+
+        private JsonObject SkinIds(Request request, User user)
+        {
+            JsonObject data = new JsonObject();
+            data["user_leader_skin_ids"] = new JsonArray(user.LeaderSkins.Select(id => (JsonNode)id).ToArray());
+            return Result(OK, user, data);
+        }
+
+        /// <summary>The item shop: each product with how many more the user may buy, and the user's items.</summary>
+        private JsonObject ItemPurchaseInfo(Request request, User user)
+        {
+            JsonArray list = new JsonArray();
+            foreach (JsonObject product in ShopRows("item_products.json", "item_purchase_info"))
+            {
+                JsonObject row = (JsonObject)product.DeepClone();
+                row["rest"] = ItemRest(user, product);
+                row.Remove("limit");
+                list.Add(row);
+            }
+            JsonArray items = new JsonArray();
+            foreach (KeyValuePair<int, int> item in user.Items)
+            {
+                JsonObject row = new JsonObject();
+                row["item_id"] = item.Key;
+                row["number"] = item.Value;
+                items.Add(row);
+            }
+            JsonObject data = new JsonObject();
+            data["item_purchase_info"] = list;
+            data["user_card_pack_ticket_list"] = items;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// Buys one of an item shop product: refused when none is left or rest is not what the
+        /// server has (a stale view), or the user holds too little of what it costs.
+        /// </summary>
+        private JsonObject ItemPurchase(Request request, User user)
+        {
+            int purchaseId = request.Int("purchase_id");
+            JsonObject product = ShopRows("item_products.json", "item_purchase_info").FirstOrDefault(p => (int)p["purchase_id"] == purchaseId);
+            if (product == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int rest = ItemRest(user, product);
+            if (rest <= 0 || rest != request.Int("rest"))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int costType = (int)product["require_item_type"];
+            int costId = (int)product["require_item_id"];
+            int cost = (int)product["require_item_num"];
+            if (Holding(user, costType, costId) < cost)
+            {
+                return Result(NOT_ENOUGH_GOODS, user, null);
+            }
+            int type = (int)product["purchase_item_type"];
+            long id = (long)product["purchase_item_id"];
+            int num = (int)product["purchase_item_num"];
+            _server.Users.Update(user, u =>
+            {
+                Pay(u, costType, costId, cost);
+                Grant(u, type, id, num);
+                u.ItemPurchases[purchaseId] = (u.ItemPurchases.TryGetValue(purchaseId, out int bought) ? bought : 0) + 1;
+            });
+            JsonObject data = new JsonObject();
+            data["reward_list"] = new JsonArray(GoodsRow(costType, costId, Holding(user, costType, costId)), GoodsRow(type, id, GoodsTotal(user, type, id)));
+            return Result(OK, user, data);
+        }
+
+        private static int ItemRest(User user, JsonObject product)
+        {
+            int bought;
+            user.ItemPurchases.TryGetValue((int)product["purchase_id"], out bought);
+            return (int)product["limit"] - bought;
+        }
+
+        /// <summary>
+        /// A product paid the way sales_type says (a ticket of itemId, when itemId is given, must be
+        /// the product's): refused when it is not sold that way, the goods are all owned already,
+        /// or the user holds too little; else the price is taken and the goods given.
+        /// </summary>
+        private JsonObject Buy(User user, JsonObject product, int salesType, int itemId, JsonArray rewards)
+        {
+            if (product == null || rewards == null || rewards.Count == 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int goodsType;
+            int costId;
+            int cost;
+            if (!Price(product, salesType, out goodsType, out costId, out cost) || (itemId != 0 && goodsType == GOODS_ITEM && itemId != costId))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            if (IsOwned(user, rewards))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            if (goodsType != 0 && Holding(user, goodsType, costId) < cost)
+            {
+                return Result(NOT_ENOUGH_GOODS, user, null);
+            }
+            _server.Users.Update(user, u =>
+            {
+                if (goodsType != 0)
+                {
+                    Pay(u, goodsType, costId, cost);
+                }
+                foreach (JsonObject reward in rewards.OfType<JsonObject>())
+                {
+                    Grant(u, (int)reward["reward_type"], (long)reward["reward_detail_id"], (int)reward["reward_number"]);
+                }
+            });
+            JsonArray totals = new JsonArray();
+            if (goodsType != 0)
+            {
+                totals.Add(GoodsRow(goodsType, costId, Holding(user, goodsType, costId)));
+            }
+            foreach (JsonObject reward in rewards.OfType<JsonObject>())
+            {
+                int type = (int)reward["reward_type"];
+                long id = (long)reward["reward_detail_id"];
+                totals.Add(GoodsRow(type, id, GoodsTotal(user, type, id)));
+            }
+            JsonObject data = new JsonObject();
+            data["reward_list"] = totals;
+            data["rewards"] = (JsonArray)rewards.DeepClone();
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// The price of a product in the way asked: price_crystal, price_rupy, or price_ticket of
+        /// ticket_item_id; free only when it has prices and every one is 0 (goodsType 0 then).
+        /// </summary>
+        private static bool Price(JsonObject product, int salesType, out int goodsType, out int costId, out int cost)
+        {
+            goodsType = 0;
+            costId = 0;
+            cost = 0;
+            switch (salesType)
+            {
+                case SALES_CRYSTAL:
+                    goodsType = GOODS_CRYSTAL;
+                    return TryInt(product, "price_crystal", out cost);
+                case SALES_RUPY:
+                    goodsType = GOODS_RUPY;
+                    return TryInt(product, "price_rupy", out cost);
+                case SALES_TICKET:
+                    goodsType = GOODS_ITEM;
+                    return TryInt(product, "price_ticket", out cost) && TryInt(product, "ticket_item_id", out costId);
+                case SALES_FREE:
+                    int crystal;
+                    int rupy;
+                    bool hasCrystal = TryInt(product, "price_crystal", out crystal);
+                    bool hasRupy = TryInt(product, "price_rupy", out rupy);
+                    return (hasCrystal || hasRupy) && crystal <= 0 && rupy <= 0 && product["price_ticket"] == null;
+            }
+            return false;
+        }
+
+        private static bool TryInt(JsonObject row, string key, out int value)
+        {
+            value = 0;
+            if (row[key] == null)
+            {
+                return false;
+            }
+            value = (int)row[key];
+            return true;
+        }
+
+        /// <summary>True when every sleeve and skin of the goods is owned already.</summary>
+        private static bool IsOwned(User user, JsonArray rewards)
+        {
+            bool hasUnique = false;
+            foreach (JsonObject reward in rewards.OfType<JsonObject>())
+            {
+                int type = (int)reward["reward_type"];
+                long id = (long)reward["reward_detail_id"];
+                if (type == GOODS_SLEEVE || type == GOODS_SKIN)
+                {
+                    hasUnique = true;
+                    if (GoodsTotal(user, type, id) == 0)
+                    {
+                        return false;
+                    }
+                }
+            }
+            return hasUnique;
+        }
+
+        private static void Grant(User user, int type, long id, int num)
+        {
+            switch (type)
+            {
+                case GOODS_CRYSTAL:
+                    user.Crystal += num;
+                    break;
+                case GOODS_RUPY:
+                    user.Rupy += num;
+                    break;
+                case GOODS_RED_ETHER:
+                    user.RedEther += num;
+                    break;
+                case GOODS_ITEM:
+                    user.Items[(int)id] = (user.Items.TryGetValue((int)id, out int items) ? items : 0) + num;
+                    break;
+                case GOODS_CARD:
+                    user.Cards[(int)id] = (user.Cards.TryGetValue((int)id, out int cards) ? cards : 0) + num;
+                    break;
+                case GOODS_SLEEVE:
+                    if (!user.Sleeves.Contains(id))
+                    {
+                        user.Sleeves.Add(id);
+                    }
+                    break;
+                case GOODS_SKIN:
+                    if (!user.LeaderSkins.Contains((int)id))
+                    {
+                        user.LeaderSkins.Add((int)id);
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>What the user holds of the goods: a number, or 1 and 0 for a sleeve or skin owned or not.</summary>
+        private static int GoodsTotal(User user, int type, long id)
+        {
+            switch (type)
+            {
+                case GOODS_RED_ETHER:
+                    return user.RedEther;
+                case GOODS_CARD:
+                    return user.Cards.TryGetValue((int)id, out int cards) ? cards : 0;
+                case GOODS_SLEEVE:
+                    return id == DEFAULT_SLEEVE_ID || user.Sleeves.Contains(id) ? 1 : 0;
+                case GOODS_SKIN:
+                    return user.LeaderSkins.Contains((int)id) ? 1 : 0;
+            }
+            return Holding(user, type, (int)id);
+        }
+
+        private List<JsonObject> ShopRows(string fileName, string key)
+        {
+            string path = Path.Combine(_server.DataDir, fileName);
+            if (!File.Exists(path))
+            {
+                return new List<JsonObject>();
+            }
+            JsonArray rows = JsonNode.Parse(File.ReadAllText(path))[key] as JsonArray;
+            return rows == null ? new List<JsonObject>() : rows.OfType<JsonObject>().ToList();
+        }
+    }
+}
