@@ -173,6 +173,11 @@ public partial class UIManager
 		_atlasManager.AttachAtlas(new List<GameObject> { obj }, isTargetChildren);
 	}
 
+	public void AttachAtlas(List<GameObject> objList, bool isTargetChildren = true)
+	{
+		_atlasManager.AttachAtlas(objList, isTargetChildren);
+	}
+
 	public void AddResidentAtlas(UIAtlasManager.AssetBundleNames atlasName)
 	{
 		_atlasManager.AddResidentAtlas(atlasName);
@@ -265,7 +270,7 @@ public partial class UIManager
 	/// <summary>
 	/// Greys the object's widgets out, or back; with isDisableCollider its colliders follow.
 	/// </summary>
-	public static void SetObjectToGrey(GameObject obj, bool isGrey, bool isDisableCollider = false)
+	public static void SetObjectToGrey(GameObject obj, bool isGrey = true, bool isDisableCollider = false)
 	{
 		if (obj == null)
 		{
