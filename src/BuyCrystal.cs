@@ -87,7 +87,7 @@ public class BuyCrystal : MonoBehaviour
 
         UIManager.GetInstance().closeInSceneLoading(true);
 
-        CreateItemList itemList = buyCrystal.gameObject.GetComponent<CreateItemList>();
+        Wizard.CreateItemList itemList = buyCrystal.gameObject.GetComponent<Wizard.CreateItemList>();
         itemList.ParentDialogBase = dialog;
         itemList.ScrollToProductId = scrollToProductId;
         itemList.IsOnlyInputBirthday = onlyInputBirthday;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cute;
 using Wizard;
+using RoomMatch = Wizard.RoomMatch;
 using static Cute.Toolbox;
 using Zenvalor;
 

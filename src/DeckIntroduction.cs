@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Wizard;
-using Wizard.Battle.Effect.CutIn;
 using Wizard.UI.Common;
 
 public class DeckIntroduction : MonoBehaviour
@@ -169,7 +168,7 @@ public class DeckIntroduction : MonoBehaviour
         // never fires this coroutine never ends.
         bool isSuccess = false;
         yield return StartCoroutine(Cute.Toolbox.NetworkManager.Connect(_introductionTask,
-            ret => isSuccess = true, isATight: true, isAsync: false));
+            ret => isSuccess = true));
         while (!isSuccess)
         {
             yield return null;

@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using Wizard;
 using CardMasterId = Wizard.CardMaster.CardMasterId;
+using static Cute.EventExtension;
 
 public class DeckIntroductionItem : MonoBehaviour
 {

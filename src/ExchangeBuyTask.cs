@@ -43,7 +43,7 @@ public class ExchangeBuyTask : NetworkTask {
             return result;
 		}
         
-        LoadDetail loadData = Load.data;
+        LoadDetail loadData = Data.Load.data;
 
         // The previous reward list is replaced before parsing, so only this purchase's total
         // rewards are kept. newRewards is never filled.
@@ -76,7 +76,7 @@ public class ExchangeBuyTask : NetworkTask {
 			if (itemType == UserGoods.Type.LotteryTicket) {
 				// Writing the indexer needs _exchangeCurrency to exist already, which
 				// ExchangeInfoTask creates; a lottery ticket id that is absent there is added.
-				Load.data._exchangeCurrency [itemId] = itemNum;
+				Data.Load.data._exchangeCurrency [itemId] = itemNum;
 			}
 		}
 		loadData._exchangeProductAmountAfterBuy = data ["after_product_count"].ToInt();   //交換後の商品残り数
@@ -84,7 +84,7 @@ public class ExchangeBuyTask : NetworkTask {
 		loadData._exchangeCurrencyAmountAfterBuy = data ["after_currency_count"].ToInt();  //交換後の通貨残り数
         loadData._userTriggerLimit = data["user_trigger_limit"].ToInt();
         // The raw JSON node is passed on and SetUserCrystalCount parses it.
-        Load.data._userCrystalCount.SetUserCrystalCount(data["user_crystal_count"]);
+        Data.Load.data._userCrystalCount.SetUserCrystalCount(data["user_crystal_count"]);
 
 		return result;
 	}

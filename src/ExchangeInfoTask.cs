@@ -17,7 +17,7 @@ public class ExchangeInfoTask : NetworkTask {
             return result;
 		}
 
-        LoadDetail loadData = Load.data;
+        LoadDetail loadData = Data.Load.data;
 
         // All four collections are recreated before parsing, so data from an earlier response
         // never mixes with the new one.

@@ -17,7 +17,7 @@ public class FriendChatSkinTask : NetworkTask {
         }
 
         JsonData data = ResponseData["data"];
-        LoadDetail loadData = Load.data;
+        LoadDetail loadData = Data.Load.data;
 
         // chat_skin_id is optional; without it the stored skin id stays unchanged even on success.
         if (data.Keys.Contains("chat_skin_id"))

@@ -905,7 +905,7 @@ public class MyPageCenterCard : MonoBehaviour
 			onFinish.Call();
 		}
 		, null
-		, null, isActiveLoading: true));
+		, null, isLockNetworkState: true));
 	}
 
 	public void ReloadCardCircle()

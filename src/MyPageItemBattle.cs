@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
+using RoomMatch = Wizard.RoomMatch;
 using Tutorial;
 using Zenvalor;
 using Cute;

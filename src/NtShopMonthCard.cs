@@ -121,8 +121,8 @@ public class NtShopMonthCard : MonoBehaviour
                     MyPageMenu.Instance.UpdateMonthCardTab();
                     updateUI();
                 });
-            }, _null: true, _skipShowGrayLock: true));
-        }, _null: true, _skipShowGrayLock: true));
+            }, isLockNetworkState: false));
+        }, isLockNetworkState: false));
     }
     
     /// <summary>
@@ -344,7 +344,7 @@ public class NtShopMonthCard : MonoBehaviour
             dialog.SetText(dialogText, false);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
             dialog.SetPanelDepth(4000);
-        }, _null: true, _skipShowGrayLock: true));
+        }, isLockNetworkState: false));
     }
 
     /// <summary>
@@ -371,7 +371,7 @@ public class NtShopMonthCard : MonoBehaviour
         {
             // Refreshes the data after a claim so the button switches to the claimed state.
             requestData();
-        }, onError: OnErrorRecieve, _null: true, _skipShowGrayLock: true));
+        }, cuteErrFunc: OnErrorRecieve, isLockNetworkState: false));
     }
 
     void OnErrorRecieve(int resultCode) 

@@ -25,6 +25,8 @@ namespace Wizard
 		public int CharaId { get { return chara_id; } }
 		public bool IsAcquired { get { return _isAcquired || IsBaseCharacter; } }
 		public bool IsNew { get { return _isNew; } }
+		/// <summary>The name of the character's class.</summary>
+		public string _className { get { return GameMgr.GetIns().GetDataMgr().GetClanNameByKey(class_id); } }
 
 		// クラスの初期キャラクター (スキンではない)
 		public bool IsBaseCharacter { get { return chara_id == skin_id; } }

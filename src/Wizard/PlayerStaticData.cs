@@ -85,7 +85,7 @@ namespace Wizard
 		public static long UserEmblemID { get { return Detail._userInfo.selected_emblem_id; } set { Detail._userInfo.selected_emblem_id = value; } }
 		public static int UserDegreeID { get { return Detail._userInfo.selected_degree_id; } set { Detail._userInfo.selected_degree_id = value; } }
 		public static string UserCountryCode { get { return Detail._userInfo.country_code; } set { Detail._userInfo.country_code = value; } }
-		public static string UserBirthDay { get { return Detail._userInfo.birth_day; } }
+		public static string UserBirthDay { get { return Detail._userInfo.birth_day; } set { Detail._userInfo.birth_day = value; } }
 		public static long UserCreateTime { get { return Detail._userInfo.create_time; } }
 		public static bool IsOfficialUser { get; set; }
 		// Whether the official mark is shown; an official user shows it until they choose otherwise

@@ -4,6 +4,7 @@ namespace Database { }
 namespace ExternalPlugins { }
 namespace UnitySharedCode.Exceptions { }
 namespace WizardDatabase { }
+namespace Wizard.Framework { }
 namespace Wizard.Scripts.UI { }
 namespace Wizard.CommonData.Battle.Balance.ConstData { }
 namespace Wizard.CommonData.Battle.ServerBattle.Item { }
