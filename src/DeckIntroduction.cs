@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Wizard;
-using Wizard.Battle.Effect.CutIn;
 using Wizard.UI.Common;
 
 public class DeckIntroduction : MonoBehaviour
