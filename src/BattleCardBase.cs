@@ -551,16 +551,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
 
     public VfxBase Play()
     {
-        if (OnPlay == null)
-        {
-            return NullVfx.GetInstance();
-        }
-        var sequence = SequentialVfxPlayer.Create();
-        foreach (Func<VfxBase> handler in OnPlay.GetInvocationList())
-        {
-            sequence.Register(handler());
-        }
-        return sequence;
+        return OnPlay.GetAllFuncVfxResults();
     }
 
     #endregion

@@ -86,12 +86,6 @@ public abstract partial class BattleManagerBase
         return cardObject;
     }
 
-    /// <summary>The field the battle is fought on: the one chosen for a battle against the computer.</summary>
-    protected virtual int CreateBackgroundId()
-    {
-        return GameMgr.GetIns().GetDataMgr().GetSoroPlay3DFieldID();
-    }
-
     /// <summary>The card's object is named for its card, so that its view finds it.</summary>
     protected void SetupCardObjectMaterials(GameObject cardObject, BattleCardBase card)
     {
@@ -100,6 +94,12 @@ public abstract partial class BattleManagerBase
             return;
         }
         cardObject.name = "Card" + card.Index + "_" + card.BaseParameter.CardId;
+    }
+
+    /// <summary>The field the battle is fought on: the one chosen for a battle against the computer.</summary>
+    protected virtual int CreateBackgroundId()
+    {
+        return GameMgr.GetIns().GetDataMgr().GetSoroPlay3DFieldID();
     }
 
     /// <summary>Loads what the opponent's side shows; the effect ends when it is ready.</summary>
