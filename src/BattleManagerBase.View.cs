@@ -42,7 +42,8 @@ public abstract partial class BattleManagerBase
     public DetailMgr DetailMgr { get; protected set; }
     public PanelMgr PanelMgr { get; protected set; }
     public BattleUIContainer BattleUIContainer { get; protected set; }
-    public SBattleLoad SBattleLoad { get; protected set; }
+    /// <summary>The battle scene's loader; the scene hands it over as the loading starts.</summary>
+    public SBattleLoad SBattleLoad { get; set; }
     /// <summary>The battle's start screen (both players' panels); a realtime battle starts once it is ready.</summary>
     public BattleStartControl BattleStartControl { get; protected set; }
     public BattleResultUIController BattleResultControl { get; protected set; }
@@ -76,12 +77,15 @@ public abstract partial class BattleManagerBase
     /// </summary>
     protected GameObject CreateBaseCardGameObject(CardParameter cardParameter, bool isPlayer, int index)
     {
+        // Without the battle scene's card holders there is nothing to show a card in: the card
+        // has no object, and so no view.
         var holder = isPlayer ? CardHolder : ECardHolder;
-        var cardObject = new GameObject("Card" + index);
-        if (holder != null)
+        if (holder == null)
         {
-            cardObject.transform.SetParent(holder.transform, false);
+            return null;
         }
+        var cardObject = new GameObject("Card" + index);
+        cardObject.transform.SetParent(holder.transform, false);
         cardObject.SetActive(false);
         return cardObject;
     }

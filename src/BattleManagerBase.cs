@@ -438,6 +438,10 @@ public abstract partial class BattleManagerBase
             return;
         }
         VfxMgr.Update(dt);
+        if (TouchControl != null)
+        {
+            TouchControl.Update(dt);
+        }
         if (_phase == null)
         {
             return;

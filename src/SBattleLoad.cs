@@ -31,9 +31,26 @@ public class SBattleLoad : MonoBehaviour
         isLoadEnd = false;
     }
 
-    /// <summary>Starts the battle: the manager builds its sides and the opening begins.</summary>
-    public void StartBattleScene()
+    private bool _isLoadStarted;
+    private bool _isStarted;
+
+    /// <summary>
+    /// Starts loading the battle once: the scene's loader is handed to the battle manager, the
+    /// battle runs each frame from now on, and its first phase makes and loads both sides.
+    /// </summary>
+    private void StartLoad()
     {
+        if (_isLoadStarted)
+        {
+            return;
+        }
+        _isLoadStarted = true;
+        var battleMgr = BattleManagerBase.GetIns();
+        if (battleMgr != null)
+        {
+            battleMgr.SBattleLoad = this;
+            gameObject.AddComponent<UnityEventAgent>().SetBattleMgr(battleMgr);
+        }
         StartCoroutine(LoadBattle());
     }
 
@@ -50,6 +67,26 @@ public class SBattleLoad : MonoBehaviour
             }
         }
         isLoadEnd = true;
+    }
+
+    /// <summary>Starts the battle once it is loaded: the opening begins.</summary>
+    public void StartBattleScene()
+    {
+        if (_isStarted)
+        {
+            return;
+        }
+        _isStarted = true;
+        StartLoad();
+        StartCoroutine(StartWhenLoaded());
+    }
+
+    private IEnumerator StartWhenLoaded()
+    {
+        while (!isLoadEnd)
+        {
+            yield return null;
+        }
         var battleControl = GameMgr.GetIns().GetBattleCtrl();
         if (battleControl != null)
         {
@@ -57,9 +94,13 @@ public class SBattleLoad : MonoBehaviour
         }
     }
 
-    /// <summary>Waits for the loading to end, then tells whoever waits for it.</summary>
+    /// <summary>
+    /// Loads the battle and, once loaded, tells whoever waits for it. A new battle then starts;
+    /// a resumed one is started by its recovery, once it has what it needs.
+    /// </summary>
     public void WaitCallBack()
     {
+        StartLoad();
         StartCoroutine(WaitLoadEnd());
     }
 
@@ -70,6 +111,11 @@ public class SBattleLoad : MonoBehaviour
             yield return null;
         }
         OnEndWaitCallBack?.Invoke();
+        var battleMgr = BattleManagerBase.GetIns();
+        if (battleMgr != null && !battleMgr.IsRecovery)
+        {
+            StartBattleScene();
+        }
     }
 
     /// <summary>Loads what the opponent's side shows, then runs onLoaded.</summary>

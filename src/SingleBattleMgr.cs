@@ -9,6 +9,7 @@ public class SingleBattleMgr : BattleManagerBase
 {
     public SingleBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
     {
+        TouchControl = new TouchControl(this, _battleCamera, _backGround);
     }
 
     protected override void SetupEvent()
