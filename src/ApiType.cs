@@ -1097,6 +1097,9 @@ public class ApiType
 		/// <summary>The story's stage decks: "story/deck_info", and "story/limited_deck_info" for the limited ones.</summary>
 		StageDeckInfo,
 		LimitedStageDeckInfo,
+		/// <summary>The tutorial's present box, by the names the mail tasks use.</summary>
+		TutorialMailTop = MailTopTutorial,
+		TutorialMailRead = MailReadTutorial,
 	}
 
 	//==================================================================

@@ -378,9 +378,9 @@ public abstract partial class BattleManagerBase
     {
         bool isPlayerFirst = FirstAttack == 0 || (FirstAttack != 1 && Random.Next(2) == 0);
         var special = GameMgr.GetIns().GetDataMgr().SpecialBattleSettingInfo;
-        if (special != null)
+        if (special != null && special.PlayerPlayFirst.HasValue)
         {
-            isPlayerFirst = special.PlayerPlayFirst;
+            isPlayerFirst = special.PlayerPlayFirst.Value;
         }
         DecideFirst(isPlayerFirst);
         OnStartOpening?.Invoke(isPlayerFirst);

@@ -40,7 +40,8 @@ public class DataMgr
 	/// </summary>
 	public class SpecialBattleSetting
 	{
-		public bool PlayerPlayFirst;
+		/// <summary>Whether the player goes first; null leaves it to the usual choice.</summary>
+		public bool? PlayerPlayFirst;
 		public string PlayerAttachSkillText;
 		public string EnemyAttachSkillText;
 		public int PlayerStartPp;
@@ -582,7 +583,7 @@ public class DataMgr
 		SetCurrentEnemyDeckDataFromAIDeck(enemyClassId, -1, setting.LogicLevel, m_EnemyAIMaxLife, setting.DeckId, setting.StyleId, setting.EmoteId, setting.UseInnerEmote);
 	}
 
-	public void SetSpecialBattleSetting(bool playerPlayFirst, string playerAttachSkill, string enemyAttachSkill, int playerStartPP, int enemyStartPP, int playerStartLife, int enemyStartLife, string idOverrideInBattleLog, bool resultSkip)
+	public void SetSpecialBattleSetting(bool? playerPlayFirst, string playerAttachSkill, string enemyAttachSkill, int playerStartPP, int enemyStartPP, int playerStartLife, int enemyStartLife, string idOverrideInBattleLog, bool resultSkip)
 	{
 		SpecialBattleSettingInfo = new SpecialBattleSetting
 		{

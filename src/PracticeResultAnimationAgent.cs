@@ -183,7 +183,7 @@ public class PracticeResultAnimationAgent : ResultAnimationAgent
 			}
 			yield return new WaitForSeconds(0.5f);
 		}
-		battleResultControl.SetDeckEditShowStatus(BattleResultUIController.CardEditType.ShowCardEdit, isCanDeck: true);
+		battleResultControl.SetDeckEditShowStatus(BattleResultUIController.CardEditType.ShowCardEdit, true);
 		// Moving to the next scene happens only inside this callback, so the selector is shown
 		// only after the battle pass gauge reports that it is done.
 		battleResultControl.SetBattlePassGauge(delegate

@@ -49,7 +49,7 @@ public class QuestResultAnimationAgent : ResultAnimationAgent
 		battleResultControl.MainPanel.alpha = 1f;
 		yield return new WaitForSeconds(0.1f);
 		// Unlike practice matches, quest results show the battle point background.
-		battleResultControl.SetBackGroundNeedBattlePoint(isNeedBattlePoint: true);
+		battleResultControl.SetBackGroundNeedBattlePoint(true);
 		if (battleResultControl.IsDraw)
 		{
 			TweenAlpha.Begin(battleResultControl.TitleDraw.gameObject, 0.2f, 1f);
@@ -239,7 +239,7 @@ public class QuestResultAnimationAgent : ResultAnimationAgent
 		// its experience gauge.
 		GameMgr.GetIns().GetDataMgr().SetPlayerEmotionId("");
 		GameMgr.GetIns().GetDataMgr().SetEnemyEmotionId("");
-		battleResultControl.SetDeckEditShowStatus(BattleResultUIController.CardEditType.ShowCardEdit, isCanDeck: true);
+		battleResultControl.SetDeckEditShowStatus(BattleResultUIController.CardEditType.ShowCardEdit, true);
 		battleResultControl.SetBattlePassGauge(delegate
 		{
 			nextSceneSelector.Show();

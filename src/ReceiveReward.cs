@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Wizard;
-using static Cute.Toolbox;
 
 /// <summary>
 /// The dialog of the rewards just received: one row (a copy of the row given) for each reward,
@@ -115,12 +114,12 @@ public class ReceiveReward : MonoBehaviour
 		{
 			return;
 		}
-		string loadPath = ResourcesManager.GetAssetTypePath(name, type, false);
+		string loadPath = Toolbox.ResourcesManager.GetAssetTypePath(name, type, false);
 		resourceHandler.Add(loadPath, () =>
 		{
 			if (texture != null)
 			{
-				texture.mainTexture = ResourcesManager.LoadObject<Texture>(ResourcesManager.GetAssetTypePath(name, type, true));
+				texture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(Toolbox.ResourcesManager.GetAssetTypePath(name, type, true));
 			}
 		});
 	}

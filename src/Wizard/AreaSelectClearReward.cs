@@ -316,7 +316,7 @@ namespace Wizard
                     break;
                 case UserGoods.Type.Item:
                     // UserGoodsIDからアイテムマスタを探す
-                    Item item = ItemList.Find((data) => data.UserGoodsId == goodsId);
+                    Item item = Data.Master.ItemList.Find((data) => data.UserGoodsId == goodsId);
                     if (item == null)
                     {
                         return null;

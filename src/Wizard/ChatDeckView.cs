@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Cute;
 using NetworkHandler.Chat;
 using UnityEngine;
-using Format = Wizard.Data.Format;
+using Format = Wizard.Format;
 
 namespace Wizard
 {

@@ -9,6 +9,20 @@ namespace Wizard
         }
             
         /// <summary>
+        /// 投稿するメッセージの種別 (the values of ChatMessageInfo.eMessageType NORMAL and STAMP).
+        /// </summary>
+        public enum eMessageType
+        {
+            TEXT = 0,
+            STAMP = 1,
+        }
+
+        public void SetParameter(eMessageType type, string message)
+        {
+            SetParameter((int)type, message);
+        }
+
+        /// <summary>
         /// Parameter設定.
         /// </summary>
         public void SetParameter(int type, string message)

@@ -57,7 +57,7 @@ namespace Wizard
 						}
 						else
 						{
-							Debug.LogError("msg_type == null!!" + chatData.sendTime);
+							UnityEngine.Debug.LogError("msg_type == null!!" + chatData.sendTime);
 						}
 					}
 					chatData.sendTime = DateTime.Parse(shieldList[index]["update_time"].ToString());

@@ -112,7 +112,7 @@ namespace Wizard
 
         private void ShowNotJoinGuildDialog()
         {
-            DialogBase dialog = UIManager.GetInstance().CreateDialogClose(isPriorityNormal: false);
+            DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
             dialog.SetTitleLabel(Wizard.Data.SystemText.Get("Guild_Find_List_0017"));
             dialog.SetText(Wizard.Data.SystemText.Get("Guild_Find_List_0023"));
             dialog.SetSize(DialogBase.Size.S);

@@ -440,7 +440,7 @@ namespace Wizard
 
         private void ShowEditDiscriptionDialog()
         {
-            DialogBase d = UIManager.GetInstance().CreateDialogClose(isPriorityNormal: false);
+            DialogBase d = UIManager.GetInstance().CreateDialogClose(false);
             d.SetSize(DialogBase.Size.S);
             d.SetTitleLabel(Wizard.Data.SystemText.Get("Guild_Profile_0007"));
             d.SetButtonLayout(DialogBase.ButtonLayout.DecisionBtn);

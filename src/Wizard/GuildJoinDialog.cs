@@ -31,7 +31,7 @@ namespace Wizard
                 var task = new GuildJoinTask();
                 task.SetParameter(guildInfo.GuildId, isInvite);
                 
-                StartCoroutine(NetworkManager.Connect(
+                StartCoroutine(Toolbox.NetworkManager.Connect(
                     task,
                     (code) =>
                     {

@@ -444,7 +444,7 @@ namespace Wizard
 		/// </summary>
 		void OnSuccessLeaveTask(NetworkTask.ResultCode code)
 		{
-			ConfirmationDialog confirmDialog = UIManager.GetInstance().CreateConfirmationDialog(SystemText.Get("Guild_Member_0017"), "", null, "");
+			DialogBase confirmDialog = UIManager.GetInstance().CreateConfirmationDialog(SystemText.Get("Guild_Member_0017"), "", null, "");
 			confirmDialog.OnClose += () => {
 				// Guild info is refreshed only after the player closes the confirmation, since
 				// leaving changes which screens apply.

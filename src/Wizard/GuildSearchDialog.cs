@@ -79,7 +79,7 @@ namespace Wizard
             int index = currentIndex;
             // Scrolling only updates the local index; the new value is saved only when the
             // decision button is pressed.
-            DialogBase dia = DrumrollDialog.Create(textList, currentIndex, i => (index = i), null, null, "");
+            DialogBase dia = DrumrollDialog.Create(textList, currentIndex, i => index = i, null, null, "");
             dia.SetTitleLabel(titleLabel);
             dia.SetButtonLayout(DialogBase.ButtonLayout.DecisionBtn);
             dia.ClickSe_Btn1 = Se.TYPE.SYS_BTN_DECIDE;

@@ -163,7 +163,7 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> USE_OFF_STAGE = new KeyValuePair<string, int>("USE_OFF_STAGE", 0);
 		public static readonly KeyValuePair<string, int> VIDEOHOSTING_FLAGS = new KeyValuePair<string, int>("VIDEOHOSTING_FLAGS", 0);
 		public static readonly KeyValuePair<string, float> VIDEOHOSTING_MICROPHONE_GAIN = new KeyValuePair<string, float>("VIDEOHOSTING_MICROPHONE_GAIN", 1.0f);
-		public static readonly KeyValuePair<string, int> VIDEOHOSTING_VERSION = new KeyValuePair<string, int>("VIDEOHOSTING_VERSION", 0);
+		public static readonly KeyValuePair<string, string> VIDEOHOSTING_VERSION = new KeyValuePair<string, string>("VIDEOHOSTING_VERSION", "");
 		public static readonly KeyValuePair<string, float> VOICE_VOLUME = new KeyValuePair<string, float>("VOICE_VOLUME", 1.0f);
 
 		// ステージ ID の区切り文字
@@ -224,16 +224,6 @@ namespace Wizard
 		{
 			PlayerPrefs.SetInt(key.Key, value ? 1 : 0);
 			PlayerPrefs.Save();
-		}
-
-		public static bool GetValue(KeyValuePair<string, bool> key)
-		{
-			return GetBool(key);
-		}
-
-		public static void SetValue(KeyValuePair<string, bool> key, bool value)
-		{
-			SetBool(key, value);
 		}
 
 		public static void SetValue(KeyValuePair<string, bool> key, int value)

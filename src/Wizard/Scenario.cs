@@ -1057,7 +1057,7 @@ namespace Wizard
         /// <summary>
         /// コマンド実行
         /// </summary>
-        public void Exec(float delayTime, Timer.OnEndDelegate execFunc, bool isCancelDelayExec)
+        public void Exec(float delayTime, Timer.OnEndDelegate execFunc, bool isCancelDelayExec = false)
         {
             // With a positive delay the command runs later from TimerMgr. Zero or a negative delay
             // runs it at once, inside the current step.

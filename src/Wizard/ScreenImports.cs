@@ -21,6 +21,7 @@ namespace NativeExtension { }
 namespace Network.ArenaClassChooseResultData { }
 namespace NetworkHandler.Chat { }
 namespace Wizard.Arena { }
+namespace Wizard.Challenge { }
 namespace Wizard.ChatLogDrawer { }
 namespace Wizard.Event { }
 namespace Wizard.Foundation.Runtime.Logger { }

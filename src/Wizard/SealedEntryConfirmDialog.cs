@@ -45,7 +45,7 @@ namespace Wizard {
 		/// </summary>
 		public void Init(SealedMyPageResponseData myPageResponseData, ArenaData.eARENA_PAY payType) {
 			SetConfirmationParts(myPageResponseData.EntryData, payType);
-			SetCardPackListLabel(myPageResponseData.CardPackIdList);
+			SetCardPackListLabel(myPageResponseData.CardPackIdList.ToArray());
 		}
 
 		private void SetConfirmationParts(ArenaEntryDataBase entryData, ArenaData.eARENA_PAY payType) {

@@ -236,7 +236,7 @@ namespace Wizard
 		{
 			UIManager manager = UIManager.GetInstance();
 
-			manager.setBackScene(gameObject, UIManager.ViewScene.MyPage);
+			manager.setBackScene(UIManager.ViewScene.MyPage);
 
 			//フッター更新
 			manager._Footer.UpdateCurrentIndex(1);
@@ -517,7 +517,7 @@ namespace Wizard
 
 				_limitedStoryBgTexture.mainTexture = resMgr.LoadObject(resMgr.GetAssetTypePath(_limitedStoryBgTextureName, ResourcesManager.AssetLoadPathType.UiStory, true)) as Texture;
 
-				_loadPathList.AddRange(GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(effectObject, () => { isLoadBGEffect = true; }, parentRenderTextureFlag: false));
+				_loadPathList.AddRange(GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(effectObject, () => { isLoadBGEffect = true; }));
 
 				// The effect stays inactive until its shaders are set, so it never shows with
 				// unprepared materials.
@@ -659,7 +659,7 @@ namespace Wizard
 				DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
 				dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 				dialog.SetTitleLabel(systemText.Get("Common_0021"));
-				dialog.SetButtonText(button1Text: systemText.Get("Common_0004"));
+				dialog.SetButtonText(systemText.Get("Common_0004"));
 				dialog.SetText(systemText.Get(AreaSelectUI._chapterClearTextID));
 				dialog.OnClose = () =>
 				{

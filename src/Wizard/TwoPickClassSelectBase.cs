@@ -208,7 +208,7 @@ namespace Wizard
                 .createInSceneCenterLoading(false, false, true);
             UIManager.GetInstance().StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadAssetList, () =>
             {
-                UIManager.GetInstance().closeInSceneCenterLoading(isDelay: true, isFullScreen: false);
+                UIManager.GetInstance().closeInSceneCenterLoading(true, false);
                 // The paths are registered for unloading before the destroyed check, so they are
                 // still released when the screen closes mid-load.
                 GetLoadAssetList().AddRange(loadAssetList);
@@ -308,7 +308,7 @@ namespace Wizard
                 .createInSceneCenterLoading(false, false, true);
             UIManager.GetInstance().StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadAssetList, () =>
             {
-                UIManager.GetInstance().closeInSceneCenterLoading(isDelay: true, isFullScreen: false);
+                UIManager.GetInstance().closeInSceneCenterLoading(true, false);
                 GetLoadAssetList().AddRange(loadAssetList);
                 if (_bOnDestory)
                 {

@@ -719,7 +719,7 @@ namespace Wizard.UI.Profile
             // The QR code carries the viewer id, so the shared code points to this player as a
             // friend.
             shareParams.qrCodeUrlParams = new object[]{Cute.Certification.ViewerId};
-            var dialog = NgShareDialogMgr.getInstance().ShowShareDialog(shareParams);
+            NgShareDialogMgr.getInstance().ShowShareDialog(shareParams);
         }
 
         void onClickEditName(GameObject btn)

@@ -346,7 +346,7 @@ namespace Wizard.UI.Profile
             DispPageNo = pageNo;
             bool isMainPage = (pageNo == MAIN_PAGE_NO);
 
-            _mainPage.SetActive(isMainPage, isAnimate, prevPage: PrevPageNo, thisPage: DispPageNo);
+            _mainPage.SetActive(isMainPage, isAnimate, PrevPageNo, DispPageNo);
             // For example, with 0.1 and 0.05 touch is blocked for 0.1 seconds, so a second tap
             // cannot start another switch mid-animation.
             ActivatePreventTouch(Mathf.Max(_appearTime, _disappearTime)); // 出現・消失の長い方の時間でタッチを止める

@@ -9,6 +9,8 @@ namespace Wizard.Scripts.Network.Data.TableData.Ranking
 	/// </summary>
 	public class MyMasterRanking
 	{
+		public int periodId;
+		/// <summary>The season's number as its name shows it (the period's id when it gives none).</summary>
 		public int periodNum;
 		public DateTime beginTime = DateTime.MinValue;
 		public DateTime endTime = DateTime.MinValue;
@@ -20,7 +22,8 @@ namespace Wizard.Scripts.Network.Data.TableData.Ranking
 		public MyMasterRanking(JsonData period, JsonData histories)
 		{
 			var ranking = new RankingPeriod(period);
-			periodNum = ranking.id;
+			periodId = ranking.id;
+			periodNum = period != null && period.IsObject && period.Keys.Contains("period_num") ? period["period_num"].ToInt() : ranking.id;
 			beginTime = ranking.beginTime;
 			endTime = ranking.endTime;
 
