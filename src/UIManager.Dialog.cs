@@ -31,6 +31,14 @@ public partial class UIManager
 	public SwitchLanguage SwitchLanguagePrefab { get { return LoadPrefab<SwitchLanguage>("SwitchLanguage"); } }
 	public GameObject _lotteryApplyPrefab { get { return LoadPrefab("LotteryApply"); } }
 
+	/// <summary>The video settings, over the screen.</summary>
+	public VideoHostingSettingRoot CreateVideoHostingSettingRoot()
+	{
+		string path = PARTS_PREFAB_ROOT + VideoHostingSettingRoot.PREFAB_NAME;
+		PrefabBuilder.Provide(path, VideoHostingSettingRoot.BuildPrefab);
+		return NGUITools.AddChild(_frontLayerObject, Resources.Load<GameObject>(path)).GetComponent<VideoHostingSettingRoot>();
+	}
+
 	public RewardBase GetRewardDialogPrefab()
 	{
 		return LoadPrefab<RewardBase>("RewardDialog");
