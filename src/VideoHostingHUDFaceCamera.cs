@@ -35,6 +35,12 @@ public class VideoHostingHUDFaceCamera : MonoBehaviour
 		return _isInitialized;
 	}
 
+	/// <summary>Where the window is, for the recorder to place the camera's picture.</summary>
+	public Transform GetWindowLocator()
+	{
+		return _window.transform;
+	}
+
 	/// <summary>Puts the window back where it started.</summary>
 	public void ResetFaceCameraWindow()
 	{

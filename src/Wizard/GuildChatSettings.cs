@@ -101,7 +101,7 @@ namespace Wizard
       yield return UIManager.GetInstance().StartCoroutine(room.StartConnect(""));
 
       // 成功かどうか
-      if (room.ConnectRoomResultType == Wizard.RoomMatch.RoomConnectController.ConnectRoomResult.Success)
+      if (room.ConnectRoomResultType == Wizard.RoomMatch.RoomConnectController.ConnectRoomResult.SUCCESS)
       {
         //招待フラグの解除
         UIManager.GetInstance()._Footer.InviteIconDisp(false);
