@@ -4,6 +4,7 @@
 /// </summary>
 public class UserMission : HeaderData
 {
+	public int id;
 	public string mission_name = "";
 	public int require_number;
 	public int total_count;

@@ -37,6 +37,7 @@ namespace Wizard
 			{
 				JsonData row = missions[i];
 				UserMission mission = new UserMission();
+				mission.id = Has(row, "id") ? row["id"].ToInt() : 0;
 				mission.mission_name = Has(row, "mission_name") ? row["mission_name"].ToString() : "";
 				mission.require_number = Has(row, "require_number") ? row["require_number"].ToInt() : 0;
 				mission.total_count = Has(row, "total_count") ? row["total_count"].ToInt() : 0;
