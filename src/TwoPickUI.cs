@@ -307,8 +307,7 @@ public class TwoPickUI : ArenaUIBase
 			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task,
 				GenerateDeckCodeSuccessful,
 				Wizard.BaseTask.OnRequestFailed,
-				Wizard.BaseTask.OnFailedErrorCode,
-				false, false, true, true));
+				Wizard.BaseTask.OnFailedErrorCode));
 		}));
 
 		RetireBtnObj.buttons[0].onClick.Clear();

@@ -242,6 +242,7 @@ public partial class UIManager : MonoBehaviour
 		ApplicationHasFocus = true;
 		DontDestroyOnLoad(gameObject);
 		UIManagerBuilder.BuildLayers(this);
+		UIPrefabs.Register();
 
 		DialogManager = new DialogManager();
 		LoadingViewManager = new LoadingViewManager();

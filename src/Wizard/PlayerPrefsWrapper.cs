@@ -16,7 +16,7 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> BATTLE_WINNER_REWARD_GRADE = new KeyValuePair<string, int>("BATTLE_WINNER_REWARD_GRADE", 0);
 		public static readonly KeyValuePair<string, string> BATTLE_WINNER_REWARD_STRING = new KeyValuePair<string, string>("BATTLE_WINNER_REWARD_STRING", "");
 		public static readonly KeyValuePair<string, float> BGM_VOLUME = new KeyValuePair<string, float>("BGM_VOLUME", 1.0f);
-		public static readonly KeyValuePair<string, int> CARDPACK_CARD_AUTO_OPEN = new KeyValuePair<string, int>("CARDPACK_CARD_AUTO_OPEN", 0);
+		public static readonly KeyValuePair<string, bool> CARDPACK_CARD_AUTO_OPEN = new KeyValuePair<string, bool>("CARDPACK_CARD_AUTO_OPEN", false);
 		public static readonly KeyValuePair<string, bool> CARD_COMMENT_SHOW_CN = new KeyValuePair<string, bool>("CARD_COMMENT_SHOW_CN", true);
 		public static readonly KeyValuePair<string, int> CLASS_SELECTION_CN = new KeyValuePair<string, int>("CLASS_SELECTION_CN", 0);
 		public static readonly KeyValuePair<string, bool> COLOSSEUM_PUBLISHED_SETTING = new KeyValuePair<string, bool>("COLOSSEUM_PUBLISHED_SETTING", false);
@@ -65,10 +65,10 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT2", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT3", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_FORMAT4 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_FORMAT4", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_ROOM1 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_ROOM1", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_ROOM2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_ROOM2", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_ROOM3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_ROOM3", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CARD_ID_ROOM4 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CARD_ID_ROOM4", 0);
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM1 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM1", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM2 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM2", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM3 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM3", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_CARD_ID_ROOM4 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_CARD_ID_ROOM4", "");
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CLASSID = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CLASSID", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CLASS_ID_MULTI_DECK_ROOM1 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CLASS_ID_MULTI_DECK_ROOM1", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_CLASS_ID_MULTI_DECK_ROOM2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_CLASS_ID_MULTI_DECK_ROOM2", 0);
@@ -82,10 +82,10 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM2", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM3", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM4 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM4", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM1 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM1", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM2", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM3", 0);
-		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM4 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM4", 0);
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM1 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM1", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM2 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM2", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM3 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM3", "");
+		public static readonly KeyValuePair<string, string> LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM4 = new KeyValuePair<string, string>("LAST_BATTLE_ENEMY_SLEEVE_ID_MULTI_DECK_ROOM4", "");
 		public static readonly KeyValuePair<string, bool> LAST_BATTLE_IS_DEFAULT_DECK_FOR_MYPAGE = new KeyValuePair<string, bool>("LAST_BATTLE_IS_DEFAULT_DECK_FOR_MYPAGE", false);
 		public static readonly KeyValuePair<string, bool> LAST_BATTLE_IS_DEFDECK = new KeyValuePair<string, bool>("LAST_BATTLE_IS_DEFDECK", false);
 		public static readonly KeyValuePair<string, bool> LAST_BATTLE_IS_TRIALDECK = new KeyValuePair<string, bool>("LAST_BATTLE_IS_TRIALDECK", false);
@@ -136,7 +136,7 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> READ_LATEST_GATHERING_CHAT_MESSAGE_ID = new KeyValuePair<string, int>("READ_LATEST_GATHERING_CHAT_MESSAGE_ID", 0);
 		public static readonly KeyValuePair<string, int> READ_LATEST_GUILD_CHAT_MESSAGE_ID = new KeyValuePair<string, int>("READ_LATEST_GUILD_CHAT_MESSAGE_ID", 0);
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK = new KeyValuePair<string, int>("ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK", 0);
-		public static readonly KeyValuePair<string, int> ROOM_MATCH_DISPLAY_ID = new KeyValuePair<string, int>("ROOM_MATCH_DISPLAY_ID", 0);
+		public static readonly KeyValuePair<string, string> ROOM_MATCH_DISPLAY_ID = new KeyValuePair<string, string>("ROOM_MATCH_DISPLAY_ID", "");
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_EMOTE_ENEMY = new KeyValuePair<string, int>("ROOM_MATCH_EMOTE_ENEMY", -1);
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_EMOTE_MINE = new KeyValuePair<string, int>("ROOM_MATCH_EMOTE_MINE", -1);
 		public static readonly KeyValuePair<string, bool> ROOM_MATCH_ENEMY_IS_FRIEND = new KeyValuePair<string, bool>("ROOM_MATCH_ENEMY_IS_FRIEND", false);
