@@ -55,8 +55,8 @@ namespace Wizard.UI.LoginBonus
 			ThisTimeRewardIndex = _jsonData["now_count"].ToInt() - 1;
 			// The server sends these dates in its own time zone, and they are turned into UTC
 			// here.
-			StartDate = DateTime.Parse(TimeUtil.CstToUtc(_jsonData["start_date"].ToString()));
-			EndDate = DateTime.Parse(TimeUtil.CstToUtc(_jsonData["end_date"].ToString()));
+			StartDate = TimeUtil.CstToUtc(_jsonData["start_date"].ToString());
+			EndDate = TimeUtil.CstToUtc(_jsonData["end_date"].ToString());
 			BgImageName = _jsonData["img"].ToString();
 			SleeveID = _jsonData["sleeve_id"].ToInt();
 			CharaID = _jsonData["navi_id"].ToInt();
