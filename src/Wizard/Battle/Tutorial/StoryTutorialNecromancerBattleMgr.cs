@@ -151,7 +151,7 @@ namespace Wizard.Battle.Tutorial
 
             TutorialAction action_1_2 = action_1_1.Enqueue( new TutorialAction( TutorialAction.ActionType.PLAY, 100511020, -1 ) );
             {
-                SetUpArrowAnimationEvents( action_1_2, isArrow01: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_1_2, isShowDrag: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
 
             TutorialAction action_1_3 = action_1_1.Enqueue( new TutorialAction( TutorialAction.ActionType.WAIT, -1, -1 ) );
@@ -163,7 +163,7 @@ namespace Wizard.Battle.Tutorial
 
             TutorialAction action_1_4 = action_1_1.Enqueue( new TutorialAction( TutorialAction.ActionType.PLAY, 100521020, -1 ) );
             {
-                SetUpArrowAnimationEvents( action_1_4, isArrow01: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_1_4, isShowDrag: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
             
 
@@ -199,7 +199,7 @@ namespace Wizard.Battle.Tutorial
             // The player's follower attacks the enemy follower played on the opponent's turn 1.
             TutorialAction action_2_1_1 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.ATTACK, 100511020, 100011050 ) );
             {
-                SetUpArrowAnimationEvents( action_2_1_1, isArrow01: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_2_1_1, isShowDrag: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
 
             var action_2_2 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.POPUP, -1, -1 ) );
@@ -218,7 +218,7 @@ namespace Wizard.Battle.Tutorial
             // this arrow uses the second drag effect.
             TutorialAction action_2_2_1 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.ATTACK, 100521020, 0 ) );
             {
-                SetUpArrowAnimationEvents( action_2_2_1, isArrow01: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
+                SetUpArrowAnimationEvents( action_2_2_1, isShowDrag: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
             }
 
             TutorialAction action_2_3 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.WAIT, -1, -1 ) );
@@ -256,7 +256,7 @@ namespace Wizard.Battle.Tutorial
 
             var action_3_1_1 = action_3_1.Enqueue( new TutorialAction( TutorialAction.ActionType.PLAY, 100514010, -1 ) );
             {
-                SetUpArrowAnimationEvents( action_3_1_1, isArrow01: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_3_1_1, isShowDrag: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
 
             // The spell played in the previous step targets the enemy card 101011030, which the
@@ -278,7 +278,7 @@ namespace Wizard.Battle.Tutorial
             // must appear on the board as a result of an earlier step.
             TutorialAction action_3_4 = action_3_1.Enqueue( new TutorialAction( TutorialAction.ActionType.ATTACK, 900511040, 0 ) );
             {
-                SetUpArrowAnimationEvents( action_3_4, isArrow01: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
+                SetUpArrowAnimationEvents( action_3_4, isShowDrag: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
 
                 action_3_4.OnActionSuccess += ( () =>
                 {

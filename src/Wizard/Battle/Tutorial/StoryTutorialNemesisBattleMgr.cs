@@ -152,7 +152,7 @@ namespace Wizard.Battle.Tutorial
                     } ), 0.5f );
                 } );
 
-                SetUpArrowAnimationEvents( action_1_2, isArrow01: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_1_2, isShowDrag: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
             
 
@@ -207,7 +207,7 @@ namespace Wizard.Battle.Tutorial
                 {
                     NtTutorialMgr.Instance.OpenPreChaterTutorial( new List<int>() { 2028 } );
                 } );
-                SetUpArrowAnimationEvents( action_2_3, isArrow01: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_2_3, isShowDrag: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
 
             TutorialAction action_2_4 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.POPUP, -1, -1 ) );
@@ -222,7 +222,7 @@ namespace Wizard.Battle.Tutorial
                 {
                     NtTutorialMgr.Instance.OpenPreChaterTutorial( new List<int>() { 2029 } );
                 } );
-                SetUpArrowAnimationEvents( action_2_5, isArrow01: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_2_5, isShowDrag: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
 
             TutorialAction action_2_8 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.POPUP, -1, -1 ) );
@@ -260,7 +260,7 @@ namespace Wizard.Battle.Tutorial
                 // The arrow is held back 2 seconds so the enemy card's animation can finish first.
                 action_3_1_2.isNeedDelayShowArrow = true; // 敵のカードのアニメーション待ち時間を設定.
                 action_3_1_2.defaultDelayTime = 2; // 敵のカードのアニメーション待ち時間を設定.
-                SetUpArrowAnimationEvents( action_3_1_2, isArrow01: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_3_1_2, isShowDrag: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
 
             TutorialAction action_4_1 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.POPUP, -1, -1 ) );
@@ -273,7 +273,7 @@ namespace Wizard.Battle.Tutorial
             // after-win popup.
             TutorialAction action_4_2 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.ATTACK, 100811040, 0 ) );
             {
-                SetUpArrowAnimationEvents( action_4_2, isArrow01: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
+                SetUpArrowAnimationEvents( action_4_2, isShowDrag: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
 
                 action_4_2.OnActionSuccess += ( () =>
                 {

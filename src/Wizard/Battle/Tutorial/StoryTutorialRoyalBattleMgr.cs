@@ -126,7 +126,7 @@ namespace Wizard.Battle.Tutorial
 
             TutorialAction action_1_2 = action_1_1.Enqueue( new TutorialAction( TutorialAction.ActionType.PLAY, 100211050, -1 ) );
             {
-                SetUpArrowAnimationEvents( action_1_2, isArrow01: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_1_2, isShowDrag: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
 
             // The popup after the first play has no handle kept, because nothing else is attached
@@ -138,7 +138,7 @@ namespace Wizard.Battle.Tutorial
 
             TutorialAction action_1_4 = action_1_1.Enqueue( new TutorialAction( TutorialAction.ActionType.PLAY, 100011020, -1 ) );
             {
-                SetUpArrowAnimationEvents( action_1_4, isArrow01: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_1_4, isShowDrag: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
 
             TutorialAction action_1_5 = action_1_1.Enqueue( new TutorialAction( TutorialAction.ActionType.WAIT, -1, -1 ) );
@@ -176,7 +176,7 @@ namespace Wizard.Battle.Tutorial
 
             TutorialAction action_2_1_1 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.PLAY, 100222010, -1 ) );
             {
-                SetUpArrowAnimationEvents( action_2_1_1, isArrow01: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+                SetUpArrowAnimationEvents( action_2_1_1, isShowDrag: true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
             }
 
             var action_2_2 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.POPUP, -1, -1 ) );
@@ -195,7 +195,7 @@ namespace Wizard.Battle.Tutorial
             // the dialog is closed once it succeeds.
             TutorialAction action_2_2_1 = action_2_1.Enqueue( new TutorialAction( TutorialAction.ActionType.ATTACK, 100211050, 0 ) );
             {
-                SetUpArrowAnimationEvents( action_2_2_1, isArrow01: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
+                SetUpArrowAnimationEvents( action_2_2_1, isShowDrag: false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
 
                 action_2_2_1.OnActionSuccess += ( () =>
                 {

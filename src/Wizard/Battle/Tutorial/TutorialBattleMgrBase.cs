@@ -806,30 +806,30 @@ namespace Wizard.Battle.Tutorial
 			return InstantVfx.Create(() => ExecuteTutorialAction(TutorialAction.ActionType.WAIT));
 		}
 
-		protected void SetUpArrowAnimationEvents(TutorialAction tutorialAction, bool isArrow01 = false, EffectMgr.EffectType arrowType = EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1)
+		protected void SetUpArrowAnimationEvents(TutorialAction action, bool isShowDrag = false, EffectMgr.EffectType showEffect = EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1)
 		{
-			tutorialAction.OnBecomeCurrentAction += () =>
+			action.OnBecomeCurrentAction += () =>
 			{
-				if (tutorialAction.isNeedDelayShowArrow)
+				if (action.isNeedDelayShowArrow)
 				{
 					global::Tutorial.NtTutorialMgr.Instance.DelayFuncCall(()
-						=> ShowArrowAnimation(tutorialAction.targetCardObject1, tutorialAction.targetCardObject2, arrowType)
-						, tutorialAction.defaultDelayTime);
+						=> ShowArrowAnimation(action.targetCardObject1, action.targetCardObject2, showEffect)
+						, action.defaultDelayTime);
 				}
 				else
 				{
-					ShowArrowAnimation(tutorialAction.targetCardObject1, tutorialAction.targetCardObject2, arrowType);
+					ShowArrowAnimation(action.targetCardObject1, action.targetCardObject2, showEffect);
 				}
 				ShowDragText(_dragAndDropAnchorRelativeOffsetInPlay);
 			};
 
 			// 使い方表示の2段目のタップが成功したらエフェクトと、ドロップの文が消えて下の文が出てくる
-			tutorialAction.OnActionSuccess += () =>
+			action.OnActionSuccess += () =>
 			{
-				HideArrowAnimation(tutorialAction.targetCardObject1, arrowType);
+				HideArrowAnimation(action.targetCardObject1, showEffect);
 				HideDragAndDropText();
-				GameObject FirstObject = tutorialAction.targetCardObject1;
-				GameObject SecondObject = tutorialAction.targetCardObject2;
+				GameObject FirstObject = action.targetCardObject1;
+				GameObject SecondObject = action.targetCardObject2;
 				// The "nice" text appears on the drop target when there is one, and otherwise on
 				// the dragged card.
 				Vector3 spawnPosition = SecondObject != null ? SecondObject.transform.position : FirstObject.transform.position;
@@ -837,21 +837,21 @@ namespace Wizard.Battle.Tutorial
 			};
 
 			// ドラッグ中にフィールドフィードに上にカードが置かれているときは
-			tutorialAction.OnActionStart += () =>
+			action.OnActionStart += () =>
 			{
-				HideArrowAnimation(tutorialAction.targetCardObject1, arrowType);
+				HideArrowAnimation(action.targetCardObject1, showEffect);
 				ShowDropText(_dragAndDropAnchorRelativeOffsetInPlay);
 			};
 
 			// フィールド上にカードを置き損ねたり、別の場所でRelease行うとき
 			// ドラッグ中の文が表示され矢印が再び表示されるようになる
-			tutorialAction.OnActionCancel += () =>
+			action.OnActionCancel += () =>
 			{
-				ShowArrowAnimation(tutorialAction.targetCardObject1, tutorialAction.targetCardObject2, arrowType);
+				ShowArrowAnimation(action.targetCardObject1, action.targetCardObject2, showEffect);
 				ShowDragText(_dragAndDropAnchorRelativeOffsetInPlay);
 			};
 
-			SetupFingerReleaseAnimationEvents(tutorialAction, isArrow01);
+			SetupFingerReleaseAnimationEvents(action, isShowDrag);
 		}
 
 		protected void SetupFingerAnimationEvents(TutorialAction tutorialAction, float rotationAroundZ = 0f, bool playAfterCurrentAnimationEnds = false)
