@@ -9,7 +9,10 @@ public class ArenaOfflineRaceData : ArenaEntryDataBase
     {
         NotStart = 0,
         Doing,
-        Finish
+        Finish,
+        // 開始前の別名
+        Hold = NotStart,
+        ReadyToStart = NotStart,
     }
     public bool IsOpen { get; set; }
     public DateTime StartTime { get; set; }

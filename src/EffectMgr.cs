@@ -779,7 +779,7 @@ public class EffectMgr
     /// "&amp;" attaches its material without checking the load list. The group load is called with
     /// false as its last argument, where the other calls pass true.
     /// </summary>
-    public List<string> SetUIParticleShader(GameObject effectObj, Action callback, bool isBattle = false, bool isField = false)
+    public List<string> SetUIParticleShader(GameObject effectObj, Action callback = null, bool isBattle = false, bool isField = false)
     {
         List<string> effectPathList = new List<string>();
 

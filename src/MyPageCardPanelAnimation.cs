@@ -334,10 +334,10 @@ public class MyPageCardPanelAnimation : MonoBehaviour
     /// カードがクリックされた
     /// </summary>
     /// <param name="i"></param>
-    public void OnClicked(int i, bool isPlaySe = true)
+    public void OnClicked(int i, bool isPlaySe = true, bool skipCardRotation = false)
     {
         ClickRotateTimeTotal = 1.0f;
-        ClickRotateTime = ClickRotateTimeTotal;
+        ClickRotateTime = skipCardRotation ? 0f : ClickRotateTimeTotal;
         ClickIndex = i;
 
         if (isPlaySe)

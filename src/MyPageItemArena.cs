@@ -669,7 +669,7 @@ public class MyPageItemArena : MyPageItem
         FadeUtility.RemoveFadeObject(_colosseumCardPanel.gameObject);
         FadeUtility.RemoveFadeObject(_newModeCardPanel.gameObject);
 
-        _colosseumCardPanel.GetComponent<ColosseumCardPanel>().SetIconDisplayPermission(permission: true);
+        _colosseumCardPanel.GetComponent<ColosseumCardPanel>().SetIconDisplayPermission(isPermission: true);
 
         var colosseumButton = _colosseumCardPanel.GetComponent<UIButton>();
         var offlineRaceButton = _offlineRaceCardPanel.GetComponent<UIButton>();
@@ -956,7 +956,7 @@ public class MyPageItemArena : MyPageItem
     void ColosseumEntryInfoTaskSuccess(NetworkTask.ResultCode inResult)
     {
         IsEnableFooterCurrentMenu = true;
-        _colosseumCardPanel.GetComponent<ColosseumCardPanel>().SetIconDisplayPermission(permission: false);
+        _colosseumCardPanel.GetComponent<ColosseumCardPanel>().SetIconDisplayPermission(isPermission: false);
         _colosseumEntryRoot.SetActive(true);
         this.Parent.SetBackButtonEnable();
         this.TopBar.SetTitleLabel(Data.SystemText.Get("Colosseum_0001"));

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
+using RoomMatch = Wizard.RoomMatch;
 using Tutorial;
 using Zenvalor;
 using Cute;
@@ -737,7 +738,7 @@ public class MyPageItemBattle : MyPageItem
 			// A local copy is captured for the dialog's format argument.
 			Format formatCopy = format;
 
-			DeckListDialog.CreateDeckDialogSingleFormat(task.DisplayDeckListParamData, callBack: callBack, type: formatCopy);
+			DeckListDialog.CreateDeckDialogSingleFormat(task.DisplayDeckListParamData, OnSelectDeck: callBack, format: formatCopy);
 		}));
 	}
     #endregion
