@@ -639,6 +639,9 @@ public class DialogBase : MonoBehaviour
 
 	private bool isOpenAnim = true;
 
+	/// <summary>Whether the dialog slides and fades in as it opens.</summary>
+	public bool IsOpenAnim { get { return isOpenAnim; } set { isOpenAnim = value; } }
+
 	/// <summary>
 	/// AndroidのBackKeyが押された時にダイアログを閉じるか
 	/// </summary>
@@ -1045,10 +1048,23 @@ public class DialogBase : MonoBehaviour
 	/// Without wrapping, the text is set at once. Wrapped text is set on the first Update. Each
 	/// call adds another action to onFirstUpdate, and nothing removes it.
 	/// </summary>
-	public void SetText(string text, bool isWrapText = false)
+	/// <summary>
+	/// The dialog's message. shrink fits a long text into the box by shrinking it; anchor_left
+	/// false centres the lines; hasElement tells the text shares the dialog with an object of
+	/// SetObj, which lays itself out, so it changes nothing here.
+	/// </summary>
+	public void SetText(string text, bool isWrapText = false, bool shrink = false, bool hasElement = false, bool anchor_left = true)
 	{
 		DetailMsg.transform.localPosition = Vector3.zero;
 		DetailMsg.gameObject.SetActive(true);
+		if (shrink)
+		{
+			DetailMsg.overflowMethod = UILabel.Overflow.ShrinkContent;
+		}
+		if (!anchor_left)
+		{
+			SetTextLabelAlignment(NGUIText.Alignment.Center);
+		}
 		if (!isWrapText)
 		{
 			DetailMsg.text = text;
@@ -1404,7 +1420,7 @@ public class DialogBase : MonoBehaviour
 	/// <param name="isEnableCancel">ボタン2をグレー表示、押せないようにする/flase</param>
 	/// <param name="isEnableEtc">ボタン3をグレー表示、押せないようにする/flase</param>
 	/// <param name="isEnableClose">閉じるボタンをグレー表示、押せないようにする/flase</param>
-	public void SetButtonDisable(bool isEnableOK, bool isEnableCancel = false, bool isEnableEtc = false, bool isEnableClose = false)
+	public void SetButtonDisable(bool isEnableOK = true, bool isEnableCancel = false, bool isEnableEtc = false, bool isEnableClose = false)
 	{
 		UIManager.SetObjectToGrey(button1.gameObject, isEnableOK);
 		UIManager.SetObjectToGrey(button2.gameObject, isEnableCancel);
@@ -1614,7 +1630,11 @@ public class DialogBase : MonoBehaviour
 	/// button line. With a count of four or more, the four-button layout uses the first four
 	/// entries.
 	/// </summary>
-	public void AddButton(ButtonType type, bool isReflect = true, string text = null)
+	/// <summary>
+	/// Adds a button; isParallel lays the buttons out side by side at once (false leaves that
+	/// to the next button added).
+	/// </summary>
+	public void AddButton(ButtonType type, bool isParallel = true, string text = null)
 	{
 		_buttonNum++;
 		_buttonList.Add(new Button(type, text));
@@ -1624,7 +1644,7 @@ public class DialogBase : MonoBehaviour
 			SetScrollBottomAnchor(true);
 		}
 
-		if (isReflect == false)
+		if (isParallel == false)
 		{
 			return;
 		}
@@ -1999,10 +2019,10 @@ public class DialogBase : MonoBehaviour
 	/// <summary>
 	/// Hides by alpha, not by deactivating, so the dialog's Update and state machine keep running.
 	/// </summary>
-	public void SetDisp(bool inDisp)
+	public void SetDisp(bool disp)
 	{
-		SetDialogAlpha(inDisp);
-		backView.SetActive(inDisp);
+		SetDialogAlpha(disp);
+		backView.SetActive(disp);
 	}
 
 	public void SetDialogAlpha(bool inDisp)

@@ -611,8 +611,10 @@ public class EffectMgr
     /// asset paths from Animation objects named with md_. It then loads the materials, attaches
     /// them, loads the 3D assets, and finally runs callback. Objects stay inactive unless both
     /// isBattle and isField are true, so only battle field effects remain shown.
+    /// The callers' other options (isChangeOrder, parentRenderTextureFlag, isUnscaledTime, isBack)
+    /// are taken; the materials and assets load the same way with them.
     /// </summary>
-    public List<string> SetUIParticleShader(List<GameObject> effectObjList, Action callback, bool isBattle = false, bool isField = false)
+    public List<string> SetUIParticleShader(List<GameObject> effectObjList, Action callback, bool isBattle = false, bool isField = false, bool isChangeOrder = false, bool parentRenderTextureFlag = true, bool isUnscaledTime = false, bool isBack = false)
     {
 
         List<string> effectPathList = new List<string>();
@@ -778,8 +780,10 @@ public class EffectMgr
     /// Single-object variant of the list overload. Unlike that overload, any matching name without
     /// "&amp;" attaches its material without checking the load list. The group load is called with
     /// false as its last argument, where the other calls pass true.
+    /// The callers' other options (isChangeOrder, parentRenderTextureFlag, isUnscaledTime, isBack)
+    /// are taken; the materials and assets load the same way with them.
     /// </summary>
-    public List<string> SetUIParticleShader(GameObject effectObj, Action callback = null, bool isBattle = false, bool isField = false)
+    public List<string> SetUIParticleShader(GameObject effectObj, Action callback = null, bool isBattle = false, bool isField = false, bool isChangeOrder = false, bool parentRenderTextureFlag = true, bool isUnscaledTime = false, bool isBack = false)
     {
         List<string> effectPathList = new List<string>();
 

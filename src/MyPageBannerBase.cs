@@ -733,7 +733,7 @@ public abstract class MyPageBannerBase : MonoBehaviour {
       for (int i = 0; i < listBannerName.Count; i++) {
         listTexture.Add(Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(listBannerName[i], Cute.ResourcesManager.AssetLoadPathType.UiDownLoadInfo, true), true) as Texture);
       }
-      banner.Init(listTexture);
+      banner.Init(listTexture, null, dialog);
     }, true);
   }
 
@@ -835,7 +835,7 @@ public abstract class MyPageBannerBase : MonoBehaviour {
 
   private static void OnClickLegendCrystal(string status) {
     GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
-    BuyCrystal.CreateLegendCrystalDialog();
+    BuyCrystal.CreateLegendCrystalDialog(null);
   }
 
   /// <summary>

@@ -1,3 +1,4 @@
+using Debug = UnityEngine.Debug;
 public class SingletonMonoBehaviour<T> : UnityEngine.MonoBehaviour where T : UnityEngine.MonoBehaviour {
     private static T _instance;
     protected bool _isRedy;

@@ -106,6 +106,19 @@ public class SoundMgr
         // バトルフィールドの選択と戻る
         m_Se.Load(Se.TYPE.SYS_BTN_DECIDE_BATTLE_FIELD, "se_sys_button");
         m_Se.Load(Se.TYPE.SYS_BTN_BACK_BATTLE_FIELD, "se_sys_cancel");
+        // 共通の選択、チェック、スイッチ、お気に入り、絞り込み
+        m_Se.Load(Se.TYPE.SYS_COMMON_SELECT, "se_sys_button");
+        m_Se.Load(Se.TYPE.SYS_CHECK_ON, "se_sys_button_toggle_on");
+        m_Se.Load(Se.TYPE.SYS_CHECK_OFF, "se_sys_button_toggle_off");
+        m_Se.Load(Se.TYPE.SYS_BTN_SWITCH_ON, "se_sys_button_toggle_on");
+        m_Se.Load(Se.TYPE.SYS_BTN_SWITCH_OFF, "se_sys_button_toggle_off");
+        m_Se.Load(Se.TYPE.SYS_SELECT_CONDITION, "se_sys_button");
+        m_Se.Load(Se.TYPE.SYS_SELECT_CANCEL, "se_sys_cancel_window_1");
+        m_Se.Load(Se.TYPE.SYS_FAVORITE_ON, "se_sys_button_toggle_on");
+        m_Se.Load(Se.TYPE.SYS_FAVORITE_OFF, "se_sys_button_toggle_off");
+        // デッキリストのパネル開閉
+        m_Se.Load(Se.TYPE.SYS_DECK_LISTPANEL_OPEN, "se_sys_slide");
+        m_Se.Load(Se.TYPE.SYS_DECK_LISTPANEL_DOWN, "se_sys_slide");
         // スライドボタン
         m_Se.Load(Se.TYPE.SYS_SLIDE_BTN, "se_sys_slide");
         // カード情報表示

@@ -61,11 +61,24 @@ public partial class UIManager
 
 	/// <summary>
 	/// 閉じるボタン付きのダイアログ. System dialogs sit above every other, in the system layer.
+	/// The callers' other options: autoClose false keeps it open when a button is pressed (the
+	/// caller closes it); useCloseButton false hides the close button; isPriorityNormal false
+	/// puts it in the system layer; isAnimation false opens it without the slide; isBlur false
+	/// is taken (this build draws no blur); closeByBackKey is isBackKeyClose by another name.
 	/// </summary>
-	public DialogBase CreateDialogClose(bool isSystem = false, bool isBackKeyClose = true)
+	public DialogBase CreateDialogClose(bool isSystem = false, bool isBackKeyClose = true, bool autoClose = true, bool useCloseButton = true, bool isPriorityNormal = true, bool isAnimation = true, bool isBlur = true, bool closeByBackKey = true)
 	{
-		DialogBase dialog = DialogManager.CreateDialogClose(isSystem);
-		dialog.IsPossibleToCloseByAndroidBackKey = isBackKeyClose;
+		DialogBase dialog = DialogManager.CreateDialogClose(isSystem || !isPriorityNormal);
+		dialog.IsPossibleToCloseByAndroidBackKey = isBackKeyClose && closeByBackKey;
+		if (!autoClose)
+		{
+			dialog.isNotCloseWindowButton1 = dialog.isNotCloseWindowButton2 = dialog.isNotCloseWindowButton3 = dialog.isNotCloseWindowButton4 = true;
+		}
+		if (!useCloseButton)
+		{
+			dialog.CloseOnOff(false);
+		}
+		dialog.IsOpenAnim = isAnimation;
 		return dialog;
 	}
 

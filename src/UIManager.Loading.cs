@@ -122,12 +122,21 @@ public partial class UIManager
 		LoadingViewManager.CloseInScene(force);
 	}
 
-	public void createInSceneCenterLoading(bool notBlack = false, bool notCollider = false, bool force = true, string overrideText = null)
+	/// <summary>
+	/// The loading overlay in the screen's centre. block false lets taps through (notCollider);
+	/// doDark asks for the dark backing, which the centre overlay always has; centerIcon is taken
+	/// (the overlay has the one icon).
+	/// </summary>
+	public void createInSceneCenterLoading(bool notBlack = false, bool notCollider = false, bool force = true, string overrideText = null, bool centerIcon = true, bool block = true, bool doDark = false)
 	{
-		LoadingViewManager.CreateInSceneCenter(notBlack, notCollider, force, overrideText);
+		LoadingViewManager.CreateInSceneCenter(notBlack && !doDark, notCollider || !block, force, overrideText);
 	}
 
-	public void closeInSceneCenterLoading(bool force = true, bool disableCollider = false)
+	/// <summary>
+	/// Fades the centre overlay out. isDelay, isFullScreen and immediate are the callers' other
+	/// names for how it goes; the overlay always fades the same way here.
+	/// </summary>
+	public void closeInSceneCenterLoading(bool force = true, bool disableCollider = false, bool isDelay = false, bool isFullScreen = true, bool immediate = false)
 	{
 		LoadingViewManager.CloseInSceneCenter(force, disableCollider);
 	}

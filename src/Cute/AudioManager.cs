@@ -484,7 +484,7 @@ public class AudioManager : MonoBehaviour , IManager {
 	/**
 	 * cue名で音楽開始
 	 */
-	public	int		PlayBgmFromName( string cueSheet, string cueName, string acbName, string awbName = "", int bgmId = 0 , bool loop = true, float FadeInfime = 0f, float OffsetTime = 0f, long startTime = 0 )
+	public	int		PlayBgmFromName( string cueSheet, string cueName, string acbName, string awbName = "", int bgmId = 0 , bool playLoop = true, float FadeInfime = 0f, float OffsetTime = 0f, long startTime = 0 )
 	{
 		// A single _bgmName is shared by all slots. The same cue is not restarted until StopBgm
 		// clears it. Returns 0 when started and -1 otherwise.
@@ -519,7 +519,7 @@ public class AudioManager : MonoBehaviour , IManager {
 			_bgm[bgmId].player.SetFadeInTime((int)(FadeInfime*1000f));
 			_bgm[bgmId].player.SetFadeInStartOffset((int)(OffsetTime*1000f));
 
-			_bgm[bgmId].loop			= loop ; 
+			_bgm[bgmId].loop			= playLoop ; 
 			_bgmPlayback				= _bgm[bgmId].Play();
 
 			_bgmName = cueName;
@@ -570,8 +570,8 @@ public class AudioManager : MonoBehaviour , IManager {
 		_bgm[bgmId].Stop();
 	}
 
-	public void	PauseBgm( bool isPause , int bgmId = 0 ){
-		_bgm[bgmId].Pause( isPause ) ;
+	public void	PauseBgm( bool pause , int bgmId = 0 ){
+		_bgm[bgmId].Pause( pause ) ;
 	}
 
 
@@ -856,7 +856,7 @@ public class AudioManager : MonoBehaviour , IManager {
 	/**
 	 * キューシート名とキュー名で再生.
 	 */
-	public int PlaySeFromName( string acbName, string seName, bool loop = false, float fadeInfime = 0f, long startTime = 0 )
+	public int PlaySeFromName( string acbName, string seName, bool playLoop = false, float fadeInfime = 0f, long startTime = 0 )
 	{
 
 		if ( ! IsAvailableCueSheet( acbName ) ){
@@ -874,7 +874,7 @@ public class AudioManager : MonoBehaviour , IManager {
 			if ( _se[i].status == CriAtomSource.Status.Stop ){
 				_se[i].cueSheet	= acbName ;
 				_se[i].cueName  =seName;
-				_se[i].loop		= loop ; 
+				_se[i].loop		= playLoop ; 
 				_se[i].player.ResetFaderParameters();
 				_se[i].player.SetStartTime(startTime);
 				_se[i].player.SetFadeInTime((int)(fadeInfime*1000f));

@@ -49,6 +49,12 @@ namespace Wizard
 			SealedMyPageResponseData = new SealedMyPageResponseData();
 		}
 
+		/// <summary>Starts the sealed run over empty, dropping what the last one kept.</summary>
+		public void ResetSealedData()
+		{
+			SealedData = new SealedData();
+		}
+
 		/// <summary>Reads the sealed part of a home page (or recovery) answer, when it has one.</summary>
 		public void SetSealedMyPageResponseData(JsonData data)
 		{

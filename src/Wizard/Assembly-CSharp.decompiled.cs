@@ -215,11 +215,11 @@ namespace Wizard
             if (flag)
             {
                 Cute.Toolbox.AssetManager.ResetLoadCount();
-                _lodingInSceneBattleObj.SetShowProgress(isShow: true, isShowAsset: true);
+                _lodingInSceneBattleObj.SetShowProgress(true, true);
                 if ((bool)_lodingInSceneBattleObj.ProgressObj)
                 {
                     _lodingInSceneBattleObj.ProgressObj.setLoadingComment(Data.SystemText.Get("System_0001"));
-                    _lodingInSceneBattleObj.ProgressObj.setMaxAssetsNum(isShow: true, 145f);
+                    _lodingInSceneBattleObj.ProgressObj.setMaxAssetsNum(true, 145f);
                 }
             }
             return _lodingInSceneBattleObj;
@@ -489,7 +489,7 @@ namespace Wizard
             SystemText systemText = Data.SystemText;
             dialogBase.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
             dialogBase.SetTitleLabel(systemText.Get("MyPage_0072"));
-            dialogBase.SetText(systemText.Get("MyPage_0073"), shrink: false);
+            dialogBase.SetText(systemText.Get("MyPage_0073"), false);
             dialogBase.SetSize(DialogBase.Size.M);
             AdjustSendSettingDialog component = UnityEngine.Object.Instantiate(prefab).GetComponent<AdjustSendSettingDialog>();
             dialogBase.SetObj(component.gameObject);
@@ -625,7 +625,7 @@ namespace Wizard
             float value = (float)additonalWinCount / (float)task.MaxWinCount;
             _winCountGauge.Value = value;
             InitializeRewardIndicator(task);
-            UIManager.GetInstance().AttachAtlas(base.gameObject, isResident: true);
+            UIManager.GetInstance().AttachAtlas(base.gameObject);
             // Waiting one frame lets the labels settle their sizes before the tables lay them out.
             // Repositioning in the same frame would use stale bounds.
             yield return null;

@@ -16,3 +16,4 @@ namespace WWUtil { }
 namespace Wizard.AutoTest { }
 namespace Wizard.NEWSTAGE.UI { }
 namespace Wizard.Scripts.NEWSTAGE { }
+namespace Wizard.Scripts.CuteExtra { }

@@ -94,6 +94,11 @@ namespace Wizard
             this.Params = param;
         }
 
+        public void SetParameter(string aid, string goodsid, string consumesn, string paychannel, string sn)
+        {
+            SetParameter(new string[] { aid, goodsid, consumesn, paychannel, sn });
+        }
+
         /// <summary>
         /// 获取url
         /// </summary>

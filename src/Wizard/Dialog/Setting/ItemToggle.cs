@@ -146,6 +146,11 @@ namespace Wizard.Dialog.Setting
             EventDelegate.Add(_toggle.onChange, callback);
         }
 
+        public void AddChangeCallback(EventDelegate callback)
+        {
+            EventDelegate.Add(_toggle.onChange, callback);
+        }
+
         public override void SetActive_SeparatorLine(bool isActive)
         {
             _separatorLineObj.SetActive(isActive);
