@@ -36,7 +36,7 @@ public class OCFastCompetitionBottomDataUI : MonoBehaviour
 	{
 		m_DeckFormat.spriteName = OCFastCompetitionManager.GetInstance().getDeckFormatSpriteName(Format.All);
 		m_DeckFormatLabel.text = FormatBehaviorManager.GetFormatName(OCFastCompetitionManager.GetInstance().OCFastRoomDeckFormat);
-		m_DeckFormatLabel.color = OCFastCompetitionManager.GetInstance().OCFastRoomDeckFormat == FormatCode.COMMA ? LabelDefine.NT_TEXT_COLOR_BLUE2 : LabelDefine.TEXT_COLOR_ORANGE;
+		m_DeckFormatLabel.color = OCFastCompetitionManager.GetInstance().OCFastRoomDeckFormat == Format.Rotation ? LabelDefine.NT_TEXT_COLOR_BLUE2 : LabelDefine.TEXT_COLOR_ORANGE;
 		m_DescLabel.text = Data.SystemText.Get("Nt_Offline_252");
 		// The QR panel starts hidden; only the QR button opens it and the mask closes it.
 		m_QRCodeNode.gameObject.SetActive(false);

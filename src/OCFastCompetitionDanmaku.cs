@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
-using ByteBuffer = Wizard.OC.Protocol.ByteBuffer;
 
 /// <summary>
 /// Data for one danmaku message; createTime records when it was created.

@@ -374,7 +374,7 @@ public class OCFastCompetitionDanmakuUI : UIBase
     public void OnDanmakuReturn(string msg, int colorIndex, bool isGM)
     {
         // Comments arriving after the room has ended are dropped.
-        if (OCFastCompetitionManager.GetInstance().RoomState != RoomState.End)
+        if (OCFastCompetitionManager.GetInstance().RoomState != (int)OCFastCompetitionManager.RoomStateType.ROOM_STATE_FINISH)
         {
             // Staff comments bypass the block toggle and always use GMColor.
             if(isGM)

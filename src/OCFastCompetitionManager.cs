@@ -172,6 +172,7 @@ public class OCFastCompetitionManager {
 	}
 
     public enum OCFAST_NET_STATUS {
+		OFFLINE = -1,
 		NONE = 0,
         WORSE,
         MEDIUM,
@@ -195,7 +196,26 @@ public class OCFastCompetitionManager {
         ROOM_STATE_COUNT_DOWN,
         ROOM_STATE_FIGHTING,
         ROOM_STATE_ROUND_FINISH,
-        ROOM_STATE_FINISH
+        ROOM_STATE_FINISH,
+        // Names the watch list and the room data give the states
+        Standby = ROOM_STATE_INIT,
+        WatiForOpponent = ROOM_STATE_COUNT_DOWN,
+    }
+
+    /// <summary>The room's state as the draw screen reads it (the values of RoomState).</summary>
+    public enum OCFAST_ROOM_STATE {
+        SELECT = RoomStateType.ROOM_STATE_INIT,
+        BATTLE = RoomStateType.ROOM_STATE_FIGHTING,
+        FINISH = RoomStateType.ROOM_STATE_FINISH,
+    }
+
+    /// <summary>A competitor's state (the values of PlayerState; 2 is a retired player).</summary>
+    public enum OCFAST_PLAYER_STATE {
+        NONE = 0,
+        FIGHTING = 1,
+        RETIRE = 2,
+        WAITING = 3,
+        DISCONNECT = 4,
     }
 
     public delegate void OCFastCallAction(JsonData data);
@@ -282,7 +302,7 @@ public class OCFastCompetitionManager {
         }
         else
         {
-            ErrorDialog.Dialog.Create(324);
+            Wizard.ErrorDialog.Dialog.Create(324);
         }
     }
 
@@ -489,7 +509,7 @@ public class OCFastCompetitionManager {
         isReceiveRoomClose = false;
         receiveRoomCloseJsonData = null;
 
-        Wizard.OCBattleDanmakuSocketManager.GetInstance().ClearData();
+        OCBattleDanmakuSocketManager.GetInstance().ClearData();
 
         urlErrorCode = 0;
         ClearRecoverJpRoomData();
@@ -511,7 +531,7 @@ public class OCFastCompetitionManager {
     IEnumerator leaveRoom() {
         yield return new WaitForSeconds(0.5f);
         UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
-        param.MyPageMenuIndex = Wizard.MyPageLayerManager.LayerType.MYPAGE_BASE;
+        param.MyPageMenuIndex = MyPageMenu.HOME_INDEX;
         UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, param);
         
         ToolboxGame.DestroyNetworkAgent();
@@ -2504,7 +2524,7 @@ public class OCFastCompetitionManager {
 			}
             UIManager.GetInstance()._Footer.InviteIconDisp(false);
             UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
-            param.MyPageMenuIndex = Wizard.MyPageLayerManager.LayerType.MYPAGE_BASE;
+            param.MyPageMenuIndex = MyPageMenu.HOME_INDEX;
             param.OnFinishChangeView = () => {
 				LoadingRoomUI = false;
             };
@@ -2991,7 +3011,7 @@ public class OCFastCompetitionManager {
     public void returnToOCFastScene(UIManager.ChangeViewSceneParam param = null)
     {
         watchRecoveryProgress = 0.0f;
-        Wizard.OCBattleDanmakuSocketManager.GetInstance().ClearData();
+        OCBattleDanmakuSocketManager.GetInstance().ClearData();
         GoToOCFastMatchDraw(param);
     }
     
@@ -3003,9 +3023,9 @@ public class OCFastCompetitionManager {
     /// </summary>
     public void GoToOCFastMatchDraw(UIManager.ChangeViewSceneParam param = null)
     {
-        if (Wizard.OCBattleDanmakuSocketManager.GetInstance().IsInOCDanmakuSocket())
+        if (OCBattleDanmakuSocketManager.GetInstance().IsInOCDanmakuSocket())
         {
-            if (Wizard.OCBattleDanmakuSocketManager.GetInstance().showingDailog == false && !UIManager.GetInstance().IsShowingOCLoadingBattle())
+            if (OCBattleDanmakuSocketManager.GetInstance().showingDailog == false && !UIManager.GetInstance().IsShowingOCLoadingBattle())
             {
                 DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
 
@@ -3394,7 +3414,7 @@ public class OCFastCompetitionManager {
         if (needReturnHall &&
             UIManager.GetInstance().GetCurrentScene() != UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus &&
             RoomState >= (int) RoomStateType.ROOM_STATE_FIGHTING && IsWatchBattle &&
-            !Wizard.OCBattleDanmakuSocketManager.GetInstance().IsInOCDanmakuSocket())
+            !OCBattleDanmakuSocketManager.GetInstance().IsInOCDanmakuSocket())
         {
             GoToOCFastMatchDraw();
             
@@ -3798,7 +3818,7 @@ public class OCFastCompetitionManager {
         return true;
     }
 
-    public void PrepareRoom(RoomConnectController.PositionMode mode, BattleParameter battleParameter, int roomId, bool isPermitFriendWatch, bool isPermitGuildWatch, bool isConvention, bool enableTurnSelect)
+    public void PrepareRoom(RoomConnectController.PositionMode mode, BattleParameter battleParameter, int roomId, bool isPermitFriendWatch, bool isPermitGuildWatch, bool isConvention = false, bool enableTurnSelect = false)
     {
         GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.RoomBattle;
         CustomPreference.SetNodeServerURL(RecoverJpRoomNodeUrl);

@@ -385,7 +385,7 @@ public class OCFastCompetitionMatchDraw16PlusUI : UIBase, OCFastCompetitionMatch
 				if (updateWatchCor != null) {
 					StopCoroutine(updateWatchCor);
 					updateWatchCor = null;
-					var d = ErrorDialog.Dialog.Create(code);
+					var d = Wizard.ErrorDialog.Dialog.Create(code);
 					d.OnClose = delegate() {
 						// Error code 99701 leaves the room when the dialog closes. Other codes
 						// only stop polling.

@@ -410,7 +410,7 @@ public class OCFastCompetitionTable
     /// </summary>
     public void checkState()
     {
-        if (OCFastCompetitionManager.GetInstance().RoomState == OCFastCompetitionManager.RoomStateType.WatiForOpponent)
+        if (OCFastCompetitionManager.GetInstance().RoomState == (int)OCFastCompetitionManager.RoomStateType.WatiForOpponent)
         {
             if (_competitorLeft != null && _competitorRight != null &&
                      _competitorLeft.IsOnline && _competitorRight.IsOnline &&

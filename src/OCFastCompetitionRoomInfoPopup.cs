@@ -46,7 +46,7 @@ public class OCFastCompetitionRoomInfoPopup : MonoBehaviour
         m_PlayerCount.text = manager.MaxCompetitor.ToString();
         m_DeckFormat.text = FormatBehaviorManager.GetFormatName(manager.OCFastRoomDeckFormat);
         m_DeckFormatIcon.spriteName = manager.getDeckFormatSpriteName(Format.All);
-        m_DeckFormatDecorationIcon.color = manager.OCFastRoomDeckFormat == DeckFormat.ROTATION ? Global.FORMAT_COLOR_ROTATION_NT : Global.FORMAT_COLOR_UNLIMITED_NT;
+        m_DeckFormatDecorationIcon.color = manager.OCFastRoomDeckFormat == Format.Rotation ? Global.FORMAT_COLOR_ROTATION_NT : Global.FORMAT_COLOR_UNLIMITED_NT;
         m_MatchRule.text = manager.GetCompetitionRuleString();
         m_WatchTalk.text = manager.GetCompetitionTalkString();
         m_WatchType.text = manager.GetWatchTypeString();

@@ -31,7 +31,7 @@ public class OCFastCompetitionRoomInfoTask : Cute.NetworkTask
         Member = 1,
     }
 
-    public void SetParameter(int roomID, int is_first_time)
+    public void SetParameter(int roomID, int is_first_time = (int)RoomInfoMode.Update)
     {
         var param = new OCFastCompetitionRoomInfoTaskParam();
         param.room_id = roomID;

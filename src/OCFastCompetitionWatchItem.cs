@@ -81,7 +81,7 @@ public class OCFastCompetitionWatchItem : MonoBehaviour
 
         // Only a room in the ReadyCanJoin state shows the add marker, and every other state shows
         // watch-only. Either way the button opens the detail popup.
-        if (info.state == CompState.ReadyCanJoin)
+        if (info.state == OCFastCompetitionManager.RoomStateType.Standby)
         {
             ObjAdd.SetActive(true);
             ObjWatch.SetActive(false);

@@ -124,7 +124,7 @@ public class OCFastCompetitionWatchPopup : UIBase
         m_DeckFormatIcon.spriteName = OCFastCompetitionManager.GetInstance().getDeckFormatSpriteName(room_info.deck_format);
         // Rotation gets its own decoration colour, and every other format uses the unlimited
         // colour.
-        m_DeckFormatDecorationIcon.color = room_info.deck_format == CompetitionFormat.Rotation ? Global.FORMAT_COLOR_ROTATION_NT : Global.FORMAT_COLOR_UNLIMITED_NT;
+        m_DeckFormatDecorationIcon.color = room_info.deck_format == Format.Rotation ? Global.FORMAT_COLOR_ROTATION_NT : Global.FORMAT_COLOR_UNLIMITED_NT;
 
         this.TxtWinType.text = OCFastCompetitionManager.GetInstance().getRuleTypeStrByType(room.room_type);
 

@@ -64,7 +64,7 @@ namespace OfflineCompetition
         private void OnAddWatchBattle()
         {
             OCFastCompetitionManager instance = OCFastCompetitionManager.GetInstance();
-         OCFastCompetitorData fastCompetitorData=   instance.GetCompetitionBySeatID(curCompetitor.SeatID);
+         OCFastCompetitionTable fastCompetitorData=   instance.GetCompetitionBySeatID(curCompetitor.SeatID);
             instance.WatchRoom(fastCompetitorData.BattleRoomId, curCompetitor.ViewerId);
         }
 

@@ -287,6 +287,7 @@ namespace Wizard.RoomMatch
             ERROR = -3,
             CONNECT_ERROR = -4,
             SUCCESS = 0,
+            Success = SUCCESS,
         }
         public enum PositionMode
         {
@@ -1040,7 +1041,7 @@ namespace Wizard.RoomMatch
         /// <summary>部屋の再接続.</summary>
         /// <returns>Null.</returns>
         /// <param name="matching">Matching.</param>
-        public IEnumerator ReSetConnectCoroutine(Matching matching)
+        public IEnumerator ReSetConnectCoroutine(Matching matching = null)
         {
             this.OwnCtrl.OnRoomReCreate();
             this.OppoCtrl.OnRoomReCreate();
