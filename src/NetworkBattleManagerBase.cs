@@ -387,6 +387,47 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         return GameMgr.GetIns().GetNetworkUserInfoData().GetFieldId();
     }
 
+    /// <summary>A field chosen here at random among the open ones the player did not switch off (0 when none is open).</summary>
+    protected int CalculationRandomStage()
+    {
+        List<int> offList = PlayerPrefsWrapper.CreateServerSendStageOffList();
+        List<int> stages = new List<int>();
+        foreach (string id in Data.Load.data.OpenBattleFieldIdList)
+        {
+            int stageId;
+            if (int.TryParse(id, out stageId) && !offList.Contains(stageId))
+            {
+                stages.Add(stageId);
+            }
+        }
+        return stages.Count == 0 ? 0 : stages[Random.Next(stages.Count)];
+    }
+
+    /// <summary>The chance each side's card indexes are given by (a replay or a rebuilt battle repeats it); -1 leaves a side without one.</summary>
+    public System.Random PlayerIdxRandom { get; private set; }
+    public System.Random OpponentIdxRandom { get; private set; }
+
+    protected void CreateXorShift(int playerSeed, int opponentSeed)
+    {
+        PlayerIdxRandom = playerSeed >= 0 ? new System.Random(playerSeed) : null;
+        OpponentIdxRandom = opponentSeed >= 0 ? new System.Random(opponentSeed) : null;
+    }
+
+    /// <summary>The actions registered and not sent go (a rebuilt battle starts sending afresh).</summary>
+    protected void ClearRegisterCardList()
+    {
+        RegisterActionManager.Clear();
+        RegisterUnapprovedList.Clear();
+    }
+
+    /// <summary>The connection was lost for good: the battle is judged lost (or won) and the player is told.</summary>
+    protected void JudgeErrorDialog(bool isWin)
+    {
+        JudgeResultReceiveCode = isWin ? NetworkBattleReceiver.RESULT_CODE.DisconnectWin : NetworkBattleReceiver.RESULT_CODE.DisconnectLose;
+        Wizard.ErrorDialog.Dialog.Create(Wizard.ErrorDialog.Data._COMMUNICATION);
+        FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Disconnect, isWin, true);
+    }
+
     public virtual void RecoveryRecordSkillTarget(IEnumerable<BattleCardBase> targetCards)
     {
         _contentsCreator.RecoveryRecordManager.RecordSkillTarget(targetCards);

@@ -57,6 +57,14 @@ namespace Wizard
             SHOP_SLEEVE_MAINTENANCE = 35,
             PAYMENT_MAINTENANCE_DMM = 36,
             SPOTCARD_EXCHANGE = 37,
+            // Each rule of a room battle
+            ROOM_RULE_BO1 = 38,
+            ROOM_RULE_BO3 = 39,
+            ROOM_RULE_BO5 = 40,
+            ROOM_RULE_BO3_BAN1 = 41,
+            ROOM_RULE_BO5_BAN1 = 42,
+            ROOM_RULE_TWO_PICK_BO3 = 43,
+            ROOM_RULE_TWO_PICK_BO5 = 44,
         }
 
         /// <summary>Battle kinds of the room and matching servers.</summary>

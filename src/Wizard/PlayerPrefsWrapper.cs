@@ -196,16 +196,6 @@ namespace Wizard
 			PlayerPrefs.Save();
 		}
 
-		public static bool GetValue(KeyValuePair<string, bool> key)
-		{
-			return GetBool(key);
-		}
-
-		public static void SetValue(KeyValuePair<string, bool> key, bool value)
-		{
-			SetBool(key, value);
-		}
-
 		public static void SetValue(KeyValuePair<string, string> key, string value)
 		{
 			PlayerPrefs.SetString(key.Key, value ?? string.Empty);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Zenvalor;
-using ShareConst;
+using static ShareConst;
 using Cute;
 using Wizard.Replay;
 

@@ -6,7 +6,7 @@ using Cute.UI;
 using Wizard;
 using Wizard.Replay;
 using Zenvalor;
-using ShareConst;
+using static ShareConst;
 
 namespace Wizard
 {

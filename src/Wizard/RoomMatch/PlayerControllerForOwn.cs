@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
+using Wizard.Scripts.Network.Data.TableData.Gathering;
 using Player = Wizard.RoomMatch.Player;
 
 namespace Wizard.RoomMatch

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using BattleRule = RoomConnectController.BattleRule;
+using BattleRule = Wizard.RoomMatch.RoomConnectController.BattleRule;
 
 namespace Wizard.RoomMatch
 {

@@ -975,7 +975,7 @@ namespace Wizard.Battle.Recovery
             // kept.
             if (isFirstTimeSet)
             {
-                _pastTime = TimeUtil.GetElapsedTime(_firstTime, _lastTime.AddSeconds(TimeNativePlugin.GetDeviceOperatingTime()));
+                _pastTime = (float)TimeUtil.GetElapsedTime(_firstTime, _lastTime.AddSeconds(TimeNativePlugin.GetDeviceOperatingTime()));
             }
 
             if (isSetTurnTimeoutTimer)
