@@ -107,7 +107,12 @@ public abstract partial class BattleManagerBase
         {
             return null;
         }
-        return new SingleBattleMgr(new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager()));
+        var contentsCreator = new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager());
+        if (battleType == DataMgr.BattleType.Quest && GameMgr.GetIns().GetDataMgr().PuzzleQuestId != 0)
+        {
+            return new PuzzleBattleManager(contentsCreator);
+        }
+        return new SingleBattleMgr(contentsCreator);
     }
 
     protected BattleManagerBase(IBattleMgrContentsCreator contentsCreator)
@@ -121,7 +126,7 @@ public abstract partial class BattleManagerBase
         PhaseCreator = contentsCreator.CreatePhaseCreator(this);
         BattlePlayer = CreateBattlePlayer();
         BattleEnemy = CreateBattleEnemy();
-        OperateMgr = new OperateMgr(this);
+        OperateMgr = CreateOperateMgr();
         MulliganMgr = new SingleMulliganMgr();
     }
 
@@ -136,7 +141,7 @@ public abstract partial class BattleManagerBase
     public IMulliganMgr MulliganMgr { get; protected set; }
     public SingleMulliganMgr SingleMulliganMgr { get { return MulliganMgr as SingleMulliganMgr; } }
     /// <summary>Plays the enemy's turns; none until a battle sets one up.</summary>
-    public EnemyAI EnemyAI { get; protected set; }
+    public IEnemyAI EnemyAI { get; protected set; }
 
     public BattlePlayer BattlePlayer { get; private set; }
     public BattleEnemy BattleEnemy { get; private set; }
@@ -197,6 +202,11 @@ public abstract partial class BattleManagerBase
     protected virtual BattleEnemy CreateBattleEnemy()
     {
         return new BattleEnemy(this);
+    }
+
+    protected OperateMgr CreateOperateMgr()
+    {
+        return new OperateMgr(this);
     }
 
     #region sides
@@ -281,7 +291,16 @@ public abstract partial class BattleManagerBase
         return CreateBattleCardWithGameObject(new CardCreateInfo(cardId, isPlayer, false, NetworkBattleDefine.NetworkCardPlaceState.None, false, skill), new IndexInfo(addIndex));
     }
 
-    /// <summary>Fills a side's deck from card ids and shuffles it.</summary>
+    /// <summary>
+    /// Draws take a card at random from the deck rather than its top card. A scripted battle keeps
+    /// its deck in order and draws from the top until it sets this.
+    /// </summary>
+    public bool IsRandomDraw { get; protected set; }
+
+    /// <summary>Whether the decks are the script's, kept in the order given.</summary>
+    protected virtual bool IsScriptedDeck { get { return false; } }
+
+    /// <summary>Fills a side's deck from card ids and shuffles it (a scripted deck keeps its order).</summary>
     protected VfxBase BuildDeck(BattlePlayerBase battlePlayer, IEnumerable<int> cardIds)
     {
         var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
@@ -291,7 +310,10 @@ public abstract partial class BattleManagerBase
             battlePlayer.AddDeck(created.Value);
             parallel.Register(created.Vfx);
         }
-        battlePlayer.ShuffleDeck();
+        if (!IsScriptedDeck)
+        {
+            battlePlayer.ShuffleDeck();
+        }
         return parallel;
     }
 
@@ -580,10 +602,17 @@ public abstract partial class BattleManagerBase
         return EndBattle(playerWins);
     }
 
+    /// <summary>Raised when the battle ends in the player's win.</summary>
+    public event Action OnWin;
+
     private VfxBase EndBattle(bool isPlayerWin)
     {
         _isBattleEnd = true;
         _isPlayerWin = isPlayerWin;
+        if (isPlayerWin)
+        {
+            OnWin?.Invoke();
+        }
         FinishBattle();
         return ChangePhase(PhaseCreator.CreateResultPhase(isPlayerWin));
     }

@@ -511,7 +511,7 @@ public partial class CardDetailUI : UIBase {
 		/// change of evolution state restarts at the first voice of the other list; a new card
 		/// rebuilds the data and swaps banks before playing.
 		/// </summary>
-		public void SequentiallyPlay(CardParameter cardParam, bool isPlayEvoVoice, CardMaster.CardMasterId cardMasterId) {
+		public void SequentiallyPlay(CardParameter cardParam, bool isPlayEvoVoice, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default) {
 			var cardId = cardParam.CardId;
 
 			if (cardId == _cardId) {
@@ -847,7 +847,7 @@ public partial class CardDetailUI : UIBase {
 	/// The layer must be set before InitializeCard, because the card objects built there take
 	/// LayerDetail; the button list is taken last so it includes the buttons set up before it.
 	/// </summary>
-	public void Initialize(int DetailLayer, CardMaster.CardMasterId cardMasterId, IFormatBehavior formatBehaviorForCardPoolChange = null) {
+	public void Initialize(int DetailLayer, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default, IFormatBehavior formatBehaviorForCardPoolChange = null) {
 		_formatBehaviorForCardPoolChange = formatBehaviorForCardPoolChange;
 		ChangeCardMaster(cardMasterId);
 		LayerDetail = DetailLayer;
@@ -3186,7 +3186,7 @@ public partial class CardDetailUI : UIBase {
 	/// <summary>
 	/// True when the card exists and has at least one playable voice in the chosen evolution state.
 	/// </summary>
-	public static bool IsExistVoice(int cardId, bool isEvolCard, CardMaster.CardMasterId cardMasterId)
+	public static bool IsExistVoice(int cardId, bool isEvolCard, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
 	{
 		var cardData = CardMaster.GetInstance(cardMasterId).GetCardParameterFromId(cardId);
 

@@ -22,9 +22,14 @@ namespace Wizard
 		private bool _isAcquired;
 		private bool _isNew;
 
+		/// <summary>The mesh the leader stands on in battle, beside its frame and shield ("md_Encampment_*").</summary>
+		public string path { get { return "md_Encampment_Base"; } }
+
 		public int CharaId { get { return chara_id; } }
 		public bool IsAcquired { get { return _isAcquired || IsBaseCharacter; } }
 		public bool IsNew { get { return _isNew; } }
+		/// <summary>The name of the character's class.</summary>
+		public string _className { get { return GameMgr.GetIns().GetDataMgr().GetClanNameByKey(class_id); } }
 
 		// クラスの初期キャラクター (スキンではない)
 		public bool IsBaseCharacter { get { return chara_id == skin_id; } }

@@ -54,6 +54,7 @@ namespace Wizard
 		public int _friendChatSkinID;
 		public DateTime _lastEntryDate = DateTime.MinValue;
 		public DateTime _masterResetNextTime = DateTime.MinValue;
+		public List<int> LoadingExclusionCardList = new List<int>();
 		public int ResourceDlViewID;
 		public long DefaultEmblemId;
 		public int DefaultDegreeId;
@@ -137,10 +138,41 @@ namespace Wizard
 			{
 				RotationCardSetList.Add(int.Parse(row.ToString()));
 			}
+			// ローディング画面に出さないカード
+			LoadingExclusionCardList = new List<int>();
+			foreach (JsonData row in Rows(data, "loading_exclusion_card_list"))
+			{
+				LoadingExclusionCardList.Add(int.Parse(row.ToString()));
+			}
 			OpenBattleFieldIdList = new List<string>();
 			foreach (JsonData row in Rows(data, "open_battle_field_id_list"))
 			{
 				OpenBattleFieldIdList.Add(row.ToString());
+			}
+			// The login bonuses given with this load, for the login bonus screen to show
+			NormalLoginBonusData = null;
+			ContinuousLoginBonusData = null;
+			_newLoginBonusData = null;
+			SpecialLoginBonusDataList = new List<UI.LoginBonus.SpecialData>();
+			if (Has(data, "login_bonus"))
+			{
+				JsonData bonus = data["login_bonus"];
+				if (Has(bonus, "normal"))
+				{
+					NormalLoginBonusData = new UI.LoginBonus.NormalData(bonus["normal"]);
+				}
+				if (Has(bonus, "continuous"))
+				{
+					ContinuousLoginBonusData = new UI.LoginBonus.ContinuousData(bonus["continuous"]);
+				}
+				if (Has(bonus, "new"))
+				{
+					_newLoginBonusData = new UI.LoginBonus.NormalData(bonus["new"]);
+				}
+				foreach (JsonData row in Rows(bonus, "special"))
+				{
+					SpecialLoginBonusDataList.Add(new UI.LoginBonus.SpecialData(row));
+				}
 			}
 			if (Has(data, "card_master_update_info"))
 			{

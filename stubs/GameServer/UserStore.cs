@@ -33,6 +33,11 @@ namespace GameServer
         public Dictionary<int, int> Cards { get; set; } = new Dictionary<int, int>();
         public Dictionary<int, int> Items { get; set; } = new Dictionary<int, int>();
         public List<Deck> Decks { get; set; } = new List<Deck>();
+        /// <summary>The sleeves and leader skins the user owns.</summary>
+        public List<long> Sleeves { get; set; } = new List<long>();
+        public List<int> LeaderSkins { get; set; } = new List<int>();
+        /// <summary>How many times each item shop product was bought, by purchase id.</summary>
+        public Dictionary<int, int> ItemPurchases { get; set; } = new Dictionary<int, int>();
         /// <summary>Each class's level, experience and leader skin, by class id.</summary>
         public Dictionary<int, ClassState> Classes { get; set; } = new Dictionary<int, ClassState>();
         /// <summary>The rank in each ranked format, by the format's code (the client's Format + 1).</summary>
@@ -46,6 +51,28 @@ namespace GameServer
         /// <summary>The day (days since 1970, server time) of the last daily login bonus, and how many were given.</summary>
         public long LoginBonusDay { get; set; }
         public int LoginBonusCount { get; set; }
+        /// <summary>The viewer ids of the user's friends.</summary>
+        public List<int> Friends { get; set; } = new List<int>();
+        /// <summary>Friend requests the user sent and those sent to them, waiting for an answer.</summary>
+        public List<FriendApply> SentApplies { get; set; } = new List<FriendApply>();
+        public List<FriendApply> ReceivedApplies { get; set; } = new List<FriendApply>();
+        public int NextFriendApplyId { get; set; } = 1;
+        /// <summary>The missions the user has now, with how far each is done.</summary>
+        public List<MissionState> Missions { get; set; } = new List<MissionState>();
+    }
+
+    /// <summary>A friend request: its id (given by the one asked), the other player and when it was sent.</summary>
+    public sealed class FriendApply
+    {
+        public int ApplyId { get; set; }
+        public int ViewerId { get; set; }
+        public long CreatedAt { get; set; }
+    }
+
+    public sealed class MissionState
+    {
+        public int MissionId { get; set; }
+        public int Count { get; set; }
     }
 
     /// <summary>One present of the present box: goods of a kind, how many, and its message.</summary>
