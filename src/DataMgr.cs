@@ -505,7 +505,7 @@ public class DataMgr
 	/// <summary>
 	/// The owned count of a card and of every card that shares its base card.
 	/// </summary>
-	public int GetPossessionBaseCardNum(int baseCardId, bool isIncludingSpotCard, CardMaster.CardMasterId cardMasterId)
+	public int GetPossessionBaseCardNum(int baseCardId, bool isIncludingSpotCard = false, CardMaster.CardMasterId cardMasterId = CardMaster.CardMasterId.Default)
 	{
 		var cardMaster = CardMaster.GetInstance(cardMasterId);
 		int total = 0;

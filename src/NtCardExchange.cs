@@ -417,7 +417,7 @@ public class NtCardExchange : MonoBehaviour
             string spriteName = (classType == CardBasePrm.ClanType.ALL_NOT_BASE
                                 ? SPRITE_CLASS_TAB_NEUTRAL
                                 : "class_tab_" + i.ToString("00"));
-            UIButton classTab = _tabListClass.AddTab((g) =>
+            var classTab = _tabListClass.AddTab((g) =>
             {
                 // Clicking the tab already shown does nothing, so card objects are not reloaded
                 // needlessly.

@@ -481,7 +481,7 @@ public class NtDeckCreateMenuUI : MonoBehaviour
 		nameEditDialog.SetButtonDelegate(delegate ()
 		{
 
-			string deckName = ((InputDialog)(nameEditDialog)).InputAreaObjs.labels[0].text;
+			string deckName = nameEditDialog.InsideObject.GetComponent<InputDialog>().InputAreaObjs.labels[0].text;
 			
 			// On rejection the error dialog reopens the input dialog, so the player can retry
 			// without going back to the menu.

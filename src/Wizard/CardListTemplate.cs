@@ -129,19 +129,20 @@ namespace Wizard
 			}
 		}
 
-		/// <summary>Makes the frame take taps, over the given part of its size.</summary>
-		public void AddColliderToFrame(float scale = 1f)
+		/// <summary>Makes the frame take taps, over the given part of its size; the listener of its taps.</summary>
+		public UIEventListener AddColliderToFrame(float scale = 1f)
 		{
-			if (_frameSprite == null)
-			{
-				return;
-			}
-			BoxCollider collider = _frameSprite.GetComponent<BoxCollider>();
+			GameObject target = _frameSprite != null ? _frameSprite.gameObject : gameObject;
+			BoxCollider collider = target.GetComponent<BoxCollider>();
 			if (collider == null)
 			{
-				collider = _frameSprite.gameObject.AddComponent<BoxCollider>();
+				collider = target.AddComponent<BoxCollider>();
 			}
-			collider.size = new Vector3(_frameSprite.width * scale, _frameSprite.height * scale, 0f);
+			if (_frameSprite != null)
+			{
+				collider.size = new Vector3(_frameSprite.width * scale, _frameSprite.height * scale, 0f);
+			}
+			return UIEventListener.Get(target);
 		}
 
 		/// <summary>The card drawn as it is (not greyed).</summary>

@@ -1,5 +1,4 @@
 using Cute;
-using NgShare;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

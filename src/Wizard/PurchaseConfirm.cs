@@ -93,6 +93,13 @@ namespace Wizard
 			SetItemIcon(icon);
 		}
 
+		/// <summary>A card set's exchange points spent for a card of the set.</summary>
+		public void SetNtCardExchangeConfirmDialog(int cardSetId, int point, string message, int haveNum, Texture icon)
+		{
+			SetPay(Currency.Item, Data.Master.CardSetNameMgr.Get(cardSetId).ShortName, message, point, haveNum);
+			SetItemIcon(icon);
+		}
+
 		public void SetSpotCardPointConfirmDialog(int point, string message, int haveNum)
 		{
 			SetPay(Currency.SpotCardPoint, SystemText.Get("Common_0206"), message, point, haveNum);

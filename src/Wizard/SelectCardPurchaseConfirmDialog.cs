@@ -84,11 +84,7 @@ namespace Wizard
 			_dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_DECIDE_TRANS; 
 			
 			_dialog.SetButtonDelegate(
-				onClickBtn1:() => { onDecide(); },
-				onClickBtn2:null,
-				onClickBtn4:null,
-				onClickBtn5:null,
-				onClickBtn8:null);
+				method_btn1:() => { onDecide(); });
 
 			_dialog.SetPanelDepth(100);
 			_dialog.SetObj(gameObject);

@@ -137,15 +137,11 @@ namespace Wizard
 
 			// OKボタン押下
 			_dialog.SetButtonDelegate(
-				onClickBtn1:() => {
+				method_btn1:() => {
 					// The callback gets the live selection dictionary, covering every class, not
 					// only the class being shown.
 					onClickOk.Call(_selectCardStateDict);
-				},
-				onClickBtn2:null,
-				onClickBtn4:null,
-				onClickBtn5:null,
-				onClickBtn8:null);
+				});
 			
 			_dialog.SetObj(gameObject);
 		}

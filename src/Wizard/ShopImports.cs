@@ -5,6 +5,7 @@ namespace ExternalPlugins { }
 namespace UnitySharedCode.Exceptions { }
 namespace WizardDatabase { }
 namespace Wizard.Framework { }
+namespace TextID.NgShare { }
 namespace Wizard.Scripts.UI { }
 namespace Wizard.CommonData.Battle.Balance.ConstData { }
 namespace Wizard.CommonData.Battle.ServerBattle.Item { }

@@ -276,7 +276,7 @@ namespace Wizard
                 CardBasePrm.ClanType classType = (CardBasePrm.ClanType)i;
                 string spriteName = classType == CardBasePrm.ClanType.NEUTRAL ? SPRITE_CLASS_TAB_NEUTRAL : ("class_tab_" + i.ToString("00"));
 
-                GameObject simpletab = _tabListClass.AddTab((g) =>
+                var simpletab = _tabListClass.AddTab((g) =>
                  {
                      // Tapping the current tab does not reload.
                      if (classType == _displayClassType)

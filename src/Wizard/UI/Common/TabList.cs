@@ -76,7 +76,7 @@ namespace Wizard.UI.Common
         /// <summary>
         /// 指定番目のタブを選択状態にします
         /// </summary>
-        public void SelectTabByIndex(int index, bool isForceSet)
+        public void SelectTabByIndex(int index, bool isForceSet = false)
         {
             // An out-of-range index does nothing.
             if (index < 0 || index >= _tabList.Count)
@@ -109,7 +109,7 @@ namespace Wizard.UI.Common
         /// </summary>
         /// <param name="index"></param>
         /// <param name="disable">設定値. true: 無効、 false: 有効</param>
-        public void SetTabToGrayByIndex(int index, bool disable)
+        public void SetTabToGrayByIndex(int index, bool disable = true)
         {
             // No range check; an invalid index throws.
             UIManager.SetObjectToGrey(_tabList[index].gameObject, disable);
