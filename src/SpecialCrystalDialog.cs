@@ -79,10 +79,10 @@ public class SpecialCrystalDialog : MonoBehaviour
 		saveScrollToProductId = scrollToProductId;
 		SystemText systemText = Data.SystemText;
 		SpecialCrystalDialog component = UnityEngine.Object.Instantiate(prefab).GetComponent<SpecialCrystalDialog>();
-		DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose(autoClose: false);
+		DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose(false);
 		dialogBase.SetSize(DialogBase.Size.M);
 		dialogBase.SetTitleLabel(systemText.Get("Nt_Shop_070"));
-		dialogBase.SetDisp(disp: false);
+		dialogBase.SetDisp(false);
 		dialogBase.gameObject.SetActive(value: false);
 		// The dialog frame sits at depth 6666 and this prefab's panels start at 6667, so the
 		// content always draws above the frame.
@@ -173,13 +173,13 @@ public class SpecialCrystalDialog : MonoBehaviour
 		// and the offer body stays hidden.
 		if (!string.IsNullOrEmpty(PurchaseRewardTask.DetailData.SpecialProductId))
 		{
-			_dialog.AddButton(DialogBase.ButtonType.Blue, isParallel: true, systemText.Get("Nt_Shop_071", price.ToString()));
+			_dialog.AddButton(DialogBase.ButtonType.Blue, true, systemText.Get("Nt_Shop_071", price.ToString()));
 			_dialog.onPushButton1 = delegate
 			{
 				OnClickBuyButton();
 			};
 			_dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_DECIDE;
-			_dialog.AddButton(DialogBase.ButtonType.Blue, isParallel: true, systemText.Get("Nt_Shop_072"));
+			_dialog.AddButton(DialogBase.ButtonType.Blue, true, systemText.Get("Nt_Shop_072"));
 			_dialog.onPushButton2 = delegate
 			{
 				UIManager.GetInstance().CreateCystalBuy();
@@ -190,8 +190,8 @@ public class SpecialCrystalDialog : MonoBehaviour
 		}
 		else
 		{
-			_dialog.SetText(systemText.Get("Nt_Shop_082"), anchor_left: false);
-			_dialog.AddButton(DialogBase.ButtonType.Blue, isParallel: true, systemText.Get("Nt_Shop_072"));
+			_dialog.SetText(systemText.Get("Nt_Shop_082"), false);
+			_dialog.AddButton(DialogBase.ButtonType.Blue, true, systemText.Get("Nt_Shop_072"));
 			_dialog.onPushButton1 = delegate
 			{
 				UIManager.GetInstance().CreateCystalBuy();
@@ -200,7 +200,7 @@ public class SpecialCrystalDialog : MonoBehaviour
 			_rootObject.SetActive(value: false);
 		}
 		_dialog.gameObject.SetActive(value: true);
-		_dialog.SetDisp(disp: true);
+		_dialog.SetDisp(true);
 		_jpnOnlyRoot.gameObject.SetActive(value: false);
 		_dragScrollView.enabled = false;
 	}

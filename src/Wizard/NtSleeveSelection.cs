@@ -780,7 +780,7 @@ namespace Wizard
             masterySelectItems.Add(Data.SystemText.Get("Card_0186"));
             int index = 0;
 
-            Action<int> onSelectChanged = null;
+            Action onSelectChanged = null;
             _categoryDialogSelection = 0;
             if (curTab == 0)
             {

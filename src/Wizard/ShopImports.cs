@@ -5,6 +5,7 @@ namespace ExternalPlugins { }
 namespace UnitySharedCode.Exceptions { }
 namespace WizardDatabase { }
 namespace Wizard.Framework { }
+namespace Cute.CollectionsExtension { }
 namespace TextID.NgShare { }
 namespace Wizard.Scripts.UI { }
 namespace Wizard.CommonData.Battle.Balance.ConstData { }

@@ -9,6 +9,22 @@ namespace Wizard
 			get { return GetUserGoodsImageName(GoodsType, Id, false); }
 		}
 
+		/// <summary>The name of these goods.</summary>
+		public string Name
+		{
+			get { return getUserGoodsName(GoodsType, Id); }
+		}
+
+		/// <summary>The item master's thumbnail of these goods (in the item folder), else Thumbnail.</summary>
+		public string ThumbnailNt
+		{
+			get
+			{
+				ZenvalorItemData item = ShopCommonUtility.GetItemDataByType((int)GoodsType, Id);
+				return item != null && !string.IsNullOrEmpty(item.thumbnail_path) ? item.thumbnail_path : Thumbnail;
+			}
+		}
+
 		/// <summary>The image of this one sleeve, emblem or card rather than of its kind.</summary>
 		public string GetUserGoodsIndividualImageName()
 		{

@@ -51,7 +51,7 @@ namespace Wizard.Lottery
 		{
 			// Always build this dialog through Create, which fills in _bannerName and _dialog
 			// before Start runs.
-			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(isAnimation: false);
+			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
 			dialog.SetSize(DialogBase.Size.S);
 			dialog.SetTitleLabel(Data.SystemText.Get("Mission_0063"));
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
