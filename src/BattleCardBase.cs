@@ -110,6 +110,12 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public int CardId { get; private set; }
     public int Index { get; private set; }
     public bool IsPlayer { get; private set; }
+
+    /// <summary>Whether other is this same card of the battle (same side, same index).</summary>
+    public bool EquelsID(BattleCardBase other)
+    {
+        return other != null && other.Index == Index && other.IsPlayer == IsPlayer;
+    }
     public BattlePlayerBase SelfBattlePlayer { get; private set; }
     public BattlePlayerBase OpponentBattlePlayer { get; private set; }
     public IBattleCardView BattleCardView { get; protected set; }
@@ -134,7 +140,8 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public int ExecutedFixedUseCostIndex { get; set; }
     public List<int> UseCostList { get; private set; }
 
-    public event Action OnPlay;
+    /// <summary>Raised when the card is played; the effects the handlers give play with it.</summary>
+    public event Func<VfxBase> OnPlay;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnDestroy;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnBanish;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnReturnCard;
@@ -544,8 +551,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
 
     public VfxBase Play()
     {
-        OnPlay?.Invoke();
-        return NullVfx.GetInstance();
+        return OnPlay.GetAllFuncVfxResults();
     }
 
     #endregion
@@ -743,6 +749,19 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
         sequence.Register(VfxCreator.CreateDestroy(DeathTypeInfo, SelfBattlePlayer));
         sequence.Register(SelfBattlePlayer.DestroyInPlay(this));
         return sequence;
+    }
+
+    /// <summary>
+    /// The card is destroyed where it stands (a leader falls): it leaves the field, with its effect
+    /// shown when asked. A card leaves the same way whatever skill destroyed it.
+    /// </summary>
+    public VfxBase DestroyInPlay(SkillProcessor skillProcessor, bool isShowEffect, SkillBase destroySkill)
+    {
+        if (isShowEffect)
+        {
+            return RemoveFromInPlay();
+        }
+        return IsClass ? NullVfx.GetInstance() : SelfBattlePlayer.DestroyInPlay(this);
     }
 
     public VfxBase DestroyInHand()

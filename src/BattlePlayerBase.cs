@@ -62,6 +62,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     private readonly List<BattleCardBase> _metamorphosedCards = new List<BattleCardBase>();
     private readonly List<BattleCardBase> _skillSummonedCards = new List<BattleCardBase>();
     private readonly List<BattleCardBase> _healingCards = new List<BattleCardBase>();
+    private readonly List<BattleCardBase> _reservedCardList = new List<BattleCardBase>();
 
     private int _pp;
     private int _ppTotal;
@@ -132,13 +133,15 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public event Action<int, int> OnPpChange;
     public event Action<BattleCardBase, bool, SkillProcessor> OnAddPlayCardEvent;
     public event Action OnAddPlayCardAfterEvent;
-    public event Action OnAddCemeteryAfterEvent;
+    /// <summary>Raised when a card goes to the cemetery; the handlers' effects play then.</summary>
+    public event Func<VfxBase> OnAddCemeteryAfterEvent;
     public event Action OnAddHandCardAfterEvent;
     public event Action<BattleCardBase> OnAddBanishAfterEvent;
     public event Action<int, SkillProcessor, List<BattleCardBase>> OnChangeDeckAfterEvent;
     public event Action<List<BattleCardBase>, SkillProcessor, int> OnNecromance;
     public event Action<BattleCardBase> OnSpellPlayEvent;
     public event Action<BattleCardBase> OnSetupCardEvent;
+    public event Action<BattleCardBase> OnSetupClassEvent;
 
     protected BattlePlayerBase(BattleManagerBase battleMgr, bool isPlayer)
     {
@@ -157,6 +160,8 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public List<BattleCardBase> CemeteryList { get { return _cemeteryList; } }
     public List<BattleCardBase> BanishList { get { return _banishList; } }
     public List<BattleCardBase> GameDrawCards { get { return _gameDrawCards; } }
+    /// <summary>Cards set aside out of every zone, to come back later.</summary>
+    public List<BattleCardBase> ReservedCardList { get { return _reservedCardList; } }
 
     /// <summary>The deck, where some skills act from.</summary>
     public List<BattleCardBase> DeckSkillCardList { get { return _deckCardList; } }
@@ -223,19 +228,19 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoGameSuperSkyboundArtCards { get { return _gamePlayCards.Where(c => c.HasSuperSkyboundArt); } }
 
     /// <summary>
-    /// Cards destroyed on a turn counted back from now: "self" counts this side's turns, anything
+    /// Cards destroyed on a turn counted back from now: "me" counts this side's turns, anything
     /// else the opponent's.
     /// </summary>
     public IEnumerable<IReadOnlyBattleCardInfo> GetSpecificTurnDestroyCards(string target, int turnOffset)
     {
-        var owner = target == "self" ? this : Opponent;
+        var owner = target == SkillTurnDestroyedFilter.TARGET_ME ? this : Opponent;
         int turn = owner.Turn - turnOffset;
         return owner._destroyCards.Where(t => t.Turn == turn).Select(t => t.Card);
     }
 
     public int GetSpecificTurnWhenHealingCount(string target, int turnOffset, bool isTextKeyword)
     {
-        var owner = target == "self" ? this : Opponent;
+        var owner = target == SkillTurnDestroyedFilter.TARGET_ME ? this : Opponent;
         return turnOffset == 0 ? owner._healingCards.Count : 0;
     }
 
@@ -343,6 +348,18 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         NowTurnEvol = true;
     }
 
+    /// <summary>The turn of its own from which the side may evolve, as a scripted battle sets it.</summary>
+    public void SetEvolveWaitTurnCount(int turn)
+    {
+        EvolveWaitTurnCount = turn;
+    }
+
+    /// <summary>Gives (or, with a negative number, takes) evolution points; never below none.</summary>
+    public void AddEp(int addEp)
+    {
+        CurrentEpCount = Math.Max(0, CurrentEpCount + addEp);
+    }
+
     #endregion
 
     #region moves between places
@@ -362,8 +379,9 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
                 OnShortageDeck?.Invoke();
                 break;
             }
-            var card = _deckCardList[0];
-            _deckCardList.RemoveAt(0);
+            int index = BattleMgr.IsRandomDraw ? BattleMgr.Random.Next(_deckCardList.Count) : 0;
+            var card = _deckCardList[index];
+            _deckCardList.RemoveAt(index);
             _gameDrawCards.Add(card);
             _turnDrawCards.Add(card);
             if (_handCardList.Count >= MAX_HAND)
@@ -443,7 +461,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public void AddCemetery(BattleCardBase card)
     {
         _cemeteryList.Add(card);
-        OnAddCemeteryAfterEvent?.Invoke();
+        BattleMgr.VfxMgr.RegisterSequentialVfx(OnAddCemeteryAfterEvent.GetAllFuncVfxResults());
     }
 
     public void AddBanish(BattleCardBase card)
@@ -598,7 +616,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         TurnPlayCardCount = TurnPlayCardCount + 1;
         _turnPlayCards.Add(card);
         _gamePlayCards.Add(card);
-        card.Play();
+        BattleMgr.VfxMgr.RegisterSequentialVfx(card.Play());
         if (card.IsSpell)
         {
             AddCemetery(card);
@@ -619,6 +637,18 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     {
         IsGameFirst = isGameFirst;
         SetupEp(isGameFirst);
+    }
+
+    /// <summary>
+    /// The battle starts this side's turn (the caller names itself for the trace log).
+    /// </summary>
+    public VfxBase StartTurnControl(string caller = null)
+    {
+        if (!string.IsNullOrEmpty(caller))
+        {
+            LocalLog.AccumulateTraceLog("StartTurnControl:" + caller);
+        }
+        return BattleMgr.TurnStart(this);
     }
 
     /// <summary>
@@ -735,6 +765,18 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public void SetupCard(BattleCardBase card)
     {
         OnSetupCardEvent?.Invoke(card);
+    }
+
+    /// <summary>
+    /// The side is set up against its opponent once the battle's handlers are hooked: its leader
+    /// gets its events (OnSetupClassEvent). The cards get theirs as they are made.
+    /// </summary>
+    public void Setup(BattlePlayerBase opponent)
+    {
+        if (Class != null && opponent != null && opponent != this)
+        {
+            OnSetupClassEvent?.Invoke(Class);
+        }
     }
 
     #endregion

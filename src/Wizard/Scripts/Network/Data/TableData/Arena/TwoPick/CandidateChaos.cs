@@ -24,14 +24,21 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
         public int SelectedChaosId { get; set; }
         public int SelectedCharaId { get; set; }
 
-        /// <summary>The class of the chosen chaos leader (0 before the choice).</summary>
+        private int? _selectedClassId;
+
+        /// <summary>The class of the chosen chaos leader (0 before the choice), unless one was set (a rebuilt battle sets it).</summary>
         public int SelectedClassId
         {
             get
             {
+                if (_selectedClassId.HasValue)
+                {
+                    return _selectedClassId.Value;
+                }
                 ChaosCharaData chosen = GetChaosCharaData(SelectedChaosId);
                 return chosen != null ? chosen.ClassId : 0;
             }
+            set { _selectedClassId = value; }
         }
 
         public CandidateChaos()
@@ -70,6 +77,27 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
             }
             SelectedChaosId = data.Keys.Contains("selected_chaos_id") ? data["selected_chaos_id"].ToInt() : 0;
             SelectedCharaId = data.Keys.Contains("selected_leader_skin_id") ? data["selected_leader_skin_id"].ToInt() : 0;
+        }
+
+        /// <summary>One chaos leader as the draft's chaos_info names it (class_id, leader_skin_id, source_class_ids under its id).</summary>
+        public static ChaosCharaData GetChaosCharaData(JsonData chaosInfo, string chaosId)
+        {
+            JsonData info = chaosInfo.Keys.Contains(chaosId) ? chaosInfo[chaosId] : null;
+            ChaosCharaData chara = new ChaosCharaData();
+            chara.ChaosId = int.Parse(chaosId);
+            chara.ClassId = info != null && info.Keys.Contains("class_id") ? info["class_id"].ToInt() : 0;
+            chara.CharaId = info != null && info.Keys.Contains("leader_skin_id") ? info["leader_skin_id"].ToInt() : 0;
+            chara.SourceClassIds = new int[0];
+            if (info != null && info.Keys.Contains("source_class_ids"))
+            {
+                JsonData sources = info["source_class_ids"];
+                chara.SourceClassIds = new int[sources.Count];
+                for (int j = 0; j < sources.Count; j++)
+                {
+                    chara.SourceClassIds[j] = sources[j].ToInt();
+                }
+            }
+            return chara;
         }
 
         public ChaosCharaData GetChaosCharaData(int chaosId)
