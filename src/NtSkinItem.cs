@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Plain record of a skin's id, texture paths, character data and optional product info.
 /// </summary>
-[System.Serializable]
+[SerializeField]
 public class NtSkinItem
 {
     public string SkinID;
