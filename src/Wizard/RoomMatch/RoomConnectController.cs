@@ -297,8 +297,6 @@ namespace Wizard.RoomMatch
             // Other names callers give the owner and the visitor
             Host = OWNER,
             Guest = VISITOR,
-            Aggressor = VISITOR,
-            Watch = WATCHER,
             MEMBER = VISITOR,
             HOST = OWNER,
             GUEST = VISITOR,
