@@ -72,6 +72,16 @@ public class ClassCharaPrm
 		continue_win_number = Int(data, "max_successive_win_number");
 	}
 
+	/// <summary>Makes the character (of the character master) the class's leader: its skin becomes the class's.</summary>
+	public void SetCurrentCharaId(int charaId)
+	{
+		ClassCharacterMasterData chara = Data.Master.ClassCharacterList.Find(c => c.chara_id == charaId);
+		if (chara != null)
+		{
+			skin_id = chara.skin_id;
+		}
+	}
+
 	public int GetClassCharaWin()
 	{
 		return class_chara_win;

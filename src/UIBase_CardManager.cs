@@ -136,6 +136,9 @@ public class UIBase_CardManager : MonoBehaviour
 
 	private static readonly Color PREMIERE_LABEL_COLOR = new Color(1f, 0.85f, 0.4f, 1f);
 
+	/// <summary>The frame materials of the 3D cards.</summary>
+	public readonly Card3DFrameManager _3dCardFrameManager = new Card3DFrameManager();
+
 	private readonly List<CardObjData> _cardList = new List<CardObjData>();
 	private List<CardObjData> _selectCardList;
 	private long _sleeveId = Cute.ResourcesManager.DEFAULT_SLEEVE_ID;

@@ -230,9 +230,9 @@ public partial class UIManager
 		getUIBase_CardManager().CreateSelectCards(parent, cardIdList, layer, is2D, onCreated, isPremium, masterId);
 	}
 
-	public void CardLoadGachaPack(GameObject parent, List<int> cardIdList, int layer, bool is2D, long sleeveId)
+	public void CardLoadGachaPack(GameObject parent, IList<int> cardIdList, int layer, bool is2D, long sleeveId)
 	{
-		getUIBase_CardManager().CreateSelectCards(parent, cardIdList, layer, is2D, null, false, CardMaster.CardMasterId.Default, sleeveId);
+		getUIBase_CardManager().CreateSelectCards(parent, new List<int>(cardIdList), layer, is2D, null, false, CardMaster.CardMasterId.Default, sleeveId);
 	}
 
 	public void MyPageHomeCardLoadDeck(GameObject parent, DeckData deck, int layer)

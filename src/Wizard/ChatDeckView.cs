@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Cute;
 using NetworkHandler.Chat;
 using UnityEngine;
-using Format = Wizard.Data.Format;
 
 namespace Wizard
 {
@@ -37,8 +36,8 @@ namespace Wizard
         private Action _onClose;
 	    
         private Action<
-                        Data.Format,
-                        Dictionary<Data.Format, List<ChatMessageInfo.DeckLogData>>
+                        Format,
+                        Dictionary<Format, List<ChatMessageInfo.DeckLogData>>
                         > _onDeleteDeckSuccess;
 		
         public void Init(IChatApiSettings chatApiSettings, ChatConnectController chatConnectCtr, Action<int> actionCloseChatLogContent)
@@ -67,8 +66,8 @@ namespace Wizard
                                             ,System.Action onOpen = null
                                             ,System.Action onClose = null
                                             ,System.Action<
-                                                            Data.Format,
-                                                            Dictionary<Data.Format, List<ChatMessageInfo.DeckLogData>>
+                                                            Format,
+                                                            Dictionary<Format, List<ChatMessageInfo.DeckLogData>>
                                                             > onDeleteDeckSuccess = null
                                             )
 		{
@@ -220,7 +219,7 @@ namespace Wizard
             };
         }
 
-        private void DeleteDeckLog(Data.Format format, int messageId)
+        private void DeleteDeckLog(Format format, int messageId)
         {
             // The view is closed before the request is sent; the log entry is removed and the deck
             // list refreshed only after the server succeeds.

@@ -1,6 +1,5 @@
 using Cute;
 using LitJson;
-using Wizard.Load.Data;
 using Wizard.UI;
 
 namespace Wizard

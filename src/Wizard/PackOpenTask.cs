@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using LitJson;
+using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard
 {

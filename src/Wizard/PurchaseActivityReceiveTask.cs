@@ -4,7 +4,6 @@ using LitJson;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 using UnityEngine;
 using Wizard.NEWSTAGE.UI;
-using Wizard.Load.Data;
 using Wizard.Scripts.NEWSTAGE;
 using Wizard.UI.Profile;
 

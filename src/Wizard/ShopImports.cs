@@ -4,6 +4,13 @@ namespace Database { }
 namespace ExternalPlugins { }
 namespace UnitySharedCode.Exceptions { }
 namespace WizardDatabase { }
+namespace WhizUtility { }
+namespace RaceDomainObject { }
+namespace Monster.Library { }
+namespace NtBattlePass { }
+namespace Wizard.NEWSTAGE.UI { }
+namespace Wizard.Scripts.NEWSTAGE { }
+namespace Wizard.Scripts.CuteExtra { }
 namespace Wizard.Framework { }
 namespace Cute.CollectionsExtension { }
 namespace TextID.NgShare { }

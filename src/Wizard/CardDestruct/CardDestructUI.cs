@@ -59,7 +59,7 @@ namespace Wizard.CardDestruct
 			_cardDetail.transform.localPosition = Vector3.zero;
 			_cardDetail.transform.localScale = Vector3.one;
 			_cardDetail.gameObject.SetActive(false);
-			_cardDetail.Initialize(_cardDetailPrefab.gameObject.layer, format: null);
+			_cardDetail.Initialize(_cardDetailPrefab.gameObject.layer);
 			_cardDetail.IsShowFlavorTextButton = true;
 			_cardDetail.IsShowVoiceButton = true;
 			_cardDetail.IsShowEvolutionButton = true;
