@@ -29,6 +29,7 @@ public class UIBase_CardManager : MonoBehaviour
 		public string Evo_Atks = "";
 		public string Evo_lifes = "";
 		public CardBasePrm.ClanType clan;
+		public CardBasePrm.CharaType cardType;
 		// 進化できる (フォロワー) か
 		public bool EvolOk;
 		public bool isPremiere;
@@ -230,6 +231,7 @@ public class UIBase_CardManager : MonoBehaviour
 			data.Evo_Atks = card.EvoAtk.ToString();
 			data.Evo_lifes = card.EvoLife.ToString();
 			data.clan = card.Clan;
+			data.cardType = card.CharType;
 			data.EvolOk = card.CharType == CardBasePrm.CharaType.NORMAL;
 		}
 		return data;
