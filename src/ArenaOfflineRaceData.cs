@@ -9,7 +9,10 @@ public class ArenaOfflineRaceData : ArenaEntryDataBase
     {
         NotStart = 0,
         Doing,
-        Finish
+        Finish,
+        // Other names callers give the time before the start
+        ReadyToStart = NotStart,
+        Hold = NotStart,
     }
     public bool IsOpen { get; set; }
     public DateTime StartTime { get; set; }

@@ -64,6 +64,7 @@ namespace Tutorial
     /// </summary>
     public enum NtTutorialItemType
     {
+        None = -2,
         Mask = -1,
         Delay = 0,
         Click = 1,

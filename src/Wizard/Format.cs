@@ -17,6 +17,9 @@ namespace Wizard
         None = 2,
         PreRotation = 3,
         Sealed = 4,
+        /// <summary>Formats of the ranking menus: none chosen yet, and the Blue format.</summary>
+        Unset = -1,
+        Blue = 5,
         TwoPick = 10,
         Hof = 31,
         Windfall = 33,
