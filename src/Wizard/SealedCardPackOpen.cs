@@ -62,7 +62,7 @@ namespace Wizard
 			{
 				var cardParameter = master.GetCardParameterFromId(gachaCard.card_id);
 				// CardSetId is a string; int.Parse throws if it is not numeric.
-				int cardPackId = int.Parse(cardParameter.CardSetId);
+				int cardPackId = cardParameter.CardSetId;
 
 				// Phantom cards always get a fixed sleeve. Other cards take the sleeve of the pack
 				// matching their card set, or a fixed default when no pack matches.

@@ -133,7 +133,7 @@ namespace Wizard {
 			foreach (string cardPackId in Data.ArenaData.SealedMyPageResponseData.CardPackIdList.Distinct()) {
 				cardGroupList.Add(new CardGroupDialogCardGroup(Data.Master.CardSetNameMgr.Get(cardPackId).LongName, GetCardGroup(x => {
 					var parameter = cardMaster.GetCardParameterFromId(x.card_id);
-					return cardPackId == parameter.CardSetId && !parameter.IsPhantomCard;
+					return cardPackId == parameter.CardSetId.ToString() && !parameter.IsPhantomCard;
 				})));
 			}
 			var systemText = Data.SystemText;
