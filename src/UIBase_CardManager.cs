@@ -29,6 +29,7 @@ public class UIBase_CardManager : MonoBehaviour
 		public string Evo_Atks = "";
 		public string Evo_lifes = "";
 		public CardBasePrm.ClanType clan;
+		public CardBasePrm.CharaType cardType;
 		// 進化できる (フォロワー) か
 		public bool EvolOk;
 		public bool isPremiere;
@@ -136,6 +137,9 @@ public class UIBase_CardManager : MonoBehaviour
 
 	private static readonly Color PREMIERE_LABEL_COLOR = new Color(1f, 0.85f, 0.4f, 1f);
 
+	/// <summary>The frame materials of the 3D cards.</summary>
+	public readonly Card3DFrameManager _3dCardFrameManager = new Card3DFrameManager();
+
 	private readonly List<CardObjData> _cardList = new List<CardObjData>();
 	private List<CardObjData> _selectCardList;
 	private long _sleeveId = Cute.ResourcesManager.DEFAULT_SLEEVE_ID;
@@ -227,6 +231,7 @@ public class UIBase_CardManager : MonoBehaviour
 			data.Evo_Atks = card.EvoAtk.ToString();
 			data.Evo_lifes = card.EvoLife.ToString();
 			data.clan = card.Clan;
+			data.cardType = card.CharType;
 			data.EvolOk = card.CharType == CardBasePrm.CharaType.NORMAL;
 		}
 		return data;

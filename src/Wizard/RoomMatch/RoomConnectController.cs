@@ -230,7 +230,7 @@ namespace Wizard.RoomMatch
             public GatheringAutoJoinTaskInfo GatheringAutoJoinTaskInfo { get; set; }
 
             /// <summary>コンストラクタ.</summary>
-            public InitializeParameter(PositionMode positionMode, BattleParameter battleParameter, string roomId)
+            public InitializeParameter(PositionMode positionMode, BattleParameter battleParameter, string roomId = null)
             {
                 this.RoomId = roomId;
                 this.PositionModeType = positionMode;
@@ -287,6 +287,7 @@ namespace Wizard.RoomMatch
             ERROR = -3,
             CONNECT_ERROR = -4,
             SUCCESS = 0,
+            Success = SUCCESS,
         }
         public enum PositionMode
         {
@@ -297,15 +298,11 @@ namespace Wizard.RoomMatch
             // Other names callers give the owner and the visitor
             Host = OWNER,
             Guest = VISITOR,
-            Aggressor = VISITOR,
-            Watch = WATCHER,
             MEMBER = VISITOR,
             HOST = OWNER,
             GUEST = VISITOR,
             Entry = OWNER,
-            Aggressor = VISITOR,
             Spectator = WATCHER,
-            Watch = WATCHER,
         }
         public const int SERVER_ROOM_TYPE_NORMAL = 1;
         public const int SERVER_ROOM_TYPE_TWOPICK = 2;
@@ -1040,7 +1037,7 @@ namespace Wizard.RoomMatch
         /// <summary>部屋の再接続.</summary>
         /// <returns>Null.</returns>
         /// <param name="matching">Matching.</param>
-        public IEnumerator ReSetConnectCoroutine(Matching matching)
+        public IEnumerator ReSetConnectCoroutine(Matching matching = null)
         {
             this.OwnCtrl.OnRoomReCreate();
             this.OppoCtrl.OnRoomReCreate();
