@@ -28,6 +28,7 @@ namespace Wizard.Battle.Skill { }
 namespace Wizard.Battle.TransitionDestination { }
 namespace Wizard.Battle.View.Battle { }
 namespace Wizard.Battle.View.CardPanel { }
+namespace Wizard.Battle.View.Spine { }
 namespace Wizard.Battle.View.CardPanel.Info { }
 namespace Wizard.Battle.View.Player { }
 namespace Wizard.Battle.View.Skill { }

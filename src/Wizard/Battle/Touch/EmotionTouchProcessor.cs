@@ -78,8 +78,8 @@ public class EmotionTouchProcessor : ITouchProcessor {
 				// 非表示エモーションボタン
 				VfxBase emotionHide = (_focusIconObject != null) ? _emotion.HideButtons(_focusIconObject) : _emotion.HideButtons();
 				vfx2.Register(emotionHide);
-				vfx2.Register(new EmotionHideMessageVfx(_resourceMgr))
-					.Register(new EmotionHideNoSelectedMessageVfx());
+				vfx2.Register(new EmotionHideMessageVfx(_resourceMgr));
+				vfx2.Register(new EmotionHideNoSelectedMessageVfx());
 				if(_focusIconObject != null)
 					if(_isKeyboard) {
 						// Holds keyboard emote input for the message time plus 0.6 seconds, which
@@ -119,8 +119,8 @@ public class EmotionTouchProcessor : ITouchProcessor {
 			// 非表示エモーションボタン
 			VfxBase emotionHide = (_focusIconObject != null) ? _emotion.HideButtons(_focusIconObject) : _emotion.HideButtons();
 			vfx2.Register(emotionHide);
-			vfx2.Register(new EmotionHideMessageVfx(_resourceMgr))
-				.Register(new EmotionHideNoSelectedMessageVfx());
+			vfx2.Register(new EmotionHideMessageVfx(_resourceMgr));
+			vfx2.Register(new EmotionHideNoSelectedMessageVfx());
 			if(_focusIconObject != null)
 				if(_isKeyboard) {
 					vfx2.Register(InstantVfx.Create(() =>{_inputMgr.SetKeyboardEmotionWaitTime(SUPPORT_MESSAGE_TIME + 0.6f);}));
