@@ -1105,6 +1105,14 @@ public class ApiType
 		AI_BATTLE_START_RANK_UNLIMITED,
 		AI_BATTLE_START_FREE_ROTATION,
 		AI_BATTLE_START_FREE_UNLIMITED,
+		/// <summary>The finish of such a battle against the computer, under the same battle's root.</summary>
+		RANK_MATCH_AI_FINISH_ROTATION,
+		RANK_MATCH_AI_FINISH_UNLIMITED,
+		FREE_MATCH_AI_FINISH_ROTATION,
+		FREE_MATCH_AI_FINISH_UNLIMITED,
+		/// <summary>The rank battle's finish, by the names the finish task uses.</summary>
+		RANK_MATCH_FINISH_ROTATION = RankMatchFinishRotation,
+		RANK_MATCH_FINISH_UNLIMITED = RankMatchFinishUnlimited,
 		/// <summary>The tutorial's present box, by the names the mail tasks use.</summary>
 		TutorialMailTop = MailTopTutorial,
 		TutorialMailRead = MailReadTutorial,
@@ -1271,6 +1279,10 @@ public class ApiType
 		{Type.AI_BATTLE_START_RANK_UNLIMITED, "unlimited_rank_battle/ai_battle_start"},
 		{Type.AI_BATTLE_START_FREE_ROTATION, "rotation_free_battle/ai_battle_start"},
 		{Type.AI_BATTLE_START_FREE_UNLIMITED, "unlimited_free_battle/ai_battle_start"},
+		{Type.RANK_MATCH_AI_FINISH_ROTATION, "rotation_rank_battle/ai_battle_finish"},
+		{Type.RANK_MATCH_AI_FINISH_UNLIMITED, "unlimited_rank_battle/ai_battle_finish"},
+		{Type.FREE_MATCH_AI_FINISH_ROTATION, "rotation_free_battle/ai_battle_finish"},
+		{Type.FREE_MATCH_AI_FINISH_UNLIMITED, "unlimited_free_battle/ai_battle_finish"},
 		{Type.RankBattleFinishLoadRotation, "rotation_rank_battle/finish_load"},
 		{Type.RankBattleFinishLoadUnlimited, "unlimited_rank_battle/finish_load"},
 		{Type.RankBattleForceFinish, "rank_battle/force_finish"},

@@ -9,6 +9,14 @@ public class AreaSelectEffectControlBackGroundId1 : AreaSelectEffectControlBase
 	/// up.
 	/// </summary>
 	private const int PARTICLE_STOP_CHAPTER = 12;
+
+	/// <summary>The story classes by their colour; a story class id is its class's id.</summary>
+	private enum STORY_CLASS_KIND
+	{
+		// The forest craft's story, green.
+		MAIN_STORY_GREEN = CardBasePrm.ClanType.ELF,
+	}
+
 	private const int YUAN_RED_CHANGE_CHAPTER = 5;
 	private const float EFFECT_STOP_TIME = 1.0f;
 

@@ -3,7 +3,6 @@ using Wizard;
 using Wizard.Battle;
 using Wizard.Battle.Presenter;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Animation;
 
 
 /// <summary>

@@ -16,6 +16,13 @@ namespace Wizard
 
 		public List<string> conditions;
 
+		/// <summary>A row without content ids or conditions.</summary>
+		public NtBattleFailConditionMaster()
+		{
+			contentIds = new List<int>();
+			conditions = new List<string>();
+		}
+
 		public NtBattleFailConditionMaster(string[] columns)
 		{
 			int index = 0;
