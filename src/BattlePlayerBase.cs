@@ -494,6 +494,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         card.IsDestroySelfTurn = IsSelfTurn;
         card.ResetOnLeave();
         _destroyCards.Add(new TurnAndCard(Turn, card));
+        Wizard.Battle.UI.BattleLogManager.GetInstance().AddDestroyedCard(card, Turn);
         _leftCards.Add(card);
         AddCemetery(card);
         return card.InvokeOnDestroy(new SkillProcessor());
@@ -616,6 +617,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         TurnPlayCardCount = TurnPlayCardCount + 1;
         _turnPlayCards.Add(card);
         _gamePlayCards.Add(card);
+        Wizard.Battle.UI.BattleLogManager.GetInstance().AddPlayCard(card, Turn);
         BattleMgr.VfxMgr.RegisterSequentialVfx(card.Play());
         if (card.IsSpell)
         {

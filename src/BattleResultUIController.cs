@@ -654,7 +654,7 @@ public class BattleResultUIController : MonoBehaviour {
 							AreaSelectUI._selectSectionId = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.LAST_STORY_SECTION_ID);
 
 							int selectStoryId = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.LAST_STORY_ID);
-							ScenarioUI.IsPlayVoice = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.IS_PLAY_STORY_VOICE);
+							ScenarioUI.IsPlayVoice = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.IS_PLAY_STORY_VOICE);
 							StorySectionTask sectionTask = new StorySectionTask(Wizard.Data.StorySection.IsLimitedStory);
 							sectionTask.SetParameter(true);
 							// Two requests are chained: section first, then story info. The
@@ -1684,7 +1684,7 @@ public class BattleResultUIController : MonoBehaviour {
 				return;
 			}
 			DeckListUI.ntSetFormat(Data.CurrentFormat);
-			DeckCardEdit.DeckCardEditUI.SetDeckEditParameter(deckdata, null, true);
+			Wizard.DeckCardEdit.DeckCardEditUI.SetDeckEditParameter(deckdata, null, true);
 			finalDeck = deckdata;
 		}
 		else
@@ -1700,11 +1700,11 @@ public class BattleResultUIController : MonoBehaviour {
 			DeckListUI.ntSetFormat(Data.CurrentFormat);
 			if (neightborDeckdata != null && !neightborDeckdata.IsNoCard())
 			{
-				DeckCardEdit.DeckCardEditUI.SetDeckEditParameter(neightborDeckdata, null, true);
+				Wizard.DeckCardEdit.DeckCardEditUI.SetDeckEditParameter(neightborDeckdata, null, true);
 			}
 			else
 			{
-				DeckCardEdit.DeckCardEditUI.EditDeckFormat = Data.CurrentFormat;
+				Wizard.DeckCardEdit.DeckCardEditUI.EditDeckFormat = Data.CurrentFormat;
 				// Without either deck only the warning is shown and the scene does not change.
 				if (neightborDeckdata == null)
 				{
@@ -2325,7 +2325,7 @@ public class BattleResultUIController : MonoBehaviour {
 			for (int i = 0; i < cardList.Count; i++) {
 				BattleCardBase card = cardList[i];
 				// Class cards are skipped, so leaders never count as played cards.
-				if (card is EnemyClassBattleCard || card is PlayerClassBattleCard) {
+				if (card is ClassBattleCardBase) {
 					continue;
 				}
 				this.StatisticsCard(CardMaster.GetInstanceForBattle().GetCardParameterFromId(card.CardId));

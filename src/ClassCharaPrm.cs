@@ -123,6 +123,16 @@ public class ClassCharaPrm
 		return class_chara_experience;
 	}
 
+	public void SetClassCharaLv(int level)
+	{
+		class_chara_level = level;
+	}
+
+	public void SetClassCharaExp(int experience)
+	{
+		class_chara_experience = experience;
+	}
+
 	private static int Int(JsonData data, string key)
 	{
 		return data.IsObject && data.Keys.Contains(key) && data[key] != null ? int.Parse(data[key].ToString()) : 0;

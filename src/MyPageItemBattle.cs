@@ -1444,7 +1444,7 @@ public class MyPageItemBattle : MyPageItem
 		var room = new RoomMatch.RoomConnectController(param);
 		yield return UIManager.GetInstance().StartCoroutine(room.StartConnect(""));
 
-		if (room.ConnectRoomResultType == RoomMatch.RoomConnectController.ResultType.SUCCESS)
+		if (room.ConnectRoomResultType == RoomMatch.RoomConnectController.ConnectRoomResult.SUCCESS)
 		{
 			// The footer invite icon stays visible while offline-tournament invites are pending.
 			if (OCFastCompetitionManager.GetInstance().oc_inivite_data_count <= 0) {

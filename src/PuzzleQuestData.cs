@@ -7,7 +7,7 @@ using Wizard;
 public class PuzzleQuestData : Master.ReadFromCsv
 {
     public int Id { get; private set; }
-    public int ClearVoiceId { get; private set; }
+    public string ClearVoiceId { get; private set; }
     public int PlayerDegreeId { get; private set; }
     public int EnemyDegreeId { get; private set; }
     public int PlayerEmblemId { get; private set; }
@@ -17,7 +17,7 @@ public class PuzzleQuestData : Master.ReadFromCsv
     {
         var csv = new CsvColumns(columns, "puzzle_data");
         Id = int.Parse(csv.NextValue);
-        ClearVoiceId = int.Parse(csv.NextValue);
+        ClearVoiceId = csv.NextValue;
         PlayerDegreeId = int.Parse(csv.NextValue);
         EnemyDegreeId = int.Parse(csv.NextValue);
         PlayerEmblemId = int.Parse(csv.NextValue);

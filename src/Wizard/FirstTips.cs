@@ -80,6 +80,8 @@ namespace Wizard
 			/// </summary>
 			MyPage = 1001,
 			BattlePathSeason = 1002, //バトルパススポットキャンペーン
+			/// <summary>The battle pass's tips, shown as a new season of it opens.</summary>
+			BATTLE_PASS = BattlePathSeason,
 		}
 
 

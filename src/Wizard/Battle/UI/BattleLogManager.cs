@@ -19,6 +19,16 @@ namespace Wizard.Battle.UI
         private readonly List<BattleLogItem> _logItems = new List<BattleLogItem>();
         private readonly List<BattleCardBase> _enemyFusionCards = new List<BattleCardBase>();
         private readonly Dictionary<bool, List<int>> _destroyedCardIds = new Dictionary<bool, List<int>> { { true, new List<int>() }, { false, new List<int>() } };
+        // The cards each side played and lost, one list a turn of the side, for the card log tabs
+        // and the result's statistics.
+        private readonly Dictionary<bool, List<TurnCardIds>> _playCardLog = new Dictionary<bool, List<TurnCardIds>> { { true, new List<TurnCardIds>() }, { false, new List<TurnCardIds>() } };
+        private readonly Dictionary<bool, List<TurnCardIds>> _destructionLog = new Dictionary<bool, List<TurnCardIds>> { { true, new List<TurnCardIds>() }, { false, new List<TurnCardIds>() } };
+
+        private class TurnCardIds
+        {
+            public int Turn;
+            public readonly List<int> CardIds = new List<int>();
+        }
         private int _buttonDisableCount;
 
         /// <summary>The window the log is shown in; set when the battle's UI is built.</summary>
@@ -137,10 +147,87 @@ namespace Wizard.Battle.UI
             AddLogItem(skill.SkillPrm.ownerCard).SetClearDestroyedCardList(skill);
         }
 
-        /// <summary>Records a destroyed card of a side, for the destruction tab.</summary>
-        public void AddDestroyedCard(BattleCardBase card)
+        /// <summary>
+        /// Records a destroyed card of a side, in the turn of its side it was destroyed in, for the
+        /// destruction tab.
+        /// </summary>
+        public void AddDestroyedCard(BattleCardBase card, int turn)
         {
             _destroyedCardIds[card.IsPlayer].Add(card.CardId);
+            AddToTurn(_destructionLog[card.IsPlayer], turn, card.CardId);
+            AddToTab(BattleLogWindow.BattleLogType.Destruction, card);
+        }
+
+        /// <summary>Records a card a side played, in that side's turn, for the play tab.</summary>
+        public void AddPlayCard(BattleCardBase card, int turn)
+        {
+            AddToTurn(_playCardLog[card.IsPlayer], turn, card.CardId);
+            AddToTab(BattleLogWindow.BattleLogType.PlayCardLog, card);
+        }
+
+        /// <summary>
+        /// The ids of the cards a side played (the play log) or lost (the destruction log), one
+        /// list a turn in which there were any, in the order they came. Other logs have none.
+        /// </summary>
+        public List<List<int>> GetCardIdListList(BattleLogWindow.BattleLogType logType, bool isPlayer)
+        {
+            List<TurnCardIds> log;
+            switch (logType)
+            {
+                case BattleLogWindow.BattleLogType.PlayCardLog:
+                    log = _playCardLog[isPlayer];
+                    break;
+                case BattleLogWindow.BattleLogType.Destruction:
+                    log = _destructionLog[isPlayer];
+                    break;
+                default:
+                    return new List<List<int>>();
+            }
+            return log.Select(t => new List<int>(t.CardIds)).ToList();
+        }
+
+        /// <summary>
+        /// The window's object of a log: a side's play or destruction tab, the battle tab or the
+        /// information tab. Null while there is no window.
+        /// </summary>
+        public GameObject GetLogObject(BattleLogWindow.BattleLogType logType, bool isPlayer)
+        {
+            if (_logWindow == null)
+            {
+                return null;
+            }
+            switch (logType)
+            {
+                case BattleLogWindow.BattleLogType.PlayCardLog:
+                    return isPlayer ? _logWindow._pPlayCardLog : _logWindow._ePlayCardLog;
+                case BattleLogWindow.BattleLogType.Destruction:
+                    return isPlayer ? _logWindow._pDestLog : _logWindow._eDestLog;
+                case BattleLogWindow.BattleLogType.Battle:
+                    return _logWindow._battleTab;
+                default:
+                    return _logWindow._informationTab != null ? _logWindow._informationTab.gameObject : null;
+            }
+        }
+
+        private static void AddToTurn(List<TurnCardIds> log, int turn, int cardId)
+        {
+            TurnCardIds last = log.Count > 0 ? log[log.Count - 1] : null;
+            if (last == null || last.Turn != turn)
+            {
+                last = new TurnCardIds { Turn = turn };
+                log.Add(last);
+            }
+            last.CardIds.Add(cardId);
+        }
+
+        private void AddToTab(BattleLogWindow.BattleLogType logType, BattleCardBase card)
+        {
+            GameObject tabObject = GetLogObject(logType, card.IsPlayer);
+            BattleLogTabCardLog tab = tabObject != null ? tabObject.GetComponent<BattleLogTabCardLog>() : null;
+            if (tab != null)
+            {
+                tab.OnAddItem(card);
+            }
         }
 
         public IList<int> GetDestroyedCardIds(bool isPlayer)
@@ -164,6 +251,11 @@ namespace Wizard.Battle.UI
             _enemyFusionCards.Clear();
             _destroyedCardIds[true].Clear();
             _destroyedCardIds[false].Clear();
+            foreach (bool isPlayer in new[] { true, false })
+            {
+                _playCardLog[isPlayer].Clear();
+                _destructionLog[isPlayer].Clear();
+            }
             _clickLogItem = null;
             _clickSubLogItem = null;
             _buttonDisableCount = 0;
