@@ -197,6 +197,7 @@ public class OperateMgr
             sequence.Register(attacker.Damage(toAttacker, false));
             RecordAttackDamage(target, attacker, toAttacker);
         }
+        Wizard.Battle.UI.BattleLogManager.GetInstance().AddLogAttack(attacker, target, toTarget, toAttacker);
         if (attacker.SkillApplyInformation.IsDrain && toTarget > 0)
         {
             sequence.Register(DrainHeal(attacker, toTarget));
@@ -240,6 +241,7 @@ public class OperateMgr
         var vfx = leader.Healing(damage);
         leader.SkillApplyInformation.AddHealRecord(leader.Life - before, true);
         player.RecordHealing(leader);
+        Wizard.Battle.UI.BattleLogManager.GetInstance().AddLogHeal(leader, leader.Life - before, null);
         return vfx;
     }
 
@@ -292,6 +294,7 @@ public class OperateMgr
         }
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(card.Evolve());
+        Wizard.Battle.UI.BattleLogManager.GetInstance().AddLogEvolve(card, null);
         if (skillTargetList != null)
         {
             player.LastTargetCardsList.Clear();

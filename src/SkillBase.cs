@@ -142,6 +142,12 @@ public abstract class SkillBase
 	/// </summary>
 	public bool IsBattleLog { get; set; }
 
+	/// <summary>The battle log this skill writes to; none for a skill that writes no log (a simulation's).</summary>
+	protected Wizard.Battle.UI.BattleLogManager BattleLog
+	{
+		get { return IsBattleLog ? Wizard.Battle.UI.BattleLogManager.GetInstance() : null; }
+	}
+
 	/// <summary>
 	/// Set by the target selection when the player has picked the targets.
 	/// </summary>

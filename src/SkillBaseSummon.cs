@@ -104,6 +104,7 @@ public abstract class SkillBaseSummon : SkillBase
 			summoned.AddSummoned(card, null);
 		}
 		LastSummonedCards = summoned;
+		BattleLog?.AddLogSummon(summoned.summonedCards, this);
 		return summoned;
 	}
 }

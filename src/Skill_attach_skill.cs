@@ -98,6 +98,7 @@ public class Skill_attach_skill : SkillBase
 			BuffInfo buff = AddBuffInfoIfNeeded(card);
 			var item = new BuffInfoContainer(card, buff, attached);
 			buffInfoContainer.Add(item);
+			BattleLog?.AddLogAttachSkill(card, attached, this);
 			card.OnLoseSkillOneTime += (SkillBase loseSkill) =>
 			{
 				if (!buffInfoContainer.Contains(item))

@@ -23,6 +23,7 @@ public class Skill_banish : SkillBase
 			card.DeathTypeInfo.BanishDestroy = true;
 			vfx.RegisterToMainVfx(card.IsInHand ? card.VfxCreator.CreateBanishHand(card.DeathTypeInfo, player) : card.VfxCreator.CreateBanish(card.DeathTypeInfo, player));
 			player.Banish(card);
+			BattleLog?.AddLogBanish(card, this);
 		}
 		return vfx;
 	}

@@ -23,6 +23,7 @@ public class Skill_cost_change : SkillBase
 			buffInfoContainer.Add(new BuffInfoContainer(card, buff, change, string.Empty));
 			vfx.RegisterToMainVfx(card.AddBuff(buff, 0, 0, change));
 			vfx.RegisterToMainVfx(card.CalcHandCost(true).Vfx);
+			BattleLog?.AddLogCostChange(card, change, this);
 		}
 		return vfx;
 	}

@@ -41,6 +41,7 @@ public class Skill_damage : SkillBase
 			vfx.RegisterToMainVfx(card.Damage(damage, true));
 			card.SkillApplyInformation.AddDamageRecord(damage);
 			SkillPrm.ownerCard.SkillApplyInformation.AddCausedDamageRecord(damage);
+			BattleLog?.AddLogSkillDamage(card, damage, this);
 		}
 		vfx.RegisterToMainVfx(DestroyDeadCards());
 		return vfx;

@@ -25,9 +25,11 @@ public class Skill_destroy : SkillBase
 				card.DeathTypeInfo.BanishDestroy = true;
 				vfx.RegisterToMainVfx(card.VfxCreator.CreateBanish(card.DeathTypeInfo, player));
 				player.Banish(card);
+				BattleLog?.AddLogBanish(card, this);
 				continue;
 			}
 			vfx.RegisterToMainVfx(card.VfxCreator.CreateDestroy(card.DeathTypeInfo, player));
+			BattleLog?.AddLogDestroy(card, this);
 			player.DestroyInPlay(card);
 		}
 		return vfx;

@@ -20,6 +20,7 @@ public class Skill_discard : SkillBase
 			}
 			vfx.RegisterToMainVfx(card.VfxCreator.CreateDestroyHand(card.DeathTypeInfo, card.SelfBattlePlayer));
 			card.SelfBattlePlayer.Discard(card);
+			BattleLog?.AddLogDiscard(card, this);
 		}
 		return vfx;
 	}

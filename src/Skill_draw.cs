@@ -16,6 +16,7 @@ public class Skill_draw : SkillBase
 	public override VfxWithLoading Start(CallParameter parameter)
 	{
 		var vfx = VfxWithLoadingSequential.Create();
+		int drewBefore = drewCards.Count;
 		foreach (BattleCardBase card in parameter.targetCards)
 		{
 			if (!card.IsInDeck)
@@ -31,6 +32,10 @@ public class Skill_draw : SkillBase
 			}
 			vfx.RegisterToMainVfx(player.MoveToHand(new List<BattleCardBase> { card }));
 			drewCards.Add(card);
+		}
+		foreach (var drawn in drewCards.Skip(drewBefore).GroupBy(c => c.SelfBattlePlayer))
+		{
+			BattleLog?.AddLogDraw(drawn.Key, drawn.ToList(), this);
 		}
 		// a plain draw (any card of the deck) asks for more than the deck holds
 		int count = ApplySelectFilter.CalcCount(OptionValue);

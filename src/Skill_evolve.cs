@@ -18,6 +18,7 @@ public class Skill_evolve : SkillBase
 			{
 				card.SelfBattlePlayer.RecordEvolve(card);
 				vfx.RegisterToMainVfx(card.Evolve());
+				BattleLog?.AddLogEvolve(card, this);
 			}
 		}
 		vfx.RegisterToMainVfx(DestroyDeadCards());

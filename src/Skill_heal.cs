@@ -20,6 +20,7 @@ public class Skill_heal : SkillBase
 			vfx.RegisterToMainVfx(card.Healing(healing));
 			card.SkillApplyInformation.AddHealRecord(card.Life - before, card.IsPlayer == SkillPrm.ownerCard.IsPlayer);
 			card.SelfBattlePlayer.RecordHealing(card);
+			BattleLog?.AddLogHeal(card, card.Life - before, this);
 		}
 		return vfx;
 	}

@@ -17,6 +17,7 @@ public class Skill_lose : SkillBase
 		foreach (BattleCardBase card in parameter.targetCards)
 		{
 			vfx.RegisterToMainVfx(card.LoseSkillOneTime(this));
+			BattleLog?.AddLogLose(card, this);
 			if (card.Skills == null)
 			{
 				continue;

@@ -66,6 +66,10 @@ public class Skill_metamorphose : SkillBase
 		{
 			vfx.RegisterToMainVfx(player.MoveToHand(new List<BattleCardBase> { created.Value }));
 		}
+		if (skill.IsBattleLog)
+		{
+			Wizard.Battle.UI.BattleLogManager.GetInstance().AddLogMetamorphose(created.Value, card, skill);
+		}
 		return new MetamorphoseCardPair(card, created.Value);
 	}
 }

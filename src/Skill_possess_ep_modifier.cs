@@ -16,6 +16,7 @@ public class Skill_possess_ep_modifier : SkillBase
 		foreach (var player in parameter.targetCards.Select(c => c.SelfBattlePlayer).Distinct().ToList())
 		{
 			player.AddEp(addEp);
+			BattleLog?.AddLogEp(player, addEp, this);
 		}
 		return NullVfxWithLoading.GetInstance();
 	}

@@ -41,6 +41,7 @@ public class Skill_powerup : SkillBase
 				card.SkillApplyInformation.IncrementChangeMaxLife();
 			}
 			vfx.RegisterToMainVfx(card.AddBuff(buff, atk, life));
+			BattleLog?.AddLogBuff(card, atk, life, this);
 		}
 		vfx.RegisterToMainVfx(DestroyDeadCards());
 		return vfx;

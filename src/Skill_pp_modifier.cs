@@ -21,11 +21,13 @@ public class Skill_pp_modifier : SkillBase
 			if (addTotal != 0)
 			{
 				vfx.RegisterToMainVfx(player.SetPpTotal(player.PpTotal + addTotal, false));
+				BattleLog?.AddLogPp(player, addTotal, true, this);
 			}
 			if (addPp != 0)
 			{
 				player.SetPp(System.Math.Min(player.Pp + addPp, player.PpTotal));
 				vfx.RegisterToMainVfx(player.UsePp());
+				BattleLog?.AddLogPp(player, addPp, false, this);
 			}
 		}
 		return vfx;

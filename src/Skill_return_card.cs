@@ -18,6 +18,7 @@ public class Skill_return_card : SkillBase
 			if (card.IsInplay && !card.IsClass)
 			{
 				card.SelfBattlePlayer.ReturnToHand(card);
+				BattleLog?.AddLogReturnCard(card, this);
 			}
 		}
 		return vfx;

@@ -16,6 +16,7 @@ public class Skill_token_draw : SkillBase
 	public override VfxWithLoading Start(CallParameter parameter)
 	{
 		var vfx = VfxWithLoadingSequential.Create();
+		int drewBefore = drewCards.Count;
 		var ids = !OptionValue.HasInfoByName(SkillFilterCreator.ContentKeyword.token_draw) && ApplyingTargetFilter is SkillTargetSelfFilter
 			? new[] { SkillPrm.ownerCard.CardId }.ToList()
 			: SkillOptionValue.ParseOptionTokenID(OptionValue.GetOption(SkillFilterCreator.ContentKeyword.token_draw, string.Empty)).ToList();
@@ -36,6 +37,7 @@ public class Skill_token_draw : SkillBase
 				drewCards.Add(created.Value);
 			}
 		}
+		BattleLog?.AddLogTokenDraw(player, drewCards.Count - drewBefore, this);
 		return vfx;
 	}
 }

@@ -1648,6 +1648,16 @@ namespace Wizard.Battle.UI
         }
 
         /// <summary>
+        /// A damage entry by its amount: of an attack (the target's or the attacker's blow back)
+        /// or of a skill. The card's state as it is now tells whether it died of it.
+        /// </summary>
+        public void SetDamageAmount(LogType logType, int damage, SkillBase skill)
+        {
+            _logSkill = skill;
+            _SetInnerOnDamage(logType, _card, damage);
+        }
+
+        /// <summary>
         /// 破壊ログの表示を行う
         /// </summary>
         public void SetDestroy()

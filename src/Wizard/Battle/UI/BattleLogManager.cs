@@ -17,6 +17,7 @@ namespace Wizard.Battle.UI
         private static BattleLogManager _instance;
 
         private readonly List<BattleLogItem> _logItems = new List<BattleLogItem>();
+        private readonly List<BattleLogEntry> _entries = new List<BattleLogEntry>();
         private readonly List<BattleCardBase> _enemyFusionCards = new List<BattleCardBase>();
         private readonly Dictionary<bool, List<int>> _destroyedCardIds = new Dictionary<bool, List<int>> { { true, new List<int>() }, { false, new List<int>() } };
         // The cards each side played and lost, one list a turn of the side, for the card log tabs
@@ -121,9 +122,17 @@ namespace Wizard.Battle.UI
 
         #region entries
 
-        /// <summary>Adds an entry for the card, made ready to show.</summary>
-        private BattleLogItem AddLogItem(BattleCardBase card)
+        /// <summary>
+        /// Keeps an entry of the log and, while the log window is there, adds its item made ready
+        /// to show (null without the window: nothing is shown then).
+        /// </summary>
+        private BattleLogItem AddEntry(LogType logType, BattleCardBase card, SkillBase skill, int value)
         {
+            _entries.Add(new BattleLogEntry(logType, card, skill, value, card.IsSelfTurn));
+            if (_logWindow == null)
+            {
+                return null;
+            }
             var item = CreateLogItem();
             var battleMgr = BattleManagerBase.GetIns();
             item.Setup(card, battleMgr.BattlePlayer, battleMgr, this, card.IsPlayer);
@@ -132,19 +141,267 @@ namespace Wizard.Battle.UI
             return item;
         }
 
+        /// <summary>The entries of the log, in the order they came.</summary>
+        public IList<BattleLogEntry> Entries { get { return _entries; } }
+
         /// <summary>One entry per card that gained something from the skill.</summary>
         public void AddLogSkillGain(List<BattleCardBase> targetCards, SkillBase skill, SkillGainType gainType)
         {
             foreach (var card in targetCards)
             {
-                AddLogItem(card).SetGain(gainType, skill.SkillPrm.ownerCard, 0, skill);
+                var item = AddEntry(LogType.Gain, card, skill, (int)gainType);
+                if (item != null)
+                {
+                    item.SetGain(gainType, skill.SkillPrm.ownerCard, 0, skill);
+                }
             }
         }
 
         /// <summary>An entry telling that the skill forgot the side's destroyed cards.</summary>
         public void AddLogSkillClearDestroyedCardList(SkillBase skill, BattlePlayerBase player)
         {
-            AddLogItem(skill.SkillPrm.ownerCard).SetClearDestroyedCardList(skill);
+            var item = AddEntry(LogType.ClearDestroyedCardList, skill.SkillPrm.ownerCard, skill, 0);
+            if (item != null)
+            {
+                item.SetClearDestroyedCardList(skill);
+            }
+        }
+
+        /// <summary>A card played from hand.</summary>
+        public void AddLogPlay(BattleCardBase card)
+        {
+            var item = AddEntry(LogType.Play, card, null, card.Cost);
+            if (item != null)
+            {
+                item.SetPlay();
+            }
+        }
+
+        /// <summary>An attack: the damage the target took and what the attacker took back.</summary>
+        public void AddLogAttack(BattleCardBase attacker, BattleCardBase target, int damageToTarget, int damageToAttacker)
+        {
+            var item = AddEntry(LogType.Attack, target, null, damageToTarget);
+            if (item != null)
+            {
+                item.SetDamageAmount(LogType.Attack, damageToTarget, null);
+            }
+            if (!target.IsClass)
+            {
+                item = AddEntry(LogType.AttackCounter, attacker, null, damageToAttacker);
+                if (item != null)
+                {
+                    item.SetDamageAmount(LogType.AttackCounter, damageToAttacker, null);
+                }
+            }
+        }
+
+        /// <summary>A follower evolved, by its side's choice or by a skill.</summary>
+        public void AddLogEvolve(BattleCardBase card, SkillBase skill)
+        {
+            var item = AddEntry(skill == null ? LogType.Evolution : LogType.EvolutionSkill, card, skill, 0);
+            if (item == null)
+            {
+                return;
+            }
+            if (skill == null)
+            {
+                item.SetEvolution();
+            }
+            else
+            {
+                item.SetEvolutionBySkill(skill);
+            }
+        }
+
+        /// <summary>The damage a skill dealt to a card.</summary>
+        public void AddLogSkillDamage(BattleCardBase card, int damage, SkillBase skill)
+        {
+            var item = AddEntry(LogType.DamageSkill, card, skill, damage);
+            if (item != null)
+            {
+                item.SetDamageAmount(LogType.DamageSkill, damage, skill);
+            }
+        }
+
+        /// <summary>Life a card got back, by a skill or without one (drain).</summary>
+        public void AddLogHeal(BattleCardBase card, int amount, SkillBase skill)
+        {
+            var item = AddEntry(skill == null ? LogType.Heal : LogType.HealSkill, card, skill, amount);
+            if (item == null)
+            {
+                return;
+            }
+            if (skill == null)
+            {
+                item.SetHeal(amount);
+            }
+            else
+            {
+                item.SetHealSkill(skill, amount);
+            }
+        }
+
+        /// <summary>A card a skill destroyed.</summary>
+        public void AddLogDestroy(BattleCardBase card, SkillBase skill)
+        {
+            var item = AddEntry(LogType.Destroy, card, skill, 0);
+            if (item != null)
+            {
+                item.SetLogSkill(skill);
+                item.SetDestroy();
+            }
+        }
+
+        /// <summary>A card a skill banished.</summary>
+        public void AddLogBanish(BattleCardBase card, SkillBase skill)
+        {
+            var item = AddEntry(LogType.Banish, card, skill, 0);
+            if (item != null)
+            {
+                item.SetLogSkill(skill);
+                item.SetBanish();
+            }
+        }
+
+        /// <summary>Cards a skill summoned, one entry a card.</summary>
+        public void AddLogSummon(IEnumerable<BattleCardBase> cards, SkillBase skill)
+        {
+            foreach (var card in cards)
+            {
+                var item = AddEntry(LogType.Summon, card, skill, 1);
+                if (item != null)
+                {
+                    item.SetSummon(1, skill);
+                }
+            }
+        }
+
+        /// <summary>Cards a side drew by a skill: one entry, of the side's leader, with their count.</summary>
+        public void AddLogDraw(BattlePlayerBase player, List<BattleCardBase> drawCards, SkillBase skill)
+        {
+            if (player.Class == null || drawCards.Count == 0)
+            {
+                return;
+            }
+            var item = AddEntry(LogType.DrawCard, player.Class, skill, drawCards.Count);
+            if (item != null)
+            {
+                item.SetLogSkill(skill);
+                item.SetDrawCard(drawCards);
+            }
+        }
+
+        /// <summary>Cards a skill made and put in a side's hand: one entry, of the side's leader.</summary>
+        public void AddLogTokenDraw(BattlePlayerBase player, int count, SkillBase skill)
+        {
+            if (player.Class == null || count == 0)
+            {
+                return;
+            }
+            var item = AddEntry(LogType.DrawToken, player.Class, skill, count);
+            if (item != null)
+            {
+                item.SetLogSkill(skill);
+                item.SetDrawToken(count);
+            }
+        }
+
+        /// <summary>Attack and life a skill added to a card (or took from it, as negative).</summary>
+        public void AddLogBuff(BattleCardBase card, int addAttack, int addLife, SkillBase skill)
+        {
+            var item = AddEntry(LogType.BuffAdd, card, skill, addAttack);
+            if (item != null)
+            {
+                item.SetBuffAdd(addAttack, addLife, false, false, skill, card.IsDead);
+            }
+        }
+
+        /// <summary>A card a skill returned to its owner's hand.</summary>
+        public void AddLogReturnCard(BattleCardBase card, SkillBase skill)
+        {
+            var item = AddEntry(LogType.ReturnCard, card, skill, 0);
+            if (item != null)
+            {
+                item.SetReturnCard(skill);
+            }
+        }
+
+        /// <summary>A card a skill discarded from hand.</summary>
+        public void AddLogDiscard(BattleCardBase card, SkillBase skill)
+        {
+            var item = AddEntry(LogType.Discard, card, skill, 0);
+            if (item != null)
+            {
+                item.SetDiscardCard(skill);
+            }
+        }
+
+        /// <summary>A card a skill changed into another (the new card; the old one given).</summary>
+        public void AddLogMetamorphose(BattleCardBase newCard, BattleCardBase oldCard, SkillBase skill)
+        {
+            var item = AddEntry(LogType.Metamorphose, newCard, skill, oldCard.CardId);
+            if (item != null)
+            {
+                item.SetMetamorphose(oldCard, skill);
+            }
+        }
+
+        /// <summary>A side's play points (or, when total, its most play points) a skill changed.</summary>
+        public void AddLogPp(BattlePlayerBase player, int num, bool isTotal, SkillBase skill)
+        {
+            if (player.Class == null)
+            {
+                return;
+            }
+            var item = AddEntry(isTotal ? LogType.PPMax : LogType.PP, player.Class, skill, num);
+            if (item != null)
+            {
+                item.SetChangePP(num, isTotal, skill);
+            }
+        }
+
+        /// <summary>A side's evolution points a skill changed.</summary>
+        public void AddLogEp(BattlePlayerBase player, int num, SkillBase skill)
+        {
+            if (player.Class == null)
+            {
+                return;
+            }
+            var item = AddEntry(LogType.EP, player.Class, skill, num);
+            if (item != null)
+            {
+                item.SetEP(num, skill);
+            }
+        }
+
+        /// <summary>A card's cost a skill changed by the number.</summary>
+        public void AddLogCostChange(BattleCardBase card, int num, SkillBase skill)
+        {
+            var item = AddEntry(LogType.AddCost, card, skill, num);
+            if (item != null)
+            {
+                item.SetCostChangeCalculate(num, skill);
+            }
+        }
+
+        /// <summary>A skill a card got from another skill.</summary>
+        public void AddLogAttachSkill(BattleCardBase card, SkillBase attachedSkill, SkillBase skill)
+        {
+            var item = AddEntry(LogType.AttachSkill, card, skill, 0);
+            if (item != null)
+            {
+                item.SetAttachSkill(attachedSkill, skill);
+            }
+        }
+
+        /// <summary>A card a skill took its skills from.</summary>
+        public void AddLogLose(BattleCardBase card, SkillBase skill)
+        {
+            var item = AddEntry(LogType.Lose, card, skill, 0);
+            if (item != null)
+            {
+                item.SetLose(skill);
+            }
         }
 
         /// <summary>
@@ -163,6 +420,7 @@ namespace Wizard.Battle.UI
         {
             AddToTurn(_playCardLog[card.IsPlayer], turn, card.CardId);
             AddToTab(BattleLogWindow.BattleLogType.PlayCardLog, card);
+            AddLogPlay(card);
         }
 
         /// <summary>
@@ -248,6 +506,7 @@ namespace Wizard.Battle.UI
                 DestroyLogItem(item);
             }
             _logItems.Clear();
+            _entries.Clear();
             _enemyFusionCards.Clear();
             _destroyedCardIds[true].Clear();
             _destroyedCardIds[false].Clear();
