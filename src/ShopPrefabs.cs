@@ -1,0 +1,136 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Wizard;
+using Wizard.CardDestruct;
+using Wizard.DeckCardEdit;
+using Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase;
+using Zenvalor;
+
+/// <summary>
+/// The prefabs of the deck, card list, card pack and shop screens and of their parts, built in
+/// code in their plainest working form. A screen's prefab holds its script with each widget and
+/// object its serialized fields name, and the prefabs it instantiates built the same way.
+/// </summary>
+public static class ShopPrefabs
+{
+	/// <summary>How deep the prefabs a screen instantiates are built inside it.</summary>
+	private const int NESTED_PREFAB_DEPTH = 3;
+
+	public static void Register()
+	{
+		PrefabBuilder.Provide(CardCreator.CARD_TEMPLATE_PATH, CardListTemplate.BuildPrefab);
+		PrefabBuilder.Provide("UI/Zenvalor_NoticeWidget", ZenvalorNoticeWidget.BuildPrefab);
+		PrefabBuilder.Provide(SelectRandomSkinDialog.PREFAB_PATH, SelectRandomSkinDialog.BuildPrefab);
+
+		ProvideView<CardAllListUI>(UIManager.ViewScene.CardAllList);
+		ProvideView<DeckCardEditUI>(UIManager.ViewScene.DeckCardEdit);
+		ProvideView<GachaUI>(UIManager.ViewScene.Gacha);
+		ProvideView<CardDestructUI>(UIManager.ViewScene.CardDestruct);
+		ProvideView<NtDeckPage>(UIManager.ViewScene.NtDeckPage);
+		ProvideView<NtDeckCreatePage>(UIManager.ViewScene.NtDeckCreatePage);
+		ProvideView<BuildDeckPurchasePage>(UIManager.ViewScene.BuildDeckPurchasePage);
+		ProvideView<CardSleevePurchasePage>(UIManager.ViewScene.CardSleevePurchasePage);
+		ProvideView<TradePage>(UIManager.ViewScene.TradePage);
+	}
+
+	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
+	{
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => Build(typeof(T), scene.ToString(), 0));
+	}
+
+	/// <summary>The object of the script, its widgets and objects made for its serialized fields.</summary>
+	private static GameObject Build(Type type, string name, int depth)
+	{
+		GameObject root = new GameObject(name);
+		if (typeof(UIBase).IsAssignableFrom(type) || typeof(DialogBase).IsAssignableFrom(type))
+		{
+			root.AddComponent<UIPanel>();
+		}
+		Fill(root.AddComponent(type), depth);
+		return root;
+	}
+
+	/// <summary>
+	/// Gives each empty serialized field of the script what it names: a child object, a child
+	/// with the component (the game's own scripts filled in turn), or the card detail's parts.
+	/// </summary>
+	private static void Fill(Component component, int depth)
+	{
+		GameObject root = component.gameObject;
+		for (Type type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				bool isSerialized = field.IsPublic ? !field.IsNotSerialized : field.GetCustomAttribute<SerializeField>() != null;
+				if (!isSerialized || field.IsInitOnly || (field.GetValue(component) as UnityEngine.Object) != null)
+				{
+					continue;
+				}
+				Type fieldType = field.FieldType;
+				if (fieldType == typeof(GameObject))
+				{
+					field.SetValue(component, PrefabBuilder.Child(root, field.Name));
+				}
+				else if (fieldType == typeof(Transform))
+				{
+					field.SetValue(component, PrefabBuilder.Child(root, field.Name).transform);
+				}
+				else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract && fieldType != typeof(Component) && fieldType != typeof(MonoBehaviour))
+				{
+					if (IsGameScript(fieldType) && depth >= NESTED_PREFAB_DEPTH)
+					{
+						continue;
+					}
+					GameObject child = PrefabBuilder.Child(root, field.Name);
+					Component value = child.AddComponent(fieldType);
+					if (IsGameScript(fieldType))
+					{
+						Fill(value, depth + 1);
+					}
+					field.SetValue(component, value);
+				}
+			}
+		}
+		CardDetailUI cardDetail = component as CardDetailUI;
+		if (cardDetail != null)
+		{
+			SetPart(cardDetail, "cvObj", ZenvalorCVandIllustrator.BuildPrefab());
+			SetPart(cardDetail, "noticeObj", ZenvalorNoticeWidget.BuildPrefab());
+			SetPart(cardDetail, "illustrateObj", ZenvalorDetailIllustrate.BuildPrefab());
+		}
+	}
+
+	private static void SetPart(Component component, string fieldName, GameObject part)
+	{
+		GameObject old = (GameObject)component.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
+		if (old != null)
+		{
+			UnityEngine.Object.DestroyImmediate(old);
+		}
+		part.transform.parent = component.transform;
+		PrefabBuilder.Set(component, fieldName, part);
+	}
+
+	/// <summary>The game's own scripts (not the engine's, the UI kit's or a plug-in's), whose fields are filled too.</summary>
+	private static bool IsGameScript(Type type)
+	{
+		if (!typeof(MonoBehaviour).IsAssignableFrom(type) || typeof(UIRect).IsAssignableFrom(type) || typeof(UIWidgetContainer).IsAssignableFrom(type) || typeof(UITweener).IsAssignableFrom(type))
+		{
+			return false;
+		}
+		string ns = type.Namespace ?? string.Empty;
+		if (ns.Length > 0)
+		{
+			return ns.StartsWith("Wizard", StringComparison.Ordinal) || ns.StartsWith("Zenvalor", StringComparison.Ordinal) || ns.StartsWith("Tutorial", StringComparison.Ordinal);
+		}
+		return Array.IndexOf(KIT_SCRIPTS, type.Name) < 0 && !type.Name.StartsWith("Cri", StringComparison.Ordinal);
+	}
+
+	/// <summary>The UI kit's and plug-ins' scripts of the global namespace outside the widget families.</summary>
+	private static readonly string[] KIT_SCRIPTS =
+	{
+		"SpringPanel", "TypewriterEffect", "UIAnchor", "UIAtlas", "UICamera", "UICenterOnChild", "UIDragScrollView",
+		"UIDrawCall", "UIEventListener", "UIFont", "UIInput", "UIRoot", "UIScrollView", "UIStretch", "UIWrapContent", "iTween",
+	};
+}
