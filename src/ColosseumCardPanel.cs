@@ -55,9 +55,9 @@ class ColosseumCardPanel : MyPageCardPanel
         }
     }
 
-    public void SetIconDisplayPermission(bool isPermission)
+    public void SetIconDisplayPermission(bool permission)
     {
-        _isFreeEntryIconDisplayPermission = isPermission;
+        _isFreeEntryIconDisplayPermission = permission;
         // Resetting the timer to zero redraws on the next Update.
         NowUpdate();
     }

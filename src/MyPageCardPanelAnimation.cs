@@ -334,10 +334,11 @@ public class MyPageCardPanelAnimation : MonoBehaviour
     /// カードがクリックされた
     /// </summary>
     /// <param name="i"></param>
-    public void OnClicked(int i, bool isPlaySe = true)
+    public void OnClicked(int i, bool isPlaySe = true, bool skipCardRotation = false)
     {
         ClickRotateTimeTotal = 1.0f;
-        ClickRotateTime = ClickRotateTimeTotal;
+        // Skipping the rotation leaves the card still: no turn is left to play.
+        ClickRotateTime = skipCardRotation ? 0.0f : ClickRotateTimeTotal;
         ClickIndex = i;
 
         if (isPlaySe)

@@ -6,6 +6,7 @@ namespace UnitySharedCode.Exceptions { }
 namespace WizardDatabase { }
 namespace WhizUtility { }
 namespace RaceDomainObject { }
+namespace CommonLogic { }
 namespace Monster.Library { }
 namespace NtBattlePass { }
 namespace Wizard.NEWSTAGE.UI { }

@@ -230,7 +230,7 @@ namespace Wizard.RoomMatch
             public GatheringAutoJoinTaskInfo GatheringAutoJoinTaskInfo { get; set; }
 
             /// <summary>コンストラクタ.</summary>
-            public InitializeParameter(PositionMode positionMode, BattleParameter battleParameter, string roomId)
+            public InitializeParameter(PositionMode positionMode, BattleParameter battleParameter, string roomId = null)
             {
                 this.RoomId = roomId;
                 this.PositionModeType = positionMode;
