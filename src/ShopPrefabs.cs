@@ -32,6 +32,7 @@ public static class ShopPrefabs
 		ProvideView<BuildDeckPurchasePage>(UIManager.ViewScene.BuildDeckPurchasePage);
 		ProvideView<CardSleevePurchasePage>(UIManager.ViewScene.CardSleevePurchasePage);
 		ProvideView<TradePage>(UIManager.ViewScene.TradePage);
+		ProvideView<NtActivityPanel>(UIManager.ViewScene.NtActivityPanel);
 	}
 
 	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
