@@ -10,9 +10,9 @@ public class ArenaOfflineRaceData : ArenaEntryDataBase
         NotStart = 0,
         Doing,
         Finish,
-        // Other names callers give the time before the start
-        ReadyToStart = NotStart,
+        // 開始前の別名
         Hold = NotStart,
+        ReadyToStart = NotStart,
     }
     public bool IsOpen { get; set; }
     public DateTime StartTime { get; set; }

@@ -337,8 +337,7 @@ public class MyPageCardPanelAnimation : MonoBehaviour
     public void OnClicked(int i, bool isPlaySe = true, bool skipCardRotation = false)
     {
         ClickRotateTimeTotal = 1.0f;
-        // Skipping the rotation leaves the card still: no turn is left to play.
-        ClickRotateTime = skipCardRotation ? 0.0f : ClickRotateTimeTotal;
+        ClickRotateTime = skipCardRotation ? 0f : ClickRotateTimeTotal;
         ClickIndex = i;
 
         if (isPlaySe)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Cute;
 using NetworkHandler.Chat;
 using UnityEngine;
+using Format = Wizard.Format;
 
 namespace Wizard
 {

@@ -287,6 +287,7 @@ namespace Wizard.RoomMatch
             ERROR = -3,
             CONNECT_ERROR = -4,
             SUCCESS = 0,
+            Success = SUCCESS,
         }
         public enum PositionMode
         {
@@ -301,9 +302,7 @@ namespace Wizard.RoomMatch
             HOST = OWNER,
             GUEST = VISITOR,
             Entry = OWNER,
-            Aggressor = VISITOR,
             Spectator = WATCHER,
-            Watch = WATCHER,
         }
         public const int SERVER_ROOM_TYPE_NORMAL = 1;
         public const int SERVER_ROOM_TYPE_TWOPICK = 2;
@@ -1038,7 +1037,7 @@ namespace Wizard.RoomMatch
         /// <summary>部屋の再接続.</summary>
         /// <returns>Null.</returns>
         /// <param name="matching">Matching.</param>
-        public IEnumerator ReSetConnectCoroutine(Matching matching)
+        public IEnumerator ReSetConnectCoroutine(Matching matching = null)
         {
             this.OwnCtrl.OnRoomReCreate();
             this.OppoCtrl.OnRoomReCreate();

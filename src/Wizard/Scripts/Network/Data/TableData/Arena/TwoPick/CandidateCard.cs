@@ -2,13 +2,9 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
 {
     using LitJson;
 
-    /// <summary>
-    /// One side of a take-two pick: the pair of cards offered together, and the id the choice of
-    /// it is sent back with.
-    /// </summary>
+    /// <summary>One of the two pairs of cards offered at a pick of a draft.</summary>
     public class CandidateCard
     {
-        public int id;
         public int cardId1;
         public int cardId2;
 
@@ -16,12 +12,17 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
         {
         }
 
-        /// <summary>From id, card_id_1 and card_id_2.</summary>
+        /// <summary>From card_id_1 and card_id_2, or from an array of the two ids.</summary>
         public CandidateCard(JsonData data)
         {
-            this.id = data["id"].ToInt();
-            this.cardId1 = data["card_id_1"].ToInt();
-            this.cardId2 = data["card_id_2"].ToInt();
+            if (data.IsArray)
+            {
+                this.cardId1 = data.Count > 0 ? data[0].ToInt() : 0;
+                this.cardId2 = data.Count > 1 ? data[1].ToInt() : 0;
+                return;
+            }
+            this.cardId1 = data.Keys.Contains("card_id_1") ? data["card_id_1"].ToInt() : 0;
+            this.cardId2 = data.Keys.Contains("card_id_2") ? data["card_id_2"].ToInt() : 0;
         }
     }
 }
