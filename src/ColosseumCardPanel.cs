@@ -55,9 +55,9 @@ class ColosseumCardPanel : MyPageCardPanel
         }
     }
 
-    public void SetIconDisplayPermission(bool permission)
+    public void SetIconDisplayPermission(bool isPermission)
     {
-        _isFreeEntryIconDisplayPermission = permission;
+        _isFreeEntryIconDisplayPermission = isPermission;
         // Resetting the timer to zero redraws on the next Update.
         NowUpdate();
     }

@@ -36,12 +36,6 @@ public class Effect : EffectIdx
 		return _isOn;
 	}
 
-	/// <summary>True while the effect plays: started and not stopped, and shown.</summary>
-	public bool IsPlay()
-	{
-		return _isOn && gameObject.activeInHierarchy;
-	}
-
 	public GameObject GetGameObjIns()
 	{
 		return gameObject;

@@ -5,6 +5,8 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
     /// <summary>One of the two pairs of cards offered at a pick of a draft.</summary>
     public class CandidateCard
     {
+        /// <summary>The id the choice of this pair is sent back with.</summary>
+        public int id;
         public int cardId1;
         public int cardId2;
 
@@ -21,6 +23,7 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
                 this.cardId2 = data.Count > 1 ? data[1].ToInt() : 0;
                 return;
             }
+            this.id = data.Keys.Contains("id") ? data["id"].ToInt() : 0;
             this.cardId1 = data.Keys.Contains("card_id_1") ? data["card_id_1"].ToInt() : 0;
             this.cardId2 = data.Keys.Contains("card_id_2") ? data["card_id_2"].ToInt() : 0;
         }
