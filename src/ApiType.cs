@@ -1086,6 +1086,11 @@ public class ApiType
 		/// </summary>
 		NtGetLoadText,				// DLテキスト取得用API
 		/// <summary>
+		/// Whether the player's data has been moved to this service and the account must be bound
+		/// again: "tool/data_translate", this build's name of the call.
+		/// </summary>
+		GetDataTranslate,
+		/// <summary>
 		/// Maps to "introduce_deck/basic", next to DeckIntroduction's "introduce_deck/info".
 		/// </summary>
 		NtDeckIntroduction,         //!< デッキ紹介記事
@@ -1672,6 +1677,7 @@ public class ApiType
 
 		{Type.NtDeckIntroduction, "introduce_deck/basic"},
 		{Type.NtGetLoadText, "tool/loadtext"},
+		{Type.GetDataTranslate, "tool/data_translate"},
 		{Type.CardCommentNum, "card/comment_num"},
 		{Type.SHOP_PACK_INFO_V2, "pack/info"},
 		{Type.SHOP_PACK_INFO_V2_TUTORIAL_END, "pack/info_tutorial_end"},

@@ -1263,7 +1263,7 @@ public class MyPageItemBattle : MyPageItem
 		_roomCreateSetting.BattleParameterInstance.Rule = RoomMatch.RoomRuleSelectDialog.GetLastRule(PlayerPrefsWrapper.LAST_ROOM_MATCH_RULE, _roomCreateSetting.BattleParameterInstance.Rule);
 
 		RoomMatch.RoomRuleSelectDialog tmp;
-		RoomMatch.RoomRuleSelectDialog.Create(_roomCreateSetting, out tmp, isTwoPickMode: false, isNewArrivalMode: false);
+		RoomMatch.RoomRuleSelectDialog.Create(_roomCreateSetting, out tmp, false);
 
 		// OnDecide is attached after Create, so the dialog must not raise it during construction.
 		_roomCreateSetting.OnDecide = OnSelectRoomCreateNormalRule;
@@ -1276,7 +1276,7 @@ public class MyPageItemBattle : MyPageItem
 		_roomCreateSetting2Pick.BattleParameterInstance.TwoPickFormat = RoomMatch.RoomRuleSelectDialog.GetLastTwoPickFormat(PlayerPrefsWrapper.LAST_ROOM_MATCH_FORMAT_2PICK, TwoPickFormat.Normal);
 
 		RoomMatch.RoomRuleSelectDialog tmp;
-		RoomMatch.RoomRuleSelectDialog.Create(_roomCreateSetting2Pick, out tmp, isTwoPickMode: true, isNewArrivalMode: false);
+		RoomMatch.RoomRuleSelectDialog.Create(_roomCreateSetting2Pick, out tmp, true);
 
 		_roomCreateSetting2Pick.OnDecide = OnSelectRoomCreateRule2Pick;
 	}
@@ -1444,7 +1444,7 @@ public class MyPageItemBattle : MyPageItem
 		var room = new RoomMatch.RoomConnectController(param);
 		yield return UIManager.GetInstance().StartCoroutine(room.StartConnect(""));
 
-		if (room.ConnectRoomResultType == RoomMatch.RoomConnectController.ResultType.SUCCESS)
+		if (room.ConnectRoomResultType == RoomMatch.RoomConnectController.ConnectRoomResult.SUCCESS)
 		{
 			// The footer invite icon stays visible while offline-tournament invites are pending.
 			if (OCFastCompetitionManager.GetInstance().oc_inivite_data_count <= 0) {

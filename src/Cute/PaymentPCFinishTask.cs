@@ -67,9 +67,9 @@ namespace Cute
                 // MyPageMenu.Instance is used without a null check. The other two screens are
                 // refreshed only if they exist.
                 MyPageMenu.Instance.UpdateCrystalCount();
-                if(CreateItemList.GetInstance() != null)
+                if(Wizard.CreateItemList.GetInstance() != null)
                 {
-                    CreateItemList.GetInstance().UpdateCrystalCount();
+                    Wizard.CreateItemList.GetInstance().UpdateCrystalCount();
                 }
 
                 // ガチャ画面のベータカウント更新

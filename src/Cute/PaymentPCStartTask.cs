@@ -92,7 +92,7 @@ namespace Cute
         {
             _postParams.product_id = productId;
             // Throws if productId is not in the loaded PC price list.
-            _postParams.price = Cute.PaymentPC.GetInstance().ProductPriceList[productId];
+            _postParams.price = global::PaymentPC.GetInstance().ProductPriceList[productId];
             _postParams.dmm_viewer_id = Certification.dmmViewerId;
             _postParams.dmm_onetime_token = Certification.dmmOnetimeToken;
             // The server takes these flags as 1 or 0, not as booleans.

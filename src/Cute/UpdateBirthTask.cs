@@ -34,8 +34,8 @@ namespace Cute
 			}
 
 			//設定できる現在時間保持
-			CreateItemList.BirthDayUpdateServerTime = ResponseData ["data_headers"]["servertime"].ToInt ();
-			CreateItemList.BirthDayUpdateRealTime = Time.realtimeSinceStartup;
+			Wizard.CreateItemList.BirthDayUpdateServerTime = ResponseData ["data_headers"]["servertime"].ToInt ();
+			Wizard.CreateItemList.BirthDayUpdateRealTime = Time.realtimeSinceStartup;
 
 			return resultCode;
 		}

@@ -127,9 +127,9 @@ namespace Wizard
 			this._instructionLabel.text = instructionText;
 
 			// 所持数と消費数を設定
-			this._possessionTicketNumLabel.text = Data.PlayerStaticData.UserTwoPickTicketNum.ToString();
+			this._possessionTicketNumLabel.text = PlayerStaticData.UserTwoPickTicketNum.ToString();
 			this._consumptionTicketNumLabel.text = entryData.ticketCost.ToString();
-			this._possessionRupyNumLabel.text = Data.PlayerStaticData.UserRupyCount.ToString();
+			this._possessionRupyNumLabel.text = PlayerStaticData.UserRupyCount.ToString();
 			this._consumptionRupyNumLabel.text = entryData.rupyCost.ToString();
 			this._consumptionCrystalNumLabel.text = entryData.crystalCost.ToString();
 
@@ -146,7 +146,7 @@ namespace Wizard
 			if( isUseCaiQuan )
 			{
 				UIEventListener.Get(this._crystalEntryButton.gameObject).onClick = this.OnClickCaiQuanButton;
-				this._possessionCrystalNumLabel.text = Data.PlayerStaticData.UserGachaCrystalCount.ToString();
+				this._possessionCrystalNumLabel.text = PlayerStaticData.UserGachaCrystalCount.ToString();
 				this._crystalIcon.spriteName = Nt_CaiQuan;
 				this._possessionCrystalTitleLabel.text = Data.SystemText.Get("Nt_Shop_011");
 				this._possessionCrystalUnitLabel.text = Data.SystemText.Get("Common_0117");
@@ -179,7 +179,7 @@ namespace Wizard
 			else
 			{
 				UIEventListener.Get(this._crystalEntryButton.gameObject).onClick = this.OnClickCrystalEntryButton;
-				this._possessionCrystalNumLabel.text = Data.PlayerStaticData.UserCrystalCount.ToString();
+				this._possessionCrystalNumLabel.text = PlayerStaticData.UserCrystalCount.ToString();
 				this._crystalIcon.spriteName = crystalName;
 				this._possessionCrystalTitleLabel.text = Data.SystemText.Get("Shop_0064");
 				this._possessionCrystalUnitLabel.text = Data.SystemText.Get("Common_0116");

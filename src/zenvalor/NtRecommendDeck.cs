@@ -92,14 +92,14 @@ namespace zenvalor
                 case DataMgr.BattleType.FreeBattle:
                     switch (Wizard.Data.CurrentFormat)
                     {
-                        case BattleType.FORMAT.ROTATION: return free_rotation_recommend;
+                        case Format.Rotation: return free_rotation_recommend;
                         // Every format other than rotation uses the unlimited switch.
                         default: return free_unlimit_recommend;
                     }
                 case DataMgr.BattleType.RankBattle:
                     {
-                        BattleType.FORMAT format = Wizard.Data.CurrentFormat;
-                        if (format == BattleType.FORMAT.ROTATION)
+                        Format format = Wizard.Data.CurrentFormat;
+                        if (format == Format.Rotation)
                         {
                             // Players ranked at or below the configured maximum get
                             // recommendations, so higher ranks lose them.
@@ -134,13 +134,13 @@ namespace zenvalor
                 case DataMgr.BattleType.FreeBattle:
                     switch (Wizard.Data.CurrentFormat)
                     {
-                        case BattleType.FORMAT.ROTATION: return systemText.Get("Nt_CardList_010");
+                        case Format.Rotation: return systemText.Get("Nt_CardList_010");
                         default: return systemText.Get("Nt_CardList_011");
                     }
                 case DataMgr.BattleType.RankBattle:
                     switch (Wizard.Data.CurrentFormat)
                     {
-                        case BattleType.FORMAT.ROTATION: return systemText.Get("Nt_CardList_012");
+                        case Format.Rotation: return systemText.Get("Nt_CardList_012");
                         default: return systemText.Get("Nt_CardList_013");
                     }
 
