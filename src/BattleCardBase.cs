@@ -140,6 +140,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
     public int ExecutedFixedUseCostIndex { get; set; }
     public List<int> UseCostList { get; private set; }
 
+    /// <summary>Raised when the card is played; the effects the handlers give play with it.</summary>
     public event Func<VfxBase> OnPlay;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnDestroy;
     public event Func<BattleCardBase, SkillProcessor, VfxBase> OnBanish;
@@ -550,16 +551,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
 
     public VfxBase Play()
     {
-        if (OnPlay == null)
-        {
-            return NullVfx.GetInstance();
-        }
-        var sequence = SequentialVfxPlayer.Create();
-        foreach (Func<VfxBase> handler in OnPlay.GetInvocationList())
-        {
-            sequence.Register(handler());
-        }
-        return sequence;
+        return OnPlay.GetAllFuncVfxResults();
     }
 
     #endregion
@@ -757,6 +749,19 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
         sequence.Register(VfxCreator.CreateDestroy(DeathTypeInfo, SelfBattlePlayer));
         sequence.Register(SelfBattlePlayer.DestroyInPlay(this));
         return sequence;
+    }
+
+    /// <summary>
+    /// The card is destroyed where it stands (a leader falls): it leaves the field, with its effect
+    /// shown when asked. A card leaves the same way whatever skill destroyed it.
+    /// </summary>
+    public VfxBase DestroyInPlay(SkillProcessor skillProcessor, bool isShowEffect, SkillBase destroySkill)
+    {
+        if (isShowEffect)
+        {
+            return RemoveFromInPlay();
+        }
+        return IsClass ? NullVfx.GetInstance() : SelfBattlePlayer.DestroyInPlay(this);
     }
 
     public VfxBase DestroyInHand()

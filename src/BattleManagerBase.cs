@@ -107,7 +107,12 @@ public abstract partial class BattleManagerBase
         {
             return null;
         }
-        return new SingleBattleMgr(new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager()));
+        var contentsCreator = new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager());
+        if (battleType == DataMgr.BattleType.Quest && GameMgr.GetIns().GetDataMgr().PuzzleQuestId != 0)
+        {
+            return new PuzzleBattleManager(contentsCreator);
+        }
+        return new SingleBattleMgr(contentsCreator);
     }
 
     protected BattleManagerBase(IBattleMgrContentsCreator contentsCreator)
@@ -286,7 +291,16 @@ public abstract partial class BattleManagerBase
         return CreateBattleCardWithGameObject(new CardCreateInfo(cardId, isPlayer, false, NetworkBattleDefine.NetworkCardPlaceState.None, false, skill), new IndexInfo(addIndex));
     }
 
-    /// <summary>Fills a side's deck from card ids and shuffles it.</summary>
+    /// <summary>
+    /// Draws take a card at random from the deck rather than its top card. A scripted battle keeps
+    /// its deck in order and draws from the top until it sets this.
+    /// </summary>
+    public bool IsRandomDraw { get; protected set; }
+
+    /// <summary>Whether the decks are the script's, kept in the order given.</summary>
+    protected virtual bool IsScriptedDeck { get { return false; } }
+
+    /// <summary>Fills a side's deck from card ids and shuffles it (a scripted deck keeps its order).</summary>
     protected VfxBase BuildDeck(BattlePlayerBase battlePlayer, IEnumerable<int> cardIds)
     {
         var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
@@ -296,7 +310,10 @@ public abstract partial class BattleManagerBase
             battlePlayer.AddDeck(created.Value);
             parallel.Register(created.Vfx);
         }
-        battlePlayer.ShuffleDeck();
+        if (!IsScriptedDeck)
+        {
+            battlePlayer.ShuffleDeck();
+        }
         return parallel;
     }
 
@@ -383,9 +400,9 @@ public abstract partial class BattleManagerBase
     {
         bool isPlayerFirst = FirstAttack == 0 || (FirstAttack != 1 && Random.Next(2) == 0);
         var special = GameMgr.GetIns().GetDataMgr().SpecialBattleSettingInfo;
-        if (special != null)
+        if (special != null && special.PlayerPlayFirst.HasValue)
         {
-            isPlayerFirst = special.PlayerPlayFirst;
+            isPlayerFirst = special.PlayerPlayFirst.Value;
         }
         DecideFirst(isPlayerFirst);
         OnStartOpening?.Invoke(isPlayerFirst);
@@ -585,10 +602,17 @@ public abstract partial class BattleManagerBase
         return EndBattle(playerWins);
     }
 
+    /// <summary>Raised when the battle ends in the player's win.</summary>
+    public event Action OnWin;
+
     private VfxBase EndBattle(bool isPlayerWin)
     {
         _isBattleEnd = true;
         _isPlayerWin = isPlayerWin;
+        if (isPlayerWin)
+        {
+            OnWin?.Invoke();
+        }
         FinishBattle();
         return ChangePhase(PhaseCreator.CreateResultPhase(isPlayerWin));
     }

@@ -133,7 +133,8 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public event Action<int, int> OnPpChange;
     public event Action<BattleCardBase, bool, SkillProcessor> OnAddPlayCardEvent;
     public event Action OnAddPlayCardAfterEvent;
-    public event Action OnAddCemeteryAfterEvent;
+    /// <summary>Raised when a card goes to the cemetery; the handlers' effects play then.</summary>
+    public event Func<VfxBase> OnAddCemeteryAfterEvent;
     public event Action OnAddHandCardAfterEvent;
     public event Action<BattleCardBase> OnAddBanishAfterEvent;
     public event Action<int, SkillProcessor, List<BattleCardBase>> OnChangeDeckAfterEvent;
@@ -227,19 +228,19 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public IEnumerable<IReadOnlyBattleCardInfo> SkillInfoGameSuperSkyboundArtCards { get { return _gamePlayCards.Where(c => c.HasSuperSkyboundArt); } }
 
     /// <summary>
-    /// Cards destroyed on a turn counted back from now: "self" counts this side's turns, anything
+    /// Cards destroyed on a turn counted back from now: "me" counts this side's turns, anything
     /// else the opponent's.
     /// </summary>
     public IEnumerable<IReadOnlyBattleCardInfo> GetSpecificTurnDestroyCards(string target, int turnOffset)
     {
-        var owner = target == "self" ? this : Opponent;
+        var owner = target == SkillTurnDestroyedFilter.TARGET_ME ? this : Opponent;
         int turn = owner.Turn - turnOffset;
         return owner._destroyCards.Where(t => t.Turn == turn).Select(t => t.Card);
     }
 
     public int GetSpecificTurnWhenHealingCount(string target, int turnOffset, bool isTextKeyword)
     {
-        var owner = target == "self" ? this : Opponent;
+        var owner = target == SkillTurnDestroyedFilter.TARGET_ME ? this : Opponent;
         return turnOffset == 0 ? owner._healingCards.Count : 0;
     }
 
@@ -347,6 +348,18 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         NowTurnEvol = true;
     }
 
+    /// <summary>The turn of its own from which the side may evolve, as a scripted battle sets it.</summary>
+    public void SetEvolveWaitTurnCount(int turn)
+    {
+        EvolveWaitTurnCount = turn;
+    }
+
+    /// <summary>Gives (or, with a negative number, takes) evolution points; never below none.</summary>
+    public void AddEp(int addEp)
+    {
+        CurrentEpCount = Math.Max(0, CurrentEpCount + addEp);
+    }
+
     #endregion
 
     #region moves between places
@@ -366,8 +379,9 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
                 OnShortageDeck?.Invoke();
                 break;
             }
-            var card = _deckCardList[0];
-            _deckCardList.RemoveAt(0);
+            int index = BattleMgr.IsRandomDraw ? BattleMgr.Random.Next(_deckCardList.Count) : 0;
+            var card = _deckCardList[index];
+            _deckCardList.RemoveAt(index);
             _gameDrawCards.Add(card);
             _turnDrawCards.Add(card);
             if (_handCardList.Count >= MAX_HAND)
@@ -447,7 +461,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public void AddCemetery(BattleCardBase card)
     {
         _cemeteryList.Add(card);
-        OnAddCemeteryAfterEvent?.Invoke();
+        BattleMgr.VfxMgr.RegisterSequentialVfx(OnAddCemeteryAfterEvent.GetAllFuncVfxResults());
     }
 
     public void AddBanish(BattleCardBase card)
@@ -602,7 +616,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         TurnPlayCardCount = TurnPlayCardCount + 1;
         _turnPlayCards.Add(card);
         _gamePlayCards.Add(card);
-        card.Play();
+        BattleMgr.VfxMgr.RegisterSequentialVfx(card.Play());
         if (card.IsSpell)
         {
             AddCemetery(card);

@@ -614,7 +614,7 @@ public class EffectMgr
     /// The callers' other options (isChangeOrder, parentRenderTextureFlag, isUnscaledTime, isBack)
     /// are taken; the materials and assets load the same way with them.
     /// </summary>
-    public List<string> SetUIParticleShader(List<GameObject> effectObjList, Action callback, bool isBattle = false, bool isField = false, bool isChangeOrder = false, bool parentRenderTextureFlag = true, bool isUnscaledTime = false, bool isBack = false)
+    public List<string> SetUIParticleShader(List<GameObject> effectObjList, Action callback = null, bool isBattle = false, bool isField = false, bool isChangeOrder = false, bool parentRenderTextureFlag = true, bool isUnscaledTime = false, bool isBack = false)
     {
 
         List<string> effectPathList = new List<string>();

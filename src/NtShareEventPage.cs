@@ -121,7 +121,7 @@ public class NtShareEventPage: UIBase
 			Wizard.NtShareEventInfoTask task = new Wizard.NtShareEventInfoTask();
 			task.SetParameter();
 			UIManager.GetInstance().StartCoroutine(
-				NetworkManager.Connect(task, error =>
+				Toolbox.NetworkManager.Connect(task, error =>
 				{
 					UIManager.ChangeViewSceneParam changeParam = new UIManager.ChangeViewSceneParam();
 					changeParam.MyPageMenuIndex = 0;
@@ -309,7 +309,7 @@ public class NtShareEventPage: UIBase
                         else if((int)Wizard.UserGoods.Type.NT_CHARA_SKIN == reward.reward_type)
                         {
                             //主体
-                            loadPath = ResourcesManager.GetAssetTypePath(reward.displayReward.UserGoodsData.ThumbnailNt, ResourcesManager.AssetLoadPathType.Item);
+                            loadPath = Toolbox.ResourcesManager.GetAssetTypePath(reward.displayReward.UserGoodsData.ThumbnailNt, ResourcesManager.AssetLoadPathType.Item);
                             // A skin reward needs two assets, its item thumbnail and its character
                             // skin thumbnail. The first is added here and the second by the shared
                             // check below.
@@ -741,7 +741,7 @@ public class NtShareEventPage: UIBase
         Wizard.SystemText text = Wizard.Data.SystemText;
 
         //赋值
-        img.mainTexture = ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath(reward.UserGoodsData.ThumbnailNt, ResourcesManager.AssetLoadPathType.Item, true)) as Texture;
+        img.mainTexture = Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(reward.UserGoodsData.ThumbnailNt, ResourcesManager.AssetLoadPathType.Item, true)) as Texture;
         txtDesc.text = text.Get("NtShareEvent_005");
         txtShareTimesLimit.text = text.Get("NtShareEvent_006", Global.GetNumberForChinese(eventRewardData.progress));
 		// A count is shown only when there is more than one.
@@ -866,7 +866,7 @@ public class NtShareEventPage: UIBase
         Wizard.NtShareEventReceiveRewardTask task = new Wizard.NtShareEventReceiveRewardTask();
         task.SetParameter(t_activity_id, t_level);
         yield return StartCoroutine(
-            NetworkManager.Connect(task, afterGetReward)
+            Toolbox.NetworkManager.Connect(task, afterGetReward)
         );
     }
 

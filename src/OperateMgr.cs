@@ -23,7 +23,7 @@ public class OperateMgr
     public event Action OnPlayerSetCard;
     public event Action<BattleCardBase, BattleCardBase> OnPlayerAttack;
     public event Action OnPlayerEvolve;
-    public event Action OnPlayerBattleCardSelect;
+    public event Func<VfxBase> OnPlayerBattleCardSelect;
 
     public OperateMgr(BattleManagerBase battleMgr)
     {
@@ -191,9 +191,15 @@ public class OperateMgr
         int toTarget, toAttacker;
         AttackDamage(attacker, target, out toTarget, out toAttacker);
         sequence.Register(target.Damage(toTarget, false));
+        RecordAttackDamage(attacker, target, toTarget);
         if (toAttacker > 0)
         {
             sequence.Register(attacker.Damage(toAttacker, false));
+            RecordAttackDamage(target, attacker, toAttacker);
+        }
+        if (attacker.SkillApplyInformation.IsDrain && toTarget > 0)
+        {
+            sequence.Register(DrainHeal(attacker, toTarget));
         }
         if (target.IsClass)
         {
@@ -208,6 +214,33 @@ public class OperateMgr
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         return sequence;
+    }
+
+    /// <summary>The blow is kept in both cards' records: damage taken and damage dealt.</summary>
+    private static void RecordAttackDamage(BattleCardBase dealer, BattleCardBase taker, int damage)
+    {
+        if (damage <= 0)
+        {
+            return;
+        }
+        taker.SkillApplyInformation.AddDamageRecord(damage);
+        dealer.SkillApplyInformation.AddCausedDamageRecord(damage);
+    }
+
+    /// <summary>A follower with drain heals its leader by the damage it dealt; the heal is recorded.</summary>
+    private static VfxBase DrainHeal(BattleCardBase attacker, int damage)
+    {
+        var player = attacker.SelfBattlePlayer;
+        var leader = player.Class;
+        if (leader == null)
+        {
+            return NullVfx.GetInstance();
+        }
+        int before = leader.Life;
+        var vfx = leader.Healing(damage);
+        leader.SkillApplyInformation.AddHealRecord(leader.Life - before, true);
+        player.RecordHealing(leader);
+        return vfx;
     }
 
     /// <summary>
@@ -378,11 +411,7 @@ public class OperateMgr
                 SelectCard(target, !isPlayCard);
             }
         }
-        if (actCard.IsPlayer)
-        {
-            OnPlayerBattleCardSelect?.Invoke();
-        }
-        return NullVfx.GetInstance();
+        return actCard.IsPlayer ? OnPlayerBattleCardSelect.GetAllFuncVfxResults() : NullVfx.GetInstance();
     }
 
     public VfxBase BattleCardSelect(BattleCardBase actCard, BattleCardBase target, bool isPlayCard, bool isRecordCard, bool isTransformSkill = false)

@@ -10,7 +10,7 @@ namespace Wizard
 		/// <summary>
 		/// 対象フォーマット
 		/// </summary>
-		public Format Format { get; set; } = null;
+		public Format Format { get; set; }
 		/// <summary>
 		/// 大会情報
 		/// </summary>

@@ -18,8 +18,10 @@ namespace MELVEFEN.Main.Voice { }
 namespace Modules { }
 namespace Monster { }
 namespace NativeExtension { }
+namespace Network.ArenaClassChooseResultData { }
 namespace NetworkHandler.Chat { }
 namespace Wizard.Arena { }
+namespace Wizard.Challenge { }
 namespace Wizard.ChatLogDrawer { }
 namespace Wizard.Event { }
 namespace Wizard.Foundation.Runtime.Logger { }
