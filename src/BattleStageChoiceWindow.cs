@@ -102,7 +102,7 @@ public class BattleStageChoiceWindow : MonoBehaviour {
 		}
 		yield return StartCoroutine(resMgr.LoadAssetGroupAsync(_loadedResourceList));
 		UIManager.GetInstance().closeInSceneCenterLoading(true, false);
-		onLoadEnd.Call();
+		Cute.EventExtension.Call(onLoadEnd);
 	}
 
 	/// <summary>

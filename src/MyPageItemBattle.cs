@@ -276,7 +276,7 @@ public class MyPageItemBattle : MyPageItem
             var texture = _rankMatchCardPanel.Texture;
             if (texture != null)
             {
-                texture.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(imgPlayState, Cute.ResourcesManager.AssetLoadPathType.CardMenu, true), isSharedBundle: true) as UnityEngine.Texture;
+                texture.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(imgPlayState, Cute.ResourcesManager.AssetLoadPathType.CardMenu, true)) as UnityEngine.Texture;
             }
 
             var st = txtMatchRankDescription.GetComponent<StaticTextForUILabel>();

@@ -90,18 +90,18 @@ public class NtNewerGuide : MonoBehaviour
 			itemObjs = new List<GameObject>();
 			List<int> passedGuideList = new List<int>();
 			//総特訓項目数取得
-			totalInfos = MyPage.data.newerGuideInfos;
+			totalInfos = Data.MyPage.data.newerGuideInfos;
 			//マスタ取得
 			for(int j = 0; j < totalInfos.Count; j++)
 			{
 				// Find returns null when the master has no row for this mission_id, and the next
 				// line would then throw.
-				ZenvalorNewerGuideData guideData = Master.newerGuideDatas.Find(data=> data.mission_id == totalInfos[j].mission_id);
+				ZenvalorNewerGuideData guideData = Data.Master.newerGuideDatas.Find(data=> data.mission_id == totalInfos[j].mission_id);
 				// Only one entry per level_type is kept: the first mission in totalInfos order
 				// that is unfinished or is the top level.
 				if(!passedGuideList.Contains(guideData.level_type))
 				{
-					List<ZenvalorNewerGuideData> newerGuideList = Master.newerGuideDatas.Where(data=> data.level_type == guideData.level_type).ToList();
+					List<ZenvalorNewerGuideData> newerGuideList = Data.Master.newerGuideDatas.Where(data=> data.level_type == guideData.level_type).ToList();
 					// After the descending sort, newerGuideList[0] is the highest level in the
 					// category.
 					newerGuideList = newerGuideList.OrderByDescending(data=> data.level).ToList();

@@ -142,7 +142,7 @@ public class OfflineRaceEntry : MonoBehaviour
 					var task = new OfflineSignupTask();
 					task.SetParameter(OfflineRaceData.OfflineID, this.inputPhoneNum.value, this.inputIdenCode.value, this.inputName.value, this.inputAdress.value);
 
-					StartCoroutine(NetworkManager.Connect(task,
+					StartCoroutine(Toolbox.NetworkManager.Connect(task,
 						resultCode =>
 					 {
 						 Data.ArenaData.OfflineRaceData.isJoin = true;
@@ -232,7 +232,7 @@ public class OfflineRaceEntry : MonoBehaviour
 			param[0] = this.inputPhoneNum.value;
 			task.SetParameter(param);
 
-			StartCoroutine(NetworkManager.Connect(task,
+			StartCoroutine(Toolbox.NetworkManager.Connect(task,
 				resultCode => OnSendValidateCodeSuccess(resultCode),
 				null,
 				resultCode => OnSendValidateFail(resultCode),

@@ -227,7 +227,7 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
 
         UIManager.GetInstance().createInSceneCenterLoading(false);
         UIManager.GetInstance().StartCoroutine(
-            ResourcesManager.LoadAssetGroupAsync(
+            Toolbox.ResourcesManager.LoadAssetGroupAsync(
                 _loadAssetList
                 , () =>
                 {

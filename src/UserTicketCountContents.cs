@@ -212,7 +212,7 @@ public class UserTicketCountContents : MonoBehaviour
 			// requested first and then the caller's action runs.
 			ButtonChangeScene.onClick.Add(new EventDelegate(() => {
 
-				onClick.Call();
+				Cute.EventExtension.Call(onClick);
 			}));
 
 		}

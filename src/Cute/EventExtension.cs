@@ -39,6 +39,14 @@ namespace Cute
             }
         }
 
+        public static void Call<T1, T2, T3, T4>(this Action<T1, T2, T3, T4> action, T1 arg1, T2 arg2, T3 arg3, T4 arg4)
+        {
+            if (action != null)
+            {
+                action(arg1, arg2, arg3, arg4);
+            }
+        }
+
         /// <summary>The function's result, or the type's default when it is not set.</summary>
         public static TResult Call<T, TResult>(this Func<T, TResult> func, T arg)
         {

@@ -24,14 +24,14 @@ namespace Wizard
             // again replaces the handlers instead of stacking them.
             UIEventListener.Get(_posterTexture.gameObject).onClick = (g) =>
             {
-                onClickPoster.Call(product);
+                Cute.EventExtension.Call(onClickPoster, product);
             };
 
             _buyBtn.onClick.Clear();
             _buyBtn.onClick.Add(new EventDelegate(() =>
             {
                 GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
-                onClickBuyBtn.Call(product);
+                Cute.EventExtension.Call(onClickBuyBtn, product);
             }));
         }
     }

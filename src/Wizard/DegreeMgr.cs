@@ -79,7 +79,17 @@ namespace Wizard
 		/// A passed texture is used as is, and no size-based load happens. Premium titles may
 		/// finish later, inside the async load callback.
 		/// </summary>
-		public void SetDegreeTextureOrMaterial (UITexture uiTexture, int degree_id, PlayerStaticData.DegreeTexSize degree_size, Texture texture = null)
+		/// <summary>
+		/// The master's Degree on a texture, for callers that name the class
+		/// (DegreeMgr.SetDegreeTextureOrMaterial); held managers call it as before, through
+		/// DegreeMgrExtension.
+		/// </summary>
+		public static void SetDegreeTextureOrMaterial (UITexture uiTexture, int degree_id, PlayerStaticData.DegreeTexSize degree_size, Texture texture = null)
+		{
+			Data.Master.DegreeMgr.SetTextureOrMaterial(uiTexture, degree_id, degree_size, texture);
+		}
+
+		public void SetTextureOrMaterial (UITexture uiTexture, int degree_id, PlayerStaticData.DegreeTexSize degree_size, Texture texture = null)
 		{
 			Texture mainTexture;
 
@@ -153,5 +163,17 @@ namespace Wizard
 			Cute.Toolbox.ResourcesManager.RemoveAssetGroup(loadPathList);
 			loadPathList.Clear();
 		}
+	}
+}
+
+/// <summary>
+/// Lets a held DegreeMgr answer SetDegreeTextureOrMaterial as the static one does
+/// (Data.Master.DegreeMgr.SetDegreeTextureOrMaterial(...)).
+/// </summary>
+public static class DegreeMgrExtension
+{
+	public static void SetDegreeTextureOrMaterial(this Wizard.DegreeMgr self, UITexture uiTexture, int degree_id, Wizard.PlayerStaticData.DegreeTexSize degree_size, UnityEngine.Texture texture = null)
+	{
+		self.SetTextureOrMaterial(uiTexture, degree_id, degree_size, texture);
 	}
 }

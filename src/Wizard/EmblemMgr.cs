@@ -79,7 +79,17 @@ namespace Wizard
 		/// A passed texture is used as is, and no size-based load happens. Premium emblems may
 		/// finish later, inside the async load callback.
 		/// </summary>
-		public void SetEmblemTextureOrMaterial (UITexture uiTexture, long emblem_id, PlayerStaticData.EmblemTexSize emblem_size, Texture texture = null)
+		/// <summary>
+		/// The master's Emblem on a texture, for callers that name the class
+		/// (EmblemMgr.SetEmblemTextureOrMaterial); held managers call it as before, through
+		/// EmblemMgrExtension.
+		/// </summary>
+		public static void SetEmblemTextureOrMaterial (UITexture uiTexture, long emblem_id, PlayerStaticData.EmblemTexSize emblem_size, Texture texture = null)
+		{
+			Data.Master.EmblemMgr.SetTextureOrMaterial(uiTexture, emblem_id, emblem_size, texture);
+		}
+
+		public void SetTextureOrMaterial (UITexture uiTexture, long emblem_id, PlayerStaticData.EmblemTexSize emblem_size, Texture texture = null)
 		{
 			Texture mainTexture;
 
@@ -157,5 +167,17 @@ namespace Wizard
 				loadPathList.Clear();
 			}
 		}
+	}
+}
+
+/// <summary>
+/// Lets a held EmblemMgr answer SetEmblemTextureOrMaterial as the static one does
+/// (Data.Master.EmblemMgr.SetEmblemTextureOrMaterial(...)).
+/// </summary>
+public static class EmblemMgrExtension
+{
+	public static void SetEmblemTextureOrMaterial(this Wizard.EmblemMgr self, UITexture uiTexture, long emblem_id, Wizard.PlayerStaticData.EmblemTexSize emblem_size, UnityEngine.Texture texture = null)
+	{
+		self.SetTextureOrMaterial(uiTexture, emblem_id, emblem_size, texture);
 	}
 }

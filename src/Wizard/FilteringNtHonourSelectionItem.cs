@@ -7,7 +7,7 @@ namespace Wizard
     public class FilteringNtHonourSelectionItem : MonoBehaviour
     {
         // The managers of the master tables, by the names the code uses
-        private static NtHonourMgr NtHonourMgr { get { return Data.Master.NtHonourMgr; } }
+        private static NtHonourMgr NtHonourMgr { get { return Wizard.Data.Master.NtHonourMgr; } }
 
         [SerializeField]
         protected UITexture _texture = null;

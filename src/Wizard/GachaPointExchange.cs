@@ -342,7 +342,7 @@ namespace Wizard
             GachaPointExchangeInfoTask task = new GachaPointExchangeInfoTask();
             task.SetParameter(_cardPackId);
 
-            StartCoroutine(NetworkManager.Connect(task, code =>
+            StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
             {
                 // タブごとに分けられた交換リストのディクショナリを受け取る
                 _exchangableRewardListInClassDict = task.ExchangeableRewardListInClassDict;
@@ -466,7 +466,7 @@ namespace Wizard
             GachaPointExchangeTask task = new GachaPointExchangeTask();
             task.SetParameter(gachaPointExchangeInfo.CardId, _cardPackId);
 
-            StartCoroutine(NetworkManager.Connect(task, code =>
+            StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
             {
                 // Recorded only after the server callback, so the pack is remembered only for a
                 // completed trade.

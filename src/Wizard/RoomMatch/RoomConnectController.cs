@@ -303,9 +303,7 @@ namespace Wizard.RoomMatch
             HOST = OWNER,
             GUEST = VISITOR,
             Entry = OWNER,
-            Aggressor = VISITOR,
             Spectator = WATCHER,
-            Watch = WATCHER,
         }
         public const int SERVER_ROOM_TYPE_NORMAL = 1;
         public const int SERVER_ROOM_TYPE_TWOPICK = 2;
