@@ -1110,6 +1110,13 @@ public class ApiType
 		AI_BATTLE_START_RANK_UNLIMITED,
 		AI_BATTLE_START_FREE_ROTATION,
 		AI_BATTLE_START_FREE_UNLIMITED,
+		/// <summary>The finish of a rank or free battle, by the names the finish tasks use.</summary>
+		RANK_MATCH_FINISH_ROTATION = RankMatchFinishRotation,
+		RANK_MATCH_FINISH_UNLIMITED = RankMatchFinishUnlimited,
+		RANK_MATCH_AI_FINISH_ROTATION = AIRotationRankBattleFinish,
+		RANK_MATCH_AI_FINISH_UNLIMITED = AIUnlimitedRankBattleFinish,
+		FREE_MATCH_AI_FINISH_ROTATION = NtAIRotationFreeBattleFinish,
+		FREE_MATCH_AI_FINISH_UNLIMITED = NtAIUnlimitedFreeBattleFinish,
 		/// <summary>The tutorial's present box, by the names the mail tasks use.</summary>
 		TutorialMailTop = MailTopTutorial,
 		TutorialMailRead = MailReadTutorial,

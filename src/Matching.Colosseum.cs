@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Cute;
 using Wizard;
-using Colosseum = Wizard.Data.ArenaData.ColosseumData;
 
 /// <summary>
 /// コロシアム用マッチング
@@ -54,7 +53,7 @@ public class Matching_Colosseum : Matching
 
         // The rank-matching flag is cleared so that the arena screen does not stay in a matching
         // state after the timeout.
-        Colosseum.IsRankMatching = false;
+        Wizard.Data.ArenaData.ColosseumData.IsRankMatching = false;
     }
 
     /// <summary>

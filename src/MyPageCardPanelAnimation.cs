@@ -142,7 +142,7 @@ public class MyPageCardPanelAnimation : MonoBehaviour
     /// カード移動開始
     /// </summary>
     /// <param name="isCutCardMotion">カットインか</param>
-    public void StartCardPanelAnimation(bool isCutCardMotion)
+    public void StartCardPanelAnimation(bool isCutCardMotion = false)
     {
         _state = State.Start;
         _timer = 0;

@@ -523,7 +523,7 @@ public class OCFastCompetitionManager {
     IEnumerator leaveRoom() {
         yield return new WaitForSeconds(0.5f);
         UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
-        param.MyPageMenuIndex = Wizard.MyPageLayerManager.LayerType.MYPAGE_BASE;
+        param.MyPageMenuIndex = MyPageMenu.HOME_INDEX;
         UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, param);
         
         ToolboxGame.DestroyNetworkAgent();
@@ -2516,7 +2516,7 @@ public class OCFastCompetitionManager {
 			}
             UIManager.GetInstance()._Footer.InviteIconDisp(false);
             UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
-            param.MyPageMenuIndex = Wizard.MyPageLayerManager.LayerType.MYPAGE_BASE;
+            param.MyPageMenuIndex = MyPageMenu.HOME_INDEX;
             param.OnFinishChangeView = () => {
 				LoadingRoomUI = false;
             };

@@ -581,7 +581,7 @@ public class SoundMgr
     }
 
     /// <summary>キャラボイスの再生</summary>
-    public void PlayVoice(ClassCharaPrm.EmotionType emotiontype, int classid, List<string> pathList, string voiceId = "")
+    public void PlayVoice(ClassCharaPrm.EmotionType emotiontype, int classid, List<string> pathList = null, string voiceId = "")
     {
         m_Voice.Play(emotiontype, classid, pathList, voiceId);
     }

@@ -12,6 +12,9 @@ using Wizard;
 /// </summary>
 public class UIBase_CardManager : MonoBehaviour
 {
+	/// <summary>The frames of the 3D cards the screens show.</summary>
+	public readonly Card3dFrameManager _3dCardFrameManager = new Card3dFrameManager();
+
 	/// <summary>
 	/// One card made for a screen.
 	/// </summary>
@@ -29,6 +32,8 @@ public class UIBase_CardManager : MonoBehaviour
 		public string Evo_Atks = "";
 		public string Evo_lifes = "";
 		public CardBasePrm.ClanType clan;
+		/// <summary>The card's kind: follower, spell or amulet.</summary>
+		public CardBasePrm.CharaType cardType;
 		// 進化できる (フォロワー) か
 		public bool EvolOk;
 		public bool isPremiere;
@@ -227,6 +232,7 @@ public class UIBase_CardManager : MonoBehaviour
 			data.Evo_Atks = card.EvoAtk.ToString();
 			data.Evo_lifes = card.EvoLife.ToString();
 			data.clan = card.Clan;
+			data.cardType = card.CharType;
 			data.EvolOk = card.CharType == CardBasePrm.CharaType.NORMAL;
 		}
 		return data;

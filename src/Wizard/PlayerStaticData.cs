@@ -321,7 +321,12 @@ namespace Wizard
 			}
 		}
 
-		public static int UserPromotionMatchCount { get { return Promotion != null ? Promotion.match_count : 0; } }
+		/// <summary>Set to 0 when a promotion series has ended.</summary>
+		public static int UserPromotionMatchCount
+		{
+			get { return Promotion != null ? Promotion.match_count : 0; }
+			set { if (Promotion != null) { Promotion.match_count = value; } }
+		}
 		public static int UserPromotionWinCount { get { return Promotion != null ? Promotion.win : 0; } }
 		public static int UserPromotionLoseCount { get { return Promotion != null ? Promotion.lose : 0; } }
 

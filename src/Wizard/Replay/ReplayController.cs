@@ -59,10 +59,10 @@ namespace Wizard.Replay
             // RoomBattle, chosen by the two-pick flag.
             switch (battleType)
             {
-                case (int)Wizard.DataMgr.BattleType.CrisisJudgement:
-                case (int)Wizard.DataMgr.BattleType.FreeTwoPick:
-                case (int)Wizard.DataMgr.BattleType.TwoPickLeague:
-                    GameMgr.GetIns().GetDataMgr().m_BattleType = (Wizard.DataMgr.BattleType)battleType;
+                case (int)DataMgr.BattleType.CrisisJudgement:
+                case (int)DataMgr.BattleType.FreeTwoPick:
+                case (int)DataMgr.BattleType.TwoPickLeague:
+                    GameMgr.GetIns().GetDataMgr().m_BattleType = (DataMgr.BattleType)battleType;
                     break;
                 default:
                     if (Data.ReplayBattleInfo.is_two_pick)

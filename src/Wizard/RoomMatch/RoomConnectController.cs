@@ -1318,7 +1318,7 @@ namespace Wizard.RoomMatch
             // and inDialogCloseAction runs only for CALL_ACTION.
             Action<string, string, string> dialog = (head, body, buttonTextNt) =>
             {
-                DialogBase dlg = Wizard.ErrorDialog.Dialog.Create(DialogManager.DialogKey.TIMEOUT_NORETRY);
+                DialogBase dlg = Wizard.ErrorDialog.Dialog.Create("TIMEOUT_NORETRY");
                 dlg.SetTitleLabel(head);
                 dlg.SetText(body);
 
