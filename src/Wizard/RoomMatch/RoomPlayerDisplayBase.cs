@@ -1,7 +1,7 @@
 namespace Wizard.RoomMatch
 {
     using Cute;
-    using Cute.NetworkTask;
+    using static Cute.NetworkTask;
     using static Cute.Toolbox;
     using System;
     using System.Collections.Generic;
