@@ -57,6 +57,7 @@ namespace Wizard
             SHOP_SLEEVE_MAINTENANCE = 35,
             PAYMENT_MAINTENANCE_DMM = 36,
             SPOTCARD_EXCHANGE = 37,
+            // Each rule of a room battle
             ROOM_RULE_BO1 = 38,
             ROOM_RULE_BO3 = 39,
             ROOM_RULE_BO5 = 40,
