@@ -1,0 +1,253 @@
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The screens' prefabs the boot and the title steps load, in their plainest working form: the
+/// splash, the title, the header and the footer, and the loading overlays. Each holds the objects
+/// its script binds or finds by path, with blank placeholders where art would be. UIPrefabs
+/// registers them with the dialogs'.
+/// </summary>
+public static class UIViewPrefabs
+{
+	public static void Register()
+	{
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Splash, BuildSplash);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Title, BuildTitle);
+		PrefabBuilder.Provide("Title/NormalTitle/NormalTitle", () => BuildChangeableTitle("NormalTitle"));
+		PrefabBuilder.Provide("Title/SpecialTitle/SpecialTitle", () => BuildChangeableTitle("SpecialTitle"));
+		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
+		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);
+		foreach (string name in new[] { "LoadingInScene", "LoadingInSceneCenter", "LoadingForNetworkOffline" })
+		{
+			string loadingName = name;
+			PrefabBuilder.Provide(UIManager.LOADING_PREFAB_ROOT + loadingName, () => BuildLoadingInScene(loadingName, false, false));
+		}
+		PrefabBuilder.Provide(UIManager.LOADING_PREFAB_ROOT + "LoadingInSceneMatching", () => BuildLoadingInScene("LoadingInSceneMatching", true, false));
+		PrefabBuilder.Provide(UIManager.LOADING_PREFAB_ROOT + "LoadingInSceneBattle", () => BuildLoadingInScene("LoadingInSceneBattle", false, true));
+		PrefabBuilder.Provide(UIManager.LOADING_PREFAB_ROOT + "LoadingInDownLoad", BuildLoadingInDownLoad);
+	}
+
+	/// <summary>
+	/// The splash: the two publishers' logos over a black backdrop that takes the tap to skip,
+	/// and the two notice labels.
+	/// </summary>
+	public static GameObject BuildSplash()
+	{
+		GameObject root = new GameObject("Splash");
+		root.AddComponent<UIPanel>();
+		SplashUI splash = root.AddComponent<SplashUI>();
+		UISprite bg = PrefabBuilder.Sprite(root, "BG", 1280, 720);
+		bg.color = Color.black;
+		bg.gameObject.AddComponent<BoxCollider>();
+		PrefabBuilder.Set(splash, "BG", bg);
+		PrefabBuilder.Set(splash, "DortedorLogo", PrefabBuilder.Texture(root, "DortedorLogo", 512, 256));
+		PrefabBuilder.Set(splash, "ZenvalorLogo", PrefabBuilder.Texture(root, "ZenvalorLogo", 512, 256));
+		PrefabBuilder.Set(splash, "HappyLabel", PrefabBuilder.Label(root, "HappyLabel").gameObject);
+		PrefabBuilder.Set(splash, "HappyLabel2", PrefabBuilder.Label(root, "HappyLabel2").gameObject);
+		return root;
+	}
+
+	/// <summary>
+	/// The title: the tap-to-start area, the version and player id, the menu and data transfer
+	/// buttons, the top panel with the server list button and list, the account input and the
+	/// anchors the screen moves, the backdrop with its atlas, the views the special titles
+	/// show, and the login queue's and the overseas appeal's contents for their dialogs.
+	/// </summary>
+	public static GameObject BuildTitle()
+	{
+		GameObject root = new GameObject("Title");
+		root.AddComponent<UIPanel>();
+		TitleUI title = root.AddComponent<TitleUI>();
+
+		UISprite bg = PrefabBuilder.Sprite(root, "BG", 1280, 720);
+		bg.atlas = PrefabBuilder.Child<UIAtlas>(root, "TitleAtlas");
+		PrefabBuilder.Set(title, "_bg", bg);
+		GameObject parentTitleView = PrefabBuilder.Child(root, "TitleView");
+		PrefabBuilder.Set(title, "_parentTitleView", parentTitleView);
+		GameObject ntBgRoot = PrefabBuilder.Child(root, "NtBgRoot");
+		ntBgRoot.SetActive(false);
+		title._ntBgRoot = ntBgRoot;
+		GameObject ntBgRoot2 = PrefabBuilder.Child(root, "NtBgRoot2");
+		ntBgRoot2.SetActive(false);
+		title._ntBgRoot2 = ntBgRoot2;
+
+		UISprite touchStart = PrefabBuilder.Sprite(root, "BtnTouchStart", 1280, 720);
+		touchStart.gameObject.AddComponent<BoxCollider>();
+		PrefabBuilder.Set(title, "BtnTouchStart", touchStart.gameObject);
+
+		GameObject anchorC = PrefabBuilder.Child(root, "AnchorC");
+		PrefabBuilder.Child(anchorC, "Effect");
+
+		GameObject top = PrefabBuilder.Child(root, "TopPanelContent");
+		top.AddComponent<UIPanel>();
+		UIButton serverListButton = PrefabBuilder.Button(top, "TitleBtnServerList");
+		serverListButton.gameObject.SetActive(false);
+		GameObject serverList = PrefabBuilder.Child(top, "TitleServerList");
+		serverList.AddComponent<DebugServerListView>();
+		serverList.SetActive(false);
+		GameObject accountInput = PrefabBuilder.Child(top, "TitleAccountInput");
+		accountInput.SetActive(false);
+		GameObject anchorTL = PrefabBuilder.Child(top, "AnchorTL");
+		anchorTL.AddComponent<UIAnchor>().side = UIAnchor.Side.TopLeft;
+		GameObject anchorB = PrefabBuilder.Child(top, "AnchorB");
+		anchorB.AddComponent<UIAnchor>().side = UIAnchor.Side.Bottom;
+		GameObject anchorBR = PrefabBuilder.Child(top, "AnchorBR");
+		anchorBR.AddComponent<UIAnchor>().side = UIAnchor.Side.BottomRight;
+		GameObject anchorBL = PrefabBuilder.Child(top, "AnchorBL");
+		anchorBL.AddComponent<UIAnchor>().side = UIAnchor.Side.BottomLeft;
+
+		PrefabBuilder.Set(title, "VersionIDLabel", PrefabBuilder.Label(anchorBR, "VersionIDLabel"));
+		PrefabBuilder.Set(title, "UserIDLabel", PrefabBuilder.Label(anchorBL, "UserIDLabel"));
+		GameObject menuObject = PrefabBuilder.Child(anchorTL, "ButtonMenuObject");
+		UIButton menu = PrefabBuilder.Button(menuObject, "ButtonMenu");
+		PrefabBuilder.Set(title, "ButtonMenuObject", menuObject);
+		PrefabBuilder.Set(title, "ButtonMenu", menu);
+		PrefabBuilder.Set(title, "ButtonMenuLabel", menu.GetComponentInChildren<UILabel>());
+		UIButton transfer = PrefabBuilder.Button(anchorTL, "ButtonTransfer");
+		PrefabBuilder.Set(title, "ButtonTransfer", transfer);
+		PrefabBuilder.Set(title, "ButtonTransferLabel", transfer.GetComponentInChildren<UILabel>());
+		PrefabBuilder.Set(title, "LoginInput", PrefabBuilder.Child<NguiObjs>(top, "LoginInput"));
+		GameObject rating = PrefabBuilder.Child(anchorB, "Rating");
+		PrefabBuilder.Set(title, "_ratingRoot", rating);
+		PrefabBuilder.Set(title, "_ratingDisplayRootPanel", rating.AddComponent<UIPanel>());
+		PrefabBuilder.Set(title, "HappyLabel", PrefabBuilder.Label(anchorB, "HappyLabel").gameObject);
+		PrefabBuilder.Set(title, "ObjAddress", PrefabBuilder.Label(anchorB, "Address").gameObject);
+
+		// 順番待ちと海外からのアクセスのダイアログの中身 (prefabs of their own)
+		NtLoginQueueUI queue = new GameObject("NtLoginQueueUI").AddComponent<NtLoginQueueUI>();
+		PrefabBuilder.Set(queue, "_positionLabel", PrefabBuilder.Label(queue.gameObject, "PositionLabel"));
+		PrefabBuilder.Set(queue, "_waitTimeLabel", PrefabBuilder.Label(queue.gameObject, "WaitTimeLabel"));
+		PrefabBuilder.Set(title, "m_LoginQueuePrefab", queue);
+		NtLoginQueueEnterUI enter = new GameObject("NtLoginQueueEnterUI").AddComponent<NtLoginQueueEnterUI>();
+		PrefabBuilder.Set(enter, "_enterButton", PrefabBuilder.Button(enter.gameObject, "EnterButton"));
+		PrefabBuilder.Set(title, "m_LoginQueueEnterPrefab", enter);
+		NtLoginQueueCancelUI cancel = new GameObject("NtLoginQueueCancelUI").AddComponent<NtLoginQueueCancelUI>();
+		PrefabBuilder.Set(cancel, "_leaveButton", PrefabBuilder.Button(cancel.gameObject, "LeaveButton"));
+		PrefabBuilder.Set(title, "m_LoginQueueCancelPrefab", cancel);
+		NtOverseasIpBlockAppealUI appeal = new GameObject("NtOverseasIpBlockAppealUI").AddComponent<NtOverseasIpBlockAppealUI>();
+		PrefabBuilder.Set(appeal, "_emailInput", PrefabBuilder.Child<UIInput>(appeal.gameObject, "EmailInput"));
+		PrefabBuilder.Set(appeal, "_networkInput", PrefabBuilder.Child<UIInput>(appeal.gameObject, "NetworkInput"));
+		PrefabBuilder.Set(appeal, "_messageInput", PrefabBuilder.Child<UIInput>(appeal.gameObject, "MessageInput"));
+		PrefabBuilder.Set(title, "m_OverseasIpBlockAppealPrefab", appeal);
+		return root;
+	}
+
+	/// <summary>The title's picture part, normal or special: its tap-to-start label.</summary>
+	public static GameObject BuildChangeableTitle(string name)
+	{
+		GameObject root = new GameObject(name);
+		ChangeableTitleUIParts parts = root.AddComponent<ChangeableTitleUIParts>();
+		PrefabBuilder.Set(parts, "_labelTapToStart", PrefabBuilder.Label(root, "TapToStart"));
+		return root;
+	}
+
+	/// <summary>
+	/// The header: back button, title, the name window with rank and emblem, battle points, the
+	/// crystal and rupy counts with their buy buttons, and the exchange currency.
+	/// </summary>
+	public static GameObject BuildTopBar()
+	{
+		GameObject root = new GameObject("TopBar");
+		root.AddComponent<UIWidget>();
+		TopBar topBar = root.AddComponent<TopBar>();
+		topBar.BackButton = PrefabBuilder.Button(root, "BackButton");
+		topBar.BackButtonLabel = topBar.BackButton.GetComponentInChildren<UILabel>();
+		topBar.TitleObject = PrefabBuilder.Child(root, "Title");
+		topBar.TitleLabel = PrefabBuilder.Label(topBar.TitleObject, "TitleLabel");
+
+		topBar.NameWindowObject = PrefabBuilder.Child(root, "NameWindow");
+		topBar.NameWindowBg = PrefabBuilder.Sprite(topBar.NameWindowObject, "Bg", 300, 60).gameObject;
+		topBar.NameLabel = PrefabBuilder.Label(topBar.NameWindowObject, "NameLabel");
+		topBar.BtnShowPersonal = PrefabBuilder.Button(topBar.NameWindowObject, "BtnShowPersonal").gameObject;
+		topBar.RankTexture = PrefabBuilder.Texture(topBar.NameWindowObject, "Rank", 48, 48);
+		topBar.EmblemTexture = PrefabBuilder.Texture(topBar.NameWindowObject, "Emblem", 48, 48);
+		topBar.BattlePointObject = PrefabBuilder.Child(topBar.NameWindowObject, "BattlePoint");
+		topBar.BattlePointLabel = PrefabBuilder.Label(topBar.BattlePointObject, "BattlePointLabel");
+
+		topBar.TopRightObject = PrefabBuilder.Child(root, "TopRight");
+		topBar.CrystalLabel = PrefabBuilder.Label(topBar.TopRightObject, "CrystalLabel", "0");
+		topBar.RupyLabel = PrefabBuilder.Label(topBar.TopRightObject, "RupyLabel", "0");
+		topBar.BuyCrystalButton = PrefabBuilder.Button(topBar.TopRightObject, "BuyCrystalButton");
+		topBar.BuyRupyButton = PrefabBuilder.Button(topBar.TopRightObject, "BuyRupyButton");
+		topBar.ExchangeCurrencyObject = PrefabBuilder.Child(topBar.TopRightObject, "ExchangeCurrency");
+		topBar.ExchangeCurrencyLabel = PrefabBuilder.Label(topBar.ExchangeCurrencyObject, "ExchangeCurrencyLabel");
+		topBar.ExchangeCurrencyObject.SetActive(false);
+		return root;
+	}
+
+	/// <summary>
+	/// The footer: a button for each page of my page, in MyPageMenu's order, with its label and
+	/// current mark, the badges of the story, arena, shop and other pages, and the invite and
+	/// solo play icons.
+	/// </summary>
+	public static GameObject BuildFooter()
+	{
+		GameObject root = new GameObject("Footer");
+		root.AddComponent<UIPanel>();
+		Footer footer = root.AddComponent<Footer>();
+		footer._footerMenuObj = PrefabBuilder.Child(root, "FooterMenu");
+		string[] names = System.Enum.GetNames(typeof(Footer.Kind));
+		footer._underButtons = new UIButton[names.Length];
+		footer.UnderButtonLabels = new UILabel[names.Length];
+		footer._currentMarks = new GameObject[names.Length];
+		foreach (Footer.Kind kind in System.Enum.GetValues(typeof(Footer.Kind)))
+		{
+			int index = (int)kind;
+			UIButton button = PrefabBuilder.Button(footer._footerMenuObj, "Button" + kind);
+			footer._underButtons[index] = button;
+			footer.UnderButtonLabels[index] = button.GetComponentInChildren<UILabel>();
+			GameObject mark = PrefabBuilder.Sprite(button.gameObject, "Current", 160, 8).gameObject;
+			mark.SetActive(false);
+			footer._currentMarks[index] = mark;
+		}
+		footer._storyBadge = Badge(footer._underButtons[(int)Footer.Kind.Story], "Badge");
+		footer._arenaBadge = Badge(footer._underButtons[(int)Footer.Kind.Arena], "Badge");
+		footer._shopBadge = Badge(footer._underButtons[(int)Footer.Kind.Shop], "Badge");
+		footer._otherBadge = Badge(footer._underButtons[(int)Footer.Kind.Other], "Badge");
+		footer._inviteIcon = Badge(footer._underButtons[(int)Footer.Kind.Battle], "InviteIcon");
+		footer._soloPlayIcon = Badge(footer._underButtons[(int)Footer.Kind.Story], "SoloPlayIcon");
+		return root;
+	}
+
+	private static GameObject Badge(UIButton button, string name)
+	{
+		GameObject badge = PrefabBuilder.Sprite(button.gameObject, name, 24, 24).gameObject;
+		badge.SetActive(false);
+		return badge;
+	}
+
+	/// <summary>
+	/// A loading overlay: the collider that holds taps, the dark "Bg" it shows, and the label
+	/// with its dots. Matching says the matching text; battle's draws a card when given the card
+	/// objects, which this plain one has none of.
+	/// </summary>
+	public static GameObject BuildLoadingInScene(string name, bool isMatching, bool isBattle)
+	{
+		GameObject root = new GameObject(name);
+		root.AddComponent<UIPanel>();
+		root.AddComponent<BoxCollider>();
+		LoadingInScene loading = root.AddComponent<LoadingInScene>();
+		UISprite bg = PrefabBuilder.Sprite(root, "Bg", 1280, 720);
+		bg.color = Color.black;
+		PrefabBuilder.Set(loading, "LoadingLabel", PrefabBuilder.Label(root, "LoadingLabel"));
+		PrefabBuilder.Set(loading, "Matching", isMatching);
+		PrefabBuilder.Set(loading, "Battle", isBattle);
+		return root;
+	}
+
+	/// <summary>
+	/// The download's loading screen: the percent done and the loading text over a backdrop.
+	/// </summary>
+	public static GameObject BuildLoadingInDownLoad()
+	{
+		GameObject root = new GameObject("LoadingInDownLoad");
+		root.AddComponent<UIPanel>();
+		root.AddComponent<BoxCollider>();
+		LoadingBase loading = root.AddComponent<LoadingBase>();
+		PrefabBuilder.Set(loading, "BGTexture", PrefabBuilder.Texture(root, "BG", 1280, 720));
+		PrefabBuilder.Set(loading, "ParLabel", PrefabBuilder.Label(root, "ParLabel", "0%"));
+		PrefabBuilder.Set(loading, "LoadTitleLabel", PrefabBuilder.Label(root, "LoadTitleLabel"));
+		PrefabBuilder.Set(loading, "LoadTextLabel", PrefabBuilder.Label(root, "LoadTextLabel"));
+		return root;
+	}
+}
