@@ -1086,6 +1086,11 @@ public class ApiType
 		/// </summary>
 		NtGetLoadText,				// DLテキスト取得用API
 		/// <summary>
+		/// Whether the player's data has been moved to this service and the account must be bound
+		/// again: "tool/data_translate", this build's name of the call.
+		/// </summary>
+		GetDataTranslate,
+		/// <summary>
 		/// Maps to "introduce_deck/basic", next to DeckIntroduction's "introduce_deck/info".
 		/// </summary>
 		NtDeckIntroduction,         //!< デッキ紹介記事
@@ -1105,6 +1110,13 @@ public class ApiType
 		AI_BATTLE_START_RANK_UNLIMITED,
 		AI_BATTLE_START_FREE_ROTATION,
 		AI_BATTLE_START_FREE_UNLIMITED,
+		/// <summary>The finish of a rank or free battle, by the names the finish tasks use.</summary>
+		RANK_MATCH_FINISH_ROTATION = RankMatchFinishRotation,
+		RANK_MATCH_FINISH_UNLIMITED = RankMatchFinishUnlimited,
+		RANK_MATCH_AI_FINISH_ROTATION = AIRotationRankBattleFinish,
+		RANK_MATCH_AI_FINISH_UNLIMITED = AIUnlimitedRankBattleFinish,
+		FREE_MATCH_AI_FINISH_ROTATION = NtAIRotationFreeBattleFinish,
+		FREE_MATCH_AI_FINISH_UNLIMITED = NtAIUnlimitedFreeBattleFinish,
 		/// <summary>The tutorial's present box, by the names the mail tasks use.</summary>
 		TutorialMailTop = MailTopTutorial,
 		TutorialMailRead = MailReadTutorial,
@@ -1675,6 +1687,7 @@ public class ApiType
 
 		{Type.NtDeckIntroduction, "introduce_deck/basic"},
 		{Type.NtGetLoadText, "tool/loadtext"},
+		{Type.GetDataTranslate, "tool/data_translate"},
 		{Type.CardCommentNum, "card/comment_num"},
 		{Type.SHOP_PACK_INFO_V2, "pack/info"},
 		{Type.SHOP_PACK_INFO_V2_TUTORIAL_END, "pack/info_tutorial_end"},

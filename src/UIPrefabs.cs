@@ -15,6 +15,7 @@ public static class UIPrefabs
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + RewardBase.PREFAB_NAME, RewardBase.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "DrumrollDialog", BuildDrumrollDialog);
 		ShopPrefabs.Register();
+		UIViewPrefabs.Register();
 	}
 
 	/// <summary>
