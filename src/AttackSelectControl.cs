@@ -15,6 +15,9 @@ public class AttackSelectControl
         public IBattleCardView AttackInitiator { get; private set; }
         public IBattleCardView AttackTarget { get; private set; }
 
+        /// <summary>Whether the target is already in place (a card that cannot be moved is not brought up).</summary>
+        public bool IsTargetReady { get; set; }
+
         public AttackPair(IBattleCardView attackInitiator, IBattleCardView attackTarget)
         {
             AttackInitiator = attackInitiator;

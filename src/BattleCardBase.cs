@@ -228,8 +228,14 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
         return NullCardVfxCreator.GetInstance();
     }
 
+    /// <summary>The creator of the card's skills: the battle's own (BattleManagerBase.CreateSkillCreator).</summary>
     public virtual SkillCreator CreateSkillCreator(BattlePlayerBase selfBattlPlayer, BattlePlayerBase opponentBattlePlayer, IBattleResourceMgr resourceMgr)
     {
+        BattleManagerBase battleMgr = BattleManagerBase.GetIns();
+        if (battleMgr != null)
+        {
+            return battleMgr.CreateSkillCreator(this, selfBattlPlayer, opponentBattlePlayer, resourceMgr);
+        }
         return new SkillCreator(this, selfBattlPlayer, opponentBattlePlayer, resourceMgr);
     }
 

@@ -242,6 +242,15 @@ public abstract partial class BattleManagerBase
 
     #region cards
 
+    /// <summary>
+    /// What makes a card's skills. A battle that has its own kinds of skills (a network battle's
+    /// record what they chose to send) gives its own creator.
+    /// </summary>
+    public virtual SkillCreator CreateSkillCreator(BattleCardBase ownerCard, BattlePlayerBase selfBattlePlayer, BattlePlayerBase opponentBattlePlayer, IBattleResourceMgr resourceMgr)
+    {
+        return new SkillCreator(ownerCard, selfBattlePlayer, opponentBattlePlayer, resourceMgr);
+    }
+
     /// <summary>The next free card index; indexes tell the cards of a battle apart.</summary>
     protected int SetupCardIndex(BattlePlayerBase battlePlayer, int addIndex)
     {

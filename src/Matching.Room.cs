@@ -350,7 +350,7 @@ public class Matching_Room : Matching
         // Both flags are set only after the base has moved to battle; the stored pref marks the
         // room battle as in progress.
         RoomConnectController.IsAlreadyStartBattle = true;
-        PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.IS_IN_ROOM_BATTLE, true);
+        PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.IS_IN_ROOM_BATTLE, true);
     }
 
     private void OnPushErrorDialogButton(UIManager.ViewScene scene)

@@ -754,7 +754,7 @@ public class Matching
 	public virtual void GotoBattle()
 	{
 		//ルームバトル中ではないとみなす
-		PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.IS_IN_ROOM_BATTLE, false);
+		PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.IS_IN_ROOM_BATTLE, false);
 		SettingOpponentClassDataAndLoadObject();
 		// Matching handlers are detached before entering battle so later realtime messages no
 		// longer reach this class.

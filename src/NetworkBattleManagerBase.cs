@@ -818,6 +818,29 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         return NetworkBattleReceiver.RESULT_CODE.NotStatus;
     }
 
+    /// <summary>The cards of a network battle have the network forms of their skills.</summary>
+    public override SkillCreator CreateSkillCreator(BattleCardBase ownerCard, BattlePlayerBase selfBattlePlayer, BattlePlayerBase opponentBattlePlayer, Wizard.Battle.Resource.IBattleResourceMgr resourceMgr)
+    {
+        return new NetworkSkillCreator(ownerCard, selfBattlePlayer, opponentBattlePlayer, resourceMgr);
+    }
+
+    /// <summary>
+    /// What the result screen tells beside the win or loss: a battle stopped by consistency is
+    /// marked a draw there. A retire (WIN or LOSE here) is told by its finish type (RETIRE), which
+    /// the end sequence shows, so nothing more is set for it.
+    /// </summary>
+    protected void SettingResultUI_SpecialResultTypeText(BATTLE_RESULT_TYPE resultType)
+    {
+        if (BattleResultControl == null)
+        {
+            return;
+        }
+        if (resultType == BATTLE_RESULT_TYPE.CONSISTENCY)
+        {
+            BattleResultControl.SetBattleFinishConsistency();
+        }
+    }
+
     public FINISH_TYPE GetFinishTypeByStatus()
     {
         switch (JudgeResultReceiveCode)

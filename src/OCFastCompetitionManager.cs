@@ -147,7 +147,16 @@ public class OCFastCompetitionManager {
 		BOTH_NOT = 0,
 		BOTH = 1,
 		ONE_SIDE = 2,
+		// A watch run fast-forward (without label): the battle's effects are not drawn for it.
+		FAST = 3,
 		NONE = -1,
+		// One side shown: the opponent's hand is not opened to the watcher's detail.
+		ENEMY_HAND = ONE_SIDE,
+	}
+
+	/// <summary>The watch types as the battle's effects name them.</summary>
+	public static class OCFastWatchBattleType {
+		public const RoomWatchType Fast = RoomWatchType.FAST;
 	}
 
 	/// <summary>The watch types as the battle's class panels name them.</summary>

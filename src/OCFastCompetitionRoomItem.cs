@@ -209,7 +209,7 @@ public class OCFastCompetitionRoomItem : MonoBehaviour {
 			System.Action onFinished = () => {
 				// The lambda captures competitorLeft, so it applies the emblem of the player
 				// present at this call even if the table changes before loading ends.
-				EmblemMgr.SetEmblemTextureOrMaterial(TexHeadLeft, competitorLeft.UserEmblemID, PlayerStaticData.EmblemTexSize.M);
+				Wizard.Data.Master.EmblemMgr.SetEmblemTextureOrMaterial(TexHeadLeft, competitorLeft.UserEmblemID, PlayerStaticData.EmblemTexSize.M);
 				TexRankLeft.mainTexture = resMgr.LoadObject(resMgr.GetAssetTypePath(competitorLeft.Rank.ToString("00"), ResourcesManager.AssetLoadPathType.RankIcon_S, true),true) as Texture;
 			};
 
@@ -287,7 +287,7 @@ public class OCFastCompetitionRoomItem : MonoBehaviour {
             }
 
 			System.Action onFinished = () => {
-                EmblemMgr.SetEmblemTextureOrMaterial(TexHeadRight, competitorRight.UserEmblemID, PlayerStaticData.EmblemTexSize.M);
+                Wizard.Data.Master.EmblemMgr.SetEmblemTextureOrMaterial(TexHeadRight, competitorRight.UserEmblemID, PlayerStaticData.EmblemTexSize.M);
                 TexRankRight.mainTexture = resMgr.LoadObject(resMgr.GetAssetTypePath(competitorRight.Rank.ToString("00"), ResourcesManager.AssetLoadPathType.RankIcon_S, true),true) as Texture;
 			};
 

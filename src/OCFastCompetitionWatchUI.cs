@@ -549,7 +549,7 @@ public class OCFastCompetitionWatchUI : UIBase
                     if (info.has_passwd && !OCFastCompetitionRoomDetail.CurRoomDetail.reserve_players.ContainsKey(PlayerStaticData.UserViewerID))
                     {
                         // 输入确认码
-                        this._dialogCodeInput = InputDialog.Create();
+                        this._dialogCodeInput = InputDialog.Create(MAX_ROOM_NUM, MAX_ROOM_NUM, UIInput.KeyboardType.NumberPad);
 
                         // 设置
                         this._dialogCodeInput.InputAreaObjs.labels[2].text = Wizard.Data.SystemText.Get("Nt_Offline_118");
@@ -844,7 +844,7 @@ public class OCFastCompetitionWatchUI : UIBase
         }
 
         // 输入确认码
-        DialogBase _dialogCodeInput = InputDialog.Create();
+        DialogBase _dialogCodeInput = InputDialog.Create(MAX_ROOM_NUM, MAX_ROOM_NUM, UIInput.KeyboardType.NumberPad);
 
         // 设置
         _dialogCodeInput.InputAreaObjs.labels[2].text = Wizard.Data.SystemText.Get("Nt_Offline_118");

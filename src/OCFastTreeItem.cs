@@ -149,7 +149,7 @@ public class OCFastTreeItem : MonoBehaviour
 				}
 				Action callback = delegate()
 				{
-					EmblemMgr.SetEmblemTextureOrMaterial(this.TexHead, info.UserEmblemID, PlayerStaticData.EmblemTexSize.M, null);
+					Wizard.Data.Master.EmblemMgr.SetEmblemTextureOrMaterial(this.TexHead, info.UserEmblemID, PlayerStaticData.EmblemTexSize.M, null);
 					MonoUtils.SetActive(this.TexHead, true);
 				};
 				if (list.Count > 0)

@@ -202,6 +202,9 @@ public class Se
 		SYS_DECK_LISTPANEL_DOWN,
 		SYS_CHECK_ON,
 		SYS_CHECK_OFF,
+		SYS_BTN_SWITCH_ON,
+		SYS_BTN_SWITCH_OFF,
+		SYS_COMMON_SELECT,
 	}
 
 	private CriAtomSource m_SeAudioSource;

@@ -103,6 +103,9 @@ public class SoundMgr
         m_Se.Load(Se.TYPE.INSTRUCTION_FRONT, "se_sys_button_toggle_off");
         m_Se.Load(Se.TYPE.SE_POPUP_CHECK_ON, "se_sys_button_toggle_on");
         m_Se.Load(Se.TYPE.SE_POPUP_CHECK_OFF, "se_sys_button_toggle_off");
+        m_Se.Load(Se.TYPE.SYS_BTN_SWITCH_ON, "se_sys_button_toggle_on");
+        m_Se.Load(Se.TYPE.SYS_BTN_SWITCH_OFF, "se_sys_button_toggle_off");
+        m_Se.Load(Se.TYPE.SYS_COMMON_SELECT, "se_sys_button");
         // バトルフィールドの選択と戻る
         m_Se.Load(Se.TYPE.SYS_BTN_DECIDE_BATTLE_FIELD, "se_sys_button");
         m_Se.Load(Se.TYPE.SYS_BTN_BACK_BATTLE_FIELD, "se_sys_cancel");

@@ -84,7 +84,7 @@ public class TurnEndTimeController
                 _isShowingTimer = true;
                 _turnEndButton.StartTurnEndCountdown();
             }
-            UpdateTimerPosition(Mathf.Max(_timeLeft, 0f), _battleMgr.TouchControl != null && _battleMgr.TouchControl.KeepAlertCard != null);
+            UpdateTimerPosition(Mathf.Max(_timeLeft, 0f), TouchControl.KeepAlertCard != null);
         }
         if (_timeLeft <= 0f && CompulsionTurnEnd())
         {

@@ -61,11 +61,17 @@ public partial class UIManager
 
 	/// <summary>
 	/// 閉じるボタン付きのダイアログ. System dialogs sit above every other, in the system layer.
+	/// useCloseButton false hides the close button; closeByBackKey is another name of isBackKeyClose
+	/// (both must allow it); isBlur is taken for the callers that name it (the back is not blurred here).
 	/// </summary>
-	public DialogBase CreateDialogClose(bool isSystem = false, bool isBackKeyClose = true)
+	public DialogBase CreateDialogClose(bool isSystem = false, bool isBackKeyClose = true, bool useCloseButton = true, bool isBlur = true, bool closeByBackKey = true)
 	{
 		DialogBase dialog = DialogManager.CreateDialogClose(isSystem);
-		dialog.IsPossibleToCloseByAndroidBackKey = isBackKeyClose;
+		dialog.IsPossibleToCloseByAndroidBackKey = isBackKeyClose && closeByBackKey;
+		if (!useCloseButton)
+		{
+			dialog.CloseOnOff(false);
+		}
 		return dialog;
 	}
 

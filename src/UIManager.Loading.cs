@@ -122,14 +122,16 @@ public partial class UIManager
 		LoadingViewManager.CloseInScene(force);
 	}
 
-	public void createInSceneCenterLoading(bool notBlack = false, bool notCollider = false, bool force = true, string overrideText = null)
+	/// <summary>doDark false is notBlack true (a caller names the darkening instead).</summary>
+	public void createInSceneCenterLoading(bool notBlack = false, bool notCollider = false, bool force = true, string overrideText = null, bool doDark = true)
 	{
-		LoadingViewManager.CreateInSceneCenter(notBlack, notCollider, force, overrideText);
+		LoadingViewManager.CreateInSceneCenter(notBlack || !doDark, notCollider, force, overrideText);
 	}
 
-	public void closeInSceneCenterLoading(bool force = true, bool disableCollider = false)
+	/// <summary>immediate is another name of force.</summary>
+	public void closeInSceneCenterLoading(bool force = true, bool disableCollider = false, bool immediate = true)
 	{
-		LoadingViewManager.CloseInSceneCenter(force, disableCollider);
+		LoadingViewManager.CloseInSceneCenter(force && immediate, disableCollider);
 	}
 
 	public LoadingInScene createInSceneLoadingMatching(bool notBlack = false, bool notCollider = false)

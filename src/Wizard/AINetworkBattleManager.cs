@@ -313,7 +313,7 @@ namespace Wizard
 
         /// <summary>通信対人戦用の勝敗時演出セットアップ</summary>
         /// <param name="classDead">クラスが倒れているかどうか</param>
-        public override void FinishBattleEffect(bool classDead)
+        public override void FinishBattleEffect(bool classDead = false)
         {
             // 正直、切断が起きた時点で戦闘は終わるので
             // 本当はこのメソッドが呼ばれないかもしれない気持ち s(・´ω`・`)ｅ

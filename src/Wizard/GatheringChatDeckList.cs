@@ -18,9 +18,9 @@ namespace Wizard
 		private UILabel _labelGatheringDeckListButton;
 
 		[SerializeField]
-		private DeckDetailDialog _deckDetailDialogPrefab;
+		private NtDeckDetailDialog _deckDetailDialogPrefab;
 
-		private DeckDetailDialog _deckDetailDialog;
+		private NtDeckDetailDialog _deckDetailDialog;
 
 		private GatheringInfo _gatheringInfo;
 
@@ -90,7 +90,7 @@ namespace Wizard
 			var dialog = DeckListDialog.CreateDeckDialogDeckList(GetTextDeckListTitle(_gatheringInfo), displayDeckListParamData, deckFormat, false, (DialogBase dialogDeckList, DeckData deckData) =>
 			{
 				CreateDeckDetailDialog(deckData);
-			});
+			}, true);
 
 			_dialogDeckList = dialog.Dialog;
 			_dialogDeckList.IsEnableOpenSe = isOpenSE;

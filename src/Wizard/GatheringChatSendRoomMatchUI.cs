@@ -59,7 +59,7 @@ public class GatheringChatSendRoomMatchUI : UnityEngine.MonoBehaviour, IChatActi
         yield return UIManager.GetInstance().StartCoroutine(room.StartConnect(""));
 
         // 処理成功
-        if (room.ConnectRoomResultType == ConnectRoomResultType.Success)
+        if (room.ConnectRoomResultType == RoomConnectController.ConnectRoomResult.SUCCESS)
         {
             // ここでタイマー止めないと別ルームに入れられてしまう
             _chatConnectCtr.StopPolling();

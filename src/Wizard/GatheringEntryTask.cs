@@ -32,7 +32,7 @@ namespace Wizard
 		/// <summary>
 		/// A null deckList sends deck_list as null, not as an empty object.
 		/// </summary>
-		public void SetParameter(string id, List<DeckData> deckList)
+		public void SetParameter(string id, List<DeckData> deckList = null)
 		{
 			GatheringEntryTaskParam gatheringEntryTaskParam = new GatheringEntryTaskParam();
 			gatheringEntryTaskParam.gathering_id = id;

@@ -16,10 +16,21 @@ namespace Wizard
 
 		public GatheringEntrySetting EntrySetting { get; private set; }
 
-		public GatheringGetSelfInfoTask(bool isDependGatheringInfo)
+		public class GatheringGetSelfInfoTaskParam : BaseParam
 		{
-			// The flag only chooses which API type is called. Parsing is the same for both.
-			type = ((!isDependGatheringInfo) ? ApiType.Type.GatheringGetSelfInfo : ApiType.Type.GatheringGetSelfInfoDependGatheringInfo);
+			public int is_active_state_only;
+		}
+
+		/// <summary>
+		/// isActiveStateOnly asks only for a gathering the player takes part in now (the
+		/// gathering's own screens ask so); the answer is read the same either way.
+		/// </summary>
+		public GatheringGetSelfInfoTask(bool isActiveStateOnly)
+		{
+			type = ApiType.Type.GatheringSelfInfo;
+			GatheringGetSelfInfoTaskParam param = new GatheringGetSelfInfoTaskParam();
+			param.is_active_state_only = isActiveStateOnly ? 1 : 0;
+			base.Params = param;
 		}
 
 		protected override int Parse()

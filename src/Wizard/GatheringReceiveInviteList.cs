@@ -33,7 +33,7 @@ namespace Wizard
 			// The task is kept in a field because plate setup and click handlers index into its
 			// InviteList later.
 			this._receiveInviteTask = new GatheringGetReceiveInviteTask();
-			base.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(this._receiveInviteTask, delegate(NetworkTask.ResultCode code)
+			base.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(this._receiveInviteTask, delegate(Cute.NetworkTask.ResultCode code)
 			{
 				this.OnReceiveInfo(this._receiveInviteTask);
 			}, null, null, true, false, true, true));
@@ -133,7 +133,7 @@ namespace Wizard
 		{
 			GatheringInviteRejectTask gatheringInviteRejectTask = new GatheringInviteRejectTask();
 			gatheringInviteRejectTask.SetParameter(userInfo.InviteId);
-			base.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(gatheringInviteRejectTask, delegate(NetworkTask.ResultCode code)
+			base.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(gatheringInviteRejectTask, delegate(Cute.NetworkTask.ResultCode code)
 			{
 				UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Gathering_Join_0006"), "", null, "").OnClose = delegate
 				{

@@ -66,7 +66,7 @@ namespace Wizard
 		private void StopGathering()
 		{
 			GatheringInterruptTask gatheringInterruptTask = new GatheringInterruptTask();
-			base.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(gatheringInterruptTask, delegate(NetworkTask.ResultCode code)
+			base.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(gatheringInterruptTask, delegate(Cute.NetworkTask.ResultCode code)
 			{
 				// Hides the settings dialog before the result notice appears; closing the notice
 				// leaves for My Page.

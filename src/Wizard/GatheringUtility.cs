@@ -127,7 +127,7 @@ namespace Wizard
 			GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.RoomBattle;
 			RoomConnectController room = new RoomConnectController(param);
 			yield return UIManager.GetInstance().StartCoroutine(room.StartConnect(battleId));
-			if (room.ConnectRoomResultType == RoomConnectController.ResultType.Success)
+			if (room.ConnectRoomResultType == RoomConnectController.ConnectRoomResult.SUCCESS)
 			{
 				UIManager.GetInstance()._Footer.InviteIconDisp(false);
 				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Room, null, null);

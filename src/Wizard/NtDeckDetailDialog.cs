@@ -147,6 +147,19 @@ namespace Wizard
 			// Share is hidden entirely, not just greyed, when the friend card share flag is off.
 			_deckShareButton.SetActive(OpenFlagMgr.IsEnabled(OpenFlagType.FRIEND_MSG_CARD_SHARE_FLAG));
 		}
+		/// <summary>
+		/// The detail of a deck of a gathering (its chat's deck list): the deck shown as by Init,
+		/// without a deck list or convention; the decks of a gathering that takes only its entered
+		/// decks cannot be edited. onDeckEdited runs when the edit button is pressed (the list is
+		/// read again). The leader voices loaded here would go in loadedVoiceList for the owner to
+		/// release; none are loaded by this dialog.
+		/// </summary>
+		public void InitializeForGathering(DeckData deck, bool isEntryDeckOnly, System.Action onDeckEdited, List<string> loadedVoiceList)
+		{
+			Init(null, deck, null);
+			UpdateDialogButton(!isEntryDeckOnly, false, onDeckEdited, null, null);
+		}
+
 		public void SetDeck(DeckData deck)
 		{
 			_deck = deck;

@@ -46,7 +46,7 @@ namespace Wizard
                     PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.LAST_BATTLE_DECK_CLASSID, Data.ReplayBattleInfo.class_id);
                     PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.LAST_BATTLE_ENEMY_CLASSID, Data.ReplayBattleInfo.opponent_class_id);
                     UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
-                    param.MyPageMenuIndex = (int)BattleResultUtil.PageIndexBattleResult.BAR;
+                    param.MyPageMenuIndex = MyPageMenu.BATTLE_INDEX;
                     // When the scene change finishes the replay dialog is created again, so it
                     // reopens after playback.
                     param.IsCutCardMotion = true;
@@ -70,7 +70,7 @@ namespace Wizard
                         GameMgr.GetIns().GetBattleCtrl().BattleEnd(UIManager.ViewScene.Battle, () =>
                         {
                             //演出の回想を終了して閉じる
-							BattleCtrl bctrl = GameMgr.GetIns().GetBattleCtrl();
+							BattleControl bctrl = GameMgr.GetIns().GetBattleCtrl();
 							bctrl.BattleRelease();
 							UIManager.GetInstance().StartCoroutine(Co_DelayOpenReplayFromBattle(() =>
                             {
@@ -201,7 +201,7 @@ namespace Wizard
                     // an entry without that key throws.
                     _oUserCardidList.Add(System.Convert.ToInt32(user_deck_card["cardId"]));
                 }
-                m_ShareDeckUI.Init(Data.ReplayBattleInfo.name, Data.ReplayBattleInfo.battle_id, Data.ReplayBattleInfo.class_id, charaMaster.skin_id, _oUserCardidList.ToArray(), Data.ReplayBattleInfo.is_win, FormatBehaviorManager.GetDefaultBehaviour(Data.ReplayBattleInfo.deck_format).CardMasterId);
+                m_ShareDeckUI.Init(Data.ReplayBattleInfo.name, Data.ReplayBattleInfo.battle_id, Data.ReplayBattleInfo.class_id, charaMaster.skin_id, _oUserCardidList.ToArray(), Data.ReplayBattleInfo.is_win, FormatBehaviorManager.GetDefaultBehaviour(Data.ParseApiFormat(Data.ReplayBattleInfo.deck_format)).CardMasterId);
                 m_ShareDeckUI.LoadResources(() =>
                 {
                     // Sharing waits until the card textures have loaded so the image is complete.

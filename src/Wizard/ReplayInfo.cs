@@ -37,7 +37,7 @@ namespace Wizard {
 			opponent_degree_id = data["opponent_degree_id"].ToString();
 			// Compared as text, so only a value whose text is exactly "1" counts as a win.
 			is_win = data["is_win"].ToString().Equals("1");
-			battle_start_time = DateTime.Parse(Cute.TimeUtil.CstToUtc(data["battle_start_time"].ToString()), System.Globalization.CultureInfo.InvariantCulture);
+			battle_start_time = Cute.TimeUtil.CstToUtc(data["battle_start_time"].ToString());
 			BattleFormat = Data.ParseApiFormat(data["deck_format"].ToInt());
 		}
 	}

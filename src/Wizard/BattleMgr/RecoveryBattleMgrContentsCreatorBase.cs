@@ -27,7 +27,7 @@ namespace Wizard.BattleMgr
         public abstract IPhaseCreator CreatePhaseCreator(BattleManagerBase battleMgr);
         public VfxMgr CreateVfxMgr()
         {
-            Wizard.Battle.View.Vfx.RecoveryVfxMgr mgr = new Wizard.Battle.View.Vfx.RecoveryVfxMgr();
+            Wizard.Battle.View.RecoveryVfxMgr mgr = new Wizard.Battle.View.RecoveryVfxMgr();
             // The vfx manager is told when data replay starts and ends.
             this.RecoveryManager.OnStartRecovery += new Action(mgr.StartDataRecovery);
             this.RecoveryManager.OnEndDataRecovery += new Action(mgr.EndDataRecovery);

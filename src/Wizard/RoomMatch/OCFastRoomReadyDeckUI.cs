@@ -292,10 +292,10 @@ namespace Wizard.RoomMatch
                     Data.SystemText.Get(tag),
                     this.DisplayDeckListParamData,
                     deckListFormat,
-                    isCanEditable: false,
-                    onConfirmedDeckAction: action,
-                    isUseNonPossessionCard: true,
-                    useFormat: EnableFirstViewLastUseDeck
+                    isVisibleCreateNew: false,
+                    OnSelectDeck: action,
+                    disableAllEmptyPage: true,
+                    enableFirstViewLastUseDeck: EnableFirstViewLastUseDeck
                     ).Dialog;
             }
             #endregion
@@ -305,7 +305,8 @@ namespace Wizard.RoomMatch
                 //デッキ選択ダイアログ
                 _deckDialog = DeckListDialog.CreateDeckDialogSingleFormat(
                         this.DisplayDeckListParamData,
-                        onConfirmedDeckAction: (dialog, deck) =>
+                        isVisibleCreateNew: false,
+                        OnSelectDeck: (dialog, deck) =>
                         {
                             // 選択デッキが確定されたとき.
                             var deckSelectEnd = GameMgr.GetIns().GetDataMgr().GetDeckSelectData();
@@ -317,8 +318,8 @@ namespace Wizard.RoomMatch
 
                         },
                         conventionInfo: RoomBase.ConnectController.ConventionInfo,
-                        isUseNonPossessionCard: RoomBase.ConnectController.CanUseNonPossessionCard,
-                        useFormat: EnableFirstViewLastUseDeck
+                        canUseNonPossessionCard: RoomBase.ConnectController.CanUseNonPossessionCard,
+                        enableFirstViewLastUseDeck: EnableFirstViewLastUseDeck
                         ).Dialog;
             }
 
@@ -636,11 +637,7 @@ namespace Wizard.RoomMatch
         /// </summary>
         public void ExitRoomNt()
         {
-            this.ExitOrRelease(
-               closeAction: null,
-               viewScene: UIManager.ViewScene.MyPage,
-               targetData: null,
-               dialog: null);
+            this.ExitOrRelease(null, UIManager.ViewScene.MyPage, null, null);
         }
 
         /// <summary>

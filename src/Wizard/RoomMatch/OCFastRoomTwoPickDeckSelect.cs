@@ -100,7 +100,7 @@ namespace Wizard.RoomMatch
 
                 //	deckのリセットを行わせます
                 PlayerOwn.SendDeckReset(
-                    onSuccess: () =>
+                    SuccessFunction: () =>
                 {
                     taskSuccesFlag = true;
                 },
@@ -121,7 +121,7 @@ namespace Wizard.RoomMatch
                 //	今make_deckが積立てたパケットを送信します
 
                 PlayerOwn.Send2PickBeginDeckCreateAPIAfterEmit(
-                    onSuccess: () => { taskSuccesFlag = true; },
+                    SuccessFunction: () => { taskSuccesFlag = true; },
                     onFailed: OnFailed
                     );
 

@@ -218,7 +218,7 @@ namespace Wizard.RoomMatch
         {
             if (RoomBase.ConnectController.OwnCtrl is PlayerControllerForOwn)
             {
-                string key = PlayerPrefsWrapper.ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK;
+                var key = PlayerPrefsWrapper.ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK;
                 // This stores the own deck's card IDs as JSON so SetupRecovery can rebuild it.
                 // _ownerSelectDeck must have been set by SetDeckView first.
                 string jsonText = JsonMapper.ToJson(_ownerSelectDeck.GetCardIdList());
@@ -228,7 +228,7 @@ namespace Wizard.RoomMatch
 
         public void SetupRecovery()
         {
-            string key = PlayerPrefsWrapper.ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK;
+            var key = PlayerPrefsWrapper.ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK;
             // This assumes OnMatchingStart saved a value earlier; if the key holds no JSON list,
             // the parse and the ToArray call fail.
             List<int> cardIds = JsonMapper.ToObject<List<int>>(PlayerPrefsWrapper.GetValue(key));

@@ -173,10 +173,10 @@ namespace Wizard.RoomMatch
 			base.ConnectAPI(openRoomBattleForceCloseRoomTask, delegate
 			{
 				DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
-				dialog.SetTitleLabel(Data.SystemText.Get("Common_0021"), false);
+				dialog.SetTitleLabel(Data.SystemText.Get("Common_0021"));
 				dialog.SetText(Data.SystemText.Get("RoomBattle_0026"), false);
-				dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn, false);
-				dialog.SetSize(DialogBase.Size.S, false);
+				dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
+				dialog.SetSize(DialogBase.Size.S);
 				dialog.SetFadeButtonEnabled(false);
 				if (this._roomConnectController.IsGathering)
 				{

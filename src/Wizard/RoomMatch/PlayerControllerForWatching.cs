@@ -7,7 +7,6 @@ using Cute;
 
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
-using Format = ExtensionDataConst.Format;
 
 namespace Wizard.RoomMatch
 {
@@ -324,7 +323,7 @@ namespace Wizard.RoomMatch
         {
             Dictionary<string, object> result = new Dictionary<string, object>();
             result.Add("excludedFieldList", PlayerPrefsWrapper.CreateServerSendStageOffList());
-            result.Add("isSimpleField", PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.SIMPLE_STAGE));
+            result.Add("isSimpleField", PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.SIMPLE_STAGE));
             if (_roomConnectController.BattleParameterInstance.BattleType == NetworkDefine.ServerBattleType.OfflineEvent)
             {
                 result.Add("isConvention", 1);
@@ -1910,7 +1909,7 @@ namespace Wizard.RoomMatch
         {
             //デッキのフォーマットを取得
             _roomConnectController.NetworkAgent.EmitMsgPack(RoomParamKey.WatchUriNames[SEND_PARAMETER.GetDeck],
-                RealTimeNetworkAgent.EmitCategory.watch);
+                RealTimeNetworkAgent.EmitCategory.watch, new Dictionary<string, object>());
         }
 
         /// <summary>

@@ -156,7 +156,7 @@ namespace Wizard.RoomMatch
 				};
 				Action<DialogBase, DeckData> onSelectDeck = delegate(DialogBase dialogDeckList, DeckData deck)
 				{
-					this.deckSelectEnd.OnSelectDeckWithConfirmAction(dialogDeckList, deck, new Action<DeckData, bool>(this.OnConfirmedDeck), null, null, cardListCustomize, null, null, false);
+					global::deckSelectEnd.OnSelectDeckWithConfirmAction(dialogDeckList, deck, new Action<DeckData, bool>(this.OnConfirmedDeck), null, null, cardListCustomize, null, null, false);
 				};
 				string text = "";
 				Format format = Format.Max;
@@ -180,9 +180,9 @@ namespace Wizard.RoomMatch
 					DialogBase dialog2 = dialog;
 					DeckData deck2 = deck;
 					Action<DeckData, bool> onConfirmedAction = new Action<DeckData, bool>(this.OnConfirmedDeck);
-					List<DeckData> convenctionDeckList = this.ConventionDeckList;
+					ConventionDeckList convenctionDeckList = this.ConventionDeckList;
 					bool canUseNonPossessionCard = RoomBase.ConnectController.CanUseNonPossessionCard;
-					this.deckSelectEnd.OnSelectDeckWithConfirmAction(dialog2, deck2, onConfirmedAction, convenctionDeckList, null, null, null, null, canUseNonPossessionCard);
+					global::deckSelectEnd.OnSelectDeckWithConfirmAction(dialog2, deck2, onConfirmedAction, convenctionDeckList, null, null, null, null, canUseNonPossessionCard);
 				}, null, RoomBase.ConnectController.ConventionInfo, Format.Max, null, false, false, RoomBase.ConnectController.CanUseNonPossessionCard, EnableFirstViewLastUseDeck).Dialog;
 			}
 			this._deckDialog.OnCloseStart = delegate()

@@ -1176,14 +1176,14 @@ namespace Wizard.RoomMatch
             {
                 // ビジターじゃないなら完全に抜けてなくなるようにする.
                 OpenRoomBattleCloseRoomTask task = new OpenRoomBattleCloseRoomTask(this);
-                own.ConnectAPI(task);
+                own.ConnectAPI(task, null);
             }
             else
             {
                 // ビジターなら直接抜けるのみ.
                 OpenRoomBattleLeaveRoomTask task = new OpenRoomBattleLeaveRoomTask(this);
                 task.SetParameter(RoomID);
-                own.ConnectAPI(task);
+                own.ConnectAPI(task, null);
             }
 
             // The agent is destroyed right after the API request is sent, without waiting for its
@@ -1319,7 +1319,7 @@ namespace Wizard.RoomMatch
             // and inDialogCloseAction runs only for CALL_ACTION.
             Action<string, string, string> dialog = (head, body, buttonTextNt) =>
             {
-                DialogBase dlg = Wizard.ErrorDialog.Dialog.Create(DialogManager.DialogKey.TIMEOUT_NORETRY);
+                DialogBase dlg = Wizard.ErrorDialog.Dialog.Create(Wizard.ErrorDialog.Data._TIMEOUT_NORETRY);
                 dlg.SetTitleLabel(head);
                 dlg.SetText(body);
 
@@ -1496,7 +1496,7 @@ namespace Wizard.RoomMatch
                         if (connectChecker != null)
                         {
                             this.OwnCtrl.ForceKickRoom();
-                            connectChecker.SetDispOpponentDisconnect();
+                            connectChecker.SetDispOpponentDisconnect(true);
                             // リトライ防止のため、OFF.
                             connectChecker.StopAlive();
                         }

@@ -300,7 +300,7 @@ namespace Wizard.RoomMatch
         /// Must run before Setup with loading, since the loader adds paths to the room's list and
         /// the card-list button reads room settings.
         /// </summary>
-        public void Initialize(RoomBase room, int deckIndex)
+        public void Initialize(RoomBase room, int deckIndex = 0)
         {
             _roomUI = room;
             _deckIndex = deckIndex;
@@ -395,7 +395,7 @@ namespace Wizard.RoomMatch
         /// Returns the same two paths, class art then sleeve, that SetDeckTextureWithLoad queues,
         /// so callers can preload them; deck must not be null.
         /// </summary>
-        public static List<string> GetDeckTexturePath(DeckData deck, bool isLocalPlayerData)
+        public static List<string> GetDeckTexturePath(DeckData deck, bool isLocalPlayerData = true)
         {
 
             return new List<string>()

@@ -93,7 +93,7 @@ namespace Wizard.RoomMatch
                 {
                     deckSelectEnd.OnSelectDeckInMultiDeckRoom(
                         dialogBase,
-                        OnDecideDeckList, OnCancelDeckList, isView: true, regularCard: null, regularProgress: null);
+                        OnDecideDeckList, OnCancelDeckList);
                 }
             }
         }

@@ -125,7 +125,7 @@ namespace Wizard.RoomMatch
             eventDlg = new EventDelegate(this, "InviteFriendDialog");
             eventDlg.parameters[0].value = index;
 
-            Wizard.RoomMatch.RoomInviteFriendColum roomInviteColum = go.GetComponent<RoomInviteFriendColum>();
+            global::RoomInviteFriendColum roomInviteColum = go.GetComponent<RoomInviteFriendColum>();
             // Clearing first matters because rows are recycled. Without it, one tap would also
             // invite the players the row showed before.
             roomInviteColum.ButtonObject.onClick.Clear();
@@ -236,7 +236,7 @@ namespace Wizard.RoomMatch
 
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose(isBlur: false);
             dialog.SetTitleLabel(text.Get("Common_0021"));
-            dialog.SetText(text.Get("RoomBattle_0061"), hasElement: false);
+            dialog.SetText(text.Get("RoomBattle_0061"));
             dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
             dialog.SetPanelDepth(_roomInviteClass.DialogList.Count * 100);
 

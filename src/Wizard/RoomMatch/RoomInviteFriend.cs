@@ -234,7 +234,7 @@ namespace Wizard.RoomMatch
                 //誘える友だちがいないとき
                 dialog = UIManager.GetInstance().CreateDialogClose(isBlur: false);
                 dialog.SetTitleLabel(Data.SystemText.Get("RoomBattle_0122"));
-                dialog.SetText(Data.SystemText.Get("RoomBattle_0059"), hasElement: false);
+                dialog.SetText(Data.SystemText.Get("RoomBattle_0059"));
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
                 dialog.SetPanelDepth(DialogList.Count * RoomInviteFriend.DIALOG_DEPTH_INTERVAL);
 

@@ -241,7 +241,7 @@ namespace Wizard.Title
 
             yield return UIManager.GetInstance().StartCoroutine(room.ConnectRecoveryRoom(recoveryTask));
             // On failure IsFinished stays false and this step never completes.
-            if (room.ConnectRoomResultType != RoomBase.ProcessingResult.SUCCESS)
+            if (room.ConnectRoomResultType != RoomConnectController.ConnectRoomResult.SUCCESS)
             {
                 yield break;
             }

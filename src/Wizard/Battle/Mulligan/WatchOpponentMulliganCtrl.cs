@@ -9,7 +9,7 @@ namespace Wizard.Battle.Mulligan
     /// <summary>
     /// 観戦用の対戦相手マリガンコントローラー
     /// </summary>
-    public class WatchOpponentMulliganCtrl : NetworkOpponentMulliganCtrl
+    public class WatchOpponentMulliganCtrl : OpponentMulliganCtrl
     {
         /// <summary>
         /// コンストラクタ
@@ -38,9 +38,10 @@ namespace Wizard.Battle.Mulligan
             // カードダウンロード待ち
             param.Register(new LoadDrawCardsResourcesVfx(_firstDrawList));
             // 引くカード5枚をとりあえず引く
-            param.Register(new EnemyMulliganDrawVfx(_firstDrawList, GetMulliganInfo() != null));
+            param.Register(new EnemyMulliganDrawVfx(_firstDrawList, _isHideCard));
+            // The other side's opening hand stays where the draw put it (this screen has a keep
+            // zone for the user's side only).
             param.Register(WaitVfx.Create(0.8f));
-            param.Register(_mulliganView.SortFirstDrawsToKeepZone(_firstDrawList));
             param.Register(WaitVfx.Create(0.5f));
 
             // カードを表向きにする
@@ -48,7 +49,11 @@ namespace Wizard.Battle.Mulligan
             {
                 // This loop runs while the sequence is built, not during playback. The card faces
                 // are switched on before any of the draw animation plays.
-                _firstDrawList[i].BattleCardView.CardTemplate.CardNormalTemp.gameObject.SetActive(true);
+                CardTemplate template = _firstDrawList[i].BattleCardView.CardTemplate;
+                if (template != null && template.CardNormalTemp != null)
+                {
+                    template.CardNormalTemp.gameObject.SetActive(true);
+                }
             }
             return param;
         }

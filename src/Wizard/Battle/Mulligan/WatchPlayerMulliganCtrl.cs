@@ -9,7 +9,7 @@ namespace Wizard.Battle.Mulligan
     /// <summary>
     /// 観戦用のプレイヤーマリガンコントローラー
     /// </summary>
-    public class WatchPlayerMulliganCtrl : NetworkPlayerMulliganCtrl
+    public class WatchPlayerMulliganCtrl : PlayerMulliganCtrl
     {
         /// <summary>
         /// コンストラクタ
@@ -35,7 +35,7 @@ namespace Wizard.Battle.Mulligan
             var drawVfx = DrawFirstMulliganCard();
             param.Register(drawVfx);
             param.Register(new PlayerMulliganDrawVfx(_firstDrawList, GetMulliganInfo()));
-            param.Register(_playerMulliganView.SortFirstDrawsToKeepZone(_firstDrawList));
+            param.Register(MulliganView.SortFirstDrawsToKeepZone(_firstDrawList));
             // This is queued last, so the draw flags are cleared and _isSetOnCard is set only
             // after the sort animation has finished.
             param.Register(InstantVfx.Create(() =>

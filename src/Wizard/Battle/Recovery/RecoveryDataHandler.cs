@@ -1361,7 +1361,7 @@ namespace Wizard.Battle.Recovery
             AttackSelectControl attackSelectControl = _networkBattleMgr.BattlePlayer.BattleView.AttackSelectControl;
 
             // The target is marked ready only when the attack control cannot move its card view.
-            attackPair._attackTarget._isReady = !attackSelectControl.IsCardTranslatable(targetCard.BattleCardView);
+            attackPair.IsTargetReady = !attackSelectControl.IsCardTranslatable(targetCard.BattleCardView);
             attackSelectControl.RegisterAttackPair(attackPair);
         }
 

@@ -131,6 +131,17 @@ namespace Wizard.Battle.UI
             }
         }
 
+        /// <summary>One entry per card the skill opened to view (as the opponent's hand cards it chose).</summary>
+        public void AddLogOpenCard(List<BattleCardBase> openedCards, SkillBase skill)
+        {
+            foreach (var card in openedCards)
+            {
+                var item = AddLogItem(card);
+                item.SetOpenCard();
+                item.SetLogSkill(skill);
+            }
+        }
+
         /// <summary>An entry telling that the skill forgot the side's destroyed cards.</summary>
         public void AddLogSkillClearDestroyedCardList(SkillBase skill, BattlePlayerBase player)
         {

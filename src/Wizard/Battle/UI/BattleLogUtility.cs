@@ -191,7 +191,7 @@ namespace Wizard.Battle.UI
 				{
 					num.ToString()
 				});
-				isInRoomBattle = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.IS_IN_ROOM_BATTLE);
+				isInRoomBattle = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.IS_IN_ROOM_BATTLE);
 				// A fresh logInfo is created at the start of every own turn in a room match. If
 				// the turn number is already a key, the first dictionary stored for it is kept,
 				// and this new one is not linked into roomBattleLog.
