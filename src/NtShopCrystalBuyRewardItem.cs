@@ -139,7 +139,7 @@ public class NtShopCrystalBuyRewardItem : MonoBehaviour
 						{
 							// Only these consume-reward error codes open an error dialog here.
 							if (code==99600 || code==99601 || code==99602){
-								ErrorDialog.Dialog.Create(code);
+								Wizard.ErrorDialog.Dialog.Create(code);
 							}
 						}));
 				}

@@ -17,12 +17,21 @@ namespace Wizard
             public long end_time;
         }
 
+        /// <summary>The key of the answer's body.</summary>
+        protected const string data_str = "data";
+
         public FinishTaskParam FinishParam { get; private set; }
+
+        /// <summary>The parameters sent; a kind of finish that sends more makes its own.</summary>
+        protected virtual FinishTaskParam CreateFinishParam()
+        {
+            return new FinishTaskParam();
+        }
 
         /// <summary>battleResult is 1 while this side's leader stands, 0 once it fell.</summary>
         public virtual void SettingFinishBattleParameter(int classId, int totalTurn, int evolveCount, int enemyEvolveCount, int battleResult, int isRetire)
         {
-            FinishParam = new FinishTaskParam();
+            FinishParam = CreateFinishParam();
             FinishParam.class_id = classId;
             FinishParam.total_turn = totalTurn;
             FinishParam.evolve_count = evolveCount;

@@ -1,7 +1,6 @@
 using Wizard;
 
 using System;
-using Wizard.KeepAlive;
 using Wizard.Scripts.Network;
 
 namespace Wizard
@@ -37,7 +36,7 @@ namespace Wizard
             // maps to the Unlimited AI endpoint.
             if (GameMgr.GetIns().IsAINetwork)
                 type = Wizard.Data.CurrentFormat == Format.Rotation ? 
-                ApiType.Type.FREE_MATCH_AI_FINISH_ROTATION : ApiType.Type.FREE_MATCH_AI_FINISH_UNLIMITED;
+                ApiType.Type.NtAIRotationFreeBattleFinish : ApiType.Type.NtAIUnlimitedFreeBattleFinish;
         }
 
         /// <summary>

@@ -1,18 +1,4 @@
-using Wizard;
-
-
 using System;
-
-using Wizard.KeepAlive;
-using Wizard.Scripts.Battle;
-using Wizard.Scripts.Battle2.PresentationSystem.Natures;
-using Wizard.ExConvenienceFunc;
-using Wizard.Scripts.BattleV2.Domain.SkillNature;
-using Wizard.Scripts.Network;
-using Wizard.Scripts.Network.Handler;
-using Wizard.Scripts.Network.Listener;
-using Wizard.Scripts.Network.Object.Api;
-using Wizard.Scripts.Network.Task;
 
 namespace Wizard
 {
@@ -22,12 +8,11 @@ namespace Wizard
     /// </summary>
     public class RankBattleFinishTask : FinishTaskBase
     {
-        public class RankBattleFinishParam : BattleFinishParam
+        /// <summary>The finish of a rank battle also tells how a disconnection of this side was shown (SDTRB).</summary>
+        public class RankBattleFinishParam : FinishTaskParam
         {
-        public RankBattleFinishParam()
-        {
+            public int SDTRB;
         }
- }
 
         /// <summary>
         /// RankMatchFinish API用のタスク
@@ -35,9 +20,9 @@ namespace Wizard
         public RankBattleFinishTask()
         {
             if (GameMgr.GetIns().IsAINetwork)
-                type = Wizard.Data.CurrentFormat == Format.Rotation ? ApiType.Type.RANK_MATCH_AI_FINISH_ROTATION : ApiType.Type.RANK_MATCH_AI_FINISH_UNLIMITED;
+                type = Wizard.Data.CurrentFormat == Format.Rotation ? ApiType.Type.AIRotationRankBattleFinish : ApiType.Type.AIUnlimitedRankBattleFinish;
             else
-                type = Wizard.Data.CurrentFormat == Format.Rotation ? ApiType.Type.RANK_MATCH_FINISH_ROTATION : ApiType.Type.RANK_MATCH_FINISH_UNLIMITED;
+                type = Wizard.Data.CurrentFormat == Format.Rotation ? ApiType.Type.RankMatchFinishRotation : ApiType.Type.RankMatchFinishUnlimited;
 
             // Replaced again in Parse; this instance is what callers see if the request fails.
             Wizard.Data.RankMatchFinish.data = new RankMatchFinishDetail();
@@ -86,7 +71,7 @@ namespace Wizard
                     }
                 }
 
-                ClassCharaPrm ccp = GameMgr.GetIns().GetDataMgr().GetClassPrm(classId);
+                ClassCharaPrm ccp = GameMgr.GetIns().GetDataMgr().GetClassPrm(FinishParam != null ? FinishParam.class_id : 0);
                 // The class battle count rises on every result; the win count and win-streak
                 // values only on a win.
                 ccp.AddClassCharaBattleCount();
@@ -143,12 +128,10 @@ namespace Wizard
         /// <summary>
         /// Adds the SDTRB value taken from saved preferences on top of the base finish parameters.
         /// </summary>
-        protected override BattleFinishParam CreateBattleFinishParam(int class_id, int total_turn, int evolve_count, int enemy_evolve_count, int battle_result, int is_retire)
+        protected override FinishTaskParam CreateFinishParam()
         {
-            BattleFinishParam resultParam = base.CreateBattleFinishParam(class_id, total_turn, evolve_count, enemy_evolve_count, battle_result, is_retire);
-
+            RankBattleFinishParam resultParam = new RankBattleFinishParam();
             resultParam.SDTRB = (int)PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.SELF_DISCONNECT_OPEN_STATUS_TO_REPLACE_LOG);
-
             return resultParam;
         }
     }

@@ -96,3 +96,13 @@ namespace Wizard.ErrorDialog
         };
     }
 }
+
+namespace Wizard.ErrorDialog
+{
+    /// <summary>Error codes the client names itself (the server's codes come as numbers).</summary>
+    public static class ID
+    {
+        /// <summary>A contest (quiz) page that could not be opened.</summary>
+        public const int ErrorMessage_99950 = 99950;
+    }
+}
