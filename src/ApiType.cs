@@ -1105,6 +1105,9 @@ public class ApiType
 		AI_BATTLE_START_RANK_UNLIMITED,
 		AI_BATTLE_START_FREE_ROTATION,
 		AI_BATTLE_START_FREE_UNLIMITED,
+		/// <summary>The tutorial's present box, by the names the mail tasks use.</summary>
+		TutorialMailTop = MailTopTutorial,
+		TutorialMailRead = MailReadTutorial,
 	}
 
 	//==================================================================

@@ -409,9 +409,9 @@ public abstract partial class BattleManagerBase
     {
         bool isPlayerFirst = FirstAttack == 0 || (FirstAttack != 1 && Random.Next(2) == 0);
         var special = GameMgr.GetIns().GetDataMgr().SpecialBattleSettingInfo;
-        if (special != null)
+        if (special != null && special.PlayerPlayFirst.HasValue)
         {
-            isPlayerFirst = special.PlayerPlayFirst;
+            isPlayerFirst = special.PlayerPlayFirst.Value;
         }
         DecideFirst(isPlayerFirst);
         OnStartOpening?.Invoke(isPlayerFirst);
@@ -447,6 +447,10 @@ public abstract partial class BattleManagerBase
             return;
         }
         VfxMgr.Update(dt);
+        if (TouchControl != null)
+        {
+            TouchControl.Update(dt);
+        }
         if (_phase == null)
         {
             return;

@@ -147,22 +147,21 @@ public class OCFastCompetitionManager {
 		BOTH_NOT = 0,
 		BOTH = 1,
 		ONE_SIDE = 2,
-		// A watch run fast-forward (without label): the battle's effects are not drawn for it.
-		FAST = 3,
 		NONE = -1,
-		// One side shown: the opponent's hand is not opened to the watcher's detail.
+		// One side watched: the enemy's hand is not shown.
 		ENEMY_HAND = ONE_SIDE,
-	}
-
-	/// <summary>The watch types as the battle's effects name them.</summary>
-	public static class OCFastWatchBattleType {
-		public const RoomWatchType Fast = RoomWatchType.FAST;
 	}
 
 	/// <summary>The watch types as the battle's class panels name them.</summary>
 	public static class OC_FAST_WATCH_TYPE {
 		// Two players watched with neither hand shown.
 		public const RoomWatchType F_2P = RoomWatchType.BOTH_NOT;
+	}
+
+	/// <summary>The watch types as the battle's effects name them.</summary>
+	public static class OCFastWatchBattleType {
+		// The quick watch, where neither hand is shown and the effects are skipped.
+		public const RoomWatchType Fast = RoomWatchType.BOTH_NOT;
 	}
 
 	/// <summary>The watch types as the opponent's hand names them.</summary>

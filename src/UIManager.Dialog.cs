@@ -31,6 +31,14 @@ public partial class UIManager
 	public SwitchLanguage SwitchLanguagePrefab { get { return LoadPrefab<SwitchLanguage>("SwitchLanguage"); } }
 	public GameObject _lotteryApplyPrefab { get { return LoadPrefab("LotteryApply"); } }
 
+	/// <summary>The video settings, over the screen.</summary>
+	public VideoHostingSettingRoot CreateVideoHostingSettingRoot()
+	{
+		string path = PARTS_PREFAB_ROOT + VideoHostingSettingRoot.PREFAB_NAME;
+		PrefabBuilder.Provide(path, VideoHostingSettingRoot.BuildPrefab);
+		return NGUITools.AddChild(_frontLayerObject, Resources.Load<GameObject>(path)).GetComponent<VideoHostingSettingRoot>();
+	}
+
 	public RewardBase GetRewardDialogPrefab()
 	{
 		return LoadPrefab<RewardBase>("RewardDialog");
@@ -61,17 +69,24 @@ public partial class UIManager
 
 	/// <summary>
 	/// 閉じるボタン付きのダイアログ. System dialogs sit above every other, in the system layer.
-	/// useCloseButton false hides the close button; closeByBackKey is another name of isBackKeyClose
-	/// (both must allow it); isBlur is taken for the callers that name it (the back is not blurred here).
+	/// The callers' other options: autoClose false keeps it open when a button is pressed (the
+	/// caller closes it); useCloseButton false hides the close button; isPriorityNormal false
+	/// puts it in the system layer; isAnimation false opens it without the slide; isBlur false
+	/// is taken (this build draws no blur); closeByBackKey is isBackKeyClose by another name.
 	/// </summary>
-	public DialogBase CreateDialogClose(bool isSystem = false, bool isBackKeyClose = true, bool useCloseButton = true, bool isBlur = true, bool closeByBackKey = true)
+	public DialogBase CreateDialogClose(bool isSystem = false, bool isBackKeyClose = true, bool autoClose = true, bool useCloseButton = true, bool isPriorityNormal = true, bool isAnimation = true, bool isBlur = true, bool closeByBackKey = true)
 	{
-		DialogBase dialog = DialogManager.CreateDialogClose(isSystem);
+		DialogBase dialog = DialogManager.CreateDialogClose(isSystem || !isPriorityNormal);
 		dialog.IsPossibleToCloseByAndroidBackKey = isBackKeyClose && closeByBackKey;
+		if (!autoClose)
+		{
+			dialog.isNotCloseWindowButton1 = dialog.isNotCloseWindowButton2 = dialog.isNotCloseWindowButton3 = dialog.isNotCloseWindowButton4 = true;
+		}
 		if (!useCloseButton)
 		{
 			dialog.CloseOnOff(false);
 		}
+		dialog.IsOpenAnim = isAnimation;
 		return dialog;
 	}
 

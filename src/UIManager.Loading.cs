@@ -122,16 +122,23 @@ public partial class UIManager
 		LoadingViewManager.CloseInScene(force);
 	}
 
-	/// <summary>doDark false is notBlack true (a caller names the darkening instead).</summary>
-	public void createInSceneCenterLoading(bool notBlack = false, bool notCollider = false, bool force = true, string overrideText = null, bool doDark = true)
+	/// <summary>
+	/// The loading overlay in the screen's centre. block false lets taps through (notCollider);
+	/// doDark asks for the dark backing, which the centre overlay always has; centerIcon is taken
+	/// (the overlay has the one icon).
+	/// </summary>
+	public void createInSceneCenterLoading(bool notBlack = false, bool notCollider = false, bool force = true, string overrideText = null, bool centerIcon = true, bool block = true, bool doDark = false)
 	{
-		LoadingViewManager.CreateInSceneCenter(notBlack || !doDark, notCollider, force, overrideText);
+		LoadingViewManager.CreateInSceneCenter(notBlack && !doDark, notCollider || !block, force, overrideText);
 	}
 
-	/// <summary>immediate is another name of force.</summary>
-	public void closeInSceneCenterLoading(bool force = true, bool disableCollider = false, bool immediate = true)
+	/// <summary>
+	/// Fades the centre overlay out. isDelay, isFullScreen and immediate are the callers' other
+	/// names for how it goes; the overlay always fades the same way here.
+	/// </summary>
+	public void closeInSceneCenterLoading(bool force = true, bool disableCollider = false, bool isDelay = false, bool isFullScreen = true, bool immediate = false)
 	{
-		LoadingViewManager.CloseInSceneCenter(force && immediate, disableCollider);
+		LoadingViewManager.CloseInSceneCenter(force, disableCollider);
 	}
 
 	public LoadingInScene createInSceneLoadingMatching(bool notBlack = false, bool notCollider = false)

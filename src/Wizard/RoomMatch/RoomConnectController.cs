@@ -230,7 +230,7 @@ namespace Wizard.RoomMatch
             public GatheringAutoJoinTaskInfo GatheringAutoJoinTaskInfo { get; set; }
 
             /// <summary>コンストラクタ.</summary>
-            public InitializeParameter(PositionMode positionMode, BattleParameter battleParameter, string roomId)
+            public InitializeParameter(PositionMode positionMode, BattleParameter battleParameter, string roomId = null)
             {
                 this.RoomId = roomId;
                 this.PositionModeType = positionMode;
@@ -298,8 +298,6 @@ namespace Wizard.RoomMatch
             // Other names callers give the owner and the visitor
             Host = OWNER,
             Guest = VISITOR,
-            Aggressor = VISITOR,
-            Watch = WATCHER,
             MEMBER = VISITOR,
             HOST = OWNER,
             GUEST = VISITOR,
