@@ -29,6 +29,9 @@ public class AttackSelectControl
         public Participant _attackInitiator;
         public Participant _attackTarget;
 
+        /// <summary>Whether the target is already in place (a card that cannot be moved is not brought up).</summary>
+        public bool IsTargetReady { get; set; }
+
         public AttackPair(IBattleCardView attackInitiator, IBattleCardView attackTarget)
         {
             AttackInitiator = attackInitiator;
