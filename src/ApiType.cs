@@ -1086,6 +1086,11 @@ public class ApiType
 		/// </summary>
 		NtGetLoadText,				// DLテキスト取得用API
 		/// <summary>
+		/// Whether the player's data has been moved to this service and the account must be bound
+		/// again: "tool/data_translate", this build's name of the call.
+		/// </summary>
+		GetDataTranslate,
+		/// <summary>
 		/// Maps to "introduce_deck/basic", next to DeckIntroduction's "introduce_deck/info".
 		/// </summary>
 		NtDeckIntroduction,         //!< デッキ紹介記事
@@ -1105,14 +1110,13 @@ public class ApiType
 		AI_BATTLE_START_RANK_UNLIMITED,
 		AI_BATTLE_START_FREE_ROTATION,
 		AI_BATTLE_START_FREE_UNLIMITED,
-		/// <summary>The finish of such a battle against the computer, under the same battle's root.</summary>
-		RANK_MATCH_AI_FINISH_ROTATION,
-		RANK_MATCH_AI_FINISH_UNLIMITED,
-		FREE_MATCH_AI_FINISH_ROTATION,
-		FREE_MATCH_AI_FINISH_UNLIMITED,
-		/// <summary>The rank battle's finish, by the names the finish task uses.</summary>
+		/// <summary>The finish of a rank or free battle, by the names the finish tasks use.</summary>
 		RANK_MATCH_FINISH_ROTATION = RankMatchFinishRotation,
 		RANK_MATCH_FINISH_UNLIMITED = RankMatchFinishUnlimited,
+		RANK_MATCH_AI_FINISH_ROTATION = AIRotationRankBattleFinish,
+		RANK_MATCH_AI_FINISH_UNLIMITED = AIUnlimitedRankBattleFinish,
+		FREE_MATCH_AI_FINISH_ROTATION = NtAIRotationFreeBattleFinish,
+		FREE_MATCH_AI_FINISH_UNLIMITED = NtAIUnlimitedFreeBattleFinish,
 		/// <summary>The tutorial's present box, by the names the mail tasks use.</summary>
 		TutorialMailTop = MailTopTutorial,
 		TutorialMailRead = MailReadTutorial,
@@ -1279,10 +1283,6 @@ public class ApiType
 		{Type.AI_BATTLE_START_RANK_UNLIMITED, "unlimited_rank_battle/ai_battle_start"},
 		{Type.AI_BATTLE_START_FREE_ROTATION, "rotation_free_battle/ai_battle_start"},
 		{Type.AI_BATTLE_START_FREE_UNLIMITED, "unlimited_free_battle/ai_battle_start"},
-		{Type.RANK_MATCH_AI_FINISH_ROTATION, "rotation_rank_battle/ai_battle_finish"},
-		{Type.RANK_MATCH_AI_FINISH_UNLIMITED, "unlimited_rank_battle/ai_battle_finish"},
-		{Type.FREE_MATCH_AI_FINISH_ROTATION, "rotation_free_battle/ai_battle_finish"},
-		{Type.FREE_MATCH_AI_FINISH_UNLIMITED, "unlimited_free_battle/ai_battle_finish"},
 		{Type.RankBattleFinishLoadRotation, "rotation_rank_battle/finish_load"},
 		{Type.RankBattleFinishLoadUnlimited, "unlimited_rank_battle/finish_load"},
 		{Type.RankBattleForceFinish, "rank_battle/force_finish"},
@@ -1687,6 +1687,7 @@ public class ApiType
 
 		{Type.NtDeckIntroduction, "introduce_deck/basic"},
 		{Type.NtGetLoadText, "tool/loadtext"},
+		{Type.GetDataTranslate, "tool/data_translate"},
 		{Type.CardCommentNum, "card/comment_num"},
 		{Type.SHOP_PACK_INFO_V2, "pack/info"},
 		{Type.SHOP_PACK_INFO_V2_TUTORIAL_END, "pack/info_tutorial_end"},

@@ -128,9 +128,25 @@ public class ClassCharaPrm
 		class_chara_level = level;
 	}
 
-	public void SetClassCharaExp(int experience)
+	public void SetClassCharaExp(int exp)
 	{
-		class_chara_experience = experience;
+		class_chara_experience = exp;
+	}
+
+	/// <summary>
+	/// Makes the leader of the master's character charaId the class's current one: its skin
+	/// becomes skin_id. An id the master does not have changes nothing.
+	/// </summary>
+	public void SetCurrentCharaId(int charaId)
+	{
+		foreach (Wizard.ClassCharacterMasterData chara in Data.Master.ClassCharacterList)
+		{
+			if (chara.chara_id == charaId)
+			{
+				skin_id = chara.skin_id;
+				return;
+			}
+		}
 	}
 
 	private static int Int(JsonData data, string key)

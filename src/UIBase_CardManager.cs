@@ -12,6 +12,9 @@ using Wizard;
 /// </summary>
 public class UIBase_CardManager : MonoBehaviour
 {
+	/// <summary>The frames of the 3D cards the screens show.</summary>
+	public readonly Card3dFrameManager _3dCardFrameManager = new Card3dFrameManager();
+
 	/// <summary>
 	/// One card made for a screen.
 	/// </summary>
@@ -29,6 +32,7 @@ public class UIBase_CardManager : MonoBehaviour
 		public string Evo_Atks = "";
 		public string Evo_lifes = "";
 		public CardBasePrm.ClanType clan;
+		/// <summary>The card's kind: follower, spell or amulet.</summary>
 		public CardBasePrm.CharaType cardType;
 		// 進化できる (フォロワー) か
 		public bool EvolOk;
