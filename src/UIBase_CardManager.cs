@@ -13,7 +13,6 @@ using Wizard;
 public class UIBase_CardManager : MonoBehaviour
 {
 	/// <summary>The frames of the 3D cards the screens show.</summary>
-	public readonly Card3dFrameManager _3dCardFrameManager = new Card3dFrameManager();
 
 	/// <summary>
 	/// One card made for a screen.
