@@ -1102,14 +1102,11 @@ public class ApiType
 		/// <summary>The story's stage decks: "story/deck_info", and "story/limited_deck_info" for the limited ones.</summary>
 		StageDeckInfo,
 		LimitedStageDeckInfo,
-		/// <summary>
-		/// The start of a battle against the computer that matching gave instead of a player: the
-		/// rank or free battle of the format, under that battle's root.
-		/// </summary>
-		AI_BATTLE_START_RANK_ROTATION,
-		AI_BATTLE_START_RANK_UNLIMITED,
-		AI_BATTLE_START_FREE_ROTATION,
-		AI_BATTLE_START_FREE_UNLIMITED,
+		/// <summary>The start of a battle against the computer, by the names the AI battle task uses.</summary>
+		AI_BATTLE_START_RANK_ROTATION = AIRotationRankBattleStart,
+		AI_BATTLE_START_RANK_UNLIMITED = AIUnlimitedRankBattleStart,
+		AI_BATTLE_START_FREE_ROTATION = NtAIRotationFreeBattleStart,
+		AI_BATTLE_START_FREE_UNLIMITED = NtAIUnlimitedFreeBattleStart,
 		/// <summary>The finish of a rank or free battle, by the names the finish tasks use.</summary>
 		RANK_MATCH_FINISH_ROTATION = RankMatchFinishRotation,
 		RANK_MATCH_FINISH_UNLIMITED = RankMatchFinishUnlimited,
@@ -1279,10 +1276,6 @@ public class ApiType
 		{Type.RankBattleDoMatchingUnlimited, "unlimited_rank_battle/do_matching"},
 		{Type.DO_MATCHING_RANK_ROTATION, "rotation_rank_battle/do_matching"},
 		{Type.DO_MATCHING_RANK_UNLIMITED, "unlimited_rank_battle/do_matching"},
-		{Type.AI_BATTLE_START_RANK_ROTATION, "rotation_rank_battle/ai_battle_start"},
-		{Type.AI_BATTLE_START_RANK_UNLIMITED, "unlimited_rank_battle/ai_battle_start"},
-		{Type.AI_BATTLE_START_FREE_ROTATION, "rotation_free_battle/ai_battle_start"},
-		{Type.AI_BATTLE_START_FREE_UNLIMITED, "unlimited_free_battle/ai_battle_start"},
 		{Type.RankBattleFinishLoadRotation, "rotation_rank_battle/finish_load"},
 		{Type.RankBattleFinishLoadUnlimited, "unlimited_rank_battle/finish_load"},
 		{Type.RankBattleForceFinish, "rank_battle/force_finish"},
