@@ -162,9 +162,12 @@ namespace Wizard.Battle.UI
         {
             foreach (var card in openedCards)
             {
-                var item = AddLogItem(card);
-                item.SetOpenCard();
-                item.SetLogSkill(skill);
+                var item = AddEntry(LogType.OtherEffect, card, skill, 0);
+                if (item != null)
+                {
+                    item.SetOpenCard();
+                    item.SetLogSkill(skill);
+                }
             }
         }
 
