@@ -16,6 +16,7 @@ public static class UIPrefabs
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "DrumrollDialog", BuildDrumrollDialog);
 		ShopPrefabs.Register();
 		UIViewPrefabs.Register();
+		BattlePrefabs.Register();
 	}
 
 	/// <summary>

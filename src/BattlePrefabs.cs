@@ -1,0 +1,53 @@
+using UnityEngine;
+
+/// <summary>
+/// The battle's prefabs, built in code in their plainest working form: the host of the battle's
+/// coroutines, and the battle view with its loader, its control and the turn end button, the life
+/// pool icon and the deck card the loader hands out. UIPrefabs registers them.
+/// </summary>
+public static class BattlePrefabs
+{
+	/// <summary>The prefab BattleCoroutine and EnemyAICoroutine make their host from.</summary>
+	public const string BATTLE_COROUTINE_PATH = "Prefab/Game/_BattleCoroutine";
+
+	public static void Register()
+	{
+		PrefabBuilder.Provide(BATTLE_COROUTINE_PATH, BuildBattleCoroutine);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Battle, BuildBattleView);
+	}
+
+	public static GameObject BuildBattleCoroutine()
+	{
+		GameObject root = new GameObject("_BattleCoroutine");
+		root.AddComponent<BattleCoroutineHost>();
+		return root;
+	}
+
+	/// <summary>
+	/// The battle view: BattleUI with the loader (SBattleLoad) and the control (BattleControl) it
+	/// names, the turn end button (its button, label, countdown and pulse), the life pool icon and
+	/// the deck card template.
+	/// </summary>
+	public static GameObject BuildBattleView()
+	{
+		GameObject root = new GameObject(UIManager.ViewScene.Battle.ToString());
+		root.AddComponent<UIPanel>();
+		BattleUI battleUI = root.AddComponent<BattleUI>();
+		SBattleLoad loader = root.AddComponent<SBattleLoad>();
+		BattleControl control = root.AddComponent<BattleControl>();
+		PrefabBuilder.Set(battleUI, "m_SBattleLoad", loader);
+		PrefabBuilder.Set(battleUI, "m_BattleControl", control);
+
+		GameObject turnEnd = PrefabBuilder.Child(root, "TurnEndButton");
+		turnEnd.AddComponent<TurnEndButtonUI>();
+		PrefabBuilder.Button(turnEnd, "Button");
+		PrefabBuilder.Label(turnEnd, "Label");
+		PrefabBuilder.Label(turnEnd, "TimerLabel");
+		PrefabBuilder.Child(turnEnd, "PulseEffect").SetActive(false);
+		loader.m_TurnEndBtnUI = turnEnd;
+		loader.LifePoolIcon = PrefabBuilder.Child(root, "LifePoolIcon");
+		loader.m_DeckCardTemplate = PrefabBuilder.Child(root, "DeckCard");
+		loader.m_DeckCardTemplate.SetActive(false);
+		return root;
+	}
+}
