@@ -20,6 +20,8 @@ namespace Wizard
 		public Master()
 		{
 			UiDownloadAdditionFileInfoList = new List<Master.FileInfo>();
+			// no characters until the master loads
+			ClassCharacterList = new List<ClassCharacterMasterData>();
 		}
 
 		#endregion // コンストラクタ
