@@ -110,8 +110,17 @@ namespace GameServer
         private JsonObject CreateRoom(Request request, User user)
         {
             Matchmaking.Entry entry = _server.Matching.CreateRoom(user, request.Int("deck_no"));
+            entry.BattleType = request.Int("battle_type");
+            entry.DeckFormat = request.Int("deck_format");
+            entry.Rule = request.Int("battle_rule");
+            entry.TwoPickType = request.Int("two_pick_type");
             JsonObject data = new JsonObject();
+            // The room is known by its battle id: the client enters it by that id (room_id).
             data["battle_id"] = entry.BattleId;
+            data["room_id"] = entry.BattleId;
+            data["display_room_id"] = entry.BattleId;
+            data["is_invitation_user"] = 0;
+            data["is_enabled_all_card"] = 0;
             data["node_server_url"] = "ws://" + _server.HostAndPort;
             return Result(OK, user, data);
         }
@@ -119,7 +128,11 @@ namespace GameServer
         /// <summary>Enters a room by its battle id: the owner's info, or result_reason 1 for no such room.</summary>
         private JsonObject EnterRoom(Request request, User user)
         {
-            string battleId = request.Text("battle_id");
+            string battleId = request.Text("room_id");
+            if (string.IsNullOrEmpty(battleId))
+            {
+                battleId = request.Text("battle_id");
+            }
             Matchmaking.Entry entry = _server.Matching.EnterRoom(user, battleId, request.Int("deck_no"));
             JsonObject data = new JsonObject();
             data["result_reason"] = entry == null ? 1 : 0;
@@ -142,6 +155,10 @@ namespace GameServer
                 oppo["isOfficial"] = 0;
                 data["oppo_info"] = oppo;
                 data["is_friend"] = 0;
+                data["battle_type"] = owner.BattleType;
+                data["deck_format"] = owner.DeckFormat;
+                data["rule"] = owner.Rule;
+                data["two_pick_type"] = owner.TwoPickType;
                 data["battle_id"] = battleId;
                 data["node_server_url"] = "ws://" + _server.HostAndPort;
             }

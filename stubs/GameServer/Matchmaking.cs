@@ -30,6 +30,12 @@ namespace GameServer
             public string BattleId;
             public bool IsOwner;
             public int Seed;
+            // The rules a room was made with (open_room/create_room's battle_type, deck_format,
+            // battle_rule and two_pick_type); the one who enters is told them.
+            public int BattleType;
+            public int DeckFormat;
+            public int Rule;
+            public int TwoPickType;
         }
 
         private readonly object _lock = new object();

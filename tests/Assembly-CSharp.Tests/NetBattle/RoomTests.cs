@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using Cute;
+using GameServer;
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Wizard.Tests.NetBattle
+{
+    /// <summary>
+    /// Rooms made and entered through the game's room tasks, sent by NetworkManager.Connect to the
+    /// game server stand-in: the owner's room gets a battle id, a second player enters it by that id
+    /// and learns the owner and the room's rules; a third finds it full.
+    /// </summary>
+    public sealed class RoomTests : IDisposable
+    {
+        private readonly Server _server;
+        private readonly NetworkManager _networkManager;
+        private readonly List<NetworkTask.ResultCode> _successes = new List<NetworkTask.ResultCode>();
+        private readonly List<int> _errorCodes = new List<int>();
+
+        public RoomTests()
+        {
+            PlayerLoop.Reset();
+            _server = new Server(0);
+            _server.Start();
+            CustomPreference.SetScemeMode(CustomPreference.eSchemeType.Http);
+            CustomPreference.SetApplicationServerURL(_server.HostAndPort + Server.AppPath);
+            Certification.InitializeFileds();
+            _networkManager = new GameObject("Network").AddComponent<NetworkManager>();
+            _networkManager.Certification();
+        }
+
+        public void Dispose()
+        {
+            Certification.InitializeFileds();
+            _server.Dispose();
+            PlayerLoop.Reset();
+        }
+
+        /// <summary>The device speaks as this user (its own device) from now on.</summary>
+        private GameServer.User SignUp(string udid, string name)
+        {
+            GameServer.User user = _server.Users.SignUp(udid, u => u.Name = name);
+            UseSession(user);
+            return user;
+        }
+
+        private static void UseSession(GameServer.User user)
+        {
+            Certification.Udid = user.Udid;
+            Certification.ViewerId = user.ViewerId;
+            Certification.SessionId = user.SessionId;
+        }
+
+        private void Connect(NetworkTask task)
+        {
+            _successes.Clear();
+            _errorCodes.Clear();
+            _networkManager.StartCoroutine(_networkManager.Connect(task,
+                r => _successes.Add(r), r => { }, c => _errorCodes.Add(c), true, false, false, true));
+            Assert.True(PlayerLoop.RunUntil(() => !_networkManager.isConnect && _successes.Count + _errorCodes.Count > 0, 20f));
+        }
+
+        /// <summary>open_room/create_room as the room's create task sends it (its rules and deck).</summary>
+        private sealed class CreateRoomTask : BaseRoomBattleCreateRoomTask
+        {
+            public sealed class CreateRoomParam : BaseParam
+            {
+                public int battle_type;
+                public int battle_rule;
+                public int deck_format;
+                public int two_pick_type;
+                public int deck_no;
+            }
+
+            public CreateRoomTask(int battleType, int battleRule, int deckFormat)
+            {
+                type = ApiType.Type.OpenRoomBattleCreateRoom;
+                Params = new CreateRoomParam { battle_type = battleType, battle_rule = battleRule, deck_format = deckFormat, deck_no = 1 };
+            }
+        }
+
+        /// <summary>open_room/enter_room by the room's id, as the room's enter task sends it.</summary>
+        private sealed class EnterRoomTask : BaseTask
+        {
+            public sealed class EnterRoomParam : BaseParam
+            {
+                public string room_id;
+            }
+
+            public EnterRoomTask(string roomId)
+            {
+                type = ApiType.Type.OpenRoomBattleEnterRoom;
+                Params = new EnterRoomParam { room_id = roomId };
+            }
+        }
+
+        [Fact]
+        public void ARoomIsMadeWithABattleIdAndEnteredByItOnce()
+        {
+            GameServer.User owner = SignUp("room-owner", "Owner");
+            CreateRoomTask create = new CreateRoomTask(2, 1, 1);
+            Connect(create);
+            Assert.Equal(new int[0], _errorCodes);
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+            Assert.False(string.IsNullOrEmpty(create.BattleID));
+            Assert.Equal(create.BattleID, create.ResponseData["data"]["room_id"].ToString());
+
+            SignUp("room-guest", "Guest");
+            EnterRoomTask enter = new EnterRoomTask(create.BattleID);
+            Connect(enter);
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+            LitJson.JsonData data = enter.ResponseData["data"];
+            Assert.Equal(0, data["result_reason"].ToInt());
+            Assert.Equal(owner.ViewerId, data["oppo_info"]["oppoId"].ToInt());
+            Assert.Equal("Owner", data["oppo_info"]["userName"].ToString());
+            Assert.Equal(create.BattleID, data["battle_id"].ToString());
+            Assert.Equal(2, data["battle_type"].ToInt());
+            Assert.Equal(1, data["rule"].ToInt());
+
+            // The room holds two: a third is turned away, as is anyone naming no room there is.
+            SignUp("room-third", "Third");
+            EnterRoomTask full = new EnterRoomTask(create.BattleID);
+            Connect(full);
+            Assert.Equal(1, full.ResponseData["data"]["result_reason"].ToInt());
+            EnterRoomTask none = new EnterRoomTask("999999");
+            Connect(none);
+            Assert.Equal(1, none.ResponseData["data"]["result_reason"].ToInt());
+        }
+    }
+}
