@@ -144,6 +144,10 @@ namespace Wizard
 			{
 				LoadingExclusionCardList.Add(int.Parse(row.ToString()));
 			}
+			// A network battle left unfinished (RecoveryRecordManagerBase.BattleRecoveryStatus) and
+			// a room left (the room recovery)
+			BattleRecoveryStatus = Int(data, "battle_recovery_status");
+			RoomRecoveryStatus = Int(data, "room_recovery_status");
 			OpenBattleFieldIdList = new List<string>();
 			foreach (JsonData row in Rows(data, "open_battle_field_id_list"))
 			{

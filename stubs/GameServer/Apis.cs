@@ -52,6 +52,7 @@ namespace GameServer
         private readonly PresentBox Presents;
         private readonly Missions Missions;
         private readonly Friends Friends;
+        private readonly BattleFinish Finishes;
         private readonly Dictionary<string, Func<Request, User, JsonObject>> _sessionApis;
 
         public Apis(Server server)
@@ -60,6 +61,7 @@ namespace GameServer
             Missions = new Missions(server);
             Presents = new PresentBox(server, Missions);
             Friends = new Friends(server, Missions);
+            Finishes = new BattleFinish(server);
             _sessionApis = new Dictionary<string, Func<Request, User, JsonObject>>()
             {
                 { "game_start_check", GameStartCheck },
@@ -73,12 +75,15 @@ namespace GameServer
                 { "deck/my_list", DeckMyList },
                 { "open_room/create_room", CreateRoom },
                 { "open_room/enter_room", EnterRoom },
+                { "battle/get_recovery_params", RecoveryParams },
+                { "battle/abort_recovery", AbortRecovery },
                 { "gift/top", Presents.Top },
                 { "gift/receive_gift", Presents.Receive },
             };
             AddShopApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
+            Finishes.AddApis(_sessionApis);
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
@@ -163,6 +168,59 @@ namespace GameServer
                 data["node_server_url"] = "ws://" + _server.HostAndPort;
             }
             return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// The battle the user left unfinished, to go back to: its id and node, the seed and field,
+        /// who went first, both players and the user's deck, and how far the node had gone with the
+        /// user (what it sent, what it had from it, whether the mulligans and the deal were done).
+        /// Empty when there is no such battle.
+        /// </summary>
+        private JsonObject RecoveryParams(Request request, User user)
+        {
+            JsonObject data = new JsonObject();
+            Matchmaking.Entry entry = _server.Matching.Find(user.ViewerId);
+            Matchmaking.Entry opponent = _server.Matching.Opponent(user.ViewerId);
+            if (entry == null || opponent == null)
+            {
+                return Result(OK, user, data);
+            }
+            JsonObject self = _server.Matching.PlayerInfo(user.ViewerId);
+            JsonObject oppo = _server.Matching.PlayerInfo(opponent.ViewerId);
+            NodeBattles.Progress progress = _server.Battles.FindProgress(user.ViewerId);
+            data["battle_id"] = entry.BattleId;
+            data["node_server_url"] = "ws://" + _server.HostAndPort;
+            data["seed"] = entry.Seed;
+            data["field_id"] = Matchmaking.FIELD_ID;
+            data["first_turn"] = progress != null ? progress.FirstViewerId : (entry.IsOwner ? user.ViewerId : opponent.ViewerId);
+            data["deck"] = self["deck"].DeepClone();
+            data["deck_format"] = Math.Max(0, entry.Deck.Format - 1);
+            data["viewer_id"] = user.ViewerId;
+            data["name"] = user.Name;
+            data["chara_id"] = self["charaId"].DeepClone();
+            data["class_id"] = self["classId"].DeepClone();
+            data["sleeve_id"] = self["sleeveId"].DeepClone();
+            data["rank"] = self["rank"] != null ? self["rank"].DeepClone() : 1;
+            data["opponent_viewer_id"] = opponent.ViewerId;
+            data["opponent_name"] = oppo["name"].DeepClone();
+            data["opponent_chara_id"] = oppo["charaId"].DeepClone();
+            data["opponent_class_id"] = oppo["classId"].DeepClone();
+            data["opponent_sleeve_id"] = oppo["sleeveId"].DeepClone();
+            data["opponent_rank"] = oppo["rank"] != null ? oppo["rank"].DeepClone() : 1;
+            data["opponent_battle_point"] = oppo["battlePoint"] != null ? oppo["battlePoint"].DeepClone() : 0;
+            data["is_owner"] = entry.IsOwner ? 1 : 0;
+            data["play_seq"] = progress != null ? progress.ReceivedCount : 0;
+            data["pub_seq"] = progress != null ? progress.LastPubSeq : 0;
+            data["is_mulligan_end"] = progress != null && progress.IsMulliganEnd ? 1 : 0;
+            data["is_received_deal"] = progress != null && progress.IsReceivedDeal ? 1 : 0;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>The unfinished battle is given up: the user leaves it (a loss, as a retire).</summary>
+        private JsonObject AbortRecovery(Request request, User user)
+        {
+            _server.Matching.Finish(user.ViewerId);
+            return Result(OK, user, new JsonObject());
         }
 
         /// <summary>The answer to a request, or null for an API this server does not have.</summary>
@@ -431,6 +489,10 @@ namespace GameServer
                 fields.Add(field);
             }
             data["open_battle_field_id_list"] = fields;
+
+            // 1 while a network battle of the user is paired and not finished: the client offers
+            // to go back to it (battle/get_recovery_params) or give it up (battle/abort_recovery).
+            data["battle_recovery_status"] = _server.Matching.Opponent(user.ViewerId) != null ? 1 : 0;
 
             // Every card set of the card master is in rotation here.
             JsonArray rotationSets = new JsonArray();

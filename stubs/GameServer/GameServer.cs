@@ -35,6 +35,8 @@ namespace GameServer
         public UserStore Users { get; private set; }
         /// <summary>Who waits for a battle, who is paired, and the open rooms.</summary>
         public Matchmaking Matching { get; private set; }
+        /// <summary>The battles of the node server: who joined which, and what went between them.</summary>
+        public NodeBattles Battles { get; private set; }
         /// <summary>The billing service the payments ask whether an order is paid.</summary>
         public Billing Billing { get; private set; }
 
@@ -57,7 +59,8 @@ namespace GameServer
             Matching = new Matchmaking(Users);
             Billing = new Billing(DataDir);
             _apis = new Apis(this);
-            _node = new NodeEndpoint(new NodeBattles(Users, Matching));
+            Battles = new NodeBattles(Users, Matching);
+            _node = new NodeEndpoint(Battles);
             _listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
         }
 

@@ -32,6 +32,7 @@ namespace GameServer
             public int LastPubSeq;
             public bool Loaded;
             public bool ResumePending;
+            public bool Swapped;
             public DateTime LostAt;
             /// <summary>What was sent to this player, numbered from 1 (playSeq).</summary>
             public readonly List<JsonObject> Received = new List<JsonObject>();
@@ -201,6 +202,10 @@ namespace GameServer
                 case "PingStat":
                     break;
                 default:
+                    if (uri == "Swap")
+                    {
+                        player.Swapped = true;
+                    }
                     Player opponent = Opponent(player);
                     if (opponent != null)
                     {
@@ -362,6 +367,46 @@ namespace GameServer
             if (resume != null)
             {
                 session.Emit("synchronize", NodeCodec.Pack(resume));
+            }
+        }
+
+        /// <summary>How far a viewer's battle went, as a recovery asks (battle/get_recovery_params).</summary>
+        public sealed class Progress
+        {
+            /// <summary>The viewer id of the one who went first (seat 0).</summary>
+            public int FirstViewerId;
+            /// <summary>How many messages the node sent the viewer (its last playSeq).</summary>
+            public int ReceivedCount;
+            /// <summary>The last pubSeq the node had from the viewer.</summary>
+            public int LastPubSeq;
+            /// <summary>Whether both sides sent their mulligan (Swap).</summary>
+            public bool IsMulliganEnd;
+            /// <summary>Whether the viewer was sent its opening deal (Deal).</summary>
+            public bool IsReceivedDeal;
+        }
+
+        /// <summary>The progress of the battle the viewer joined, or null when it joined none.</summary>
+        public Progress FindProgress(int viewerId)
+        {
+            lock (_lock)
+            {
+                foreach (Battle battle in _battles.Values)
+                {
+                    Player player = battle.Players.FirstOrDefault(p => p.ViewerId == viewerId);
+                    if (player == null)
+                    {
+                        continue;
+                    }
+                    return new Progress
+                    {
+                        FirstViewerId = battle.Players[0].ViewerId,
+                        ReceivedCount = player.Received.Count,
+                        LastPubSeq = player.LastPubSeq,
+                        IsMulliganEnd = battle.Players.Count == 2 && battle.Players.All(p => p.Swapped),
+                        IsReceivedDeal = player.Received.Any(m => Text(m, "uri") == "Deal"),
+                    };
+                }
+                return null;
             }
         }
 

@@ -100,6 +100,7 @@ namespace GameServer
         public int BattlePoint { get; set; }
         public int MasterPoint { get; set; }
         public int MaxSuccessiveWin { get; set; }
+        public int SuccessiveWin { get; set; }
     }
 
     public sealed class Deck

@@ -39,10 +39,18 @@ namespace Wizard.Tests.NetBattle
             PlayerLoop.Reset();
         }
 
-        /// <summary>The device speaks as this user (its own device) from now on.</summary>
+        /// <summary>The class of each user's one deck.</summary>
+        private const int DeckClassId = 3;
+
+        /// <summary>The device speaks as this user (its own device, a deck of one class) from now on.</summary>
         private GameServer.User SignUp(string udid, string name)
         {
-            GameServer.User user = _server.Users.SignUp(udid, u => u.Name = name);
+            GameServer.User user = _server.Users.SignUp(udid, u =>
+            {
+                u.Name = name;
+                u.Classes[DeckClassId] = new ClassState();
+                u.Decks.Add(new Deck { DeckNo = 1, ClassId = DeckClassId, Format = Apis.FORMAT_UNLIMITED });
+            });
             UseSession(user);
             return user;
         }
@@ -95,6 +103,67 @@ namespace Wizard.Tests.NetBattle
                 type = ApiType.Type.OpenRoomBattleEnterRoom;
                 Params = new EnterRoomParam { room_id = roomId };
             }
+        }
+
+        /// <summary>A request of the API with no parameters (the recovery's).</summary>
+        private sealed class PlainTask : BaseTask
+        {
+            public PlainTask(ApiType.Type apiType)
+            {
+                type = apiType;
+                Params = new BaseParam();
+            }
+        }
+
+        /// <summary>The finish of a room battle as the battle sends it (the finish base's parameters).</summary>
+        private sealed class RoomFinishTask : FinishTaskBase
+        {
+            public RoomFinishTask()
+            {
+                type = ApiType.Type.OpenRoomMatchFinish;
+            }
+        }
+
+        /// <summary>Owner and guest of one room; the device speaks as the guest afterwards.</summary>
+        private string MakeRoomOfTwo(out GameServer.User owner, out GameServer.User guest)
+        {
+            owner = SignUp("room-owner", "Owner");
+            CreateRoomTask create = new CreateRoomTask(2, 1, 1);
+            Connect(create);
+            guest = SignUp("room-guest", "Guest");
+            Connect(new EnterRoomTask(create.BattleID));
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+            return create.BattleID;
+        }
+
+        [Fact]
+        public void ARoomBattleLeftUnfinishedIsOfferedBackUntilItsFinishIsSent()
+        {
+            GameServer.User owner, guest;
+            string battleId = MakeRoomOfTwo(out owner, out guest);
+
+            PlainTask recovery = new PlainTask(ApiType.Type.BattleRecovery);
+            Connect(recovery);
+            LitJson.JsonData data = recovery.ResponseData["data"];
+            Assert.Equal(battleId, data["battle_id"].ToString());
+            Assert.Equal(guest.ViewerId, data["viewer_id"].ToInt());
+            Assert.Equal(owner.ViewerId, data["opponent_viewer_id"].ToInt());
+            Assert.Equal(0, data["is_owner"].ToInt());
+
+            // The guest's leader stood: it won; its class gains the winner's experience.
+            int classId = data["class_id"].ToInt();
+            Assert.Equal(DeckClassId, classId);
+            int expBefore = _server.Users.Find(guest.ViewerId).Classes[classId].Exp;
+            RoomFinishTask finish = new RoomFinishTask();
+            finish.SettingFinishBattleParameter(classId, 7, 1, 2, 1, 0);
+            Connect(finish);
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+            Assert.Equal(1, finish.ResponseData["data"]["battle_result"].ToInt());
+            Assert.Equal(expBefore + BattleFinish.CLASS_EXP_WIN, _server.Users.Find(guest.ViewerId).Classes[classId].Exp);
+
+            PlainTask after = new PlainTask(ApiType.Type.BattleRecovery);
+            Connect(after);
+            Assert.False(after.ResponseData["data"].Keys.Contains("battle_id"));
         }
 
         [Fact]
