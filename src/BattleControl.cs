@@ -50,7 +50,6 @@ using Wizard.ErrorDialog;
 using Wizard.FriendRequest;
 using Wizard.MVC.Controllers;
 using Wizard.MVC.Translators;
-using Wizard.Net.NetWork;
 using Wizard.StoryData.Actors.ActorDecorations;
 using Wizard.StoryData.Actors.Components;
 using Wizard.StoryData.Entities;

@@ -133,22 +133,6 @@ public class ClassCharaPrm
 		class_chara_experience = exp;
 	}
 
-	/// <summary>
-	/// Makes the leader of the master's character charaId the class's current one: its skin
-	/// becomes skin_id. An id the master does not have changes nothing.
-	/// </summary>
-	public void SetCurrentCharaId(int charaId)
-	{
-		foreach (Wizard.ClassCharacterMasterData chara in Data.Master.ClassCharacterList)
-		{
-			if (chara.chara_id == charaId)
-			{
-				skin_id = chara.skin_id;
-				return;
-			}
-		}
-	}
-
 	private static int Int(JsonData data, string key)
 	{
 		return data.IsObject && data.Keys.Contains(key) && data[key] != null ? int.Parse(data[key].ToString()) : 0;

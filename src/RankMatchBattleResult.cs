@@ -4,10 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using VelreTro.MDM.ResData;
 using Wizard;
-using Wizard.Json;
 using Wizard.Net;
-using Wizard.WebAPI.Request;
-using Wizard.WebAPI.Response;
 using UnityEngine;
 
 public class RankMatchBattleResult : MonoBehaviour

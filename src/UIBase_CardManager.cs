@@ -12,9 +12,6 @@ using Wizard;
 /// </summary>
 public class UIBase_CardManager : MonoBehaviour
 {
-	/// <summary>The frames of the 3D cards the screens show.</summary>
-	public readonly Card3dFrameManager _3dCardFrameManager = new Card3dFrameManager();
-
 	/// <summary>
 	/// One card made for a screen.
 	/// </summary>

@@ -1,6 +1,5 @@
 using Wizard;
 using System;
-using Wizard.KeepAlive;
 using Wizard.Scripts.Network;
 
 namespace Wizard

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using LitJson;
-using Wizard.Scripts.Network.AttributeHelper;
-using Wizard.Scripts.Network.Object.Api;
-using Wizard.Scripts.Network.Task.Utility;
 
 namespace Wizard
 {

@@ -1,5 +1,4 @@
 using LitJson;
-using Wizard.DeckEditRegister;
 
 namespace Wizard
 {

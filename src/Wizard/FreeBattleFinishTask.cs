@@ -1,7 +1,6 @@
 using Wizard;
 
 using System;
-using Wizard.KeepAlive;
 using Wizard.Scripts.Network;
 
 namespace Wizard

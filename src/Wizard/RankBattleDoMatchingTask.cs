@@ -1,8 +1,6 @@
 using Wizard;
 
 using LitJson;
-using Wizard.ExConvenienceFunc;
-using Wizard.DeckEditRegister;
 
 namespace Wizard
 {

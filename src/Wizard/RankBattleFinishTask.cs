@@ -3,15 +3,7 @@ using Wizard;
 
 using System;
 
-using Wizard.KeepAlive;
-using Wizard.Scripts.Battle;
-using Wizard.Scripts.Battle2.PresentationSystem.Natures;
-using Wizard.ExConvenienceFunc;
-using Wizard.Scripts.BattleV2.Domain.SkillNature;
 using Wizard.Scripts.Network;
-using Wizard.Scripts.Network.Handler;
-using Wizard.Scripts.Network.Listener;
-using Wizard.Scripts.Network.Object.Api;
 using Wizard.Scripts.Network.Task;
 
 namespace Wizard
