@@ -567,7 +567,7 @@ public abstract class MyPageBannerBase : MonoBehaviour {
         }
         else
         {
-          ErrorDialog.Dialog.Create(ErrorDialog.ID.ErrorMessage_99950);
+          Wizard.ErrorDialog.Dialog.Create(Wizard.ErrorDialog.ID.ErrorMessage_99950);
         }
       };
     }

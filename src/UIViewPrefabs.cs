@@ -15,6 +15,7 @@ public static class UIViewPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Title, BuildTitle);
 		PrefabBuilder.Provide("Title/NormalTitle/NormalTitle", () => BuildChangeableTitle("NormalTitle"));
 		PrefabBuilder.Provide("Title/SpecialTitle/SpecialTitle", () => BuildChangeableTitle("SpecialTitle"));
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.ClassSelectionPage, ClassSelectionPage.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);
 		foreach (string name in new[] { "LoadingInScene", "LoadingInSceneCenter", "LoadingForNetworkOffline" })
