@@ -76,6 +76,11 @@ namespace Wizard
 			BatttleCardMasterId = (CardMasterId)cardMasterId;
 		}
 
+		public static void SetBattleCardMasterId(CardMasterId cardMasterId)
+		{
+			BatttleCardMasterId = cardMasterId;
+		}
+
 		public static void SetInstance(CardMasterId cardMasterId, CardMaster master)
 		{
 			s_Instances[cardMasterId] = master;

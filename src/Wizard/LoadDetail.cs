@@ -19,7 +19,7 @@ namespace Wizard
 		public UserRank[] _userRank = NewUserRanks();
 		public List<UserCard> UserCardList = new List<UserCard>();
 		public Dictionary<int, int> _userItemDict = new Dictionary<int, int>();
-		public Dictionary<int, DateTime> UserItemExpireTimeDictionary = new Dictionary<int, DateTime>();
+		public Dictionary<int, string> UserItemExpireTimeDictionary = new Dictionary<int, string>();
 		public List<int> UserItemNotStartList = new List<int>();
 		public List<RankInfo> RankInfoList = new List<RankInfo>();
 		public List<ClassCharaExp> _classCharaExpList = new List<ClassCharaExp>();
