@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -82,5 +84,115 @@ public static class PrefabBuilder
 		UIButton button = sprite.gameObject.AddComponent<UIButton>();
 		Label(sprite.gameObject, "Label", text);
 		return button;
+	}
+
+	/// <summary>
+	/// Fills each serialized field of the component that is still empty with a placeholder the
+	/// code can use, under a child named after the field: an object, a button, label, sprite or
+	/// texture, or a child with any other component (its own fields filled in turn, depth levels
+	/// down); arrays and lists get count of them. Screens (UIBase) and components of the
+	/// component's own kind are left empty: those are set by who builds the prefab.
+	/// </summary>
+	public static void Fill(Component component, int depth = 1, int count = 1)
+	{
+		for (Type type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))
+				{
+					continue;
+				}
+				object value = field.GetValue(component);
+				Type fieldType = field.FieldType;
+				if (fieldType.IsArray)
+				{
+					Type element = fieldType.GetElementType();
+					if ((value == null || ((Array)value).Length == 0) && CanMake(element, component))
+					{
+						Array array = Array.CreateInstance(element, count);
+						for (int i = 0; i < count; i++)
+						{
+							array.SetValue(Make(component.gameObject, field.Name + i, element, depth), i);
+						}
+						field.SetValue(component, array);
+					}
+				}
+				else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					Type element = fieldType.GetGenericArguments()[0];
+					if ((value == null || ((IList)value).Count == 0) && CanMake(element, component))
+					{
+						IList list = (IList)Activator.CreateInstance(fieldType);
+						for (int i = 0; i < count; i++)
+						{
+							list.Add(Make(component.gameObject, field.Name + i, element, depth));
+						}
+						field.SetValue(component, list);
+					}
+				}
+				else if (CanMake(fieldType, component) && (value == null || value is UnityEngine.Object && !(UnityEngine.Object)value))
+				{
+					field.SetValue(component, Make(component.gameObject, field.Name, fieldType, depth));
+				}
+			}
+		}
+	}
+
+	private static bool CanMake(Type type, Component owner)
+	{
+		if (type == typeof(GameObject) || type == typeof(Transform))
+		{
+			return true;
+		}
+		return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !IsScreen(type)
+			&& !type.IsAssignableFrom(owner.GetType()) && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour);
+	}
+
+	/// <summary>A screen's script (UIBase, named so that this builder does not need the screens).</summary>
+	private static bool IsScreen(Type type)
+	{
+		for (Type t = type; t != null; t = t.BaseType)
+		{
+			if (t.Name == "UIBase")
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private static object Make(GameObject parent, string name, Type type, int depth)
+	{
+		if (type == typeof(GameObject))
+		{
+			return Child(parent, name);
+		}
+		if (type == typeof(Transform))
+		{
+			return Child(parent, name).transform;
+		}
+		if (type == typeof(UIButton))
+		{
+			return Button(parent, name);
+		}
+		if (type == typeof(UILabel))
+		{
+			return Label(parent, name);
+		}
+		if (type == typeof(UISprite))
+		{
+			return Sprite(parent, name);
+		}
+		if (type == typeof(UITexture))
+		{
+			return Texture(parent, name);
+		}
+		Component made = Child(parent, name).AddComponent(type);
+		if (depth > 0 && made is MonoBehaviour)
+		{
+			Fill(made, depth - 1, 1);
+		}
+		return made;
 	}
 }
