@@ -15,6 +15,7 @@ public static class UIViewPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Title, BuildTitle);
 		PrefabBuilder.Provide("Title/NormalTitle/NormalTitle", () => BuildChangeableTitle("NormalTitle"));
 		PrefabBuilder.Provide("Title/SpecialTitle/SpecialTitle", () => BuildChangeableTitle("SpecialTitle"));
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.MyPage, BuildMyPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.ClassSelectionPage, ClassSelectionPage.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);
@@ -140,6 +141,47 @@ public static class UIViewPrefabs
 		ChangeableTitleUIParts parts = root.AddComponent<ChangeableTitleUIParts>();
 		PrefabBuilder.Set(parts, "_labelTapToStart", PrefabBuilder.Label(root, "TapToStart"));
 		return root;
+	}
+
+	/// <summary>How many of each list a my page's page has (card panels, their labels...).</summary>
+	private const int MY_PAGE_LIST_COUNT = 5;
+
+	/// <summary>
+	/// My page: the layer the pages and the header go under, the home's fixed part (centre card,
+	/// character menu, card detail) and one prefab for each page, in MyPageMenu's order, each
+	/// with placeholders for what its script binds.
+	/// </summary>
+	public static GameObject BuildMyPage()
+	{
+		GameObject root = new GameObject("MyPage");
+		root.AddComponent<UIPanel>();
+		MyPageMenu menu = root.AddComponent<MyPageMenu>();
+		GameObject layerRoot = PrefabBuilder.Child(root, "MyPageLayerRoot");
+		PrefabBuilder.Set(menu, "_myPageLayerRoot", layerRoot);
+
+		MyPageHomeStatic homeStatic = PrefabBuilder.Child<MyPageHomeStatic>(layerRoot, "HomeStatic");
+		PrefabBuilder.Set(homeStatic, "_myPageMenu", menu);
+		PrefabBuilder.Fill(homeStatic, 1, MY_PAGE_LIST_COUNT);
+		PrefabBuilder.Set(menu, "_homeStatic", homeStatic);
+
+		PrefabBuilder.Set(menu, "_pagePrefabHome", MyPagePage<MyPageItemHome>("Home"));
+		PrefabBuilder.Set(menu, "_pagePrefabSoroPlay", MyPagePage<MyPageItemSoroPlay>("SoroPlay"));
+		PrefabBuilder.Set(menu, "_pagePrefabBattle", MyPagePage<MyPageItemBattle>("Battle"));
+		PrefabBuilder.Set(menu, "_pagePrefabArena", MyPagePage<MyPageItemArena>("Arena"));
+		PrefabBuilder.Set(menu, "_pagePrefabCard", MyPagePage<NtMyPageItemCard>("Card"));
+		PrefabBuilder.Set(menu, "_pagePrefabShop", MyPagePage<MyPageItemShop>("Shop"));
+		PrefabBuilder.Set(menu, "_pagePrefabOther", MyPagePage<MyPageItemOther>("Other"));
+		PrefabBuilder.Fill(menu, 1, MY_PAGE_LIST_COUNT);
+		return root;
+	}
+
+	/// <summary>A page of my page: a prefab of its own, its script's fields filled.</summary>
+	private static GameObject MyPagePage<T>(string name) where T : MyPageItem
+	{
+		GameObject page = new GameObject("MyPageItem" + name);
+		page.AddComponent<UIPanel>();
+		PrefabBuilder.Fill(page.AddComponent<T>(), 1, MY_PAGE_LIST_COUNT);
+		return page;
 	}
 
 	/// <summary>
