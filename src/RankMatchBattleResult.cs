@@ -2,7 +2,6 @@ using Cute;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using VelreTro.MDM.ResData;
 using Wizard;
 using Wizard.Net;
 using UnityEngine;
