@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using MELVEFEN;
 using MELVEFEN.Main.Utility;
+using static MELVEFEN.Main.Utility.FlInput;
 
 namespace MELVEFEN.Main.Utility
 {

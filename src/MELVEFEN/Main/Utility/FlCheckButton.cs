@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using MELVEFEN;
 using MELVEFEN.Main.Utility;
+using static MELVEFEN.Main.Utility.FlInput;
 
 namespace MELVEFEN.Main.Utility
 {

@@ -246,7 +246,7 @@ namespace MELVEFEN.Main.Utility
             {
                 FlInput.DownTypes downTypes = _inputList[i].GetDown(collision, camera);
                 _downTypeList.Add((int)downTypes);
-                if(downTypes != FlInput.DownTypes.None)
+                if(downTypes != FlInput.DownTypes.NotDown)
                 {
                     returnFlag = true;
                 }
@@ -265,7 +265,7 @@ namespace MELVEFEN.Main.Utility
             {
                 FlInput.DownLoopTypes downLoopTypes = _inputList[i].GetDownLoop(collision, camera);
                 _downLoopTypeList.Add((int)downLoopTypes);
-                if(downLoopTypes != FlInput.DownLoopTypes.None)
+                if(downLoopTypes != FlInput.DownLoopTypes.NotDownLoop)
                 {
                     returnFlag = true;
                 }
@@ -284,7 +284,7 @@ namespace MELVEFEN.Main.Utility
             {
                 FlInput.UpTypes upTypes = _inputList[i].GetUp(collision, camera);
                 _upTypeList.Add((int)upTypes);
-                if(upTypes != FlInput.UpTypes.None)
+                if(upTypes != FlInput.UpTypes.NotUp)
                 {
                     returnFlag = true;
                 }

@@ -209,7 +209,7 @@ namespace MELVEFEN.Main.Utility
             for (int i = 0; i < FlMonoSingleton<FlInputManager>.Instance.DownTypeList.Count; i++)
             {
                 // DownTypeが自身の入力操作判定か
-                if (FlMonoSingleton<FlInputManager>.Instance.DownTypeList[i] == FlInput.DownTypes.Down)
+                if (FlMonoSingleton<FlInputManager>.Instance.DownTypeList[i] == (int)FlInput.DownTypes.DownInRange)
                 {
                     // 自身が見ている入力操作判定が存在した
                     containTypeFlag = true;
@@ -279,7 +279,7 @@ namespace MELVEFEN.Main.Utility
             for (int i = 0; i < FlMonoSingleton<FlInputManager>.Instance.DownLoopTypeList.Count; i++)
             {
                 // DownTypeが自身の入力操作判定か
-                if (FlMonoSingleton<FlInputManager>.Instance.DownLoopTypeList[i] == FlInput.DownLoopTypes.DownLoop)
+                if (FlMonoSingleton<FlInputManager>.Instance.DownLoopTypeList[i] == (int)FlInput.DownLoopTypes.DownLoopInRange)
                 {
                     // 自身が見ている入力操作判定が存在した
                     containTypeFlag = true;

@@ -556,7 +556,7 @@ namespace MELVEFEN.Main.Utility {
             ExecuteAction(ActionDownLoop);
 
             SetLog($"ActionDownLoop");
-            if (IsDownLoop() == FlInputUIBase.StateTypes.None) {
+            if (IsDownLoop() == FlInput.DownLoopTypes.NotDownLoop) {
                 Update_Loop_Init();
             }
         }

@@ -33,6 +33,7 @@ namespace MELVEFEN.Main.Utility
         {
             Normal,                     // 端からはみ出すとバネで戻る
             Endless,                    // はみ出ても戻らない(無限)
+            Immovable = Normal,         // 範囲外に出ない(スクロールリストでの呼び名)
         }
 
         /// <summary>
@@ -387,7 +388,7 @@ namespace MELVEFEN.Main.Utility
                 _currentScrollPosition = _input.GetWorldPosition(_camera).x - _startTouchPosition + _startScrollPosition;
             }
 
-            if (IsUp() == true)
+            if (IsUp() != FlInput.UpTypes.NotUp)
             {
                 Update_Out_Init();
             }

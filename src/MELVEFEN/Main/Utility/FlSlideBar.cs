@@ -469,7 +469,7 @@ namespace MELVEFEN.Main.Utility {
 
         private void Update_DownLoop_Loop() {
             // Returns to idle once the press ends; unlike the scroll bar, no action is reported.
-            if (IsDownLoop() == FlInputUIBase.StateTypes.None) {
+            if (IsDownLoop() == FlInput.DownLoopTypes.NotDownLoop) {
                 Update_Loop_Init();
             }
         }
