@@ -216,6 +216,16 @@ namespace Wizard
 			PlayerPrefs.Save();
 		}
 
+		public static bool GetValue(KeyValuePair<string, bool> key)
+		{
+			return GetBool(key);
+		}
+
+		public static void SetValue(KeyValuePair<string, bool> key, bool value)
+		{
+			SetBool(key, value);
+		}
+
 		public static void SetValue(KeyValuePair<string, bool> key, int value)
 		{
 			PlayerPrefs.SetInt(key.Key, value);
