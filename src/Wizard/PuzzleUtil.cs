@@ -1,0 +1,24 @@
+namespace Wizard
+{
+	/// <summary>
+	/// Starting a puzzle quest: the player's data is set to the quest and its opponent, and the
+	/// battle scene opens (a quest battle with a puzzle id is played as a puzzle).
+	/// </summary>
+	public static class PuzzleUtil
+	{
+		public static void SetPuzzleQuestData(PuzzleQuestSelectDialog.DisplayData displayData, int difficulty)
+		{
+			DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+			dataMgr.m_BattleType = DataMgr.BattleType.Quest;
+			dataMgr.PuzzleQuestId = displayData.PuzzleQuestId;
+			dataMgr.SetEnemyCharaId(displayData.CharaId);
+		}
+
+		public static void ChangeSceneToPuzzleQuest(PuzzleQuestSelectDialog.DisplayData displayData)
+		{
+			var param = new UIManager.ChangeViewSceneParam();
+			param.IsShow_CardIntroduction = true;
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+		}
+	}
+}
