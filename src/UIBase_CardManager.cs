@@ -12,6 +12,8 @@ using Wizard;
 /// </summary>
 public class UIBase_CardManager : MonoBehaviour
 {
+	/// <summary>The frames of the 3D cards the screens show.</summary>
+
 	/// <summary>
 	/// One card made for a screen.
 	/// </summary>
@@ -29,6 +31,7 @@ public class UIBase_CardManager : MonoBehaviour
 		public string Evo_Atks = "";
 		public string Evo_lifes = "";
 		public CardBasePrm.ClanType clan;
+		/// <summary>The card's kind: follower, spell or amulet.</summary>
 		public CardBasePrm.CharaType cardType;
 		// 進化できる (フォロワー) か
 		public bool EvolOk;

@@ -1,229 +1,174 @@
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
-using Wizard.Sealed.ObjectModel;
 
 namespace Wizard
 {
+	/// <summary>A sealed card: the card it is, and whether it is a phantom card.</summary>
+	public class SealedCardInfo
+	{
+		public int SealedCardId { get; private set; }
+		public int OriginalCardId { get; private set; }
+		public bool IsPhantom { get; private set; }
+		public int Number { get; private set; }
+
+		public SealedCardInfo(int originalCardId, bool isPhantom, int number)
+		{
+			OriginalCardId = originalCardId;
+			IsPhantom = isPhantom;
+			Number = number;
+			SealedCardId = SealedData.ConvertToSealedCardId(originalCardId, isPhantom);
+		}
+	}
+
 	/// <summary>
-	/// The player's sealed run as the sealed tasks read it from the server: the entry, the
-	/// classes and the chosen one, the packs opened and the supplies, the cards owned and the
-	/// deck, the battles, and the rewards of the end.
+	/// The player's sealed run, as the sealed tasks read it: the entry, the class chosen, the cards
+	/// the packs of the run drew and the supplies given, the sealed cards owned and the deck built
+	/// of them, the battle results, the retirement and the rewards at the end.
+	/// A sealed card has its own id: SEALED_CARD_ID_OFFSET over the card's, negative for a
+	/// phantom card, so that the same card drawn and given as a phantom stay apart.
 	/// </summary>
 	public class SealedData
 	{
-		/// <summary>
-		/// Sealed card ids lie above every card id: the offset plus the card id, plus one for a
-		/// phantom card (card ids end in 0).
-		/// </summary>
 		public const int SEALED_CARD_ID_OFFSET = 1000000000;
-		private const int PHANTOM_CARD_ID_FLAG = 1;
 
-		private readonly Dictionary<int, SealedCardInfo> _ownCardTable = new Dictionary<int, SealedCardInfo>();
+		private readonly Dictionary<int, SealedCardInfo> _sealedCards = new Dictionary<int, SealedCardInfo>();
 
 		public bool IsJoin { get; private set; }
-
-		/// <summary>Null until the entry is read.</summary>
 		public bool? IsRetired { get; private set; }
-
-		/// <summary>The cards a finished deck has; null until the entry is read.</summary>
+		/// <summary>The cards a sealed deck holds, once the entry has said.</summary>
 		public int? DeckCardNumMax { get; private set; }
-
 		public int SelectedClassId { get; private set; }
-
-		public List<SealedClassInfo> ClassInfoList { get; private set; }
-
-		/// <summary>The cards of the packs just opened; null when none were opened.</summary>
 		public List<CardPack> GachaCardList { get; private set; }
-
-		/// <summary>The supplies given with the packs; null when there were none.</summary>
 		public List<ReceivedReward> GachaSupplyList { get; private set; }
-
-		/// <summary>Every owned card once per copy, in sealed card ids, by cost and card.</summary>
-		public List<int> SortedOwnSealedCardList { get; private set; }
-
 		public DeckData DeckData { get; private set; }
-
 		public bool IsDeckCompleted { get; private set; }
-
 		public int WinCount { get; private set; }
-
 		public int LoseCount { get; private set; }
-
-		/// <summary>The cards one of which is chosen as the run's reward.</summary>
-		public List<int> RewardCardCandidateList { get; private set; }
-
+		public List<int> RewardCardCandidates { get; private set; }
 		public List<ReceivedReward> RewardList { get; private set; }
+
+		/// <summary>Each sealed card owned, once a copy, in the lists' order.</summary>
+		public List<int> SortedOwnSealedCardList
+		{
+			get
+			{
+				List<int> ids = _sealedCards.Values.SelectMany(card => Enumerable.Repeat(card.SealedCardId, card.Number)).ToList();
+				return ids.OrderBy(id => CardMaster.GetInstance().GetCardParameterFromId(GetSealedCardInfo(id).OriginalCardId).Cost).ThenBy(id => id).ToList();
+			}
+		}
 
 		public SealedData()
 		{
-			ClassInfoList = new List<SealedClassInfo>();
-			SortedOwnSealedCardList = new List<int>();
-			DeckData = new DeckData(Format.Sealed);
-			RewardCardCandidateList = new List<int>();
+			RewardCardCandidates = new List<int>();
 			RewardList = new List<ReceivedReward>();
+			DeckData = new DeckData(Format.Sealed);
 		}
 
 		public static int ConvertToSealedCardId(int cardId, bool isPhantom = false)
 		{
-			return SEALED_CARD_ID_OFFSET + cardId + (isPhantom ? PHANTOM_CARD_ID_FLAG : 0);
+			int sealedId = SEALED_CARD_ID_OFFSET + cardId;
+			return isPhantom ? -sealedId : sealedId;
 		}
 
-		public static bool IsSealedCardId(int cardId)
-		{
-			return cardId >= SEALED_CARD_ID_OFFSET;
-		}
-
-		/// <summary>The owned card of a sealed card id, or one made from the id when it is not owned.</summary>
+		/// <summary>The sealed card of the id, from those owned, else read from the id itself.</summary>
 		public SealedCardInfo GetSealedCardInfo(int sealedCardId)
 		{
 			SealedCardInfo info;
-			if (_ownCardTable.TryGetValue(sealedCardId, out info))
+			if (_sealedCards.TryGetValue(sealedCardId, out info))
 			{
 				return info;
 			}
-			int cardId = sealedCardId - SEALED_CARD_ID_OFFSET;
-			return new SealedCardInfo(cardId / 10 * 10, cardId % 10 == PHANTOM_CARD_ID_FLAG, 0);
+			return new SealedCardInfo(System.Math.Abs(sealedCardId) - SEALED_CARD_ID_OFFSET, sealedCardId < 0, 0);
 		}
 
-		/// <summary>is_join, is_retire, deck_card_num_max and selected_class_id, where the answer has them.</summary>
+		/// <summary>is_join, is_retire and deck_card_num_max of the entry.</summary>
 		public void SetEntryInfo(JsonData data)
 		{
-			if (Has(data, "is_join"))
+			IsJoin = data.GetValueOrDefault<bool>("is_join", false);
+			IsRetired = data.GetValueOrDefault<bool>("is_retire", false);
+			JsonData max;
+			if (data.TryGetValue("deck_card_num_max", out max) && max != null)
 			{
-				IsJoin = data["is_join"].ToBoolean();
-			}
-			if (Has(data, "is_retire"))
-			{
-				IsRetired = data["is_retire"].ToBoolean();
-			}
-			if (Has(data, "deck_card_num_max"))
-			{
-				DeckCardNumMax = data["deck_card_num_max"].ToInt();
-			}
-			if (Has(data, "selected_class_id"))
-			{
-				SetSelectedClassId(data["selected_class_id"].ToInt());
+				DeckCardNumMax = max.ToInt();
 			}
 		}
 
-		/// <summary>The classes offered, each with the cards shown for it (class_info_list).</summary>
 		public void SetClassInfo(JsonData data)
 		{
-			if (!Has(data, "class_info_list"))
-			{
-				return;
-			}
-			ClassInfoList = new List<SealedClassInfo>();
-			JsonData classList = data["class_info_list"];
-			for (int i = 0; i < classList.Count; i++)
-			{
-				var cards = new List<SealedCardInfo>();
-				if (Has(classList[i], "published_card_list"))
-				{
-					JsonData cardList = classList[i]["published_card_list"];
-					for (int j = 0; j < cardList.Count; j++)
-					{
-						cards.Add(new SealedCardInfo(cardList[j]));
-					}
-				}
-				ClassInfoList.Add(new SealedClassInfo(classList[i]["class_id"].ToInt(), cards));
-			}
+			SelectedClassId = data.GetValueOrDefault<int>("class_id", 0);
 		}
 
 		public void SetSelectedClassId(int classId)
 		{
 			SelectedClassId = classId;
-			DeckData.SetDeckClassID(classId);
 		}
 
+		/// <summary>The cards the run's packs drew (gacha_card_list of card_id and rarity).</summary>
 		public void SetGachaCardInfo(JsonData data)
 		{
-			GachaCardList = null;
-			if (!Has(data, "gacha_card_list"))
+			JsonData list;
+			if (!data.TryGetValue("gacha_card_list", out list) || list == null)
 			{
+				GachaCardList = null;
 				return;
 			}
 			GachaCardList = new List<CardPack>();
-			JsonData cardList = data["gacha_card_list"];
-			for (int i = 0; i < cardList.Count; i++)
+			for (int i = 0; i < list.Count; i++)
 			{
-				JsonData card = cardList[i];
-				int cardId = card["card_id"].ToInt();
-				GachaCardList.Add(new CardPack
-				{
-					card_id = cardId,
-					base_card_id = Has(card, "base_card_id") ? card["base_card_id"].ToInt() : cardId,
-					rarity = Has(card, "rarity") ? card["rarity"].ToInt() : 0,
-				});
+				CardPack card = new CardPack();
+				card.card_id = list[i]["card_id"].ToInt();
+				card.base_card_id = list[i].GetValueOrDefault<int>("base_card_id", card.card_id);
+				card.rarity = list[i].GetValueOrDefault<int>("rarity", 0);
+				GachaCardList.Add(card);
 			}
 		}
 
+		/// <summary>The supplies given with the packs (supply_list of rewards).</summary>
 		public void SetGachaSupplyInfo(JsonData data)
 		{
-			GachaSupplyList = Has(data, "gacha_supply_list") ? ReadRewards(data["gacha_supply_list"]) : null;
+			GachaSupplyList = ReadRewards(data, "supply_list");
 		}
 
 		/// <summary>
-		/// The owned cards (sealed_card_list) and the deck (deck_card_list, in sealed card ids). With
-		/// isReplace a list the answer leaves out is emptied; otherwise it is kept.
+		/// The sealed cards owned (sealed_card_list of card_id, number and is_phantom); with
+		/// isSetDeck the deck (deck_card_list of sealed card ids) is read too.
 		/// </summary>
-		public void SetSealedCardInfo(JsonData data, bool isReplace)
+		public void SetSealedCardInfo(JsonData data, bool isSetDeck)
 		{
-			if (Has(data, "sealed_card_list") || isReplace)
+			JsonData list;
+			if (data.TryGetValue("sealed_card_list", out list) && list != null)
 			{
-				_ownCardTable.Clear();
-				if (Has(data, "sealed_card_list"))
+				_sealedCards.Clear();
+				for (int i = 0; i < list.Count; i++)
 				{
-					JsonData cardList = data["sealed_card_list"];
-					for (int i = 0; i < cardList.Count; i++)
-					{
-						var info = new SealedCardInfo(cardList[i]);
-						_ownCardTable[info.SealedCardId] = info;
-					}
+					SealedCardInfo card = new SealedCardInfo(list[i]["card_id"].ToInt(), list[i].GetValueOrDefault<bool>("is_phantom", false), list[i].GetValueOrDefault<int>("number", 1));
+					_sealedCards[card.SealedCardId] = card;
 				}
-				CardMaster master = CardMaster.GetInstance(CardMaster.CardMasterId.Default);
-				SortedOwnSealedCardList = _ownCardTable.Values
-					.OrderBy(info => { var parameter = master.GetCardParameterFromId(info.OriginalCardId); return parameter != null ? parameter.Cost : 0; })
-					.ThenBy(info => info.OriginalCardId)
-					.ThenBy(info => info.IsPhantom)
-					.SelectMany(info => Enumerable.Repeat(info.SealedCardId, info.Num))
-					.ToList();
 			}
-			if (Has(data, "deck_card_list") || isReplace)
+			JsonData deck;
+			if (isSetDeck && data.TryGetValue("deck_card_list", out deck) && deck != null)
 			{
-				var deckCards = new List<int>();
-				if (Has(data, "deck_card_list"))
+				List<int> cardIds = new List<int>();
+				for (int i = 0; i < deck.Count; i++)
 				{
-					JsonData cardList = data["deck_card_list"];
-					for (int i = 0; i < cardList.Count; i++)
-					{
-						deckCards.Add(cardList[i].ToInt());
-					}
+					cardIds.Add(deck[i].ToInt());
 				}
-				DeckData.SetCardIdList(deckCards);
+				DeckData = new DeckData(Format.Sealed);
+				DeckData.SetDeckClassID(SelectedClassId);
+				DeckData.SetCardIdList(cardIds, false);
 			}
 		}
 
 		public void SetDeckCompleted(JsonData data)
 		{
-			if (Has(data, "is_deck_completed"))
-			{
-				IsDeckCompleted = data["is_deck_completed"].ToBoolean();
-				DeckData.SetDeckIsComplete(IsDeckCompleted);
-			}
+			IsDeckCompleted = data.GetValueOrDefault<bool>("is_deck_completed", false);
 		}
 
 		public void SetBattleResultInfo(JsonData data)
 		{
-			if (Has(data, "win_count"))
-			{
-				WinCount = data["win_count"].ToInt();
-			}
-			if (Has(data, "lose_count"))
-			{
-				LoseCount = data["lose_count"].ToInt();
-			}
+			WinCount = data.GetValueOrDefault<int>("win_count", 0);
+			LoseCount = data.GetValueOrDefault<int>("lose_count", 0);
 		}
 
 		public void SetRetired(bool isRetired)
@@ -231,47 +176,49 @@ namespace Wizard
 			IsRetired = isRetired;
 		}
 
+		/// <summary>The cards one of which the end of the run offers (reward_card_candidate_list).</summary>
 		public void SetRewardCardCandidates(JsonData data)
 		{
-			RewardCardCandidateList = new List<int>();
-			if (!Has(data, "reward_card_candidate_list"))
+			RewardCardCandidates = new List<int>();
+			JsonData list;
+			if (data.TryGetValue("reward_card_candidate_list", out list) && list != null)
 			{
-				return;
-			}
-			JsonData cardList = data["reward_card_candidate_list"];
-			for (int i = 0; i < cardList.Count; i++)
-			{
-				RewardCardCandidateList.Add(cardList[i].ToInt());
+				for (int i = 0; i < list.Count; i++)
+				{
+					RewardCardCandidates.Add(list[i].ToInt());
+				}
 			}
 		}
 
+		/// <summary>The rewards the run gave (rewards).</summary>
 		public void SetRewardInfo(JsonData data)
 		{
-			RewardList = Has(data, "reward_list") ? ReadRewards(data["reward_list"]) : new List<ReceivedReward>();
+			RewardList = ReadRewards(data, "rewards") ?? new List<ReceivedReward>();
 		}
 
-		/// <summary>The player's new totals of the goods the answer touched (have_user_goods_list).</summary>
+		/// <summary>The goods held after the request, as new totals (reward_list).</summary>
 		public void UpdateHaveUserGoodsNum(JsonData data)
 		{
-			if (Has(data, "have_user_goods_list"))
+			JsonData list;
+			if (data.TryGetValue("reward_list", out list))
 			{
-				PlayerStaticData.UpdateHaveUserGoodsNumByJsonData(data["have_user_goods_list"]);
+				PlayerStaticData.UpdateHaveUserGoodsNumByJsonData(list);
 			}
 		}
 
-		private static List<ReceivedReward> ReadRewards(JsonData rewardList)
+		private static List<ReceivedReward> ReadRewards(JsonData data, string key)
 		{
-			var list = new List<ReceivedReward>();
-			for (int i = 0; i < rewardList.Count; i++)
+			JsonData list;
+			if (!data.TryGetValue(key, out list) || list == null || !list.IsArray)
 			{
-				list.Add(new ReceivedReward(rewardList[i]));
+				return null;
 			}
-			return list;
-		}
-
-		private static bool Has(JsonData data, string key)
-		{
-			return data != null && data.IsObject && data.Keys.Contains(key) && data[key] != null;
+			List<ReceivedReward> rewards = new List<ReceivedReward>();
+			for (int i = 0; i < list.Count; i++)
+			{
+				rewards.Add(new ReceivedReward(list[i]));
+			}
+			return rewards;
 		}
 	}
 }
