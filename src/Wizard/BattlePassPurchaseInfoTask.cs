@@ -82,14 +82,14 @@ namespace Wizard
         /// The asset name is built from season and product id, for example season 3 and id 7 give
         /// "3_7_battle_pass_buy_confirm".
         /// </summary>
-        public string GetPosterTexturePath(bool isFetch)
+        public string GetPosterTexturePath(bool isFetch = true)
         {
             string assetType = string.Format("{0}_{1}_battle_pass_buy_confirm", SeasonId, Id);
 
             return Cute.Toolbox.ResourcesManager.GetAssetTypePath(assetType, Cute.ResourcesManager.AssetLoadPathType.BattlePass, isFetch);
         }
 
-        public string GetDetailPosterTexturePath(bool isFetch)
+        public string GetDetailPosterTexturePath(bool isFetch = true)
         {
             string assetType = string.Format("{0}_{1}_battle_pass_detail", SeasonId, Id);
 

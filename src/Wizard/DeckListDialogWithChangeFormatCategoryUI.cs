@@ -43,7 +43,7 @@ namespace Wizard
 				string title,
 				bool isVisibleCreateNew,
 				Action<DialogBase, DeckData> onSelectDeck,
-				bool disableAllEmptyPage,
+				bool disableAllEmptyPage = false,
 				bool isVisibleDefaultDeck = true,
 				bool isDisplayCurrentChara = true,
 				List<int> activeClassIdList = null,

@@ -19,7 +19,7 @@ namespace Wizard
 		public UserRank[] _userRank = NewUserRanks();
 		public List<UserCard> UserCardList = new List<UserCard>();
 		public Dictionary<int, int> _userItemDict = new Dictionary<int, int>();
-		public Dictionary<int, DateTime> UserItemExpireTimeDictionary = new Dictionary<int, DateTime>();
+		public Dictionary<int, string> UserItemExpireTimeDictionary = new Dictionary<int, string>();
 		public List<int> UserItemNotStartList = new List<int>();
 		public List<RankInfo> RankInfoList = new List<RankInfo>();
 		public List<ClassCharaExp> _classCharaExpList = new List<ClassCharaExp>();
@@ -40,7 +40,7 @@ namespace Wizard
 		public int _exchangeProductAmountAfterBuy;
 		public int _exchangeCurrencyAmountAfterBuy;
 		public int _userTriggerLimit;
-		public List<BattlePassLevelInfo> BattlePassLevelInfoList = new List<BattlePassLevelInfo>();
+		public Dictionary<int, BattlePassLevelInfo> BattlePassLevelInfoList = new Dictionary<int, BattlePassLevelInfo>();
 		public UI.LoginBonus.NormalData NormalLoginBonusData;
 		public UI.LoginBonus.ContinuousData ContinuousLoginBonusData;
 		public UI.LoginBonus.NormalData _newLoginBonusData;

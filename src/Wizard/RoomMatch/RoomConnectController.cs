@@ -303,6 +303,8 @@ namespace Wizard.RoomMatch
             GUEST = VISITOR,
             Entry = OWNER,
             Spectator = WATCHER,
+            Aggressor = VISITOR,
+            Watch = WATCHER,
         }
         public const int SERVER_ROOM_TYPE_NORMAL = 1;
         public const int SERVER_ROOM_TYPE_TWOPICK = 2;
