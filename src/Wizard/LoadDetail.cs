@@ -40,7 +40,7 @@ namespace Wizard
 		public int _exchangeProductAmountAfterBuy;
 		public int _exchangeCurrencyAmountAfterBuy;
 		public int _userTriggerLimit;
-		public List<BattlePassLevelInfo> BattlePassLevelInfoList = new List<BattlePassLevelInfo>();
+		public Dictionary<int, BattlePassLevelInfo> BattlePassLevelInfoList = new Dictionary<int, BattlePassLevelInfo>();
 		public UI.LoginBonus.NormalData NormalLoginBonusData;
 		public UI.LoginBonus.ContinuousData ContinuousLoginBonusData;
 		public UI.LoginBonus.NormalData _newLoginBonusData;
