@@ -45,7 +45,7 @@ public class DeckDecisionUI : MonoBehaviour
     /// This must be called before OnClickCreateCardList, which reads DeckData, conventionDeckList
     /// and _formatBehavior.
     /// </summary>
-    public void Initialize(DeckData deck, ConventionDeckList deckList)
+    public void Initialize(DeckData deck, ConventionDeckList deckList = null)
     {
         DeckData = deck;
         conventionDeckList = deckList;

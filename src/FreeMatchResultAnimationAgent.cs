@@ -315,10 +315,10 @@ public class FreeMatchResultAnimationAgent : ResultAnimationAgent
 		}
 
 		battleResultControl.SetDeckEditShowStatus(
-			type: BattleResultUIController.CardEditType.ShowAll,
-			showToggle: true,
-			updateUIOnShow: true,
-			updateCurrentStatusFlag: true
+			BattleResultUIController.CardEditType.ShowAll,
+			true,
+			true,
+			true
 		);
 
 		//----------------------------------------------------------------

@@ -593,7 +593,7 @@ public partial class UIManager : MonoBehaviour
 		_backScenes.RemoveAll(p => p.Key == _currentScene);
 	}
 
-	private UIBase CreateView(ViewScene scene)
+	public UIBase CreateView(ViewScene scene)
 	{
 		GameObject prefab = Resources.Load<GameObject>(VIEW_PREFAB_ROOT + scene.ToString());
 		if (prefab == null)

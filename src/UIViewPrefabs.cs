@@ -16,6 +16,7 @@ public static class UIViewPrefabs
 		PrefabBuilder.Provide("Title/NormalTitle/NormalTitle", () => BuildChangeableTitle("NormalTitle"));
 		PrefabBuilder.Provide("Title/SpecialTitle/SpecialTitle", () => BuildChangeableTitle("SpecialTitle"));
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.MyPage, BuildMyPage);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.CommonBackGround, CommonBackGround.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.ClassSelectionPage, ClassSelectionPage.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);
