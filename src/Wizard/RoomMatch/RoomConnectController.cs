@@ -303,8 +303,9 @@ namespace Wizard.RoomMatch
             GUEST = VISITOR,
             Entry = OWNER,
             Spectator = WATCHER,
-            Aggressor = VISITOR,
             Watch = WATCHER,
+            // The one who enters another's room to battle
+            Aggressor = VISITOR,
         }
         public const int SERVER_ROOM_TYPE_NORMAL = 1;
         public const int SERVER_ROOM_TYPE_TWOPICK = 2;
