@@ -618,7 +618,7 @@ public class deckSelectEnd
 		dlg.SetPanelDepth(DECK_SELECT_DIALOG_PANEL_DEPTH);
 		string deckName = deck.GetDeckName();
 		DeckDecisionUI deckDecisionUI = Object.Instantiate(Cute.Toolbox.ResourcesManager.LoadObject<DeckDecisionUI>("UI/DeckList/DeckDecision"));
-		deckDecisionUI.Initialize(deck);
+		deckDecisionUI.Initialize(deck, null);
 		deckDecisionUI.DeckName = deckName;
 		deckDecisionUI.CardListCustomize = cardListCustomize;
 		dlg.SetObj(deckDecisionUI.gameObject);
