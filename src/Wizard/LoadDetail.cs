@@ -40,7 +40,7 @@ namespace Wizard
 		public int _exchangeProductAmountAfterBuy;
 		public int _exchangeCurrencyAmountAfterBuy;
 		public int _userTriggerLimit;
-		public List<BattlePassLevelInfo> BattlePassLevelInfoList = new List<BattlePassLevelInfo>();
+		public Dictionary<int, BattlePassLevelInfo> BattlePassLevelInfoList = new Dictionary<int, BattlePassLevelInfo>();
 		public UI.LoginBonus.NormalData NormalLoginBonusData;
 		public UI.LoginBonus.ContinuousData ContinuousLoginBonusData;
 		public UI.LoginBonus.NormalData _newLoginBonusData;
@@ -144,6 +144,10 @@ namespace Wizard
 			{
 				LoadingExclusionCardList.Add(int.Parse(row.ToString()));
 			}
+			// A network battle left unfinished (RecoveryRecordManagerBase.BattleRecoveryStatus) and
+			// a room left (the room recovery)
+			BattleRecoveryStatus = Int(data, "battle_recovery_status");
+			RoomRecoveryStatus = Int(data, "room_recovery_status");
 			OpenBattleFieldIdList = new List<string>();
 			foreach (JsonData row in Rows(data, "open_battle_field_id_list"))
 			{
