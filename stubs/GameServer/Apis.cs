@@ -77,6 +77,8 @@ namespace GameServer
                 { "gift/receive_gift", Presents.Receive },
             };
             AddShopApis();
+            AddSealedApis();
+            AddQuestApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })

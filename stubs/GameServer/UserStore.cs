@@ -59,6 +59,34 @@ namespace GameServer
         public int NextFriendApplyId { get; set; } = 1;
         /// <summary>The missions the user has now, with how far each is done.</summary>
         public List<MissionState> Missions { get; set; } = new List<MissionState>();
+        /// <summary>The user's sealed arena run.</summary>
+        public SealedRun Sealed { get; set; } = new SealedRun();
+        /// <summary>The quest stage started last, and each quest mission's count.</summary>
+        public int QuestStageId { get; set; }
+        public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
+    }
+
+    /// <summary>A sealed arena run: entered, the class, the cards drawn and lent, the deck, the battles and the end.</summary>
+    public sealed class SealedRun
+    {
+        public const int SEALED_CARD_ID_OFFSET = 1000000000;
+
+        public bool IsJoin { get; set; }
+        public bool IsRetire { get; set; }
+        public int ClassId { get; set; }
+        public List<SealedCard> Cards { get; set; } = new List<SealedCard>();
+        /// <summary>The deck in the client's sealed card ids.</summary>
+        public List<int> DeckCardIds { get; set; } = new List<int>();
+        public int WinCount { get; set; }
+        public int LoseCount { get; set; }
+        public List<int> RewardCardCandidates { get; set; } = new List<int>();
+    }
+
+    public sealed class SealedCard
+    {
+        public int CardId { get; set; }
+        public bool IsPhantom { get; set; }
+        public int Number { get; set; }
     }
 
     /// <summary>A friend request: its id (given by the one asked), the other player and when it was sent.</summary>
