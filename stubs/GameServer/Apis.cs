@@ -81,6 +81,8 @@ namespace GameServer
                 { "gift/receive_gift", Presents.Receive },
             };
             AddShopApis();
+            AddSealedApis();
+            AddQuestApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
