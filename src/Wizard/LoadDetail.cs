@@ -19,7 +19,7 @@ namespace Wizard
 		public UserRank[] _userRank = NewUserRanks();
 		public List<UserCard> UserCardList = new List<UserCard>();
 		public Dictionary<int, int> _userItemDict = new Dictionary<int, int>();
-		public Dictionary<int, DateTime> UserItemExpireTimeDictionary = new Dictionary<int, DateTime>();
+		public Dictionary<int, string> UserItemExpireTimeDictionary = new Dictionary<int, string>();
 		public List<int> UserItemNotStartList = new List<int>();
 		public List<RankInfo> RankInfoList = new List<RankInfo>();
 		public List<ClassCharaExp> _classCharaExpList = new List<ClassCharaExp>();
@@ -40,7 +40,7 @@ namespace Wizard
 		public int _exchangeProductAmountAfterBuy;
 		public int _exchangeCurrencyAmountAfterBuy;
 		public int _userTriggerLimit;
-		public List<BattlePassLevelInfo> BattlePassLevelInfoList = new List<BattlePassLevelInfo>();
+		public Dictionary<int, BattlePassLevelInfo> BattlePassLevelInfoList = new Dictionary<int, BattlePassLevelInfo>();
 		public UI.LoginBonus.NormalData NormalLoginBonusData;
 		public UI.LoginBonus.ContinuousData ContinuousLoginBonusData;
 		public UI.LoginBonus.NormalData _newLoginBonusData;
@@ -144,6 +144,10 @@ namespace Wizard
 			{
 				LoadingExclusionCardList.Add(int.Parse(row.ToString()));
 			}
+			// A network battle left unfinished (RecoveryRecordManagerBase.BattleRecoveryStatus) and
+			// a room left (the room recovery)
+			BattleRecoveryStatus = Int(data, "battle_recovery_status");
+			RoomRecoveryStatus = Int(data, "room_recovery_status");
 			OpenBattleFieldIdList = new List<string>();
 			foreach (JsonData row in Rows(data, "open_battle_field_id_list"))
 			{
