@@ -24,6 +24,11 @@ namespace Wizard.Tests.Battle
 
         public BattleTestHelper()
         {
+            if (UIManager.GetInstance() == null)
+            {
+                // the screens' manager (another test may have cleared the objects of the frames)
+                new GameObject("UIManager").AddComponent<UIManager>();
+            }
             GameMgr.CreateIns();
             if (GameMgr.GetIns().GetDataMgr() == null)
             {
@@ -35,10 +40,6 @@ namespace Wizard.Tests.Battle
                 if (Cute.Toolbox.MovieManager == null)
                 {
                     Cute.Toolbox.MovieManager = root.AddComponent<Cute.MovieManager>();
-                }
-                if (UIManager.GetInstance() == null)
-                {
-                    root.AddComponent<UIManager>();
                 }
                 GameMgr.GetIns().CreateMgrIns(root);
             }
