@@ -36,6 +36,14 @@ public static class PrefabBuilder
 		throw new ArgumentException(component.GetType().Name + " has no field " + name);
 	}
 
+	/// <summary>A prefab of one script, its serialized fields filled with placeholders (see Fill).</summary>
+	public static GameObject Filled<T>(string name, int depth = 1) where T : Component
+	{
+		GameObject root = new GameObject(name);
+		Fill(root.AddComponent<T>(), depth);
+		return root;
+	}
+
 	public static GameObject Child(GameObject parent, string name)
 	{
 		GameObject obj = new GameObject(name);

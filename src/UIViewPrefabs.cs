@@ -20,6 +20,7 @@ public static class UIViewPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.ClassSelectionPage, ClassSelectionPage.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);
+		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "NtRealNameRegister", () => PrefabBuilder.Filled<NtRealNameRegister>("NtRealNameRegister"));
 		foreach (string name in new[] { "LoadingInScene", "LoadingInSceneCenter", "LoadingForNetworkOffline" })
 		{
 			string loadingName = name;

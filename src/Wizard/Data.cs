@@ -104,7 +104,8 @@ namespace Wizard
 		{
 			Master = new Master();
 			CurrentFormat = Format.Rotation;
-			Load = new Load();
+			// Empty until the load task fills it, so the player's data reads as none before then.
+			Load = new Load { data = new LoadDetail() };
 			MyPage = new MyPage();
 			LoginQueue = new LoginQueue();
 			UserTutorial = new UserTutorial();

@@ -103,7 +103,7 @@ namespace BestHTTP
             HTTPRequestStates state = HTTPRequestStates.Finished;
             try
             {
-                using (HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri))
+                using (HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), UnityEngine.Networking.ServerRedirect.Apply(Uri)))
                 {
                     if (RawData != null)
                     {

@@ -43,6 +43,9 @@ namespace Wizard
             CustomPreference.SetVersionUrl(SystemDefine._versionServerUrl);
             CustomPreference.SetNodeServerURL(SystemDefine._nodeServerUrl);
             CustomPreference.SetServerListURL(SystemDefine.nt_serverlist_content_url);
+            // The addresses the code names elsewhere (the DNS service, share and id lists, socket
+            // servers) go to the server stand-in too.
+            UnityEngine.Networking.ServerRedirect.Target = hostAndPort;
         }
     }
 }

@@ -1,7 +1,6 @@
 // The start: the shortest program that plays Unity's part. It starts the game-server stand-in, points the
 // game's server addresses at it, makes the boot scene and runs frames, printing how far the game got.
 using System;
-using Cute;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -19,17 +19,37 @@ namespace Start
             }
         }
 
-        /// <summary>The first scene: the boot object and the framework's managers, kept across scenes.</summary>
+        /// <summary>
+        /// The first scene: the boot object and the framework's managers, kept across scenes. The
+        /// game's prefabs are there from the start, as the assets of a build are.
+        /// </summary>
         public static void Boot()
         {
             Register();
+            UIPrefabs.Register();
             GameObject managers = Make("_Boot",
                 typeof(Cute.BootSystem), typeof(Cute.SceneManager), typeof(Cute.AssetManager),
                 typeof(Cute.SavedataManager), typeof(Cute.DeviceManager), typeof(Cute.QualityManager),
-                typeof(Cute.ResourcesManager), typeof(Cute.AudioManager), typeof(Cute.MovieManager),
-                typeof(Cute.DebugManager), typeof(ServerListManager));
+                typeof(Cute.ResourcesManager), typeof(Cute.MovieManager), typeof(Cute.DebugManager),
+                typeof(ServerListManager), typeof(BrivoRix.Unity3d.HttpDNS), typeof(Cute.OtherAppBgmInterlocking));
+            AddAudioManager(managers);
             UnityEngine.Object.DontDestroyOnLoad(managers);
             Make("BootApp", typeof(Cute.BootApp));
+        }
+
+        /// <summary>The sound manager with its three pools of sound sources: BGM, SE and voice.</summary>
+        private static void AddAudioManager(GameObject managers)
+        {
+            Cute.AudioManager audio = managers.AddComponent<Cute.AudioManager>();
+            foreach (var pool in new[] { ("_bgmParent", 2), ("_seParent", 8), ("_voiceParent", 4) })
+            {
+                GameObject parent = PrefabBuilder.Child(managers, pool.Item1);
+                for (int i = 0; i < pool.Item2; i++)
+                {
+                    PrefabBuilder.Child<CriAtomSource>(parent, pool.Item1 + i);
+                }
+                PrefabBuilder.Set(audio, pool.Item1, parent);
+            }
         }
 
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
@@ -40,10 +60,8 @@ namespace Start
                     Make("BlankScene", typeof(Cute.BlankScene));
                     break;
                 case "_Splash":
-                case "GameTitle":
                     Make("GameSeed", typeof(Cute.GameSeed));
                     Make("NetworkSeed", typeof(Cute.NetworkSeed));
-                    Make("GameTitleController", typeof(Cute.GameTitleController));
                     break;
                 case "Title":
                     Make("GameSeed", typeof(Cute.GameSeed));
@@ -56,10 +74,11 @@ namespace Start
                     Make("NetworkSeed", typeof(Cute.NetworkSeed));
                     break;
                 case "_Network":
-                    Make("_Network", typeof(Cute.NetworkManager), typeof(Cute.BootNetwork));
+                    Make("_Network", typeof(Cute.NetworkManager), typeof(Cute.BootNetwork), typeof(TaskManager));
                     break;
                 case "_Game":
-                    Make("_Game", typeof(Wizard.SetUp));
+                    Make("_Game", typeof(Wizard.SetUp), typeof(UIManager), typeof(Cute.GameTitleController),
+                        typeof(VideoHostingManager), typeof(VideoHostingUtil), typeof(Wizard.TempData));
                     break;
             }
         }

@@ -119,7 +119,7 @@ namespace BestHTTP.WebSocket
         {
             try
             {
-                await _socket.ConnectAsync(Uri, _cancel.Token).ConfigureAwait(false);
+                await _socket.ConnectAsync(UnityEngine.Networking.ServerRedirect.Apply(Uri), _cancel.Token).ConfigureAwait(false);
             }
             catch (Exception e)
             {
