@@ -79,7 +79,7 @@ public partial class GameMgr
 	public void CreateMgrIns(GameObject obj)
 	{
 		m_GameManagerObj = obj;
-		// The object manager comes first: the sound manager puts its sources on its object.
+		// The sound manager puts its sources on the game object, so that manager comes first.
 		m_GameObjMgr = new GameObjMgr(obj);
 		m_SoundMgr = new SoundMgr();
 		m_EffectMgr = new EffectMgr();
