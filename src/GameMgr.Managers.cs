@@ -79,11 +79,12 @@ public partial class GameMgr
 	public void CreateMgrIns(GameObject obj)
 	{
 		m_GameManagerObj = obj;
+		// The sound manager's sources hang on the object manager's object, so it comes first.
+		m_GameObjMgr = new GameObjMgr(obj);
 		m_SoundMgr = new SoundMgr();
 		m_EffectMgr = new EffectMgr();
 		m_PrefabMgr = new PrefabMgr();
 		m_InputMgr = new InputMgr();
-		m_GameObjMgr = new GameObjMgr(obj);
 		m_DataMgr = new DataMgr();
 		m_OpenFlagMgr = new OpenFlagMgr();
 		m_AppRater = new AppRater();
