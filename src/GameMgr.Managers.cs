@@ -79,7 +79,7 @@ public partial class GameMgr
 	public void CreateMgrIns(GameObject obj)
 	{
 		m_GameManagerObj = obj;
-		// The sound manager's sources hang on the object manager's object, so it comes first.
+		// The sound manager puts its sources on the game object, so that manager comes first.
 		m_GameObjMgr = new GameObjMgr(obj);
 		m_SoundMgr = new SoundMgr();
 		m_EffectMgr = new EffectMgr();
