@@ -99,6 +99,7 @@ public partial class GameMgr
 	public void Init()
 	{
 		m_DataMgr.Load();
+		m_EffectMgr.Initialize();
 	}
 
 	public void Update()

@@ -95,6 +95,23 @@ public static class PrefabBuilder
 	}
 
 	/// <summary>
+	/// An animator whose controller has the named states, each a motion without art that ends
+	/// as soon as it starts.
+	/// </summary>
+	public static Animator Animator(GameObject parent, string name, params string[] states)
+	{
+		Animator animator = Child<Animator>(parent, name);
+		AnimationClip[] clips = new AnimationClip[states.Length];
+		for (int i = 0; i < states.Length; i++)
+		{
+			clips[i] = new AnimationClip();
+			clips[i].name = states[i];
+		}
+		animator.runtimeAnimatorController = new RuntimeAnimatorController(clips);
+		return animator;
+	}
+
+	/// <summary>
 	/// Fills each serialized field of the component that is still empty with a placeholder the
 	/// code can use, under a child named after the field: an object, a button, label, sprite or
 	/// texture, or a child with any other component (its own fields filled in turn, depth levels

@@ -468,6 +468,8 @@ public partial class UIManager : MonoBehaviour
 
 		_currentScene = scene;
 		_currentParam = param;
+		// The next scene's atlases load; its views take them once loaded (UIBase.assetSetting).
+		_atlasManager.LoadCurrentScene();
 		UIBase view = GetUIBase(scene);
 		if (view == null)
 		{

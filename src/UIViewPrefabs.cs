@@ -18,6 +18,7 @@ public static class UIViewPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.MyPage, BuildMyPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.CommonBackGround, CommonBackGround.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.ClassSelectionPage, ClassSelectionPage.BuildPrefab);
+		PrefabBuilder.Provide("UI/CreateNameView", BuildCreateNameView);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "NtRealNameRegister", () => PrefabBuilder.Filled<NtRealNameRegister>("NtRealNameRegister"));
@@ -142,6 +143,48 @@ public static class UIViewPrefabs
 		GameObject root = new GameObject(name);
 		ChangeableTitleUIParts parts = root.AddComponent<ChangeableTitleUIParts>();
 		PrefabBuilder.Set(parts, "_labelTapToStart", PrefabBuilder.Label(root, "TapToStart"));
+		return root;
+	}
+
+	/// <summary>
+	/// The name input of a new player: the name's input and its caret, the confirm button, the
+	/// card deck that draws a random name (its area, tap and motions) and the card it draws.
+	/// </summary>
+	public static GameObject BuildCreateNameView()
+	{
+		GameObject root = new GameObject("CreateNameView");
+		root.AddComponent<UIPanel>();
+		CreateNameDynamicView view = root.AddComponent<CreateNameDynamicView>();
+		PrefabBuilder.Set(view, "bgObj", PrefabBuilder.Sprite(root, "BG", 1280, 720).gameObject);
+
+		UISprite inputSprite = PrefabBuilder.Sprite(root, "InputName", 400, 60);
+		inputSprite.gameObject.AddComponent<BoxCollider>();
+		UIInputWizard input = inputSprite.gameObject.AddComponent<UIInputWizard>();
+		input.label = PrefabBuilder.Label(inputSprite.gameObject, "Label");
+		PrefabBuilder.Set(view, "inpName", input);
+		PrefabBuilder.Set(view, "inpLabel", input.label);
+		PrefabBuilder.Set(view, "blinkObj", PrefabBuilder.Sprite(inputSprite.gameObject, "Blink", 4, 40).gameObject);
+
+		UIButton create = PrefabBuilder.Button(root, "BtnCreate");
+		PrefabBuilder.Set(view, "createObj", create.gameObject);
+		view.txtBtnCreate = create.GetComponentInChildren<UILabel>();
+
+		GameObject drawArea = PrefabBuilder.Child(root, "DrawArea");
+		PrefabBuilder.Set(view, "drawArea", drawArea);
+		UISprite deckRoot = PrefabBuilder.Sprite(drawArea, "DeckRoot", 200, 280);
+		deckRoot.gameObject.AddComponent<BoxCollider>();
+		PrefabBuilder.Set(view, "deckRoot", deckRoot.gameObject);
+		PrefabBuilder.Set(view, "deckRootAnimation", PrefabBuilder.Animator(drawArea, "DeckAnimation",
+			CreateNameDynamicView.ANIME_UNFOLD, CreateNameDynamicView.ANIME_FOLD));
+		TweenPosition deckTween = deckRoot.gameObject.AddComponent<TweenPosition>();
+		deckTween.enabled = false;
+		PrefabBuilder.Set(view, "deckTwp", deckTween);
+		PrefabBuilder.Set(view, "drawObj", PrefabBuilder.Button(drawArea, "BtnDraw").gameObject);
+		UISprite cardBase = PrefabBuilder.Sprite(drawArea, "CardBase", 200, 280);
+		PrefabBuilder.Set(view, "cardBase", cardBase);
+		PrefabBuilder.Set(view, "cardBaseFx", PrefabBuilder.Child(cardBase.gameObject, "Fx"));
+		PrefabBuilder.Set(view, "cardBaseAnimation", PrefabBuilder.Animator(cardBase.gameObject, "CardAnimation",
+			"Idle", CreateNameDynamicView.ANIME_CREATENAME));
 		return root;
 	}
 

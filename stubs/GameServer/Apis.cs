@@ -45,6 +45,13 @@ namespace GameServer
         // Cards of one deck.
         public const int DECK_CARD_NUM = 40;
 
+        // The channel's optional functions (the client's OpenFlagType, one bit each): here only
+        // the login on PC (PC_PLATFORM_LOGIN_FLAG, bit 34).
+        public const long CHANNEL_SWITCH = 1L << 34;
+
+        // The id of this game server (a number, as the client reads it).
+        public const string GAME_ID = "1";
+
         private const int SAUTH_CODE_OK = 200;
         private const int SAUTH_CODE_AUTH_FAIL = 401;
 
@@ -71,8 +78,12 @@ namespace GameServer
                 { "download_time/start", DownloadStart },
                 { "download_time/end", DownloadFinish },
                 { "account/update_name", UpdateName },
+                { "account/get_zenvalor_used_name", UsedName },
                 { "tutorial/update", TutorialUpdate },
+                { "tutorial/update_action", TutorialUpdateAction },
+                { "tool/loadtext", (request, user) => Result(OK, user, new JsonObject()) },  // no texts for the loading screen
                 { "deck/my_list", DeckMyList },
+                { "deck/info", DeckInfo },
                 { "open_room/create_room", CreateRoom },
                 { "open_room/enter_room", EnterRoom },
                 { "battle/get_recovery_params", RecoveryParams },
@@ -236,6 +247,12 @@ namespace GameServer
                     return SignUp(request);
                 case "sdk_sign_up":
                     return SdkSignUp(request);
+                case "check/click_game":
+                    return ChannelFunction(request);
+                case "rank_battle/add_client_log":
+                case "rank_battle/add_all_client_log":
+                case "rank_battle/add_last_turn_log":
+                    return ClientLog(request);
             }
             Func<Request, User, JsonObject> api;
             if (!_sessionApis.TryGetValue(request.Api, out api))
@@ -289,6 +306,7 @@ namespace GameServer
         /// </summary>
         private void FirstSetup(User user)
         {
+            user.TutorialStep = _server.NewUserTutorialStep;
             user.Crystal = 0;
             user.Rupy = 0;
             for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
@@ -360,8 +378,9 @@ namespace GameServer
             JsonObject data = new JsonObject();
             data["sauth_code"] = SAUTH_CODE_OK;
             data["aid"] = user.ViewerId;
-            data["username"] = user.Uid != "" ? user.Uid : user.ViewerId.ToString();
-            data["gid"] = "local";
+            // The account's name: the account id at its channel (debug logins: the viewer id).
+            data["username"] = isDebugLogin ? user.ViewerId.ToString() : user.Uid + "@" + request.Text("login_channel");
+            data["gid"] = GAME_ID;
             data["charge_url"] = "";
             data["get_orderId_url"] = "";
             data["env_secret_key"] = "";
@@ -370,7 +389,7 @@ namespace GameServer
             data["dabaike_url"] = "";
             data["announcement_url"] = "";
             data["live_video_url"] = "";
-            data["channel_switch"] = 0;
+            data["channel_switch"] = CHANNEL_SWITCH;
             data["fake_pay"] = 0;
             data["realname_status"] = 1;
             data["access_token"] = user.SessionId;
@@ -380,6 +399,33 @@ namespace GameServer
             JsonObject answer = Result(OK, user, data);
             answer["data_headers"]["resource_flag"] = 1;
             return answer;
+        }
+
+        /// <summary>
+        /// The channel's settings, asked before sign-in: its optional functions, the information
+        /// page and whether login is open (login_limited 0).
+        /// </summary>
+        private JsonObject ChannelFunction(Request request)
+        {
+            if (request.Text("app_channel") == "" && request.Text("platform") == "")
+            {
+                return Result(INVALID_PARAMETER, null, null);
+            }
+            JsonObject data = new JsonObject();
+            data["channel_switch"] = CHANNEL_SWITCH;
+            data["information_web"] = "http://" + _server.HostAndPort + Server.AppPath + "information";
+            data["login_limited"] = 0;
+            return Result(OK, null, data);
+        }
+
+        /// <summary>
+        /// The client's logs (trace, alert and settings logs), sent also before sign-up: kept with
+        /// the viewer id they came with.
+        /// </summary>
+        private JsonObject ClientLog(Request request)
+        {
+            _server.ClientLogs.Add(request.ViewerId, request.Api, request.Text("log") + request.Text("last_log") + request.Text("setting_log"));
+            return Result(OK, null, null);
         }
 
         private JsonObject GameStartCheck(Request request, User user)
@@ -430,6 +476,8 @@ namespace GameServer
             userInfo["name"] = user.Name;
             userInfo["create_time"] = user.CreatedAt;
             userInfo["last_login_time"] = user.LastLoginAt;
+            userInfo["selected_emblem_id"] = user.EmblemId;
+            userInfo["selected_degree_id"] = user.DegreeId;
             data["user_info"] = userInfo;
 
             JsonObject tutorial = new JsonObject();
@@ -559,6 +607,63 @@ namespace GameServer
             return Result(OK, user, data);
         }
 
+        /// <summary>
+        /// The deck list: the user's decks of the format (for all formats, the rotation and
+        /// unlimited decks apart), with the trial and default decks, of which this server has
+        /// none.
+        /// </summary>
+        private JsonObject DeckInfo(Request request, User user)
+        {
+            JsonObject data = DeckMyList(request, user)["data"].AsObject();
+            data["trial_deck_list"] = new JsonArray();
+            data["default_deck_list"] = DefaultDecks();
+            return Result(OK, user, data.DeepClone().AsObject());
+        }
+
+        /// <summary>
+        /// The default deck of each class that has cards in the card master: up to three of each
+        /// of its class's and the neutral cards, DECK_CARD_NUM at most.
+        /// </summary>
+        private JsonArray DefaultDecks()
+        {
+            JsonArray decks = new JsonArray();
+            JsonArray cards = ReadCardMaster()["card_list"] as JsonArray ?? new JsonArray();
+            for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
+            {
+                JsonArray ids = new JsonArray();
+                foreach (int clan in new[] { classId, 0 })
+                {
+                    foreach (JsonNode card in cards)
+                    {
+                        int cardClan = card["clan"] == null ? 0 : (int)card["clan"];
+                        for (int copy = 0; copy < 3 && cardClan == clan && ids.Count < DECK_CARD_NUM; copy++)
+                        {
+                            ids.Add((int)card["card_id"]);
+                        }
+                    }
+                    if (ids.Count == 0)
+                    {
+                        break;
+                    }
+                }
+                if (ids.Count == 0)
+                {
+                    continue;
+                }
+                JsonObject row = new JsonObject();
+                row["deck_no"] = classId;
+                row["deck_format"] = FORMAT_ROTATION;
+                row["class_id"] = classId;
+                row["deck_name"] = "";
+                row["sleeve_id"] = 0;
+                row["leader_skin_id"] = 0;
+                row["card_id_array"] = ids;
+                row["is_complete_deck"] = ids.Count == DECK_CARD_NUM;
+                decks.Add(row);
+            }
+            return decks;
+        }
+
         /// <summary>The user's decks as the client reads them; format 0 takes every format.</summary>
         private static JsonArray DeckRows(User user, int format)
         {
@@ -645,6 +750,14 @@ namespace GameServer
             return Result(OK, user, data);
         }
 
+        /// <summary>The name the account went by before, offered when a name is asked for; empty for none.</summary>
+        private JsonObject UsedName(Request request, User user)
+        {
+            JsonObject data = new JsonObject();
+            data["used_name"] = user.Name;
+            return Result(OK, user, data);
+        }
+
         /// <summary>The tutorial only moves forward.</summary>
         private JsonObject TutorialUpdate(Request request, User user)
         {
@@ -657,6 +770,18 @@ namespace GameServer
             JsonObject data = new JsonObject();
             data["tutorial_step"] = user.TutorialStep;
             return Result(OK, user, data);
+        }
+
+        /// <summary>An action done within the tutorial's step: the latest one is kept.</summary>
+        private JsonObject TutorialUpdateAction(Request request, User user)
+        {
+            int step = request.Int("tutorial_step");
+            if (step < user.TutorialStep && user.TutorialStep != TUTORIAL_CLEAR_STEP)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u => u.TutorialActionNumber = request.Int("tutorial_action_number"));
+            return Result(OK, user, new JsonObject());
         }
 
         private string CardMasterPath()

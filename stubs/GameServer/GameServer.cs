@@ -39,6 +39,14 @@ namespace GameServer
         public NodeBattles Battles { get; private set; }
         /// <summary>The billing service the payments ask whether an order is paid.</summary>
         public Billing Billing { get; private set; }
+        /// <summary>The logs the clients sent.</summary>
+        public ClientLogs ClientLogs { get; private set; } = new ClientLogs();
+
+        /// <summary>
+        /// The tutorial step a new account starts at: 0, the tutorial's start, unless set (100 is
+        /// the tutorial done).
+        /// </summary>
+        public int NewUserTutorialStep { get; set; }
 
         /// <summary>When set, every answer of the application server waits this long first.</summary>
         public TimeSpan AnswerDelay { get; set; }
@@ -199,6 +207,11 @@ namespace GameServer
         {
             string full = Path.GetFullPath(Path.Combine(_patchDir, relative));
             string root = Path.GetFullPath(_patchDir) + Path.DirectorySeparatorChar;
+            if (relative == ResourceManifest.Path)
+            {
+                WriteText(context, 200, ResourceManifest.Build(Path.Combine(_patchDir, ResourceManifest.Folder)), "text/plain");
+                return;
+            }
             if (!full.StartsWith(root, StringComparison.Ordinal) || !File.Exists(full))
             {
                 WriteText(context, 404, "not found", "text/plain");

@@ -19,6 +19,11 @@ namespace GameServer
         public string DeviceName { get; set; } = "";
         public string AppVersion { get; set; } = "";
         public int TutorialStep { get; set; }
+        /// <summary>The emblem and the degree (title) the user shows, of the master's emblem_data and degree_data.</summary>
+        public long EmblemId { get; set; } = 1;
+        public int DegreeId { get; set; } = 1;
+        /// <summary>The last action the user reported within the tutorial's step.</summary>
+        public int TutorialActionNumber { get; set; }
         public int TosAgreedId { get; set; }
         public int PolicyAgreedId { get; set; }
         public int KorAuthorityAgreedId { get; set; }

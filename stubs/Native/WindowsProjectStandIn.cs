@@ -65,12 +65,25 @@ namespace NativeStandIns
             }
         }
 
+        /// <summary>The channel the local account signs in through (login and app channel alike).</summary>
+        private const string Channel = "local";
+
         public static void Login()
         {
             s_LoggedIn = true;
             s_StringProps["UID"] = "local-" + Environment.UserName.ToLowerInvariant();
             s_StringProps["SESSION"] = Guid.NewGuid().ToString("N");
-            s_StringProps["SAUTH_JSON"] = "{}";
+            // The account service's sign-in data, which the game sends on to its server.
+            Dictionary<string, string> sauth = new Dictionary<string, string>()
+            {
+                { "login_channel", Channel },
+                { "app_channel", Channel },
+                { "platform", "pc" },
+                { "udid", Environment.MachineName.ToLowerInvariant() },
+                { "sdk_version", "" },
+                { "sessionid", s_StringProps["SESSION"] },
+            };
+            s_StringProps["SAUTH_JSON"] = System.Text.Json.JsonSerializer.Serialize(sauth);
             s_Pending.Enqueue(new KeyValuePair<string, string>("OnLoginDone", ""));
         }
 
@@ -111,12 +124,12 @@ namespace NativeStandIns
 
         public static IntPtr GetAppChannel()
         {
-            return Ansi("");
+            return Ansi(Channel);
         }
 
         public static IntPtr GetChannel()
         {
-            return Ansi("");
+            return Ansi(Channel);
         }
 
         /// <summary>A device id made once from the machine's name and kept for the run.</summary>

@@ -1,6 +1,8 @@
 // The start: the shortest program that plays Unity's part. It starts the game-server stand-in, points the
-// game's server addresses at it, makes the boot scene and runs frames, printing how far the game got.
+// game's server addresses at it, makes the boot scene and runs frames, printing how far the game got, while
+// it plays a new player from the title to my page.
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -8,11 +10,16 @@ namespace Start
 {
     public static class Program
     {
+        /// <summary>Exit code 0 when my page and its footer answered in time, else 1.</summary>
         public static int Main(string[] args)
         {
             float seconds = args.Length > 0 ? float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : 60f;
+            FreshInstall();
             using (GameServer.Server server = new GameServer.Server(0))
             {
+                // The tutorial's battles are not played here: the server counts them done for a
+                // new account, which goes from the title to my page.
+                server.NewUserTutorialStep = UserTutorial.TUTORIAL_END;
                 server.Start();
                 Wizard.LocalServerSetting.Apply(server.HostAndPort);
                 Console.WriteLine("game server stand-in on " + server.HostAndPort);
@@ -22,8 +29,20 @@ namespace Start
                 Progress progress = new Progress();
                 PlayerLoop.RunUntil(() => progress.Check(), seconds);
                 progress.Report();
+                return progress.Done ? 0 : 1;
             }
-            return 0;
+        }
+
+        /// <summary>
+        /// The game's saved data and caches are cleared, as on a fresh install: the server stand-in
+        /// starts with no accounts each run.
+        /// </summary>
+        private static void FreshInstall()
+        {
+            foreach (string folder in new[] { Application.persistentDataPath, Application.temporaryCachePath })
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

@@ -38,6 +38,11 @@ namespace Wizard.Title
         /// </summary>
         public bool IsRunning { get; set; }
 
+        /// <summary>
+        /// The step started last; it stays until the next one starts.
+        /// </summary>
+        public ITitleProc CurrentProc { get; private set; }
+
         //============================================================
         // メソッド
         //============================================================
@@ -176,6 +181,7 @@ namespace Wizard.Title
                     }
 
                     procList.Remove(currentProc);
+                    CurrentProc = currentProc;
 
                     // A step that finished during construction or earlier is skipped without
                     // calling Start().

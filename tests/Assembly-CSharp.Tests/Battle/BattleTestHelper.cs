@@ -43,6 +43,13 @@ namespace Wizard.Tests.Battle
                 }
                 GameMgr.GetIns().CreateMgrIns(root);
             }
+            if (Cute.Toolbox.ResourcesManager == null)
+            {
+                // the screens' atlases load through it when a view changes
+                var resources = new GameObject("Resources");
+                Cute.Toolbox.AssetManager = resources.AddComponent<Cute.AssetManager>();
+                Cute.Toolbox.ResourcesManager = resources.AddComponent<Cute.ResourcesManager>();
+            }
             if (Wizard.Data.Master == null)
             {
                 // a master without tables: no characters, no computer player files

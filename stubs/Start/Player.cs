@@ -1,0 +1,124 @@
+// The player's part in the start: taps and typing as a player gives them, through the game's own
+// buttons and inputs (NGUI's camera tells the tapped object, UICamera.Notify).
+using System;
+using System.Collections.Generic;
+using Cute;
+using UnityEngine;
+
+namespace Start
+{
+    public sealed class Player
+    {
+        /// <summary>The name the player types when a name is asked for.</summary>
+        public const string Name = "Player1";
+
+        /// <summary>
+        /// The dialogs the player answers, by their title (the text's key while the game has no
+        /// text for it), and the button pressed: 1 is the first (blue) button.
+        /// </summary>
+        private static readonly Dictionary<string, int> s_Answers = new Dictionary<string, int>()
+        {
+            { "TelreVan_001", 1 },  // the resource download: download
+        };
+
+        private readonly Action<string> m_Print;
+        private DialogBase m_Dialog;
+        private bool m_TitleTapped;
+        private CreateNameDynamicView m_NameView;
+        private float m_NameViewSeenAt;
+
+        public Player(Action<string> print)
+        {
+            m_Print = print;
+        }
+
+        /// <summary>Does what a player would do on the screen shown now.</summary>
+        public void Play(UIManager ui)
+        {
+            if (ui == null)
+            {
+                return;
+            }
+            TapTitle(ui);
+            TypeName();
+            AnswerDialog(ui);
+        }
+
+        private static bool IsBusy()
+        {
+            UIManager ui = UIManager.GetInstance();
+            return ui.isFading() || Toolbox.NetworkManager != null && Toolbox.NetworkManager.isConnect;
+        }
+
+        private static void Tap(GameObject target)
+        {
+            UICamera.Notify(target, "OnClick", null);
+        }
+
+        /// <summary>The title's touch-start area, once the title is shown.</summary>
+        private void TapTitle(UIManager ui)
+        {
+            TitleUI title = Toolbox.TitleUI;
+            if (m_TitleTapped || title == null || ui.GetCurrentScene() != UIManager.ViewScene.Title || title.m_gameSetup == null || IsBusy())
+            {
+                return;
+            }
+            m_TitleTapped = true;
+            m_Print("tap on the title");
+            Tap(title.transform.Find("BtnTouchStart").gameObject);
+        }
+
+        /// <summary>
+        /// The dialog on top, once it waits for input: a known one is answered with its button,
+        /// any other is told once.
+        /// </summary>
+        private void AnswerDialog(UIManager ui)
+        {
+            DialogBase dialog = ui.NowOpenDialog;
+            if (dialog == null || dialog == m_Dialog || dialog.GetNowScene() != DialogBase.DialogScene.WAIT)
+            {
+                return;
+            }
+            m_Dialog = dialog;
+            string title = dialog.GetTitleLabelStr();
+            int button;
+            if (!s_Answers.TryGetValue(title, out button))
+            {
+                UILabel text = dialog.transform.Find("ScrollView/DetailMsg").GetComponent<UILabel>();
+                m_Print("dialog \"" + title + "\" open, not answered: " + text.text);
+                return;
+            }
+            m_Print("dialog \"" + title + "\": button " + button);
+            Tap(dialog.transform.Find("ButtonBase/Button" + button).gameObject);
+        }
+
+        /// <summary>The name input of a new player: a name typed into its input, then its confirm button.</summary>
+        private void TypeName()
+        {
+            CreateNameDynamicView view = UnityEngine.Object.FindObjectOfType<CreateNameDynamicView>();
+            if (view == null || view == m_NameView && m_NameViewSeenAt < 0f)
+            {
+                return;
+            }
+            if (view != m_NameView)
+            {
+                m_NameView = view;
+                m_NameViewSeenAt = Time.time;
+                m_Print("name input shown");
+                return;
+            }
+            if (Time.time - m_NameViewSeenAt < 1f || IsBusy())
+            {
+                return;
+            }
+            m_NameViewSeenAt = -1f;
+            UIInput input = view.GetComponentInChildren<UIInputWizard>();
+            input.isSelected = true;
+            input.value = "";
+            input.Insert(Name);
+            input.isSelected = false;
+            m_Print("name typed: " + input.value + "; confirm");
+            Tap(view.transform.Find("BtnCreate").gameObject);
+        }
+    }
+}
