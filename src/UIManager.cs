@@ -415,8 +415,8 @@ public partial class UIManager : MonoBehaviour
 
 	private IEnumerator ChangeViewSceneRoutine(ViewScene scene, ChangeViewSceneParam param)
 	{
-		// A change asked for while another runs or while locked waits its turn.
-		while (_isChangingView || IsLocked())
+		// A change asked for while another runs waits its turn.
+		while (_isChangingView)
 		{
 			yield return null;
 		}
@@ -519,6 +519,16 @@ public partial class UIManager : MonoBehaviour
 
 		_isChangingView = false;
 		_nextScene = ViewScene.None;
+		// What the view still loads (its music, its cards) holds the change's end, while the
+		// locks count; a change asked for meanwhile goes ahead and takes the end over.
+		while (IsLocked() && _currentScene == scene)
+		{
+			yield return null;
+		}
+		if (_currentScene != scene)
+		{
+			yield break;
+		}
 		if (param.OnFinishChangeView != null)
 		{
 			param.OnFinishChangeView();

@@ -16,6 +16,13 @@ public static class UIViewPrefabs
 		PrefabBuilder.Provide("Title/NormalTitle/NormalTitle", () => BuildChangeableTitle("NormalTitle"));
 		PrefabBuilder.Provide("Title/SpecialTitle/SpecialTitle", () => BuildChangeableTitle("SpecialTitle"));
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.MyPage, BuildMyPage);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.LoginBonus, BuildLoginBonus);
+		for (int i = 1; i <= 3; i++)
+		{
+			// ログインボーナスのスタンプのエフェクト (particles without art)
+			string effectName = "cmn_login_icon_" + i;
+			PrefabBuilder.Provide("effect2d/" + effectName, () => new GameObject(effectName));
+		}
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.CommonBackGround, CommonBackGround.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.ClassSelectionPage, ClassSelectionPage.BuildPrefab);
 		PrefabBuilder.Provide("UI/CreateNameView", BuildCreateNameView);
@@ -186,6 +193,66 @@ public static class UIViewPrefabs
 		PrefabBuilder.Set(view, "cardBaseAnimation", PrefabBuilder.Animator(cardBase.gameObject, "CardAnimation",
 			"Idle", CreateNameDynamicView.ANIME_CREATENAME));
 		return root;
+	}
+
+	/// <summary>How many rewards a row of the login bonus board holds.</summary>
+	private const int LOGIN_BONUS_PER_ROW = 7;
+
+	/// <summary>
+	/// The login bonus: the title, skip button, touch prompt and next day's banner shared by the
+	/// boards; the normal and the event boards, each a backdrop that takes the touch and the grid
+	/// of reward rows; the reward's part; the stamps' effects; the dark screen it opens from; and
+	/// the reward dialog's content.
+	/// </summary>
+	public static GameObject BuildLoginBonus()
+	{
+		GameObject root = new GameObject("LoginBonus");
+		root.AddComponent<UIPanel>();
+		Wizard.UI.LoginBonus.LoginBonusUI loginBonus = root.AddComponent<Wizard.UI.LoginBonus.LoginBonusUI>();
+
+		Wizard.UI.LoginBonus.Common common = PrefabBuilder.Child<Wizard.UI.LoginBonus.Common>(root, "Common");
+		PrefabBuilder.Fill(common);
+		common.transform.Find("_label_touch").gameObject.AddComponent<TweenAlpha>().enabled = false;
+		GameObject skip = common.transform.Find("_obj_skipBtn").gameObject;
+		skip.AddComponent<BoxCollider>();
+		skip.SetActive(false);
+		common.transform.Find("_obj_touchRoot").gameObject.SetActive(false);
+		PrefabBuilder.Set(loginBonus, "_common", common);
+		PrefabBuilder.Set(loginBonus, "_normal", LoginBonusBoard<Wizard.UI.LoginBonus.Normal>(root, "Normal"));
+		PrefabBuilder.Set(loginBonus, "_special", LoginBonusBoard<Wizard.UI.LoginBonus.Special>(root, "Special"));
+
+		Wizard.UI.LoginBonus.Item item = PrefabBuilder.Child<Wizard.UI.LoginBonus.Item>(root, "Item");
+		PrefabBuilder.Fill(item);
+		item.gameObject.SetActive(false);
+		PrefabBuilder.Set(loginBonus, "_parts_item", item);
+		PrefabBuilder.Set(loginBonus, "_effectRoot", PrefabBuilder.Child(root, "Effect"));
+		GameObject black = PrefabBuilder.Child(root, "BlackScreen");
+		UISprite blackSprite = PrefabBuilder.Sprite(black, "Sprite", 1280, 720);
+		blackSprite.color = Color.black;
+		black.SetActive(false);
+		PrefabBuilder.Set(loginBonus, "_blackScreenRoot", black);
+		PrefabBuilder.Set(loginBonus, "_blackScreenSprite", blackSprite);
+		PrefabBuilder.Set(loginBonus, "_parts_rewardDialog", RewardBase.BuildPrefab().GetComponent<RewardBase>());
+		return root;
+	}
+
+	/// <summary>A board of the login bonus: its backdrop and collider, the list's panel, and the grid of rows.</summary>
+	private static T LoginBonusBoard<T>(GameObject parent, string name) where T : Wizard.UI.LoginBonus.Base
+	{
+		T board = PrefabBuilder.Child<T>(parent, name);
+		UITexture background = PrefabBuilder.Texture(board.gameObject, "Background", 1280, 720);
+		PrefabBuilder.Set(board, "_tex_background", background);
+		PrefabBuilder.Set(board, "_collider_background", background.gameObject.AddComponent<BoxCollider>());
+		UIPanel list = PrefabBuilder.Child<UIPanel>(board.gameObject, "ItemList");
+		PrefabBuilder.Set(board, "_item_list_root", list);
+		UIGrid column = PrefabBuilder.Child<UIGrid>(list.gameObject, "Column");
+		PrefabBuilder.Set(board, "_grid_column", column);
+		UIGrid row = PrefabBuilder.Child<UIGrid>(column.gameObject, "Row");
+		row.maxPerLine = LOGIN_BONUS_PER_ROW;
+		PrefabBuilder.Set(board, "_parts_grid_row", row);
+		PrefabBuilder.Fill(board);
+		board.gameObject.SetActive(false);
+		return board;
 	}
 
 	/// <summary>How many of each list a my page's page has (card panels, their labels...).</summary>

@@ -23,6 +23,7 @@ namespace Start
 
         private readonly Action<string> m_Print;
         private DialogBase m_Dialog;
+        private Transform m_Skipped;
         private bool m_TitleTapped;
         private CreateNameDynamicView m_NameView;
         private float m_NameViewSeenAt;
@@ -42,6 +43,7 @@ namespace Start
             TapTitle(ui);
             TypeName();
             AnswerDialog(ui);
+            SkipLoginBonus(ui);
         }
 
         private static bool IsBusy()
@@ -90,6 +92,22 @@ namespace Start
             }
             m_Print("dialog \"" + title + "\": button " + button);
             Tap(dialog.transform.Find("ButtonBase/Button" + button).gameObject);
+        }
+
+        /// <summary>The login bonus's skip button, once it shows.</summary>
+        private void SkipLoginBonus(UIManager ui)
+        {
+            if (ui.GetCurrentScene() != UIManager.ViewScene.LoginBonus || ui.GetUIBase(UIManager.ViewScene.LoginBonus) == null)
+            {
+                return;
+            }
+            Transform skip = ui.GetUIBase(UIManager.ViewScene.LoginBonus).transform.Find("Common/_obj_skipBtn");
+            if (skip != null && skip.gameObject.activeInHierarchy && skip != m_Skipped)
+            {
+                m_Skipped = skip;
+                m_Print("login bonus: skip");
+                Tap(skip.gameObject);
+            }
         }
 
         /// <summary>The name input of a new player: a name typed into its input, then its confirm button.</summary>
