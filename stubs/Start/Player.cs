@@ -94,6 +94,13 @@ namespace Start
             Tap(dialog.transform.Find("ButtonBase/Button" + button).gameObject);
         }
 
+        /// <summary>A button of the footer.</summary>
+        public void TapFooter(Wizard.Footer footer, Wizard.Footer.Kind kind)
+        {
+            m_Print("tap on the footer's " + kind + " button");
+            Tap(footer._underButtons[(int)kind].gameObject);
+        }
+
         /// <summary>The login bonus's skip button, once it shows.</summary>
         private void SkipLoginBonus(UIManager ui)
         {

@@ -1,19 +1,24 @@
-// What the start prints of the game's way from boot on, and the player's part: the taps and answers a
-// player gives on the way to my page.
+// What the start prints of the game's way from boot on: scene loads (Program), the view scene
+// UIManager shows, the title's steps as they finish, my page with its header, and the footer's answer.
 using System;
 using Cute;
 using UnityEngine;
+using Wizard;
 using Wizard.Title;
 
 namespace Start
 {
     public sealed class Progress
     {
+        /// <summary>The footer button the player taps on my page.</summary>
+        public const Footer.Kind FooterTapped = Footer.Kind.Battle;
+
+        private readonly Player m_Player;
         private bool m_FrameworkLoaded;
         private UIManager.ViewScene m_View = UIManager.ViewScene.None;
         private GameSetup m_Setup;
         private ITitleProc m_Proc;
-        private readonly Player m_Player;
+        private ITitleProc m_ProcPrinted;
         private bool m_MyPageReached;
         private string m_Furthest = "boot";
 
@@ -40,7 +45,11 @@ namespace Start
                 Print("view scene " + m_View);
             }
             CheckTitle();
-            m_Player.Play(ui);
+            if (ui != null)
+            {
+                m_Player.Play(ui);
+                CheckMyPage(ui);
+            }
             return Done || PlayerLoop.QuitRequested;
         }
 
@@ -61,14 +70,46 @@ namespace Start
             {
                 return;
             }
+            // A step has finished when the next one starts, or, the last, when the steps stop running.
             ITitleProc proc = m_Setup.CurrentProc;
-            if (proc != m_Proc)
+            if (m_Proc != null && (proc != m_Proc || !m_Setup.IsRunning && m_Proc.IsFinished))
             {
-                if (m_Proc != null)
-                {
-                    Print("title step " + m_Proc.GetType().Name + " finished");
-                }
+                Print("title step " + m_Proc.GetType().Name + " finished");
+                m_ProcPrinted = m_Proc;
+                m_Proc = null;
+            }
+            if (proc != null && proc != m_Proc && proc != m_ProcPrinted)
+            {
                 m_Proc = proc;
+            }
+        }
+
+        /// <summary>
+        /// My page once it has set itself up and the change to it has ended: its header tells who
+        /// plays; the player then taps a footer button, and the footer answers when my page shows
+        /// that button's page.
+        /// </summary>
+        private void CheckMyPage(UIManager ui)
+        {
+            MyPageMenu myPage = MyPageMenu.Instance;
+            if (ui.GetCurrentScene() != UIManager.ViewScene.MyPage || myPage == null || !myPage.IsSetupComplete || ui.IsLocked() || ui.isFading())
+            {
+                return;
+            }
+            if (!m_MyPageReached)
+            {
+                m_MyPageReached = true;
+                TopBar topBar = myPage.TopBar;
+                Print("my page reached; header: name " + topBar.NameLabel.text + ", crystals " + topBar.CrystalLabel.text + ", rupies " + topBar.RupyLabel.text
+                    + "; footer on page " + (Footer.Kind)ui._Footer.CurrentIndex);
+                m_Player.TapFooter(ui._Footer, FooterTapped);
+                return;
+            }
+            MyPageItem page = myPage.BattleMenu;
+            if (!Done && ui._Footer.CurrentIndex == (int)FooterTapped && page != null && page.gameObject.activeInHierarchy)
+            {
+                Done = true;
+                Print("footer answered: my page shows its " + FooterTapped + " page (" + page.GetType().Name + ")");
             }
         }
 
@@ -82,7 +123,7 @@ namespace Start
         {
             Console.WriteLine("frames run: " + Time.frameCount + ", game time " + Time.time.ToString("0.0") + " s");
             Console.WriteLine("active scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-            Console.WriteLine(Done ? "my page and its footer reached" : "not done; got as far as: " + m_Furthest);
+            Console.WriteLine(Done ? "my page and its footer's answer reached" : "not done; got as far as: " + m_Furthest);
         }
     }
 }
