@@ -98,11 +98,20 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>
-    /// Makes the manager for a battle against the computer. Network battles are made by the
-    /// title steps, which know the connection; for them this gives null.
+    /// Makes the manager for the battle type: a battle against the computer, or a matched one
+    /// against a player (or the server's computer player), recorded so it can be resumed. A
+    /// resumed network battle is made by the title steps instead.
     /// </summary>
     public static BattleManagerBase Create(DataMgr.BattleType battleType)
     {
+        if (DataMgr.IsNetworkBattleType(battleType))
+        {
+            bool isAI = GameMgr.GetIns().IsAINetwork;
+            var networkCreator = new NetworkBattleMgrContentsCreator(isAI
+                ? new Wizard.Battle.Recovery.AINetworkBattleRecoveryRecordManager(Wizard.Battle.Recovery.RecoveryRecordManagerBase.DEFAULT_RECOVERY_AI_NETWORK_FILE_NAME)
+                : (Wizard.Battle.Recovery.IRecoveryRecordManager)new Wizard.Battle.Recovery.NetworkBattleRecoveryRecordManager());
+            return isAI ? new AINetworkBattleManager(networkCreator) : (BattleManagerBase)new NetworkStandardBattleMgr(networkCreator);
+        }
         if (!DataMgr.IsSingleBattleType(battleType))
         {
             return null;
@@ -326,6 +335,9 @@ public abstract partial class BattleManagerBase
         return parallel;
     }
 
+    /// <summary>Whether the player's deck is made (indexed and shuffled) before the enemy's.</summary>
+    protected virtual bool IsPlayerDeckMadeFirst { get { return true; } }
+
     /// <summary>Makes both leaders and both decks from what the data manager holds.</summary>
     public virtual VfxBase SetupBattlePlayers()
     {
@@ -333,8 +345,10 @@ public abstract partial class BattleManagerBase
         BattlePlayer.SetupClass(dataMgr.GetPlayerCharaId());
         BattleEnemy.SetupClass(dataMgr.GetEnemyCharaId());
         var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
-        parallel.Register(BuildDeck(BattlePlayer, dataMgr.GetCurrentDeckData() ?? new List<int>()));
-        parallel.Register(BuildDeck(BattleEnemy, dataMgr.GetCurrentEnemyDeckData() ?? new List<int>()));
+        foreach (var side in IsPlayerDeckMadeFirst ? new BattlePlayerBase[] { BattlePlayer, BattleEnemy } : new BattlePlayerBase[] { BattleEnemy, BattlePlayer })
+        {
+            parallel.Register(BuildDeck(side, (side.IsPlayer ? dataMgr.GetCurrentDeckData() : dataMgr.GetCurrentEnemyDeckData()) ?? new List<int>()));
+        }
         SetupEvent();
         SetupBattlePlayersEvent();
         return parallel;

@@ -450,6 +450,15 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         }
     }
 
+    /// <summary>
+    /// Both screens make the decks in seat order, the first player's first, so that each card has
+    /// the same index, and the shared seed shuffles both decks alike, on both.
+    /// </summary>
+    protected override bool IsPlayerDeckMadeFirst
+    {
+        get { return GameMgr.GetIns().GetNetworkUserInfoData().TurnState == 0; }
+    }
+
     /// <summary>Both sides load the field the server chose.</summary>
     protected override int CreateBackgroundId()
     {

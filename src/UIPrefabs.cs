@@ -14,6 +14,7 @@ public static class UIPrefabs
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + InputDialog.PREFAB_NAME, InputDialog.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + RewardBase.PREFAB_NAME, RewardBase.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "DrumrollDialog", BuildDrumrollDialog);
+		NetworkBattlePrefabs.Register();
 		ShopPrefabs.Register();
 		UIViewPrefabs.Register();
 		BattlePrefabs.Register();

@@ -277,6 +277,14 @@ public static class UIViewPrefabs
 		PrefabBuilder.Set(loading, "LoadingLabel", PrefabBuilder.Label(root, "LoadingLabel"));
 		PrefabBuilder.Set(loading, "Matching", isMatching);
 		PrefabBuilder.Set(loading, "Battle", isBattle);
+		if (isBattle)
+		{
+			// the battle's loading shows its progress (and the wait for the opponent)
+			LoadingBase progress = PrefabBuilder.Child<LoadingBase>(root, "Progress");
+			PrefabBuilder.Set(progress, "ParLabel", PrefabBuilder.Label(progress.gameObject, "ParLabel"));
+			PrefabBuilder.Set(progress, "LoadTextLabel", PrefabBuilder.Label(progress.gameObject, "LoadTextLabel"));
+			PrefabBuilder.Set(loading, "Progress", progress);
+		}
 		return root;
 	}
 
