@@ -12,7 +12,8 @@ namespace GameServer
     ///   msg   a packed message: InitNetwork is answered, InitBattle/InitRoomBattle joins the battle
     ///         of the BattleId (or the next free one) and two joined are sent Matched, Loaded from
     ///         both starts the battle (BattleStart), any other uri goes to the opponent as
-    ///         synchronize, numbered for the receiver (playSeq). An ack answers the sender's pubSeq;
+    ///         synchronize, numbered for the receiver (playSeq; an Echo, the answer to an operation
+    ///         the receiver waits for before it plays more, goes unnumbered). An ack answers the sender's pubSeq;
     ///         a pubSeq already had is answered but not passed on again.
     ///   hand  a packed list, passed on to the opponent as it is.
     ///   alive the keep-alive (Gungnir): answered with both sides' connection states and the last
@@ -212,8 +213,11 @@ namespace GameServer
                         JsonObject relayed = (JsonObject)message.DeepClone();
                         relayed.Remove("pubSeq");
                         relayed.Remove("try");
-                        opponent.Received.Add(relayed);
-                        relayed["playSeq"] = opponent.Received.Count;
+                        if (uri != "Echo")
+                        {
+                            opponent.Received.Add(relayed);
+                            relayed["playSeq"] = opponent.Received.Count;
+                        }
                         Queue(opponent, relayed, sends);
                     }
                     break;

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard;
+using Wizard.Battle.Phase;
+using Xunit;
+
+namespace Wizard.Tests.NetBattle
+{
+    /// <summary>
+    /// The two screens of one network battle in this one process. The player's is the game as it
+    /// runs: its realtime agent (RealTimeNetworkBattleAgent) plays what it receives into its battle
+    /// manager each frame, and the manager runs each frame (UnityEventAgent). The opponent's is a
+    /// second connection of the project's own agent (RealTimeNetworkAgent) and a second battle
+    /// manager: what it receives is handed to that manager's receiver, as the battle agent does,
+    /// and its manager runs, in the opponent's turn of the game's statics (the agent the sender
+    /// uses, the players' info) between the player's frames.
+    /// </summary>
+    internal sealed class NetBattleScreens
+    {
+        /// <summary>What one screen holds: its connection, what the node server told it, its battle.</summary>
+        public sealed class Screen
+        {
+            public RealTimeNetworkAgent Agent;
+            public NetworkUserInfoData Info;
+            public NetworkBattleManagerBase Mgr;
+            public readonly List<Dictionary<string, object>> Inbox = new List<Dictionary<string, object>>();
+            /// <summary>Every message the screen was sent, in the order it played them.</summary>
+            public readonly List<string> Played = new List<string>();
+        }
+
+        private readonly NetBattleSession _session;
+        public readonly Screen Player = new Screen();
+        public readonly Screen Opponent = new Screen();
+        public string BattleId { get; private set; }
+
+        public NetBattleScreens(NetBattleSession session)
+        {
+            _session = session;
+        }
+
+        /// <summary>
+        /// Both players are paired, connect to the node server and join the battle (the player
+        /// first: it goes first) and are told each other (Matched).
+        /// </summary>
+        public void Connect()
+        {
+            BattleId = _session.Pair();
+            Opponent.Agent = new GameObject("OpponentAgent").AddComponent<RealTimeNetworkAgent>();
+            Opponent.Info = new NetworkUserInfoData();
+            Opponent.Agent.OnReceivedEvent = m => Opponent.Inbox.Add(m);
+            Player.Agent = new GameObject("_TurnBaseManager").AddComponent<RealTimeNetworkBattleAgent>();
+            Player.Info = GameMgr.GetIns().GetNetworkUserInfoData();
+            _current = Player;
+            Player.Agent.OnReceivedEvent = m => Player.Played.Add(m["uri"].ToString());
+
+            Player.Agent.Connect(_session.Player.ViewerId, BattleId, () => { });
+            Player.Agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.InitBattle);
+            Assert.True(RunUntil(() => Player.Agent.IsOpen() && Player.Agent.StockEmitCount == 0));
+            Opponent.Agent.Connect(_session.Opponent.ViewerId, BattleId, () => { });
+            Opponent.Agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.InitBattle);
+            Assert.True(RunUntil(() => Player.Info.GetOpponentUserID() == _session.Opponent.ViewerId && Opponent.Info.GetOpponentUserID() == _session.Player.ViewerId));
+        }
+
+        /// <summary>
+        /// Each screen makes its battle as the battle view does, loads it and says so (Loaded); the
+        /// node starts the battle (BattleStart) and both open it with the first player the server
+        /// named, the player's agent now past its matching (as the matching leaves it).
+        /// </summary>
+        public void Start()
+        {
+            Opponent.Mgr = Make(Opponent);
+            Player.Mgr = Make(Player);
+            new GameObject("BattleUI").AddComponent<UnityEventAgent>().SetBattleMgr(Player.Mgr);
+            AsOpponent(() => Load(Opponent.Mgr));
+            Load(Player.Mgr);
+            Assert.True(RunUntil(() => Player.Info.SelfBattleStartInfo != null && Opponent.Info.SelfBattleStartInfo != null));
+            Player.Agent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.Prepared);
+            AsOpponent(() => Opponent.Mgr.StartOpening(Opponent.Info.TurnState));
+            Player.Mgr.StartOpening(Player.Info.TurnState);
+        }
+
+        private Screen _current;
+
+        private Screen Use(Screen screen)
+        {
+            Screen previous = _current;
+            if (previous != null)
+            {
+                // the matching's Matched starts the players' info anew
+                previous.Info = GameMgr.GetIns().GetNetworkUserInfoData();
+            }
+            _current = screen;
+            ToolboxGame.SetRealTimeNetworkBattle(screen.Agent);
+            GameMgr.GetIns().SetNetworkUserInfoData(screen.Info);
+            GameMgr.GetIns().SetBattleMgr(screen.Mgr);
+            return previous;
+        }
+
+        /// <summary>Runs the action as the opponent's screen (the game's statics are its own meanwhile).</summary>
+        public void AsOpponent(Action action)
+        {
+            Use(Opponent);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Use(Player);
+            }
+        }
+
+        /// <summary>The battle the battle view makes, with the decks and leaders the matching set.</summary>
+        private NetworkBattleManagerBase Make(Screen screen)
+        {
+            Screen previous = Use(screen);
+            DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+            dataMgr.SetCurrentDeckData(screen.Info.GetSelfDeck().Select(c => c.CardId).ToList());
+            dataMgr.SetCurrentEnemyDeckData(screen.Info.GetOpponentDeck().Select(c => c.CardId).ToList());
+            dataMgr.SetPlayerCharaId(screen.Info.GetSelfCharaId());
+            dataMgr.SetEnemyCharaId(screen.Info.GetOpponentCharaId());
+            NetworkBattleManagerBase mgr = (NetworkBattleManagerBase)BattleManagerBase.Create(dataMgr.m_BattleType);
+            screen.Mgr = mgr;
+            if (previous != null)
+            {
+                Use(previous);
+            }
+            return mgr;
+        }
+
+        private static void Load(NetworkBattleManagerBase mgr)
+        {
+            mgr.VfxMgr.RegisterSequentialVfx(mgr.ChangePhase(mgr.PhaseCreator.CreateFirstPhase()));
+            Run(mgr);
+            mgr.NetworkSender.SendLoaded();
+        }
+
+        /// <summary>Plays the battle's effects to their end.</summary>
+        public static void Run(BattleManagerBase mgr)
+        {
+            for (int i = 0; i < 10000 && !mgr.VfxMgr.IsEnd; i++)
+            {
+                mgr.Update(1f);
+            }
+        }
+
+        /// <summary>The opponent's screen takes what it was sent, as the battle agent plays it, and runs its battle.</summary>
+        private void OpponentFrame()
+        {
+            Use(Opponent);
+            try
+            {
+                while (Opponent.Inbox.Count > 0)
+                {
+                    Dictionary<string, object> message = Opponent.Inbox[0];
+                    Opponent.Inbox.RemoveAt(0);
+                    NetworkBattleDefine.NetworkBattleURI uri = NetworkBattleDefine.NetworkBattleURI.None;
+                    Opponent.Agent.SetNetworkInfo(message, ref uri);
+                    Opponent.Played.Add(message["uri"].ToString());
+                    if (Opponent.Mgr != null && uri != NetworkBattleDefine.NetworkBattleURI.BattleStart && uri != NetworkBattleDefine.NetworkBattleURI.Matched)
+                    {
+                        Opponent.Mgr.GetNetworkBattleReceiver().ReceivedMessage(uri, true, message);
+                    }
+                }
+                if (Opponent.Mgr != null)
+                {
+                    Opponent.Mgr.Update(Time.deltaTime);
+                }
+            }
+            finally
+            {
+                Use(Player);
+            }
+        }
+
+        /// <summary>Runs frames of both screens until the condition holds.</summary>
+        public bool RunUntil(Func<bool> condition, float seconds = 10f)
+        {
+            if (_current == null)
+            {
+                Use(Player);
+            }
+            return PlayerLoop.RunUntil(() =>
+            {
+                OpponentFrame();
+                return condition();
+            }, seconds);
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using Wizard;
+using Wizard.Battle.Phase;
+using Xunit;
+
+namespace Wizard.Tests.NetBattle
+{
+    /// <summary>A network battle played a turn each, the two screens kept alike by the node server.</summary>
+    public sealed class TurnTests : IDisposable
+    {
+        private readonly NetBattleSession _session = new NetBattleSession();
+        private readonly NetBattleScreens _screens;
+
+        public TurnTests()
+        {
+            _screens = new NetBattleScreens(_session);
+        }
+
+        public void Dispose()
+        {
+            _session.Dispose();
+        }
+
+        [Fact]
+        public void EachSidePlaysACardAndEndsItsTurnAndTheOtherScreenFollows()
+        {
+            _screens.Connect();
+            _screens.Start();
+            NetworkBattleManagerBase player = _screens.Player.Mgr;
+            NetworkBattleManagerBase opponent = _screens.Opponent.Mgr;
+
+            // both keep their opening hands; the first player's turn starts on both screens
+            Assert.True(_screens.RunUntil(() => player.GetCurrentPhase() is NetworkMulliganPhase && opponent.GetCurrentPhase() is NetworkMulliganPhase && player.VfxMgr.IsEnd && opponent.VfxMgr.IsEnd));
+            _screens.AsOpponent(() => opponent.MulliganSubmit());
+            player.MulliganSubmit();
+            Assert.True(_screens.RunUntil(() => player.BattlePlayer.IsSelfTurn && opponent.BattleEnemy.IsSelfTurn));
+            Assert.Equal(player.BattlePlayer.HandCardList.Select(c => c.Index), opponent.BattleEnemy.HandCardList.Select(c => c.Index));
+
+            BattleCardBase played = player.BattlePlayer.HandCardList.First();
+            player.VfxMgr.RegisterSequentialVfx(player.OperateMgr.InitSetCard(played, true, false));
+            // the opponent's screen plays it and answers; the player may act again
+            Assert.True(_screens.RunUntil(() => opponent.BattleEnemy.InPlayCards.Count == 1 && !player.IsEchoWait()));
+            Assert.Equal(played.Index, opponent.BattleEnemy.InPlayCards[0].Index);
+            Assert.Equal(played.CardId, opponent.BattleEnemy.InPlayCards[0].CardId);
+
+            player.VfxMgr.RegisterSequentialVfx(player.OperateMgr.TurnEndOperation(true));
+            Assert.True(_screens.RunUntil(() => opponent.BattlePlayer.IsSelfTurn && player.BattleEnemy.IsSelfTurn));
+            Assert.False(player.BattlePlayer.IsSelfTurn);
+
+            BattleCardBase answer = null;
+            _screens.AsOpponent(() =>
+            {
+                answer = opponent.BattlePlayer.HandCardList.First();
+                opponent.VfxMgr.RegisterSequentialVfx(opponent.OperateMgr.InitSetCard(answer, true, false));
+            });
+            Assert.True(_screens.RunUntil(() => player.BattleEnemy.InPlayCards.Count == 1 && !opponent.IsEchoWait()));
+            Assert.Equal(answer.Index, player.BattleEnemy.InPlayCards[0].Index);
+
+            _screens.AsOpponent(() => opponent.VfxMgr.RegisterSequentialVfx(opponent.OperateMgr.TurnEndOperation(true)));
+            Assert.True(_screens.RunUntil(() => player.BattlePlayer.IsSelfTurn && opponent.BattleEnemy.IsSelfTurn));
+            Assert.Equal(2, player.BattlePlayer.Turn);
+            Assert.Equal(player.BattlePlayer.Turn, opponent.BattleEnemy.Turn);
+            Assert.Equal(new[] { "Echo", "Echo", "TurnStart", "PlayActions", "TurnEndActions", "TurnEnd" }, _screens.Player.Played.Skip(3));
+        }
+    }
+}
