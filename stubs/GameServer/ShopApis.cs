@@ -301,6 +301,11 @@ namespace GameServer
                 config["cardpack_banner_list"] = new JsonArray();
                 config["is_new"] = false;
                 config["is_pre_release"] = false;
+                // Keys the client reads whatever their value; null when the pack has none.
+                config["gacha_detail"] = null;
+                config["override_draw_effect_pack_id"] = null;
+                config["override_ui_effect_pack_id"] = null;
+                config["gacha_point"] = null;
                 JsonArray children = new JsonArray();
                 foreach (JsonNode child in (JsonArray)pack["child_gacha_info"])
                 {

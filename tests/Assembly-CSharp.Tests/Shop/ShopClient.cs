@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using Cute;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Wizard.Tests.Shop
+{
+    /// <summary>
+    /// The game signed in to the game server stand-in (on a free port of 127.0.0.1) as a user made
+    /// by setup, after the load: the user's data, the cards owned in the data manager (as the first
+    /// scene puts them there) and the server's card master.
+    /// </summary>
+    internal sealed class ShopClient : IDisposable
+    {
+        public const int FAILED = -1;
+
+        public Server Server { get; private set; }
+        public NetworkManager Network { get; private set; }
+        public GameServer.User User { get; private set; }
+
+        public DataMgr DataMgr
+        {
+            get { return GameMgr.GetIns().GetDataMgr(); }
+        }
+
+        public ShopClient(Action<GameServer.User> setup)
+        {
+            PlayerLoop.Reset();
+            Wizard.Data.Initialize();
+            Server = new Server(0);
+            Server.Start();
+            CustomPreference.SetScemeMode(CustomPreference.eSchemeType.Http);
+            CustomPreference.SetApplicationServerURL(Server.HostAndPort + Server.AppPath);
+            Certification.InitializeFileds();
+            Network = new GameObject("Network").AddComponent<NetworkManager>();
+            Network.Certification();
+            Toolbox.NetworkManager = Network;
+            User = Server.Users.SignUp(Certification.Udid, setup);
+            Certification.ViewerId = User.ViewerId;
+            Certification.SessionId = User.SessionId;
+
+            if (UIManager.GetInstance() == null)
+            {
+                new GameObject("UIManager").AddComponent<UIManager>();
+            }
+            // The master tables come with the game's resources, which these runs have not: the
+            // card sets are named by their ids.
+            typeof(Master).GetProperty("CardSetNameMgr").SetValue(Wizard.Data.Master, new CardSetNameMgr());
+            GameMgr.CreateIns();
+            GameObject root = new GameObject("GameMgr");
+            if (Toolbox.AudioManager == null)
+            {
+                // the sound manager with a source in each of its pools
+                Toolbox.AudioManager = root.AddComponent<AudioManager>();
+                foreach (string pool in new[] { "_bgmParent", "_seParent", "_voiceParent" })
+                {
+                    GameObject parent = PrefabBuilder.Child(root, pool);
+                    PrefabBuilder.Child<CriAtomSource>(parent, pool + "0");
+                    PrefabBuilder.Set(Toolbox.AudioManager, pool, parent);
+                }
+            }
+            if (Toolbox.DeviceManager == null)
+            {
+                Toolbox.DeviceManager = root.AddComponent<DeviceManager>();
+            }
+            if (Toolbox.MovieManager == null)
+            {
+                Toolbox.MovieManager = root.AddComponent<MovieManager>();
+            }
+            GameMgr.GetIns().CreateMgrIns(root);
+
+            LoadTask load = new LoadTask();
+            load.SetParameter();
+            Assert.Equal(Apis.OK, Connect(load));
+            Dictionary<int, int> owned = new Dictionary<int, int>();
+            foreach (UserCard card in Wizard.Data.Load.data.UserCardList)
+            {
+                owned[card.card_id] = card.number;
+            }
+            DataMgr.SetUserOwnCardData(owned);
+
+            bool isReady = false;
+            CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
+            Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            Toolbox.NetworkManager = null;
+            PlayerLoop.Reset();
+        }
+
+        /// <summary>Runs the task to its end: Apis.OK on success, the server's result code, or FAILED.</summary>
+        public int Connect(NetworkTask task)
+        {
+            int? result = null;
+            Network.StartCoroutine(Network.Connect(task, r => result = Apis.OK, r => result = FAILED, c => result = c));
+            Assert.True(PlayerLoop.RunUntil(() => result.HasValue && !Network.isConnect, 20f));
+            return result.Value;
+        }
+
+        /// <summary>Frames run until the condition holds.</summary>
+        public void RunUntil(Func<bool> condition)
+        {
+            Assert.True(PlayerLoop.RunUntil(condition, 20f));
+        }
+    }
+}
