@@ -236,6 +236,8 @@ namespace GameServer
                     return SignUp(request);
                 case "sdk_sign_up":
                     return SdkSignUp(request);
+                case Billing.CHARGE_PATH + "query_product":
+                    return _server.Billing.ProductList();
             }
             Func<Request, User, JsonObject> api;
             if (!_sessionApis.TryGetValue(request.Api, out api))
@@ -362,7 +364,8 @@ namespace GameServer
             data["aid"] = user.ViewerId;
             data["username"] = user.Uid != "" ? user.Uid : user.ViewerId.ToString();
             data["gid"] = "local";
-            data["charge_url"] = "";
+            // The payment channel's server: its product list is at charge_url + "query_product".
+            data["charge_url"] = appAddress + Billing.CHARGE_PATH;
             data["get_orderId_url"] = "";
             data["env_secret_key"] = "";
             data["gm_token_url"] = "";

@@ -1,5 +1,6 @@
-// Stand-in for the billing service the game server asks whether an order is paid: every order
-// stays unpaid; only a test's own call to MarkPaid says otherwise.
+// Stand-in for the billing service the game server asks whether an order is paid (every order
+// stays unpaid; only a test's own call to MarkPaid says otherwise), and for the payment channel's
+// list of the products on sale.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,12 @@ namespace GameServer
 {
     public sealed class Billing
     {
+        /// <summary>Where the payment channel's server answers, under the application server's path.</summary>
+        public const string CHARGE_PATH = "charge/";
+        /// <summary>The platform the products are sold on, as the client registers them.</summary>
+        public const string PLATFORM = "ad";
+        private const int CODE_OK = 200;
+
         public sealed class Order
         {
             public string OrderId;
@@ -66,12 +73,33 @@ namespace GameServer
         /// <summary>The crystals a product gives (0 for a product not on sale).</summary>
         public int CrystalsOf(string productId)
         {
-            if (!File.Exists(_productFile))
+            JsonNode product = Products()[productId];
+            return product == null ? 0 : (int)product["crystals"];
+        }
+
+        /// <summary>The products on sale, as the payment channel lists them (code 200 and product_list).</summary>
+        public JsonObject ProductList()
+        {
+            JsonArray list = new JsonArray();
+            foreach (KeyValuePair<string, JsonNode> product in Products())
             {
-                return 0;
+                JsonObject row = new JsonObject();
+                row["platform"] = PLATFORM;
+                row["goodsid"] = product.Key;
+                row["goodsinfo"] = (string)product.Value["name"];
+                row["price"] = (double)product.Value["price"];
+                row["gold"] = (int)product.Value["crystals"];
+                list.Add(row);
             }
-            JsonNode crystals = JsonNode.Parse(File.ReadAllText(_productFile))[productId];
-            return crystals == null ? 0 : (int)crystals;
+            JsonObject answer = new JsonObject();
+            answer["code"] = CODE_OK;
+            answer["product_list"] = list;
+            return answer;
+        }
+
+        private JsonObject Products()
+        {
+            return File.Exists(_productFile) ? JsonNode.Parse(File.ReadAllText(_productFile)) as JsonObject ?? new JsonObject() : new JsonObject();
         }
     }
 }

@@ -135,9 +135,10 @@ namespace NativeStandIns
             return Ansi("");
         }
 
+        /// <summary>The payment platform: the client sells the products of "ad" or "ios" only.</summary>
         public static IntPtr GetPlatform()
         {
-            return Ansi("pc");
+            return Ansi("ad");
         }
 
         /// <summary>An order check answers unpaid (the SDK found the order not paid): there is no billing here.</summary>

@@ -31,8 +31,7 @@ namespace Wizard.Tests.Shop
             Wizard.Data.Initialize();
             Server = new Server(0);
             Server.Start();
-            CustomPreference.SetScemeMode(CustomPreference.eSchemeType.Http);
-            CustomPreference.SetApplicationServerURL(Server.HostAndPort + Server.AppPath);
+            LocalServerSetting.Apply(Server.HostAndPort);
             Certification.InitializeFileds();
             Network = new GameObject("Network").AddComponent<NetworkManager>();
             Network.Certification();
@@ -45,8 +44,9 @@ namespace Wizard.Tests.Shop
             {
                 new GameObject("UIManager").AddComponent<UIManager>();
             }
-            // The master tables come with the game's resources, which these runs have not: the
-            // card sets are named by their ids.
+            // The master tables and texts come with the game's resources, which these runs have
+            // not: the card sets are named by their ids, the texts by their keys.
+            Wizard.Data.SystemText = new SystemText();
             typeof(Master).GetProperty("CardSetNameMgr").SetValue(Wizard.Data.Master, new CardSetNameMgr());
             GameMgr.CreateIns();
             GameObject root = new GameObject("GameMgr");
