@@ -22,13 +22,12 @@ namespace Wizard.Tests.Shop
 
         public DataMgr DataMgr
         {
-            get { return GameMgr.GetIns().GetDataMgr(); }
+            get { return TestGame.DataMgr; }
         }
 
         public ShopClient(Action<GameServer.User> setup)
         {
-            PlayerLoop.Reset();
-            Wizard.Data.Initialize();
+            TestGame.Start();
             Server = new Server(0);
             Server.Start();
             LocalServerSetting.Apply(Server.HostAndPort);
@@ -40,40 +39,10 @@ namespace Wizard.Tests.Shop
             Certification.ViewerId = User.ViewerId;
             Certification.SessionId = User.SessionId;
 
-            if (UIManager.GetInstance() == null)
-            {
-                new GameObject("UIManager").AddComponent<UIManager>();
-            }
-            // The master tables and texts come with the game's resources, which these runs have
-            // not: the card sets are named by their ids, the texts by their keys.
-            Wizard.Data.SystemText = new SystemText();
-            typeof(Master).GetProperty("CardSetNameMgr").SetValue(Wizard.Data.Master, new CardSetNameMgr());
-            GameMgr.CreateIns();
-            GameObject root = new GameObject("GameMgr");
-            if (Toolbox.AudioManager == null)
-            {
-                // the sound manager with a source in each of its pools
-                Toolbox.AudioManager = root.AddComponent<AudioManager>();
-                foreach (string pool in new[] { "_bgmParent", "_seParent", "_voiceParent" })
-                {
-                    GameObject parent = PrefabBuilder.Child(root, pool);
-                    PrefabBuilder.Child<CriAtomSource>(parent, pool + "0");
-                    PrefabBuilder.Set(Toolbox.AudioManager, pool, parent);
-                }
-            }
-            if (Toolbox.DeviceManager == null)
-            {
-                Toolbox.DeviceManager = root.AddComponent<DeviceManager>();
-            }
-            if (Toolbox.MovieManager == null)
-            {
-                Toolbox.MovieManager = root.AddComponent<MovieManager>();
-            }
-            GameMgr.GetIns().CreateMgrIns(root);
-
             LoadTask load = new LoadTask();
             load.SetParameter();
             Assert.Equal(Apis.OK, Connect(load));
+            // the cards owned, as the first scene puts them in the data manager
             Dictionary<int, int> owned = new Dictionary<int, int>();
             foreach (UserCard card in Wizard.Data.Load.data.UserCardList)
             {

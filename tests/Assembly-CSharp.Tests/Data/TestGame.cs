@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using Cute;
+using LitJson;
+using UnityEngine;
+
+namespace Wizard.Tests
+{
+    /// <summary>
+    /// The game's managers as the boot makes them, with a new data manager, and the card master
+    /// the tests give.
+    /// </summary>
+    internal static class TestGame
+    {
+        public static DataMgr DataMgr
+        {
+            get { return GameMgr.GetIns().GetDataMgr(); }
+        }
+
+        public static void Start()
+        {
+            PlayerLoop.Reset();
+            Wizard.Data.Initialize();
+            // The master tables and texts come with the game's resources, which these runs have
+            // not: the card sets are named by their ids, the texts by their keys.
+            Wizard.Data.SystemText = new SystemText();
+            typeof(Master).GetProperty("CardSetNameMgr").SetValue(Wizard.Data.Master, new CardSetNameMgr());
+            if (UIManager.GetInstance() == null)
+            {
+                new GameObject("UIManager").AddComponent<UIManager>();
+            }
+            GameMgr.CreateIns();
+            GameObject root = new GameObject("GameMgr");
+            if (Toolbox.AudioManager == null)
+            {
+                // the sound manager with a source in each of its pools
+                Toolbox.AudioManager = root.AddComponent<AudioManager>();
+                foreach (string pool in new[] { "_bgmParent", "_seParent", "_voiceParent" })
+                {
+                    GameObject parent = PrefabBuilder.Child(root, pool);
+                    PrefabBuilder.Child<CriAtomSource>(parent, pool + "0");
+                    PrefabBuilder.Set(Toolbox.AudioManager, pool, parent);
+                }
+            }
+            if (Toolbox.DeviceManager == null)
+            {
+                Toolbox.DeviceManager = root.AddComponent<DeviceManager>();
+            }
+            if (Toolbox.MovieManager == null)
+            {
+                Toolbox.MovieManager = root.AddComponent<MovieManager>();
+            }
+            GameMgr.GetIns().CreateMgrIns(root);
+        }
+
+        /// <summary>A row of the card master: the card's id, class, card set and any other columns.</summary>
+        public static JsonData Card(int id, CardBasePrm.ClanType clan, int cardSetId, object columns = null)
+        {
+            JsonData row = new JsonData();
+            row["card_id"] = id;
+            row["card_name"] = "card" + id;
+            row["clan"] = (int)clan;
+            row["card_set_id"] = cardSetId;
+            row["cost"] = 1;
+            row["rarity"] = 1;
+            if (columns != null)
+            {
+                JsonData more = JsonMapper.ToObject(JsonMapper.ToJson(columns));
+                foreach (string key in more.Keys)
+                {
+                    row[key] = more[key];
+                }
+            }
+            return row;
+        }
+
+        /// <summary>The default card master, of the rows.</summary>
+        public static CardMaster CardMaster(IEnumerable<JsonData> rows)
+        {
+            JsonData list = new JsonData();
+            list.SetJsonType(JsonType.Array);
+            foreach (JsonData row in rows)
+            {
+                list.Add(row);
+            }
+            JsonData master = new JsonData();
+            master["card_list"] = list;
+            Wizard.CardMaster cardMaster = new Wizard.CardMaster(master);
+            Wizard.CardMaster.SetInstance(Wizard.CardMaster.CardMasterId.Default, cardMaster);
+            return cardMaster;
+        }
+    }
+}
