@@ -63,7 +63,8 @@ namespace GameServer
         /// <summary>
         /// Saves a deck (deck_no of deck_format) or deletes it (is_delete 1). A deck holds no more
         /// than DECK_CARD_NUM cards, SAME_CARD_MAX of one card, only cards of its class or neutral
-        /// ones, and only cards the user owns as many of.
+        /// ones. It may hold cards the user does not own (a deck made from a deck code): the client
+        /// does not take such a deck into a battle that asks for owned cards.
         /// </summary>
         private JsonObject DeckUpdate(Request request, User user)
         {
@@ -80,7 +81,7 @@ namespace GameServer
                 return Result(OK, user, DeckUpdateData());
             }
             List<int> cardIds = IntList(request.Params["card_id_array"]);
-            if (!IsValidDeck(user, classId, cardIds))
+            if (!IsValidDeck(classId, cardIds))
             {
                 return Result(DECK_INVALID, user, null);
             }
@@ -137,7 +138,7 @@ namespace GameServer
             return data;
         }
 
-        private bool IsValidDeck(User user, int classId, List<int> cardIds)
+        private bool IsValidDeck(int classId, List<int> cardIds)
         {
             if (cardIds.Count > DECK_CARD_NUM)
             {
@@ -153,11 +154,6 @@ namespace GameServer
                 }
                 int clan = (int)card["clan"];
                 if (clan != NEUTRAL_CLASS_ID && clan != classId)
-                {
-                    return false;
-                }
-                int owned;
-                if (!user.Cards.TryGetValue(same.Key, out owned) || owned < same.Count())
                 {
                     return false;
                 }

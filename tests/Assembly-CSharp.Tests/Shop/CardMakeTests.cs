@@ -52,5 +52,26 @@ namespace Wizard.Tests.Shop
             Assert.Equal(2, _client.DataMgr.GetPossessionCardNum(GOBLIN));
             Assert.Equal(2, _client.User.Cards[GOBLIN]);
         }
+
+        [Fact]
+        public void ACraftIsRefusedWhenTheEtherIsShortAndTheNextOneGoesThrough()
+        {
+            const int GRAND_KNIGHT = 100011050;
+            bool isBought = false;
+            _cardMake.OnCardBuy = () => isBought = true;
+            _cardMake.StartCardCraft(GRAND_KNIGHT);
+            Assert.True(_client.Network.isConnect);
+            _client.RunUntil(() => !_client.Network.isConnect);
+
+            Assert.False(isBought);
+            Assert.Equal(1000, PlayerStaticData.UserRedEtherCount);
+            Assert.Equal(0, _client.DataMgr.GetPossessionCardNum(GRAND_KNIGHT));
+            Assert.Equal(1000, _client.User.RedEther);
+            Assert.False(_client.User.Cards.ContainsKey(GRAND_KNIGHT));
+
+            _cardMake.StartCardCraft(SWORD_SAGE);
+            _client.RunUntil(() => isBought);
+            Assert.Equal(1, _client.DataMgr.GetPossessionCardNum(SWORD_SAGE));
+        }
     }
 }

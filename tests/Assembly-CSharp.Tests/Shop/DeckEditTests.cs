@@ -78,5 +78,45 @@ namespace Wizard.Tests.Shop
             Assert.Equal(new[] { GOBLIN, GOBLIN, GOBLIN, GOLEM }, kept.CardIds.OrderBy(id => id));
             Assert.Equal(1, DeckCardEditUI.CurrentDeckId);
         }
+
+        [Fact]
+        public void ADeckFromADeckCodeIsSavedWithTheCardsNotOwned()
+        {
+            DeckData fromCode = new DeckData(Format.Max, DeckAttributeType.Invalid);
+            fromCode.SetDeckClassID((int)CardBasePrm.ClanType.ELF);
+            fromCode.SetCardIdList(new List<int> { SWORD_SAGE, SWORD_SAGE, GOBLIN }, false);
+            DeckCardEditUI.SetBuildDeckEditParameter(fromCode, null, null);
+            DeckCardEditUI edit = new GameObject("DeckCardEditUI").AddComponent<DeckCardEditUI>();
+            edit.Setup();
+            Assert.Equal(3, edit.DeckCardNum);
+
+            Assert.True(Save(edit));
+
+            Deck kept = _client.User.Decks.Single();
+            Assert.Equal(new[] { GOBLIN, SWORD_SAGE, SWORD_SAGE }, kept.CardIds.OrderBy(id => id));
+            Assert.False(_client.User.Cards.ContainsKey(SWORD_SAGE));
+            // a deck without a name gets the default one
+            Assert.Equal("Nt_DeckEdit_052", kept.Name);
+        }
+
+        [Fact]
+        public void ANewDeckIsNotSavedWhenEveryPlaceIsTaken()
+        {
+            _client.Server.Users.Update(_client.User, u =>
+            {
+                for (int deckNo = 1; deckNo <= Apis.DECK_NUM_MAX; deckNo++)
+                {
+                    u.Decks.Add(new Deck { DeckNo = deckNo, ClassId = 1, Format = Apis.FORMAT_ROTATION });
+                }
+            });
+            DeckCardEditUI edit = OpenNewDeck(CardBasePrm.ClanType.ELF, "One too many");
+            edit.InsertCard(GOBLIN);
+
+            Assert.False(Save(edit));
+
+            Assert.Equal(Apis.DECK_NUM_MAX, _client.User.Decks.Count);
+            Assert.False(edit.IsSaving);
+            Assert.Equal(0, DeckCardEditUI.CurrentDeckId);
+        }
     }
 }
