@@ -82,5 +82,26 @@ namespace Wizard.Tests.Shop
             _filter.Own = 1;
             Assert.Equal(new[] { FIRE_CHAIN }, FilteredList());
         }
+
+        [Fact]
+        public void EverySearchWordMustBeInTheCardsNameOrTexts()
+        {
+            UIBase_CardManager.FilterParameter param = _filter.GetFilterParameter(new UIBase_CardManager.FilterParameter());
+            param.Word = "RESTORE\u3000leader";
+            Assert.Equal(new[] { HEALING_ANGEL }, _cardManager.SelectAllCardIDInConditionMask(param, _rotation, false, false));
+            param.Word = "restore enemy";
+            Assert.Empty(_cardManager.SelectAllCardIDInConditionMask(param, _rotation, false, false));
+        }
+
+        [Fact]
+        public void AGreyedRowTakesNoTapsAndFiltersNothing()
+        {
+            Tap(FilterController.eFILTER_TYPE.RARITY, 2);
+            _filter.SetButtonsToGray(FilterController.eFILTER_TYPE.RARITY, true);
+            Tap(FilterController.eFILTER_TYPE.RARITY, 3);
+
+            Assert.False(_filter.IsFiltered(FilterController.eFILTER_TYPE.RARITY));
+            Assert.Equal(12, FilteredList().Count);
+        }
     }
 }
