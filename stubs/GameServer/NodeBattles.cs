@@ -374,6 +374,22 @@ namespace GameServer
             }
         }
 
+        /// <summary>Cuts the viewer's connection, as a network gone; false when it has none.</summary>
+        public bool Drop(int viewerId)
+        {
+            NodeSession session;
+            lock (_lock)
+            {
+                session = _players.Where(p => p.Value.ViewerId == viewerId && p.Value.Session == p.Key).Select(p => p.Key).FirstOrDefault();
+            }
+            if (session == null)
+            {
+                return false;
+            }
+            session.Drop();
+            return true;
+        }
+
         /// <summary>How far a viewer's battle went, as a recovery asks (battle/get_recovery_params).</summary>
         public sealed class Progress
         {

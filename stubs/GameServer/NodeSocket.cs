@@ -59,12 +59,14 @@ namespace GameServer
                 if (session == null)
                 {
                     session = new NodeSession(NewSid(), context.Request.QueryString, _battles);
+                    session.Connection = context.Response;
                     await session.SendText("0" + session.OpenPacket()).ConfigureAwait(false);
                     await session.SendText("40").ConfigureAwait(false);
                     await session.Run(ws.WebSocket, false).ConfigureAwait(false);
                 }
                 else
                 {
+                    session.Connection = context.Response;
                     await session.Run(ws.WebSocket, true).ConfigureAwait(false);
                 }
                 return;
@@ -113,6 +115,8 @@ namespace GameServer
         public string Sid { get; private set; }
         public System.Collections.Specialized.NameValueCollection Query { get; private set; }
         public bool IsClosed { get; private set; }
+        /// <summary>The HTTP connection the WebSocket runs on.</summary>
+        public HttpListenerResponse Connection { get; set; }
 
         public NodeSession(string sid, System.Collections.Specialized.NameValueCollection query, NodeBattles battles)
         {
@@ -271,6 +275,20 @@ namespace GameServer
                     _battles.Disconnected(this);
                 }
                 socket.Dispose();
+            }
+        }
+
+        /// <summary>The connection is cut (as a network gone): no close handshake; the client finds it lost.</summary>
+        public void Drop()
+        {
+            WebSocket socket = _socket;
+            if (socket != null)
+            {
+                socket.Abort();
+            }
+            if (Connection != null)
+            {
+                Connection.Abort();
             }
         }
 

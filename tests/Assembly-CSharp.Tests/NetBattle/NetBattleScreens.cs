@@ -61,6 +61,37 @@ namespace Wizard.Tests.NetBattle
             Opponent.Agent.Connect(_session.Opponent.ViewerId, BattleId, () => { });
             Opponent.Agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.InitBattle);
             Assert.True(RunUntil(() => Player.Info.GetOpponentUserID() == _session.Opponent.ViewerId && Opponent.Info.GetOpponentUserID() == _session.Player.ViewerId));
+            // the keep-alive runs from now on, as the matching starts it once connected
+            Player.Agent.StartGungnir();
+            Opponent.Agent.StartGungnir();
+        }
+
+        /// <summary>Both keep their opening hands; the first player's (the player's) turn starts on both screens.</summary>
+        public void Opening()
+        {
+            NetworkBattleManagerBase player = Player.Mgr;
+            NetworkBattleManagerBase opponent = Opponent.Mgr;
+            Assert.True(RunUntil(() => player.GetCurrentPhase() is NetworkMulliganPhase && opponent.GetCurrentPhase() is NetworkMulliganPhase && player.VfxMgr.IsEnd && opponent.VfxMgr.IsEnd));
+            AsOpponent(() => opponent.MulliganSubmit());
+            player.MulliganSubmit();
+            Assert.True(RunUntil(() => player.BattlePlayer.IsSelfTurn && opponent.BattleEnemy.IsSelfTurn));
+        }
+
+        /// <summary>The opponent plays the first card of its hand.</summary>
+        public BattleCardBase OpponentPlaysACard()
+        {
+            BattleCardBase card = null;
+            AsOpponent(() =>
+            {
+                card = Opponent.Mgr.BattlePlayer.HandCardList.First();
+                Opponent.Mgr.VfxMgr.RegisterSequentialVfx(Opponent.Mgr.OperateMgr.InitSetCard(card, true, false));
+            });
+            return card;
+        }
+
+        public void OpponentEndsItsTurn()
+        {
+            AsOpponent(() => Opponent.Mgr.VfxMgr.RegisterSequentialVfx(Opponent.Mgr.OperateMgr.TurnEndOperation(true)));
         }
 
         /// <summary>
@@ -175,18 +206,31 @@ namespace Wizard.Tests.NetBattle
             }
         }
 
-        /// <summary>Runs frames of both screens until the condition holds.</summary>
+        /// <summary>
+        /// Runs frames of both screens until the condition holds or the seconds (real time, for
+        /// the network) have passed; with PlayerLoop.FixedStep set, the game's clock runs ahead.
+        /// </summary>
         public bool RunUntil(Func<bool> condition, float seconds = 10f)
         {
             if (_current == null)
             {
                 Use(Player);
             }
-            return PlayerLoop.RunUntil(() =>
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            while (true)
             {
                 OpponentFrame();
-                return condition();
-            }, seconds);
+                if (condition())
+                {
+                    return true;
+                }
+                if (watch.Elapsed.TotalSeconds > seconds)
+                {
+                    return false;
+                }
+                PlayerLoop.RunFrame();
+                System.Threading.Thread.Sleep(PlayerLoop.FixedStep > 0f ? 2 : 15);
+            }
         }
     }
 }

@@ -30,11 +30,7 @@ namespace Wizard.Tests.NetBattle
             NetworkBattleManagerBase player = _screens.Player.Mgr;
             NetworkBattleManagerBase opponent = _screens.Opponent.Mgr;
 
-            // both keep their opening hands; the first player's turn starts on both screens
-            Assert.True(_screens.RunUntil(() => player.GetCurrentPhase() is NetworkMulliganPhase && opponent.GetCurrentPhase() is NetworkMulliganPhase && player.VfxMgr.IsEnd && opponent.VfxMgr.IsEnd));
-            _screens.AsOpponent(() => opponent.MulliganSubmit());
-            player.MulliganSubmit();
-            Assert.True(_screens.RunUntil(() => player.BattlePlayer.IsSelfTurn && opponent.BattleEnemy.IsSelfTurn));
+            _screens.Opening();
             Assert.Equal(player.BattlePlayer.HandCardList.Select(c => c.Index), opponent.BattleEnemy.HandCardList.Select(c => c.Index));
 
             BattleCardBase played = player.BattlePlayer.HandCardList.First();
@@ -48,16 +44,11 @@ namespace Wizard.Tests.NetBattle
             Assert.True(_screens.RunUntil(() => opponent.BattlePlayer.IsSelfTurn && player.BattleEnemy.IsSelfTurn));
             Assert.False(player.BattlePlayer.IsSelfTurn);
 
-            BattleCardBase answer = null;
-            _screens.AsOpponent(() =>
-            {
-                answer = opponent.BattlePlayer.HandCardList.First();
-                opponent.VfxMgr.RegisterSequentialVfx(opponent.OperateMgr.InitSetCard(answer, true, false));
-            });
+            BattleCardBase answer = _screens.OpponentPlaysACard();
             Assert.True(_screens.RunUntil(() => player.BattleEnemy.InPlayCards.Count == 1 && !opponent.IsEchoWait()));
             Assert.Equal(answer.Index, player.BattleEnemy.InPlayCards[0].Index);
 
-            _screens.AsOpponent(() => opponent.VfxMgr.RegisterSequentialVfx(opponent.OperateMgr.TurnEndOperation(true)));
+            _screens.OpponentEndsItsTurn();
             Assert.True(_screens.RunUntil(() => player.BattlePlayer.IsSelfTurn && opponent.BattleEnemy.IsSelfTurn));
             Assert.Equal(2, player.BattlePlayer.Turn);
             Assert.Equal(player.BattlePlayer.Turn, opponent.BattleEnemy.Turn);
