@@ -633,6 +633,8 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         }
         JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.RetireLose;
         base.PlayRetire();
+        // the battle given up is reported as this side's retire
+        FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Retire);
     }
 
     #endregion

@@ -22,8 +22,11 @@ namespace Wizard.Tests.NetBattle
         /// <summary>What one screen holds: its connection, what the node server told it, its battle.</summary>
         public sealed class Screen
         {
+            public GameServer.User User;
             public RealTimeNetworkAgent Agent;
             public NetworkUserInfoData Info;
+            /// <summary>The request that reports the battle's end (the matching sets it).</summary>
+            public FinishTaskBase FinishTask = new FreeBattleFinishTask();
             public NetworkBattleManagerBase Mgr;
             public readonly List<Dictionary<string, object>> Inbox = new List<Dictionary<string, object>>();
             /// <summary>Every message the screen was sent, in the order it played them.</summary>
@@ -38,6 +41,8 @@ namespace Wizard.Tests.NetBattle
         public NetBattleScreens(NetBattleSession session)
         {
             _session = session;
+            Player.User = session.Player;
+            Opponent.User = session.Opponent;
         }
 
         /// <summary>
@@ -52,7 +57,7 @@ namespace Wizard.Tests.NetBattle
             Opponent.Agent.OnReceivedEvent = m => Opponent.Inbox.Add(m);
             Player.Agent = new GameObject("_TurnBaseManager").AddComponent<RealTimeNetworkBattleAgent>();
             Player.Info = GameMgr.GetIns().GetNetworkUserInfoData();
-            _current = Player;
+            Use(Player);
             Player.Agent.OnReceivedEvent = m => Player.Played.Add(m["uri"].ToString());
 
             Player.Agent.Connect(_session.Player.ViewerId, BattleId, () => { });
@@ -121,8 +126,11 @@ namespace Wizard.Tests.NetBattle
             {
                 // the matching's Matched starts the players' info anew
                 previous.Info = GameMgr.GetIns().GetNetworkUserInfoData();
+                previous.FinishTask = RealTimeNetworkAgent.FinishTaskBase;
             }
             _current = screen;
+            _session.SignInAs(screen.User);
+            RealTimeNetworkAgent.FinishTaskBase = screen.FinishTask;
             ToolboxGame.SetRealTimeNetworkBattle(screen.Agent);
             GameMgr.GetIns().SetNetworkUserInfoData(screen.Info);
             GameMgr.GetIns().SetBattleMgr(screen.Mgr);
