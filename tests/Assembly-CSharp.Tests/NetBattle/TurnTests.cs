@@ -54,5 +54,33 @@ namespace Wizard.Tests.NetBattle
             Assert.Equal(player.BattlePlayer.Turn, opponent.BattleEnemy.Turn);
             Assert.Equal(new[] { "Echo", "Echo", "TurnStart", "PlayActions", "TurnEndActions", "TurnEnd" }, _screens.Player.Played.Skip(3));
         }
+
+        /// <summary>
+        /// An operation of the opponent that comes in the player's turn (out of the turns' order)
+        /// is not played on the player's screen, nor answered.
+        /// </summary>
+        [Fact]
+        public void AnOperationOutOfItsTurnIsNotPlayed()
+        {
+            _screens.Connect();
+            _screens.Start();
+            _screens.Opening();
+            NetworkBattleManagerBase player = _screens.Player.Mgr;
+            NetworkBattleManagerBase opponent = _screens.Opponent.Mgr;
+            int handBefore = player.BattleEnemy.HandCardList.Count;
+
+            // the opponent's screen sends a play of its own in the player's turn
+            _screens.AsOpponent(() =>
+            {
+                opponent.RegisterActionManager.Add(new RegisterPlayCard(RegisterTool.OrderListParameter.playCard, opponent.BattlePlayer.HandCardList.First(), null));
+                opponent.NetworkSender.SendPlayActions();
+            });
+            Assert.True(_screens.RunUntil(() => _screens.Player.Played.Last() == "PlayActions" && player.VfxMgr.IsEnd));
+            _screens.RunUntil(() => false, 0.2f);
+            Assert.Empty(player.BattleEnemy.InPlayCards);
+            Assert.Equal(handBefore, player.BattleEnemy.HandCardList.Count);
+            Assert.True(player.BattlePlayer.IsSelfTurn);
+            Assert.DoesNotContain("Echo", _screens.Opponent.Played);
+        }
     }
 }
