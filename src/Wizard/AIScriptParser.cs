@@ -225,10 +225,12 @@ namespace Wizard
 				tokens.Add(new AIScriptOperatorSymbolToken(AIScriptTokenType.PLUS));
 				return 1;
 			case '-':
-				// A minus with nothing to its left is a sign: "-2" reads as "0-2".
+				// A minus with nothing to its left is a sign: "2*-3" reads as "2*-1*3".
 				if (tokens.Count == 0 || IsOpening(tokens[tokens.Count - 1]))
 				{
-					tokens.Add(new AIScriptNumericToken(0f));
+					tokens.Add(new AIScriptNumericToken(-1f));
+					tokens.Add(new AIScriptOperatorSymbolToken(AIScriptTokenType.MULTI));
+					return 1;
 				}
 				tokens.Add(new AIScriptOperatorSymbolToken(AIScriptTokenType.MINUS));
 				return 1;

@@ -92,10 +92,12 @@ namespace Wizard
 		{
 			AIVirtualField field = _ai.CurrentVirtualField;
 			AIVirtualCard actor = field == null ? null : field.SearchVirtualCard(card);
+			// The Target tags choose among all the candidates (none matching leaves them all).
+			List<AIVirtualCard> wanted = actor == null ? null : AITargetSelectFilteringUtility.ExecuteTargetFilteringTag(actor, candidates, field, playPtn);
 			var scored = new List<KeyValuePair<BattleCardBase, float>>();
 			for (int i = 0; i < candidates.Count; i++)
 			{
-				scored.Add(new KeyValuePair<BattleCardBase, float>(candidates[i], ScoreTarget(actor, candidates[i], field, isEvolve, playPtn)));
+				scored.Add(new KeyValuePair<BattleCardBase, float>(candidates[i], ScoreTarget(actor, candidates[i], field, isEvolve, playPtn, wanted)));
 			}
 			scored.Sort((a, b) => b.Value.CompareTo(a.Value));
 			var result = new List<BattleCardBase>();
@@ -106,7 +108,7 @@ namespace Wizard
 			return result;
 		}
 
-		private float ScoreTarget(AIVirtualCard actor, BattleCardBase candidate, AIVirtualField field, bool isEvolve, List<int> playPtn)
+		private float ScoreTarget(AIVirtualCard actor, BattleCardBase candidate, AIVirtualField field, bool isEvolve, List<int> playPtn, List<AIVirtualCard> wanted)
 		{
 			if (field == null || actor == null)
 			{
@@ -117,21 +119,34 @@ namespace Wizard
 			{
 				return 0f;
 			}
-			var targetTags = actor.TagCollectionContainer.GetTagCollection(AIPlayTagType.Target, true) as TargetTagCollection;
-			if (targetTags != null)
+			if (wanted != null && !wanted.Contains(target))
 			{
-				List<AIVirtualCard> wanted = targetTags.FilteringTargetCards(actor, new List<AIVirtualCard> { target }, playPtn, null);
-				if (!wanted.Contains(target))
-				{
-					return float.MinValue / 2f;
-				}
+				return float.MinValue / 2f;
 			}
-			float before = field.Evaluate(playPtn);
+			// Against the same action without a target: what every target shares tells them not apart.
+			float gain = EvaluateAction(field, actor, candidate, isEvolve, playPtn) - EvaluateAction(field, actor, null, isEvolve, playPtn);
+			if (gain != 0f)
+			{
+				return gain;
+			}
+			// Nothing the tags simulate tells the targets apart: an opposing card counts by what it
+			// is worth, an own card a little less than nothing.
+			float worth = target.IsLeader ? AILeaderLifeEvaluationUtility.GetLifeValue(target.Life) / 10f : target.EvaluateValueOnField(playPtn, true, true, false, false);
+			return target.IsAlly ? -1f - worth / 100f : worth;
+		}
+
+		/// <summary>
+		/// What the field is worth after the actor plays or evolves on the target (on none, for null).
+		/// </summary>
+		private static float EvaluateAction(AIVirtualField field, AIVirtualCard actor, BattleCardBase target, bool isEvolve, List<int> playPtn)
+		{
 			AIVirtualField simulated = field.Clone();
 			AIVirtualCard simulatedActor = simulated.SearchVirtualCard(actor.BaseCard);
-			AIVirtualCard simulatedTarget = simulated.SearchVirtualCard(candidate);
 			AISituationInfo situation = isEvolve ? new AIVirtualEvolutionInfo(simulatedActor) : (AISituationInfo)new AIPlayEvaluationInfo(simulatedActor, null, null);
-			situation.SetSingleTargetInInfo(simulatedTarget, TargetSelectType.Default, AIScriptTokenArgType.TARGET_SELECT);
+			if (target != null)
+			{
+				situation.SetSingleTargetInInfo(simulated.SearchVirtualCard(target), TargetSelectType.Default, AIScriptTokenArgType.TARGET_SELECT);
+			}
 			if (isEvolve)
 			{
 				simulated.SimulateEvolution(simulatedActor, situation);
@@ -141,15 +156,7 @@ namespace Wizard
 				PlaySimulationType playType;
 				simulated.SimulatePlay(simulatedActor, simulatedActor.GetUseCost(simulated.AllyPp, playPtn, situation, out playType), playPtn, situation);
 			}
-			float gain = simulated.Evaluate(playPtn) - before;
-			if (gain != 0f)
-			{
-				return gain;
-			}
-			// Nothing the tags simulate tells the targets apart: an opposing card counts by what it
-			// is worth, an own card a little less than nothing.
-			float worth = target.IsLeader ? AILeaderLifeEvaluationUtility.GetLifeValue(target.Life) / 10f : target.EvaluateValueOnField(playPtn, true, true, false, false);
-			return target.IsAlly ? -1f - worth / 100f : worth;
+			return simulated.Evaluate(playPtn);
 		}
 	}
 }
