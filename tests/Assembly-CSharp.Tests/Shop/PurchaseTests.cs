@@ -24,6 +24,8 @@ namespace Wizard.Tests.Shop
 
         public void Dispose()
         {
+            SdkU3d.isImportDll = false;
+            ConstProp.UNISDK_QUERY_PRODUCT_URL = "";
             _client.Dispose();
         }
 

@@ -59,6 +59,7 @@ namespace Wizard.Tests.Shop
         {
             Server.Dispose();
             Toolbox.NetworkManager = null;
+            UnityEngine.Networking.ServerRedirect.Target = null;
             PlayerLoop.Reset();
         }
 
