@@ -21,6 +21,7 @@ namespace Wizard.Tests.NetBattle
         public void Dispose()
         {
             TimeUtil.SetServerTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            PlayerLoop.FixedStep = 0f;
             _session.Dispose();
         }
 
@@ -48,6 +49,30 @@ namespace Wizard.Tests.NetBattle
             // the end is reported: the player has left the server's matching
             Assert.True(_screens.RunUntil(() => _session.Server.Matching.Find(_session.Player.ViewerId) == null));
             Assert.NotNull(_session.Server.Matching.Find(_session.Opponent.ViewerId));
+        }
+    
+
+        /// <summary>
+        /// The opponent's connection is cut: the player's keep-alive hears it is away and the
+        /// player's screen says so, until the opponent's connection comes back by itself.
+        /// </summary>
+        [Fact]
+        public void TheOpponentsLostConnectionIsShownUntilItIsBack()
+        {
+            _screens.Connect();
+            _screens.Start();
+            _screens.Opening();
+            NetworkBattleManagerBase player = _screens.Player.Mgr;
+            RealTimeNetworkAgent agent = _screens.Player.Agent;
+            // the keep-alive goes every few seconds of the game's clock
+            PlayerLoop.FixedStep = 0.25f;
+            Assert.False(agent.IsOpponentDisconnected);
+
+            Assert.True(_session.Server.Battles.Drop(_session.Opponent.ViewerId));
+            Assert.True(_screens.RunUntil(() => agent.IsOpponentDisconnected && player.IsShowOpponentDisconnectPanel));
+            Assert.False(player.IsBattleEnd);
+            Assert.True(_screens.RunUntil(() => !agent.IsOpponentDisconnected && !player.IsShowOpponentDisconnectPanel));
+            Assert.True(_screens.Opponent.Agent.IsOpen());
         }
     }
 }

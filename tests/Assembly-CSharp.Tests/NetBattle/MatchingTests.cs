@@ -14,6 +14,7 @@ namespace Wizard.Tests.NetBattle
 
         public void Dispose()
         {
+            Cute.TimeUtil.SetServerTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             _session.Dispose();
         }
 
@@ -61,6 +62,28 @@ namespace Wizard.Tests.NetBattle
             Assert.Equal(Enumerable.Repeat(NetBattleSession.FIGHTER_ID, NetBattleSession.DECK_SIZE), GameMgr.GetIns().GetDataMgr().GetCurrentEnemyDeckData());
             Assert.Equal(UIManager.ViewScene.Battle, UIManager.GetInstance().GetCurrentScene());
             Assert.IsType<NetworkStandardBattleMgr>(BattleManagerBase.GetIns());
+        }
+    
+
+        /// <summary>
+        /// No opponent comes: the matching asks again and again until the time the server gave
+        /// it runs out (by the game's clock), then stops and offers to try again.
+        /// </summary>
+        [Fact]
+        public void AMatchingNobodyAnswersTimesOutAndOffersARetry()
+        {
+            Matching_Free matching = new Matching_Free();
+            matching.FirstSetting(NetBattleSession.CLASS_ID, 1, false);
+            Func<Func<bool>, bool> run = until => PlayerLoop.RunUntil(() => { matching.UpdateOffLineMatching(); return until(); }, 20f);
+            Assert.True(run(() => Wizard.Data.DoMatchingDetail != null && Wizard.Data.DoMatchingDetail.data != null && Wizard.Data.DoMatchingDetail.data.matchingState == (int)Matching.DoMatchingResult.RC_BATTLE_MATCHING_WAITING));
+            Assert.Equal(GameServer.Matchmaking.TIMEOUT_PERIOD, Wizard.Data.DoMatchingDetail.data.timeoutPeriod);
+            PlayerLoop.RunFor(0.2f);
+            Assert.False(UIManager.GetInstance().isOpenDialog());
+
+            Cute.TimeUtil.SetServerTime(Cute.TimeUtil.GetTimeStamp(true) + GameServer.Matchmaking.TIMEOUT_PERIOD + 1);
+            Assert.True(run(() => UIManager.GetInstance().isOpenDialog()));
+            Assert.Null(matching.CoroutineMonoBehaviour);
+            Assert.Equal("Battle_0412", UnityEngine.Object.FindObjectOfType<DialogBase>().GetTitleLabelStr());
         }
     }
 }
