@@ -60,5 +60,41 @@ namespace Wizard.Tests.NetBattle
             Assert.Equal(card.Index, player.BattleEnemy.InPlayCards[0].Index);
             Assert.Equal(2, player.BattlePlayer.Turn);
         }
+    
+
+        /// <summary>
+        /// Messages are played in the order the node numbered them: what comes after a message
+        /// the player missed waits, unplayed, until the missed one is sent again.
+        /// </summary>
+        [Fact]
+        public void AMessageThatCameAfterAMissedOneWaitsForIt()
+        {
+            _screens.Connect();
+            _screens.Start();
+            _screens.Opening();
+            NetworkBattleManagerBase player = _screens.Player.Mgr;
+            NetworkBattleManagerBase opponent = _screens.Opponent.Mgr;
+            player.VfxMgr.RegisterSequentialVfx(player.OperateMgr.TurnEndOperation(true));
+            Assert.True(_screens.RunUntil(() => opponent.BattlePlayer.IsSelfTurn && player.BattleEnemy.IsSelfTurn));
+            RealTimeNetworkAgent agent = _screens.Player.Agent;
+            int playedBefore = _screens.Player.Played.Count;
+
+            // the game's clock all but stands: no keep-alive asks for what was missed meanwhile
+            PlayerLoop.FixedStep = 0.0001f;
+            Assert.True(_session.Server.Battles.Drop(_session.Player.ViewerId));
+            Assert.True(_screens.RunUntil(() => !agent.IsOpen()));
+            _screens.OpponentPlaysACard();
+            Assert.True(_screens.RunUntil(() => agent.IsOpen()));
+            _screens.OpponentEndsItsTurn();
+            Assert.True(_screens.RunUntil(() => agent.StockReceiveCount == 2));
+            _screens.RunUntil(() => false, 0.3f);
+            Assert.Equal(playedBefore, _screens.Player.Played.Count);
+            Assert.Empty(player.BattleEnemy.InPlayCards);
+            Assert.True(player.BattleEnemy.IsSelfTurn);
+
+            PlayerLoop.FixedStep = 0.25f;
+            Assert.True(_screens.RunUntil(() => player.BattlePlayer.IsSelfTurn && player.BattleEnemy.InPlayCards.Count == 1));
+            Assert.Equal(new[] { "PlayActions", "TurnEndActions", "TurnEnd" }, _screens.Player.Played.Skip(playedBefore));
+        }
     }
 }
