@@ -14,8 +14,9 @@ namespace Wizard.Tests.NetBattle
     /// manager each frame, and the manager runs each frame (UnityEventAgent). The opponent's is a
     /// second connection of the project's own agent (RealTimeNetworkAgent) and a second battle
     /// manager: what it receives is handed to that manager's receiver, as the battle agent does,
-    /// and its manager runs, in the opponent's turn of the game's statics (the agent the sender
-    /// uses, the players' info) between the player's frames.
+    /// and its manager runs, between the player's frames, with the game's statics (the agent the
+    /// sender uses, the players' info, the signed-in user, the finish request) the opponent's
+    /// while it runs.
     /// </summary>
     internal sealed class NetBattleScreens
     {

@@ -95,6 +95,7 @@ namespace Wizard.Tests.NetBattle
             GameMgr.GetIns().DestroyBattleManagements();
             GameMgr.GetIns().SetNetworkUserInfoData(null);
             Global.IS_LOAD_ALLDONE = false;
+            Wizard.Data.Master = null;
             Cute.Toolbox.DeviceManager = null;
             Certification.InitializeFileds();
             Server.Dispose();
