@@ -456,7 +456,7 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     /// </summary>
     protected override bool IsPlayerDeckMadeFirst
     {
-        get { return GameMgr.GetIns().GetNetworkUserInfoData().TurnState == 0; }
+        get { return GameMgr.GetIns().GetNetworkUserInfoData() == null || GameMgr.GetIns().GetNetworkUserInfoData().TurnState == 0; }
     }
 
     /// <summary>Both sides load the field the server chose.</summary>
