@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using Wizard.Battle.UI;
@@ -129,16 +130,21 @@ namespace Wizard.Tests.AI
         [Fact]
         public void TheComputerSwapsWhatItsFirstTurnsCannotPayFor()
         {
-            UnityEngine.PlayerLoop.Reset();
-            var t = new BattleTestHelper().Card(40, "cheap", UNIT, 2, 2, 2).Card(41, "dear", UNIT, 7, 7, 7);
-            t.Start(null, new[] { 41, 41, 41, 40, 40, 40 });
-            SetUpAI(t);
+            BattleTestHelper t;
+            List<BattleCardBase> dear, cheap;
+            // The opening hand is dealt by chance: deal again until it holds cards of both kinds.
+            do
+            {
+                UnityEngine.PlayerLoop.Reset();
+                t = new BattleTestHelper().Card(40, "cheap", UNIT, 2, 2, 2).Card(41, "dear", UNIT, 7, 7, 7);
+                t.Start(null, new[] { 41, 41, 41, 40, 40, 40 });
+                SetUpAI(t);
+                t.Run(t.Mgr.SingleMulliganMgr.MulliganStartDraw(true, new SkillProcessor()));
+                dear = t.Enemy.HandCardList.Where(c => c.CardId == 41).ToList();
+                cheap = t.Enemy.HandCardList.Where(c => c.CardId == 40).ToList();
+            }
+            while (dear.Count == 0 || cheap.Count == 0);
             var mulligan = t.Mgr.SingleMulliganMgr;
-            t.Run(mulligan.MulliganStartDraw(true, new SkillProcessor()));
-            var dear = t.Enemy.HandCardList.Where(c => c.CardId == 41).ToList();
-            var cheap = t.Enemy.HandCardList.Where(c => c.CardId == 40).ToList();
-            Assert.NotEmpty(dear);
-            Assert.NotEmpty(cheap);
 
             t.Run(mulligan.Submit(t.Mgr));
 
