@@ -253,6 +253,8 @@ namespace GameServer
                 case "rank_battle/add_all_client_log":
                 case "rank_battle/add_last_turn_log":
                     return ClientLog(request);
+                case Billing.CHARGE_PATH + "query_product":
+                    return _server.Billing.ProductList();
             }
             Func<Request, User, JsonObject> api;
             if (!_sessionApis.TryGetValue(request.Api, out api))
@@ -381,7 +383,8 @@ namespace GameServer
             // The account's name: the account id at its channel (debug logins: the viewer id).
             data["username"] = isDebugLogin ? user.ViewerId.ToString() : user.Uid + "@" + request.Text("login_channel");
             data["gid"] = GAME_ID;
-            data["charge_url"] = "";
+            // The payment channel's server: its product list is at charge_url + "query_product".
+            data["charge_url"] = appAddress + Billing.CHARGE_PATH;
             data["get_orderId_url"] = "";
             data["env_secret_key"] = "";
             data["gm_token_url"] = "";

@@ -12,7 +12,8 @@ namespace GameServer
     ///   msg   a packed message: InitNetwork is answered, InitBattle/InitRoomBattle joins the battle
     ///         of the BattleId (or the next free one) and two joined are sent Matched, Loaded from
     ///         both starts the battle (BattleStart), any other uri goes to the opponent as
-    ///         synchronize, numbered for the receiver (playSeq). An ack answers the sender's pubSeq;
+    ///         synchronize, numbered for the receiver (playSeq; an Echo, the answer to an operation
+    ///         the receiver waits for before it plays more, goes unnumbered). An ack answers the sender's pubSeq;
     ///         a pubSeq already had is answered but not passed on again.
     ///   hand  a packed list, passed on to the opponent as it is.
     ///   alive the keep-alive (Gungnir): answered with both sides' connection states and the last
@@ -212,8 +213,11 @@ namespace GameServer
                         JsonObject relayed = (JsonObject)message.DeepClone();
                         relayed.Remove("pubSeq");
                         relayed.Remove("try");
-                        opponent.Received.Add(relayed);
-                        relayed["playSeq"] = opponent.Received.Count;
+                        if (uri != "Echo")
+                        {
+                            opponent.Received.Add(relayed);
+                            relayed["playSeq"] = opponent.Received.Count;
+                        }
                         Queue(opponent, relayed, sends);
                     }
                     break;
@@ -368,6 +372,22 @@ namespace GameServer
             {
                 session.Emit("synchronize", NodeCodec.Pack(resume));
             }
+        }
+
+        /// <summary>Cuts the viewer's connection, as a network gone; false when it has none.</summary>
+        public bool Drop(int viewerId)
+        {
+            NodeSession session;
+            lock (_lock)
+            {
+                session = _players.Where(p => p.Value.ViewerId == viewerId && p.Value.Session == p.Key).Select(p => p.Key).FirstOrDefault();
+            }
+            if (session == null)
+            {
+                return false;
+            }
+            session.Drop();
+            return true;
         }
 
         /// <summary>How far a viewer's battle went, as a recovery asks (battle/get_recovery_params).</summary>
