@@ -40,6 +40,12 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => Build(typeof(T), scene.ToString(), 0));
 	}
 
+	/// <summary>A part that another screen's prefab holds (the card detail of my page's battle page).</summary>
+	public static T BuildPart<T>() where T : Component
+	{
+		return Build(typeof(T), typeof(T).Name, 1).GetComponent<T>();
+	}
+
 	/// <summary>The object of the script, its widgets and objects made for its serialized fields.</summary>
 	private static GameObject Build(Type type, string name, int depth)
 	{

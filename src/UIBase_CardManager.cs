@@ -221,6 +221,7 @@ public class UIBase_CardManager : MonoBehaviour
 		data.CardObj = obj;
 		data.isPremiere = isPremiere;
 		CardParameter card = CardMaster.GetInstance().GetCardParameterFromId(cardId);
+		AddCardParts(obj, card, layer);
 		if (card != null)
 		{
 			data.Names = card.CardName;
@@ -236,6 +237,38 @@ public class UIBase_CardManager : MonoBehaviour
 			data.EvolOk = card.CharType == CardBasePrm.CharaType.NORMAL;
 		}
 		return data;
+	}
+
+	/// <summary>
+	/// The card's parts the screens look up: the base the sleeve is drawn on (its one level of
+	/// detail), the cost and name
+	/// (and a follower's attack and life) labels, and the kind's specular layer.
+	/// </summary>
+	private static void AddCardParts(GameObject obj, CardParameter card, int layer)
+	{
+		MeshRenderer cardBase = new GameObject("CardBase").AddComponent<MeshRenderer>();
+		cardBase.transform.parent = obj.transform;
+		obj.AddComponent<LODGroup>().SetLODs(new[] { new LOD(1f, new Renderer[] { cardBase }) });
+		bool isUnit = card != null && card.CharType == CardBasePrm.CharaType.NORMAL;
+		AddCardLabel(obj, "Cost", card != null ? card.Cost.ToString() : "");
+		AddCardLabel(obj, "Name", card != null ? card.CardName : "");
+		if (isUnit)
+		{
+			AddCardLabel(obj, "Atk", card.Atk.ToString());
+			AddCardLabel(obj, "Life", card.Life.ToString());
+		}
+		string specular = isUnit ? "SpecularUnit" : card != null && card.CharType == CardBasePrm.CharaType.SPELL ? "SpecularSpell" : "SpecularField";
+		GameObject specularObj = new GameObject(specular);
+		specularObj.AddComponent<MeshRenderer>();
+		specularObj.transform.parent = obj.transform;
+		UIManager.GetInstance().SetLayerRecursive(obj.transform, layer);
+	}
+
+	/// <summary>A label part of a card, the card decoration's clone ("Cost(Clone)/CostLabel").</summary>
+	private static void AddCardLabel(GameObject card, string part, string text)
+	{
+		GameObject partObj = UnityEngine.Object.Instantiate(Resources.Load("Prefab/CardDeco/" + part) as GameObject, card.transform);
+		partObj.transform.Find(part + "Label").GetComponent<UILabel>().text = text;
 	}
 
 	/// <summary>

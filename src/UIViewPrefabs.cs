@@ -26,6 +26,25 @@ public static class UIViewPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.CommonBackGround, CommonBackGround.BuildPrefab);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.ClassSelectionPage, ClassSelectionPage.BuildPrefab);
 		PrefabBuilder.Provide("UI/CreateNameView", BuildCreateNameView);
+		PrefabBuilder.Provide("UI/ZenvaLor_CardViewModeBG", BuildCardViewModeBG);
+		foreach (string kind in new[] { "Unit", "Spell", "Field" })
+		{
+			// カードの枠の光沢 (the my page card's frame materials)
+			string material = kind + "CardFrameSpecularMat";
+			Resources.Provide("card_frame_material_plus/" + material, () => new Material(Shader.Find("CardFrameSpecular")) { name = material });
+		}
+		foreach (string kind in new[] { "Unit", "Spell", "Field" })
+		{
+			// 手札のカード (the hand card the card detail shows: its frame and low frame meshes)
+			string cardName = kind;
+			PrefabBuilder.Provide("hand_card/" + cardName, () => BuildHandCard(cardName));
+		}
+		foreach (string deco in new[] { "Cost", "Atk", "Life", "Name" })
+		{
+			// カードの装飾 (a card's label part)
+			string decoName = deco;
+			PrefabBuilder.Provide("Prefab/CardDeco/" + decoName, () => BuildCardDeco(decoName));
+		}
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "NtRealNameRegister", () => PrefabBuilder.Filled<NtRealNameRegister>("NtRealNameRegister"));
@@ -255,8 +274,9 @@ public static class UIViewPrefabs
 		return board;
 	}
 
-	/// <summary>How many of each list a my page's page has (card panels, their labels...).</summary>
-	private const int MY_PAGE_LIST_COUNT = 5;
+	/// <summary>How many of each list a my page's page has (card panels, their labels...); the card
+	/// panels' motion goes up to four.</summary>
+	private const int MY_PAGE_LIST_COUNT = 4;
 
 	/// <summary>
 	/// My page: the layer the pages and the header go under, the home's fixed part (centre card,
@@ -268,13 +288,9 @@ public static class UIViewPrefabs
 		GameObject root = new GameObject("MyPage");
 		root.AddComponent<UIPanel>();
 		MyPageMenu menu = root.AddComponent<MyPageMenu>();
-		GameObject layerRoot = PrefabBuilder.Child(root, "MyPageLayerRoot");
+		GameObject layerRoot = PrefabBuilder.Child(root, "PanelMyPage");
 		PrefabBuilder.Set(menu, "_myPageLayerRoot", layerRoot);
-
-		MyPageHomeStatic homeStatic = PrefabBuilder.Child<MyPageHomeStatic>(layerRoot, "HomeStatic");
-		PrefabBuilder.Set(homeStatic, "_myPageMenu", menu);
-		PrefabBuilder.Fill(homeStatic, 1, MY_PAGE_LIST_COUNT);
-		PrefabBuilder.Set(menu, "_homeStatic", homeStatic);
+		PrefabBuilder.Set(menu, "_homeStatic", BuildMyPageHomeStatic(layerRoot, menu));
 
 		PrefabBuilder.Set(menu, "_pagePrefabHome", MyPagePage<MyPageItemHome>("Home"));
 		PrefabBuilder.Set(menu, "_pagePrefabSoroPlay", MyPagePage<MyPageItemSoroPlay>("SoroPlay"));
@@ -287,12 +303,115 @@ public static class UIViewPrefabs
 		return root;
 	}
 
+	/// <summary>
+	/// The home's fixed part (HomeStatic, which the card detail finds by its path): the deck's
+	/// cards on a circle the camera card looks at and the chosen card in front; the strip of
+	/// textures a swipe scrolls to turn the circle, with the evolve and card detail buttons; and
+	/// the small card detail with the touch areas that turn the card or close it.
+	/// </summary>
+	private static MyPageHomeStatic BuildMyPageHomeStatic(GameObject layerRoot, MyPageMenu menu)
+	{
+		GameObject home = PrefabBuilder.Child(layerRoot, "HomeStatic");
+		MyPageHomeStatic homeStatic = home.AddComponent<MyPageHomeStatic>();
+		MyPageCenterCard centerCard = home.AddComponent<MyPageCenterCard>();
+		GameObject contents = PrefabBuilder.Child(home, "Root");
+		GameObject cardCircle = PrefabBuilder.Child(contents, "CardOya");
+		centerCard.CardOyaObj = cardCircle;
+		centerCard.CardDetailOya = PrefabBuilder.Child(contents, "CardDetailOya");
+		GameObject cardTween = PrefabBuilder.Child(centerCard.CardDetailOya, "CardDetailTween");
+		PrefabBuilder.Set(centerCard, "CardDetailTweenObj", cardTween);
+		PrefabBuilder.Set(centerCard, "CameraCard", PrefabBuilder.Child(contents, "CameraCard"));
+
+		MyPageCharaMenu charaMenu = PrefabBuilder.Child<MyPageCharaMenu>(contents, "CharaMenu");
+		UIButton evolve = PrefabBuilder.Button(charaMenu.gameObject, "SinkaButton");
+		PrefabBuilder.Set(charaMenu, "sinkaButton", evolve);
+		PrefabBuilder.Set(charaMenu, "labelSinkaButton", evolve.GetComponentInChildren<UILabel>());
+		UIButton cardDetailButton = PrefabBuilder.Button(charaMenu.gameObject, "CardDetailButton");
+		PrefabBuilder.Set(charaMenu, "cardDetailButton", cardDetailButton);
+		PrefabBuilder.Set(charaMenu, "labelCardDetailButton", cardDetailButton.GetComponentInChildren<UILabel>());
+		GameObject scrollObj = PrefabBuilder.Child(charaMenu.gameObject, "Scroll");
+		scrollObj.AddComponent<UIPanel>();
+		PrefabBuilder.Set(charaMenu, "scroll", scrollObj.AddComponent<UIScrollView>());
+		GameObject texBase = PrefabBuilder.Child(scrollObj, "TexBase");
+		PrefabBuilder.Set(charaMenu, "texBase", texBase);
+		PrefabBuilder.Set(charaMenu, "scrollCenterOnChild", texBase.AddComponent<UICenterOnChild>());
+		PrefabBuilder.Set(charaMenu, "originalTex", PrefabBuilder.Texture(texBase, "OriginalTex", 100, 140));
+		UISprite swipe = PrefabBuilder.Sprite(charaMenu.gameObject, "ScrollCollider", 1280, 500);
+		swipe.gameObject.AddComponent<BoxCollider>();
+		swipe.gameObject.AddComponent<UIDragScrollView>();
+		PrefabBuilder.Set(charaMenu, "scrollColliderObj", swipe.gameObject);
+		PrefabBuilder.Set(charaMenu, "cardManager", centerCard);
+		PrefabBuilder.Set(charaMenu, "CardMainObj", cardCircle);
+
+		MyPageCardDetail cardDetail = PrefabBuilder.Child<MyPageCardDetail>(contents, "CardDetail");
+		PrefabBuilder.Set(cardDetail, "prefabCardDetailWindow", SimpleCardDetail.BuildPrefab());
+		PrefabBuilder.Set(cardDetail, "m_CardObj", cardTween);
+		UISprite cardTouch = PrefabBuilder.Sprite(cardDetail.gameObject, "CardTouch", 300, 400);
+		cardTouch.gameObject.AddComponent<BoxCollider>();
+		PrefabBuilder.Set(cardDetail, "m_TouchEventListener", UIEventListener.Get(cardTouch.gameObject));
+		UISprite backTouch = PrefabBuilder.Sprite(cardDetail.gameObject, "TouchColliderBG", 1280, 720);
+		backTouch.gameObject.AddComponent<BoxCollider>();
+		PrefabBuilder.Set(cardDetail, "_touchColliderBG", UIEventListener.Get(backTouch.gameObject));
+
+		PrefabBuilder.Set(centerCard, "m_CardDetail", cardDetail);
+		PrefabBuilder.Set(centerCard, "cardMoveManager", charaMenu);
+		PrefabBuilder.Set(homeStatic, "_centerCardMove", centerCard);
+		PrefabBuilder.Set(homeStatic, "_charaMenu", charaMenu);
+		PrefabBuilder.Set(homeStatic, "_cardDetail", cardDetail);
+		PrefabBuilder.Set(homeStatic, "_contentsRoot", contents);
+		PrefabBuilder.Set(homeStatic, "_myPageMenu", menu);
+		return homeStatic;
+	}
+
+	/// <summary>
+	/// The backdrop of the my page card's enlarged view, whose tap closes it.
+	/// </summary>
+	public static GameObject BuildCardViewModeBG()
+	{
+		GameObject root = new GameObject("ZenvaLor_CardViewModeBG");
+		UISprite bg = PrefabBuilder.Sprite(root, "CardViewBG", 1280, 720);
+		bg.gameObject.AddComponent<BoxCollider>();
+		bg.gameObject.SetActive(false);
+		return root;
+	}
+
+	/// <summary>A hand card: the frame and its low detail frame, each a mesh without art.</summary>
+	private static GameObject BuildHandCard(string kind)
+	{
+		GameObject card = new GameObject(kind);
+		foreach (string part in new[] { "Frame", "FrameLow" })
+		{
+			GameObject frame = PrefabBuilder.Child(card, part);
+			frame.AddComponent<MeshFilter>();
+			frame.AddComponent<MeshRenderer>();
+		}
+		return card;
+	}
+
+	/// <summary>A card's label part (Cost, Atk, Life, Name) with its label ("CostLabel").</summary>
+	private static GameObject BuildCardDeco(string part)
+	{
+		GameObject deco = new GameObject(part);
+		PrefabBuilder.Label(deco, part + "Label");
+		return deco;
+	}
+
 	/// <summary>A page of my page: a prefab of its own, its script's fields filled.</summary>
 	private static GameObject MyPagePage<T>(string name) where T : MyPageItem
 	{
 		GameObject page = new GameObject("MyPageItem" + name);
 		page.AddComponent<UIPanel>();
-		PrefabBuilder.Fill(page.AddComponent<T>(), 1, MY_PAGE_LIST_COUNT);
+		T item = page.AddComponent<T>();
+		PrefabBuilder.Fill(item, 1, MY_PAGE_LIST_COUNT);
+		if (item is MyPageItemBattle)
+		{
+			PrefabBuilder.Set(item, "_cardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>());
+		}
+		// each card panel fades by a panel of its own
+		foreach (MyPageCardPanel panel in item.CardPanelList ?? new MyPageCardPanel[0])
+		{
+			panel.gameObject.AddComponent<UIPanel>();
+		}
 		return page;
 	}
 

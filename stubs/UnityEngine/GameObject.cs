@@ -319,15 +319,29 @@ namespace UnityEngine
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
+            // the search starts from this object as if it were active: only the children switched
+            // off below it are left out
             List<Component> found = new List<Component>();
             foreach (Transform t in m_Transform.WalkSelfFirst())
             {
-                if (includeInactive || t.gameObject.activeInHierarchy)
+                if (includeInactive || IsActiveBelow(t))
                 {
                     found.AddRange(t.gameObject.GetComponents(type));
                 }
             }
             return found.ToArray();
+        }
+
+        private bool IsActiveBelow(Transform t)
+        {
+            for (; t != m_Transform; t = t.parent)
+            {
+                if (!t.gameObject.activeSelf)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         public T GetComponentInParent<T>()
