@@ -106,6 +106,17 @@ public abstract partial class BattleManagerBase
         return GameMgr.GetIns().GetDataMgr().GetSoroPlay3DFieldID();
     }
 
+    /// <summary>
+    /// Makes the battle's start screen under the battle view and sets it up with the scene's
+    /// loader; a new battle against a player waits for it to be ready.
+    /// </summary>
+    public void SetupBattleStartControl(SBattleLoad battleLoad)
+    {
+        PrefabMgr prefabMgr = GameMgr.GetIns().GetPrefabMgr();
+        BattleStartControl = prefabMgr.CloneObjectToParent(prefabMgr.Get(BattlePrefabs.BATTLE_START_PATH), battleLoad.gameObject).GetComponent<BattleStartControl>();
+        BattleStartControl.SetUp(battleLoad);
+    }
+
     /// <summary>Loads what the opponent's side shows; the effect ends when it is ready.</summary>
     public virtual VfxBase LoadOpponentObjects()
     {

@@ -9,11 +9,14 @@ public static class BattlePrefabs
 {
 	/// <summary>The prefab BattleCoroutine and EnemyAICoroutine make their host from.</summary>
 	public const string BATTLE_COROUTINE_PATH = "Prefab/Game/_BattleCoroutine";
+	/// <summary>The battle's start screen, which the battle view loads and the battle makes.</summary>
+	public const string BATTLE_START_PATH = "Prefab/UI/BattleStart";
 
 	public static void Register()
 	{
 		PrefabBuilder.Provide(BATTLE_COROUTINE_PATH, BuildBattleCoroutine);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Battle, BuildBattleView);
+		PrefabBuilder.Provide(BATTLE_START_PATH, BuildBattleStart);
 	}
 
 	public static GameObject BuildBattleCoroutine()
@@ -48,6 +51,28 @@ public static class BattlePrefabs
 		loader.LifePoolIcon = PrefabBuilder.Child(root, "LifePoolIcon");
 		loader.m_DeckCardTemplate = PrefabBuilder.Child(root, "DeckCard");
 		loader.m_DeckCardTemplate.SetActive(false);
+		return root;
+	}
+
+	/// <summary>
+	/// The battle's start screen (BattleStartControl): each side's user panel (degree, emblem,
+	/// country and rank textures, name and point labels, the official user icon), the leaders,
+	/// their classes and the first and second cards.
+	/// </summary>
+	public static GameObject BuildBattleStart()
+	{
+		GameObject root = new GameObject("BattleStart");
+		root.AddComponent<UIPanel>();
+		BattleStartControl control = root.AddComponent<BattleStartControl>();
+		foreach (string panelName in new[] { "UserPanelP", "UserPanelE" })
+		{
+			NguiObjs panel = PrefabBuilder.Child<NguiObjs>(root, panelName);
+			panel.textures = new UITexture[] { PrefabBuilder.Texture(panel.gameObject, "Degree"), PrefabBuilder.Texture(panel.gameObject, "Emblem"), PrefabBuilder.Texture(panel.gameObject, "Country"), PrefabBuilder.Texture(panel.gameObject, "Rank") };
+			panel.labels = new UILabel[] { PrefabBuilder.Label(panel.gameObject, "Name"), PrefabBuilder.Label(panel.gameObject, "Point") };
+			PrefabBuilder.Fill(panel.gameObject.AddComponent<Wizard.BattleStartUserPanel>());
+			PrefabBuilder.Set(control, panelName, panel);
+		}
+		PrefabBuilder.Fill(control);
 		return root;
 	}
 }

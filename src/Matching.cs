@@ -706,6 +706,8 @@ public class Matching
 					isGoBattle = true;
 					_matchingTimeCheker.Stop();
 					GotoBattle();
+					// the battle view has loaded the battle and waits for this start (SBattleLoad)
+					BattleManagerBase.GetIns().SBattleLoad.StartBattleScene();
 				}));
 				break;
 		}

@@ -65,6 +65,11 @@ public class SBattleLoad : MonoBehaviour
             {
                 yield return null;
             }
+            // the start screen of a battle against a player, which the matching waits for
+            if (GameMgr.GetIns().IsNetworkBattle)
+            {
+                battleMgr.SetupBattleStartControl(this);
+            }
         }
         isLoadEnd = true;
     }
@@ -96,7 +101,9 @@ public class SBattleLoad : MonoBehaviour
 
     /// <summary>
     /// Loads the battle and, once loaded, tells whoever waits for it. A new battle then starts;
-    /// a resumed one is started by its recovery, once it has what it needs.
+    /// a resumed one is started by its recovery, once it has what it needs; a new one against a
+    /// player tells the server it has loaded, and is started by the matching once the server
+    /// has started it (BattleStart).
     /// </summary>
     public void WaitCallBack()
     {
@@ -112,7 +119,12 @@ public class SBattleLoad : MonoBehaviour
         }
         OnEndWaitCallBack?.Invoke();
         var battleMgr = BattleManagerBase.GetIns();
-        if (battleMgr != null && !battleMgr.IsRecovery)
+        var gameMgr = GameMgr.GetIns();
+        if (battleMgr is NetworkBattleManagerBase && !battleMgr.IsRecovery && !gameMgr.IsAINetwork && !gameMgr.IsWatchBattle && !gameMgr.IsReplayBattle)
+        {
+            ((NetworkBattleManagerBase)battleMgr).NetworkSender.SendLoaded();
+        }
+        else if (battleMgr != null && !battleMgr.IsRecovery)
         {
             StartBattleScene();
         }

@@ -164,6 +164,8 @@ namespace GameServer
             info["classId"] = deck.ClassId;
             info["charaId"] = deck.LeaderSkinId != 0 ? deck.LeaderSkinId : deck.ClassId;
             info["sleeveId"] = deck.SleeveId;
+            info["emblemId"] = user != null ? user.EmblemId : 0;
+            info["degreeId"] = user != null ? user.DegreeId : 0;
             RankState rank;
             if (user != null && user.Ranks.TryGetValue(deck.Format, out rank))
             {

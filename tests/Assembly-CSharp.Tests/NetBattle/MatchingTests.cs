@@ -80,8 +80,9 @@ namespace Wizard.Tests.NetBattle
             PlayerLoop.RunFor(0.2f);
             Assert.False(UIManager.GetInstance().isOpenDialog());
 
-            Cute.TimeUtil.SetServerTime(Cute.TimeUtil.GetTimeStamp(true) + GameServer.Matchmaking.TIMEOUT_PERIOD + 1);
-            Assert.True(run(() => UIManager.GetInstance().isOpenDialog()));
+            // the clock stays past the time-out, though each answer to the matching's retries sets it back
+            long late = Cute.TimeUtil.GetTimeStamp(true) + GameServer.Matchmaking.TIMEOUT_PERIOD + 1;
+            Assert.True(run(() => { Cute.TimeUtil.SetServerTime(late); return UIManager.GetInstance().isOpenDialog(); }));
             Assert.Null(matching.CoroutineMonoBehaviour);
             Assert.Equal("Battle_0412", UnityEngine.Object.FindObjectOfType<DialogBase>().GetTitleLabelStr());
         }

@@ -53,9 +53,6 @@ namespace Wizard.Tests.NetBattle
         public void Connect()
         {
             BattleId = _session.Pair();
-            Opponent.Agent = new GameObject("OpponentAgent").AddComponent<RealTimeNetworkAgent>();
-            Opponent.Info = new NetworkUserInfoData();
-            Opponent.Agent.OnReceivedEvent = m => Opponent.Inbox.Add(m);
             Player.Agent = new GameObject("_TurnBaseManager").AddComponent<RealTimeNetworkBattleAgent>();
             Player.Info = GameMgr.GetIns().GetNetworkUserInfoData();
             Use(Player);
@@ -64,12 +61,70 @@ namespace Wizard.Tests.NetBattle
             Player.Agent.Connect(_session.Player.ViewerId, BattleId, () => { });
             Player.Agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.InitBattle);
             Assert.True(RunUntil(() => Player.Agent.IsOpen() && Player.Agent.StockEmitCount == 0));
-            Opponent.Agent.Connect(_session.Opponent.ViewerId, BattleId, () => { });
-            Opponent.Agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.InitBattle);
+            ConnectOpponent();
             Assert.True(RunUntil(() => Player.Info.GetOpponentUserID() == _session.Opponent.ViewerId && Opponent.Info.GetOpponentUserID() == _session.Player.ViewerId));
             // the keep-alive runs from now on, as the matching starts it once connected
             Player.Agent.StartGungnir();
             Opponent.Agent.StartGungnir();
+        }
+
+        /// <summary>The opponent's screen connects to the node server and joins the battle.</summary>
+        private void ConnectOpponent()
+        {
+            Opponent.Agent = new GameObject("OpponentAgent").AddComponent<RealTimeNetworkAgent>();
+            Opponent.Info = new NetworkUserInfoData();
+            Opponent.Agent.OnReceivedEvent = m => Opponent.Inbox.Add(m);
+            Opponent.Agent.Connect(_session.Opponent.ViewerId, BattleId, () => { });
+            Opponent.Agent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.InitBattle);
+        }
+
+        /// <summary>
+        /// The game's own way into a free battle: the opponent waits in the queue; the player's
+        /// matching (Matching_Free, run each frame as the matching screen runs it) finds it,
+        /// connects and, once the opponent's screen has joined, opens the battle view. The view
+        /// makes and loads the player's battle, sets up its start screen and says it has loaded;
+        /// the opponent's screen makes and loads its battle (as Start does). The node server
+        /// starts the battle on both (BattleStart): the player's matching goes to the battle and
+        /// the battle view opens it; the opponent's opens with the first player the server named.
+        /// </summary>
+        public void MatchInTheBattleView()
+        {
+            Assert.Equal((int)Matching.DoMatchingResult.RC_BATTLE_MATCHING_WAITING, _session.DoMatching(_session.Opponent, 1).matchingState);
+            _session.LoadUserData();
+            // the battle view waits for the game's data: held until the opponent's screen has made
+            // its battle, so that the battle the game names (BattleManagerBase.GetIns) is the player's
+            Global.IS_LOAD_ALLDONE = false;
+            Matching_Free matching = new Matching_Free();
+            matching.FirstSetting(NetBattleSession.CLASS_ID, 1, false);
+            _matching = matching;
+            Assert.True(PlayerLoop.RunUntil(() => { matching.UpdateOffLineMatching(); return ToolboxGame.RealTimeNetworkAgent != null && ToolboxGame.RealTimeNetworkAgent.CurrentMatchingStatus == RealTimeNetworkAgent.MatchingStatus.Connect; }, 20f));
+            Player.Agent = ToolboxGame.RealTimeNetworkAgent;
+            Player.Agent.OnReceivedEvent += m => Player.Played.Add(m["uri"].ToString());
+            Player.Info = GameMgr.GetIns().GetNetworkUserInfoData();
+            Player.FinishTask = RealTimeNetworkAgent.FinishTaskBase;
+            BattleId = _session.DoMatching(_session.Opponent, 0).battleId;
+            ConnectOpponent();
+            Opponent.Agent.StartGungnir();
+            Assert.True(RunUntil(() => Opponent.Info.GetOpponentUserID() == _session.Player.ViewerId && UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle));
+
+            // the data manager the matching set for the player is the opponent's while its battle loads
+            DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+            List<int> deck = dataMgr.GetCurrentDeckData().ToList();
+            List<int> enemyDeck = dataMgr.GetCurrentEnemyDeckData().ToList();
+            int charaId = dataMgr.GetPlayerCharaId();
+            int enemyCharaId = dataMgr.GetEnemyCharaId();
+            Opponent.Mgr = Make(Opponent);
+            AsOpponent(() => Load(Opponent.Mgr));
+            dataMgr.SetCurrentDeckData(deck);
+            dataMgr.SetCurrentEnemyDeckData(enemyDeck);
+            dataMgr.SetPlayerCharaId(charaId);
+            dataMgr.SetEnemyCharaId(enemyCharaId);
+            Global.IS_LOAD_ALLDONE = true;
+
+            Assert.True(RunUntil(() => BattleManagerBase.GetIns() != Opponent.Mgr && BattleManagerBase.GetIns() is NetworkBattleManagerBase));
+            Player.Mgr = (NetworkBattleManagerBase)BattleManagerBase.GetIns();
+            Assert.True(RunUntil(() => Opponent.Info.SelfBattleStartInfo != null && Player.Mgr.GetCurrentPhase() is NetworkMulliganPhase));
+            AsOpponent(() => Opponent.Mgr.StartOpening(Opponent.Info.TurnState));
         }
 
         /// <summary>Both keep their opening hands; the first player's (the player's) turn starts on both screens.</summary>
@@ -119,6 +174,8 @@ namespace Wizard.Tests.NetBattle
         }
 
         private Screen _current;
+        /// <summary>The player's matching, run each frame while it goes on.</summary>
+        private Matching _matching;
 
         private Screen Use(Screen screen)
         {
@@ -229,6 +286,10 @@ namespace Wizard.Tests.NetBattle
             while (true)
             {
                 OpponentFrame();
+                if (_matching != null)
+                {
+                    _matching.UpdateOffLineMatching();
+                }
                 if (condition())
                 {
                     return true;

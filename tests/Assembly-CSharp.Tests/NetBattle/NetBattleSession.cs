@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Cute;
 using GameServer;
 using LitJson;
@@ -53,7 +54,9 @@ namespace Wizard.Tests.NetBattle
                 PrefabBuilder.Set(Cute.Toolbox.AudioManager, pool, parent);
             }
             Cute.Toolbox.MovieManager = boot.AddComponent<Cute.MovieManager>();
-            new GameObject("_Game").AddComponent<UIManager>();
+            GameObject game = new GameObject("_Game");
+            game.AddComponent<UIManager>();
+            game.AddComponent<VideoHostingUtil>();
             GameMgr.CreateIns();
             GameMgr.GetIns().CreateMgrIns(new GameObject("GameMgr"));
             GameMgr.GetIns().DestroyBattleManagements();
@@ -65,6 +68,17 @@ namespace Wizard.Tests.NetBattle
             // the leader of the class, as the class character master names it
             Wizard.Data.Master.ClassCharacterList.Add(new ClassCharacterMasterData(new[] { CLASS_ID.ToString(), CLASS_ID.ToString(), CLASS_ID.ToString(), "Leader", "1", "1", "0", "0", "1", "0" }));
             Wizard.Data.Master.StartLoadEmoteData(new List<string> { "emote_" + CLASS_ID });
+            // the degrees, emblems and honours the battle's start screen shows, from the tables the
+            // server serves, with their names (the title loads those along with the card texts)
+            foreach (string table in new[] { "text/degreetext", "text/emblemtext", "degree/degree_data", "emblem/emblem_data", "zenvalor/nt_honour" })
+            {
+                string file = System.IO.Path.Combine(Server.DataDir, "patch", "AssetBundles", "master", table);
+                Resources.Provide(table, () => new TextAsset(System.IO.File.ReadAllText(file)));
+            }
+            typeof(Master).GetMethod("StartLoadDegreeText", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Wizard.Data.Master, new object[] { "text/degreetext" });
+            typeof(Master).GetMethod("StartLoadEmblemText", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Wizard.Data.Master, new object[] { "text/emblemtext" });
+            Wizard.Data.Master.StartLoadDegree("degree/degree_data");
+            Wizard.Data.Master.StartLoadEmblem("emblem/emblem_data");
             JsonData fighter = new JsonData();
             fighter["card_id"] = FIGHTER_ID;
             fighter["card_name"] = "fighter";
@@ -96,6 +110,7 @@ namespace Wizard.Tests.NetBattle
             GameMgr.GetIns().SetNetworkUserInfoData(null);
             Global.IS_LOAD_ALLDONE = false;
             Wizard.Data.Master = null;
+            Wizard.Data.Load = null;
             Cute.Toolbox.DeviceManager = null;
             Certification.InitializeFileds();
             Server.Dispose();
@@ -127,6 +142,15 @@ namespace Wizard.Tests.NetBattle
             NetworkManager.StartCoroutine(NetworkManager.Connect(task, r => codes.Add(0), r => codes.Add(-(int)r), c => codes.Add(c), true, false, false, true));
             Assert.True(PlayerLoop.RunUntil(() => codes.Count > 0 && !NetworkManager.isConnect, 20f));
             Assert.Equal(new[] { 0 }, codes);
+        }
+
+        /// <summary>The user's data (load/index), and the honours, which know which of them the user has.</summary>
+        public void LoadUserData()
+        {
+            LoadTask load = new LoadTask();
+            load.SetParameter();
+            ConnectOk(load);
+            Wizard.Data.Master.StartLoadNtHonour("zenvalor/nt_honour");
         }
 
         /// <summary>A do_matching of the free battle as the user; its answer is in Data.DoMatchingDetail.</summary>

@@ -22,11 +22,17 @@ namespace Wizard.Tests.NetBattle
             _session.Dispose();
         }
 
+        /// <summary>
+        /// A free match made by the game's matching starts in the battle view (both sides loaded,
+        /// the start relayed by the node server), both keep their hands, and each side plays a
+        /// card and ends its turn, the other screen following.
+        /// </summary>
         [Fact]
-        public void EachSidePlaysACardAndEndsItsTurnAndTheOtherScreenFollows()
+        public void AFreeMatchStartsInTheBattleViewAndEachSidePlaysATurn()
         {
-            _screens.Connect();
-            _screens.Start();
+            _screens.MatchInTheBattleView();
+            Assert.Equal(RealTimeNetworkAgent.MatchingStatus.Prepared, _screens.Player.Agent.CurrentMatchingStatus);
+            Assert.True(_screens.Player.Mgr.BattleStartControl.IsReady);
             NetworkBattleManagerBase player = _screens.Player.Mgr;
             NetworkBattleManagerBase opponent = _screens.Opponent.Mgr;
 
