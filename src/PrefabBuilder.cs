@@ -24,13 +24,23 @@ public static class PrefabBuilder
 	/// </summary>
 	public static void Set(Component component, string name, object value)
 	{
+		Field(component, name).SetValue(component, value);
+	}
+
+	/// <summary>The value of the serialized field name of the component.</summary>
+	public static T Get<T>(Component component, string name)
+	{
+		return (T)Field(component, name).GetValue(component);
+	}
+
+	private static FieldInfo Field(Component component, string name)
+	{
 		for (Type type = component.GetType(); type != null; type = type.BaseType)
 		{
 			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 			if (field != null)
 			{
-				field.SetValue(component, value);
-				return;
+				return field;
 			}
 		}
 		throw new ArgumentException(component.GetType().Name + " has no field " + name);

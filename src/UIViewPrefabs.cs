@@ -45,6 +45,7 @@ public static class UIViewPrefabs
 			string decoName = deco;
 			PrefabBuilder.Provide("Prefab/CardDeco/" + decoName, () => BuildCardDeco(decoName));
 		}
+		PrefabBuilder.Provide("Prefab/UI/Menu/CardPanelMaintenancePlate", () => PrefabBuilder.Filled<CardPanelMaintenancePlate>("CardPanelMaintenancePlate"));
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "NtRealNameRegister", () => PrefabBuilder.Filled<NtRealNameRegister>("NtRealNameRegister"));
@@ -406,6 +407,18 @@ public static class UIViewPrefabs
 		if (item is MyPageItemBattle)
 		{
 			PrefabBuilder.Set(item, "_cardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>());
+		}
+		if (item is MyPageItemHome)
+		{
+			PrefabBuilder.Set(item, "_bannerPrefab", PrefabBuilder.Filled<MyPageBanner>("MyPageBanner"));
+			PrefabBuilder.Set(item, "_subBannerPrefab", PrefabBuilder.Filled<MyPageSubBanner>("MyPageSubBanner"));
+		}
+		MyPageItemArena arena = item as MyPageItemArena;
+		if (arena != null)
+		{
+			// the colosseum's card panel and entry are parts of their own
+			PrefabBuilder.Fill(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel").gameObject.AddComponent<ColosseumCardPanel>());
+			PrefabBuilder.Fill(PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").AddComponent<ColosseumEntry>());
 		}
 		// each card panel fades by a panel of its own
 		foreach (MyPageCardPanel panel in item.CardPanelList ?? new MyPageCardPanel[0])

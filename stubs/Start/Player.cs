@@ -19,6 +19,7 @@ namespace Start
         private static readonly Dictionary<string, int> s_Answers = new Dictionary<string, int>()
         {
             { "TelreVan_001", 1 },  // the resource download: download
+            { "Common_0036", 1 },   // the news page: close
         };
 
         private readonly Action<string> m_Print;

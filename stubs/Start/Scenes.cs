@@ -79,8 +79,17 @@ namespace Start
                 case "_Game":
                     Make("_Game", typeof(Wizard.SetUp), typeof(UIManager), typeof(Cute.GameTitleController),
                         typeof(VideoHostingManager), typeof(VideoHostingUtil), typeof(Wizard.TempData));
+                    MakeFilled<Tutorial.NtTutorialMgr>("NtTutorialMgr");
                     break;
             }
+        }
+
+        /// <summary>An object of the scene whose script's parts are set in the scene (its camera, panels...).</summary>
+        private static void MakeFilled<T>(string name) where T : Component
+        {
+            string path = "Scenes/" + name;
+            Resources.Provide(path, () => PrefabBuilder.Filled<T>(name));
+            UnityEngine.Object.Instantiate(Resources.Load(path)).name = name;
         }
 
         private static GameObject Make(string name, params Type[] components)
