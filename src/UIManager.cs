@@ -224,6 +224,7 @@ public partial class UIManager : MonoBehaviour
 	private ChangeViewSceneParam _currentParam;
 	private bool _isChangingView;
 	private bool _isReadyViewScene;
+	private bool _isViewReported;
 	private Action _onReadyFadeIn;
 	private readonly List<Action> _finishChangeViewFuncs = new List<Action>();
 	private int _lockCountChangeView;
@@ -423,6 +424,7 @@ public partial class UIManager : MonoBehaviour
 		_isChangingView = true;
 		_nextScene = scene;
 		_isReadyViewScene = false;
+		_isViewReported = false;
 
 		if (!param.IsSimpleChange)
 		{
@@ -551,6 +553,13 @@ public partial class UIManager : MonoBehaviour
 			onReady();
 		}
 		_isReadyViewScene = true;
+		// A simple change shows its view at once; the lock its caller took after asking for it
+		// (NextSceneSwitcher) holds the change's end until the view is ready.
+		if (_currentParam != null && _currentParam.IsSimpleChange && !_isViewReported)
+		{
+			Force_Decrement_LockCountChangeView();
+		}
+		_isViewReported = true;
 		if (isFadeOpen)
 		{
 			CreatFadeOpen(onFinishFadeIn);

@@ -376,6 +376,38 @@ public static class UIViewPrefabs
 		return root;
 	}
 
+	/// <summary>
+	/// My page's banner: the banners in a scroll view that wraps them and centres the chosen one,
+	/// its background (Anchor/Bg), and the left and right buttons.
+	/// </summary>
+	private static GameObject BuildMyPageBanner()
+	{
+		GameObject root = new GameObject("MyPageBanner");
+		MyPageBanner banner = root.AddComponent<MyPageBanner>();
+		PrefabBuilder.Sprite(PrefabBuilder.Child(root, "Anchor"), "Bg", 600, 200);
+		GameObject scroll = PrefabBuilder.Child(root, "ScrollView");
+		scroll.AddComponent<UIPanel>();
+		banner.scrollViewNt = scroll.AddComponent<UIScrollView>();
+		GameObject contents = PrefabBuilder.Child(scroll, "Contents");
+		PrefabBuilder.Set(banner, "_uiWrapContent", contents.AddComponent<UIWrapContent>());
+		PrefabBuilder.Set(banner, "_uiCenterOnChild", contents.AddComponent<UICenterOnChild>());
+		PrefabBuilder.Fill(banner);
+		return root;
+	}
+
+	/// <summary>The list of banners: a scroll view with its grid of banners, the scroll bar and the drag area.</summary>
+	private static NtBannerList BuildBannerList(GameObject parent)
+	{
+		NtBannerList list = PrefabBuilder.Child<NtBannerList>(parent, "NtBannerList");
+		GameObject scroll = PrefabBuilder.Child(list.gameObject, "ScrollView");
+		scroll.AddComponent<UIPanel>();
+		scroll.AddComponent<UIScrollView>();
+		PrefabBuilder.Set(list, "ScrollViewObject", scroll);
+		PrefabBuilder.Set(list, "GridContents", PrefabBuilder.Child<UIGrid>(scroll, "Grid"));
+		PrefabBuilder.Fill(list);
+		return list;
+	}
+
 	/// <summary>A hand card: the frame and its low detail frame, each a mesh without art.</summary>
 	private static GameObject BuildHandCard(string kind)
 	{
@@ -410,8 +442,18 @@ public static class UIViewPrefabs
 		}
 		if (item is MyPageItemHome)
 		{
-			PrefabBuilder.Set(item, "_bannerPrefab", PrefabBuilder.Filled<MyPageBanner>("MyPageBanner"));
+			PrefabBuilder.Set(item, "_bannerPrefab", BuildMyPageBanner());
 			PrefabBuilder.Set(item, "_subBannerPrefab", PrefabBuilder.Filled<MyPageSubBanner>("MyPageSubBanner"));
+			NtMyPageBannerListWrap bannerList = PrefabBuilder.Get<NtMyPageBannerListWrap>(item, "_bannerList");
+			bannerList.ntBannerList = BuildBannerList(bannerList.gameObject);
+		}
+		if (item is MyPageItemOther)
+		{
+			// the other page's buttons, a screen part of its own, and what moves them
+			Wizard.MyPageOtherButtons buttons = PrefabBuilder.Child<Wizard.MyPageOtherButtons>(page, "MyPageOtherButtons");
+			PrefabBuilder.Fill(buttons);
+			PrefabBuilder.Set(item, "_otherButtons", buttons);
+			PrefabBuilder.Set(PrefabBuilder.Get<MyPageOtherButtonMove>(item, "_otherButtonMove"), "_myPageOtherBtns", buttons);
 		}
 		MyPageItemArena arena = item as MyPageItemArena;
 		if (arena != null)

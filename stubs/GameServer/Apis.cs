@@ -92,6 +92,7 @@ namespace GameServer
                 { "gift/receive_gift", Presents.Receive },
             };
             AddShopApis();
+            AddPurchaseInfoApis();
             AddSealedApis();
             AddQuestApis();
             Missions.AddApis(_sessionApis);

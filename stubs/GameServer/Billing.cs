@@ -26,6 +26,7 @@ namespace GameServer
 
         private readonly object _lock = new object();
         private readonly Dictionary<string, Order> _orders = new Dictionary<string, Order>();
+        private readonly Dictionary<int, HashSet<string>> _bought = new Dictionary<int, HashSet<string>>();
         private readonly string _productFile;
 
         public Billing(string dataDir)
@@ -66,7 +67,22 @@ namespace GameServer
                     return null;
                 }
                 _orders.Remove(orderId);
+                BoughtBy(viewerId).Add(order.ProductId);
                 return order;
+            }
+        }
+
+        /// <summary>The products the user has been granted.</summary>
+        public HashSet<string> BoughtBy(int viewerId)
+        {
+            lock (_lock)
+            {
+                HashSet<string> bought;
+                if (!_bought.TryGetValue(viewerId, out bought))
+                {
+                    bought = _bought[viewerId] = new HashSet<string>();
+                }
+                return bought;
             }
         }
 
@@ -97,7 +113,8 @@ namespace GameServer
             return answer;
         }
 
-        private JsonObject Products()
+        /// <summary>The products on sale by id, each with its name, price and crystals.</summary>
+        public JsonObject Products()
         {
             return File.Exists(_productFile) ? JsonNode.Parse(File.ReadAllText(_productFile)) as JsonObject ?? new JsonObject() : new JsonObject();
         }

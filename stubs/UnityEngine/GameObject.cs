@@ -281,9 +281,10 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
+            // as GetComponentsInChildren: only the children switched off below this object are left out
             foreach (Transform t in m_Transform.WalkSelfFirst())
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy)
+                if (!includeInactive && !IsActiveBelow(t))
                 {
                     continue;
                 }
@@ -319,8 +320,8 @@ namespace UnityEngine
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
-            // the search starts from this object as if it were active: only the children switched
-            // off below it are left out
+            // the search starts from this object as if it were active (an object's script looks into
+            // its parts before it is shown): only the children switched off below it are left out
             List<Component> found = new List<Component>();
             foreach (Transform t in m_Transform.WalkSelfFirst())
             {
