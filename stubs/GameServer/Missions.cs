@@ -18,6 +18,9 @@ namespace GameServer
         /// <summary>How many missions a user has at a time.</summary>
         public const int MISSION_SLOTS = 3;
 
+        /// <summary>The message a mission's reward comes into the present box with, before the mission's name.</summary>
+        public const string REWARD_MESSAGE = "Mission cleared: ";
+
         public sealed class Mission
         {
             public int Id;
@@ -99,12 +102,18 @@ namespace GameServer
                     state.Count += amount;
                     if (state.Count >= mission.Require)
                     {
-                        PresentBox.Add(u, mission.RewardType, mission.RewardDetailId, mission.RewardNumber, "Mission cleared: " + mission.Name, now);
+                        PresentBox.Add(u, mission.RewardType, mission.RewardDetailId, mission.RewardNumber, REWARD_MESSAGE + mission.Name, now);
                         u.Missions.Remove(state);
                         Fill(u, mission.Id);
                     }
                 }
             });
+        }
+
+        /// <summary>The rewards of cleared missions still waiting in the user's present box.</summary>
+        public static int UnreceivedRewardCount(User user)
+        {
+            return user.Presents.Count(p => p.Message.StartsWith(REWARD_MESSAGE, StringComparison.Ordinal));
         }
 
         private static Mission Find(int id)

@@ -42,7 +42,7 @@ namespace GameServer
         };
 
         /// <summary>The server's day starts at midnight of UTC+8 (the client reads server times as that zone).</summary>
-        private static readonly TimeSpan ServerZone = TimeSpan.FromHours(8);
+        internal static readonly TimeSpan ServerZone = TimeSpan.FromHours(8);
 
         private readonly Server _server;
         private readonly Missions _missions;
