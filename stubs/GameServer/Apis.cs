@@ -95,6 +95,7 @@ namespace GameServer
             AddPurchaseInfoApis();
             AddSealedApis();
             AddQuestApis();
+            AddMyPageApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
