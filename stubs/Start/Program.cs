@@ -15,14 +15,23 @@ namespace Start
         {
             float seconds = args.Length > 0 ? float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : 60f;
             FreshInstall();
-            using (GameServer.Server server = new GameServer.Server(0))
+            // With GAME_SERVER set, the game talks to that server (another client's); else to its own.
+            using (GameServer.Server server = Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null ? new GameServer.Server(0) : null)
             {
-                // The tutorial's battles are not played here: the server counts them done for a
-                // new account, which goes from the title to my page.
-                server.NewUserTutorialStep = UserTutorial.TUTORIAL_END;
-                server.Start();
-                Wizard.LocalServerSetting.Apply(server.HostAndPort);
-                Console.WriteLine("game server stand-in on " + server.HostAndPort);
+                if (server != null)
+                {
+                    // The tutorial's battles are not played here: the server counts them done for a
+                    // new account, which goes from the title to my page.
+                    server.NewUserTutorialStep = UserTutorial.TUTORIAL_END;
+                    server.Start();
+                    Wizard.LocalServerSetting.Apply(server.HostAndPort);
+                    Console.WriteLine("game server stand-in on " + server.HostAndPort);
+                }
+                else
+                {
+                    Wizard.LocalServerSetting.Apply();
+                    Console.WriteLine("game server at " + Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME));
+                }
 
                 SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene " + scene.name + " loaded (" + mode + ")");
                 Scenes.Boot();
