@@ -58,6 +58,18 @@ namespace Start
             UICamera.Notify(target, "OnClick", null);
         }
 
+        /// <summary>A button on the screen.</summary>
+        public void Tap(UIButton button)
+        {
+            Tap(button.gameObject);
+        }
+
+        /// <summary>The button a screen holds in its field of that name.</summary>
+        public void Tap(Component screen, string button)
+        {
+            Tap(PrefabBuilder.Get<Component>(screen, button).gameObject);
+        }
+
         /// <summary>The title's touch-start area, once the title is shown.</summary>
         private void TapTitle(UIManager ui)
         {

@@ -10,7 +10,10 @@ namespace Start
 {
     public static class Program
     {
-        /// <summary>Exit code 0 when my page and its footer answered in time, else 1.</summary>
+        /// <summary>
+        /// Start [seconds [way]]: runs the game for at most that many seconds of game time (60), along
+        /// the way named (mypage, free-match); exit code 0 when the way was gone in time, else 1.
+        /// </summary>
         public static int Main(string[] args)
         {
             float seconds = args.Length > 0 ? float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : 60f;
@@ -35,7 +38,7 @@ namespace Start
 
                 SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene " + scene.name + " loaded (" + mode + ")");
                 Scenes.Boot();
-                Progress progress = new Progress();
+                Progress progress = new Progress(args.Length > 1 ? args[1] : "mypage");
                 PlayerLoop.RunUntil(() => progress.Check(), seconds);
                 progress.Report();
                 return progress.Done ? 0 : 1;

@@ -20,15 +20,21 @@ namespace Start
         private ITitleProc m_Proc;
         private ITitleProc m_ProcPrinted;
         private bool m_MyPageReached;
+        private bool m_FooterAnswered;
+        private readonly Route m_Route;
         private string m_Furthest = "boot";
 
-        public Progress()
+        public Progress(string route)
         {
             m_Player = new Player(Print);
+            m_Route = Route.Make(route, m_Player);
         }
 
-        /// <summary>True once my page and the footer's answer are reached.</summary>
-        public bool Done { get; private set; }
+        /// <summary>True once my page and the footer's answer are reached, and the way on from there is gone.</summary>
+        public bool Done
+        {
+            get { return m_FooterAnswered && m_Route.Done; }
+        }
 
         /// <summary>Prints each step as it is reached and plays the player; true when the run is over.</summary>
         public bool Check()
@@ -49,6 +55,11 @@ namespace Start
             {
                 m_Player.Play(ui);
                 CheckMyPage(ui);
+                string step = m_FooterAnswered && !ui.IsLocked() && !ui.isFading() ? m_Route.Run() : null;
+                if (step != null)
+                {
+                    Print(step);
+                }
             }
             return Done || PlayerLoop.QuitRequested;
         }
@@ -106,9 +117,9 @@ namespace Start
                 return;
             }
             MyPageItem page = myPage.BattleMenu;
-            if (!Done && ui._Footer.CurrentIndex == (int)FooterTapped && page != null && page.gameObject.activeInHierarchy)
+            if (!m_FooterAnswered && ui._Footer.CurrentIndex == (int)FooterTapped && page != null && page.gameObject.activeInHierarchy)
             {
-                Done = true;
+                m_FooterAnswered = true;
                 Print("footer answered: my page shows its " + FooterTapped + " page (" + page.GetType().Name + ")");
             }
         }

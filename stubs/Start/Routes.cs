@@ -1,0 +1,102 @@
+// The player's ways on from my page, named by the start's second argument: each a list of steps, a
+// step waiting until the screen shows what it needs, then doing what a player does there.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Start
+{
+    public sealed class Route
+    {
+        private sealed class Step
+        {
+            public string Name;
+            public Func<bool> Ready;
+            public Action Do;
+        }
+
+        /// <summary>A player's pace: a step is taken a second after the one before at the earliest.</summary>
+        private const float PACE = 1f;
+
+        private readonly List<Step> m_Steps = new List<Step>();
+        private int m_Next;
+        private float m_LastAt = -1f;
+
+        /// <summary>The ways the start knows: my page alone, or on to a free match.</summary>
+        public static Route Make(string name, Player player)
+        {
+            Route route = new Route();
+            switch (name)
+            {
+                case "mypage":
+                    break;
+                case "free-match":
+                    route.FreeMatch(player);
+                    break;
+                default:
+                    throw new ArgumentException("no such way: " + name);
+            }
+            return route;
+        }
+
+        /// <summary>True when every step is done.</summary>
+        public bool Done
+        {
+            get { return m_Next >= m_Steps.Count; }
+        }
+
+        /// <summary>Does the next step once it is ready; its name, or null while it waits.</summary>
+        public string Run()
+        {
+            if (m_LastAt < 0f)
+            {
+                m_LastAt = Time.time;
+            }
+            if (Done || Time.time - m_LastAt < PACE || !m_Steps[m_Next].Ready())
+            {
+                return null;
+            }
+            m_LastAt = Time.time;
+            Step step = m_Steps[m_Next++];
+            if (step.Do != null)
+            {
+                step.Do();
+            }
+            return step.Name;
+        }
+
+        /// <summary>The first deck the deck list lets the player choose.</summary>
+        private static UIButton FirstDeck(Wizard.DeckListMenuUI decks)
+        {
+            foreach (KeyValuePair<UIButton, DeckData> frame in PrefabBuilder.Get<List<KeyValuePair<UIButton, DeckData>>>(decks, "_frames"))
+            {
+                if (frame.Key != null && frame.Key.isEnabled && frame.Key.gameObject.activeInHierarchy)
+                {
+                    return frame.Key;
+                }
+            }
+            return null;
+        }
+
+        private void Add(string name, Func<bool> ready, Action action = null)
+        {
+            m_Steps.Add(new Step { Name = name, Ready = ready, Do = action });
+        }
+
+        /// <summary>
+        /// A free match from the battle page: its panel, the unlimited format, a deck; then the
+        /// matching against another player of the same server, and the battle.
+        /// </summary>
+        private void FreeMatch(Player player)
+        {
+            MyPageItemBattle page = null;
+            Add("tap on the free match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null,
+                () => player.Tap(page, "_freeMatchButton"));
+            Add("tap on the unlimited format", () => PrefabBuilder.Get<GameObject>(page, "_formatSelectRootFreeMatch").activeInHierarchy,
+                () => player.Tap(page, "_unlimitedButtonFreeMatch"));
+            Wizard.DeckListMenuUI decks = null;
+            Add("tap on the first deck", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
+                () => player.Tap(FirstDeck(decks)));
+        }
+    }
+}
