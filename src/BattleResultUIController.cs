@@ -2296,8 +2296,7 @@ public class BattleResultUIController : MonoBehaviour {
 			this.IsUpperHand = player.IsGameFirst;
 
 			var logManager = BattleLogManager.GetInstance();
-			PlayCardData playerLogData = logManager.GetLogObject(BattleLogWindow.BattleLogType.PlayCardLog, true).GetComponent<BattleLogTabPlayCardLog>().data;
-			PlayCardData enemyLogData = logManager.GetLogObject(BattleLogWindow.BattleLogType.PlayCardLog, false).GetComponent<BattleLogTabPlayCardLog>().data;
+			GameObject logObject = logManager.GetLogObject(BattleLogWindow.BattleLogType.PlayCardLog, this.IsPlayer);
 
 			// The play log is tallied per card for the rarity counts.
 			foreach (List<int> cardIdList in logManager.GetCardIdListList(BattleLogWindow.BattleLogType.PlayCardLog, this.IsPlayer)) {
@@ -2311,12 +2310,14 @@ public class BattleResultUIController : MonoBehaviour {
 				this.KillNormalCard += cardIdList.Count;
 			}
 
-			PlayCardData logData = this.IsPlayer ? playerLogData : enemyLogData;
 			// The three type totals are then replaced with the play-log tab's counts, so they may
-			// differ from the rarity sums above.
-			this.NormalCardCnt = logData.NormalCardCnt;
-			this.SpellCardCnt = logData.SpellCardCnt;
-			this.FieldCardCnt = logData.FieldCardCnt;
+			// differ from the rarity sums above (without a log window, the sums stand).
+			if (logObject != null) {
+				PlayCardData logData = logObject.GetComponent<BattleLogTabPlayCardLog>().data;
+				this.NormalCardCnt = logData.NormalCardCnt;
+				this.SpellCardCnt = logData.SpellCardCnt;
+				this.FieldCardCnt = logData.FieldCardCnt;
+			}
 		}
 
 		/// <summary>カードリストを集計する（クラスカードは除く）</summary>

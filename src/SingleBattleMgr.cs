@@ -1,3 +1,5 @@
+using System.Collections;
+using UnityEngine;
 using Wizard;
 using Wizard.BattleMgr;
 
@@ -29,5 +31,49 @@ public class SingleBattleMgr : BattleManagerBase
         EnemyAI = enemyAI;
         EnemyAI.InitOnGame(BattleEnemy, BattlePlayer);
         BattleEnemy.EnableEnemyAI = true;
+    }
+
+    /// <summary>
+    /// The computer stops, and the battle view shows the result screen of the battle's type (its
+    /// prefab loaded with the view), which reports the result and leads on from the battle.
+    /// </summary>
+    public override void FinishBattle()
+    {
+        if (EnemyAI != null)
+        {
+            EnemyAI.StopEnemyAI();
+        }
+        UIBase view = UIManager.GetInstance() != null ? UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Battle) : null;
+        if (view == null || BattleResultControl != null)
+        {
+            return;
+        }
+        string path = GameMgr.GetIns().GetDataMgr().m_BattleType == DataMgr.BattleType.Quest ? BattleResultUIController.QuestBattleResultObjectPass : BattleResultUIController.BattleResultObjectPass;
+        GameObject prefab = GameMgr.GetIns().GetPrefabMgr().Get(path);
+        if (prefab == null)
+        {
+            return;
+        }
+        BattleResultControl = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(prefab, view.gameObject).GetComponent<BattleResultUIController>();
+        UIManager.GetInstance().StartCoroutine(StartResultUI(IsPlayerWin));
+    }
+
+    /// <summary>The result screen starts once it has set itself up (its Start, the next frame).</summary>
+    private IEnumerator StartResultUI(bool isWin)
+    {
+        yield return null;
+        if (BattleResultControl != null)
+        {
+            BattleResultControl.StartUI(isWin, Camera);
+        }
+    }
+
+    public override void DisposeBattleGameObj()
+    {
+        if (BattleResultControl != null)
+        {
+            Object.Destroy(BattleResultControl.gameObject);
+        }
+        base.DisposeBattleGameObj();
     }
 }

@@ -18,6 +18,7 @@ public static class UIPrefabs
 		ShopPrefabs.Register();
 		UIViewPrefabs.Register();
 		BattlePrefabs.Register();
+		PracticePrefabs.Register();
 	}
 
 	/// <summary>

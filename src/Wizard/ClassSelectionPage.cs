@@ -50,6 +50,7 @@ namespace Wizard
 				}
 				EventDelegate.Set(_classButtons[i].onClick, () => OnSelectClass(classId));
 			}
+			UIManager.GetInstance().OnReadyViewScene();
 		}
 
 		protected override void onClose()
@@ -85,11 +86,16 @@ namespace Wizard
 
 		/// <summary>
 		/// The practice against the class: its difficulties in a drumroll (those under maintenance
-		/// can't be decided), then the practice starts with the deck chosen before. A class
-		/// without practice data opens nothing.
+		/// can't be decided), then the practice starts with the deck chosen before. The practice
+		/// data is asked for the first time; a class without practice data opens nothing.
 		/// </summary>
 		private void SelectPracticeDifficulty(int enemyClassId)
 		{
+			if (Data.PracticeDataMgr == null)
+			{
+				StartCoroutine(Toolbox.NetworkManager.Connect(new PracticeInfoTask(), result => SelectPracticeDifficulty(enemyClassId)));
+				return;
+			}
 			List<PracticeData> practiceDataList = Data.PracticeDataMgr.GetClassDataList(enemyClassId);
 			if (practiceDataList.Count == 0)
 			{
@@ -123,18 +129,25 @@ namespace Wizard
 			dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_DECIDE_TRANS;
 			dialog.onPushButton1 = () =>
 			{
+				PracticeData practice = practiceDataList[selectIndex];
 				DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
 				dataMgr.Load();
 				dataMgr.SetEnemyCharaId(enemyClassId);
-				dataMgr.LoadEnemyClassData();
-				dataMgr.PracticeDifficultyDegreeId = practiceDataList[selectIndex].DegreeId;
+				dataMgr.PracticeDifficultyDegreeId = practice.DegreeId;
 				dialog.CloseWithoutSelect();
-				StartCoroutine(Toolbox.NetworkManager.Connect(new PracticeStartTask(), result =>
+				// the computer plays the deck and logic of the class's difficulty, once its files are loaded
+				PracticeAISettingData setting = Data.Master.PracticeAISettingList.GetSettingData(enemyClassId, practice.Difficulty);
+				Data.Master.LoadAICsv(new Master.AICsvLoadingInfo(setting.DeckId, setting.StyleId, setting.EmoteId), () =>
 				{
-					UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
-					param.IsShow_CardIntroduction = true;
-					UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
-				}));
+					dataMgr.SetCurrentEnemyDeckDataFromAIDeck(enemyClassId, practice.Difficulty, setting.LogicLevel, setting.MaxLife, setting.DeckId, setting.StyleId, setting.EmoteId);
+					dataMgr.LoadEnemyClassData();
+					StartCoroutine(Toolbox.NetworkManager.Connect(new PracticeStartTask(), result =>
+					{
+						UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
+						param.IsShow_CardIntroduction = true;
+						UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+					}));
+				});
 			};
 		}
 

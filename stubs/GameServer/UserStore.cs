@@ -69,6 +69,8 @@ namespace GameServer
         /// <summary>The quest stage started last, and each quest mission's count.</summary>
         public int QuestStageId { get; set; }
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
+        /// <summary>When the practice battle under way started (server time), 0 when none is.</summary>
+        public long PracticeStartedAt { get; set; }
     }
 
     /// <summary>A sealed arena run: entered, the class, the cards drawn and lent, the deck, the battles and the end.</summary>

@@ -1,0 +1,72 @@
+using UnityEngine;
+
+/// <summary>
+/// The prefabs a practice battle needs past the screens it opens from, built in code in their
+/// plainest working form: the result screen of a battle against the computer. UIPrefabs
+/// registers them.
+/// </summary>
+public static class PracticePrefabs
+{
+	public static void Register()
+	{
+		PrefabBuilder.Provide(BattleResultUIController.BattleResultObjectPass, BuildBattleResultUI);
+	}
+
+	/// <summary>
+	/// The result screen: its script's parts filled with placeholders, without the parts of the
+	/// rank match and quest screens (their presence tells those screens), and the children it
+	/// looks up by name: the arrows' insides, the card edit button's grey cover; the pager's mark
+	/// and grids; the statistics panel with both sides' parts.
+	/// </summary>
+	public static GameObject BuildBattleResultUI()
+	{
+		GameObject root = new GameObject("BattleResultUI");
+		root.AddComponent<UIPanel>();
+		BattleResultUIController result = root.AddComponent<BattleResultUIController>();
+		PrefabBuilder.Fill(result, 1, 1);
+		Object.DestroyImmediate(result.RankMatchBattleResultObject.gameObject);
+		Object.DestroyImmediate(result.QuestBattleResultObject.gameObject);
+		result.RankMatchBattleResultObject = null;
+		result.QuestBattleResultObject = null;
+		PrefabBuilder.Sprite(result._leftArr, "Inner");
+		PrefabBuilder.Sprite(Part<GameObject>(result, "_rightArr"), "Inner");
+		PrefabBuilder.Child(result._cardEdit.gameObject, "GreyBG");
+
+		// the pager: its mark, and the grids the marks go in
+		Part<GameObject>(result, "_pagerPrefab").AddComponent<UISprite>();
+		foreach (GameObject pager in Part<GameObject[]>(result, "_pagerBaseObjectArr"))
+		{
+			pager.AddComponent<UIGrid>();
+		}
+
+		// the statistics: both sides' panels and the centre's own panel
+		BattleStatisticsPanel statistics = Part<BattleStatisticsPanel>(result, "_statisticPanel");
+		Part<GameObject>(statistics, "centerFrame").AddComponent<UIPanel>();
+		foreach (BattleStatisticsPlayer side in new[] { statistics.playerStatistics, statistics.enemyStatistics })
+		{
+			PrefabBuilder.Fill(side, 1, 1);
+			foreach (string kind in new[] { "NormalCard", "SpellCard", "FieldCard" })
+			{
+				BuildStatisticsCard(Part<GameObject>(side, kind));
+			}
+		}
+		return root;
+	}
+
+	/// <summary>A kind of card of the statistics: its count, and a count of each rarity in a circle.</summary>
+	private static void BuildStatisticsCard(GameObject card)
+	{
+		PrefabBuilder.Label(card, "CardTypeCntLabel");
+		GameObject rarities = PrefabBuilder.Child(card, "RareCnt");
+		foreach (string rarity in new[] { "Rainbow", "Gold", "Silver", "Brozen" })
+		{
+			PrefabBuilder.Label(PrefabBuilder.Sprite(rarities, rarity).gameObject, "Label");
+		}
+	}
+
+	/// <summary>The part a serialized field of the component holds.</summary>
+	private static T Part<T>(Component component, string fieldName)
+	{
+		return (T)component.GetType().GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(component);
+	}
+}
