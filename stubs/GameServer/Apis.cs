@@ -96,6 +96,7 @@ namespace GameServer
             AddSealedApis();
             AddQuestApis();
             AddMyPageApis();
+            AddPracticeApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
