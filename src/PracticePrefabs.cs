@@ -1,15 +1,60 @@
 using UnityEngine;
+using Wizard;
 
 /// <summary>
-/// The prefabs a practice battle needs past the screens it opens from, built in code in their
-/// plainest working form: the result screen of a battle against the computer. UIPrefabs
-/// registers them.
+/// The prefabs a practice battle needs, built in code in their plainest working form: the deck
+/// selection's list, format buttons and confirmation, and the result screen of a battle against
+/// the computer.
+/// UIPrefabs registers them.
 /// </summary>
 public static class PracticePrefabs
 {
 	public static void Register()
 	{
+		PrefabBuilder.Provide("UI/DeckList/DeckListMenu", BuildDeckListMenu);
+		PrefabBuilder.Provide("UI/layoutParts/Guild/FormatChangeUI", BuildFormatChangeUI);
+		PrefabBuilder.Provide("UI/DeckList/DeckDecision", BuildDeckDecision);
 		PrefabBuilder.Provide(BattleResultUIController.BattleResultObjectPass, BuildBattleResultUI);
+	}
+
+	/// <summary>The deck list of a deck selection dialog: a page of deck frames, copied from a hidden one.</summary>
+	public static GameObject BuildDeckListMenu()
+	{
+		GameObject root = new GameObject("DeckListMenu");
+		root.AddComponent<UIPanel>();
+		DeckListMenuUI menu = root.AddComponent<DeckListMenuUI>();
+		PrefabBuilder.Fill(menu);
+		Part<UIButton>(menu, "_deckFrameOriginal").gameObject.SetActive(false);
+		return root;
+	}
+
+	/// <summary>The format category buttons over a deck list: rotation, unlimited and the third, each with its sprite.</summary>
+	public static GameObject BuildFormatChangeUI()
+	{
+		GameObject root = PrefabBuilder.Filled<FormatChangeUI>("FormatChangeUI");
+		FormatChangeUI formatChange = root.GetComponent<FormatChangeUI>();
+		foreach (string button in new[] { "_btnRotation", "_btnUnlimited", "_btnPreRotation" })
+		{
+			Part<UIButton>(formatChange, button).GetComponent<UISprite>().spriteName = "btn" + button.Substring(4).ToLowerInvariant() + "_off";
+		}
+		return root;
+	}
+
+	/// <summary>
+	/// The deck's confirmation: its text, the simple stage option's toggle in the vertical grid,
+	/// under a widget.
+	/// </summary>
+	public static GameObject BuildDeckDecision()
+	{
+		GameObject root = new GameObject("DeckDecision");
+		root.AddComponent<UIWidget>();
+		DeckDecisionUI decision = root.AddComponent<DeckDecisionUI>();
+		UIGrid grid = PrefabBuilder.Child<UIGrid>(root, "Grid_Vertical");
+		Wizard.Dialog.Setting.ItemToggle toggle = PrefabBuilder.Child<Wizard.Dialog.Setting.ItemToggle>(grid.gameObject, "SimpleStage");
+		PrefabBuilder.Fill(toggle, 1);
+		PrefabBuilder.Set(decision, "m_simpleStageToggle", toggle);
+		PrefabBuilder.Fill(decision, 1);
+		return root;
 	}
 
 	/// <summary>

@@ -94,6 +94,11 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             Object asset = Find(path);
+            // a component type asks for that component of the prefab's root, as Unity gives it
+            if (asset is GameObject prefab && typeof(Component).IsAssignableFrom(systemTypeInstance))
+            {
+                return prefab.GetComponent(systemTypeInstance);
+            }
             return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
         }
 

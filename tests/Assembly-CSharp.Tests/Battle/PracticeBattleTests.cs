@@ -11,6 +11,16 @@ namespace Wizard.Tests.Battle
     /// <summary>A practice battle against the computer, from the battle view's opening to its result.</summary>
     public sealed class PracticeBattleTests
     {
+        private const int DECK_SIZE = 40;
+
+        /// <summary>Elf followers of the test's own, so that a deck of owned cards fills its forty.</summary>
+        private static readonly int[] ExtraCardIds = Enumerable.Range(0, 13).Select(i => 100011500 + i * 10).ToArray();
+
+        private static void Tap(UnityEngine.GameObject target)
+        {
+            UICamera.Notify(target, "OnClick", null);
+        }
+
         [Fact]
         public void APracticeBattleOpensInTheBattleViewAndPlaysToAResult()
         {
@@ -36,10 +46,14 @@ namespace Wizard.Tests.Battle
         {
             using (var session = new ServerSession(u =>
             {
+                // a full deck of an elf follower and the test's own cards, three of each, owned
                 u.Name = "Player";
-                u.Cards[100011010] = 3;
-                u.Cards[100011020] = 3;
-                u.Decks.Add(new GameServer.Deck { DeckNo = 1, ClassId = 1, LeaderSkinId = 1, Name = "Elves", Format = GameServer.Apis.FORMAT_ROTATION, CardIds = Enumerable.Range(0, 30).Select(i => i % 2 == 0 ? 100011010 : 100011020).ToList() });
+                var deckCards = new[] { 100011010 }.Concat(ExtraCardIds).SelectMany(id => Enumerable.Repeat(id, 3)).Take(DECK_SIZE).ToList();
+                foreach (int id in deckCards.Distinct())
+                {
+                    u.Cards[id] = 3;
+                }
+                u.Decks.Add(new GameServer.Deck { DeckNo = 1, ClassId = 1, LeaderSkinId = 1, Name = "Elves", Format = GameServer.Apis.FORMAT_UNLIMITED, CardIds = deckCards });
             }))
             {
                 {
@@ -53,7 +67,13 @@ namespace Wizard.Tests.Battle
                     var load = new LoadTask();
                     load.SetParameter();
                     session.ConnectOk(load);
-                    CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(JsonMapper.ToObject(File.ReadAllText(Path.Combine(session.Server.DataDir, "card_master.json")))));
+                    GameMgr.GetIns().GetDataMgr().SetUserOwnCardData(Wizard.Data.Load.data.UserCardList.ToDictionary(c => c.card_id, c => c.number));
+                    var cards = JsonMapper.ToObject(File.ReadAllText(Path.Combine(session.Server.DataDir, "card_master.json")));
+                    foreach (int id in ExtraCardIds)
+                    {
+                        cards["card_list"].Add(JsonMapper.ToObject("{\"card_id\":" + id + ",\"card_name\":\"Elf " + id + "\",\"clan\":1,\"char_type\":1,\"cost\":2,\"atk\":2,\"life\":2,\"evo_atk\":4,\"evo_life\":4,\"rarity\":1,\"card_set_id\":10000,\"base_card_id\":" + id + "}"));
+                    }
+                    CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(cards));
                     PrepareMaster();
                     Global.IS_LOAD_ALLDONE = true;
                     GameMgr.GetIns().DestroyBattleManagements();
@@ -64,16 +84,21 @@ namespace Wizard.Tests.Battle
                     dataMgr.m_BattleType = DataMgr.BattleType.Practice;
                     var deckTask = new PracticeDeckInfoTask();
                     session.ConnectOk(deckTask);
-                    DeckData deck = deckTask.DisplayDeckListParamData.GetDeckListByAttributeNoEmpty(DeckAttributeType.CustomDeck).Single();
-                    deckSelectEnd.PracticeDeckSelectEnd(deck, false);
+                    var param = new Wizard.DeckListDialogWithChangeFormatCategoryUI.DeckListDialogArgParameters(deckTask.DisplayDeckListParamData, Wizard.Data.SystemText.Get("Story_0017"), true, deckSelectEnd.OnSelectDeck, true, true, true, null, null, true, true, null, null, true, false, null);
+                    var deckList = Wizard.DeckListDialogWithChangeFormatCategoryUI.Create(Format.Unlimited, param, true);
+                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => deckList.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
+                    var frames = UnityEngine.Object.FindObjectOfType<DeckListMenuUI>().transform.Find("_deckFrameGrid");
+                    Tap(frames.GetChild(0).gameObject);
+                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().NowOpenDialog != deckList && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
+                    Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1").gameObject);
                     Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage) != null && !UIManager.GetInstance().IsLocked(), 20f));
 
                     // the opponent's class, then its difficulty
                     var page = (ClassSelectionPage)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage);
-                    UICamera.Notify(page.transform.Find("Classes/Class2").gameObject, "OnClick", null);
+                    Tap(page.transform.Find("Classes/Class2").gameObject);
                     Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
                     var before = BattleManagerBase.GetIns();
-                    UICamera.Notify(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1").gameObject, "OnClick", null);
+                    Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1").gameObject);
                     var mgr = PlayToResult(before);
                     Assert.Equal(2, dataMgr.GetEnemyClassId());
                     Assert.NotEmpty(dataMgr.GetCurrentEnemyDeckData());
