@@ -45,6 +45,7 @@ public static class UIViewPrefabs
 			string decoName = deco;
 			PrefabBuilder.Provide("Prefab/CardDeco/" + decoName, () => BuildCardDeco(decoName));
 		}
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.RankMatch, () => ShopPrefabs.BuildPart<RankMatchUI>().gameObject);
 		PrefabBuilder.Provide("Prefab/UI/Menu/CardPanelMaintenancePlate", () => PrefabBuilder.Filled<CardPanelMaintenancePlate>("CardPanelMaintenancePlate"));
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);

@@ -20,6 +20,7 @@ namespace Start
         {
             { "TelreVan_001", 1 },  // the resource download: download
             { "Common_0036", 1 },   // the news page: close
+            { "Dia_DeckSelect_001_Title", 1 },  // the chosen deck: decide
         };
 
         private readonly Action<string> m_Print;

@@ -65,12 +65,13 @@ namespace Start
             return step.Name;
         }
 
-        /// <summary>The first deck the deck list lets the player choose.</summary>
+        /// <summary>The first deck of the deck list that may go into the battle.</summary>
         private static UIButton FirstDeck(Wizard.DeckListMenuUI decks)
         {
             foreach (KeyValuePair<UIButton, DeckData> frame in PrefabBuilder.Get<List<KeyValuePair<UIButton, DeckData>>>(decks, "_frames"))
             {
-                if (frame.Key != null && frame.Key.isEnabled && frame.Key.gameObject.activeInHierarchy)
+                if (frame.Value != null) { DeckData.UnusableReason r; frame.Value.IsUsable(out r); Console.WriteLine("DBG deck " + frame.Value.GetDeckName() + " " + frame.Value.DeckAttributeType + " n=" + frame.Value.GetCardIdList().Count + " " + r + " en=" + frame.Key.isEnabled); }
+                if (frame.Key != null && frame.Key.isEnabled && frame.Key.gameObject.activeInHierarchy && frame.Value != null && frame.Value.IsUsable())
                 {
                     return frame.Key;
                 }
@@ -95,8 +96,10 @@ namespace Start
             Add("tap on the unlimited format", () => PrefabBuilder.Get<GameObject>(page, "_formatSelectRootFreeMatch").activeInHierarchy,
                 () => player.Tap(page, "_unlimitedButtonFreeMatch"));
             Wizard.DeckListMenuUI decks = null;
-            Add("tap on the first deck", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
+            Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
                 () => player.Tap(FirstDeck(decks)));
+            Add("matching", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.RankMatch);
+            Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
         }
     }
 }
