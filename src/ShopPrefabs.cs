@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Wizard;
@@ -15,7 +16,7 @@ using Zenvalor;
 public static class ShopPrefabs
 {
 	/// <summary>How deep the prefabs a screen instantiates are built inside it.</summary>
-	private const int NESTED_PREFAB_DEPTH = 3;
+	private const int NESTED_PREFAB_DEPTH = 4;
 
 	public static void Register()
 	{
@@ -27,8 +28,8 @@ public static class ShopPrefabs
 		ProvideView<DeckCardEditUI>(UIManager.ViewScene.DeckCardEdit);
 		ProvideView<GachaUI>(UIManager.ViewScene.Gacha);
 		ProvideView<CardDestructUI>(UIManager.ViewScene.CardDestruct);
-		ProvideView<NtDeckPage>(UIManager.ViewScene.NtDeckPage);
-		ProvideView<NtDeckCreatePage>(UIManager.ViewScene.NtDeckCreatePage);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtDeckPage, BuildDeckPage);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtDeckCreatePage, BuildDeckCreatePage);
 		ProvideView<BuildDeckPurchasePage>(UIManager.ViewScene.BuildDeckPurchasePage);
 		ProvideView<CardSleevePurchasePage>(UIManager.ViewScene.CardSleevePurchasePage);
 		ProvideView<TradePage>(UIManager.ViewScene.TradePage);
@@ -38,6 +39,26 @@ public static class ShopPrefabs
 	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => Build(typeof(T), scene.ToString(), 0));
+	}
+
+	/// <summary>The deck page with its deck list: a frame (a button with the deck's name) a deck.</summary>
+	private static GameObject BuildDeckPage()
+	{
+		GameObject page = Build(typeof(NtDeckPage), UIManager.ViewScene.NtDeckPage.ToString(), 0);
+		DeckListMenuUI menu = PrefabBuilder.Child<DeckListMenuUI>(page, "DeckList");
+		PrefabBuilder.Fill(menu);
+		menu.transform.Find("_deckFrameOriginal").gameObject.SetActive(false);
+		PrefabBuilder.Set(page.AddComponent<DeckListUI>(), "_deckListMenu", menu);
+		return page;
+	}
+
+	/// <summary>The class selection of a new deck: each class's button shows the class's info too.</summary>
+	private static GameObject BuildDeckCreatePage()
+	{
+		GameObject page = Build(typeof(NtDeckCreatePage), UIManager.ViewScene.NtDeckCreatePage.ToString(), 0);
+		Fill(page.transform.Find("_classButtonParts").gameObject.AddComponent<ClassInfoParts>(), 1);
+		page.transform.Find("_selectMarkSprite").gameObject.AddComponent<TweenAlpha>();
+		return page;
 	}
 
 	/// <summary>A part that another screen's prefab holds (the card detail of my page's battle page).</summary>
@@ -83,13 +104,33 @@ public static class ShopPrefabs
 				{
 					field.SetValue(component, PrefabBuilder.Child(root, field.Name).transform);
 				}
+				else if ((fieldType.IsArray || fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>)) && field.GetValue(component) == null)
+				{
+					// a serialized array or list is never null, as the prefab file gives it
+					field.SetValue(component, fieldType.IsArray ? Array.CreateInstance(fieldType.GetElementType(), 0) : Activator.CreateInstance(fieldType));
+				}
 				else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract && fieldType != typeof(Component) && fieldType != typeof(MonoBehaviour))
 				{
 					if (IsGameScript(fieldType) && depth >= NESTED_PREFAB_DEPTH)
 					{
 						continue;
 					}
-					GameObject child = PrefabBuilder.Child(root, field.Name);
+					if (fieldType == typeof(DialogBase))
+					{
+						GameObject dialog = UIPrefabs.BuildDialogBase();
+						dialog.transform.parent = root.transform;
+						field.SetValue(component, dialog.GetComponent<DialogBase>());
+						continue;
+					}
+					GameObject parent = root;
+					if (typeof(UIWrapContent).IsAssignableFrom(fieldType))
+					{
+						// a wrap content lays out the items of a scroll view
+						parent = PrefabBuilder.Child(root, field.Name + "ScrollView");
+						parent.AddComponent<UIPanel>();
+						parent.AddComponent<UIScrollView>();
+					}
+					GameObject child = PrefabBuilder.Child(parent, field.Name);
 					Component value = child.AddComponent(fieldType);
 					if (IsGameScript(fieldType))
 					{
@@ -98,6 +139,12 @@ public static class ShopPrefabs
 					field.SetValue(component, value);
 				}
 			}
+		}
+		Wizard.GachaLayoutPurchaseButton purchaseButton = component as Wizard.GachaLayoutPurchaseButton;
+		if (purchaseButton != null)
+		{
+			// the purchased mark is a label
+			purchaseButton._purchasedRoot.AddComponent<UILabel>();
 		}
 		CardDetailUI cardDetail = component as CardDetailUI;
 		if (cardDetail != null)

@@ -17,6 +17,10 @@ namespace Wizard
 		/// <summary>The decks of CurrentFormat as last loaded.</summary>
 		public static DisplayDeckListParamData DisplayDeckListParamData { get; private set; }
 
+		/// <summary>On the deck page: the frames the loaded decks show in.</summary>
+		[SerializeField]
+		private DeckListMenuUI _deckListMenu;
+
 		public static void ntSetFormat(Format format)
 		{
 			CurrentFormat = format;
@@ -37,7 +41,39 @@ namespace Wizard
 			NtDeckCreatePage.ShowDeckCreatePage(conventionDeckList);
 		}
 
-		/// <summary>Loads the decks of the format (CurrentFormat when null) again, then onFinish.</summary>
+		/// <summary>
+		/// The deck page shown: the decks of the format it opens in (its DeckListUIParam), then the
+		/// page is ready.
+		/// </summary>
+		private void OnEnable()
+		{
+			if (_deckListMenu == null)
+			{
+				return;
+			}
+			DeckListUIParam param = UIManager.GetInstance().GetCurrentSceneParam<DeckListUIParam>();
+			if (param != null)
+			{
+				ntSetFormat(param.Format);
+			}
+			_deckListMenu.OnSelectDeck -= OnSelectDeck;
+			_deckListMenu.OnSelectDeck += OnSelectDeck;
+			Setup(CurrentFormat, () => UIManager.GetInstance().OnReadyViewScene(true));
+		}
+
+		/// <summary>A deck opens in the deck editor; the empty frame makes a new deck from a class.</summary>
+		private void OnSelectDeck(DeckData deck)
+		{
+			if (deck.IsNoCard() && deck.GetDeckClassID() == 0)
+			{
+				ChangeSceneToDeckList(CurrentFormat);
+				return;
+			}
+			DeckCardEdit.DeckCardEditUI.SetDeckEditParameter(deck);
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckCardEdit);
+		}
+
+		/// <summary>Loads the decks of the format (CurrentFormat when null) again, shows them, then onFinish.</summary>
 		public void Setup(Format? format, Action onFinish)
 		{
 			StartCoroutine(LoadDeckList(format ?? CurrentFormat, onFinish));
@@ -50,6 +86,10 @@ namespace Wizard
 			yield return Toolbox.NetworkManager.Connect(task, result =>
 			{
 				DisplayDeckListParamData = task.DisplayDeckListParamData;
+				if (_deckListMenu != null)
+				{
+					_deckListMenu.Load(format, () => _deckListMenu.SetupDeckList(true, true), DisplayDeckListParamData);
+				}
 				onFinish.Call();
 			});
 		}

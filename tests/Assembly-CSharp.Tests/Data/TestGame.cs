@@ -49,6 +49,24 @@ namespace Wizard.Tests
             {
                 Toolbox.MovieManager = root.AddComponent<MovieManager>();
             }
+            if (Toolbox.ResourcesManager == null)
+            {
+                // the screens' atlases and art load through it
+                Toolbox.AssetManager = root.AddComponent<AssetManager>();
+                Toolbox.ResourcesManager = root.AddComponent<ResourcesManager>();
+            }
+            if (Toolbox.SavedataManager == null)
+            {
+                root.AddComponent<SavedataManager>();
+            }
+            if (Tutorial.NtTutorialMgr.Instance == null)
+            {
+                // the tutorial's guide, as the game's scene holds it
+                GameObject tutorial = new GameObject("NtTutorialMgr");
+                tutorial.SetActive(false);
+                PrefabBuilder.Fill(tutorial.AddComponent<Tutorial.NtTutorialMgr>());
+                tutorial.SetActive(true);
+            }
             GameMgr.GetIns().CreateMgrIns(root);
         }
 

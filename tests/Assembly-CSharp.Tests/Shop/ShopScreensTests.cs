@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Wizard.Tests.Shop
+{
+    /// <summary>
+    /// The deck, card list and shop screens opened one after the other through UIManager, as my
+    /// page's card and shop pages open them, each showing what the server holds for the user.
+    /// </summary>
+    public sealed class ShopScreensTests : IDisposable
+    {
+        private const int GOBLIN = 100011010;
+        private const int FIGHTER = 100011020;
+
+        private readonly ShopClient _client;
+        private readonly List<string> _errors = new List<string>();
+
+        public ShopScreensTests()
+        {
+            _client = new ShopClient(u =>
+            {
+                u.Cards[GOBLIN] = 3;
+                u.Cards[FIGHTER] = 3;
+                u.Decks.Add(new Deck { DeckNo = 1, ClassId = 1, Format = Apis.FORMAT_ROTATION, Name = "Goblins", CardIds = { GOBLIN, GOBLIN, FIGHTER } });
+            });
+            // the classes' characters of the server's master, as the title's master load gives them
+            Wizard.Data.Master.StartLoadClassCharaText("class_chara_text");
+            string classCharacters = File.ReadAllText(Path.Combine(_client.Server.DataDir, "patch/AssetBundles/master/chara/class_chara_master"));
+            foreach (string[] row in Cute.Utility.ConvertCSV_Array(classCharacters))
+            {
+                Wizard.Data.Master.ClassCharacterList.Add(new ClassCharacterMasterData(row));
+            }
+            Application.logMessageReceived += OnLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            _client.Dispose();
+        }
+
+        private void OnLog(string message, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception)
+            {
+                _errors.Add(message);
+            }
+        }
+
+        /// <summary>The view change asked for runs to its end: the scene is the current view.</summary>
+        private UIBase Opened(UIManager.ViewScene scene)
+        {
+            UIManager ui = UIManager.GetInstance();
+            bool isOpened = false;
+            ui.AddFinishChangeViewFuncNt(() => isOpened = true);
+            _client.RunUntil(() => isOpened && !ui.isFading());
+            Assert.Equal(scene, ui.GetCurrentScene());
+            Assert.Empty(_errors);
+            return ui.GetUIBase(scene);
+        }
+
+        private UIBase Open(UIManager.ViewScene scene, object sceneParam = null)
+        {
+            UIManager.GetInstance().ChangeViewScene(scene, null, sceneParam);
+            return Opened(scene);
+        }
+
+        private static void Tap(Component button)
+        {
+            UICamera.Notify(button.gameObject, "OnClick", null);
+        }
+
+        [Fact]
+        public void TheDeckCardAndShopScreensOpenAndShowTheUsersData()
+        {
+            // my page's card page: the deck list of the format, then a deck tapped opens in the editor
+            UIBase deckPage = Open(UIManager.ViewScene.NtDeckPage, new DeckListUIParam(Format.Rotation));
+            UIButton[] frames = deckPage.GetComponentsInChildren<UIButton>().Where(b => b.transform.parent.name == "_deckFrameGrid").ToArray();
+            Assert.Equal(new[] { "Goblins", "Nt_DeckEdit_052" }, frames.Select(f => f.GetComponentInChildren<UILabel>().text));
+            Tap(frames[0]);
+            var edit = (DeckCardEdit.DeckCardEditUI)Opened(UIManager.ViewScene.DeckCardEdit);
+            Assert.Equal(3, edit.DeckCardNum);
+
+            // a new deck: the class selection lists the classes
+            DeckListUI.ChangeSceneToDeckList(Format.Rotation);
+            UIBase classSelection = Opened(UIManager.ViewScene.NtDeckCreatePage);
+            Assert.Equal(8, classSelection.GetComponentsInChildren<ClassSelectionButton>().Length);
+
+            Open(UIManager.ViewScene.CardAllList);
+            Open(UIManager.ViewScene.CardDestruct);
+
+            // the shop: the card packs on sale
+            Open(UIManager.ViewScene.Gacha, new GachaUIParam());
+            Assert.Equal(new[] { 10000 }, Wizard.Data.PackInfo.dataList.Select(p => p.PackId));
+        }
+    }
+}
