@@ -28,14 +28,32 @@ namespace Wizard.Tests.Shop
                 u.Cards[FIGHTER] = 3;
                 u.Decks.Add(new Deck { DeckNo = 1, ClassId = 1, Format = Apis.FORMAT_ROTATION, Name = "Goblins", CardIds = { GOBLIN, GOBLIN, FIGHTER } });
             });
-            // the classes' characters of the server's master, as the title's master load gives them
-            Wizard.Data.Master.StartLoadClassCharaText("class_chara_text");
-            string classCharacters = File.ReadAllText(Path.Combine(_client.Server.DataDir, "patch/AssetBundles/master/chara/class_chara_master"));
-            foreach (string[] row in Cute.Utility.ConvertCSV_Array(classCharacters))
-            {
-                Wizard.Data.Master.ClassCharacterList.Add(new ClassCharacterMasterData(row));
-            }
+            // the server's master tables the screens read, as the title's master load gives them
+            LoadMaster("text/classcharanametext", Wizard.Data.Master.StartLoadClassCharaText);
+            LoadMaster("chara/class_chara_master", Wizard.Data.Master.StartLoadClassCharacter);
+            LoadMaster("text/sleevenametext", Wizard.Data.Master.StartLoadSleeveText);
+            LoadMaster("text/sleeveseriestext", Wizard.Data.Master.StartLoadSleeveSeriesText);
+            LoadMaster("text/sleeveproducttext", Wizard.Data.Master.StartLoadSleeveProductText);
+            LoadMaster("sleeve/sleeve_master", Wizard.Data.Master.StartLoadSleeve);
+            LoadMaster("sleeve/sleeve_series_master", Wizard.Data.Master.StartLoadSleeveSeries);
+            ProvideMaster("zenvalor/text/nt_itemmaster");
+            LoadMaster("zenvalor/nt_item", Wizard.Data.Master.StartLoadNtItemConfig);
             Application.logMessageReceived += OnLog;
+        }
+
+        /// <summary>The master table of the server's resources, as the game finds it once downloaded.</summary>
+        private string ProvideMaster(string name)
+        {
+            string path = Cute.Toolbox.ResourcesManager.GetAssetTypePath(name, Cute.ResourcesManager.AssetLoadPathType.Master);
+            string file = Path.Combine(_client.Server.DataDir, "patch/AssetBundles/master", name);
+            Resources.Provide(path, () => new TextAsset(File.ReadAllText(file)));
+            return path;
+        }
+
+        /// <summary>The master table of the server's resources, loaded by the master's own loader.</summary>
+        private void LoadMaster(string name, Action<string> load)
+        {
+            load(ProvideMaster(name));
         }
 
         public void Dispose()
@@ -97,6 +115,8 @@ namespace Wizard.Tests.Shop
             // the shop: the card packs on sale
             Open(UIManager.ViewScene.Gacha, new GachaUIParam());
             Assert.Equal(new[] { 10000 }, Wizard.Data.PackInfo.dataList.Select(p => p.PackId));
+            Open(UIManager.ViewScene.CardSleevePurchasePage);
+            Assert.Equal(new[] { 1 }, Wizard.Data.SleevePurchaseInfo.seriesList.Select(s => s.series_id));
         }
     }
 }
