@@ -1,4 +1,4 @@
-// Stand-in for the game server's sleeve, leader skin and item shops: the products come from the
+// Stand-in for the game server's sleeve, leader skin, item and built deck shops: the products come from the
 // shop data files; a purchase takes its price in crystals, rupies or a ticket from what the user
 // holds, refuses what the user cannot pay or already owns, and gives the product's goods.
 using System.Collections.Generic;
@@ -33,6 +33,26 @@ namespace GameServer
             _sessionApis.Add("leader_skin/ids", SkinIds);
             _sessionApis.Add("item_purchase/info", ItemPurchaseInfo);
             _sessionApis.Add("item_purchase/purchase", ItemPurchase);
+            _sessionApis.Add("build_deck/info", BuildDeckInfo);
+        }
+
+        /// <summary>The built decks on sale by series, as the data array; none bought yet.</summary>
+        private JsonObject BuildDeckInfo(Request request, User user)
+        {
+            JsonArray list = new JsonArray();
+            foreach (JsonObject series in ShopRows("build_deck_products.json", "build_deck_list"))
+            {
+                JsonObject row = (JsonObject)series.DeepClone();
+                foreach (JsonObject product in ((JsonArray)row["products"]).OfType<JsonObject>())
+                {
+                    product["purchase_num_current"] = 0;
+                    product["is_first_price"] = false;
+                }
+                list.Add(row);
+            }
+            JsonObject answer = Result(OK, user, null);
+            answer["data"] = list;
+            return answer;
         }
 
         /// <summary>The sleeve series on sale; a product is purchased once its sleeves are all owned.</summary>

@@ -36,6 +36,10 @@ namespace Wizard.Tests.Shop
             LoadMaster("text/sleeveproducttext", Wizard.Data.Master.StartLoadSleeveProductText);
             LoadMaster("sleeve/sleeve_master", Wizard.Data.Master.StartLoadSleeve);
             LoadMaster("sleeve/sleeve_series_master", Wizard.Data.Master.StartLoadSleeveSeries);
+            LoadMaster("text/builddeckseriestext", Wizard.Data.Master.StartLoadBuildDeckSeriesText);
+            LoadMaster("text/builddeckproducttext", Wizard.Data.Master.StartLoadBuildDeckProductText);
+            LoadMaster("builddeck/build_deck_series_master", Wizard.Data.Master.StartLoadBuildDeckSeries);
+            LoadMaster("builddeck/build_deck_package_master", Wizard.Data.Master.StartLoadBuildDeckCards);
             ProvideMaster("zenvalor/text/nt_itemmaster");
             LoadMaster("zenvalor/nt_item", Wizard.Data.Master.StartLoadNtItemConfig);
             Application.logMessageReceived += OnLog;
@@ -117,6 +121,8 @@ namespace Wizard.Tests.Shop
             Assert.Equal(new[] { 10000 }, Wizard.Data.PackInfo.dataList.Select(p => p.PackId));
             Open(UIManager.ViewScene.CardSleevePurchasePage);
             Assert.Equal(new[] { 1 }, Wizard.Data.SleevePurchaseInfo.seriesList.Select(s => s.series_id));
+            Open(UIManager.ViewScene.BuildDeckPurchasePage);
+            Assert.Equal(new[] { 1001 }, Wizard.Data.BuildDeckPurchaseInfo.seriesList.SelectMany(s => s.productList).Select(p => p.product_id));
         }
     }
 }
