@@ -32,7 +32,7 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtDeckCreatePage, BuildDeckCreatePage);
 		ProvideView<BuildDeckPurchasePage>(UIManager.ViewScene.BuildDeckPurchasePage);
 		ProvideView<CardSleevePurchasePage>(UIManager.ViewScene.CardSleevePurchasePage);
-		ProvideView<TradePage>(UIManager.ViewScene.TradePage);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TradePage, () => WithPart<TradeScrollItem>(Build(typeof(TradePage), UIManager.ViewScene.TradePage.ToString(), 0), "_productPlateOriginal"));
 		ProvideView<NtActivityPanel>(UIManager.ViewScene.NtActivityPanel);
 	}
 
@@ -59,6 +59,13 @@ public static class ShopPrefabs
 		Fill(page.transform.Find("_classButtonParts").gameObject.AddComponent<ClassInfoParts>(), 1);
 		page.transform.Find("_selectMarkSprite").gameObject.AddComponent<TweenAlpha>();
 		return page;
+	}
+
+	/// <summary>The view with the part's script on its child of that name, as the prefab has it there.</summary>
+	private static GameObject WithPart<T>(GameObject view, string child) where T : Component
+	{
+		Fill(view.transform.Find(child).gameObject.AddComponent<T>(), 1);
+		return view;
 	}
 
 	/// <summary>A part that another screen's prefab holds (the card detail of my page's battle page).</summary>

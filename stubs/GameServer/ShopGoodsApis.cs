@@ -1,4 +1,4 @@
-// Stand-in for the game server's sleeve, leader skin, item and built deck shops: the products come from the
+// Stand-in for the game server's sleeve, leader skin, item and built deck shops and the exchanges: the products come from the
 // shop data files; a purchase takes its price in crystals, rupies or a ticket from what the user
 // holds, refuses what the user cannot pay or already owns, and gives the product's goods.
 using System.Collections.Generic;
@@ -34,6 +34,33 @@ namespace GameServer
             _sessionApis.Add("item_purchase/info", ItemPurchaseInfo);
             _sessionApis.Add("item_purchase/purchase", ItemPurchase);
             _sessionApis.Add("build_deck/info", BuildDeckInfo);
+            _sessionApis.Add("exchange_info", ExchangeInfo);
+        }
+
+        /// <summary>
+        /// The exchanges open and their products, from the shop data; none exchanged yet, and the
+        /// user's holding of each exchange's currency.
+        /// </summary>
+        private JsonObject ExchangeInfo(Request request, User user)
+        {
+            JsonObject list = new JsonObject();
+            JsonObject products = new JsonObject();
+            JsonObject currencies = new JsonObject();
+            foreach (JsonObject exchange in ShopRows("exchange_products.json", "exchange_list"))
+            {
+                JsonObject row = (JsonObject)exchange.DeepClone();
+                string id = ((int)row["exchange_id"]).ToString();
+                products[id] = row["products"].DeepClone();
+                row.Remove("products");
+                list[id] = row;
+                currencies[((int)row["currency_id"]).ToString()] = Holding(user, (int)row["currency_type"], (int)row["currency_id"]);
+            }
+            JsonObject data = new JsonObject();
+            data["exchange_list"] = list;
+            data["exchange_product_list"] = products;
+            data["user_product_count"] = new JsonObject();
+            data["user_currency_count"] = currencies;
+            return Result(OK, user, data);
         }
 
         /// <summary>The built decks on sale by series, as the data array; none bought yet.</summary>

@@ -40,6 +40,7 @@ namespace Wizard.Tests.Shop
             LoadMaster("text/builddeckproducttext", Wizard.Data.Master.StartLoadBuildDeckProductText);
             LoadMaster("builddeck/build_deck_series_master", Wizard.Data.Master.StartLoadBuildDeckSeries);
             LoadMaster("builddeck/build_deck_package_master", Wizard.Data.Master.StartLoadBuildDeckCards);
+            LoadMaster("zenvalor/exchange_info", Wizard.Data.Master.StartLoadExchangeConfig);
             ProvideMaster("zenvalor/text/nt_itemmaster");
             LoadMaster("zenvalor/nt_item", Wizard.Data.Master.StartLoadNtItemConfig);
             Application.logMessageReceived += OnLog;
@@ -123,6 +124,8 @@ namespace Wizard.Tests.Shop
             Assert.Equal(new[] { 1 }, Wizard.Data.SleevePurchaseInfo.seriesList.Select(s => s.series_id));
             Open(UIManager.ViewScene.BuildDeckPurchasePage);
             Assert.Equal(new[] { 1001 }, Wizard.Data.BuildDeckPurchaseInfo.seriesList.SelectMany(s => s.productList).Select(p => p.product_id));
+            Open(UIManager.ViewScene.TradePage);
+            Assert.Equal(new[] { 101 }, Wizard.Data.Load.data._exchangeProducts[1].Select(p => p.product_id));
         }
     }
 }
