@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Wizard.Tests.Shop
+{
+    /// <summary>
+    /// The deck, card list and shop screens opened one after the other through UIManager, as my
+    /// page's card and shop pages open them, each showing what the server holds for the user.
+    /// </summary>
+    public sealed class ShopScreensTests : IDisposable
+    {
+        private const int GOBLIN = 100011010;
+        private const int FIGHTER = 100011020;
+
+        private readonly ShopClient _client;
+        private readonly List<string> _errors = new List<string>();
+
+        public ShopScreensTests()
+        {
+            _client = new ShopClient(u =>
+            {
+                u.Cards[GOBLIN] = 3;
+                u.Cards[FIGHTER] = 3;
+                u.Decks.Add(new Deck { DeckNo = 1, ClassId = 1, Format = Apis.FORMAT_ROTATION, Name = "Goblins", CardIds = { GOBLIN, GOBLIN, FIGHTER } });
+            });
+            // the server's master tables the screens read, as the title's master load gives them
+            LoadMaster("text/classcharanametext", Wizard.Data.Master.StartLoadClassCharaText);
+            LoadMaster("chara/class_chara_master", Wizard.Data.Master.StartLoadClassCharacter);
+            LoadMaster("text/sleevenametext", Wizard.Data.Master.StartLoadSleeveText);
+            LoadMaster("text/sleeveseriestext", Wizard.Data.Master.StartLoadSleeveSeriesText);
+            LoadMaster("text/sleeveproducttext", Wizard.Data.Master.StartLoadSleeveProductText);
+            LoadMaster("sleeve/sleeve_master", Wizard.Data.Master.StartLoadSleeve);
+            LoadMaster("sleeve/sleeve_series_master", Wizard.Data.Master.StartLoadSleeveSeries);
+            LoadMaster("text/builddeckseriestext", Wizard.Data.Master.StartLoadBuildDeckSeriesText);
+            LoadMaster("text/builddeckproducttext", Wizard.Data.Master.StartLoadBuildDeckProductText);
+            LoadMaster("builddeck/build_deck_series_master", Wizard.Data.Master.StartLoadBuildDeckSeries);
+            LoadMaster("builddeck/build_deck_package_master", Wizard.Data.Master.StartLoadBuildDeckCards);
+            LoadMaster("zenvalor/exchange_info", Wizard.Data.Master.StartLoadExchangeConfig);
+            ProvideMaster("zenvalor/text/nt_itemmaster");
+            LoadMaster("zenvalor/nt_item", Wizard.Data.Master.StartLoadNtItemConfig);
+            Application.logMessageReceived += OnLog;
+        }
+
+        /// <summary>The master table of the server's resources, as the game finds it once downloaded.</summary>
+        private string ProvideMaster(string name)
+        {
+            string path = Cute.Toolbox.ResourcesManager.GetAssetTypePath(name, Cute.ResourcesManager.AssetLoadPathType.Master);
+            string file = Path.Combine(_client.Server.DataDir, "patch/AssetBundles/master", name);
+            Resources.Provide(path, () => new TextAsset(File.ReadAllText(file)));
+            return path;
+        }
+
+        /// <summary>The master table of the server's resources, loaded by the master's own loader.</summary>
+        private void LoadMaster(string name, Action<string> load)
+        {
+            load(ProvideMaster(name));
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            _client.Dispose();
+        }
+
+        private void OnLog(string message, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception)
+            {
+                _errors.Add(message);
+            }
+        }
+
+        /// <summary>The view change asked for runs to its end: the scene is the current view.</summary>
+        private UIBase Opened(UIManager.ViewScene scene)
+        {
+            UIManager ui = UIManager.GetInstance();
+            bool isOpened = false;
+            ui.AddFinishChangeViewFuncNt(() => isOpened = true);
+            _client.RunUntil(() => isOpened && !ui.isFading());
+            Assert.Equal(scene, ui.GetCurrentScene());
+            Assert.Empty(_errors);
+            return ui.GetUIBase(scene);
+        }
+
+        private UIBase Open(UIManager.ViewScene scene, object sceneParam = null)
+        {
+            UIManager.GetInstance().ChangeViewScene(scene, null, sceneParam);
+            return Opened(scene);
+        }
+
+        private static void Tap(Component button)
+        {
+            UICamera.Notify(button.gameObject, "OnClick", null);
+        }
+
+        [Fact]
+        public void TheDeckCardAndShopScreensOpenAndShowTheUsersData()
+        {
+            // my page's card page: the deck list of the format, then a deck tapped opens in the editor
+            UIBase deckPage = Open(UIManager.ViewScene.NtDeckPage, new DeckListUIParam(Format.Rotation));
+            UIButton[] frames = deckPage.GetComponentsInChildren<UIButton>().Where(b => b.transform.parent.name == "_deckFrameGrid").ToArray();
+            Assert.Equal(new[] { "Goblins", "Nt_DeckEdit_052" }, frames.Select(f => f.GetComponentInChildren<UILabel>().text));
+            Tap(frames[0]);
+            var edit = (DeckCardEdit.DeckCardEditUI)Opened(UIManager.ViewScene.DeckCardEdit);
+            Assert.Equal(3, edit.DeckCardNum);
+
+            // a new deck: the class selection lists the classes
+            DeckListUI.ChangeSceneToDeckList(Format.Rotation);
+            UIBase classSelection = Opened(UIManager.ViewScene.NtDeckCreatePage);
+            Assert.Equal(8, classSelection.GetComponentsInChildren<ClassSelectionButton>().Length);
+
+            Open(UIManager.ViewScene.CardAllList);
+            Open(UIManager.ViewScene.CardDestruct);
+
+            // the shop: the card packs on sale
+            Open(UIManager.ViewScene.Gacha, new GachaUIParam());
+            Assert.Equal(new[] { 10000 }, Wizard.Data.PackInfo.dataList.Select(p => p.PackId));
+            Open(UIManager.ViewScene.CardSleevePurchasePage);
+            Assert.Equal(new[] { 1 }, Wizard.Data.SleevePurchaseInfo.seriesList.Select(s => s.series_id));
+            Open(UIManager.ViewScene.BuildDeckPurchasePage);
+            Assert.Equal(new[] { 1001 }, Wizard.Data.BuildDeckPurchaseInfo.seriesList.SelectMany(s => s.productList).Select(p => p.product_id));
+            Open(UIManager.ViewScene.TradePage);
+            Assert.Equal(new[] { 101 }, Wizard.Data.Load.data._exchangeProducts[1].Select(p => p.product_id));
+        }
+    }
+}
