@@ -70,7 +70,6 @@ namespace Start
         {
             foreach (KeyValuePair<UIButton, DeckData> frame in PrefabBuilder.Get<List<KeyValuePair<UIButton, DeckData>>>(decks, "_frames"))
             {
-                if (frame.Value != null) { DeckData.UnusableReason r; frame.Value.IsUsable(out r); Console.WriteLine("DBG deck " + frame.Value.GetDeckName() + " " + frame.Value.DeckAttributeType + " n=" + frame.Value.GetCardIdList().Count + " " + r + " en=" + frame.Key.isEnabled); }
                 if (frame.Key != null && frame.Key.isEnabled && frame.Key.gameObject.activeInHierarchy && frame.Value != null && frame.Value.IsUsable())
                 {
                     return frame.Key;
