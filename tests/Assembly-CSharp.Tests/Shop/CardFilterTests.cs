@@ -96,12 +96,13 @@ namespace Wizard.Tests.Shop
         [Fact]
         public void AGreyedRowTakesNoTapsAndFiltersNothing()
         {
+            int all = FilteredList().Count;
             Tap(FilterController.eFILTER_TYPE.RARITY, 2);
             _filter.SetButtonsToGray(FilterController.eFILTER_TYPE.RARITY, true);
             Tap(FilterController.eFILTER_TYPE.RARITY, 3);
 
             Assert.False(_filter.IsFiltered(FilterController.eFILTER_TYPE.RARITY));
-            Assert.Equal(12, FilteredList().Count);
+            Assert.Equal(all, FilteredList().Count);
         }
     }
 }
