@@ -125,7 +125,7 @@ public partial class UIManager
 		dialog.SetText(url, false);
 		dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 		dialog.SetButtonText(Data.SystemText.Get("Common_0009"), Data.SystemText.Get("Common_0008"), null, null);
-		dialog.SetButtonDelegate(null, () => Application.OpenURL(url), null, null, null);
+		dialog.SetButtonDelegate(() => Application.OpenURL(url), null, null, null, null);
 	}
 
 	public bool isOpenDialog()
@@ -332,13 +332,13 @@ public partial class UIManager
 		init();
 		dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 		dialog.SetButtonText(Data.SystemText.Get("Common_0009"), Data.SystemText.Get("Common_0008"), null, null);
-		dialog.SetButtonDelegate(null, () =>
+		dialog.SetButtonDelegate(() =>
 		{
 			if (onChange != null)
 			{
 				onChange(NetworkTask.ResultCode.Success);
 			}
-		}, null, null, null);
+		}, null, null, null, null);
 		return dialog;
 	}
 
@@ -381,7 +381,7 @@ public partial class UIManager
 		dialog.SetText(deck.GetDeckName(), false);
 		dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 		dialog.SetButtonText(Data.SystemText.Get("Common_0009"), Data.SystemText.Get("Common_0008"), null, null);
-		dialog.SetButtonDelegate(onCancel, onCopy, null, null, null);
+		dialog.SetButtonDelegate(onCopy, onCancel, null, null, null);
 	}
 
 	public void CreateDeckQRCodeDialog(string deckCode, Texture qrCode)

@@ -50,6 +50,8 @@ namespace Wizard
 				}
 				EventDelegate.Set(_classButtons[i].onClick, () => OnSelectClass(classId));
 			}
+			// the page has nothing more to load: it is shown at once
+			UIManager.GetInstance().OnReadyViewScene();
 		}
 
 		protected override void onClose()

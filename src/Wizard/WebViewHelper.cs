@@ -113,7 +113,7 @@ namespace Wizard
 			}
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 			dialog.SetButtonText(Data.SystemText.Get("Common_0009"), Data.SystemText.Get("Common_0008"), null, null);
-			dialog.SetButtonDelegate(null, () => OpenUrl(url), null, null, null);
+			dialog.SetButtonDelegate(() => OpenUrl(url), null, null, null, null);
 			dialog.OnClose += () =>
 			{
 				_webViewDialog = null;

@@ -1,0 +1,150 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace Wizard.Tests.UI
+{
+    /// <summary>
+    /// The game's dialogs (DialogBase, made by UIManager) and their buttons, tapped as NGUI's
+    /// camera sends a tap: an OnClick message to the button's object.
+    /// </summary>
+    public sealed class DialogTests : IDisposable
+    {
+        public DialogTests()
+        {
+            TestGame.Start();
+            PlayerLoop.FixedStep = 1f / 30f;
+        }
+
+        public void Dispose()
+        {
+            UIManager.GetInstance().dialogAllClear();
+            PlayerLoop.FixedStep = 0f;
+            PlayerLoop.Reset();
+        }
+
+        private static void Tap(GameObject button)
+        {
+            UICamera.Notify(button, "OnClick", null);
+        }
+
+        /// <summary>Runs frames until the dialog has gone (its object destroyed).</summary>
+        private static void RunUntilGone(DialogBase dialog)
+        {
+            Assert.True(PlayerLoop.RunUntil(() => dialog == null, 2f));
+        }
+
+        /// <summary>
+        /// The recommended deck's copy dialog, as the story's area select opens it: its blue
+        /// button copies (and not cancels), and the dialog closes.
+        /// </summary>
+        [Fact]
+        public void ADialogsDecideButtonRunsItsCallbackAndClosesTheDialog()
+        {
+            string pressed = null;
+            DeckData deck = new DeckData(Format.Unlimited);
+            deck.SetDeckName("Recommended");
+            UIManager.GetInstance().CreateRecommendCopyDialog(deck, () => pressed = "copy", () => pressed = "cancel");
+            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+            Assert.True(UIManager.GetInstance().isOpenDialog());
+            PlayerLoop.RunFrame();
+
+            Tap(dialog.Btn1GameObject);
+            Assert.Equal("copy", pressed);
+            Assert.False(UIManager.GetInstance().isOpenDialog());
+            GameObject backView = dialog.backView;
+            RunUntilGone(dialog);
+            PlayerLoop.RunFrame();
+            Assert.Null(UIManager.GetInstance().NowOpenDialog);
+            Assert.True(backView == null);
+        }
+
+        [Fact]
+        public void ADialogsCancelButtonRunsTheCancelCallback()
+        {
+            string pressed = null;
+            UIManager.GetInstance().CreateRecommendCopyDialog(new DeckData(Format.Unlimited), () => pressed = "copy", () => pressed = "cancel");
+            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+            PlayerLoop.RunFrame();
+
+            Tap(dialog.Btn2GameObject);
+            Assert.Equal("cancel", pressed);
+            RunUntilGone(dialog);
+        }
+
+        /// <summary>
+        /// A tap on the dark backdrop closes the dialog as its close button does: no button's
+        /// callback, the close-without-choice callback, and onClose once it has gone.
+        /// </summary>
+        [Fact]
+        public void TheBackdropClosesTheDialogWithoutAChoice()
+        {
+            int closed = 0;
+            bool chosen = false;
+            bool withoutChoice = false;
+            DialogBase dialog = UIManager.GetInstance().CreateConfirmationDialog("text", "", () => closed++);
+            dialog.onPushButton1 = () => chosen = true;
+            dialog.onCloseWithoutSelect = () => withoutChoice = true;
+            PlayerLoop.RunFrame();
+
+            Tap(dialog.backView.GetComponentInChildren<UIButton>().gameObject);
+            Assert.True(withoutChoice);
+            Assert.False(chosen);
+            Assert.Equal(0, closed);
+            RunUntilGone(dialog);
+            Assert.Equal(1, closed);
+        }
+
+        /// <summary>A dialog made not to close by itself stays open when its button is pressed; its caller closes it.</summary>
+        [Fact]
+        public void ADialogThatDoesNotCloseByItselfStaysOpenAfterItsButton()
+        {
+            int pressed = 0;
+            DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false, true, false);
+            dialog.SetButtonLayout(DialogBase.ButtonLayout.DecisionBtn);
+            dialog.onPushButton1 = () => pressed++;
+            PlayerLoop.RunFrame();
+
+            Tap(dialog.Btn1GameObject);
+            PlayerLoop.RunFor(0.2f);
+            Assert.Equal(1, pressed);
+            Assert.True(dialog != null && dialog.IsOpen());
+            dialog.Close();
+            RunUntilGone(dialog);
+        }
+
+        /// <summary>Taps before the dialog has opened (its first frame) or after it was closed do nothing.</summary>
+        [Fact]
+        public void TapsBeforeTheDialogHasOpenedOrAfterItClosedAreIgnored()
+        {
+            int pressed = 0;
+            DialogBase dialog = UIManager.GetInstance().CreateConfirmationDialog("text");
+            dialog.onPushButton1 = () => pressed++;
+            Tap(dialog.Btn1GameObject);
+            Assert.Equal(0, pressed);
+
+            PlayerLoop.RunFrame();
+            Tap(dialog.Btn1GameObject);
+            Tap(dialog.Btn1GameObject);
+            Assert.Equal(1, pressed);
+            RunUntilGone(dialog);
+        }
+
+        /// <summary>A system dialog (an error's) goes into the system layer, above the screens' dialogs.</summary>
+        [Fact]
+        public void AnErrorDialogOpensInTheSystemLayerWithItsOkButton()
+        {
+            DialogBase screens = UIManager.GetInstance().CreateConfirmationDialog("text");
+            DialogBase error = Wizard.ErrorDialog.Dialog.Create(201);
+            Assert.Same(UIManager.GetInstance().FrontLayerObject.transform, screens.transform.parent);
+            Assert.Same(UIManager.GetInstance().SystemLayerObject.transform, error.transform.parent);
+            Assert.Same(error, UIManager.GetInstance().NowOpenDialog);
+            Assert.Equal("ErrorHeader_0201", error.GetTitleLabelStr());
+            PlayerLoop.RunFrame();
+
+            Tap(error.Btn1GameObject);
+            RunUntilGone(error);
+            Assert.Same(screens, UIManager.GetInstance().NowOpenDialog);
+        }
+    }
+}
