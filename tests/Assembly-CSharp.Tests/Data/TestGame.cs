@@ -16,9 +16,13 @@ namespace Wizard.Tests
             get { return GameMgr.GetIns().GetDataMgr(); }
         }
 
-        public static void Start()
+        /// <summary>Sets the game up; keepObjects keeps what the test has already made (a server session).</summary>
+        public static void Start(bool keepObjects = false)
         {
-            PlayerLoop.Reset();
+            if (!keepObjects)
+            {
+                PlayerLoop.Reset();
+            }
             Wizard.Data.Initialize();
             // The master tables and texts come with the game's resources, which these runs have
             // not: the card sets are named by their ids, the texts by their keys.

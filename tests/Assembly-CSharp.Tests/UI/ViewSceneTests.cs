@@ -200,6 +200,33 @@ namespace Wizard.Tests.UI
             Assert.False(_ui.GetUIBase(SCENE_B).IsOpened);
         }
 
+        /// <summary>
+        /// A change may take the screen left and the open dialogs with it, once the screen is
+        /// dark; coming back makes the screen anew.
+        /// </summary>
+        [Fact]
+        public void AChangeDestroysTheViewLeftAndTheDialogsWhenAsked()
+        {
+            Change(SCENE_A, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
+            UIBase old = _ui.GetUIBase(SCENE_A);
+            DialogBase dialog = _ui.CreateConfirmationDialog("text");
+            bool darkBeforeChange = false;
+            Change(SCENE_B, new UIManager.ChangeViewSceneParam
+            {
+                IsDestroy_CurrentView = true,
+                IsDestroy_AllDialog = true,
+                OnBeforeChange = () => darkBeforeChange = _ui.NtIsHasBlackFade() && dialog != null,
+            });
+            Assert.True(darkBeforeChange);
+            Assert.True(old == null);
+            Assert.True(dialog == null);
+            Assert.Null(_ui.GetUIBase(SCENE_A));
+
+            Change(SCENE_A, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
+            Assert.True(_ui.GetUIBase(SCENE_A).IsOpened);
+            Assert.NotSame(old, _ui.GetUIBase(SCENE_A));
+        }
+
         /// <summary>A scene without a screen is changed to all the same, with nothing to wait for.</summary>
         [Fact]
         public void AChangeToASceneWithoutAViewEndsWithoutWaiting()
