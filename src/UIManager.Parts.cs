@@ -268,9 +268,10 @@ public partial class UIManager
 
 	#region 表示の補助
 	/// <summary>
-	/// Greys the object's widgets out, or back; with isDisableCollider its colliders follow.
+	/// Greys the object's widgets out, or back; its colliders follow (a greyed button takes no
+	/// tap) unless isDisableCollider is false.
 	/// </summary>
-	public static void SetObjectToGrey(GameObject obj, bool isGrey = true, bool isDisableCollider = false)
+	public static void SetObjectToGrey(GameObject obj, bool isGrey = true, bool isDisableCollider = true)
 	{
 		if (obj == null)
 		{

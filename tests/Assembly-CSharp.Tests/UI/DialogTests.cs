@@ -19,6 +19,7 @@ namespace Wizard.Tests.UI
         public void Dispose()
         {
             UIManager.GetInstance().dialogAllClear();
+            Wizard.Data.Master = null;
             PlayerLoop.FixedStep = 0f;
             PlayerLoop.Reset();
         }
@@ -113,6 +114,29 @@ namespace Wizard.Tests.UI
             RunUntilGone(dialog);
         }
 
+        /// <summary>
+        /// A button greyed until the dialog's input is valid (as the account and id inputs do it)
+        /// takes no tap until it is enabled again.
+        /// </summary>
+        [Fact]
+        public void AGreyedButtonTakesNoTapUntilItIsEnabledAgain()
+        {
+            int pressed = 0;
+            DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
+            dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
+            dialog.onPushButton1 = () => pressed++;
+            dialog.SetButtonDisable(true);
+            PlayerLoop.RunFrame();
+
+            Tap(dialog.Btn1GameObject);
+            Assert.Equal(0, pressed);
+            Assert.True(dialog.IsOpen());
+            dialog.SetButtonDisable(false);
+            Tap(dialog.Btn1GameObject);
+            Assert.Equal(1, pressed);
+            RunUntilGone(dialog);
+        }
+
         /// <summary>Taps before the dialog has opened (its first frame) or after it was closed do nothing.</summary>
         [Fact]
         public void TapsBeforeTheDialogHasOpenedOrAfterItClosedAreIgnored()
@@ -128,6 +152,29 @@ namespace Wizard.Tests.UI
             Tap(dialog.Btn1GameObject);
             Assert.Equal(1, pressed);
             RunUntilGone(dialog);
+        }
+
+        /// <summary>The rewards just received, in the dialog DialogCreator makes: one item each, and its button closes it.</summary>
+        [Fact]
+        public void TheRewardDialogListsTheRewardsAndClosesFromItsButton()
+        {
+            // a master with an empty item table: the rewards' images are the goods' own
+            Wizard.Data.Master = new Master();
+            Wizard.Data.Master.ZenvalorItemDic = new System.Collections.Generic.Dictionary<int, ZenvalorItemData>();
+            DialogBase dialog = DialogCreator.CreateRewardReceiveDialog(new System.Collections.Generic.List<ReceivedReward>
+            {
+                new ReceivedReward((int)UserGoods.Type.Rupy, 0, 100),
+                new ReceivedReward((int)UserGoods.Type.Crystal, 0, 5),
+            });
+            PlayerLoop.RunFrame();
+            RewardBase reward = dialog.GetComponentInChildren<RewardBase>();
+            NguiObjs[] items = reward.GetComponentsInChildren<NguiObjs>();
+            Assert.Equal(new[] { "Common_0202", "Common_0201" }, Array.ConvertAll(items, i => i.labels[0].text));
+            Assert.Equal(new[] { "x100", "x5" }, Array.ConvertAll(items, i => i.labels[1].text));
+
+            Tap(dialog.Btn1GameObject);
+            RunUntilGone(dialog);
+            Assert.False(UIManager.GetInstance().isOpenDialog());
         }
 
         /// <summary>A system dialog (an error's) goes into the system layer, above the screens' dialogs.</summary>
