@@ -11,9 +11,11 @@ namespace Wizard.Tests.UI
     /// </summary>
     public sealed class ViewSceneTests : IDisposable
     {
-        /// <summary>Two scenes that have no screen of their own in this build: the tests' screens stand there.</summary>
+        /// <summary>Scenes that have no screen of their own in this build: the tests' screens stand there.</summary>
         private const UIManager.ViewScene SCENE_A = UIManager.ViewScene.Mail;
         private const UIManager.ViewScene SCENE_B = UIManager.ViewScene.Lobby;
+        /// <summary>A scene of the footer's "other" page.</summary>
+        private const UIManager.ViewScene SCENE_C = UIManager.ViewScene.Friend;
 
         /// <summary>
         /// A screen as the game's are: it says it is ready (OnReadyViewScene) when it opens,
@@ -24,7 +26,14 @@ namespace Wizard.Tests.UI
             public static bool HoldReady;
             public static Action LetGo;
             public static bool Holds;
+            /// <summary>The scenes whose screen shows the footer.</summary>
+            public static readonly List<UIManager.ViewScene> WithFooter = new List<UIManager.ViewScene>();
             public static readonly List<string> Log = new List<string>();
+
+            public override void onFirstStart()
+            {
+                IsShowFooterMenu = WithFooter.Contains(ViewScene);
+            }
 
             protected override void onOpen()
             {
@@ -57,7 +66,8 @@ namespace Wizard.Tests.UI
             SampleView.Holds = false;
             SampleView.LetGo = null;
             SampleView.Log.Clear();
-            foreach (UIManager.ViewScene scene in new[] { SCENE_A, SCENE_B })
+            SampleView.WithFooter.Clear();
+            foreach (UIManager.ViewScene scene in new[] { SCENE_A, SCENE_B, SCENE_C })
             {
                 string name = scene.ToString();
                 PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + name, () =>
@@ -225,6 +235,25 @@ namespace Wizard.Tests.UI
             Change(SCENE_A, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
             Assert.True(_ui.GetUIBase(SCENE_A).IsOpened);
             Assert.NotSame(old, _ui.GetUIBase(SCENE_A));
+        }
+
+        /// <summary>
+        /// The footer comes up with a screen that shows it, marking the page the scene belongs
+        /// to when the change asks it, and goes with the next screen that has none.
+        /// </summary>
+        [Fact]
+        public void TheFooterShowsWithTheScreensThatHaveIt()
+        {
+            SampleView.WithFooter.Add(SCENE_C);
+            Change(SCENE_A, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
+            Assert.False(_ui._Footer._footerMenuObj.activeSelf);
+
+            Change(SCENE_C, new UIManager.ChangeViewSceneParam { IsSimpleChange = true, IsUpdateFooterMenuTexture = true });
+            Assert.True(_ui._Footer._footerMenuObj.activeSelf);
+            Assert.Equal(MyPageMenu.OTHER_INDEX, _ui._Footer.CurrentIndex);
+
+            Change(SCENE_B, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
+            Assert.False(_ui._Footer._footerMenuObj.activeSelf);
         }
 
         /// <summary>A scene without a screen is changed to all the same, with nothing to wait for.</summary>
