@@ -177,6 +177,27 @@ namespace Wizard.Tests.UI
             Assert.False(UIManager.GetInstance().isOpenDialog());
         }
 
+        /// <summary>
+        /// The drumroll dialog (the practice's difficulties): a row is picked by a tap on it (its
+        /// listener), and the dialog's button decides the row picked.
+        /// </summary>
+        [Fact]
+        public void TheDrumrollDialogDecidesTheRowTapped()
+        {
+            var picked = new System.Collections.Generic.List<int>();
+            var decided = new System.Collections.Generic.List<int>();
+            DialogBase dialog = DrumrollDialog.Create(new System.Collections.Generic.List<string> { "Easy", "Normal", "Hard" }, 0, picked.Add, null, decided.Add);
+            PlayerLoop.RunFrame();
+            UIEventListener[] rows = dialog.GetComponentsInChildren<UIEventListener>();
+            Assert.Equal(new[] { "Easy", "Normal", "Hard" }, Array.ConvertAll(rows, r => r.GetComponent<UILabel>().text));
+
+            Tap(rows[2].gameObject);
+            Assert.Equal(new[] { 2 }, picked);
+            Tap(dialog.Btn1GameObject);
+            Assert.Equal(new[] { 2 }, decided);
+            RunUntilGone(dialog);
+        }
+
         /// <summary>A system dialog (an error's) goes into the system layer, above the screens' dialogs.</summary>
         [Fact]
         public void AnErrorDialogOpensInTheSystemLayerWithItsOkButton()
