@@ -92,8 +92,10 @@ namespace GameServer
                 { "gift/receive_gift", Presents.Receive },
             };
             AddShopApis();
+            AddPurchaseInfoApis();
             AddSealedApis();
             AddQuestApis();
+            AddMyPageApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
