@@ -53,12 +53,6 @@ namespace Wizard.Tests
             {
                 Toolbox.MovieManager = root.AddComponent<MovieManager>();
             }
-            if (Toolbox.ResourcesManager == null)
-            {
-                // the screens' atlases load through it when a view changes
-                Toolbox.AssetManager = root.AddComponent<AssetManager>();
-                Toolbox.ResourcesManager = root.AddComponent<ResourcesManager>();
-            }
             GameMgr.GetIns().CreateMgrIns(root);
         }
 

@@ -12,16 +12,14 @@ namespace Wizard.Tests.UI
     {
         public DialogTests()
         {
-            TestGame.Start();
-            PlayerLoop.FixedStep = 1f / 30f;
+            UIGame.Start();
         }
 
         public void Dispose()
         {
             UIManager.GetInstance().dialogAllClear();
             Wizard.Data.Master = null;
-            PlayerLoop.FixedStep = 0f;
-            PlayerLoop.Reset();
+            UIGame.End();
         }
 
         private static void Tap(GameObject button)

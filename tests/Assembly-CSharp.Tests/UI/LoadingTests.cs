@@ -11,15 +11,13 @@ namespace Wizard.Tests.UI
 
         public LoadingTests()
         {
-            TestGame.Start();
-            PlayerLoop.FixedStep = 1f / 30f;
+            UIGame.Start();
             _ui = UIManager.GetInstance();
         }
 
         public void Dispose()
         {
-            PlayerLoop.FixedStep = 0f;
-            PlayerLoop.Reset();
+            UIGame.End();
         }
 
         private LoadingInScene Overlay(string name)

@@ -60,8 +60,7 @@ namespace Wizard.Tests.UI
 
         public ViewSceneTests()
         {
-            TestGame.Start();
-            PlayerLoop.FixedStep = 1f / 30f;
+            UIGame.Start();
             SampleView.HoldReady = false;
             SampleView.Holds = false;
             SampleView.LetGo = null;
@@ -83,8 +82,7 @@ namespace Wizard.Tests.UI
 
         public void Dispose()
         {
-            PlayerLoop.FixedStep = 0f;
-            PlayerLoop.Reset();
+            UIGame.End();
         }
 
         private GameObject NotTouch
