@@ -50,6 +50,7 @@ namespace Wizard
 				}
 				EventDelegate.Set(_classButtons[i].onClick, () => OnSelectClass(classId));
 			}
+			// the page has nothing more to load: it is shown at once
 			UIManager.GetInstance().OnReadyViewScene();
 		}
 
