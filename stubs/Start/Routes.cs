@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Start
 {
-    public sealed class Route
+    public sealed partial class Route
     {
         private sealed class Step
         {
@@ -81,24 +81,6 @@ namespace Start
         private void Add(string name, Func<bool> ready, Action action = null)
         {
             m_Steps.Add(new Step { Name = name, Ready = ready, Do = action });
-        }
-
-        /// <summary>
-        /// A free match from the battle page: its panel, the unlimited format, a deck; then the
-        /// matching against another player of the same server, and the battle.
-        /// </summary>
-        private void FreeMatch(Player player)
-        {
-            MyPageItemBattle page = null;
-            Add("tap on the free match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null,
-                () => player.Tap(page, "_freeMatchButton"));
-            Add("tap on the unlimited format", () => PrefabBuilder.Get<GameObject>(page, "_formatSelectRootFreeMatch").activeInHierarchy,
-                () => player.Tap(page, "_unlimitedButtonFreeMatch"));
-            Wizard.DeckListMenuUI decks = null;
-            Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
-                () => player.Tap(FirstDeck(decks)));
-            Add("matching", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.RankMatch);
-            Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
         }
     }
 }
