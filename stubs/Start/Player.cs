@@ -21,6 +21,7 @@ namespace Start
             { "TelreVan_001", 1 },  // the resource download: download
             { "Common_0036", 1 },   // the news page: close
             { "Dia_DeckSelect_001_Title", 1 },  // the chosen deck: decide
+            { "Story_0022", 1 },    // the practice's difficulty: decide
         };
 
         private readonly Action<string> m_Print;
@@ -57,6 +58,12 @@ namespace Start
         private static void Tap(GameObject target)
         {
             UICamera.Notify(target, "OnClick", null);
+        }
+
+        /// <summary>An object on the screen that takes taps.</summary>
+        public void Tap(Transform target)
+        {
+            Tap(target.gameObject);
         }
 
         /// <summary>A button on the screen.</summary>

@@ -22,7 +22,7 @@ namespace Start
         private int m_Next;
         private float m_LastAt = -1f;
 
-        /// <summary>The ways the start knows: my page alone, or on to a free match.</summary>
+        /// <summary>The ways the start knows: my page alone, or on to a free match or a practice.</summary>
         public static Route Make(string name, Player player)
         {
             Route route = new Route();
@@ -32,6 +32,9 @@ namespace Start
                     break;
                 case "free-match":
                     route.FreeMatch(player);
+                    break;
+                case "practice":
+                    route.Practice(player);
                     break;
                 default:
                     throw new ArgumentException("no such way: " + name);
@@ -76,6 +79,25 @@ namespace Start
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// A practice against the computer from the solo play page: its practice panel, the
+        /// first deck that may be played and its confirmation; then the opponent.
+        /// </summary>
+        private void Practice(Player player)
+        {
+            MyPageItem page = null;
+            Add("tap on the footer's Story button", () => true,
+                () => player.TapFooter(UIManager.GetInstance()._Footer, Wizard.Footer.Kind.Story));
+            Add("tap on the practice", () => (page = UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>()) != null && page.gameObject.activeInHierarchy,
+                () => player.Tap(page, "_practiceButton"));
+            Wizard.DeckListMenuUI decks = null;
+            Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
+                () => player.Tap(FirstDeck(decks)));
+            Add("tap on the opponent's class", () => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage) != null,
+                () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class2")));
+            Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
         }
 
         private void Add(string name, Func<bool> ready, Action action = null)
