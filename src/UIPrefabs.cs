@@ -16,6 +16,7 @@ public static class UIPrefabs
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "DrumrollDialog", BuildDrumrollDialog);
 		NetworkBattlePrefabs.Register();
 		ShopPrefabs.Register();
+		ScreenPrefabs.Register();
 		UIViewPrefabs.Register();
 		BattlePrefabs.Register();
 	}

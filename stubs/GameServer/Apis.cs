@@ -94,6 +94,7 @@ namespace GameServer
             AddShopApis();
             AddSealedApis();
             AddQuestApis();
+            AddScreenApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

@@ -20,6 +20,12 @@ namespace Wizard.Tests
         {
             PlayerLoop.Reset();
             Wizard.Data.Initialize();
+            Managers();
+        }
+
+        /// <summary>The managers alone, over the data as it is (a signed-in session's).</summary>
+        public static void Managers()
+        {
             // The master tables and texts come with the game's resources, which these runs have
             // not: the card sets are named by their ids, the texts by their keys.
             Wizard.Data.SystemText = new SystemText();

@@ -1,0 +1,263 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The prefabs of the screens my page opens (missions, presents, friends, profile, ranking,
+/// story, arena and the rest), built in code in their plainest working form: the screen's
+/// script with the objects its serialized fields name, and the rows its lists copy.
+/// UIPrefabs registers them with the others.
+/// </summary>
+public static class ScreenPrefabs
+{
+	public static void Register()
+	{
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mission, BuildMission);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);
+		ProvideView<Wizard.UI.Profile.ProfileUI>(UIManager.ViewScene.Profile);
+		ProvideView<Wizard.UI.Ranking.RankingUI>(UIManager.ViewScene.Ranking);
+		ProvideView<StorySelectPage>(UIManager.ViewScene.StorySelectPage);
+		ProvideView<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
+		ProvideView<TwoPickUI>(UIManager.ViewScene.TwoPick);
+		ProvideView<ColosseumUI>(UIManager.ViewScene.Colosseum);
+		ProvideView<Guild>(UIManager.ViewScene.Guild);
+		ProvideView<Wizard.Lottery.LotteryPage>(UIManager.ViewScene.LotteryPage);
+	}
+
+	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
+	{
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => View<T>(scene).gameObject);
+	}
+
+	/// <summary>A screen: a panel with its script, the script's fields filled (count of each list).</summary>
+	private static T View<T>(UIManager.ViewScene scene, int count = 1) where T : UIBase
+	{
+		// built inactive, as a prefab asset is: its scripts wake in the copy the screen shows
+		GameObject root = new GameObject(scene.ToString());
+		root.SetActive(false);
+		root.AddComponent<UIPanel>();
+		T view = root.AddComponent<T>();
+		PrefabBuilder.Fill(view, 1, count);
+		// twice: the second time fills the scripts of the parts the first made
+		for (int pass = 0; pass < 2; pass++)
+		{
+			foreach (MonoBehaviour script in root.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				if (script.GetType().Assembly == typeof(ScreenPrefabs).Assembly)
+				{
+					FillData(script, script.gameObject, view);
+				}
+			}
+		}
+		return view;
+	}
+
+	/// <summary>
+	/// Gives each serialized field still empty its value, as the prefab file would: the screen
+	/// where the field names it, a screen inside the screen, an object or widget under the
+	/// script's object, an object a slot of an array (one slot when the array is not sized), and
+	/// for plain data an empty list or a new instance of the serializable class, its own fields
+	/// filled in turn.
+	/// </summary>
+	private static void FillData(object target, GameObject owner, UIBase view, int level = 0)
+	{
+		for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true) || field.IsInitOnly || field.IsNotSerialized)
+				{
+					continue;
+				}
+				Type fieldType = field.FieldType;
+				object value = field.GetValue(target);
+				if (fieldType.IsArray)
+				{
+					Type element = fieldType.GetElementType();
+					Array array = value as Array;
+					if (array == null || array.Length == 0 && (IsPart(element) || IsData(element)))
+					{
+						array = Array.CreateInstance(element, IsPart(element) || IsData(element) ? 1 : 0);
+						field.SetValue(target, array);
+					}
+					for (int i = 0; i < array.Length; i++)
+					{
+						object item = array.GetValue(i);
+						if (IsPart(element) && item as UnityEngine.Object == null)
+						{
+							array.SetValue(MakePart(owner, field.Name + i, element), i);
+						}
+						else if (IsData(element) && level < 3)
+						{
+							if (item == null)
+							{
+								item = Activator.CreateInstance(element);
+								array.SetValue(item, i);
+							}
+							FillData(item, owner, view, level + 1);
+						}
+					}
+				}
+				else if (typeof(UnityEngine.Object).IsAssignableFrom(fieldType))
+				{
+					if (value as UnityEngine.Object != null)
+					{
+						continue;
+					}
+					if (fieldType.IsInstanceOfType(view))
+					{
+						// the screen a part of it names
+						field.SetValue(target, view);
+					}
+					else if (typeof(UIBase).IsAssignableFrom(fieldType) && !fieldType.IsAbstract && target == view)
+					{
+						// a screen inside the screen (a part shown over it)
+						Component part = PrefabBuilder.Child(owner, field.Name).AddComponent(fieldType);
+						PrefabBuilder.Fill(part, 0);
+						field.SetValue(target, part);
+					}
+					else if (IsPart(fieldType) && !typeof(UIBase).IsAssignableFrom(fieldType))
+					{
+						field.SetValue(target, MakePart(owner, field.Name, fieldType));
+					}
+				}
+				else if (value == null && fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+				{
+					field.SetValue(target, Activator.CreateInstance(fieldType));
+				}
+				else if (IsData(fieldType) && level < 3)
+				{
+					if (value == null)
+					{
+						value = Activator.CreateInstance(fieldType);
+						field.SetValue(target, value);
+					}
+					FillData(value, owner, view, level + 1);
+				}
+			}
+		}
+	}
+
+	/// <summary>An object of the scene a prefab holds: an object, or a component that can be added.</summary>
+	private static bool IsPart(Type type)
+	{
+		return type == typeof(GameObject) || type == typeof(Transform)
+			|| typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour);
+	}
+
+	/// <summary>Plain serialized data: a class of the game marked serializable.</summary>
+	private static bool IsData(Type type)
+	{
+		return type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(string)
+			&& !type.IsArray && !type.IsGenericType && type.GetConstructor(Type.EmptyTypes) != null && type.Assembly == typeof(ScreenPrefabs).Assembly;
+	}
+
+	private static object MakePart(GameObject owner, string name, Type type)
+	{
+		if (type == typeof(GameObject))
+		{
+			return PrefabBuilder.Child(owner, name);
+		}
+		if (type == typeof(Transform))
+		{
+			return PrefabBuilder.Child(owner, name).transform;
+		}
+		if (type == typeof(UIButton))
+		{
+			UIButton button = PrefabBuilder.Button(owner, name);
+			button.normalSprite = name;
+			return button;
+		}
+		if (type == typeof(UILabel))
+		{
+			return PrefabBuilder.Label(owner, name);
+		}
+		if (type == typeof(UISprite))
+		{
+			return PrefabBuilder.Sprite(owner, name);
+		}
+		if (type == typeof(UITexture))
+		{
+			return PrefabBuilder.Texture(owner, name);
+		}
+		return PrefabBuilder.Child(owner, name).AddComponent(type);
+	}
+
+	/// <summary>A list's row: the labels, textures and buttons it shows, by index.</summary>
+	private static NguiObjs Row(NguiObjs row, int labels, int textures, int buttons)
+	{
+		row.labels = new UILabel[labels];
+		for (int i = 0; i < labels; i++)
+		{
+			row.labels[i] = PrefabBuilder.Label(row.gameObject, "Label" + i);
+		}
+		row.textures = new UITexture[textures];
+		for (int i = 0; i < textures; i++)
+		{
+			row.textures[i] = PrefabBuilder.Texture(row.gameObject, "Texture" + i);
+		}
+		row.buttons = new UIButton[buttons];
+		for (int i = 0; i < buttons; i++)
+		{
+			row.buttons[i] = PrefabBuilder.Button(row.gameObject, "Button" + i);
+		}
+		return row;
+	}
+
+	/// <summary>The missions: a tab button and page a tab, and the mission list with its row.</summary>
+	private static GameObject BuildMission()
+	{
+		Mission mission = View<Mission>(UIManager.ViewScene.Mission, 4);
+		MissionBase list = Get<MissionBase>(mission, "_missionList");
+		GameObject grid = PrefabBuilder.Child(list.gameObject, "Grid");
+		grid.AddComponent<UIGrid>();
+		list.ListItemObjs.transform.parent = grid.transform;
+		Row(list.ListItemObjs, 3, 1, 1);
+		return mission.gameObject;
+	}
+
+	/// <summary>Adds the components to the object the field names.</summary>
+	private static GameObject Add(Component component, string name, params Type[] components)
+	{
+		GameObject obj = Get<GameObject>(component, name);
+		foreach (Type type in components)
+		{
+			if (obj.GetComponent(type) == null)
+			{
+				obj.AddComponent(type);
+			}
+		}
+		return obj;
+	}
+
+	/// <summary>
+	/// The friends: the category menu, the list in its scroll view with its bar, the backdrop
+	/// shown when the list is empty.
+	/// </summary>
+	private static GameObject BuildFriend()
+	{
+		Wizard.UIFriend.Friend friend = View<Wizard.UIFriend.Friend>(UIManager.ViewScene.Friend);
+		Add(friend, "NoneObject", typeof(UISprite));
+		GameObject scrollView = Add(friend, "ScrollViewObject", typeof(UIPanel), typeof(UIScrollView));
+		Get<UIWrapContent>(friend, "WrapContents").transform.parent = scrollView.transform;
+		Add(friend, "ScrollContentsObject", typeof(UISprite));
+		GameObject bar = Add(friend, "ScrollBarObject", typeof(UIScrollBar), typeof(UIScrollBarWrapContent));
+		PrefabBuilder.Sprite(bar, "Foreground");
+		return friend.gameObject;
+	}
+
+	/// <summary>The value of the serialized field name of the component.</summary>
+	private static T Get<T>(Component component, string name)
+	{
+		for (Type type = component.GetType(); type != null; type = type.BaseType)
+		{
+			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (field != null)
+			{
+				return (T)field.GetValue(component);
+			}
+		}
+		throw new ArgumentException(component.GetType().Name + " has no field " + name);
+	}
+}
