@@ -15,9 +15,9 @@ public static class ScreenPrefabs
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mission, BuildMission);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);
-		ProvideView<Wizard.UI.Profile.ProfileUI>(UIManager.ViewScene.Profile);
-		ProvideView<Wizard.UI.Ranking.RankingUI>(UIManager.ViewScene.Ranking);
-		ProvideView<StorySelectPage>(UIManager.ViewScene.StorySelectPage);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Profile, BuildProfile);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Ranking, BuildRanking);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.StorySelectPage, BuildStorySelect);
 		ProvideView<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
 		ProvideView<TwoPickUI>(UIManager.ViewScene.TwoPick);
 		ProvideView<ColosseumUI>(UIManager.ViewScene.Colosseum);
@@ -245,6 +245,46 @@ public static class ScreenPrefabs
 		GameObject bar = Add(friend, "ScrollBarObject", typeof(UIScrollBar), typeof(UIScrollBarWrapContent));
 		PrefabBuilder.Sprite(bar, "Foreground");
 		return friend.gameObject;
+	}
+
+	/// <summary>The object the field names made a part with the script, filled (a row a list copies).</summary>
+	private static T Part<T>(Component owner, string name, UIBase view) where T : MonoBehaviour
+	{
+		T part = Get<GameObject>(owner, name).AddComponent<T>();
+		PrefabBuilder.Fill(part, 1);
+		FillData(part, part.gameObject, view);
+		return part;
+	}
+
+	/// <summary>The profile: its pages, and the row of a class's wins its list copies.</summary>
+	private static GameObject BuildProfile()
+	{
+		Wizard.UI.Profile.ProfileUI profile = View<Wizard.UI.Profile.ProfileUI>(UIManager.ViewScene.Profile);
+		Part<Wizard.UI.Profile.ClassWinNumItem>(Get<Component>(profile, "_classWinNumList"), "_partsWinNumItem", profile);
+		return profile.gameObject;
+	}
+
+	/// <summary>The rankings, normal and by class, each with its header, error message and row.</summary>
+	private static GameObject BuildRanking()
+	{
+		Wizard.UI.Ranking.RankingUI ranking = View<Wizard.UI.Ranking.RankingUI>(UIManager.ViewScene.Ranking);
+		foreach (string name in new[] { "_normalRankingCompo", "_classRankingCompo" })
+		{
+			Component list = Get<Component>(ranking, name);
+			Part<Wizard.UI.Ranking.Header>(list, "_partsHeader", ranking);
+			Get<GameObject>(list, "_partsErrorMsg").AddComponent<UILabel>();
+			Part<Wizard.UI.Ranking.RankingItem>(list, "_partsRankingItem", ranking);
+		}
+		return ranking.gameObject;
+	}
+
+	/// <summary>The story's sections: a table of section buttons a page, copied from the originals.</summary>
+	private static GameObject BuildStorySelect()
+	{
+		StorySelectPage story = View<StorySelectPage>(UIManager.ViewScene.StorySelectPage);
+		StorySectionBtn button = Get<StorySectionBtn>(story, "_originalSectionBtn");
+		button.gameObject.AddComponent<BoxCollider>();
+		return story.gameObject;
 	}
 
 	/// <summary>The value of the serialized field name of the component.</summary>
