@@ -14,6 +14,8 @@ public static class ScreenPrefabs
 	public static void Register()
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mission, BuildMission);
+		PrefabBuilder.Provide("UI/FilteringNtHonourSelection", () => Filled<FilteringNtHonourSelection>("FilteringNtHonourSelection").gameObject);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mail, BuildMail);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Profile, BuildProfile);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Ranking, BuildRanking);
@@ -33,24 +35,34 @@ public static class ScreenPrefabs
 	/// <summary>A screen: a panel with its script, the script's fields filled (count of each list).</summary>
 	private static T View<T>(UIManager.ViewScene scene, int count = 1) where T : UIBase
 	{
-		// built inactive, as a prefab asset is: its scripts wake in the copy the screen shows
-		GameObject root = new GameObject(scene.ToString());
+		T view = Filled<T>(scene.ToString(), count);
+		view.gameObject.AddComponent<UIPanel>();
+		return view;
+	}
+
+	/// <summary>
+	/// A prefab of the script, its fields filled (count of each list): its parts as PrefabBuilder
+	/// fills them, then what FillData gives the parts' scripts.
+	/// </summary>
+	private static T Filled<T>(string name, int count = 1) where T : MonoBehaviour
+	{
+		// built inactive, as a prefab asset is: its scripts wake in the copy the game shows
+		GameObject root = new GameObject(name);
 		root.SetActive(false);
-		root.AddComponent<UIPanel>();
-		T view = root.AddComponent<T>();
-		PrefabBuilder.Fill(view, 1, count);
+		T script = root.AddComponent<T>();
+		PrefabBuilder.Fill(script, 1, count);
 		// twice: the second time fills the scripts of the parts the first made
 		for (int pass = 0; pass < 2; pass++)
 		{
-			foreach (MonoBehaviour script in root.GetComponentsInChildren<MonoBehaviour>(true))
+			foreach (MonoBehaviour part in root.GetComponentsInChildren<MonoBehaviour>(true))
 			{
-				if (script.GetType().Assembly == typeof(ScreenPrefabs).Assembly)
+				if (part.GetType().Assembly == typeof(ScreenPrefabs).Assembly)
 				{
-					FillData(script, script.gameObject, view);
+					FillData(part, part.gameObject, script as UIBase);
 				}
 			}
 		}
-		return view;
+		return script;
 	}
 
 	/// <summary>
@@ -231,6 +243,19 @@ public static class ScreenPrefabs
 		return obj;
 	}
 
+	/// <summary>The present box: the list with a present's row, and the received reward's row.</summary>
+	private static GameObject BuildMail()
+	{
+		Mail mail = View<Mail>(UIManager.ViewScene.Mail);
+		NguiObjs row = Get<NguiObjs>(mail, "_presentRow");
+		GameObject grid = PrefabBuilder.Child(mail.gameObject, "Grid");
+		grid.AddComponent<UIGrid>();
+		row.transform.parent = grid.transform;
+		Row(row, 3, 1, 0).gameObject.AddComponent<TimeLeftUpdate>();
+		Row(Get<NguiObjs>(mail, "_receivedRow"), 1, 1, 0);
+		return mail.gameObject;
+	}
+
 	/// <summary>
 	/// The friends: the category menu, the list in its scroll view with its bar, the backdrop
 	/// shown when the list is empty.
@@ -261,6 +286,19 @@ public static class ScreenPrefabs
 	{
 		Wizard.UI.Profile.ProfileUI profile = View<Wizard.UI.Profile.ProfileUI>(UIManager.ViewScene.Profile);
 		Part<Wizard.UI.Profile.ClassWinNumItem>(Get<Component>(profile, "_classWinNumList"), "_partsWinNumItem", profile);
+		Wizard.UI.Profile.NtProfileUI page = Get<Wizard.UI.Profile.NtProfileUI>(profile, "_profileUI");
+		Part<Wizard.UI.Profile.ClassWinNumItem>(page, "ItemClass", profile);
+		Add(page, "ItemTab", typeof(UISprite));
+		Add(page, "ItemTabAll", typeof(UISprite));
+		Add(page, "BtnMasterMenu", typeof(UISprite), typeof(UIButton));
+		// a region of the region choice's pages: its name, image, check mark and button
+		foreach (GameObject region in new[] { page.sexChooseObj.item1, page.sexChooseObj.item2, page.sexChooseObj.item3 })
+		{
+			PrefabBuilder.Label(region, "lable");
+			PrefabBuilder.Child(region, "imgSelected");
+			PrefabBuilder.Sprite(region, "img");
+			PrefabBuilder.Button(region, "btn");
+		}
 		return profile.gameObject;
 	}
 

@@ -59,6 +59,7 @@ public static class UIPrefabs
 		UISlider scrollBar = PrefabBuilder.Child<UISlider>(root, "ScrollBar");
 		UIWidget scrollBarRect = scrollBar.gameObject.AddComponent<UIWidget>();
 		PrefabBuilder.Set(dialog, "vScrollBar", scrollBar);
+		scrollView.verticalScrollBar = scrollBar;
 		PrefabBuilder.Set(dialog, "scrollBarRect", scrollBarRect);
 
 		GameObject buttonBase = PrefabBuilder.Child(root, "ButtonBase");

@@ -95,6 +95,7 @@ namespace GameServer
                     rank.Rank = Math.Min(RANK_MAX, 1 + rank.BattlePoint / BATTLE_POINT_PER_RANK);
                     rank.SuccessiveWin = isWin ? rank.SuccessiveWin + 1 : 0;
                     rank.MaxSuccessiveWin = Math.Max(rank.MaxSuccessiveWin, rank.SuccessiveWin);
+                    rank.Wins += isWin ? 1 : 0;
                     data["user_rank"] = rank.Rank;
                     data["after_battle_point"] = rank.BattlePoint;
                     data["after_master_point"] = rank.MasterPoint;

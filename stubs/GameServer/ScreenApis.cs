@@ -1,5 +1,6 @@
 // Stand-in for the game server's answers to the screens my page opens that no other part of the
-// stand-in keeps: friend battle invitations and the story's sections.
+// stand-in keeps: friend battle invitations, the story's sections and the profile's wins.
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -10,6 +11,7 @@ namespace GameServer
         {
             _sessionApis["friend_battle/invitation_list"] = InvitationList;
             _sessionApis["story/section"] = StorySectionList;
+            _sessionApis["profile/index"] = Profile;
         }
 
         public sealed class StorySection
@@ -37,6 +39,14 @@ namespace GameServer
             JsonObject answer = Result(OK, user, null);
             answer["data"] = new JsonArray();
             return answer;
+        }
+
+        /// <summary>profile/index: the user's wins of ranked battles, all formats together.</summary>
+        private JsonObject Profile(Request request, User user)
+        {
+            JsonObject data = new JsonObject();
+            data["user_rank_match_total_win"] = user.Ranks.Values.Sum(r => r.Wins);
+            return Result(OK, user, data);
         }
 
         /// <summary>

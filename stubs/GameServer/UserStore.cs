@@ -134,6 +134,7 @@ namespace GameServer
         public int MasterPoint { get; set; }
         public int MaxSuccessiveWin { get; set; }
         public int SuccessiveWin { get; set; }
+        public int Wins { get; set; }
     }
 
     public sealed class Deck
