@@ -1,5 +1,8 @@
 // Stand-in for the game server's answers to the screens my page opens that no other part of the
-// stand-in keeps: friend battle invitations, the story's sections and the profile's wins.
+// stand-in keeps: friend battle invitations, the story's sections, the profile's wins and the
+// rankings' periods.
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -12,6 +15,9 @@ namespace GameServer
             _sessionApis["friend_battle/invitation_list"] = InvitationList;
             _sessionApis["story/section"] = StorySectionList;
             _sessionApis["profile/index"] = Profile;
+            _sessionApis["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
+            _sessionApis["ranking/master_point_rotation_info"] = (request, user) => MasterPointRanking(user, FORMAT_ROTATION);
+            _sessionApis["ranking/master_point_unlimited_info"] = (request, user) => MasterPointRanking(user, FORMAT_UNLIMITED);
         }
 
         public sealed class StorySection
@@ -46,6 +52,77 @@ namespace GameServer
         {
             JsonObject data = new JsonObject();
             data["user_rank_match_total_win"] = user.Ranks.Values.Sum(r => r.Wins);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>The players shown by a ranking at most.</summary>
+        public const int RANKING_MAX = 100;
+
+        /// <summary>
+        /// ranking/master_point_*_info: the players with master points in the format, most first
+        /// (at most RANKING_MAX), the user's own place, and the current period.
+        /// </summary>
+        private JsonObject MasterPointRanking(User user, int format)
+        {
+            List<User> ranked = _server.Users.All().Where(u => MasterPoint(u, format) > 0)
+                .OrderByDescending(u => MasterPoint(u, format)).ThenBy(u => u.ViewerId).ToList();
+            JsonArray ranking = new JsonArray();
+            foreach (User player in ranked.Take(RANKING_MAX))
+            {
+                JsonObject row = new JsonObject();
+                row["viewer_id"] = player.ViewerId;
+                row["name"] = player.Name;
+                row["ranking_rank"] = ranked.IndexOf(player) + 1;
+                row["score"] = MasterPoint(player, format);
+                row["emblem_id"] = player.EmblemId;
+                row["degree_id"] = player.DegreeId;
+                ranking.Add(row);
+            }
+            JsonObject myInfo = new JsonObject();
+            if (MasterPoint(user, format) > 0)
+            {
+                myInfo["rank"] = ranked.IndexOf(ranked.First(u => u.ViewerId == user.ViewerId)) + 1;
+                myInfo["score"] = MasterPoint(user, format);
+                myInfo["viewer_id"] = user.ViewerId;
+            }
+            JsonObject data = new JsonObject();
+            data["ranking"] = ranking;
+            data["my_info"] = myInfo;
+            data["reward_url"] = "";
+            data["period"] = CurrentRankingPeriod();
+            return Result(OK, user, data);
+        }
+
+        private static int MasterPoint(User user, int format)
+        {
+            RankState rank;
+            return user.Ranks.TryGetValue(format, out rank) ? rank.MasterPoint : 0;
+        }
+
+        /// <summary>The stand-in's one ranking period a month: the current month.</summary>
+        private static JsonObject CurrentRankingPeriod()
+        {
+            DateTimeOffset now = DateTimeOffset.UtcNow;
+            DateTimeOffset begin = new DateTimeOffset(now.Year, now.Month, 1, 0, 0, 0, TimeSpan.Zero);
+            JsonObject period = new JsonObject();
+            period["id"] = now.Year * 100 + now.Month;
+            period["begin_time"] = begin.ToUnixTimeSeconds();
+            period["end_time"] = begin.AddMonths(1).ToUnixTimeSeconds() - 1;
+            period["has_history"] = false;
+            return period;
+        }
+
+        /// <summary>
+        /// ranking/get_viewable_ranking_period_list: the periods each ranking may be viewed for;
+        /// the stand-in runs one period a month, the current one, with no past ones kept.
+        /// </summary>
+        private JsonObject RankingPeriods(Request request, User user)
+        {
+            JsonObject data = new JsonObject();
+            foreach (string ranking in new[] { "master", "rank_match_class", "sealed", "two_pick" })
+            {
+                data[ranking] = new JsonArray(CurrentRankingPeriod());
+            }
             return Result(OK, user, data);
         }
 

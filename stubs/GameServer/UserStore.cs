@@ -202,6 +202,15 @@ namespace GameServer
             }
         }
 
+        /// <summary>Every user, as the rankings list them.</summary>
+        public List<User> All()
+        {
+            lock (_lock)
+            {
+                return _users.Values.ToList();
+            }
+        }
+
         /// <summary>Changes a user under the store's lock and keeps the change.</summary>
         public void Update(User user, Action<User> change)
         {
