@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Wizard;
@@ -21,7 +22,7 @@ public static class ScreenPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Ranking, BuildRanking);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.StorySelectPage, BuildStorySelect);
 		ProvideView<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
-		ProvideView<TwoPickUI>(UIManager.ViewScene.TwoPick);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TwoPick, BuildTwoPick);
 		ProvideView<ColosseumUI>(UIManager.ViewScene.Colosseum);
 		ProvideView<Guild>(UIManager.ViewScene.Guild);
 		ProvideView<Wizard.Lottery.LotteryPage>(UIManager.ViewScene.LotteryPage);
@@ -323,6 +324,34 @@ public static class ScreenPrefabs
 		StorySectionBtn button = Get<StorySectionBtn>(story, "_originalSectionBtn");
 		button.gameObject.AddComponent<BoxCollider>();
 		return story.gameObject;
+	}
+
+	/// <summary>Take two: the class choice's view with its title and three classes (name, leader, icon).</summary>
+	private static GameObject BuildTwoPick()
+	{
+		TwoPickUI twoPick = View<TwoPickUI>(UIManager.ViewScene.TwoPick);
+		TwoPickClassSelectView classSelect = Filled<TwoPickClassSelectView>("ClassSelectView", Wizard.TwoPickClassSelectBase.CLASS_MAX);
+		// the class choice is made from its prefab when the screen starts
+		GameObject classSelectPrefab = Get<GameObject>(twoPick, "_classSelectPrefab");
+		foreach (Transform part in classSelect.transform.Cast<Transform>().ToList())
+		{
+			part.parent = classSelectPrefab.transform;
+		}
+		TwoPickClassSelectView view = classSelectPrefab.AddComponent<TwoPickClassSelectView>();
+		view.TitleObj = Row(classSelect.TitleObj, 2, 1, 0);
+		view.ClassObjs = classSelect.ClassObjs.Select(c => Row(c, 2, 1, 0)).ToArray();
+		foreach (NguiObjs classObj in view.ClassObjs)
+		{
+			// each class fades in by a panel of its own
+			classObj.gameObject.AddComponent<UIPanel>();
+			classObj.sprites = new[] { PrefabBuilder.Sprite(classObj.gameObject, "Icon") };
+		}
+		view.ChoiceBaseObject = classSelect.ChoiceBaseObject;
+		view.ChoiceClassInfoLabel = classSelect.ChoiceClassInfoLabel;
+		view.DecideButton = classSelect.DecideButton;
+		view.ImageButton = classSelect.ImageButton;
+		UnityEngine.Object.DestroyImmediate(classSelect.gameObject);
+		return twoPick.gameObject;
 	}
 
 	/// <summary>The value of the serialized field name of the component.</summary>

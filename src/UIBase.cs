@@ -63,10 +63,18 @@ public class UIBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called when the screen moves within itself (a page change without a view change).
+	/// Called each frame while the screen is open: the screen's own steps move on.
 	/// </summary>
 	public virtual void onMove()
 	{
+	}
+
+	protected virtual void Update()
+	{
+		if (IsOpened)
+		{
+			onMove();
+		}
 	}
 
 	/// <summary>
