@@ -19,6 +19,7 @@ public static class UIPrefabs
 		ScreenPrefabs.Register();
 		UIViewPrefabs.Register();
 		BattlePrefabs.Register();
+		PracticePrefabs.Register();
 	}
 
 	/// <summary>

@@ -92,9 +92,12 @@ namespace GameServer
                 { "gift/receive_gift", Presents.Receive },
             };
             AddShopApis();
+            AddPurchaseInfoApis();
             AddSealedApis();
             AddQuestApis();
             AddScreenApis();
+            AddMyPageApis();
+            AddPracticeApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

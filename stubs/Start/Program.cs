@@ -10,23 +10,35 @@ namespace Start
 {
     public static class Program
     {
-        /// <summary>Exit code 0 when my page and its footer answered in time, else 1.</summary>
+        /// <summary>
+        /// Start [seconds [way]]: runs the game for at most that many seconds of game time (60), along
+        /// the way named (mypage, free-match); exit code 0 when the way was gone in time, else 1.
+        /// </summary>
         public static int Main(string[] args)
         {
             float seconds = args.Length > 0 ? float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : 60f;
             FreshInstall();
-            using (GameServer.Server server = new GameServer.Server(0))
+            // With GAME_SERVER set, the game talks to that server (another client's); else to its own.
+            using (GameServer.Server server = Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null ? new GameServer.Server(0) : null)
             {
-                // The tutorial's battles are not played here: the server counts them done for a
-                // new account, which goes from the title to my page.
-                server.NewUserTutorialStep = UserTutorial.TUTORIAL_END;
-                server.Start();
-                Wizard.LocalServerSetting.Apply(server.HostAndPort);
-                Console.WriteLine("game server stand-in on " + server.HostAndPort);
+                if (server != null)
+                {
+                    // The tutorial's battles are not played here: the server counts them done for a
+                    // new account, which goes from the title to my page.
+                    server.NewUserTutorialStep = UserTutorial.TUTORIAL_END;
+                    server.Start();
+                    Wizard.LocalServerSetting.Apply(server.HostAndPort);
+                    Console.WriteLine("game server stand-in on " + server.HostAndPort);
+                }
+                else
+                {
+                    Wizard.LocalServerSetting.Apply();
+                    Console.WriteLine("game server at " + Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME));
+                }
 
                 SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene " + scene.name + " loaded (" + mode + ")");
                 Scenes.Boot();
-                Progress progress = new Progress();
+                Progress progress = new Progress(args.Length > 1 ? args[1] : "mypage");
                 PlayerLoop.RunUntil(() => progress.Check(), seconds);
                 progress.Report();
                 return progress.Done ? 0 : 1;

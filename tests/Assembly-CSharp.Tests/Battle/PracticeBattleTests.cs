@@ -1,6 +1,9 @@
+using System.IO;
 using System.Linq;
+using LitJson;
 using Wizard.Battle.Phase;
 using Wizard.Battle.UI;
+using Wizard.Tests.Screens;
 using Xunit;
 
 namespace Wizard.Tests.Battle
@@ -8,6 +11,16 @@ namespace Wizard.Tests.Battle
     /// <summary>A practice battle against the computer, from the battle view's opening to its result.</summary>
     public sealed class PracticeBattleTests
     {
+        private const int DECK_SIZE = 40;
+
+        /// <summary>Elf followers of the test's own, so that a deck of owned cards fills its forty.</summary>
+        private static readonly int[] ExtraCardIds = Enumerable.Range(0, 13).Select(i => 100011500 + i * 10).ToArray();
+
+        private static void Tap(UnityEngine.GameObject target)
+        {
+            UICamera.Notify(target, "OnClick", null);
+        }
+
         [Fact]
         public void APracticeBattleOpensInTheBattleViewAndPlaysToAResult()
         {
@@ -18,6 +31,128 @@ namespace Wizard.Tests.Battle
             GameMgr.GetIns().DestroyBattleManagements();
             var before = BattleManagerBase.GetIns();
             UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle);
+            var mgr = PlayToResult(before);
+            // the computer played its side: it put cards in play
+            Assert.Contains(BattleLogManager.GetInstance().Entries, e => e.LogType == LogType.Play && !e.Card.IsPlayer);
+        }
+
+        /// <summary>
+        /// The practice as my page's solo play page starts it: the player's deck of the deck list,
+        /// the class and difficulty of the opponent on the class selection page, the start, the
+        /// battle against the computer's deck of that difficulty, and the finish the server answers.
+        /// </summary>
+        [Fact]
+        public void APracticeFromThePlayersDeckReachesItsFinish()
+        {
+            using (var session = new ServerSession(u =>
+            {
+                // a full deck of an elf follower and the test's own cards, three of each, owned
+                u.Name = "Player";
+                var deckCards = new[] { 100011010 }.Concat(ExtraCardIds).SelectMany(id => Enumerable.Repeat(id, 3)).Take(DECK_SIZE).ToList();
+                foreach (int id in deckCards.Distinct())
+                {
+                    u.Cards[id] = 3;
+                }
+                u.Decks.Add(new GameServer.Deck { DeckNo = 1, ClassId = 1, LeaderSkinId = 1, Name = "Elves", Format = GameServer.Apis.FORMAT_UNLIMITED, CardIds = deckCards });
+            }))
+            {
+                {
+                    new BattleTestHelper();
+                    Wizard.Data.SystemText = new SystemText();
+                    if (Cute.Toolbox.DeviceManager == null)
+                    {
+                        Cute.Toolbox.DeviceManager = new UnityEngine.GameObject("Device").AddComponent<Cute.DeviceManager>();
+                    }
+                    // the player's data, as the title loads it, and the master's part the practice reads
+                    var load = new LoadTask();
+                    load.SetParameter();
+                    session.ConnectOk(load);
+                    GameMgr.GetIns().GetDataMgr().SetUserOwnCardData(Wizard.Data.Load.data.UserCardList.ToDictionary(c => c.card_id, c => c.number));
+                    var cards = JsonMapper.ToObject(File.ReadAllText(Path.Combine(session.Server.DataDir, "card_master.json")));
+                    foreach (int id in ExtraCardIds)
+                    {
+                        cards["card_list"].Add(JsonMapper.ToObject("{\"card_id\":" + id + ",\"card_name\":\"Elf " + id + "\",\"clan\":1,\"char_type\":1,\"cost\":2,\"atk\":2,\"life\":2,\"evo_atk\":4,\"evo_life\":4,\"rarity\":1,\"card_set_id\":10000,\"base_card_id\":" + id + "}"));
+                    }
+                    CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(cards));
+                    PrepareMaster();
+                    Global.IS_LOAD_ALLDONE = true;
+                    GameMgr.GetIns().DestroyBattleManagements();
+                    BattleLogManager.GetInstance().Clear();
+                    var dataMgr = GameMgr.GetIns().GetDataMgr();
+
+                    // the practice card of the solo play page: the deck list, and a deck of the player's decided
+                    dataMgr.m_BattleType = DataMgr.BattleType.Practice;
+                    var deckTask = new PracticeDeckInfoTask();
+                    session.ConnectOk(deckTask);
+                    var param = new Wizard.DeckListDialogWithChangeFormatCategoryUI.DeckListDialogArgParameters(deckTask.DisplayDeckListParamData, Wizard.Data.SystemText.Get("Story_0017"), true, deckSelectEnd.OnSelectDeck, true, true, true, null, null, true, true, null, null, true, false, null);
+                    var deckList = Wizard.DeckListDialogWithChangeFormatCategoryUI.Create(Format.Unlimited, param, true);
+                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => deckList.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
+                    var frames = UnityEngine.Object.FindObjectOfType<DeckListMenuUI>().transform.Find("_deckFrameGrid");
+                    Tap(frames.GetChild(0).gameObject);
+                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().NowOpenDialog != deckList && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
+                    Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1").gameObject);
+                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage) != null && !UIManager.GetInstance().IsLocked(), 20f));
+
+                    // the opponent's class, then its difficulty
+                    var page = (ClassSelectionPage)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage);
+                    Tap(page.transform.Find("Classes/Class2").gameObject);
+                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
+                    var before = BattleManagerBase.GetIns();
+                    Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1").gameObject);
+                    var mgr = PlayToResult(before);
+                    Assert.Equal(2, dataMgr.GetEnemyClassId());
+                    Assert.NotEmpty(dataMgr.GetCurrentEnemyDeckData());
+                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => session.User.PracticeStartedAt == 0 && Wizard.Data.PracticeFinish.data != null, 20f));
+                    Assert.True(Wizard.Data.PracticeFinish.data.get_class_chara_experience > 0);
+                    Assert.Equal(Wizard.Data.PracticeFinish.data.class_chara_experience, session.User.Classes[1].Exp);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The master's part a practice reads, as the title loads it: the computer player's files
+        /// the game installs (its settings, and its deck, style and emote lists), a leader of each
+        /// class with its win and lose lines, and the default emblem.
+        /// </summary>
+        private static void PrepareMaster()
+        {
+            var master = new Master();
+            Wizard.Data.Master = master;
+            System.Func<string, string> path = name => Cute.Toolbox.ResourcesManager.GetAssetTypePath("ai/" + name, Cute.ResourcesManager.AssetLoadPathType.Master);
+            System.Func<string, System.Collections.Generic.List<string[]>> rows = name => Cute.Utility.ConvertCSV_Array(Cute.Toolbox.ResourcesManager.LoadObject<UnityEngine.TextAsset>(path(name), true).text);
+            master.StartLoadAIStyleCommonParam(path("ai_style_common"));
+            master.StartLoadPracticeAISettingData(path("practice_ai_setting"));
+            master.AICommonFileNameList = rows("ai_common_list").Select(r => r[0]).ToList();
+            master.AIAllyCommonFileNameList = rows("ai_ally_common_list").Select(r => r[0]).ToList();
+            master.AIDeckFileNameList = new AIDeckFileNameList(rows("ai_deck_filelist"));
+            master.AIStyleFileNameList = new AIStyleFileNameList(rows("ai_style_filelist"));
+            master.AIEmoteFileNameList = new AIEmoteFileNameList(rows("ai_emote_filelist"));
+
+            master.StartLoadClassCharaText("class_chara_text");
+            var classIds = Enumerable.Range(1, ClassSelectionPage.CLASS_MAX).ToList();
+            foreach (int classId in classIds)
+            {
+                master.ClassCharacterList.Add(new ClassCharacterMasterData(new[] { classId.ToString(), classId.ToString(), classId.ToString(), "Leader" + classId, classId.ToString(), "1", "0", "0", classId.ToString(), "0" }));
+            }
+            master.StartLoadEmoteData(classIds.Select(c => "emote_" + c).ToList());
+            foreach (int classId in classIds)
+            {
+                master._emotionDic[classId.ToString()] = new[] { ClassCharaPrm.EmotionType.WIN, ClassCharaPrm.EmotionType.LOSE }
+                    .ToDictionary(e => e, e => new Emotion(new[] { ((int)e).ToString(), "leader_" + e }));
+            }
+
+            typeof(Master).GetProperty("EmblemTextDic").SetValue(master, new System.Collections.Generic.Dictionary<string, string>());
+            var emblems = new EmblemMgr();
+            emblems.Add(new Emblem(new[] { Wizard.Data.Load.data.DefaultEmblemId.ToString(), "emblem", "emblem" }));
+            typeof(Master).GetProperty("EmblemMgr").SetValue(master, emblems);
+        }
+
+        /// <summary>
+        /// Waits for the battle view's new manager at its mulligan, then plays the player's side to
+        /// the result: it plays what it can, sends its followers at the enemy's leader and ends its turn.
+        /// </summary>
+        private static BattleManagerBase PlayToResult(BattleManagerBase before)
+        {
             UnityEngine.PlayerLoop.RunUntil(() => BattleManagerBase.GetIns() != before && BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase, 60f);
             var mgr = BattleManagerBase.GetIns();
             Assert.IsType<SingleBattleMgr>(mgr);
@@ -33,7 +168,6 @@ namespace Wizard.Tests.Battle
                 {
                     continue;
                 }
-                // the player plays what it can, sends its followers at the enemy's leader, and ends its turn
                 foreach (var card in player.HandCardList.Where(c => c.Cost <= player.Pp).ToList())
                 {
                     mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.InitSetCard(card, true, false));
@@ -49,8 +183,7 @@ namespace Wizard.Tests.Battle
             }
             Assert.True(mgr.IsBattleEnd);
             Assert.IsType<ResultPhase>(mgr.GetCurrentPhase());
-            // the computer played its side: it put cards in play
-            Assert.Contains(BattleLogManager.GetInstance().Entries, e => e.LogType == LogType.Play && !e.Card.IsPlayer);
+            return mgr;
         }
     }
 }

@@ -16,9 +16,13 @@ namespace Wizard.Tests
             get { return GameMgr.GetIns().GetDataMgr(); }
         }
 
-        public static void Start()
+        /// <summary>Sets the game up; keepObjects keeps what the test has already made (a server session).</summary>
+        public static void Start(bool keepObjects = false)
         {
-            PlayerLoop.Reset();
+            if (!keepObjects)
+            {
+                PlayerLoop.Reset();
+            }
             Wizard.Data.Initialize();
             Managers();
         }
@@ -54,6 +58,24 @@ namespace Wizard.Tests
             if (Toolbox.MovieManager == null)
             {
                 Toolbox.MovieManager = root.AddComponent<MovieManager>();
+            }
+            if (Toolbox.ResourcesManager == null)
+            {
+                // the screens' atlases and art load through it
+                Toolbox.AssetManager = root.AddComponent<AssetManager>();
+                Toolbox.ResourcesManager = root.AddComponent<ResourcesManager>();
+            }
+            if (Toolbox.SavedataManager == null)
+            {
+                root.AddComponent<SavedataManager>();
+            }
+            if (Tutorial.NtTutorialMgr.Instance == null)
+            {
+                // the tutorial's guide, as the game's scene holds it
+                GameObject tutorial = new GameObject("NtTutorialMgr");
+                tutorial.SetActive(false);
+                PrefabBuilder.Fill(tutorial.AddComponent<Tutorial.NtTutorialMgr>());
+                tutorial.SetActive(true);
             }
             GameMgr.GetIns().CreateMgrIns(root);
         }

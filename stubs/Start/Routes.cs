@@ -1,0 +1,108 @@
+// The player's ways on from my page, named by the start's second argument: each a list of steps, a
+// step waiting until the screen shows what it needs, then doing what a player does there.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Start
+{
+    public sealed partial class Route
+    {
+        private sealed class Step
+        {
+            public string Name;
+            public Func<bool> Ready;
+            public Action Do;
+        }
+
+        /// <summary>A player's pace: a step is taken a second after the one before at the earliest.</summary>
+        private const float PACE = 1f;
+
+        private readonly List<Step> m_Steps = new List<Step>();
+        private int m_Next;
+        private float m_LastAt = -1f;
+
+        /// <summary>The ways the start knows: my page alone, or on to a free match or a practice.</summary>
+        public static Route Make(string name, Player player)
+        {
+            Route route = new Route();
+            switch (name)
+            {
+                case "mypage":
+                    break;
+                case "free-match":
+                    route.FreeMatch(player);
+                    break;
+                case "practice":
+                    route.Practice(player);
+                    break;
+                default:
+                    throw new ArgumentException("no such way: " + name);
+            }
+            return route;
+        }
+
+        /// <summary>True when every step is done.</summary>
+        public bool Done
+        {
+            get { return m_Next >= m_Steps.Count; }
+        }
+
+        /// <summary>Does the next step once it is ready; its name, or null while it waits.</summary>
+        public string Run()
+        {
+            if (m_LastAt < 0f)
+            {
+                m_LastAt = Time.time;
+            }
+            if (Done || Time.time - m_LastAt < PACE || !m_Steps[m_Next].Ready())
+            {
+                return null;
+            }
+            m_LastAt = Time.time;
+            Step step = m_Steps[m_Next++];
+            if (step.Do != null)
+            {
+                step.Do();
+            }
+            return step.Name;
+        }
+
+        /// <summary>The first deck of the deck list that may go into the battle.</summary>
+        private static UIButton FirstDeck(Wizard.DeckListMenuUI decks)
+        {
+            foreach (KeyValuePair<UIButton, DeckData> frame in PrefabBuilder.Get<List<KeyValuePair<UIButton, DeckData>>>(decks, "_frames"))
+            {
+                if (frame.Key != null && frame.Key.isEnabled && frame.Key.gameObject.activeInHierarchy && frame.Value != null && frame.Value.IsUsable())
+                {
+                    return frame.Key;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// A practice against the computer from the solo play page: its practice panel, the
+        /// first deck that may be played and its confirmation; then the opponent.
+        /// </summary>
+        private void Practice(Player player)
+        {
+            MyPageItem page = null;
+            Add("tap on the footer's Story button", () => true,
+                () => player.TapFooter(UIManager.GetInstance()._Footer, Wizard.Footer.Kind.Story));
+            Add("tap on the practice", () => (page = UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>()) != null && page.gameObject.activeInHierarchy,
+                () => player.Tap(page, "_practiceButton"));
+            Wizard.DeckListMenuUI decks = null;
+            Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
+                () => player.Tap(FirstDeck(decks)));
+            Add("tap on the opponent's class", () => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage) != null,
+                () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class2")));
+            Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
+        }
+
+        private void Add(string name, Func<bool> ready, Action action = null)
+        {
+            m_Steps.Add(new Step { Name = name, Ready = ready, Do = action });
+        }
+    }
+}
