@@ -16,8 +16,8 @@ public static class UIPrefabs
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "DrumrollDialog", BuildDrumrollDialog);
 		NetworkBattlePrefabs.Register();
 		ShopPrefabs.Register();
-		ScreenPrefabs.Register();
 		UIViewPrefabs.Register();
+		ScreenPrefabs.Register();
 		BattlePrefabs.Register();
 		PracticePrefabs.Register();
 	}
