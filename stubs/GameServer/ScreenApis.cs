@@ -17,6 +17,7 @@ namespace GameServer
             _sessionApis["profile/index"] = Profile;
             _sessionApis["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
             // The stand-in keeps no take-two runs: the user has none, and the screen offers an entry.
+            _sessionApis["guild/info"] = GuildInfo;
             _sessionApis["arena_two_pick/top"] = (request, user) => Result(OK, user, new JsonObject());
             _sessionApis["ranking/master_point_rotation_info"] = (request, user) => MasterPointRanking(user, FORMAT_ROTATION);
             _sessionApis["ranking/master_point_unlimited_info"] = (request, user) => MasterPointRanking(user, FORMAT_UNLIMITED);
@@ -125,6 +126,26 @@ namespace GameServer
             {
                 data[ranking] = new JsonArray(CurrentRankingPeriod());
             }
+            return Result(OK, user, data);
+        }
+
+        public const int GUILD_MAX_MEMBER = 30;
+        public const int GUILD_MAX_SUB_LEADER = 3;
+        public const int GUILD_NOT_JOINING = 0;
+
+        /// <summary>
+        /// guild/info: the user's guild; the stand-in keeps no guilds, so the user is in none, with
+        /// no requests or invitations, and the guilds' limits.
+        /// </summary>
+        private JsonObject GuildInfo(Request request, User user)
+        {
+            JsonObject data = new JsonObject();
+            data["max_member_num"] = GUILD_MAX_MEMBER;
+            data["max_sub_leader_num"] = GUILD_MAX_SUB_LEADER;
+            data["guild_status"] = GUILD_NOT_JOINING;
+            data["join_request_count"] = 0;
+            data["invite_count"] = 0;
+            data["usable_stamp_list"] = new JsonArray();
             return Result(OK, user, data);
         }
 
