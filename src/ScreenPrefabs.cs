@@ -17,6 +17,8 @@ public static class ScreenPrefabs
 		// after UIViewPrefabs, whose my page this takes and completes
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.MyPage, BuildMyPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mission, BuildMission);
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "OptionSetting", () => BuildSetting("OptionSetting"));
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "Setting", () => BuildSetting("Setting"));
 		PrefabBuilder.Provide("UI/FilteringNtHonourSelection", () => Filled<FilteringNtHonourSelection>("FilteringNtHonourSelection").gameObject);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mail, BuildMail);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);
@@ -63,18 +65,19 @@ public static class ScreenPrefabs
 	/// <summary>A screen: a panel with its script, the script's fields filled (count of each list).</summary>
 	private static T View<T>(UIManager.ViewScene scene, int count = 1) where T : UIBase
 	{
-		T view = Filled<T>(scene.ToString(), count);
+		// a screen stays inactive: UIManager shows the copy it makes
+		T view = Filled<T>(scene.ToString(), count, false);
 		view.gameObject.AddComponent<UIPanel>();
 		return view;
 	}
 
 	/// <summary>
 	/// A prefab of the script, its fields filled (count of each list): its parts as PrefabBuilder
-	/// fills them, then what FillData gives the parts' scripts.
+	/// fills them, then what FillData gives the parts' scripts; active unless told otherwise.
 	/// </summary>
-	private static T Filled<T>(string name, int count = 1) where T : MonoBehaviour
+	private static T Filled<T>(string name, int count = 1, bool active = true) where T : MonoBehaviour
 	{
-		// built inactive, as a prefab asset is: its scripts wake in the copy the game shows
+		// built inactive, its scripts waking once their fields are filled
 		GameObject root = new GameObject(name);
 		root.SetActive(false);
 		T script = root.AddComponent<T>();
@@ -90,6 +93,7 @@ public static class ScreenPrefabs
 				}
 			}
 		}
+		root.SetActive(active);
 		return script;
 	}
 
@@ -379,6 +383,19 @@ public static class ScreenPrefabs
 		view.ImageButton = classSelect.ImageButton;
 		UnityEngine.Object.DestroyImmediate(classSelect.gameObject);
 		return twoPick.gameObject;
+	}
+
+	/// <summary>The settings: the scroll view the items go in, and an item of each kind it copies.</summary>
+	private static GameObject BuildSetting(string name)
+	{
+		Wizard.Dialog.Setting.SettingBase setting = Filled<Wizard.Dialog.Setting.SettingBase>(name);
+		Part<Wizard.Dialog.Setting.ItemToggle>(setting, "m_itemToggle", null);
+		Part<Wizard.Dialog.Setting.ItemSlider>(setting, "m_itemSlider", null);
+		Part<Wizard.Dialog.Setting.ItemGrid>(setting, "m_itemGrid", null);
+		Part<Wizard.Dialog.Setting.ItemLabel>(setting, "m_itemLabel", null);
+		Part<Wizard.Dialog.Setting.ItemButton>(setting, "m_itemButton", null);
+		Part<Wizard.Dialog.Setting.ItemSelect>(setting, "_itemSelect", null);
+		return setting.gameObject;
 	}
 
 	/// <summary>The value of the serialized field name of the component.</summary>
