@@ -19,6 +19,7 @@ public static class ScreenPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mission, BuildMission);
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "OptionSetting", () => BuildSetting("OptionSetting"));
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "Setting", () => BuildSetting("Setting"));
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "ReplayDialog", () => Filled<ReplayDialog>("ReplayDialog").gameObject);
 		PrefabBuilder.Provide("UI/FilteringNtHonourSelection", () => Filled<FilteringNtHonourSelection>("FilteringNtHonourSelection").gameObject);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mail, BuildMail);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);
@@ -91,6 +92,17 @@ public static class ScreenPrefabs
 				{
 					FillData(part, part.gameObject, script as UIBase);
 				}
+			}
+		}
+		// a wrapped list scrolls in a scroll view of its own
+		foreach (UIWrapContent wrap in root.GetComponentsInChildren<UIWrapContent>(true))
+		{
+			if (wrap.GetComponentInParent<UIScrollView>() == null)
+			{
+				GameObject scrollView = PrefabBuilder.Child(wrap.transform.parent.gameObject, wrap.name + "ScrollView");
+				scrollView.AddComponent<UIPanel>();
+				scrollView.AddComponent<UIScrollView>();
+				wrap.transform.parent = scrollView.transform;
 			}
 		}
 		root.SetActive(active);

@@ -18,6 +18,7 @@ namespace GameServer
             _sessionApis["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
             // The stand-in keeps no take-two runs: the user has none, and the screen offers an entry.
             _sessionApis["guild/info"] = GuildInfo;
+            _sessionApis["replay/info"] = ReplayList;
             _sessionApis["arena_two_pick/top"] = (request, user) => Result(OK, user, new JsonObject());
             _sessionApis["ranking/master_point_rotation_info"] = (request, user) => MasterPointRanking(user, FORMAT_ROTATION);
             _sessionApis["ranking/master_point_unlimited_info"] = (request, user) => MasterPointRanking(user, FORMAT_UNLIMITED);
@@ -127,6 +128,17 @@ namespace GameServer
                 data[ranking] = new JsonArray(CurrentRankingPeriod());
             }
             return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// replay/info: the replays the user kept; the stand-in's battles keep none, so the list
+        /// is empty.
+        /// </summary>
+        private JsonObject ReplayList(Request request, User user)
+        {
+            JsonObject answer = Result(OK, user, null);
+            answer["data"] = new JsonArray();
+            return answer;
         }
 
         public const int GUILD_MAX_MEMBER = 30;
