@@ -9,6 +9,21 @@ namespace Wizard
 	/// </summary>
 	public class QuestSelectionPage : UIBase
 	{
+		public override void onFirstStart()
+		{
+			IsShowFooterMenu = true;
+			base.onFirstStart();
+		}
+
+		/// <summary>The page shows with its header, whose back button returns to my page.</summary>
+		protected override void onOpen()
+		{
+			base.onOpen();
+			TopBar topBar = UIManager.GetInstance().CreateTopBar(gameObject, "", UIManager.ViewScene.MyPage);
+			topBar.gameObject.layer = LayerMask.NameToLayer("MyPage");
+			UIManager.GetInstance().OnReadyViewScene(true);
+		}
+
 		/// <summary>
 		/// The deck list for the quest of the player's quest battle data. Decks of a bonus format
 		/// or of a bonus class carry the point-up text.
