@@ -109,12 +109,14 @@ public class DataMgr
 	private deckSelectEnd m_DeckSelectEnd = new deckSelectEnd();
 
 	/// <summary>
-	/// Readies what is read before the first scene; the class levels come later with SetClassPrm.
+	/// Readies what is read before the first scene and again before a battle; the class levels
+	/// come later with SetClassPrm and the computer's data as its files load, and a later load
+	/// keeps both.
 	/// </summary>
 	public void Load()
 	{
-		m_ClassPrmDic = new Dictionary<int, ClassCharaPrm>();
-		m_AIDataLibrary = new AIDataLibrary();
+		m_ClassPrmDic = m_ClassPrmDic ?? new Dictionary<int, ClassCharaPrm>();
+		m_AIDataLibrary = m_AIDataLibrary ?? new AIDataLibrary();
 	}
 
 	public void BuildDeckData()

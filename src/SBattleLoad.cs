@@ -110,6 +110,8 @@ public class SBattleLoad : MonoBehaviour
         {
             yield return null;
         }
+        // the battle view is ready: the change to it ends (and the fade opens)
+        UIManager.GetInstance().OnReadyViewScene();
         OnEndWaitCallBack?.Invoke();
         var battleMgr = BattleManagerBase.GetIns();
         if (battleMgr != null && !battleMgr.IsRecovery)

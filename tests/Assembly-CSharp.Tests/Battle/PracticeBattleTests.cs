@@ -39,7 +39,8 @@ namespace Wizard.Tests.Battle
         /// <summary>
         /// The practice as my page's solo play page starts it: the player's deck of the deck list,
         /// the class and difficulty of the opponent on the class selection page, the start, the
-        /// battle against the computer's deck of that difficulty, and the finish the server answers.
+        /// battle against the computer's deck of that difficulty, the finish the server answers on
+        /// the result screen, and its way back to my page.
         /// </summary>
         [Fact]
         public void APracticeFromThePlayersDeckReachesItsFinish()
@@ -48,6 +49,10 @@ namespace Wizard.Tests.Battle
             {
                 // a full deck of an elf follower and the test's own cards, three of each, owned
                 u.Name = "Player";
+                for (int classId = GameServer.Apis.CLASS_ID_MIN; classId <= GameServer.Apis.CLASS_ID_MAX; classId++)
+                {
+                    u.Classes[classId] = new GameServer.ClassState();
+                }
                 var deckCards = new[] { 100011010 }.Concat(ExtraCardIds).SelectMany(id => Enumerable.Repeat(id, 3)).Take(DECK_SIZE).ToList();
                 foreach (int id in deckCards.Distinct())
                 {
@@ -105,6 +110,10 @@ namespace Wizard.Tests.Battle
                     Assert.True(UnityEngine.PlayerLoop.RunUntil(() => session.User.PracticeStartedAt == 0 && Wizard.Data.PracticeFinish.data != null, 20f));
                     Assert.True(Wizard.Data.PracticeFinish.data.get_class_chara_experience > 0);
                     Assert.Equal(Wizard.Data.PracticeFinish.data.class_chara_experience, session.User.Classes[1].Exp);
+
+                    // the result screen's home button leaves the battle for my page
+                    Tap(mgr.BattleResultControl.HomeBtnObj.buttons[0].gameObject);
+                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.MyPage && BattleManagerBase.GetIns() == null, 20f));
                 }
             }
         }
