@@ -92,9 +92,11 @@ namespace GameServer
                 { "gift/receive_gift", Presents.Receive },
             };
             AddShopApis();
+            AddPurchaseInfoApis();
             AddSealedApis();
             AddQuestApis();
             AddPracticeApis();
+            AddMyPageApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
