@@ -31,7 +31,7 @@ namespace Wizard.Tests.Battle
             GameMgr.GetIns().DestroyBattleManagements();
             var before = BattleManagerBase.GetIns();
             UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle);
-            var mgr = PlayToResult(before);
+            PlayToResult(before);
             // the computer played its side: it put cards in play
             Assert.Contains(BattleLogManager.GetInstance().Entries, e => e.LogType == LogType.Play && !e.Card.IsPlayer);
         }
@@ -61,60 +61,58 @@ namespace Wizard.Tests.Battle
                 u.Decks.Add(new GameServer.Deck { DeckNo = 1, ClassId = 1, LeaderSkinId = 1, Name = "Elves", Format = GameServer.Apis.FORMAT_UNLIMITED, CardIds = deckCards });
             }))
             {
+                new BattleTestHelper();
+                Wizard.Data.SystemText = new SystemText();
+                if (Cute.Toolbox.DeviceManager == null)
                 {
-                    new BattleTestHelper();
-                    Wizard.Data.SystemText = new SystemText();
-                    if (Cute.Toolbox.DeviceManager == null)
-                    {
-                        Cute.Toolbox.DeviceManager = new UnityEngine.GameObject("Device").AddComponent<Cute.DeviceManager>();
-                    }
-                    // the player's data, as the title loads it, and the master's part the practice reads
-                    var load = new LoadTask();
-                    load.SetParameter();
-                    session.ConnectOk(load);
-                    GameMgr.GetIns().GetDataMgr().SetUserOwnCardData(Wizard.Data.Load.data.UserCardList.ToDictionary(c => c.card_id, c => c.number));
-                    var cards = JsonMapper.ToObject(File.ReadAllText(Path.Combine(session.Server.DataDir, "card_master.json")));
-                    foreach (int id in ExtraCardIds)
-                    {
-                        cards["card_list"].Add(JsonMapper.ToObject("{\"card_id\":" + id + ",\"card_name\":\"Elf " + id + "\",\"clan\":1,\"char_type\":1,\"cost\":2,\"atk\":2,\"life\":2,\"evo_atk\":4,\"evo_life\":4,\"rarity\":1,\"card_set_id\":10000,\"base_card_id\":" + id + "}"));
-                    }
-                    CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(cards));
-                    PrepareMaster();
-                    Global.IS_LOAD_ALLDONE = true;
-                    GameMgr.GetIns().DestroyBattleManagements();
-                    BattleLogManager.GetInstance().Clear();
-                    var dataMgr = GameMgr.GetIns().GetDataMgr();
-
-                    // the practice card of the solo play page: the deck list, and a deck of the player's decided
-                    dataMgr.m_BattleType = DataMgr.BattleType.Practice;
-                    var deckTask = new PracticeDeckInfoTask();
-                    session.ConnectOk(deckTask);
-                    var param = new Wizard.DeckListDialogWithChangeFormatCategoryUI.DeckListDialogArgParameters(deckTask.DisplayDeckListParamData, Wizard.Data.SystemText.Get("Story_0017"), true, deckSelectEnd.OnSelectDeck, true, true, true, null, null, true, true, null, null, true, false, null);
-                    var deckList = Wizard.DeckListDialogWithChangeFormatCategoryUI.Create(Format.Unlimited, param, true);
-                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => deckList.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
-                    var frames = UnityEngine.Object.FindObjectOfType<DeckListMenuUI>().transform.Find("_deckFrameGrid");
-                    Tap(frames.GetChild(0).gameObject);
-                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().NowOpenDialog != deckList && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
-                    Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1").gameObject);
-                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage) != null && !UIManager.GetInstance().IsLocked(), 20f));
-
-                    // the opponent's class, then its difficulty
-                    var page = (ClassSelectionPage)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage);
-                    Tap(page.transform.Find("Classes/Class2").gameObject);
-                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
-                    var before = BattleManagerBase.GetIns();
-                    Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1").gameObject);
-                    var mgr = PlayToResult(before);
-                    Assert.Equal(2, dataMgr.GetEnemyClassId());
-                    Assert.NotEmpty(dataMgr.GetCurrentEnemyDeckData());
-                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => session.User.PracticeStartedAt == 0 && Wizard.Data.PracticeFinish.data != null, 20f));
-                    Assert.True(Wizard.Data.PracticeFinish.data.get_class_chara_experience > 0);
-                    Assert.Equal(Wizard.Data.PracticeFinish.data.class_chara_experience, session.User.Classes[1].Exp);
-
-                    // the result screen's home button leaves the battle for my page
-                    Tap(mgr.BattleResultControl.HomeBtnObj.buttons[0].gameObject);
-                    Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.MyPage && BattleManagerBase.GetIns() == null, 20f));
+                    Cute.Toolbox.DeviceManager = new UnityEngine.GameObject("Device").AddComponent<Cute.DeviceManager>();
                 }
+                // the player's data, as the title loads it, and the master's part the practice reads
+                var load = new LoadTask();
+                load.SetParameter();
+                session.ConnectOk(load);
+                GameMgr.GetIns().GetDataMgr().SetUserOwnCardData(Wizard.Data.Load.data.UserCardList.ToDictionary(c => c.card_id, c => c.number));
+                var cards = JsonMapper.ToObject(File.ReadAllText(Path.Combine(session.Server.DataDir, "card_master.json")));
+                foreach (int id in ExtraCardIds)
+                {
+                    cards["card_list"].Add(JsonMapper.ToObject("{\"card_id\":" + id + ",\"card_name\":\"Elf " + id + "\",\"clan\":1,\"char_type\":1,\"cost\":2,\"atk\":2,\"life\":2,\"evo_atk\":4,\"evo_life\":4,\"rarity\":1,\"card_set_id\":10000,\"base_card_id\":" + id + "}"));
+                }
+                CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(cards));
+                PrepareMaster();
+                Global.IS_LOAD_ALLDONE = true;
+                GameMgr.GetIns().DestroyBattleManagements();
+                BattleLogManager.GetInstance().Clear();
+                var dataMgr = GameMgr.GetIns().GetDataMgr();
+
+                // the practice card of the solo play page: the deck list, and a deck of the player's decided
+                dataMgr.m_BattleType = DataMgr.BattleType.Practice;
+                var deckTask = new PracticeDeckInfoTask();
+                session.ConnectOk(deckTask);
+                var param = new Wizard.DeckListDialogWithChangeFormatCategoryUI.DeckListDialogArgParameters(deckTask.DisplayDeckListParamData, Wizard.Data.SystemText.Get("Story_0017"), true, deckSelectEnd.OnSelectDeck, true, true, true, null, null, true, true, null, null, true, false, null);
+                var deckList = Wizard.DeckListDialogWithChangeFormatCategoryUI.Create(Format.Unlimited, param, true);
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => deckList.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
+                var frames = UnityEngine.Object.FindObjectOfType<DeckListMenuUI>().transform.Find("_deckFrameGrid");
+                Tap(frames.GetChild(0).gameObject);
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().NowOpenDialog != deckList && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
+                Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1").gameObject);
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage) != null && !UIManager.GetInstance().IsLocked(), 20f));
+
+                // the opponent's class, then its difficulty
+                var page = (ClassSelectionPage)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage);
+                Tap(page.transform.Find("Classes/Class2").gameObject);
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT, 20f));
+                var before = BattleManagerBase.GetIns();
+                Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1").gameObject);
+                var mgr = PlayToResult(before);
+                Assert.Equal(2, dataMgr.GetEnemyClassId());
+                Assert.NotEmpty(dataMgr.GetCurrentEnemyDeckData());
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => session.User.PracticeStartedAt == 0 && Wizard.Data.PracticeFinish.data != null, 20f));
+                Assert.True(Wizard.Data.PracticeFinish.data.get_class_chara_experience > 0);
+                Assert.Equal(Wizard.Data.PracticeFinish.data.class_chara_experience, session.User.Classes[1].Exp);
+
+                // the result screen's home button leaves the battle for my page
+                Tap(mgr.BattleResultControl.HomeBtnObj.buttons[0].gameObject);
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.MyPage && BattleManagerBase.GetIns() == null, 20f));
             }
         }
 
