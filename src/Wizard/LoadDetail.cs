@@ -148,6 +148,9 @@ namespace Wizard
 			// a room left (the room recovery)
 			BattleRecoveryStatus = Int(data, "battle_recovery_status");
 			RoomRecoveryStatus = Int(data, "room_recovery_status");
+			// The emblem and degree that stand for one the master does not know
+			DefaultEmblemId = Long(data, "default_emblem_id");
+			DefaultDegreeId = Int(data, "default_degree_id");
 			OpenBattleFieldIdList = new List<string>();
 			foreach (JsonData row in Rows(data, "open_battle_field_id_list"))
 			{

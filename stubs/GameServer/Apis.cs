@@ -550,6 +550,10 @@ namespace GameServer
             // to go back to it (battle/get_recovery_params) or give it up (battle/abort_recovery).
             data["battle_recovery_status"] = _server.Matching.Opponent(user.ViewerId) != null ? 1 : 0;
 
+            // The emblem and degree shown for one the master does not know (a new user's own).
+            data["default_emblem_id"] = new User().EmblemId;
+            data["default_degree_id"] = new User().DegreeId;
+
             // Every card set of the card master is in rotation here.
             JsonArray rotationSets = new JsonArray();
             foreach (int cardSetId in CardSetIds())
