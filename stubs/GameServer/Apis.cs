@@ -95,8 +95,8 @@ namespace GameServer
             AddPurchaseInfoApis();
             AddSealedApis();
             AddQuestApis();
-            AddPracticeApis();
             AddMyPageApis();
+            AddPracticeApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
