@@ -58,6 +58,12 @@ namespace Cute
 
         void OnDestroy()
         {
+            // The hash database is the manager's: it closes with it.
+            if (s_datahashKVS != null)
+            {
+                s_datahashKVS.Dispose();
+                s_datahashKVS = null;
+            }
         }
 
         /// <summary>
