@@ -21,8 +21,8 @@ namespace Wizard.Tests.Start
         /// <summary>
         /// Boots the game; on a fresh install unless told it was installed before. The game runs one
         /// copy at a time (BootApp's single-instance lock): while a copy started elsewhere runs, the
-        /// boot quits and is tried again, for up to two minutes; a boot that takes over the lock of a
-        /// copy that ended stops, and the next one goes on.
+        /// boot quits and is tried again, for up to five minutes (the time a start run elsewhere may
+        /// take); a boot that takes over the lock of a copy that ended stops, and the next one goes on.
         /// </summary>
         public BootedGame(bool freshInstall = true)
         {
@@ -44,7 +44,7 @@ namespace Wizard.Tests.Start
                 {
                     return;
                 }
-                Assert.True(waited.Elapsed.TotalSeconds < 120, "another copy of the game runs");
+                Assert.True(waited.Elapsed.TotalSeconds < 300, "another copy of the game runs");
                 if (Toolbox.mute != null && _takenOver == null)
                 {
                     _takenOver = Toolbox.mute;
