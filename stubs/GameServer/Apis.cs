@@ -632,7 +632,7 @@ namespace GameServer
 
         /// <summary>
         /// The default deck of each class that has cards in the card master: up to three of each
-        /// of its class's and the neutral cards, and more of them in turn to make DECK_CARD_NUM.
+        /// of its class's and the neutral cards, DECK_CARD_NUM at most.
         /// </summary>
         private JsonArray DefaultDecks()
         {
@@ -659,11 +659,6 @@ namespace GameServer
                 if (ids.Count == 0)
                 {
                     continue;
-                }
-                // a card master too small for a full deck: its cards again, in turn, to DECK_CARD_NUM
-                for (int i = 0; ids.Count < DECK_CARD_NUM; i++)
-                {
-                    ids.Add((int)ids[i]);
                 }
                 JsonObject row = new JsonObject();
                 row["deck_no"] = classId;
