@@ -13,7 +13,7 @@ namespace Wizard.Tests.Screens
     /// does, the master tables loaded from them, and the player's data of the first load. Time
     /// steps without waiting while it runs.
     /// </summary>
-    internal sealed class BootedGame : IDisposable
+    internal sealed class GameAtMyPage : IDisposable
     {
         private const float FRAME_STEP = 0.1f;
         /// <summary>Frames a screen shows with no change or request under way before it counts as open.</summary>
@@ -22,7 +22,7 @@ namespace Wizard.Tests.Screens
         public readonly ServerSession Session;
         private readonly string _redirect;
 
-        public BootedGame()
+        public GameAtMyPage()
         {
             // a player past the tutorial, with the eight classes a new account starts with
             Session = new ServerSession(u =>
