@@ -14,8 +14,6 @@ public static class ScreenPrefabs
 {
 	public static void Register()
 	{
-		// after UIViewPrefabs, whose my page this takes and completes
-		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.MyPage, BuildMyPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mission, BuildMission);
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "OptionSetting", () => BuildSetting("OptionSetting"));
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "Setting", () => BuildSetting("Setting"));
@@ -36,31 +34,6 @@ public static class ScreenPrefabs
 	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => View<T>(scene).gameObject);
-	}
-
-	/// <summary>
-	/// My page as UIViewPrefabs builds it, the other page's buttons calling their handlers when
-	/// tapped (the prefab's buttons name them): profile, friends, ranking, settings, replays and
-	/// the rest.
-	/// </summary>
-	private static GameObject BuildMyPage()
-	{
-		GameObject myPage = UIViewPrefabs.BuildMyPage();
-		GameObject otherPage = Get<GameObject>(myPage.GetComponent<MyPageMenu>(), "_pagePrefabOther");
-		foreach (Wizard.MyPageOtherButtons buttons in otherPage.GetComponentsInChildren<Wizard.MyPageOtherButtons>(true))
-		{
-			foreach (FieldInfo field in typeof(Wizard.MyPageOtherButtons).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-			{
-				UIButton button = field.GetValue(buttons) as UIButton;
-				string handler = field.Name.StartsWith("_btn") ? "OnBtn" + field.Name.Substring(4) : null;
-				handler = handler == "OnBtnItemsHistory" ? "OnBtnItemHistory" : handler == "OnBtnContact" ? "OnBtnContactSupport" : handler == "OnBtnTicketCount" ? "OnBtnUserTicketCount" : handler;
-				if (button != null && handler != null && button.onClick.Count == 0 && typeof(Wizard.MyPageOtherButtons).GetMethod(handler, Type.EmptyTypes) != null)
-				{
-					EventDelegate.Add(button.onClick, new EventDelegate(buttons, handler));
-				}
-			}
-		}
-		return myPage;
 	}
 
 	/// <summary>A screen: a panel with its script, the script's fields filled (count of each list).</summary>

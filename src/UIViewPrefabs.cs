@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using UnityEngine;
 using Wizard;
 
@@ -453,6 +455,17 @@ public static class UIViewPrefabs
 			// the other page's buttons, a screen part of its own, and what moves them
 			Wizard.MyPageOtherButtons buttons = PrefabBuilder.Child<Wizard.MyPageOtherButtons>(page, "MyPageOtherButtons");
 			PrefabBuilder.Fill(buttons);
+			// each button calls the handler its name tells (profile, friends, ranking, settings, replays...)
+			foreach (FieldInfo field in typeof(Wizard.MyPageOtherButtons).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+			{
+				UIButton button = field.GetValue(buttons) as UIButton;
+				string handler = field.Name.StartsWith("_btn") ? "OnBtn" + field.Name.Substring(4) : null;
+				handler = handler == "OnBtnItemsHistory" ? "OnBtnItemHistory" : handler == "OnBtnContact" ? "OnBtnContactSupport" : handler == "OnBtnTicketCount" ? "OnBtnUserTicketCount" : handler;
+				if (button != null && handler != null && typeof(Wizard.MyPageOtherButtons).GetMethod(handler, Type.EmptyTypes) != null)
+				{
+					EventDelegate.Add(button.onClick, new EventDelegate(buttons, handler));
+				}
+			}
 			PrefabBuilder.Set(item, "_otherButtons", buttons);
 			PrefabBuilder.Set(PrefabBuilder.Get<MyPageOtherButtonMove>(item, "_otherButtonMove"), "_myPageOtherBtns", buttons);
 		}
