@@ -17,6 +17,7 @@ public static class UIPrefabs
 		NetworkBattlePrefabs.Register();
 		ShopPrefabs.Register();
 		UIViewPrefabs.Register();
+		ScreenPrefabs.Register();
 		BattlePrefabs.Register();
 		PracticePrefabs.Register();
 	}
@@ -59,6 +60,7 @@ public static class UIPrefabs
 		UISlider scrollBar = PrefabBuilder.Child<UISlider>(root, "ScrollBar");
 		UIWidget scrollBarRect = scrollBar.gameObject.AddComponent<UIWidget>();
 		PrefabBuilder.Set(dialog, "vScrollBar", scrollBar);
+		scrollView.verticalScrollBar = scrollBar;
 		PrefabBuilder.Set(dialog, "scrollBarRect", scrollBarRect);
 
 		GameObject buttonBase = PrefabBuilder.Child(root, "ButtonBase");

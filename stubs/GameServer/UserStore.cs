@@ -136,6 +136,7 @@ namespace GameServer
         public int MasterPoint { get; set; }
         public int MaxSuccessiveWin { get; set; }
         public int SuccessiveWin { get; set; }
+        public int Wins { get; set; }
     }
 
     public sealed class Deck
@@ -200,6 +201,15 @@ namespace GameServer
             {
                 User user;
                 return _users.TryGetValue(viewerId, out user) ? user : null;
+            }
+        }
+
+        /// <summary>Every user, as the rankings list them.</summary>
+        public List<User> All()
+        {
+            lock (_lock)
+            {
+                return _users.Values.ToList();
             }
         }
 
