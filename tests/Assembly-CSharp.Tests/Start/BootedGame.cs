@@ -15,6 +15,13 @@ namespace Wizard.Tests.Start
     {
         public readonly Server Server;
 
+        // The start's making of each scene's objects as it loads: it is the booted game's only, and
+        // goes with it, so that the other tests' scenes load bare.
+        private static readonly UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> s_SceneObjects =
+            (UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode>)Delegate.CreateDelegate(
+                typeof(UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode>),
+                typeof(global::Start.Scenes).GetMethod("OnSceneLoaded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
+
         // The single-instance lock a boot took over from a copy that ended without letting it go.
         private Mutex _takenOver;
 
@@ -38,6 +45,9 @@ namespace Wizard.Tests.Start
                 {
                     FreshInstall();
                 }
+                global::Start.Scenes.Register();
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= s_SceneObjects;
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += s_SceneObjects;
                 global::Start.Scenes.Boot();
                 RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Boot" || PlayerLoop.QuitRequested, 2f);
                 if (!PlayerLoop.QuitRequested && Toolbox.mute != null && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Boot")
@@ -114,6 +124,7 @@ namespace Wizard.Tests.Start
         {
             Server.Dispose();
             UnityEngine.Networking.ServerRedirect.Target = null;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= s_SceneObjects;
             if (Toolbox.mute != null)
             {
                 Toolbox.mute.ReleaseMutex();
@@ -125,7 +136,6 @@ namespace Wizard.Tests.Start
                 _takenOver.ReleaseMutex();
                 _takenOver.Close();
             }
-            Toolbox.Clear();
             PlayerLoop.Reset();
             PlayerLoop.FixedStep = 0f;
         }
