@@ -22,7 +22,7 @@ namespace Start
         private int m_Next;
         private float m_LastAt = -1f;
 
-        /// <summary>The ways the start knows: my page alone, or on to a free match or a practice.</summary>
+        /// <summary>The ways the start knows: my page alone, or on to a free match, a practice or my page's screens.</summary>
         public static Route Make(string name, Player player)
         {
             Route route = new Route();
@@ -36,6 +36,9 @@ namespace Start
                 case "practice":
                     route.Practice(player);
                     break;
+                case "screens":
+                    route.Screens(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
@@ -48,7 +51,7 @@ namespace Start
             get { return m_Next >= m_Steps.Count; }
         }
 
-        /// <summary>Does the next step once it is ready; its name, or null while it waits.</summary>
+        /// <summary>Does the next step once it is ready; its name (null for one that tells itself), or null while it waits.</summary>
         public string Run()
         {
             if (m_LastAt < 0f)
@@ -88,7 +91,7 @@ namespace Start
         private void Practice(Player player)
         {
             MyPageItem page = null;
-            Add("tap on the footer's Story button", () => true,
+            Add(null, () => true,
                 () => player.TapFooter(UIManager.GetInstance()._Footer, Wizard.Footer.Kind.Story));
             Add("tap on the practice", () => (page = UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>()) != null && page.gameObject.activeInHierarchy,
                 () => player.Tap(page, "_practiceButton"));
