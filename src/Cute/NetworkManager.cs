@@ -161,7 +161,8 @@ namespace Cute
             {
                 float timeOut = request.IsResourceDownload ? 0f : _timeOutSeconds;
                 System.Threading.Tasks.Task<HttpConnection.Response> sending = HttpConnection.Send(task, timeOut);
-                while (!sending.IsCompleted)
+                // the answer is taken in a later frame, as the engine's web requests give it, even when it came at once
+                do
                 {
                     yield return null;
                     if (serial != _connectSerial)
@@ -169,6 +170,7 @@ namespace Cute
                         yield break;
                     }
                 }
+                while (!sending.IsCompleted);
                 response = sending.Result;
                 if (response.Status == HttpConnection.Status.Ok || !request.RetryAllErrorFor1Min
                     || Time.realtimeSinceStartup - firstTry >= _retryAllErrorSeconds)
