@@ -23,6 +23,7 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide(CardCreator.CARD_TEMPLATE_PATH, CardListTemplate.BuildPrefab);
 		PrefabBuilder.Provide("UI/Zenvalor_NoticeWidget", ZenvalorNoticeWidget.BuildPrefab);
 		PrefabBuilder.Provide(SelectRandomSkinDialog.PREFAB_PATH, SelectRandomSkinDialog.BuildPrefab);
+		PrefabBuilder.Provide("UI/NtLabelToggleDialogPart", BuildLabelToggleDialogPart);
 
 		ProvideView<CardAllListUI>(UIManager.ViewScene.CardAllList);
 		ProvideView<DeckCardEditUI>(UIManager.ViewScene.DeckCardEdit);
@@ -59,6 +60,16 @@ public static class ShopPrefabs
 		Fill(page.transform.Find("_classButtonParts").gameObject.AddComponent<ClassInfoParts>(), 1);
 		page.transform.Find("_selectMarkSprite").gameObject.AddComponent<TweenAlpha>();
 		return page;
+	}
+
+	/// <summary>A dialog's part of two labels and a toggle (the deck from a code's foil choice).</summary>
+	private static GameObject BuildLabelToggleDialogPart()
+	{
+		GameObject root = new GameObject("NtLabelToggleDialogPart");
+		NguiObjs parts = root.AddComponent<NguiObjs>();
+		parts.labels = new[] { PrefabBuilder.Label(root, "Label0"), PrefabBuilder.Label(root, "Label1") };
+		parts.toggles = new[] { PrefabBuilder.Child<UIToggle>(root, "Toggle0") };
+		return root;
 	}
 
 	/// <summary>The view with the part's script on its child of that name, as the prefab has it there.</summary>

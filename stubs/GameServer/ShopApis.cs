@@ -55,6 +55,7 @@ namespace GameServer
             _sessionApis.Add("pack/open", PackOpen);
             _sessionApis.Add("deck_code", GenerateDeckCode);
             _sessionApis.Add("deck", DeckFromCode);
+            _sessionApis.Add("config/update_foil_preferred", UpdateFoilPreferred);
             _sessionApis.Add("payment_start", PaymentStart);
             _sessionApis.Add("payment_finish", PaymentFinish);
             AddShopGoodsApis();
@@ -521,6 +522,13 @@ namespace GameServer
             JsonObject data = new JsonObject();
             data["deck_code"] = code;
             return Result(OK, user, data);
+        }
+
+        /// <summary>Whether the user's decks take foil copies first.</summary>
+        private JsonObject UpdateFoilPreferred(Request request, User user)
+        {
+            _server.Users.Update(user, u => u.IsFoilPreferred = request.Int("is_foil_preferred") == 1);
+            return Result(OK, user, new JsonObject());
         }
 
         private readonly Dictionary<string, JsonObject> _deckCodes = new Dictionary<string, JsonObject>();

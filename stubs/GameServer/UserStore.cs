@@ -38,6 +38,8 @@ namespace GameServer
         public Dictionary<int, int> Cards { get; set; } = new Dictionary<int, int>();
         public Dictionary<int, int> Items { get; set; } = new Dictionary<int, int>();
         public List<Deck> Decks { get; set; } = new List<Deck>();
+        /// <summary>Whether decks take foil copies first.</summary>
+        public bool IsFoilPreferred { get; set; }
         /// <summary>The sleeves and leader skins the user owns.</summary>
         public List<long> Sleeves { get; set; } = new List<long>();
         public List<int> LeaderSkins { get; set; } = new List<int>();

@@ -93,6 +93,14 @@ namespace Wizard.Tests.Shop
             return Opened(scene);
         }
 
+        /// <summary>The dialog open on top once it waits for input, another than the one given.</summary>
+        private DialogBase WaitDialog(DialogBase other)
+        {
+            UIManager ui = UIManager.GetInstance();
+            _client.RunUntil(() => ui.NowOpenDialog != null && ui.NowOpenDialog != other && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
+            return ui.NowOpenDialog;
+        }
+
         private static void Tap(Component button)
         {
             UICamera.Notify(button.gameObject, "OnClick", null);
@@ -114,7 +122,21 @@ namespace Wizard.Tests.Shop
             UIBase classSelection = Opened(UIManager.ViewScene.NtDeckCreatePage);
             Assert.Equal(8, classSelection.GetComponentsInChildren<ClassSelectionButton>().Length);
 
-            Open(UIManager.ViewScene.CardAllList);
+            // a deck code typed in: the deck it names opens in the editor
+            var code = new GenerateDeckCodeTask();
+            code.SetParameter((int)CardBasePrm.ClanType.ELF, GenerateDeckCodeTask.SubmitDeckType.NORMAL, new[] { GOBLIN, GOBLIN, FIGHTER });
+            Assert.Equal(Apis.OK, _client.Connect(code));
+            Tap(classSelection.transform.Find("_deckCodeButton"));
+            DialogBase input = WaitDialog(null);
+            input.GetComponentInChildren<UIInput>().value = Wizard.Data.GenerateDeckCode.deck_code;
+            Tap(input.button1);
+            Tap(WaitDialog(input).button1);
+            edit = (DeckCardEdit.DeckCardEditUI)Opened(UIManager.ViewScene.DeckCardEdit);
+            Assert.Equal(3, edit.DeckCardNum);
+
+            // the card list shows the cards
+            UIBase cardList = Open(UIManager.ViewScene.CardAllList);
+            Assert.NotEmpty(cardList.GetComponentsInChildren<CardListTemplate>());
             Open(UIManager.ViewScene.CardDestruct);
 
             // the shop: the card packs on sale
