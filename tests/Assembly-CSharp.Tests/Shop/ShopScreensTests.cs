@@ -44,6 +44,8 @@ namespace Wizard.Tests.Shop
             ProvideMaster("zenvalor/text/nt_itemmaster");
             LoadMaster("zenvalor/nt_item", Wizard.Data.Master.StartLoadNtItemConfig);
             Application.logMessageReceived += OnLog;
+            // the fades and tweens step on without waiting
+            PlayerLoop.FixedStep = 0.05f;
         }
 
         /// <summary>The master table of the server's resources, as the game finds it once downloaded.</summary>
@@ -64,6 +66,7 @@ namespace Wizard.Tests.Shop
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
+            PlayerLoop.FixedStep = 0f;
             _client.Dispose();
         }
 
