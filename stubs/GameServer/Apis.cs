@@ -45,9 +45,10 @@ namespace GameServer
         // Cards of one deck.
         public const int DECK_CARD_NUM = 40;
 
-        // The channel's optional functions (the client's OpenFlagType, one bit each): here only
-        // the login on PC (PC_PLATFORM_LOGIN_FLAG, bit 34).
-        public const long CHANNEL_SWITCH = 1L << 34;
+        // The channel's optional functions (the client's OpenFlagType, one bit each): here the
+        // exchanges of the shop (EXCHANGE_FLAG, bit 25) and the login on PC (PC_PLATFORM_LOGIN_FLAG,
+        // bit 34).
+        public const long CHANNEL_SWITCH = 1L << 25 | 1L << 34;
 
         // The id of this game server (a number, as the client reads it).
         public const string GAME_ID = "1";
