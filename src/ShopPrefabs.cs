@@ -53,13 +53,11 @@ public static class ShopPrefabs
 		return page;
 	}
 
-	/// <summary>The class selection of a new deck: each class's button shows the class's info too.</summary>
+	/// <summary>The class selection of a new deck: each class's button shows the class's info too, the selection mark fades.</summary>
 	private static GameObject BuildDeckCreatePage()
 	{
-		GameObject page = Build(typeof(NtDeckCreatePage), UIManager.ViewScene.NtDeckCreatePage.ToString(), 0);
-		Fill(page.transform.Find("_classButtonParts").gameObject.AddComponent<ClassInfoParts>(), 1);
-		page.transform.Find("_selectMarkSprite").gameObject.AddComponent<TweenAlpha>();
-		return page;
+		GameObject page = WithPart<ClassInfoParts>(Build(typeof(NtDeckCreatePage), UIManager.ViewScene.NtDeckCreatePage.ToString(), 0), "_classButtonParts");
+		return WithPart<TweenAlpha>(page, "_selectMarkSprite");
 	}
 
 	/// <summary>A dialog's part of two labels and a toggle (the deck from a code's foil choice).</summary>
