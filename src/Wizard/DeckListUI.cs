@@ -56,6 +56,14 @@ namespace Wizard
 			{
 				ntSetFormat(param.Format);
 			}
+			if (GetComponentInChildren<TopBar>() == null)
+			{
+				// the header: its back button goes to my page's card page
+				UIManager.ChangeViewSceneParam back = new UIManager.ChangeViewSceneParam();
+				back.MyPageMenuIndex = MyPageMenu.DECK_INDEX;
+				back.IsCutCardMotion = true;
+				UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("MyPage_0014"), UIManager.ViewScene.MyPage, false, back);
+			}
 			_deckListMenu.OnSelectDeck -= OnSelectDeck;
 			_deckListMenu.OnSelectDeck += OnSelectDeck;
 			Setup(CurrentFormat, () => UIManager.GetInstance().OnReadyViewScene(true));

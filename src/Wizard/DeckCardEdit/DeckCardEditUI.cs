@@ -39,6 +39,7 @@ namespace Wizard.DeckCardEdit
 		private UILabel _labelDeckCardNum = null;
 		[SerializeField]
 		private UIButton _buttonSave = null;
+		private TopBar _topBar;
 		[SerializeField]
 		private GameObject _shareButton = null;
 
@@ -118,6 +119,13 @@ namespace Wizard.DeckCardEdit
 		{
 			base.onOpen();
 			Setup();
+			if (_topBar == null)
+			{
+				_topBar = UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("MyPage_0014"));
+			}
+			// the header's back button goes to the deck screens of the deck's format
+			_topBar.SetBackButtonEvent(gameObject, FormatBehavior.DeckEditBackScene, null, null);
+			_topBar.SetBackButtonActive(true);
 			UIManager.GetInstance().OnReadyViewScene();
 		}
 

@@ -119,6 +119,9 @@ namespace Wizard.Tests.Shop
             Tap(frames[0]);
             var edit = (DeckCardEdit.DeckCardEditUI)Opened(UIManager.ViewScene.DeckCardEdit);
             Assert.Equal(3, edit.DeckCardNum);
+            // the header's back button goes back to the deck list
+            Tap(edit.GetComponentInChildren<TopBar>().BackButton);
+            Opened(UIManager.ViewScene.NtDeckPage);
 
             // a new deck: the class selection lists the classes
             DeckListUI.ChangeSceneToDeckList(Format.Rotation);
