@@ -56,14 +56,17 @@ namespace Wizard
 			_cacheResourceList.Clear();
 		}
 
-		/// <summary>The page's header; its back button runs onBack.</summary>
+		/// <summary>The page's header; its back button goes to my page's shop page, then runs onBack there.</summary>
 		protected void CreateTopBar(string title, Action onBack)
 		{
 			_topBar = UIManager.GetInstance().CreateTopBar(gameObject, title);
 			_topBar.SetBackButtonEvent(gameObject, UIManager.ViewScene.None, new EventDelegate(() =>
 			{
 				GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_CANCEL);
-				onBack.Call();
+				UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
+				param.MyPageMenuIndex = MyPageMenu.SHOP_INDEX;
+				param.OnFinishChangeView = onBack;
+				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, param);
 			}));
 			_topBar.SetBackButtonActive(true);
 		}
