@@ -71,6 +71,8 @@ namespace GameServer
         /// <summary>The quest stage started last, and each quest mission's count.</summary>
         public int QuestStageId { get; set; }
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
+        /// <summary>When the practice battle under way started (server time), 0 when none is.</summary>
+        public long PracticeStartedAt { get; set; }
     }
 
     /// <summary>A sealed arena run: entered, the class, the cards drawn and lent, the deck, the battles and the end.</summary>
@@ -136,6 +138,7 @@ namespace GameServer
         public int MasterPoint { get; set; }
         public int MaxSuccessiveWin { get; set; }
         public int SuccessiveWin { get; set; }
+        public int Wins { get; set; }
     }
 
     public sealed class Deck
@@ -200,6 +203,15 @@ namespace GameServer
             {
                 User user;
                 return _users.TryGetValue(viewerId, out user) ? user : null;
+            }
+        }
+
+        /// <summary>Every user, as the rankings list them.</summary>
+        public List<User> All()
+        {
+            lock (_lock)
+            {
+                return _users.Values.ToList();
             }
         }
 
