@@ -44,6 +44,8 @@ namespace Wizard.Tests.Shop
             ProvideMaster("zenvalor/text/nt_itemmaster");
             LoadMaster("zenvalor/nt_item", Wizard.Data.Master.StartLoadNtItemConfig);
             Application.logMessageReceived += OnLog;
+            // the fades and tweens step on without waiting
+            PlayerLoop.FixedStep = 0.05f;
         }
 
         /// <summary>The master table of the server's resources, as the game finds it once downloaded.</summary>
@@ -64,6 +66,7 @@ namespace Wizard.Tests.Shop
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
+            PlayerLoop.FixedStep = 0f;
             _client.Dispose();
         }
 
@@ -93,6 +96,14 @@ namespace Wizard.Tests.Shop
             return Opened(scene);
         }
 
+        /// <summary>The dialog open on top once it waits for input, another than the one given.</summary>
+        private DialogBase WaitDialog(DialogBase other)
+        {
+            UIManager ui = UIManager.GetInstance();
+            _client.RunUntil(() => ui.NowOpenDialog != null && ui.NowOpenDialog != other && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
+            return ui.NowOpenDialog;
+        }
+
         private static void Tap(Component button)
         {
             UICamera.Notify(button.gameObject, "OnClick", null);
@@ -108,13 +119,30 @@ namespace Wizard.Tests.Shop
             Tap(frames[0]);
             var edit = (DeckCardEdit.DeckCardEditUI)Opened(UIManager.ViewScene.DeckCardEdit);
             Assert.Equal(3, edit.DeckCardNum);
+            // the header's back button goes back to the deck list
+            Tap(edit.GetComponentInChildren<TopBar>().BackButton);
+            Opened(UIManager.ViewScene.NtDeckPage);
 
             // a new deck: the class selection lists the classes
             DeckListUI.ChangeSceneToDeckList(Format.Rotation);
             UIBase classSelection = Opened(UIManager.ViewScene.NtDeckCreatePage);
             Assert.Equal(8, classSelection.GetComponentsInChildren<ClassSelectionButton>().Length);
 
-            Open(UIManager.ViewScene.CardAllList);
+            // a deck code typed in: the deck it names opens in the editor
+            var code = new GenerateDeckCodeTask();
+            code.SetParameter((int)CardBasePrm.ClanType.ELF, GenerateDeckCodeTask.SubmitDeckType.NORMAL, new[] { GOBLIN, GOBLIN, FIGHTER });
+            Assert.Equal(Apis.OK, _client.Connect(code));
+            Tap(classSelection.transform.Find("_deckCodeButton"));
+            DialogBase input = WaitDialog(null);
+            input.GetComponentInChildren<UIInput>().value = Wizard.Data.GenerateDeckCode.deck_code;
+            Tap(input.button1);
+            Tap(WaitDialog(input).button1);
+            edit = (DeckCardEdit.DeckCardEditUI)Opened(UIManager.ViewScene.DeckCardEdit);
+            Assert.Equal(3, edit.DeckCardNum);
+
+            // the card list shows the cards
+            UIBase cardList = Open(UIManager.ViewScene.CardAllList);
+            Assert.NotEmpty(cardList.GetComponentsInChildren<CardListTemplate>());
             Open(UIManager.ViewScene.CardDestruct);
 
             // the shop: the card packs on sale
