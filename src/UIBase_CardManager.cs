@@ -193,9 +193,10 @@ public class UIBase_CardManager : MonoBehaviour
 	public void CreateDeckCards(GameObject parent, DeckData deck, int layer)
 	{
 		_isCreateEnd = false;
+		// the card circle clears the entries it has destroyed (MyPageCenterCard.CardAllDelete)
 		foreach (CardObjData data in _cardList)
 		{
-			if (data.CardObj != null)
+			if (data != null && data.CardObj != null)
 			{
 				Destroy(data.CardObj);
 			}

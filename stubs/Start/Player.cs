@@ -122,6 +122,13 @@ namespace Start
             Tap(footer._underButtons[(int)kind].gameObject);
         }
 
+        /// <summary>The header's back button.</summary>
+        public void TapBack(TopBar header)
+        {
+            m_Print("tap on the header's back button");
+            Tap(header.BackButton.gameObject);
+        }
+
         /// <summary>The login bonus's skip button, once it shows.</summary>
         private void SkipLoginBonus(UIManager ui)
         {

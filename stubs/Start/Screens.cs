@@ -1,5 +1,5 @@
 // The start's way through the screens my page opens: for each, the footer's page that holds its
-// button, the button, the screen shown, then back to my page by the footer.
+// button, the button, the screen shown, then back to my page.
 using System;
 using UnityEngine;
 using Wizard;
@@ -8,7 +8,7 @@ namespace Start
 {
     public sealed partial class Route
     {
-        /// <summary>My page's screens, each opened by its button and left by the footer's home.</summary>
+        /// <summary>My page's screens, each opened by its button and left by its header's back button.</summary>
         private void Screens(Player player)
         {
             OpenScreen(player, Footer.Kind.Home, () => MyPageMenu.Instance.HomeMenu, "_missionButton", UIManager.ViewScene.Mission);
@@ -16,7 +16,13 @@ namespace Start
             OpenScreen(player, Footer.Kind.Other, OtherButtons, "_btnProfile", UIManager.ViewScene.Profile);
             OpenScreen(player, Footer.Kind.Other, OtherButtons, "_btnFriend", UIManager.ViewScene.Friend);
             OpenScreen(player, Footer.Kind.Other, OtherButtons, "_btnRanking", UIManager.ViewScene.Ranking);
-            OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_storyButton", UIManager.ViewScene.StorySelectPage);
+            OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_deckButton", UIManager.ViewScene.NtDeckPage);
+            OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_cardListButton", UIManager.ViewScene.CardAllList);
+            OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_cardButton/_buyCardPackButton", UIManager.ViewScene.Gacha);
+            OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_cardButton/_buyDeckButton", UIManager.ViewScene.BuildDeckPurchasePage);
+            OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_supplyButton/_buyCardSleeveButton", UIManager.ViewScene.CardSleevePurchasePage);
+            // last: a new player's first story shows only its first section's way on
+            OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_storyButton", UIManager.ViewScene.StorySelectPage, false);
         }
 
         private static Component OtherButtons()
@@ -25,18 +31,39 @@ namespace Start
         }
 
         /// <summary>
-        /// The footer's page (unless my page shows it), the screen's button there, the screen shown
-        /// as the current view, and my page again by the footer's home.
+        /// The footer's page (unless my page shows it), the screen's button there (or the buttons of
+        /// its menus, "menu/button"), the screen shown as the current view, and back to my page
+        /// unless told otherwise.
         /// </summary>
-        private void OpenScreen(Player player, Footer.Kind kind, Func<Component> holder, string button, UIManager.ViewScene scene)
+        private void OpenScreen(Player player, Footer.Kind kind, Func<Component> holder, string buttons, UIManager.ViewScene scene, bool back = true)
         {
             Footer footer = null;
             // the footer's taps tell themselves (Player.TapFooter)
             Add(null, () => IsAt(UIManager.ViewScene.MyPage),
                 () => { footer = UIManager.GetInstance()._Footer; if (footer.CurrentIndex != (int)kind) { player.TapFooter(footer, kind); } });
-            Add("tap on " + button, () => holder() != null && holder().gameObject.activeInHierarchy, () => player.Tap(holder(), button));
+            foreach (string each in buttons.Split('/'))
+            {
+                string name = each;
+                Add("tap on " + name, () => holder() != null && holder().gameObject.activeInHierarchy && PrefabBuilder.Get<Component>(holder(), name).gameObject.activeInHierarchy,
+                    () => player.Tap(holder(), name));
+            }
             Add(scene + " shows", () => IsAt(scene));
-            Add(null, () => true, () => player.TapFooter(footer, Footer.Kind.Home));
+            if (back)
+            {
+                Add(null, () => true, () => Back(player, footer));
+            }
+        }
+
+        /// <summary>Back from the screen: its header's back button, or the footer's home where it has none.</summary>
+        private static void Back(Player player, Footer footer)
+        {
+            TopBar header = UIManager.GetInstance().GetUiBaseOfCurrentScene().GetComponentInChildren<TopBar>();
+            if (header != null && header.BackButton != null && header.BackButton.gameObject.activeInHierarchy)
+            {
+                player.TapBack(header);
+                return;
+            }
+            player.TapFooter(footer, Footer.Kind.Home);
         }
 
         /// <summary>The view shown, its change ended.</summary>
