@@ -109,11 +109,11 @@ public class DataMgr
 	private deckSelectEnd m_DeckSelectEnd = new deckSelectEnd();
 
 	/// <summary>
-	/// Readies what is read before the first scene; the class levels come later with SetClassPrm.
+	/// Readies what is read before the first scene; the class levels come later with SetClassPrm
+	/// (and stay over a later load: only the server's answers give them).
 	/// </summary>
 	public void Load()
 	{
-		m_ClassPrmDic = new Dictionary<int, ClassCharaPrm>();
 		m_AIDataLibrary = new AIDataLibrary();
 	}
 

@@ -63,7 +63,7 @@ public class UIBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called when the screen moves within itself (a page change without a view change).
+	/// Called each frame while the screen is the view shown (UIManager.Update).
 	/// </summary>
 	public virtual void onMove()
 	{

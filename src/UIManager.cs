@@ -729,6 +729,12 @@ public partial class UIManager : MonoBehaviour
 		{
 			ApplicationFinishManager.HandleEscapeDialog();
 		}
+		// The view shown does its frame's work (a matching's polling, a screen's steps).
+		UIBase view = GetUIBase(_currentScene);
+		if (view != null && view.gameObject.activeInHierarchy)
+		{
+			view.onMove();
+		}
 	}
 
 	/// <summary>

@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using UnityEngine;
 using Wizard;
 
@@ -45,7 +47,7 @@ public static class UIViewPrefabs
 			string decoName = deco;
 			PrefabBuilder.Provide("Prefab/CardDeco/" + decoName, () => BuildCardDeco(decoName));
 		}
-		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.RankMatch, () => ShopPrefabs.BuildPart<RankMatchUI>().gameObject);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.RankMatch, BuildRankMatch);
 		PrefabBuilder.Provide("Prefab/UI/Menu/CardPanelMaintenancePlate", () => PrefabBuilder.Filled<CardPanelMaintenancePlate>("CardPanelMaintenancePlate"));
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "TopBar", BuildTopBar);
 		PrefabBuilder.Provide(UIManager.PARTS_PREFAB_ROOT + "Footer", BuildFooter);
@@ -407,6 +409,28 @@ public static class UIViewPrefabs
 		PrefabBuilder.Set(list, "GridContents", PrefabBuilder.Child<UIGrid>(scroll, "Grid"));
 		PrefabBuilder.Fill(list);
 		return list;
+	}
+
+	/// <summary>
+	/// The matching view; its rank-up chart holds the parts it copies: a match (its number, orb
+	/// and result labels) and the cursor, each a group of the chart's.
+	/// </summary>
+	private static GameObject BuildRankMatch()
+	{
+		RankMatchUI view = ShopPrefabs.BuildPart<RankMatchUI>();
+		BattleChartUI chart = view.GetComponentInChildren<BattleChartUI>(true);
+		foreach (string name in new[] { "m_matchOriginal", "m_selecterOriginal" })
+		{
+			FieldInfo field = typeof(BattleChartUI).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+			object group = Activator.CreateInstance(field.FieldType);
+			GameObject parent = PrefabBuilder.Child(chart.gameObject, name);
+			foreach (FieldInfo part in field.FieldType.GetFields())
+			{
+				part.SetValue(group, part.FieldType == typeof(GameObject) ? parent : part.FieldType == typeof(UILabel) ? PrefabBuilder.Label(parent, part.Name) : (object)PrefabBuilder.Sprite(parent, part.Name));
+			}
+			field.SetValue(chart, group);
+		}
+		return view.gameObject;
 	}
 
 	/// <summary>A hand card: the frame and its low detail frame, each a mesh without art.</summary>

@@ -124,6 +124,11 @@ namespace Wizard
 					}
 				}
 			}
+			RankInfoList = new List<RankInfo>();
+			foreach (JsonData row in Rows(data, "rank_info"))
+			{
+				RankInfoList.Add(new RankInfo { RankId = Int(row, "rank_id"), necessary_point = Int(row, "necessary_point"), accumulate_point = Int(row, "accumulate_point"), match_count = Int(row, "match_count"), necessary_win = Int(row, "necessary_win") });
+			}
 			_classCharaExpList = new List<ClassCharaExp>();
 			foreach (JsonData row in Rows(data, "user_class_list"))
 			{

@@ -105,6 +105,7 @@ namespace GameServer
                 string name = queue;
                 _sessionApis[name + "/do_matching"] = (request, user) => DoMatching(request, user, name);
             }
+            _server.Matching.DefaultDeck = DefaultDeck;
         }
 
         /// <summary>
@@ -539,6 +540,18 @@ namespace GameServer
             }
             data["user_rank"] = ranks;
 
+            // The rank table: each rank takes BATTLE_POINT_PER_RANK points, as the battle finish counts them.
+            JsonArray rankInfo = new JsonArray();
+            for (int rank = 1; rank <= BattleFinish.RANK_MAX; rank++)
+            {
+                JsonObject row = new JsonObject();
+                row["rank_id"] = rank;
+                row["necessary_point"] = BattleFinish.BATTLE_POINT_PER_RANK;
+                row["accumulate_point"] = rank * BattleFinish.BATTLE_POINT_PER_RANK;
+                rankInfo.Add(row);
+            }
+            data["rank_info"] = rankInfo;
+
             JsonArray fields = new JsonArray();
             foreach (string field in user.OpenBattleFieldIds)
             {
@@ -668,6 +681,24 @@ namespace GameServer
                 decks.Add(row);
             }
             return decks;
+        }
+
+        /// <summary>The default deck of that number (its class's), as DefaultDecks gives it; null when there is none.</summary>
+        private Deck DefaultDeck(int deckNo)
+        {
+            foreach (JsonNode row in DefaultDecks())
+            {
+                if ((int)row["deck_no"] == deckNo)
+                {
+                    List<int> ids = new List<int>();
+                    foreach (JsonNode id in row["card_id_array"].AsArray())
+                    {
+                        ids.Add((int)id);
+                    }
+                    return new Deck { DeckNo = deckNo, ClassId = (int)row["class_id"], Format = (int)row["deck_format"], CardIds = ids };
+                }
+            }
+            return null;
         }
 
         /// <summary>The user's decks as the client reads them; format 0 takes every format.</summary>

@@ -144,9 +144,12 @@ namespace GameServer
             guest.Seed = seed;
         }
 
-        private static Deck FindDeck(User user, int deckNo)
+        /// <summary>The default deck of a deck number, for a player with no deck of that number; null when there is none.</summary>
+        public Func<int, Deck> DefaultDeck = deckNo => null;
+
+        private Deck FindDeck(User user, int deckNo)
         {
-            return user.Decks.FirstOrDefault(d => d.DeckNo == deckNo) ?? user.Decks.FirstOrDefault() ?? new Deck();
+            return user.Decks.FirstOrDefault(d => d.DeckNo == deckNo) ?? DefaultDeck(deckNo) ?? user.Decks.FirstOrDefault() ?? new Deck();
         }
 
         /// <summary>

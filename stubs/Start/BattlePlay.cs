@@ -1,0 +1,43 @@
+// The start's way through a battle: the player keeps its opening hand, ends each of its turns
+// until the battle has a result, and goes on from the result to my page.
+using Wizard.Battle.Phase;
+
+namespace Start
+{
+    public sealed partial class Route
+    {
+        /// <summary>
+        /// The battle shown: the mulligan submitted, each of the player's turns ended, then the
+        /// result, and my page again.
+        /// </summary>
+        private void PlayBattle(Player player)
+        {
+            Add("mulligan: keep the hand", () => IsIdle() && (Battle.GetCurrentPhase() is MulliganPhase || Battle.GetCurrentPhase() is NetworkMulliganPhase),
+                () => Battle.MulliganSubmit());
+            // Each of the player's turns is ended as it comes, until the battle has a result.
+            Add("turns ended until the battle has a result", () =>
+            {
+                if (!Battle.IsBattleEnd && IsIdle() && Battle.BattlePlayer.IsSelfTurn)
+                {
+                    System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end");
+                    Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
+                }
+                return Battle.IsBattleEnd;
+            });
+            Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
+            Add("my page", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.MyPage);
+        }
+
+        private static BattleManagerBase Battle
+        {
+            get { return BattleManagerBase.GetIns(); }
+        }
+
+        /// <summary>The battle waits for the player: its effects have played and no answer of the opponent is awaited.</summary>
+        private static bool IsIdle()
+        {
+            NetworkBattleManagerBase network = Battle as NetworkBattleManagerBase;
+            return Battle != null && Battle.VfxMgr != null && Battle.VfxMgr.IsEnd && (network == null || !network.IsEchoWait());
+        }
+    }
+}
