@@ -935,6 +935,22 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         BattleFinishToStopIntervalChecker();
     }
 
+    /// <summary>
+    /// The battle has a result on the board (a leader fell, a deck ran dry): judged from the board
+    /// and reported, once, by the finish task, whose answer shows the result.
+    /// </summary>
+    public override void FinishBattle()
+    {
+        if (JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.NotFinish || JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.NotStatus)
+        {
+            JudgeResultReceiveCode = JudgeCurrentFinishStatus();
+        }
+        if (RealTimeNetworkAgent.FinishTaskBase != null && ToolboxGame.RealTimeNetworkAgent != null && !GameMgr.GetIns().IsWatchBattle && !GameMgr.GetIns().IsReplayBattle)
+        {
+            ToolboxGame.RealTimeNetworkAgent.FinishBattleTask(this);
+        }
+    }
+
     public override void InitiateGameEndSequence(bool hasWon)
     {
         if (ToolboxGame.RealTimeNetworkAgent != null && !GameMgr.GetIns().IsWatchBattle && !GameMgr.GetIns().IsReplayBattle)
@@ -949,6 +965,20 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     {
         bool isWin = IsWinResult(JudgeResultReceiveCode);
         VfxMgr.RegisterSequentialVfx(DeadClass(!isWin, GetFinishTypeByStatus()));
+        ShowResultUI(isWin);
+    }
+
+    /// <summary>The battle view shows the result screen (as a single battle does), started after the leader falls.</summary>
+    private void ShowResultUI(bool isWin)
+    {
+        UIBase view = UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Battle);
+        UnityEngine.GameObject prefab = GameMgr.GetIns().GetPrefabMgr().Get(BattleResultUIController.BattleResultObjectPass);
+        if (view == null || prefab == null || BattleResultControl != null)
+        {
+            return;
+        }
+        BattleResultControl = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(prefab, view.gameObject).GetComponent<BattleResultUIController>();
+        VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => BattleResultControl.StartUI(isWin, Camera)));
     }
 
     public override void DisposeBattleGameObj()

@@ -8,7 +8,7 @@ namespace Start
     {
         /// <summary>
         /// The battle shown: the mulligan submitted, each of the player's turns ended, then the
-        /// result, and my page again.
+        /// result, and from its home button my page again.
         /// </summary>
         private void PlayBattle(Player player)
         {
@@ -25,6 +25,9 @@ namespace Start
                 return Battle.IsBattleEnd;
             });
             Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
+            UIButton home = null;
+            Add("tap on the result's home button", () => Battle != null && Battle.BattleResultControl != null && Battle.BattleResultControl.HomeBtnObj != null
+                && (home = Battle.BattleResultControl.HomeBtnObj.buttons[0]) != null && home.gameObject.activeInHierarchy && home.onClick.Count > 0, () => player.Tap(home));
             Add("my page", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.MyPage);
         }
 
