@@ -12,7 +12,7 @@ namespace Start
     {
         /// <summary>
         /// Start [seconds [way]]: runs the game for at most that many seconds of game time (60), along
-        /// the way named (mypage, free-match); exit code 0 when the way was gone in time, else 1.
+        /// the way named (mypage, practice, screens, free-match); exit code 0 when the way was gone in time, else 1.
         /// </summary>
         public static int Main(string[] args)
         {

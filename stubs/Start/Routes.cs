@@ -86,7 +86,8 @@ namespace Start
 
         /// <summary>
         /// A practice against the computer from the solo play page: its practice panel, the
-        /// first deck that may be played and its confirmation; then the opponent.
+        /// first deck that may be played and its confirmation, the opponent's class and its
+        /// difficulty; then the battle against the computer, to its result and back to my page.
         /// </summary>
         private void Practice(Player player)
         {
@@ -101,6 +102,7 @@ namespace Start
             Add("tap on the opponent's class", () => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage) != null,
                 () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class2")));
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
+            PlayBattle(player);
         }
 
         private void Add(string name, Func<bool> ready, Action action = null)
