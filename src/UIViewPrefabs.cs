@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Wizard;
@@ -433,16 +434,19 @@ public static class UIViewPrefabs
 		return view.gameObject;
 	}
 
-	/// <summary>A hand card: the frame and its low detail frame, each a mesh without art.</summary>
+	/// <summary>A hand card: the frame and its low detail frame, each a mesh without art, its levels of detail.</summary>
 	private static GameObject BuildHandCard(string kind)
 	{
 		GameObject card = new GameObject(kind);
+		List<LOD> lods = new List<LOD>();
 		foreach (string part in new[] { "Frame", "FrameLow" })
 		{
 			GameObject frame = PrefabBuilder.Child(card, part);
 			frame.AddComponent<MeshFilter>();
-			frame.AddComponent<MeshRenderer>();
+			lods.Add(new LOD(1f / (lods.Count + 1), new Renderer[] { frame.AddComponent<MeshRenderer>() }));
 		}
+		// the frame, then the low frame, as the card's levels of detail
+		card.AddComponent<LODGroup>().SetLODs(lods.ToArray());
 		return card;
 	}
 
