@@ -17,12 +17,27 @@ namespace Start
             OpenScreen(player, Footer.Kind.Other, OtherButtons, "_btnFriend", UIManager.ViewScene.Friend);
             OpenScreen(player, Footer.Kind.Other, OtherButtons, "_btnRanking", UIManager.ViewScene.Ranking);
             OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_deckButton", UIManager.ViewScene.NtDeckPage);
-            OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_cardListButton", UIManager.ViewScene.CardAllList);
+            OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_cardListButton", UIManager.ViewScene.CardAllList, false);
+            CardDetail(player);
             OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_cardButton/_buyCardPackButton", UIManager.ViewScene.Gacha);
             OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_cardButton/_buyDeckButton", UIManager.ViewScene.BuildDeckPurchasePage);
             OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_supplyButton/_buyCardSleeveButton", UIManager.ViewScene.CardSleevePurchasePage);
             // last: a new player's first story shows only its first section's way on
             OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_storyButton", UIManager.ViewScene.StorySelectPage, false);
+        }
+
+        /// <summary>The card list's first card tapped, its detail shown and closed by its return button, then back.</summary>
+        private void CardDetail(Player player)
+        {
+            Component list = null;
+            Component card = null;
+            Add("tap on the first card", () => (list = UIManager.GetInstance().GetUIBase(UIManager.ViewScene.CardAllList)) != null
+                && (card = PrefabBuilder.Get<Component>(list, "AllCardGrid").GetComponentInChildren<Wizard.CardListTemplate>()) != null,
+                () => player.Tap(card.transform));
+            CardDetailUI detail = null;
+            Add("the card detail shows", () => (detail = PrefabBuilder.Get<CardDetailUI>(list, "CardDetail")) != null && detail.gameObject.activeInHierarchy && detail.IsEnableShowDetail,
+                () => player.Tap(PrefabBuilder.Get<GameObject>(detail, "ReturnButton").transform));
+            Add(null, () => !detail.gameObject.activeSelf, () => Back(player, UIManager.GetInstance()._Footer));
         }
 
         private static Component OtherButtons()
