@@ -1627,8 +1627,8 @@ public class CardAllListUI : UIBase {
 
         UIEventListener.Get(card.CardObj).onClick = (g) =>
         {
-            _detailCardId = card.CardId;
             CardDetail.OnPushCardDetailOn(g);
+            _detailCardId = card.CardId;
             UpdateCardDetailArrowButton();
         };
 

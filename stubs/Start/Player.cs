@@ -60,6 +60,19 @@ namespace Start
             UICamera.Notify(target, "OnClick", null);
         }
 
+        /// <summary>
+        /// An object that tells a press from a tap (a card of a list): pressed with the button
+        /// held, let go, then tapped.
+        /// </summary>
+        public void PressAndTap(Transform target)
+        {
+            Input.SetMouseButton(0, true);
+            UICamera.Notify(target.gameObject, "OnPress", true);
+            Input.SetMouseButton(0, false);
+            UICamera.Notify(target.gameObject, "OnPress", false);
+            Tap(target.gameObject);
+        }
+
         /// <summary>An object on the screen that takes taps.</summary>
         public void Tap(Transform target)
         {

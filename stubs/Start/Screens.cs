@@ -33,7 +33,7 @@ namespace Start
             Component card = null;
             Add("tap on the first card", () => (list = UIManager.GetInstance().GetUIBase(UIManager.ViewScene.CardAllList)) != null
                 && (card = PrefabBuilder.Get<Component>(list, "AllCardGrid").GetComponentInChildren<Wizard.CardListTemplate>()) != null,
-                () => player.Tap(card.transform));
+                () => player.PressAndTap(card.transform));
             CardDetailUI detail = null;
             Add("the card detail shows", () => (detail = PrefabBuilder.Get<CardDetailUI>(list, "CardDetail")) != null && detail.gameObject.activeInHierarchy && detail.IsEnableShowDetail,
                 () => player.Tap(PrefabBuilder.Get<GameObject>(detail, "ReturnButton").transform));

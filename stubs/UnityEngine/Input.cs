@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input: no device is attached, so nothing is pressed or touched.
+// Stand-in for UnityEngine.Input: no device is attached, so nothing is touched, and a mouse button is
+// down only while the program that plays the player holds it (SetMouseButton).
 namespace UnityEngine
 {
     public enum TouchPhase
@@ -40,9 +41,17 @@ namespace UnityEngine
             return touches[index];
         }
 
+        private static readonly bool[] s_MouseButtons = new bool[3];
+
+        /// <summary>Holds a mouse button down, or lets it go, as a player's pointer does.</summary>
+        public static void SetMouseButton(int button, bool isDown)
+        {
+            s_MouseButtons[button] = isDown;
+        }
+
         public static bool GetMouseButton(int button)
         {
-            return false;
+            return button >= 0 && button < s_MouseButtons.Length && s_MouseButtons[button];
         }
 
         public static bool GetMouseButtonDown(int button)
