@@ -107,6 +107,23 @@ public abstract partial class BattleManagerBase
     }
 
     /// <summary>
+    /// Makes the result screen of the prefab under the battle view, once; false when there is no
+    /// battle view or prefab, or the screen is already made.
+    /// </summary>
+    protected bool CreateBattleResultControl(string path)
+    {
+        UIBase view = UIManager.GetInstance() != null ? UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Battle) : null;
+        PrefabMgr prefabMgr = GameMgr.GetIns().GetPrefabMgr();
+        UnityEngine.GameObject prefab = view != null && BattleResultControl == null ? prefabMgr.Get(path) : null;
+        if (prefab == null)
+        {
+            return false;
+        }
+        BattleResultControl = prefabMgr.CloneObjectToParent(prefab, view.gameObject).GetComponent<BattleResultUIController>();
+        return true;
+    }
+
+    /// <summary>
     /// Makes the battle's start screen under the battle view and sets it up with the scene's
     /// loader; a new battle against a player waits for it to be ready.
     /// </summary>

@@ -971,13 +971,10 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     /// <summary>The battle view shows the result screen (as a single battle does), started after the leader falls.</summary>
     private void ShowResultUI(bool isWin)
     {
-        UIBase view = UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Battle);
-        UnityEngine.GameObject prefab = GameMgr.GetIns().GetPrefabMgr().Get(BattleResultUIController.BattleResultObjectPass);
-        if (view == null || prefab == null || BattleResultControl != null)
+        if (!CreateBattleResultControl(BattleResultUIController.BattleResultObjectPass))
         {
             return;
         }
-        BattleResultControl = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(prefab, view.gameObject).GetComponent<BattleResultUIController>();
         VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => BattleResultControl.StartUI(isWin, Camera)));
     }
 

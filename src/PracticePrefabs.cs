@@ -24,7 +24,7 @@ public static class PracticePrefabs
 		root.AddComponent<UIPanel>();
 		DeckListMenuUI menu = root.AddComponent<DeckListMenuUI>();
 		PrefabBuilder.Fill(menu);
-		Part<UIButton>(menu, "_deckFrameOriginal").gameObject.SetActive(false);
+		PrefabBuilder.Get<UIButton>(menu, "_deckFrameOriginal").gameObject.SetActive(false);
 		return root;
 	}
 
@@ -35,7 +35,7 @@ public static class PracticePrefabs
 		FormatChangeUI formatChange = root.GetComponent<FormatChangeUI>();
 		foreach (string button in new[] { "_btnRotation", "_btnUnlimited", "_btnPreRotation" })
 		{
-			Part<UIButton>(formatChange, button).GetComponent<UISprite>().spriteName = "btn" + button.Substring(4).ToLowerInvariant() + "_off";
+			PrefabBuilder.Get<UIButton>(formatChange, button).GetComponent<UISprite>().spriteName = "btn" + button.Substring(4).ToLowerInvariant() + "_off";
 		}
 		return root;
 	}
@@ -74,25 +74,25 @@ public static class PracticePrefabs
 		result.RankMatchBattleResultObject = null;
 		result.QuestBattleResultObject = null;
 		PrefabBuilder.Sprite(result._leftArr, "Inner");
-		PrefabBuilder.Sprite(Part<GameObject>(result, "_rightArr"), "Inner");
+		PrefabBuilder.Sprite(PrefabBuilder.Get<GameObject>(result, "_rightArr"), "Inner");
 		PrefabBuilder.Child(result._cardEdit.gameObject, "GreyBG");
 
 		// the pager: its mark, and the grids the marks go in
-		Part<GameObject>(result, "_pagerPrefab").AddComponent<UISprite>();
-		foreach (GameObject pager in Part<GameObject[]>(result, "_pagerBaseObjectArr"))
+		PrefabBuilder.Get<GameObject>(result, "_pagerPrefab").AddComponent<UISprite>();
+		foreach (GameObject pager in PrefabBuilder.Get<GameObject[]>(result, "_pagerBaseObjectArr"))
 		{
 			pager.AddComponent<UIGrid>();
 		}
 
 		// the statistics: both sides' panels and the centre's own panel
-		BattleStatisticsPanel statistics = Part<BattleStatisticsPanel>(result, "_statisticPanel");
-		Part<GameObject>(statistics, "centerFrame").AddComponent<UIPanel>();
+		BattleStatisticsPanel statistics = PrefabBuilder.Get<BattleStatisticsPanel>(result, "_statisticPanel");
+		PrefabBuilder.Get<GameObject>(statistics, "centerFrame").AddComponent<UIPanel>();
 		foreach (BattleStatisticsPlayer side in new[] { statistics.playerStatistics, statistics.enemyStatistics })
 		{
 			PrefabBuilder.Fill(side, 1, 1);
 			foreach (string kind in new[] { "NormalCard", "SpellCard", "FieldCard" })
 			{
-				BuildStatisticsCard(Part<GameObject>(side, kind));
+				BuildStatisticsCard(PrefabBuilder.Get<GameObject>(side, kind));
 			}
 		}
 		return root;
@@ -107,11 +107,5 @@ public static class PracticePrefabs
 		{
 			PrefabBuilder.Label(PrefabBuilder.Sprite(rarities, rarity).gameObject, "Label");
 		}
-	}
-
-	/// <summary>The part a serialized field of the component holds.</summary>
-	private static T Part<T>(Component component, string fieldName)
-	{
-		return (T)component.GetType().GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(component);
 	}
 }

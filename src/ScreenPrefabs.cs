@@ -238,7 +238,7 @@ public static class ScreenPrefabs
 	private static GameObject BuildMission()
 	{
 		Mission mission = View<Mission>(UIManager.ViewScene.Mission, 4);
-		MissionBase list = Get<MissionBase>(mission, "_missionList");
+		MissionBase list = PrefabBuilder.Get<MissionBase>(mission, "_missionList");
 		GameObject grid = PrefabBuilder.Child(list.gameObject, "Grid");
 		grid.AddComponent<UIGrid>();
 		list.ListItemObjs.transform.parent = grid.transform;
@@ -249,7 +249,7 @@ public static class ScreenPrefabs
 	/// <summary>Adds the components to the object the field names.</summary>
 	private static GameObject Add(Component component, string name, params Type[] components)
 	{
-		GameObject obj = Get<GameObject>(component, name);
+		GameObject obj = PrefabBuilder.Get<GameObject>(component, name);
 		foreach (Type type in components)
 		{
 			if (obj.GetComponent(type) == null)
@@ -264,12 +264,12 @@ public static class ScreenPrefabs
 	private static GameObject BuildMail()
 	{
 		Mail mail = View<Mail>(UIManager.ViewScene.Mail);
-		NguiObjs row = Get<NguiObjs>(mail, "_presentRow");
+		NguiObjs row = PrefabBuilder.Get<NguiObjs>(mail, "_presentRow");
 		GameObject grid = PrefabBuilder.Child(mail.gameObject, "Grid");
 		grid.AddComponent<UIGrid>();
 		row.transform.parent = grid.transform;
 		Row(row, 3, 1, 0).gameObject.AddComponent<TimeLeftUpdate>();
-		Row(Get<NguiObjs>(mail, "_receivedRow"), 1, 1, 0);
+		Row(PrefabBuilder.Get<NguiObjs>(mail, "_receivedRow"), 1, 1, 0);
 		return mail.gameObject;
 	}
 
@@ -282,7 +282,7 @@ public static class ScreenPrefabs
 		Wizard.UIFriend.Friend friend = View<Wizard.UIFriend.Friend>(UIManager.ViewScene.Friend);
 		Add(friend, "NoneObject", typeof(UISprite));
 		GameObject scrollView = Add(friend, "ScrollViewObject", typeof(UIPanel), typeof(UIScrollView));
-		Get<UIWrapContent>(friend, "WrapContents").transform.parent = scrollView.transform;
+		PrefabBuilder.Get<UIWrapContent>(friend, "WrapContents").transform.parent = scrollView.transform;
 		Add(friend, "ScrollContentsObject", typeof(UISprite));
 		GameObject bar = Add(friend, "ScrollBarObject", typeof(UIScrollBar), typeof(UIScrollBarWrapContent));
 		PrefabBuilder.Sprite(bar, "Foreground");
@@ -292,7 +292,7 @@ public static class ScreenPrefabs
 	/// <summary>The object the field names made a part with the script, filled (a row a list copies).</summary>
 	private static T Part<T>(Component owner, string name, UIBase view) where T : MonoBehaviour
 	{
-		T part = Get<GameObject>(owner, name).AddComponent<T>();
+		T part = PrefabBuilder.Get<GameObject>(owner, name).AddComponent<T>();
 		PrefabBuilder.Fill(part, 1);
 		FillData(part, part.gameObject, view);
 		return part;
@@ -302,8 +302,8 @@ public static class ScreenPrefabs
 	private static GameObject BuildProfile()
 	{
 		Wizard.UI.Profile.ProfileUI profile = View<Wizard.UI.Profile.ProfileUI>(UIManager.ViewScene.Profile);
-		Part<Wizard.UI.Profile.ClassWinNumItem>(Get<Component>(profile, "_classWinNumList"), "_partsWinNumItem", profile);
-		Wizard.UI.Profile.NtProfileUI page = Get<Wizard.UI.Profile.NtProfileUI>(profile, "_profileUI");
+		Part<Wizard.UI.Profile.ClassWinNumItem>(PrefabBuilder.Get<Component>(profile, "_classWinNumList"), "_partsWinNumItem", profile);
+		Wizard.UI.Profile.NtProfileUI page = PrefabBuilder.Get<Wizard.UI.Profile.NtProfileUI>(profile, "_profileUI");
 		Part<Wizard.UI.Profile.ClassWinNumItem>(page, "ItemClass", profile);
 		Add(page, "ItemTab", typeof(UISprite));
 		Add(page, "ItemTabAll", typeof(UISprite));
@@ -325,9 +325,9 @@ public static class ScreenPrefabs
 		Wizard.UI.Ranking.RankingUI ranking = View<Wizard.UI.Ranking.RankingUI>(UIManager.ViewScene.Ranking);
 		foreach (string name in new[] { "_normalRankingCompo", "_classRankingCompo" })
 		{
-			Component list = Get<Component>(ranking, name);
+			Component list = PrefabBuilder.Get<Component>(ranking, name);
 			Part<Wizard.UI.Ranking.Header>(list, "_partsHeader", ranking);
-			Get<GameObject>(list, "_partsErrorMsg").AddComponent<UILabel>();
+			PrefabBuilder.Get<GameObject>(list, "_partsErrorMsg").AddComponent<UILabel>();
 			Part<Wizard.UI.Ranking.RankingItem>(list, "_partsRankingItem", ranking);
 		}
 		return ranking.gameObject;
@@ -337,7 +337,7 @@ public static class ScreenPrefabs
 	private static GameObject BuildStorySelect()
 	{
 		StorySelectPage story = View<StorySelectPage>(UIManager.ViewScene.StorySelectPage);
-		StorySectionBtn button = Get<StorySectionBtn>(story, "_originalSectionBtn");
+		StorySectionBtn button = PrefabBuilder.Get<StorySectionBtn>(story, "_originalSectionBtn");
 		button.gameObject.AddComponent<BoxCollider>();
 		return story.gameObject;
 	}
@@ -348,7 +348,7 @@ public static class ScreenPrefabs
 		TwoPickUI twoPick = View<TwoPickUI>(UIManager.ViewScene.TwoPick);
 		TwoPickClassSelectView classSelect = Filled<TwoPickClassSelectView>("ClassSelectView", Wizard.TwoPickClassSelectBase.CLASS_MAX);
 		// the class choice is made from its prefab when the screen starts
-		GameObject classSelectPrefab = Get<GameObject>(twoPick, "_classSelectPrefab");
+		GameObject classSelectPrefab = PrefabBuilder.Get<GameObject>(twoPick, "_classSelectPrefab");
 		foreach (Transform part in classSelect.transform.Cast<Transform>().ToList())
 		{
 			part.parent = classSelectPrefab.transform;
@@ -381,19 +381,5 @@ public static class ScreenPrefabs
 		Part<Wizard.Dialog.Setting.ItemButton>(setting, "m_itemButton", null);
 		Part<Wizard.Dialog.Setting.ItemSelect>(setting, "_itemSelect", null);
 		return setting.gameObject;
-	}
-
-	/// <summary>The value of the serialized field name of the component.</summary>
-	private static T Get<T>(Component component, string name)
-	{
-		for (Type type = component.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (field != null)
-			{
-				return (T)field.GetValue(component);
-			}
-		}
-		throw new ArgumentException(component.GetType().Name + " has no field " + name);
 	}
 }

@@ -46,9 +46,8 @@ public static class ShopPrefabs
 	private static GameObject BuildDeckPage()
 	{
 		GameObject page = Build(typeof(NtDeckPage), UIManager.ViewScene.NtDeckPage.ToString(), 0);
-		DeckListMenuUI menu = PrefabBuilder.Child<DeckListMenuUI>(page, "DeckList");
-		PrefabBuilder.Fill(menu);
-		menu.transform.Find("_deckFrameOriginal").gameObject.SetActive(false);
+		DeckListMenuUI menu = PracticePrefabs.BuildDeckListMenu().GetComponent<DeckListMenuUI>();
+		menu.transform.parent = page.transform;
 		PrefabBuilder.Set(page.AddComponent<DeckListUI>(), "_deckListMenu", menu);
 		return page;
 	}

@@ -43,18 +43,11 @@ public class SingleBattleMgr : BattleManagerBase
         {
             EnemyAI.StopEnemyAI();
         }
-        UIBase view = UIManager.GetInstance() != null ? UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Battle) : null;
-        if (view == null || BattleResultControl != null)
-        {
-            return;
-        }
         string path = GameMgr.GetIns().GetDataMgr().m_BattleType == DataMgr.BattleType.Quest ? BattleResultUIController.QuestBattleResultObjectPass : BattleResultUIController.BattleResultObjectPass;
-        GameObject prefab = GameMgr.GetIns().GetPrefabMgr().Get(path);
-        if (prefab == null)
+        if (!CreateBattleResultControl(path))
         {
             return;
         }
-        BattleResultControl = GameMgr.GetIns().GetPrefabMgr().CloneObjectToParent(prefab, view.gameObject).GetComponent<BattleResultUIController>();
         UIManager.GetInstance().StartCoroutine(StartResultUI(IsPlayerWin));
     }
 
