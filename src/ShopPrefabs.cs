@@ -48,7 +48,9 @@ public static class ShopPrefabs
 		GameObject page = Build(typeof(NtDeckPage), UIManager.ViewScene.NtDeckPage.ToString(), 0);
 		DeckListMenuUI menu = PracticePrefabs.BuildDeckListMenu().GetComponent<DeckListMenuUI>();
 		menu.transform.parent = page.transform;
-		PrefabBuilder.Set(page.AddComponent<DeckListUI>(), "_deckListMenu", menu);
+		DeckListUI deckList = page.AddComponent<DeckListUI>();
+		PrefabBuilder.Set(deckList, "_deckListMenu", menu);
+		PrefabBuilder.Set(deckList, "_deckDetailDialogPrefab", DeckPrefabs.BuildDeckDetailDialog(page));
 		return page;
 	}
 

@@ -20,6 +20,9 @@ namespace Wizard
 		/// <summary>On the deck page: the frames the loaded decks show in.</summary>
 		[SerializeField]
 		private DeckListMenuUI _deckListMenu;
+		/// <summary>On the deck page: the detail a deck tapped shows.</summary>
+		[SerializeField]
+		private NtDeckDetailDialog _deckDetailDialogPrefab;
 
 		public static void ntSetFormat(Format format)
 		{
@@ -69,7 +72,10 @@ namespace Wizard
 			Setup(CurrentFormat, () => UIManager.GetInstance().OnReadyViewScene(true));
 		}
 
-		/// <summary>A deck opens in the deck editor; the empty frame makes a new deck from a class.</summary>
+		/// <summary>
+		/// A deck shows its detail (or opens in the deck editor where the page has none); the empty
+		/// frame makes a new deck from a class.
+		/// </summary>
 		private void OnSelectDeck(DeckData deck)
 		{
 			if (deck.IsNoCard() && deck.GetDeckClassID() == 0)
@@ -77,8 +83,49 @@ namespace Wizard
 				ChangeSceneToDeckList(CurrentFormat);
 				return;
 			}
+			if (_deckDetailDialogPrefab == null)
+			{
+				EditDeck(deck);
+				return;
+			}
+			ShowDeckDetail(deck);
+		}
+
+		private static void EditDeck(DeckData deck)
+		{
 			DeckCardEdit.DeckCardEditUI.SetDeckEditParameter(deck);
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckCardEdit);
+		}
+
+		/// <summary>The deck's detail in a dialog: its edit button opens the deck in the editor, its delete button deletes it.</summary>
+		private void ShowDeckDetail(DeckData deck)
+		{
+			// the detail's renames and changes are of the deck chosen
+			DeckCardEdit.DeckCardEditUI.CurrentDeckId = deck.GetDeckID();
+			NtDeckDetailDialog detail = Instantiate(_deckDetailDialogPrefab);
+			detail.gameObject.SetActive(true);
+			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
+			dialog.SetSize(DialogBase.Size.M);
+			dialog.SetTitleLabel("");
+			dialog.SetObj(detail.gameObject);
+			dialog.OnClose += detail.Final;
+			detail.Init(this, deck, null);
+			detail.UpdateDialogButton(true, false, () =>
+			{
+				dialog.Close();
+				EditDeck(deck);
+			}, () =>
+			{
+				dialog.Close();
+				StartCoroutine(DeleteDeck(deck));
+			}, null);
+		}
+
+		private IEnumerator DeleteDeck(DeckData deck)
+		{
+			DeckUpdateTask task = new DeckUpdateTask();
+			task.SetParameter(deck.GetDeckID(), deck.GetDeckClassID(), 0, false, null, 0, deck.GetDeckName(), true, new int[0], deck.Format, deck.GetDeckType());
+			yield return Toolbox.NetworkManager.Connect(task, result => Setup(null, null));
 		}
 
 		/// <summary>Loads the decks of the format (CurrentFormat when null) again, shows them, then onFinish.</summary>

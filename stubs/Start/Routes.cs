@@ -39,6 +39,9 @@ namespace Start
                 case "screens":
                     route.Screens(player);
                     break;
+                case "decks":
+                    route.Decks(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }

@@ -42,6 +42,16 @@ namespace Wizard.DeckCardEdit
 		private TopBar _topBar;
 		[SerializeField]
 		private GameObject _shareButton = null;
+		/// <summary>The cards the deck may take (the class's and neutral ones), each put in by a tap.</summary>
+		[SerializeField]
+		private UIGrid _pagingCardGrid = null;
+		/// <summary>The deck's cards, a kind each, each taken out by a tap.</summary>
+		[SerializeField]
+		private UIGrid _deckCardGrid = null;
+		[SerializeField]
+		private CardListTemplate _cardOriginal = null;
+		private PagingCardList _pagingList;
+		private PagingCardList _deckList;
 
 		/// <summary>Raised with the number of cards in the deck whenever it changes.</summary>
 		public event Action<int> OnChangeDeckCardNum;
@@ -164,9 +174,57 @@ namespace Wizard.DeckCardEdit
 				_deckBundle.RemoveAll();
 				_deckBundle.InsertAll(filled);
 			}
+			LoadPagingCards(format);
 			IsLoading = false;
 			IsEditState = true;
 			UpdateDeckInfo();
+		}
+
+		/// <summary>The cards to pick from: those of the deck's class and neutral ones of its format, held unless the deck may take any.</summary>
+		private void LoadPagingCards(Format format)
+		{
+			if (_cardOriginal == null)
+			{
+				return;
+			}
+			_cardOriginal.gameObject.SetActive(false);
+			UIBase_CardManager.FilterParameter filter = new UIBase_CardManager.FilterParameter();
+			filter.Clans.Add(CurrentClassType);
+			filter.Clans.Add(CardBasePrm.ClanType.NEUTRAL);
+			filter.Format = format;
+			filter.Own = _deckBundle.CanUseNonPossessionCard ? 0 : 1;
+			UIBase_CardManager cardManager = UIManager.GetInstance().getUIBase_CardManager();
+			List<int> ids = cardManager.SortIDList(cardManager.SelectAllCardIDInConditionMask(filter, FormatBehavior, true, false).ToList(), FormatBehavior.CardMasterId);
+			_pagingList = new PagingCardList(_pagingCardGrid.transform, _cardOriginal.gameObject, FormatBehavior);
+			_pagingList.Load(ids, false, cards => OnTapCards(_pagingCardGrid, cards, card => InsertCard(card.CardId)));
+			_deckList = new PagingCardList(_deckCardGrid.transform, _cardOriginal.gameObject, FormatBehavior);
+		}
+
+		private static void OnTapCards(UIGrid grid, List<CardObject> cards, Action<CardObject> onTap)
+		{
+			foreach (CardObject card in cards)
+			{
+				CardObject tapped = card;
+				card.CardObj.GetComponent<CardListTemplate>().AddColliderToFrame().onClick = g => onTap(tapped);
+			}
+			grid.Reposition();
+		}
+
+		/// <summary>The deck's cards shown again, each with its number of copies.</summary>
+		private void LoadDeckCards()
+		{
+			if (_deckList == null)
+			{
+				return;
+			}
+			_deckList.Load(SelectionAreaList.CardList.Select(card => card.CardId).ToList(), false, cards =>
+			{
+				foreach (CardObject card in cards)
+				{
+					card.CardObj.GetComponent<CardListTemplate>().SetNum(SelectionAreaList.FindWithCardId(card.CardId).TotalCardNum);
+				}
+				OnTapCards(_deckCardGrid, cards, card => RemoveCard(card.CardId));
+			});
 		}
 
 		public CardBundleController GetDeckCardBundle()
@@ -221,6 +279,7 @@ namespace Wizard.DeckCardEdit
 
 		private void UpdateDeckInfo()
 		{
+			LoadDeckCards();
 			if (_labelDeckName != null)
 			{
 				_labelDeckName.text = CurrentDeckName ?? string.Empty;

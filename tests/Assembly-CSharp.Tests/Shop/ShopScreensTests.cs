@@ -27,6 +27,8 @@ namespace Wizard.Tests.Shop
                 u.Cards[GOBLIN] = 3;
                 u.Cards[FIGHTER] = 3;
                 u.Decks.Add(new Deck { DeckNo = 1, ClassId = 1, Format = Apis.FORMAT_ROTATION, Name = "Goblins", CardIds = { GOBLIN, GOBLIN, FIGHTER } });
+                // the class a deck's detail shows the level of
+                u.Classes[1] = new ClassState();
             });
             // the server's master tables the screens read, as the title's master load gives them
             LoadMaster("text/classcharanametext", Wizard.Data.Master.StartLoadClassCharaText);
@@ -43,6 +45,7 @@ namespace Wizard.Tests.Shop
             LoadMaster("zenvalor/exchange_info", Wizard.Data.Master.StartLoadExchangeConfig);
             ProvideMaster("zenvalor/text/nt_itemmaster");
             LoadMaster("zenvalor/nt_item", Wizard.Data.Master.StartLoadNtItemConfig);
+            LoadMaster("zenvalor/card_master_short_id", Wizard.Data.Master.StartLoadCardShortIDConfig);
             Application.logMessageReceived += OnLog;
             // the fades and tweens step on without waiting
             PlayerLoop.FixedStep = 0.05f;
@@ -104,6 +107,11 @@ namespace Wizard.Tests.Shop
             return ui.NowOpenDialog;
         }
 
+        private static UIButton[] DeckFrames(UIBase deckPage)
+        {
+            return deckPage.GetComponentsInChildren<UIButton>().Where(b => b.transform.parent.name == "_deckFrameGrid").ToArray();
+        }
+
         private static void Tap(Component button)
         {
             UICamera.Notify(button.gameObject, "OnClick", null);
@@ -112,11 +120,12 @@ namespace Wizard.Tests.Shop
         [Fact]
         public void TheDeckCardAndShopScreensOpenAndShowTheUsersData()
         {
-            // my page's card page: the deck list of the format, then a deck tapped opens in the editor
+            // my page's card page: the deck list of the format, then a deck tapped shows its detail, whose edit button opens it in the editor
             UIBase deckPage = Open(UIManager.ViewScene.NtDeckPage, new DeckListUIParam(Format.Rotation));
-            UIButton[] frames = deckPage.GetComponentsInChildren<UIButton>().Where(b => b.transform.parent.name == "_deckFrameGrid").ToArray();
+            UIButton[] frames = DeckFrames(deckPage);
             Assert.Equal(new[] { "Goblins", "Nt_DeckEdit_052" }, frames.Select(f => f.GetComponentInChildren<UILabel>().text));
             Tap(frames[0]);
+            Tap(PrefabBuilder.Get<UIButton>(WaitDialog(null).GetComponentInChildren<NtDeckDetailDialog>(), "m_editButton"));
             var edit = (DeckCardEdit.DeckCardEditUI)Opened(UIManager.ViewScene.DeckCardEdit);
             Assert.Equal(3, edit.DeckCardNum);
             // the header's back button goes back to the deck list
@@ -154,6 +163,33 @@ namespace Wizard.Tests.Shop
             Assert.Equal(new[] { 1001 }, Wizard.Data.BuildDeckPurchaseInfo.seriesList.SelectMany(s => s.productList).Select(p => p.product_id));
             Open(UIManager.ViewScene.TradePage);
             Assert.Equal(new[] { 101 }, Wizard.Data.Load.data._exchangeProducts[1].Select(p => p.product_id));
+        }
+    
+        [Fact]
+        public void ACompleteDecksDetailMakesItsCodeWhichReadsBackAsTheDeck()
+        {
+            // a complete deck of the forest class: its own cards and neutral ones, three of each
+            int[] kinds = { GOBLIN, FIGHTER, 100011030, 100011040, 100011050, 100014010, 900011010, 900011020, 900011030, 900011040, 900011050, 900011060, 900011070, 900011080 };
+            List<int> cards = kinds.SelectMany(id => Enumerable.Repeat(id, 3)).Take(Apis.DECK_CARD_NUM).ToList();
+            _client.Server.Users.Update(_client.User, u => u.Decks.Add(new Deck { DeckNo = 2, ClassId = 1, Format = Apis.FORMAT_ROTATION, Name = "Forest", CardIds = cards }));
+
+            // the deck tapped on the deck page shows its detail; its deck code button asks the server for a code
+            UIBase deckPage = Open(UIManager.ViewScene.NtDeckPage, new DeckListUIParam(Format.Rotation));
+            Tap(DeckFrames(deckPage).Single(f => f.GetComponentInChildren<UILabel>().text == "Forest"));
+            DialogBase detail = WaitDialog(null);
+            Tap(PrefabBuilder.Get<UIButton>(detail.GetComponentInChildren<NtDeckDetailDialog>(), "_deckCodeCreateButton"));
+
+            // the code shows in its own dialog, and the server reads it back as the deck
+            DialogBase shown = WaitDialog(detail);
+            string code = Wizard.Data.GenerateDeckCode.deck_code;
+            Assert.False(string.IsNullOrEmpty(code));
+            Assert.Equal(code, PrefabBuilder.Get<UILabel>(shown, "DetailMsg").text);
+            Assert.Empty(_errors);
+            var readBack = new GetDeckDataFromCodeTask();
+            readBack.SetParameter(code);
+            Assert.Equal(Apis.OK, _client.Connect(readBack));
+            Assert.Equal(1, Wizard.Data.DeckDataFromDeckCode.clan_id);
+            Assert.Equal(cards.OrderBy(id => id), Wizard.Data.DeckDataFromDeckCode.card_ids.OrderBy(id => id));
         }
     }
 }
