@@ -191,5 +191,37 @@ namespace Wizard.Tests.Shop
             Assert.Equal(1, Wizard.Data.DeckDataFromDeckCode.clan_id);
             Assert.Equal(cards.OrderBy(id => id), Wizard.Data.DeckDataFromDeckCode.card_ids.OrderBy(id => id));
         }
+    
+        private static CardListTemplate[] EditorCards(DeckCardEdit.DeckCardEditUI edit, string grid)
+        {
+            return PrefabBuilder.Get<UIGrid>(edit, grid).GetComponentsInChildren<CardListTemplate>();
+        }
+
+        [Fact]
+        public void CardsTappedInTheDeckEditorGoIntoAndOutOfTheDeck()
+        {
+            DeckData deck = new DeckData(Format.Rotation);
+            deck.SetDeckClassID((int)CardBasePrm.ClanType.ELF);
+            DeckCardEdit.DeckCardEditUI.SetDeckEditParameter(deck);
+            var edit = (DeckCardEdit.DeckCardEditUI)Open(UIManager.ViewScene.DeckCardEdit);
+
+            // the list holds the class's cards the player has; each tap puts a copy in the deck
+            CardListTemplate[] list = EditorCards(edit, "_pagingCardGrid");
+            Assert.Equal(new[] { GOBLIN, FIGHTER }, list.Select(card => card.CardId).OrderBy(id => id));
+            CardListTemplate goblin = list.Single(card => card.CardId == GOBLIN);
+            CardListTemplate fighter = list.Single(card => card.CardId == FIGHTER);
+            Tap(goblin._frameSprite);
+            Tap(goblin._frameSprite);
+            Tap(fighter._frameSprite);
+            Assert.Equal(new[] { GOBLIN, GOBLIN, FIGHTER }.OrderBy(id => id), edit.GetDeckCardIdList().OrderBy(id => id));
+
+            // the deck's cards show a kind each with its copies; a tap takes a copy out
+            _client.RunUntil(() => EditorCards(edit, "_deckCardGrid").Length == 2);
+            CardListTemplate inDeck = EditorCards(edit, "_deckCardGrid").Single(card => card.CardId == GOBLIN);
+            Assert.Equal(2, inDeck.GetNum());
+            Tap(inDeck._frameSprite);
+            Assert.Equal(new[] { GOBLIN, FIGHTER }.OrderBy(id => id), edit.GetDeckCardIdList().OrderBy(id => id));
+            Assert.Empty(_errors);
+        }
     }
 }
