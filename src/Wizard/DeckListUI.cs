@@ -80,6 +80,8 @@ namespace Wizard
 		{
 			if (deck.IsNoCard() && deck.GetDeckClassID() == 0)
 			{
+				// a new deck: saved in a free place
+				DeckCardEdit.DeckCardEditUI.CurrentDeckId = deck.GetDeckID();
 				ChangeSceneToDeckList(CurrentFormat);
 				return;
 			}

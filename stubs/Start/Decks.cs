@@ -12,8 +12,8 @@ namespace Start
 {
     public sealed partial class Route
     {
-        /// <summary>Cards the player taps in the edit screen's card list.</summary>
-        private const int DECK_CARD_TAPS = 3;
+        /// <summary>The copies of a card a deck takes at most.</summary>
+        private const int SAME_CARD_MAX = 3;
 
         /// <summary>
         /// The card page's deck button, the deck page; the new deck's frame, the class chosen and
@@ -115,28 +115,48 @@ namespace Start
             return PrefabBuilder.Get<UIGrid>(editor, grid).GetComponentsInChildren<CardListTemplate>();
         }
 
-        /// <summary>Cards tapped into the deck from the card list, then one tapped out of the deck.</summary>
+        /// <summary>
+        /// Each card of the card list tapped until the deck takes no more of it; then the deck's
+        /// first card tapped out of the deck, and tapped in again from the list.
+        /// </summary>
         private void BuildDeck(Player player)
         {
             DeckCardEditUI editor = null;
-            for (int i = 0; i < DECK_CARD_TAPS; i++)
+            CardListTemplate[] cards = null;
+            Add(null, () => (editor = DeckEditor()) != null && (cards = EditorCards(editor, "_pagingCardGrid")).Length > 0,
+                () => Console.WriteLine("card list: " + cards.Length + " cards"));
+            // one card a second, each tapped until the deck takes no more of it
+            int next = 0;
+            float tappedAt = 0f;
+            Add("each card of the card list tapped until the deck takes no more of it", () =>
             {
-                int index = i;
-                CardListTemplate[] cards = null;
-                Add("tap on card " + (index + 1) + " of the card list", () => (editor = DeckEditor()) != null && (cards = EditorCards(editor, "_pagingCardGrid")).Length > index,
-                    () =>
+                if (next < cards.Length && Time.time - tappedAt >= PACE)
+                {
+                    tappedAt = Time.time;
+                    int before = editor.DeckCardNum;
+                    for (int copy = 0; copy < SAME_CARD_MAX && editor.DeckCardNum == before + copy; copy++)
                     {
-                        int before = editor.DeckCardNum;
-                        player.Tap(cards[index]._frameSprite.transform);
-                        Console.WriteLine("card " + cards[index].CardId + (editor.DeckCardNum > before ? " put in" : " refused") + ": " + editor.DeckCardNum + " cards");
-                    });
-            }
+                        player.Tap(cards[next]._frameSprite.transform);
+                    }
+                    Console.WriteLine("card " + cards[next].CardId + ": " + (editor.DeckCardNum - before) + " put in, " + editor.DeckCardNum + " cards");
+                    next++;
+                }
+                return next >= cards.Length;
+            });
             CardListTemplate[] deck = null;
+            int takenOut = 0;
             Add("tap on the deck's first card", () => (deck = EditorCards(editor, "_deckCardGrid")).Length > 0,
                 () =>
                 {
+                    takenOut = deck[0].CardId;
                     player.Tap(deck[0]._frameSprite.transform);
-                    Console.WriteLine("card " + deck[0].CardId + " taken out: " + editor.DeckCardNum + " cards (" + string.Join(", ", editor.GetDeckCardIdList()) + ")");
+                    Console.WriteLine("card " + takenOut + " taken out: " + editor.DeckCardNum + " cards");
+                });
+            Add("tap on it in the card list again", () => true,
+                () =>
+                {
+                    player.Tap(cards.First(card => card.CardId == takenOut)._frameSprite.transform);
+                    Console.WriteLine("card " + takenOut + " put in again: " + editor.DeckCardNum + " cards");
                 });
         }
 

@@ -111,7 +111,8 @@ namespace Wizard.DeckCardEdit
 			CurrentDeckId = oldDeck != null ? oldDeck.GetDeckID() : deck.GetDeckID();
 			CurrentDeckName = deckName ?? (oldDeck != null ? oldDeck.GetDeckName() : deck.GetDeckName());
 			CurrentClassType = (CardBasePrm.ClanType)deck.GetDeckClassID();
-			EditDeckFormat = deck.Format;
+			// edited in its place's format; a deck of no one format (Format.Max) in the deck screens' format
+			EditDeckFormat = oldDeck != null ? oldDeck.Format : deck.Format == Format.Max ? Data.CurrentFormat : deck.Format;
 			IsCreatedByBuilder = true;
 			CopySrcDeckData = null;
 		}
@@ -152,7 +153,7 @@ namespace Wizard.DeckCardEdit
 		{
 			IsLoading = true;
 			IsEditState = false;
-			Format format = s_editDeck != null ? s_editDeck.Format : EditDeckFormat;
+			Format format = s_editDeck != null && !IsCreatedByBuilder ? s_editDeck.Format : EditDeckFormat;
 			FormatBehavior = FormatBehaviorManager.Create(format, s_conventionDeckList);
 			_deckBundle = new CardBundleController(FormatBehavior, format, CurrentClassType);
 			_deckBundle.CanUseNonPossessionCard = IsCreatedByBuilder && s_oldDeck == null;
