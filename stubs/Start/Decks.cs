@@ -28,10 +28,11 @@ namespace Start
             BuildDeck(player);
             int deckId = 0;
             SaveDeck(player, () => deckId = DeckCardEditUI.CurrentDeckId);
-            Func<bool> isCodeMade = DeckCode(player, () => deckId);
-            When(isCodeMade, () =>
+            string code = null;
+            DeckCode(player, () => deckId, shown => code = shown);
+            When(() => code != null, () =>
             {
-                NewDeckFromCode(player);
+                NewDeckFromCode(player, () => code);
                 SaveDeck(player, null);
             });
             Add(null, () => IsAt(UIManager.ViewScene.NtDeckPage) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
@@ -205,9 +206,9 @@ namespace Start
         /// <summary>
         /// The deck's frame and its detail: for a complete deck its deck code button, the code
         /// shown and its dialog closed; an incomplete deck's code button is greyed, and its
-        /// detail is closed. True (once known) when a code was made.
+        /// detail is closed. onShown takes the code the dialog shows.
         /// </summary>
-        private Func<bool> DeckCode(Player player, Func<int> deckId)
+        private void DeckCode(Player player, Func<int> deckId, Action<string> onShown)
         {
             UIButton frame = null;
             Add("tap on the deck", () => (frame = DeckFrame(deck => deck.GetDeckID() == deckId() && !deck.IsNoCard())) != null, () => player.Tap(frame));
@@ -235,21 +236,22 @@ namespace Start
                         Console.WriteLine("tap on the detail's close button");
                     }
                 });
-            DialogBase code = null;
-            Add(null, () => !isComplete || (code = WaitingDialog()) != null && code != detailDialog && !string.IsNullOrEmpty(Wizard.Data.GenerateDeckCode.deck_code),
+            DialogBase shown = null;
+            Add(null, () => !isComplete || (shown = WaitingDialog()) != null && shown != detailDialog,
                 () =>
                 {
                     if (isComplete)
                     {
-                        Console.WriteLine("the deck code shows: " + Wizard.Data.GenerateDeckCode.deck_code + "; close");
-                        player.Tap(DialogButton(code));
+                        string code = PrefabBuilder.Get<UILabel>(shown, "DetailMsg").text;
+                        Console.WriteLine("the deck code shows: " + code + "; close");
+                        onShown(code);
+                        player.Tap(DialogButton(shown));
                     }
                 });
-            return () => isComplete;
         }
 
         /// <summary>The new deck's frame, the class selection's deck code button, the code typed and decided: the deck editor with the code's deck.</summary>
-        private void NewDeckFromCode(Player player)
+        private void NewDeckFromCode(Player player, Func<string> code)
         {
             UIButton frame = null;
             Add("tap on the new deck's frame", () => WaitingDialog() == null && (frame = DeckFrame(IsNewDeck)) != null, () => player.Tap(frame));
@@ -262,7 +264,7 @@ namespace Start
                     UIInput text = input.GetComponentInChildren<UIInput>();
                     text.isSelected = true;
                     text.value = "";
-                    text.Insert(Wizard.Data.GenerateDeckCode.deck_code);
+                    text.Insert(code());
                     text.isSelected = false;
                     player.Tap(input.button1);
                 });
