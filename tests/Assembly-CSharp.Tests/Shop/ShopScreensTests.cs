@@ -70,6 +70,10 @@ namespace Wizard.Tests.Shop
         {
             Application.logMessageReceived -= OnLog;
             PlayerLoop.FixedStep = 0f;
+            // the deck the deck screens last chose, and the last deck code made and read
+            DeckCardEdit.DeckCardEditUI.CurrentDeckId = 0;
+            Wizard.Data.GenerateDeckCode = new DeckBuilder.GenerateDeckCode();
+            Wizard.Data.DeckDataFromDeckCode = new DeckBuilder.GetDeckDataFromCode();
             _client.Dispose();
         }
 
@@ -164,7 +168,7 @@ namespace Wizard.Tests.Shop
             Open(UIManager.ViewScene.TradePage);
             Assert.Equal(new[] { 101 }, Wizard.Data.Load.data._exchangeProducts[1].Select(p => p.product_id));
         }
-    
+
         [Fact]
         public void ACompleteDecksDetailMakesItsCodeWhichReadsBackAsTheDeck()
         {
@@ -191,7 +195,7 @@ namespace Wizard.Tests.Shop
             Assert.Equal(1, Wizard.Data.DeckDataFromDeckCode.clan_id);
             Assert.Equal(cards.OrderBy(id => id), Wizard.Data.DeckDataFromDeckCode.card_ids.OrderBy(id => id));
         }
-    
+
         private static CardListTemplate[] EditorCards(DeckCardEdit.DeckCardEditUI edit, string grid)
         {
             return PrefabBuilder.Get<UIGrid>(edit, grid).GetComponentsInChildren<CardListTemplate>();
