@@ -367,6 +367,7 @@ public static class ScreenPrefabs
 		view.DecideButton = classSelect.DecideButton;
 		view.ImageButton = classSelect.ImageButton;
 		UnityEngine.Object.DestroyImmediate(classSelect.gameObject);
+		ArenaPrefabs.CompleteTwoPick(twoPick);
 		return twoPick.gameObject;
 	}
 

@@ -216,6 +216,8 @@ public class UIBase_CardManager : MonoBehaviour
 		GameObject obj = parent != null ? NGUITools.AddChild(parent) : new GameObject();
 		obj.name = "Card_" + cardId;
 		obj.AddComponent<UITexture>();
+		// the card prefab tells the card it shows
+		obj.AddComponent<CharIdx>().SetCardId(cardId);
 		UIManager.GetInstance().SetLayerRecursive(obj.transform, layer);
 		CardObjData data = new CardObjData();
 		data.ids = cardId;

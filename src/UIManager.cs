@@ -183,7 +183,7 @@ public partial class UIManager : MonoBehaviour
 	public GameObject LoadingLayerObject { get { return _loadingLayerObject; } }
 	public GameObject NtGreyMask { get { return _ntGreyMask; } }
 	public GameObject MyPageUICameraObj { get { return _myPageUICameraObj; } }
-	public GameObject NtJumpTipsObj { get { return _frontLayerObject; } }
+	public GameObject NtJumpTipsObj { get { return Resources.Load<GameObject>(ArenaPrefabs.JUMP_TIPS_PREFAB); } }
 
 	public Camera getCamera()
 	{

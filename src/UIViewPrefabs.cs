@@ -501,6 +501,7 @@ public static class UIViewPrefabs
 			// the colosseum's card panel and entry are parts of their own
 			PrefabBuilder.Fill(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel").gameObject.AddComponent<ColosseumCardPanel>());
 			PrefabBuilder.Fill(PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").AddComponent<ColosseumEntry>());
+			ArenaPrefabs.AddArenaParts(arena);
 		}
 		// each card panel fades by a panel of its own
 		foreach (MyPageCardPanel panel in item.CardPanelList ?? new MyPageCardPanel[0])

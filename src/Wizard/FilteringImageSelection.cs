@@ -644,6 +644,11 @@ namespace Wizard
 
         private void UnloadAllTexture()
         {
+            // nothing was loaded by a selection destroyed before it was set up
+            if (_dataList == null)
+            {
+                return;
+            }
             foreach (var data in _dataList.Where(data => !data.IsUnloaded()))
             {
                 data.Unload();

@@ -95,6 +95,7 @@ namespace GameServer
             AddShopApis();
             AddPurchaseInfoApis();
             AddSealedApis();
+            AddArenaApis();
             AddQuestApis();
             AddScreenApis();
             AddMyPageApis();

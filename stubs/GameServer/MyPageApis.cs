@@ -1,7 +1,7 @@
 // Stand-in for the game server's my page: what the home screen shows of the user's state (name,
 // presents waiting, mission rewards waiting, friend requests, the sealed arena, a battle left
-// unfinished), with the features this server has not (guilds, tournaments, colosseum, take two,
-// campaigns) answered as not there.
+// unfinished), the arenas, with the features this server has not (guilds, tournaments, campaigns)
+// answered as not there.
 using System;
 using System.Text.Json.Nodes;
 
@@ -46,14 +46,9 @@ namespace GameServer
             data["pre_release_status"] = 0;
             data["channel_switch"] = CHANNEL_SWITCH;
 
-            // The arenas: take two is not held; the sealed arena is, with the user's run.
-            JsonObject twoPick = new JsonObject();
-            twoPick["is_join"] = false;
-            twoPick["cost"] = 0;
-            twoPick["rupy_cost"] = 0;
-            twoPick["ticket_cost"] = 0;
+            // The arenas: take two and the sealed arena, with the user's runs.
             JsonObject arena = new JsonObject();
-            arena["two_pick"] = twoPick;
+            arena["two_pick"] = TwoPickMyPageInfo(user);
             data["arena_info"] = arena;
             data["is_arena_challenge_period"] = false;
             JsonObject sealedInfo = new JsonObject();
@@ -61,14 +56,12 @@ namespace GameServer
             sealedInfo["is_join"] = user.Sealed.IsJoin ? 1 : 0;
             sealedInfo["crystal_cost"] = SEALED_CRYSTAL_COST;
             sealedInfo["rupy_cost"] = SEALED_RUPY_COST;
-            sealedInfo["ticket_cost"] = 0;
+            sealedInfo["ticket_cost"] = SEALED_TICKET_COST;
             sealedInfo["crystal_daily_limit"] = 0;
             sealedInfo["crystal_daily_count"] = 0;
             data["sealed_info"] = sealedInfo;
 
-            JsonObject colosseum = new JsonObject();
-            colosseum["is_colosseum_period"] = false;
-            data["colosseum_info"] = colosseum;
+            data["colosseum_info"] = ColosseumInfo(now);
             data["is_available_colosseum_free_entry"] = false;
 
             // No tournaments here.

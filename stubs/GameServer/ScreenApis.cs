@@ -1,6 +1,6 @@
 // Stand-in for the game server's answers to the screens my page opens that no other part of the
-// stand-in keeps: friend battle invitations, the story's sections, the profile's wins, the
-// rankings and the take-two arena's top.
+// stand-in keeps: friend battle invitations, the story's sections, the profile's wins and the
+// rankings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,10 +16,8 @@ namespace GameServer
             _sessionApis["story/section"] = StorySectionList;
             _sessionApis["profile/index"] = Profile;
             _sessionApis["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
-            // The stand-in keeps no take-two runs: the user has none, and the screen offers an entry.
             _sessionApis["guild/info"] = GuildInfo;
             _sessionApis["replay/info"] = ReplayList;
-            _sessionApis["arena_two_pick/top"] = (request, user) => Result(OK, user, new JsonObject());
             _sessionApis["ranking/master_point_rotation_info"] = (request, user) => MasterPointRanking(user, FORMAT_ROTATION);
             _sessionApis["ranking/master_point_unlimited_info"] = (request, user) => MasterPointRanking(user, FORMAT_UNLIMITED);
         }

@@ -1,6 +1,6 @@
-// Stand-in for the game server's sealed arena: an entry paid in crystals or rupies, a class chosen,
-// packs of that class's and neutral cards opened with a few phantom cards lent, a deck built of
-// them, and at the end one card chosen of the offered ones.
+// Stand-in for the game server's sealed arena: an entry paid in crystals, rupies or a ticket, a
+// class chosen, packs of that class's and neutral cards opened with a few phantom cards lent, a
+// deck built of them, and at the end one card chosen of the offered ones.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,8 @@ namespace GameServer
         public const int SEALED_PAY_RUPY = 2;
         public const int SEALED_CRYSTAL_COST = 200;
         public const int SEALED_RUPY_COST = 150;
+        /// <summary>The entry's tickets, of the arena ticket take two takes too (the entry dialog counts that one).</summary>
+        public const int SEALED_TICKET_COST = 1;
 
         public const int SEALED_PACK_NUM = 6;
         public const int SEALED_PACK_CARD_NUM = 8;
@@ -69,6 +71,12 @@ namespace GameServer
                 goodsType = PresentBox.GOODS_RUPY;
                 total = user.Rupy;
             }
+            else if (pay == ARENA_PAY_TICKET && user.Items.TryGetValue(TWO_PICK_TICKET_ITEM_ID, out int tickets) && tickets >= SEALED_TICKET_COST)
+            {
+                _server.Users.Update(user, u => u.Items[TWO_PICK_TICKET_ITEM_ID] = tickets - SEALED_TICKET_COST);
+                goodsType = PresentBox.GOODS_ITEM;
+                total = tickets - SEALED_TICKET_COST;
+            }
             else
             {
                 return Result(INVALID_PARAMETER, user, null);
@@ -77,8 +85,9 @@ namespace GameServer
 
             // The entry's own list names the goods by reward_id and reward_num; the totals are read
             // by their usual names too.
-            JsonObject paid = GoodsRow(goodsType, 0, total);
-            paid["reward_id"] = 0;
+            int goodsId = goodsType == PresentBox.GOODS_ITEM ? TWO_PICK_TICKET_ITEM_ID : 0;
+            JsonObject paid = GoodsRow(goodsType, goodsId, total);
+            paid["reward_id"] = goodsId;
             paid["reward_num"] = total;
             JsonObject data = SealedEntryData(user);
             data["reward_list"] = new JsonArray(paid);

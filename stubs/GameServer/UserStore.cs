@@ -68,6 +68,8 @@ namespace GameServer
         public List<MissionState> Missions { get; set; } = new List<MissionState>();
         /// <summary>The user's sealed arena run.</summary>
         public SealedRun Sealed { get; set; } = new SealedRun();
+        /// <summary>The user's take-two run.</summary>
+        public TwoPickRun TwoPick { get; set; } = new TwoPickRun();
         /// <summary>The quest stage started last, and each quest mission's count.</summary>
         public int QuestStageId { get; set; }
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();

@@ -17,6 +17,8 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
             CLASS_SELECT,
             CARD_SELECT,
             SETTING_COMPLETED,
+            /// <summary>No run entered: no classes offered yet.</summary>
+            ENTRY,
         }
 
         /// <summary>The run's entry: how many battles it has and whether the player retired.</summary>
@@ -100,9 +102,13 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
             }
         }
 
-        /// <summary>A class is chosen first, then cards until the deck is complete.</summary>
+        /// <summary>The entry comes first, then a class is chosen, then cards until the deck is complete.</summary>
         public PREPARE_STATE GetPrepareState()
         {
+            if (this.classInfo.selectedClassId == 0 && this.classInfo.classId1 == 0)
+            {
+                return PREPARE_STATE.ENTRY;
+            }
             if (this.classInfo.selectedClassId == 0)
             {
                 return PREPARE_STATE.CLASS_SELECT;

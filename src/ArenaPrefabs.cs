@@ -1,0 +1,175 @@
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The arena's parts built in code in their plainest working form: the arena page's card panels
+/// and the buttons of its new mode menu (take two and sealed) with their entry dialogs, which ask
+/// how the entry is paid and confirm it; take two's class choice and card pick; and the ways to
+/// get what an entry lacks.
+/// </summary>
+public static class ArenaPrefabs
+{
+	/// <summary>The name the ways to get what the player lacks are loaded by (UIManager.NtJumpTipsObj).</summary>
+	public const string JUMP_TIPS_PREFAB = UIManager.PARTS_PREFAB_ROOT + "NtJumpDialogTips";
+
+	public static void Register()
+	{
+		PrefabBuilder.Provide(JUMP_TIPS_PREFAB, BuildJumpTips);
+	}
+
+	/// <summary>
+	/// The ways to get what the player lacks (the sealed entry's crystals): its message, icon,
+	/// the list of ways in a scroll view, and a row the list copies.
+	/// </summary>
+	private static GameObject BuildJumpTips()
+	{
+		Zenvalor.NtJumpDialogTips tips = Part<Zenvalor.NtJumpDialogTips>("NtJumpDialogTips");
+		tips.gameObject.AddComponent<UIPanel>();
+		UIScrollView scrollView = PrefabBuilder.Get<UIScrollView>(tips, "ScrollView");
+		scrollView.gameObject.AddComponent<UIPanel>();
+		PrefabBuilder.Get<UIGrid>(tips, "m_Grid").transform.parent = scrollView.transform;
+		// the list is a grid: its scroll bar moves no wrapped content
+		UIScrollBarWrapContent bar = PrefabBuilder.Get<UIScrollBarWrapContent>(tips, "ScrollBar");
+		UnityEngine.Object.DestroyImmediate(bar.m_WrapContents.gameObject);
+		bar.m_WrapContents = null;
+		GameObject item = PrefabBuilder.Get<GameObject>(tips, "Item");
+		item.SetActive(false);
+		PrefabBuilder.Fill(item.AddComponent<Zenvalor.NtJumpItem>());
+		return tips.gameObject;
+	}
+
+	/// <summary>
+	/// Take two's parts beyond its class choice: the class panels taking taps, the chosen class's
+	/// fading description, the card detail it copies, and the card pick: the class's chair, the two pairs' places and select buttons, the
+	/// deck button, the deck's counts and cost curve.
+	/// </summary>
+	public static void CompleteTwoPick(TwoPickUI twoPick)
+	{
+		// the screen makes its card detail of the prefab, in place of the one the fields were filled with
+		twoPick.CardDetailPrefab = ShopPrefabs.BuildPart<CardDetailUI>();
+		UnityEngine.Object.DestroyImmediate(twoPick.CardDetail.gameObject);
+		twoPick.CardDetail = null;
+		TwoPickClassSelectView classSelect = PrefabBuilder.Get<GameObject>(twoPick, "_classSelectPrefab").GetComponent<TwoPickClassSelectView>();
+		foreach (NguiObjs classObj in classSelect.ClassObjs)
+		{
+			classObj.gameObject.AddComponent<BoxCollider>();
+			classObj.gameObject.AddComponent<UIButton>();
+		}
+		// the chosen class's description fades in by a panel of its own
+		classSelect.ChoiceBaseObject.AddComponent<UIPanel>();
+		GameObject cardSelect = PrefabBuilder.Get<GameObject>(twoPick, "_cardSelectPrefab");
+		TwoPickCardSelectView view = cardSelect.AddComponent<TwoPickCardSelectView>();
+		view.BaseObj = PrefabBuilder.Child(cardSelect, "Base");
+		view.BaseObj.AddComponent<UIPanel>();
+		view.ClassObj = Row(view.BaseObj, "ClassChair", 0, 0, 1, 0);
+		view.DeckBtnObj = Row(view.BaseObj, "DeckButton", 0, 1, 0, 1);
+		view.SelectBtnObjs = new NguiObjs[2];
+		view.CardContainer = new GameObject[2];
+		view.CardTweenTarget = new GameObject[4];
+		for (int i = 0; i < 2; i++)
+		{
+			view.SelectBtnObjs[i] = Row(view.BaseObj, "SelectBtnObj" + i, 0, 1, 0, 1);
+			// the pick's side is told by the button's name
+			view.SelectBtnObjs[i].buttons[0].name = "SelectBtn" + i;
+			view.CardContainer[i] = PrefabBuilder.Child(view.BaseObj, "CardContainer" + i);
+		}
+		for (int i = 0; i < view.CardTweenTarget.Length; i++)
+		{
+			view.CardTweenTarget[i] = PrefabBuilder.Child(view.BaseObj, "CardTweenTarget" + i);
+		}
+		GameObject title = PrefabBuilder.Child(view.BaseObj, "Title");
+		view.TitlePanel = PrefabBuilder.Child<UIPanel>(title, "TitlePanel");
+		view.DeckInfoObjs = Row(view.BaseObj, "DeckInfo", 1, 6, 0, 0);
+		view.DeckInfoObjs.gameObject.AddComponent<UIPanel>();
+		view.CostCurveClass = PrefabBuilder.Child<CostCurveUI>(view.DeckInfoObjs.gameObject, "CostCurve");
+		view.DeckTypeNameLabel = PrefabBuilder.Label(view.BaseObj, "DeckTypeName");
+	}
+
+	/// <summary>A part of a few sprites, labels, textures and buttons, in their order.</summary>
+	private static NguiObjs Row(GameObject parent, string name, int sprites, int labels, int textures, int buttons)
+	{
+		NguiObjs row = PrefabBuilder.Child<NguiObjs>(parent, name);
+		row.sprites = new UISprite[sprites];
+		for (int i = 0; i < sprites; i++)
+		{
+			row.sprites[i] = PrefabBuilder.Sprite(row.gameObject, "Sprite" + i);
+		}
+		row.labels = new UILabel[labels];
+		for (int i = 0; i < labels; i++)
+		{
+			row.labels[i] = PrefabBuilder.Label(row.gameObject, "Label" + i);
+		}
+		row.textures = new UITexture[textures];
+		for (int i = 0; i < textures; i++)
+		{
+			row.textures[i] = PrefabBuilder.Texture(row.gameObject, "Texture" + i);
+		}
+		row.buttons = new UIButton[buttons];
+		for (int i = 0; i < buttons; i++)
+		{
+			row.buttons[i] = PrefabBuilder.Button(row.gameObject, "Button" + i);
+		}
+		return row;
+	}
+
+	/// <summary>
+	/// The arena page's parts: its card panels taking taps and fading, and the new mode menu's buttons, take
+	/// two and sealed, each opening its entry dialog, its confirmation after it.
+	/// </summary>
+	public static void AddArenaParts(MyPageItemArena arena)
+	{
+		foreach (string panel in new[] { "_colosseumCardPanel", "_conventionCardPanel", "_offlineRaceCardPanel" })
+		{
+			GameObject obj = PrefabBuilder.Get<MyPageCardPanel>(arena, panel).gameObject;
+			obj.AddComponent<BoxCollider>();
+			obj.AddComponent<UIButton>();
+		}
+		// the new mode's and take two's panels take the first place of the page's card panels
+		// (whichever the sealed arena's release chooses), fading by a panel of their own
+		foreach (string panel in new[] { "_newModeCardPanel", "_2PickCardPanel" })
+		{
+			NGUITools.AddMissingComponent<UIPanel>(PrefabBuilder.Get<MyPageCardPanel>(arena, panel).gameObject);
+		}
+		GameObject menu = PrefabBuilder.Get<GameObject>(arena, "_newModeMenuRoot");
+		MyPageTransitionButton2Pick twoPick = TransitionButton<MyPageTransitionButton2Pick>(menu, "TwoPickButton");
+		PrefabBuilder.Set(twoPick, "_entryDialogPrefab", EntryDialog());
+		PrefabBuilder.Set(twoPick, "_entryConfirmDialogPrefab", Part<ArenaBuyDialog>("ArenaBuyDialog"));
+		twoPick.gameObject.SetActive(true);
+		MyPageTransitionButtonSealed sealedButton = TransitionButton<MyPageTransitionButtonSealed>(menu, "SealedButton");
+		PrefabBuilder.Set(sealedButton, "_entryDialogPrefab", EntryDialog());
+		PrefabBuilder.Set(sealedButton, "_entryConfirmDialogPrefab", Part<SealedEntryConfirmDialog>("SealedEntryConfirmDialog"));
+		sealedButton.gameObject.SetActive(true);
+	}
+
+	/// <summary>A button of the menu: its button, and no maintenance that closes it.</summary>
+	private static T TransitionButton<T>(GameObject menu, string name) where T : MyPageTransitionButton
+	{
+		// built inactive: the button binds its tap when it wakes, once its fields are filled
+		GameObject obj = PrefabBuilder.Child(menu, name);
+		obj.SetActive(false);
+		T button = obj.AddComponent<T>();
+		PrefabBuilder.Set(button, "_button", PrefabBuilder.Button(obj, "Button"));
+		PrefabBuilder.Set(button, "_maintenanceTypeList", new NetworkDefine.MAINTENANCE_TYPE[0]);
+		return button;
+	}
+
+	/// <summary>
+	/// The entry dialog's content: the ticket, rupy and crystal buttons with what the player holds
+	/// and what the entry takes, and the button of the rates' page.
+	/// </summary>
+	private static ArenaCommonEntryDialog EntryDialog()
+	{
+		return Part<ArenaCommonEntryDialog>("ArenaCommonEntryDialog");
+	}
+
+	/// <summary>A part a dialog copies: its script with its fields filled before its parts wake.</summary>
+	private static T Part<T>(string name) where T : MonoBehaviour
+	{
+		GameObject root = new GameObject(name);
+		root.SetActive(false);
+		T part = root.AddComponent<T>();
+		PrefabBuilder.Fill(part);
+		root.SetActive(true);
+		return part;
+	}
+}

@@ -1,0 +1,187 @@
+// The start's way through the arena: the arena page of my page, the entries of take two and
+// sealed as far as the player's goods take them, and the colosseum's entry with its period.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Wizard;
+
+namespace Start
+{
+    public sealed partial class Route
+    {
+        /// <summary>
+        /// From the battle page to the arena page: the new mode card, take two's entry (its
+        /// class and a few picks if the entry goes through), sealed's entry, then the colosseum's
+        /// card with its period, and back to my page's home.
+        /// </summary>
+        private void Arena(Player player)
+        {
+            Footer footer = null;
+            MyPageItemArena arena = null;
+            Add(null, () => true, () => footer = UIManager.GetInstance()._Footer);
+            ToNewModeMenu(player);
+            ArenaEntry<MyPageTransitionButton2Pick>(player, "TwoPickButton", TwoPickPlay);
+            ArenaEntry<MyPageTransitionButtonSealed>(player, "SealedButton", SealedPlay);
+            Add(null, () => (arena = ArenaPage()) != null);
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && Shows(PrefabBuilder.Get<GameObject>(arena, "_newModeMenuRoot")),
+                () => Back(player, footer));
+            Add("tap on the colosseum card", () => IsAt(UIManager.ViewScene.MyPage) && Shows(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel")),
+                () => player.Tap(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel").transform));
+            ColosseumEntry colosseum = null;
+            Add("the colosseum shows", () => (colosseum = PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").GetComponent<ColosseumEntry>()) != null
+                && Shows(colosseum) && !Cute.Toolbox.NetworkManager.isConnect,
+                () => Console.WriteLine("colosseum: " + PrefabBuilder.Get<UILabel>(colosseum, "_formatLabel").text + "; " + PrefabBuilder.Get<UILabel>(colosseum, "_periodLabel").text
+                    + " (stage " + (int)Wizard.Data.ArenaData.ColosseumData.StageNo + " until " + DateTimeOffset.FromUnixTimeSeconds(Wizard.Data.ArenaData.ColosseumData.RemainingUnixTime).ToString("yyyy-MM-dd HH:mm") + " UTC)"
+                    + "; entry " + (PrefabBuilder.Get<UIButton>(colosseum, "_entryButton").GetComponent<Collider>().enabled ? "open" : "closed")));
+            Add(null, () => true, () => Back(player, footer));
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage), () => player.TapFooter(footer, Footer.Kind.Home));
+            Add("my page's home", () => IsAt(UIManager.ViewScene.MyPage) && footer.CurrentIndex == (int)Footer.Kind.Home);
+        }
+
+        /// <summary>
+        /// An arena's entry from the new mode menu: its button, then in its entry dialog the first
+        /// way of paying the player can afford (a ticket, rupies), else crystals, which the dialog
+        /// itself checks. A confirmation goes on to the entry and what follows it (then); a
+        /// refusal is answered and the entry dialog closed.
+        /// </summary>
+        private void ArenaEntry<T>(Player player, string name, Action<Route, Player> then) where T : MyPageTransitionButton
+        {
+            T button = null;
+            Add("tap on " + name, () => (button = PrefabBuilder.Get<GameObject>(ArenaPage(), "_newModeMenuRoot").GetComponentInChildren<T>()) != null && Shows(button),
+                () => player.Tap(button, "_button"));
+            DialogBase entry = null;
+            ArenaCommonEntryDialog content = null;
+            Add(null, () => (entry = WaitingDialog()) != null && (content = entry.GetComponentInChildren<ArenaCommonEntryDialog>()) != null,
+                () =>
+                {
+                    string pay = PayButton(content);
+                    Console.WriteLine(name + " entry: ticket " + PrefabBuilder.Get<UILabel>(content, "_possessionTicketNumLabel").text + ", rupies "
+                        + PrefabBuilder.Get<UILabel>(content, "_possessionRupyNumLabel").text + ", crystals " + PrefabBuilder.Get<UILabel>(content, "_possessionCrystalNumLabel").text
+                        + "; tap on " + pay);
+                    player.Tap(content, pay);
+                });
+            DialogBase answer = null;
+            Add(null, () => (answer = WaitingDialog()) != null && answer != entry, () =>
+            {
+                Route next = new Route();
+                if (answer.GetComponentInChildren<ArenaBuyDialog>() != null || answer.GetComponentInChildren<SealedEntryConfirmDialog>() != null)
+                {
+                    Console.WriteLine(name + ": the entry is confirmed");
+                    player.Tap(answer.transform.Find("ButtonBase/Button1"));
+                    then(next, player);
+                }
+                else
+                {
+                    // the entry refused: the shortage's dialog (or the ways to get what lacks) closed, then the entry's own
+                    Zenvalor.NtJumpDialogTips ways = answer.GetComponentInChildren<Zenvalor.NtJumpDialogTips>();
+                    Console.WriteLine(name + ": the entry refused: \"" + answer.GetTitleLabelStr() + "\" "
+                        + (ways != null ? ways.CurrentList.Count + " ways to get crystals" : answer.transform.Find("ScrollView/DetailMsg").GetComponent<UILabel>().text));
+                    next.Add(null, () => true, () => CloseDialog(player, answer));
+                    next.Add(name + ": the entry dialog closed", () => WaitingDialog() == entry, () => CloseDialog(player, entry));
+                    next.Add(null, () => UIManager.GetInstance().NowOpenDialog == null);
+                }
+                m_Steps.InsertRange(m_Next, next.m_Steps);
+            });
+        }
+
+        /// <summary>Take two once entered: its class choice, a few picks of a pair of cards, and back to my page.</summary>
+        private static void TwoPickPlay(Route route, Player player)
+        {
+            TwoPickUI twoPick = null;
+            route.Add("take two shows its classes", () => IsAt(UIManager.ViewScene.TwoPick) && (twoPick = TwoPickUI.GetInstance()) != null
+                && twoPick.Step == TwoPickUI.STEP.SCENE_CLASS_SEL && twoPick._classSelectClass.GetComponent<TwoPickClassSelectView>().ClassObjs[0].GetComponent<UIPanel>().alpha >= 1f,
+                () => player.Tap(twoPick._classSelectClass.GetComponent<TwoPickClassSelectView>().ClassObjs[0].transform));
+            route.Add("tap on the class's decide", () => Shows(twoPick._classSelectClass.GetComponent<TwoPickClassSelectView>().ChoiceBaseObject)
+                && !UIManager.GetInstance().IsLocked(),
+                () => player.Tap(twoPick._classSelectClass.GetComponent<TwoPickClassSelectView>().DecideButton));
+            for (int pick = 1; pick <= TWO_PICK_PICKS; pick++)
+            {
+                route.Add("pick " + pick + ": tap on the left pair", () => twoPick.Step == TwoPickUI.STEP.SCENE_CARD_PICK
+                    && Shows(twoPick._cardSelectClass.GetComponent<TwoPickCardSelectView>().SelectBtnObjs[0].buttons[0]) && !UIManager.GetInstance().IsLocked(),
+                    () => player.Tap(twoPick._cardSelectClass.GetComponent<TwoPickCardSelectView>().SelectBtnObjs[0].buttons[0]));
+            }
+            route.Add(null, () => Shows(twoPick._cardSelectClass.GetComponent<TwoPickCardSelectView>().SelectBtnObjs[0].buttons[0]) && !Cute.Toolbox.NetworkManager.isConnect,
+                () => Console.WriteLine("take two: " + Wizard.Data.TwoPickInfo.deckInfo.cardIds.Length + " cards picked"));
+            route.Add(null, () => true, () => Back(player, UIManager.GetInstance()._Footer));
+            route.ToNewModeMenu(player);
+        }
+
+        /// <summary>On my page, on to the arena page's new mode menu, where the way goes on.</summary>
+        private void ToNewModeMenu(Player player)
+        {
+            MyPageItemArena arena = null;
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete, () =>
+            {
+                Footer footer = UIManager.GetInstance()._Footer;
+                if (footer.CurrentIndex != (int)Footer.Kind.Arena)
+                {
+                    player.TapFooter(footer, Footer.Kind.Arena);
+                }
+            });
+            // the card panels take taps once they are laid out and still
+            Add("tap on the new mode card", () => IsAt(UIManager.ViewScene.MyPage) && (arena = ArenaPage()) != null
+                && Shows(PrefabBuilder.Get<UIButton>(arena, "_newModeCardPanelButton")) && PrefabBuilder.Get<UIButton>(arena, "_newModeCardPanelButton").onClick.Count > 0
+                && !PrefabBuilder.Get<MyPageCardPanelAnimation>(arena, "_cardMove").IsCardMoving,
+                () => player.Tap(arena, "_newModeCardPanelButton"));
+        }
+
+        /// <summary>My page's arena page (made anew each time my page is).</summary>
+        private static MyPageItemArena ArenaPage()
+        {
+            return MyPageMenu.Instance != null ? PrefabBuilder.Get<MyPageItemArena>(MyPageMenu.Instance, "_pageItemArena") : null;
+        }
+
+        /// <summary>The picks of take two the way makes.</summary>
+        private const int TWO_PICK_PICKS = 3;
+
+        /// <summary>
+        /// Sealed once entered: the entry made, the view it changes to (the sealed screen, whose
+        /// prefab the game here has not), and by the footer back to the arena's new mode menu.
+        /// </summary>
+        private static void SealedPlay(Route route, Player player)
+        {
+            route.Add(null, () => Wizard.Data.ArenaData.SealedMyPageResponseData != null && Wizard.Data.ArenaData.SealedData.IsJoin && !UIManager.GetInstance().IsLocked()
+                && !UIManager.GetInstance().isFading() && !Cute.Toolbox.NetworkManager.isConnect,
+                () => Console.WriteLine("sealed: entered; the view is " + UIManager.GetInstance().GetCurrentScene()));
+            route.Add(null, () => true, () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Arena));
+            route.ToNewModeMenu(player);
+        }
+
+        /// <summary>The way of paying the entry dialog's player can afford first, else crystals.</summary>
+        private static string PayButton(ArenaCommonEntryDialog content)
+        {
+            foreach (string pay in new[] { "_ticketEntryButton", "_rupyEntryButton" })
+            {
+                if (PrefabBuilder.Get<UIButton>(content, pay).GetComponent<Collider>().enabled)
+                {
+                    return pay;
+                }
+            }
+            return "_crystalEntryButton";
+        }
+
+        /// <summary>The dialog on top once it waits for a tap.</summary>
+        private static DialogBase WaitingDialog()
+        {
+            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+            return dialog != null && dialog.GetNowScene() == DialogBase.DialogScene.WAIT ? dialog : null;
+        }
+
+        /// <summary>A dialog closed by its cancel button, the second, or its only one, the close.</summary>
+        private static void CloseDialog(Player player, DialogBase dialog)
+        {
+            Transform cancel = dialog.transform.Find("ButtonBase/Button2");
+            player.Tap(cancel != null && cancel.gameObject.activeInHierarchy ? cancel : dialog.transform.Find("ButtonBase/Button1"));
+        }
+
+        private static bool Shows(Component part)
+        {
+            return part != null && part.gameObject.activeInHierarchy;
+        }
+
+        private static bool Shows(GameObject part)
+        {
+            return part != null && part.activeInHierarchy;
+        }
+    }
+}
