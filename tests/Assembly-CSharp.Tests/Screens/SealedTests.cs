@@ -1,13 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
+using UnityEngine;
 using Xunit;
 
 namespace Wizard.Tests.Screens
 {
     /// <summary>
     /// A sealed run through the sealed tasks: paid entry, class and packs, a deck of the drawn and
-    /// lent cards, and retirement with its reward and the cards offered.
+    /// lent cards, and retirement with its reward and the cards offered; and the entry of the arena
+    /// page refused to a player who cannot pay it.
     /// </summary>
     public sealed class SealedTests
     {
@@ -49,6 +51,38 @@ namespace Wizard.Tests.Screens
                 Assert.Equal(3, sealedData.RewardCardCandidates.Count);
                 Assert.Equal(100, session.User.Rupy);
                 Assert.Equal(100, Wizard.Data.Load.data._userCrystalCount.rupy);
+            }
+        }
+
+        [Fact]
+        public void ThePlayerWhoCannotPayTheEntryIsShownTheWaysToGetCrystals()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                var myPage = new MyPageTask();
+                myPage.SetParameter();
+                game.Session.ConnectOk(myPage);
+                Assert.True(Wizard.Data.ArenaData.SealedMyPageResponseData.IsReleased);
+
+                // the arena page's sealed button, as my page shows it
+                GameObject arenaPage = PrefabBuilder.Get<GameObject>(
+                    Resources.Load<GameObject>(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.MyPage).GetComponent<MyPageMenu>(), "_pagePrefabArena");
+                MyPageTransitionButtonSealed button = Object.Instantiate(arenaPage.GetComponentInChildren<MyPageTransitionButtonSealed>(true).gameObject)
+                    .GetComponent<MyPageTransitionButtonSealed>();
+                UICamera.Notify(PrefabBuilder.Get<UIButton>(button, "_button").gameObject, "OnClick", null);
+                UIManager ui = UIManager.GetInstance();
+                game.Settle(() => ui.NowOpenDialog != null);
+                DialogBase entry = ui.NowOpenDialog;
+                ArenaCommonEntryDialog content = entry.GetComponentInChildren<ArenaCommonEntryDialog>();
+
+                // nothing the player holds pays the entry: the ticket and rupy buttons take no taps
+                Assert.False(PrefabBuilder.Get<UIButton>(content, "_ticketEntryButton").GetComponent<Collider>().enabled);
+                Assert.False(PrefabBuilder.Get<UIButton>(content, "_rupyEntryButton").GetComponent<Collider>().enabled);
+                UICamera.Notify(PrefabBuilder.Get<UIButton>(content, "_crystalEntryButton").gameObject, "OnClick", null);
+                game.Settle(() => ui.NowOpenDialog != entry);
+                Assert.NotNull(ui.NowOpenDialog.GetComponentInChildren<Zenvalor.NtJumpDialogTips>());
+                Assert.False(game.User.Sealed.IsJoin);
+                Assert.Equal(0, game.User.Crystal);
             }
         }
     }

@@ -1,0 +1,42 @@
+using System;
+using LitJson;
+using Xunit;
+
+namespace Wizard.Tests.Screens
+{
+    /// <summary>
+    /// The colosseum's entry info as the arena page reads it: the colosseum held, its round under
+    /// way with the round's end, its rule, and whether the player may enter.
+    /// </summary>
+    public sealed class ColosseumTests
+    {
+        [Fact]
+        public void TheEntryInfoTellsTheRoundUnderWayAndWhetherThePlayerMayEnter()
+        {
+            using (var session = new ServerSession())
+            {
+                Wizard.Data.SystemText = new SystemText();
+                Wizard.Data.ArenaData = new ArenaData(JsonMapper.ToObject(
+                    "{\"two_pick\":{\"is_join\":false,\"cost\":150,\"rupy_cost\":150,\"ticket_cost\":1}}"));
+                session.ConnectOk(new ColosseumEntryInfoTask());
+
+                // the rounds of the month in server time (UTC+8): from the 1st, the 11th and the 21st
+                DateTimeOffset now = DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromHours(8));
+                int round = Math.Min(3, (now.Day - 1) / 10 + 1);
+                DateTimeOffset end = round < 3 ? new DateTimeOffset(now.Year, now.Month, round * 10 + 1, 0, 0, 0, now.Offset)
+                    : new DateTimeOffset(now.Year, now.Month, 1, 0, 0, 0, now.Offset).AddMonths(1);
+                ArenaColosseum colosseum = Wizard.Data.ArenaData.ColosseumData;
+                Assert.True(colosseum.IsColosseumPeriod);
+                Assert.True(colosseum.IsRoundPeriod);
+                Assert.Equal((ArenaColosseum.eStageNo)round, colosseum.StageNo);
+                Assert.Equal(end.ToUnixTimeSeconds(), colosseum.RemainingUnixTime);
+                Assert.Equal(ArenaColosseum.eRule.UnlimitedBo1, colosseum.Rule);
+                Assert.Equal(150, colosseum.rupyCost);
+                Assert.False(colosseum.isJoin);
+                // the first round is open to a player who has entered none; a later one is not
+                Assert.Equal(round == 1, colosseum.IsRetry);
+                Assert.Equal(round == 1 ? ArenaColosseum.eRound.Round1 : ArenaColosseum.eRound.Lose, colosseum.Round);
+            }
+        }
+    }
+}
