@@ -113,8 +113,9 @@ public static class ArenaPrefabs
 	}
 
 	/// <summary>
-	/// The arena page's parts: its card panels taking taps and fading, and the new mode menu's buttons, take
-	/// two and sealed, each opening its entry dialog, its confirmation after it.
+	/// The arena page's parts: its card panels taking taps and fading, the colosseum's details,
+	/// and the new mode menu's buttons, take two and sealed, each opening its entry dialog, its
+	/// confirmation after it.
 	/// </summary>
 	public static void AddArenaParts(MyPageItemArena arena)
 	{
@@ -131,6 +132,12 @@ public static class ArenaPrefabs
 			NGUITools.AddMissingComponent<UIPanel>(PrefabBuilder.Get<MyPageCardPanel>(arena, panel).gameObject);
 		}
 		GameObject menu = PrefabBuilder.Get<GameObject>(arena, "_newModeMenuRoot");
+		// the colosseum's entry: its button of the colosseum's details, and the details it opens
+		ColosseumEntry colosseum = PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").GetComponent<ColosseumEntry>();
+		UIButton detailButton = PrefabBuilder.Button(colosseum.gameObject, "DetailButton");
+		EventDelegate.Add(detailButton.onClick, new EventDelegate(colosseum, "OnClickDetailButton"));
+		UnityEngine.Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(colosseum, "_detailPrefab"));
+		PrefabBuilder.Set(colosseum, "_detailPrefab", ColosseumDetail());
 		MyPageTransitionButton2Pick twoPick = TransitionButton<MyPageTransitionButton2Pick>(menu, "TwoPickButton");
 		PrefabBuilder.Set(twoPick, "_entryDialogPrefab", EntryDialog());
 		PrefabBuilder.Set(twoPick, "_entryConfirmDialogPrefab", Part<ArenaBuyDialog>("ArenaBuyDialog"));
@@ -139,6 +146,19 @@ public static class ArenaPrefabs
 		PrefabBuilder.Set(sealedButton, "_entryDialogPrefab", EntryDialog());
 		PrefabBuilder.Set(sealedButton, "_entryConfirmDialogPrefab", Part<SealedEntryConfirmDialog>("SealedEntryConfirmDialog"));
 		sealedButton.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// The colosseum's details: its format, period and the player's place, each stage's title and
+	/// period, and each group's labels (name, battles, wins to go through, entries).
+	/// </summary>
+	private static GameObject ColosseumDetail()
+	{
+		GameObject root = new GameObject("ColosseumDetail");
+		root.SetActive(false);
+		PrefabBuilder.Fill(root.AddComponent<ColosseumDetail>(), 1, 4);
+		root.SetActive(true);
+		return root;
 	}
 
 	/// <summary>A button of the menu: its button, and no maintenance that closes it.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the game server's take-two arena and colosseum: a take-two entry paid in crystals,
 // rupies or a take-two ticket, three classes offered and one chosen, then pairs of the class's and
 // neutral cards picked two at a time until the deck is whole; and the colosseum of the month, its
-// rounds' periods by the date, with the user's entries left.
+// rounds' periods by the date and their groups, with the user's entries left.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,6 +40,9 @@ namespace GameServer
         public const int COLOSSEUM_CRYSTAL_COST = 150;
         public const int COLOSSEUM_RUPY_COST = 150;
         public const int COLOSSEUM_TICKET_COST = 1;
+        public const int COLOSSEUM_BATTLE_NUM = 5;
+        public const int COLOSSEUM_BREAKTHROUGH_NUM = 3;
+        public const int COLOSSEUM_FINAL_ELIMINATE_COUNT = 2;
         // The client's ArenaColosseum.eRound: the first round, and out of the colosseum.
         public const int COLOSSEUM_ROUND_FIRST = 1;
         public const int COLOSSEUM_ROUND_LOSE = 6;
@@ -51,6 +54,7 @@ namespace GameServer
             _sessionApis["arena_two_pick/class_choose"] = TwoPickClassChoose;
             _sessionApis["arena_two_pick/card_choose"] = TwoPickCardChoose;
             _sessionApis["arena_colosseum/get_fee_info"] = ColosseumFeeInfo;
+            _sessionApis["arena_colosseum/event_info"] = ColosseumEventInfo;
         }
 
         /// <summary>My page's take-two part: whether the user is in a run, and the entry's costs.</summary>
@@ -259,8 +263,63 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The colosseum's entry: its costs, the colosseum and the user's place in it; the user
-        /// has entered no round: the first round's entries are left, a later round is closed.
+        /// The colosseum's schedule: the whole colosseum's period, and each stage's (the first
+        /// round, the second's groups A and B, the final's groups A and B) with its battles, the
+        /// wins that go through and the entries; the first round's group has no name.
+        /// </summary>
+        private JsonObject ColosseumEventInfo(Request request, User user)
+        {
+            DateTimeOffset local = DateTimeOffset.FromUnixTimeSeconds(Now()).ToOffset(PresentBox.ServerZone);
+            DateTimeOffset monthStart = new DateTimeOffset(local.Year, local.Month, 1, 0, 0, 0, local.Offset);
+            JsonObject now = ColosseumInfo(Now());
+            JsonObject data = new JsonObject();
+            JsonObject info = new JsonObject();
+            info["format"] = COLOSSEUM_DECK_FORMAT;
+            info["start_time"] = PresentBox.ServerTimeText(monthStart.ToUnixTimeSeconds());
+            info["end_time"] = PresentBox.ServerTimeText(monthStart.AddMonths(1).ToUnixTimeSeconds());
+            info["final_round_eliminate_count"] = COLOSSEUM_FINAL_ELIMINATE_COUNT;
+            data["colosseum_info"] = info;
+            for (int stage = 1; stage <= 3; stage++)
+            {
+                DateTimeOffset start = monthStart.AddDays((stage - 1) * COLOSSEUM_ROUND_DAYS);
+                DateTimeOffset end = stage < 3 ? start.AddDays(COLOSSEUM_ROUND_DAYS) : monthStart.AddMonths(1);
+                JsonObject round = new JsonObject();
+                round["start_time"] = PresentBox.ServerTimeText(start.ToUnixTimeSeconds());
+                round["end_time"] = PresentBox.ServerTimeText(end.ToUnixTimeSeconds());
+                round["is_now_round"] = (int)now["now_round"] == stage;
+                JsonArray groups = new JsonArray();
+                foreach (string group in stage == 1 ? new[] { "" } : new[] { "A", "B" })
+                {
+                    JsonObject detail = new JsonObject();
+                    detail["group"] = group;
+                    detail["max_battle_count"] = COLOSSEUM_BATTLE_NUM;
+                    detail["breakthrough_number"] = COLOSSEUM_BREAKTHROUGH_NUM;
+                    detail["entry_number"] = COLOSSEUM_ENTRY_NUM;
+                    groups.Add(detail);
+                }
+                round["round_detail"] = groups;
+                data[stage.ToString()] = round;
+            }
+            data["colosseum_status"] = ColosseumStatus(now);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// The user's place in the colosseum, who has entered no round: the first round's entries
+        /// are left, a later round is closed to the user.
+        /// </summary>
+        private static JsonObject ColosseumStatus(JsonObject info)
+        {
+            bool firstRound = (int)info["now_round"] == 1;
+            JsonObject status = new JsonObject();
+            status["rest_entry_num"] = firstRound ? COLOSSEUM_ENTRY_NUM : 0;
+            status["now_round_id"] = firstRound ? COLOSSEUM_ROUND_FIRST : COLOSSEUM_ROUND_LOSE;
+            status["next_round_id"] = firstRound ? 0 : COLOSSEUM_ROUND_LOSE;
+            return status;
+        }
+
+        /// <summary>
+        /// The colosseum's entry: its costs, the colosseum and the user's place in it.
         /// </summary>
         private JsonObject ColosseumFeeInfo(Request request, User user)
         {
@@ -274,13 +333,7 @@ namespace GameServer
             data["fee_list"] = fees;
             JsonObject info = ColosseumInfo(Now());
             data["colosseum_info"] = info;
-            // the first round is open to all; a later one only to who went through the one before
-            bool firstRound = (int)info["now_round"] == 1;
-            JsonObject status = new JsonObject();
-            status["rest_entry_num"] = firstRound ? COLOSSEUM_ENTRY_NUM : 0;
-            status["now_round_id"] = firstRound ? COLOSSEUM_ROUND_FIRST : COLOSSEUM_ROUND_LOSE;
-            status["next_round_id"] = firstRound ? 0 : COLOSSEUM_ROUND_LOSE;
-            data["colosseum_status"] = status;
+            data["colosseum_status"] = ColosseumStatus(info);
             return Result(OK, user, data);
         }
     }

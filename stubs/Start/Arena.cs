@@ -33,7 +33,16 @@ namespace Start
                 () => Console.WriteLine("colosseum: " + PrefabBuilder.Get<UILabel>(colosseum, "_formatLabel").text + "; " + PrefabBuilder.Get<UILabel>(colosseum, "_periodLabel").text
                     + " (stage " + (int)Wizard.Data.ArenaData.ColosseumData.StageNo + " until " + DateTimeOffset.FromUnixTimeSeconds(Wizard.Data.ArenaData.ColosseumData.RemainingUnixTime).ToString("yyyy-MM-dd HH:mm") + " UTC)"
                     + "; entry " + (PrefabBuilder.Get<UIButton>(colosseum, "_entryButton").GetComponent<Collider>().enabled ? "open" : "closed")));
-            Add(null, () => true, () => Back(player, footer));
+            Add("tap on the colosseum's details", () => true, () => player.Tap(colosseum.transform.Find("DetailButton")));
+            DialogBase details = null;
+            Add(null, () => (details = WaitingDialog()) != null && details.GetComponentInChildren<ColosseumDetail>() != null, () =>
+            {
+                ColosseumDetail shown = details.GetComponentInChildren<ColosseumDetail>();
+                Console.WriteLine("colosseum's details: " + PrefabBuilder.Get<UILabel>(shown, "_timeLabel").text + "; " + string.Join("; ",
+                    Array.ConvertAll(Wizard.Data.ArenaData.ColosseumData.DetailData, d => (d.GroupName + " " + d.RoundTimeText).Trim())));
+                player.Tap(details.transform.Find("CloseButton"));
+            });
+            Add(null, () => UIManager.GetInstance().NowOpenDialog == null, () => Back(player, footer));
             Add(null, () => IsAt(UIManager.ViewScene.MyPage), () => player.TapFooter(footer, Footer.Kind.Home));
             Add("my page's home", () => IsAt(UIManager.ViewScene.MyPage) && footer.CurrentIndex == (int)Footer.Kind.Home);
         }

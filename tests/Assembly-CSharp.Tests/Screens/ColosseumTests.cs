@@ -6,12 +6,12 @@ namespace Wizard.Tests.Screens
 {
     /// <summary>
     /// The colosseum's entry info as the arena page reads it: the colosseum held, its round under
-    /// way with the round's end, its rule, and whether the player may enter.
+    /// way with the round's end, its rule, and whether the player may enter; and its details.
     /// </summary>
     public sealed class ColosseumTests
     {
         [Fact]
-        public void TheEntryInfoTellsTheRoundUnderWayAndWhetherThePlayerMayEnter()
+        public void TheEntryInfoAndDetailsTellTheRoundsAndWhetherThePlayerMayEnter()
         {
             using (var session = new ServerSession())
             {
@@ -36,6 +36,14 @@ namespace Wizard.Tests.Screens
                 // the first round is open to a player who has entered none; a later one is not
                 Assert.Equal(round == 1, colosseum.IsRetry);
                 Assert.Equal(round == 1 ? ArenaColosseum.eRound.Round1 : ArenaColosseum.eRound.Lose, colosseum.Round);
+
+                // the details: the stage under way, and the groups of each stage (the first
+                // round's, which the server names not, by the game's own name)
+                session.ConnectOk(new ColosseumDetailTask());
+                Assert.Equal((ArenaColosseum.eStageNo)round, colosseum.FocusStageNo);
+                Assert.Equal(new[] { "Colosseum_0079", "A", "B", "A", "B" }, Array.ConvertAll(colosseum.DetailData, d => d.GroupName));
+                Assert.All(colosseum.DetailData, d => Assert.Equal(GameServer.Apis.COLOSSEUM_BATTLE_NUM, d.MaxBattleNum));
+                Assert.Equal(GameServer.Apis.COLOSSEUM_FINAL_ELIMINATE_COUNT, colosseum.FinalRoundEliminateCount);
             }
         }
     }
