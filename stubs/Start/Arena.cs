@@ -1,7 +1,7 @@
 // The start's way through the arena: the arena page of my page, the entries of take two and
-// sealed as far as the player's goods take them, and the colosseum's entry with its period.
+// sealed as far as the player's goods take them, and the colosseum's entry with its period and
+// details.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
 
@@ -12,7 +12,7 @@ namespace Start
         /// <summary>
         /// From the battle page to the arena page: the new mode card, take two's entry (its
         /// class and a few picks if the entry goes through), sealed's entry, then the colosseum's
-        /// card with its period, and back to my page's home.
+        /// card with its period and its details, and back to my page's home.
         /// </summary>
         private void Arena(Player player)
         {
