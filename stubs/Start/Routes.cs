@@ -42,6 +42,9 @@ namespace Start
                 case "decks":
                     route.Decks(player);
                     break;
+                case "arena":
+                    route.Arena(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
