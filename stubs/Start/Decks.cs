@@ -197,12 +197,6 @@ namespace Start
             return null;
         }
 
-        private static DialogBase WaitingDialog()
-        {
-            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
-            return dialog != null && dialog.GetNowScene() == DialogBase.DialogScene.WAIT ? dialog : null;
-        }
-
         /// <summary>
         /// The deck's frame and its detail: for a complete deck its deck code button, the code
         /// shown and its dialog closed; an incomplete deck's code button is greyed, and its
