@@ -277,7 +277,7 @@ public static class ScreenPrefabs
 	/// The friends: the category menu, the list in its scroll view with its bar, the backdrop
 	/// shown when the list is empty.
 	/// </summary>
-	private static GameObject BuildFriend()
+	internal static GameObject BuildFriend()
 	{
 		Wizard.UIFriend.Friend friend = View<Wizard.UIFriend.Friend>(UIManager.ViewScene.Friend);
 		Add(friend, "NoneObject", typeof(UISprite));
@@ -299,7 +299,7 @@ public static class ScreenPrefabs
 	}
 
 	/// <summary>The profile: its pages, and the row of a class's wins its list copies.</summary>
-	private static GameObject BuildProfile()
+	internal static GameObject BuildProfile()
 	{
 		Wizard.UI.Profile.ProfileUI profile = View<Wizard.UI.Profile.ProfileUI>(UIManager.ViewScene.Profile);
 		Part<Wizard.UI.Profile.ClassWinNumItem>(PrefabBuilder.Get<Component>(profile, "_classWinNumList"), "_partsWinNumItem", profile);

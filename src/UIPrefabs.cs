@@ -18,6 +18,7 @@ public static class UIPrefabs
 		ShopPrefabs.Register();
 		UIViewPrefabs.Register();
 		ScreenPrefabs.Register();
+		SocialPrefabs.Register();
 		BattlePrefabs.Register();
 		PracticePrefabs.Register();
 	}

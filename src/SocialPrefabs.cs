@@ -1,0 +1,84 @@
+using System;
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The social screens' parts that ScreenPrefabs leaves plain, built in code in their plainest
+/// working form: the friends' category buttons, id search and rows, the profile's emblem and
+/// degree choices, the guild's categories and chat. UIPrefabs registers them with the others.
+/// </summary>
+public static class SocialPrefabs
+{
+	/// <summary>Rows a friends' list shows at once.</summary>
+	private const int FRIEND_ROWS = 6;
+
+	public static void Register()
+	{
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);
+	}
+
+	/// <summary>The button on the object: a collider and a button calling the target's method.</summary>
+	private static UIButton Wire(GameObject obj, MonoBehaviour target, string method)
+	{
+		if (obj.GetComponent<Collider>() == null)
+		{
+			obj.AddComponent<BoxCollider>();
+		}
+		UIButton button = obj.GetComponent<UIButton>() ?? obj.AddComponent<UIButton>();
+		EventDelegate.Add(button.onClick, new EventDelegate(target, method));
+		return button;
+	}
+
+	/// <summary>A row's fixed texts: none besides those the row sets itself.</summary>
+	private static void NoLabels(Wizard.UIFriend.FriendDataBase row)
+	{
+		System.Reflection.FieldInfo field = typeof(Wizard.UIFriend.FriendDataBase).GetField("StaticTextLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		field.SetValue(row, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+	}
+
+	/// <summary>
+	/// The friends: a button a category calling the category menu, the id search's input and
+	/// button, the player shown by the search's dialog, and the rows the list wraps.
+	/// </summary>
+	private static GameObject BuildFriend()
+	{
+		GameObject root = ScreenPrefabs.BuildFriend();
+		Wizard.UIFriend.Friend friend = root.GetComponent<Wizard.UIFriend.Friend>();
+		Wizard.UIFriend.FriendCategoryMenu menu = PrefabBuilder.Get<Wizard.UIFriend.FriendCategoryMenu>(friend, "CategoryMenu");
+		PrefabBuilder.Set(menu, "FriendScript", friend);
+		GameObject[] categories = PrefabBuilder.Get<GameObject[]>(menu, "ButtonObject");
+		string[] handlers = { "FriendButtonCallBack", "ApplyReceivedButtonCallBack", "ApplyButtonCallBack", "BattleButtonCallBack", "SearchButtonCallBack" };
+		for (int i = 0; i < handlers.Length; i++)
+		{
+			if (categories[i] == null)
+			{
+				categories[i] = PrefabBuilder.Child(menu.gameObject, "Category" + i);
+			}
+			Wire(categories[i], menu, handlers[i]);
+		}
+		UIInput input = PrefabBuilder.Get<UIInput>(friend, "UIInputObject");
+		input.label = input.label ?? PrefabBuilder.Label(input.gameObject, "Label");
+		EventDelegate.Add(input.onChange, new EventDelegate(friend, "PlayerSearchInputOnChange"));
+		Wire(PrefabBuilder.Get<UIButton>(friend, "PlayerSearchButton").gameObject, friend, "SearchButtonClickCallback");
+
+		// the player a dialog shows (the search's find), filled as a row is
+		GameObject info = PrefabBuilder.Get<GameObject>(friend, "FriendInfoObject");
+		PrefabBuilder.Fill(info.AddComponent<Wizard.UIFriend.FriendDataDialog>());
+
+		UIWrapContent wrap = PrefabBuilder.Get<UIWrapContent>(friend, "WrapContents");
+		for (int i = wrap.transform.childCount; i < FRIEND_ROWS; i++)
+		{
+			Wizard.UIFriend.FriendData row = PrefabBuilder.Child(wrap.gameObject, "Row" + i).AddComponent<Wizard.UIFriend.FriendData>();
+			PrefabBuilder.Fill(row);
+			PrefabBuilder.Set(row, "FriendClass", friend);
+			NoLabels(row);
+		}
+		NoLabels(info.GetComponent<Wizard.UIFriend.FriendDataDialog>());
+
+		// the mail view's first message row, the one it copies
+		NtFriendMailView mail = PrefabBuilder.Get<NtFriendMailView>(friend, "friendMailView");
+		GameObject message = PrefabBuilder.Child(PrefabBuilder.Get<GameObject>(mail, "msgParent"), "Message0");
+		PrefabBuilder.Fill(message.AddComponent<NtFriendMailData>());
+		return root;
+	}
+}

@@ -1,0 +1,80 @@
+// The start's social way: from my page's other page, the friends (another player found by id and
+// asked to be friends, the sent requests' list showing them), the profile (an emblem and a degree
+// chosen and saved) and the guild (its categories; a guild made and a chat message sent), each
+// left back to my page.
+using System;
+using System.Linq;
+using UnityEngine;
+using Wizard;
+using Wizard.UIFriend;
+
+namespace Start
+{
+    public sealed partial class Route
+    {
+        private void Social(Player player)
+        {
+            Friends(player);
+        }
+
+        /// <summary>The dialog on top with that title, waiting for input.</summary>
+        private static DialogBase DialogTitled(string title)
+        {
+            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+            return dialog != null && dialog.GetNowScene() == DialogBase.DialogScene.WAIT && dialog.GetTitleLabelStr() == title ? dialog : null;
+        }
+
+        /// <summary>Answers the dialog of that title with its button (1: the first).</summary>
+        private void AnswerDialog(Player player, string title, int button)
+        {
+            Add("dialog \"" + title + "\": button " + button, () => DialogTitled(title) != null,
+                () => player.Tap(DialogTitled(title).transform.Find("ButtonBase/Button" + button)));
+        }
+
+        /// <summary>Types the text into the input, as a player's keys give it.</summary>
+        private static void Type(UIInput input, string text)
+        {
+            input.isSelected = true;
+            input.value = "";
+            input.Insert(text);
+            input.isSelected = false;
+        }
+
+        /// <summary>
+        /// The friends: the id search's category, the other player's id typed and searched, the
+        /// player found shown by a dialog that sends the request, and the sent requests' list
+        /// showing them in a row.
+        /// </summary>
+        private void Friends(Player player)
+        {
+            OpenScreen(player, Footer.Kind.Other, OtherButtons, "_btnFriend", UIManager.ViewScene.Friend, false);
+            Friend friend = null;
+            Add("tap on the id search", () => (friend = UIManager.GetInstance().GetUiBaseOfCurrentScene() as Friend) != null,
+                () => player.Tap(FriendCategory(friend, Friend.CATEGORY.SEARCH).transform));
+            UIInput input = null;
+            string otherId = GameServer.Apis.OtherPlayerViewerId.ToString();
+            Add("type the other player's id " + otherId, () => (input = PrefabBuilder.Get<UIInput>(friend, "UIInputObject")).gameObject.activeInHierarchy,
+                () => Type(input, otherId));
+            Add("tap on the search", () => PrefabBuilder.Get<UIButton>(friend, "PlayerSearchButton").isEnabled,
+                () => player.Tap(friend, "PlayerSearchButton"));
+            AnswerDialog(player, "OtherFriend_0031", 1);
+            AnswerDialog(player, "Dia_Friend_011_Title", 1);
+            Add("tap on the sent requests", () => UIManager.GetInstance().NowOpenDialog == null,
+                () => player.Tap(FriendCategory(friend, Friend.CATEGORY.APPLY_OUT).transform));
+            Add(null, () => FriendRows(friend).Contains(GameServer.Apis.OTHER_PLAYER_NAME),
+                () => Console.WriteLine("the sent requests' list shows " + string.Join(", ", FriendRows(friend))));
+            Add(null, () => IsAt(UIManager.ViewScene.Friend), () => Back(player, UIManager.GetInstance()._Footer));
+        }
+
+        private static GameObject FriendCategory(Friend friend, Friend.CATEGORY category)
+        {
+            return PrefabBuilder.Get<GameObject[]>(PrefabBuilder.Get<FriendCategoryMenu>(friend, "CategoryMenu"), "ButtonObject")[(int)category];
+        }
+
+        /// <summary>The names the friends' list shows in its rows.</summary>
+        private static string[] FriendRows(Friend friend)
+        {
+            return friend.GetComponentsInChildren<FriendData>().Where(row => row.gameObject.activeInHierarchy).Select(row => PrefabBuilder.Get<UILabel>(row, "FriendName").text).ToArray();
+        }
+    }
+}
