@@ -15,6 +15,29 @@ public static class SocialPrefabs
 	public static void Register()
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Profile, BuildProfile);
+	}
+
+	/// <summary>
+	/// The profile: its emblem and degree choices, each an item a player taps (the one the
+	/// choice copies for its page), and the button deciding the emblem.
+	/// </summary>
+	private static GameObject BuildProfile()
+	{
+		GameObject root = ScreenPrefabs.BuildProfile();
+		Wizard.UI.Profile.NtProfileUI page = PrefabBuilder.Get<Wizard.UI.Profile.NtProfileUI>(root.GetComponent<Wizard.UI.Profile.ProfileUI>(), "_profileUI");
+		foreach (FilteringImageSelection selection in new[] { page._partsEmblemSelection, page._partsDegreeSelection })
+		{
+			FilteringImageSelectionItem item = PrefabBuilder.Get<FilteringImageSelectionItem>(selection, "_itemTemplate");
+			PrefabBuilder.Fill(item);
+			item.gameObject.AddComponent<BoxCollider>();
+			item.gameObject.AddComponent<UIButton>();
+			if (selection.changeBtn == null)
+			{
+				selection.changeBtn = PrefabBuilder.Button(selection.gameObject, "ChangeButton").gameObject;
+			}
+		}
+		return root;
 	}
 
 	/// <summary>The button on the object: a collider and a button calling the target's method.</summary>

@@ -186,8 +186,8 @@ namespace GameServer
             row["name"] = other.Name;
             row["country_code"] = "";
             row["rank"] = RankOf(other);
-            row["emblem_id"] = 0;
-            row["degree_id"] = 0;
+            row["emblem_id"] = other.EmblemId;
+            row["degree_id"] = other.DegreeId;
             row["honour_id"] = 0;
             row["is_friend"] = isFriend;
             row["last_play_time"] = PresentBox.ServerTimeText(other.LastLoginAt);
@@ -211,8 +211,8 @@ namespace GameServer
                 row["name"] = other.Name;
                 row["country_code"] = "";
                 row["rank"] = RankOf(other);
-                row["emblem_id"] = 0;
-                row["degree_id"] = 0;
+                row["emblem_id"] = other.EmblemId;
+                row["degree_id"] = other.DegreeId;
                 row["last_play_time"] = PresentBox.ServerTimeText(other.LastLoginAt);
                 row["create_time"] = PresentBox.ServerTimeText(apply.CreatedAt);
                 rows.Add(row);

@@ -15,6 +15,51 @@ namespace Start
         private void Social(Player player)
         {
             Friends(player);
+            Profile(player);
+        }
+
+        /// <summary>The choice's item of that key, shown on its page.</summary>
+        private static Transform ChoiceItem(FilteringImageSelection choice, string key)
+        {
+            return choice.GetComponentsInChildren<FilteringImageSelectionItem>()
+                .Where(item => item.name == key && item.gameObject.activeInHierarchy).Select(item => item.transform).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The profile: the emblem's choice (the glowing emblems asked for first) with the other
+        /// emblem tapped and decided, the dialog closed; the degree's choice with the other degree
+        /// tapped and decided; then back.
+        /// </summary>
+        private void Profile(Player player)
+        {
+            OpenScreen(player, Footer.Kind.Other, OtherButtons, "_btnProfile", UIManager.ViewScene.Profile, false);
+            Wizard.UI.Profile.NtProfileUI page = null;
+            FilteringImageSelection emblems = null;
+            string emblem = null;
+            Add("tap on the emblem", () => (page = UnityEngine.Object.FindObjectOfType<Wizard.UI.Profile.NtProfileUI>()) != null && page.BtnChangeHead.activeInHierarchy,
+                () => player.Tap(page.BtnChangeHead.transform));
+            Add(null, () => DialogTitled("Profile_0004") != null && (emblems = DialogTitled("Profile_0004").GetComponentInChildren<FilteringImageSelection>()) != null
+                    && ChoiceItem(emblems, emblem = OtherKey(PlayerStaticData.UserEmblemID.ToString())) != null,
+                () => { Console.WriteLine("tap on emblem " + emblem); player.Tap(ChoiceItem(emblems, emblem)); });
+            Add("tap on the emblem's change", () => emblems.GetSelectedItemKey() == emblem, () => player.Tap(emblems.changeBtn.transform));
+            Add(null, () => PlayerStaticData.UserEmblemID.ToString() == emblem && !UIManager.GetInstance().IsLocked(),
+                () => { Console.WriteLine("emblem " + emblem + " saved; close"); player.Tap(DialogTitled("Profile_0004").transform.Find("CloseButton")); });
+            FilteringImageSelection degrees = null;
+            string degree = null;
+            Add("tap on the degree", () => UIManager.GetInstance().NowOpenDialog == null && page.BtnEditDegree.activeInHierarchy,
+                () => player.Tap(page.BtnEditDegree.transform));
+            Add(null, () => DialogTitled("Profile_0006") != null && (degrees = DialogTitled("Profile_0006").GetComponentInChildren<FilteringImageSelection>()) != null
+                    && ChoiceItem(degrees, degree = OtherKey(PlayerStaticData.UserDegreeID.ToString())) != null,
+                () => { Console.WriteLine("the degrees listed: " + string.Join(", ", degrees.GetComponentsInChildren<FilteringImageSelectionItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.name)) + "; tap on degree " + degree); player.Tap(ChoiceItem(degrees, degree)); });
+            Add("tap on the degree's decision", () => degrees.GetSelectedItemKey() == degree, () => player.Tap(DialogTitled("Profile_0006").transform.Find("ButtonBase/Button1")));
+            Add(null, () => PlayerStaticData.UserDegreeID.ToString() == degree && IsAt(UIManager.ViewScene.Profile) && UIManager.GetInstance().NowOpenDialog == null,
+                () => { Console.WriteLine("degree " + degree + " saved"); Back(player, UIManager.GetInstance()._Footer); });
+        }
+
+        /// <summary>The other of the two emblems or degrees a new player has (1 and 2).</summary>
+        private static string OtherKey(string key)
+        {
+            return key == "1" ? "2" : "1";
         }
 
         /// <summary>The dialog on top with that title, waiting for input.</summary>
@@ -74,7 +119,7 @@ namespace Start
         /// <summary>The names the friends' list shows in its rows.</summary>
         private static string[] FriendRows(Friend friend)
         {
-            return friend.GetComponentsInChildren<FriendData>().Where(row => row.gameObject.activeInHierarchy).Select(row => PrefabBuilder.Get<UILabel>(row, "FriendName").text).ToArray();
+            return friend.GetComponentsInChildren<FriendData>().Where(row => row.gameObject.activeInHierarchy).Select(row => PrefabBuilder.Get<UILabel>(row, "FriendName").text).Where(name => name != "").ToArray();
         }
     }
 }

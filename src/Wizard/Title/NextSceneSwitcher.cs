@@ -68,11 +68,21 @@ namespace Wizard.Title
                 DeckInfoTask deckInfoTask = new DeckInfoTask();
                 deckInfoTask.SetParameter(Format.All);
 
-                UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(deckInfoTask, (result) =>
+                UIManager.GetInstance().StartCoroutine(GetOwnedEmblemsAndDegrees(Cute.Toolbox.NetworkManager.Connect(deckInfoTask, (result) =>
                 {
                     Initialize(deckInfoTask.DisplayDeckListParamData);
-                }));
+                })));
             }
+        }
+
+        /// <summary>The emblems and degrees the player has (the profile's choices list them), then the next request.</summary>
+        private System.Collections.IEnumerator GetOwnedEmblemsAndDegrees(System.Collections.IEnumerator next)
+        {
+            DegreeInfoTask degreeInfoTask = new DegreeInfoTask();
+            degreeInfoTask.SetParameter();
+            yield return UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(new EmblemInfoTask()));
+            yield return UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(degreeInfoTask));
+            yield return UIManager.GetInstance().StartCoroutine(next);
         }
 
         /// <summary>
