@@ -27,13 +27,18 @@ public static class ScreenPrefabs
 		ProvideView<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TwoPick, BuildTwoPick);
 		ProvideView<ColosseumUI>(UIManager.ViewScene.Colosseum);
-		ProvideView<Guild>(UIManager.ViewScene.Guild);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Guild, BuildGuild);
 		ProvideView<Wizard.Lottery.LotteryPage>(UIManager.ViewScene.LotteryPage);
 	}
 
 	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => View<T>(scene).gameObject);
+	}
+
+	internal static GameObject BuildGuild()
+	{
+		return View<Guild>(UIManager.ViewScene.Guild).gameObject;
 	}
 
 	/// <summary>A screen: a panel with its script, the script's fields filled (count of each list).</summary>

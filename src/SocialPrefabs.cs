@@ -16,6 +16,37 @@ public static class SocialPrefabs
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Profile, BuildProfile);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Guild, BuildGuild);
+	}
+
+	/// <summary>
+	/// The guild: the screen ScreenPrefabs makes, its manager given a prefab a category (each the
+	/// category's script with its parts, kept inactive until the manager copies it).
+	/// </summary>
+	private static GameObject BuildGuild()
+	{
+		GameObject root = ScreenPrefabs.BuildGuild();
+		GuildManager manager = PrefabBuilder.Get<GuildManager>(root.GetComponent<Guild>(), "_guildManager");
+		foreach (System.Reflection.FieldInfo field in typeof(GuildManager).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+		{
+			if (typeof(GuildCategoryBase).IsAssignableFrom(field.FieldType) && field.GetValue(manager) as UnityEngine.Object == null)
+			{
+				GameObject category = new GameObject(field.FieldType.Name);
+				category.SetActive(false);
+				PrefabBuilder.Fill(category.AddComponent(field.FieldType), 1);
+				field.SetValue(manager, category.GetComponent(field.FieldType));
+				// a list of plates scrolls in its scroll view, its bar sized by the list
+				foreach (SimpleScrollViewUI list in category.GetComponentsInChildren<SimpleScrollViewUI>(true))
+				{
+					UIScrollView scrollView = PrefabBuilder.Get<UIScrollView>(list, "_scrollView");
+					scrollView.gameObject.AddComponent<UIPanel>();
+					UIWrapContent wrap = PrefabBuilder.Get<UIWrapContent>(list, "_wrapContent");
+					wrap.transform.parent = scrollView.transform;
+					PrefabBuilder.Get<WrapContentsScrollBarSize>(list, "_scrollBarSize").wrapContent = wrap;
+				}
+			}
+		}
+		return root;
 	}
 
 	/// <summary>

@@ -354,7 +354,11 @@ namespace Wizard
 
         private void OnDestroy()
         {
-            UnloadAllTexture();
+            // A selection never initialized (the template a screen copies) has nothing loaded.
+            if (_dataList != null)
+            {
+                UnloadAllTexture();
+            }
         }
 
         #endregion

@@ -29,6 +29,16 @@ namespace GameServer
             _sessionApis["degree/degree_list"] = DegreeList;
             _sessionApis["degree/update_degree"] = UpdateDegree;
             _sessionApis["append_glow/emblem_list"] = GlowEmblemList;
+            _sessionApis["guild/search_guild"] = SearchGuild;
+        }
+
+        /// <summary>
+        /// guild/search_guild: the guilds matching the search; the stand-in keeps no guilds, so the
+        /// list is empty.
+        /// </summary>
+        private JsonObject SearchGuild(Request request, User user)
+        {
+            return Result(OK, user, new JsonObject { ["list"] = new JsonArray() });
         }
 
         /// <summary>The emblems and degrees (of the master's emblem_data and degree_data) every player has from the start.</summary>

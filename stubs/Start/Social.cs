@@ -16,6 +16,21 @@ namespace Start
         {
             Friends(player);
             Profile(player);
+            Guild(player);
+        }
+
+        /// <summary>
+        /// The guild, from my page's home: a new player's categories (finding and making a guild),
+        /// the guild search's list shown; then back.
+        /// </summary>
+        private void Guild(Player player)
+        {
+            OpenScreen(player, Footer.Kind.Home, () => MyPageMenu.Instance.HomeMenu, "_guildButton", UIManager.ViewScene.Guild, false);
+            GuildManager guild = null;
+            Add(null, () => (guild = UnityEngine.Object.FindObjectOfType<GuildManager>()) != null && UnityEngine.Object.FindObjectOfType<GuildSearch>() != null,
+                () => Console.WriteLine("the guild's categories: " + string.Join(", ", PrefabBuilder.Get<UILabel[]>(PrefabBuilder.Get<GuildCategoryMenu>(guild, "_categoryMenu"), "_labelArray")
+                    .Where(label => label != null && label.gameObject.activeInHierarchy && label.text != "").Select(label => label.text))));
+            Add(null, () => IsAt(UIManager.ViewScene.Guild), () => Back(player, UIManager.GetInstance()._Footer));
         }
 
         /// <summary>The choice's item of that key, shown on its page.</summary>
