@@ -51,8 +51,8 @@ namespace Start
             Wizard.UI.Profile.NtProfileUI page = null;
             FilteringImageSelection emblems = null;
             string emblem = null;
-            Add("tap on the emblem", () => (page = UnityEngine.Object.FindObjectOfType<Wizard.UI.Profile.NtProfileUI>()) != null && page.BtnChangeHead.activeInHierarchy,
-                () => player.Tap(page.BtnChangeHead.transform));
+            Add("tap on the emblem", () => (page = UnityEngine.Object.FindObjectOfType<Wizard.UI.Profile.NtProfileUI>()) != null && IsAt(UIManager.ViewScene.Profile),
+                () => player.Tap((page.BtnChangeHead.activeInHierarchy ? page.BtnChangeHead : page.BtnChangeHeadNew).transform));
             Add(null, () => DialogTitled("Profile_0004") != null && (emblems = DialogTitled("Profile_0004").GetComponentInChildren<FilteringImageSelection>()) != null
                     && ChoiceItem(emblems, emblem = OtherKey(PlayerStaticData.UserEmblemID.ToString())) != null,
                 () => { Console.WriteLine("tap on emblem " + emblem); player.Tap(ChoiceItem(emblems, emblem)); });
