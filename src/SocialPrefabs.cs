@@ -17,6 +17,18 @@ public static class SocialPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Profile, BuildProfile);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Guild, BuildGuild);
+		PrefabBuilder.Provide("UI/layoutParts/Guild/GuildSettingDialog", BuildGuildSetting);
+	}
+
+	/// <summary>The guild's settings (making a guild): the name's input showing in the name's label.</summary>
+	private static GameObject BuildGuildSetting()
+	{
+		GameObject root = PrefabBuilder.Filled<GuildSettingDialog>("GuildSettingDialog");
+		GuildSettingDialog setting = root.GetComponent<GuildSettingDialog>();
+		UIInputWizard input = PrefabBuilder.Get<UIInputWizard>(setting, "_inputGuildName");
+		input.label = PrefabBuilder.Get<UILabel>(setting, "_labelGuildName");
+		input.gameObject.AddComponent<BoxCollider>();
+		return root;
 	}
 
 	/// <summary>

@@ -146,8 +146,8 @@ namespace GameServer
         public const int GUILD_NOT_JOINING = 0;
 
         /// <summary>
-        /// guild/info: the user's guild; the stand-in keeps no guilds, so the user is in none, with
-        /// no requests or invitations, and the guilds' limits.
+        /// guild/info: the guilds' limits and the user's guild, if any (SocialApis keeps them), with
+        /// no requests or invitations.
         /// </summary>
         private JsonObject GuildInfo(Request request, User user)
         {
@@ -158,6 +158,7 @@ namespace GameServer
             data["join_request_count"] = 0;
             data["invite_count"] = 0;
             data["usable_stamp_list"] = new JsonArray();
+            AddGuild(data, user);
             return Result(OK, user, data);
         }
 

@@ -30,15 +30,198 @@ namespace GameServer
             _sessionApis["degree/update_degree"] = UpdateDegree;
             _sessionApis["append_glow/emblem_list"] = GlowEmblemList;
             _sessionApis["guild/search_guild"] = SearchGuild;
+            _sessionApis["guild/create"] = CreateGuild;
+            _sessionApis["guild_chat/post"] = PostGuildChat;
+            _sessionApis["guild_chat/messages"] = GuildChatMessages;
+        }
+
+        /// <summary>A guild the stand-in keeps (while it runs): its settings, members and chat.</summary>
+        public sealed class GuildState
+        {
+            public int GuildId;
+            public string Name = "";
+            public int Activity;
+            public int JoinCondition;
+            public long EmblemId = 1;
+            public string Description = "";
+            public int LeaderViewerId;
+            public List<int> Members = new List<int>();
+            public List<JsonObject> Messages = new List<JsonObject>();
+        }
+
+        // The client's GuildInfo.eGUILD_STATUS, GuildMemberInfo.RoleType and ChatMessageInfo.eMessageType values.
+        public const int GUILD_JOINING = 2;
+        public const int GUILD_ROLE_REGULAR = 0;
+        public const int GUILD_ROLE_LEADER = 1;
+        public const int CHAT_MESSAGE_NORMAL = 0;
+        public const int CHAT_MESSAGE_STAMP = 1;
+        /// <summary>Seconds the chat waits between its asks for new messages.</summary>
+        public const int CHAT_WAIT_INTERVAL = 5;
+        /// <summary>Chat.eRequestDirection.NEW: the messages after the one named.</summary>
+        public const int CHAT_DIRECTION_NEW = 2;
+
+        private readonly List<GuildState> _guilds = new List<GuildState>();
+        private int _nextGuildId = 1;
+        private int _nextChatMessageId = 1;
+
+        /// <summary>The guild the user is in, or null.</summary>
+        public GuildState GuildOf(User user)
+        {
+            lock (_guilds)
+            {
+                return _guilds.FirstOrDefault(g => g.Members.Contains(user.ViewerId));
+            }
+        }
+
+        private JsonObject GuildDetail(GuildState guild)
+        {
+            User leader = _server.Users.Find(guild.LeaderViewerId);
+            return new JsonObject
+            {
+                ["guild_id"] = guild.GuildId,
+                ["guild_name"] = guild.Name,
+                ["guild_emblem_id"] = guild.EmblemId,
+                ["description"] = guild.Description,
+                ["join_condition"] = guild.JoinCondition,
+                ["activity"] = guild.Activity,
+                ["member_num"] = guild.Members.Count,
+                ["leader_name"] = leader != null ? leader.Name : "",
+                ["leader_viewer_id"] = guild.LeaderViewerId,
+            };
+        }
+
+        /// <summary>A player as the guild's and chat's rows show them.</summary>
+        private JsonObject GuildUserRow(User member, User viewer)
+        {
+            RankState rank;
+            return new JsonObject
+            {
+                ["viewer_id"] = member.ViewerId,
+                ["name"] = member.Name,
+                ["emblem_id"] = member.EmblemId,
+                ["degree_id"] = member.DegreeId,
+                ["country_code"] = "",
+                ["rank"] = member.Ranks.TryGetValue(FORMAT_ROTATION, out rank) ? rank.Rank : 1,
+                ["honour_id"] = 0,
+                ["is_friend"] = viewer.Friends.Contains(member.ViewerId),
+                ["is_friend_apply"] = viewer.SentApplies.Any(a => a.ViewerId == member.ViewerId),
+                ["is_official_mark_displayed"] = 0,
+            };
+        }
+
+        /// <summary>guild/info's part for a member: the guild's detail and its members with their roles.</summary>
+        private void AddGuild(JsonObject data, User user)
+        {
+            GuildState guild = GuildOf(user);
+            if (guild == null)
+            {
+                return;
+            }
+            JsonArray members = new JsonArray();
+            foreach (User member in guild.Members.Select(id => _server.Users.Find(id)).Where(m => m != null))
+            {
+                JsonObject row = GuildUserRow(member, user);
+                row["role"] = member.ViewerId == guild.LeaderViewerId ? GUILD_ROLE_LEADER : GUILD_ROLE_REGULAR;
+                members.Add(row);
+            }
+            data["guild_status"] = GUILD_JOINING;
+            data["guild"] = new JsonObject { ["detail"] = GuildDetail(guild), ["members"] = members };
+        }
+
+        /// <summary>guild/search_guild: the guilds kept whose name holds guild_name (all for none).</summary>
+        private JsonObject SearchGuild(Request request, User user)
+        {
+            string name = request.Text("guild_name") ?? "";
+            JsonArray list = new JsonArray();
+            lock (_guilds)
+            {
+                foreach (GuildState guild in _guilds.Where(g => g.Name.Contains(name)))
+                {
+                    list.Add(GuildDetail(guild));
+                }
+            }
+            return Result(OK, user, new JsonObject { ["list"] = list });
+        }
+
+        /// <summary>guild/create: guild_name, activity, join_condition; a player in no guild makes one and leads it.</summary>
+        private JsonObject CreateGuild(Request request, User user)
+        {
+            string name = request.Text("guild_name");
+            if (string.IsNullOrEmpty(name) || GuildOf(user) != null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            lock (_guilds)
+            {
+                GuildState guild = new GuildState
+                {
+                    GuildId = _nextGuildId++,
+                    Name = name,
+                    Activity = request.Int("activity"),
+                    JoinCondition = request.Int("join_condition"),
+                    LeaderViewerId = user.ViewerId,
+                };
+                guild.Members.Add(user.ViewerId);
+                _guilds.Add(guild);
+            }
+            return Result(OK, user, null);
+        }
+
+        /// <summary>guild_chat/post: type (text or stamp) and message, kept in the user's guild's chat.</summary>
+        private JsonObject PostGuildChat(Request request, User user)
+        {
+            GuildState guild = GuildOf(user);
+            int type = request.Int("type");
+            string message = request.Text("message");
+            if (guild == null || type != CHAT_MESSAGE_NORMAL && type != CHAT_MESSAGE_STAMP || string.IsNullOrEmpty(message))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            lock (_guilds)
+            {
+                guild.Messages.Add(new JsonObject
+                {
+                    ["message_id"] = _nextChatMessageId++,
+                    ["viewer_id"] = user.ViewerId,
+                    ["message_type"] = type,
+                    ["message"] = message,
+                    ["create_time"] = Now(),
+                });
+            }
+            return Result(OK, user, null);
         }
 
         /// <summary>
-        /// guild/search_guild: the guilds matching the search; the stand-in keeps no guilds, so the
-        /// list is empty.
+        /// guild_chat/messages: start_message_id and direction: the messages after it (NEW), or
+        /// those before it (OLD; all for 0), with the members who wrote them.
         /// </summary>
-        private JsonObject SearchGuild(Request request, User user)
+        private JsonObject GuildChatMessages(Request request, User user)
         {
-            return Result(OK, user, new JsonObject { ["list"] = new JsonArray() });
+            GuildState guild = GuildOf(user);
+            if (guild == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int start = request.Int("start_message_id");
+            bool newer = (request.Int("direction") & CHAT_DIRECTION_NEW) != 0;
+            JsonArray messages = new JsonArray();
+            lock (_guilds)
+            {
+                foreach (JsonObject message in guild.Messages)
+                {
+                    int id = (int)message["message_id"];
+                    if (start == 0 || (newer ? id > start : id < start))
+                    {
+                        messages.Add(message.DeepClone());
+                    }
+                }
+            }
+            JsonArray users = new JsonArray();
+            foreach (User member in guild.Members.Select(id => _server.Users.Find(id)).Where(m => m != null))
+            {
+                users.Add(GuildUserRow(member, user));
+            }
+            return Result(OK, user, new JsonObject { ["users"] = users, ["chat_message"] = messages, ["wait_interval"] = CHAT_WAIT_INTERVAL });
         }
 
         /// <summary>The emblems and degrees (of the master's emblem_data and degree_data) every player has from the start.</summary>

@@ -30,7 +30,24 @@ namespace Start
             Add(null, () => (guild = UnityEngine.Object.FindObjectOfType<GuildManager>()) != null && UnityEngine.Object.FindObjectOfType<GuildSearch>() != null,
                 () => Console.WriteLine("the guild's categories: " + string.Join(", ", PrefabBuilder.Get<UILabel[]>(PrefabBuilder.Get<GuildCategoryMenu>(guild, "_categoryMenu"), "_labelArray")
                     .Where(label => label != null && label.gameObject.activeInHierarchy && label.text != "").Select(label => label.text))));
+            GuildSearch search = null;
+            Add("tap on making a guild", () => (search = UnityEngine.Object.FindObjectOfType<GuildSearch>()) != null && IsAt(UIManager.ViewScene.Guild),
+                () => player.Tap(search, "_btnCreateGuild"));
+            Add("type the guild's name " + GUILD_NAME, () => DialogTitled("Guild_Find_List_0011") != null,
+                () => Type(PrefabBuilder.Get<UIInputWizard>(DialogTitled("Guild_Find_List_0011").GetComponentInChildren<GuildSettingDialog>(), "_inputGuildName"), GUILD_NAME));
+            AnswerDialog(player, "Guild_Find_List_0011", 1);
+            AnswerDialog(player, "Common_0004", 1);
+            Add(null, () => IsAt(UIManager.ViewScene.Guild) && UIManager.GetInstance().NowOpenDialog == null && UnityEngine.Object.FindObjectOfType<GuildChat>() != null,
+                () => Console.WriteLine("guild " + guild.GuildInfo.DetailInfo.GuildName + " made; its categories: " + GuildCategories(guild)));
             Add(null, () => IsAt(UIManager.ViewScene.Guild), () => Back(player, UIManager.GetInstance()._Footer));
+        }
+
+        private const string GUILD_NAME = "Guild1";
+
+        private static string GuildCategories(GuildManager guild)
+        {
+            return string.Join(", ", PrefabBuilder.Get<UILabel[]>(PrefabBuilder.Get<GuildCategoryMenu>(guild, "_categoryMenu"), "_labelArray")
+                .Where(label => label != null && label.gameObject.activeInHierarchy && label.text != "").Select(label => label.text));
         }
 
         /// <summary>The choice's item of that key, shown on its page.</summary>
