@@ -20,6 +20,21 @@ public static class SocialPrefabs
 		PrefabBuilder.Provide("UI/layoutParts/Guild/GuildSettingDialog", BuildGuildSetting);
 	}
 
+	/// <summary>Each wrapped list that has none scrolls in a scroll view of its own.</summary>
+	private static void InScrollViews(GameObject root)
+	{
+		foreach (UIWrapContent wrap in root.GetComponentsInChildren<UIWrapContent>(true))
+		{
+			if (wrap.GetComponentInParent<UIScrollView>() == null)
+			{
+				GameObject scrollView = PrefabBuilder.Child(wrap.transform.parent.gameObject, wrap.name + "ScrollView");
+				scrollView.AddComponent<UIPanel>();
+				scrollView.AddComponent<UIScrollView>();
+				wrap.transform.parent = scrollView.transform;
+			}
+		}
+	}
+
 	/// <summary>The guild's settings (making a guild): the name's input showing in the name's label.</summary>
 	private static GameObject BuildGuildSetting()
 	{
@@ -45,7 +60,7 @@ public static class SocialPrefabs
 			{
 				GameObject category = new GameObject(field.FieldType.Name);
 				category.SetActive(false);
-				PrefabBuilder.Fill(category.AddComponent(field.FieldType), 1);
+				PrefabBuilder.Fill(category.AddComponent(field.FieldType), 3);
 				field.SetValue(manager, category.GetComponent(field.FieldType));
 				// a list of plates scrolls in its scroll view, its bar sized by the list
 				foreach (SimpleScrollViewUI list in category.GetComponentsInChildren<SimpleScrollViewUI>(true))
@@ -58,6 +73,18 @@ public static class SocialPrefabs
 				}
 			}
 		}
+		// the guild's chat, the prefab its category copies
+		GameObject chatRoot = new GameObject("Chat");
+		Chat chat = chatRoot.AddComponent<Chat>();
+		PrefabBuilder.Fill(chat, 3);
+		InScrollViews(chatRoot);
+		GuildChat guildChat = PrefabBuilder.Get<GuildChat>(manager, "_prefabGuildChat");
+		PrefabBuilder.Set(guildChat, "_chatPrefab", chat);
+		// a message's plate in the chat's log: the content showing a text message
+		ChatLogPlate plate = PrefabBuilder.Get<ChatLogPlate>(PrefabBuilder.Get<GuildChatSettings>(guildChat, "_chatSettings"), "_prefabChatLogPlate");
+		ChatLogContentNormalMessage text = PrefabBuilder.Child(plate.gameObject, "NormalMessage").AddComponent<ChatLogContentNormalMessage>();
+		PrefabBuilder.Fill(text, 1);
+		PrefabBuilder.Set(plate, "_contents", new ChatLogContentBase[] { text });
 		return root;
 	}
 

@@ -221,7 +221,7 @@ namespace GameServer
             {
                 users.Add(GuildUserRow(member, user));
             }
-            return Result(OK, user, new JsonObject { ["users"] = users, ["chat_message"] = messages, ["wait_interval"] = CHAT_WAIT_INTERVAL });
+            return Result(OK, user, new JsonObject { ["users"] = users, ["chat_message"] = messages, ["wait_interval"] = CHAT_WAIT_INTERVAL, ["maintenance_card_list"] = new JsonArray() });
         }
 
         /// <summary>The emblems and degrees (of the master's emblem_data and degree_data) every player has from the start.</summary>

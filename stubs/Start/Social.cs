@@ -39,7 +39,23 @@ namespace Start
             AnswerDialog(player, "Common_0004", 1);
             Add(null, () => IsAt(UIManager.ViewScene.Guild) && UIManager.GetInstance().NowOpenDialog == null && UnityEngine.Object.FindObjectOfType<GuildChat>() != null,
                 () => Console.WriteLine("guild " + guild.GuildInfo.DetailInfo.GuildName + " made; its categories: " + GuildCategories(guild)));
+            ChatSendTextUI send = null;
+            Add("tap on the chat's text input", () => (send = PrefabBuilder.Get<ChatSendTextUI>(UnityEngine.Object.FindObjectOfType<Chat>(), "_chatSendTextUI")) != null,
+                () => player.Tap(send, "_buttonStartInput"));
+            Add("type the message \"" + CHAT_MESSAGE + "\"", () => send.IsOpen, () => Type(PrefabBuilder.Get<UIInputWizard>(send, "_uiInputPC"), CHAT_MESSAGE));
+            Add("tap on send", () => true, () => player.Tap(send, "_buttonSendMessage"));
+            Add(null, () => ChatTexts().Contains(CHAT_MESSAGE) && IsAt(UIManager.ViewScene.Guild),
+                () => Console.WriteLine("the chat shows: " + string.Join(" | ", ChatTexts())));
             Add(null, () => IsAt(UIManager.ViewScene.Guild), () => Back(player, UIManager.GetInstance()._Footer));
+        }
+
+        private const string CHAT_MESSAGE = "Hello, guild";
+
+        /// <summary>The texts the chat's log shows.</summary>
+        private static string[] ChatTexts()
+        {
+            ChatLogUI log = UnityEngine.Object.FindObjectOfType<ChatLogUI>();
+            return log == null ? new string[0] : log.GetComponentsInChildren<UILabel>().Where(label => label.gameObject.activeInHierarchy && label.text != "").Select(label => label.text).ToArray();
         }
 
         private const string GUILD_NAME = "Guild1";
