@@ -113,7 +113,11 @@ using Zenvalor;
 		}
 		private void OnDestroy()
 		{
-			UnloadResources();
+			// A share never shown (no class set) loaded nothing.
+			if (clan > 0)
+			{
+				UnloadResources();
+			}
 		}
 
 		private List<string> GetResourcePaths()

@@ -62,6 +62,7 @@ public static class SocialPrefabs
 				category.SetActive(false);
 				PrefabBuilder.Fill(category.AddComponent(field.FieldType), 3);
 				field.SetValue(manager, category.GetComponent(field.FieldType));
+				InScrollViews(category);
 				// a list of plates scrolls in its scroll view, its bar sized by the list
 				foreach (SimpleScrollViewUI list in category.GetComponentsInChildren<SimpleScrollViewUI>(true))
 				{
@@ -80,6 +81,10 @@ public static class SocialPrefabs
 		InScrollViews(chatRoot);
 		GuildChat guildChat = PrefabBuilder.Get<GuildChat>(manager, "_prefabGuildChat");
 		PrefabBuilder.Set(guildChat, "_chatPrefab", chat);
+		// the deck confirmation the chat's deck sending copies
+		ChatSendDeckUI sendDeck = PrefabBuilder.Get<ChatSendDeckUI>(guildChat, "_sendDeckUI");
+		UnityEngine.Object.DestroyImmediate(PrefabBuilder.Get<DeckDecisionUI>(sendDeck, "_prefabDeckDecisionUI").gameObject);
+		PrefabBuilder.Set(sendDeck, "_prefabDeckDecisionUI", PracticePrefabs.BuildDeckDecision().GetComponent<DeckDecisionUI>());
 		// a message's plate in the chat's log: the content showing a text message
 		ChatLogPlate plate = PrefabBuilder.Get<ChatLogPlate>(PrefabBuilder.Get<GuildChatSettings>(guildChat, "_chatSettings"), "_prefabChatLogPlate");
 		ChatLogContentNormalMessage text = PrefabBuilder.Child(plate.gameObject, "NormalMessage").AddComponent<ChatLogContentNormalMessage>();
@@ -153,6 +158,10 @@ public static class SocialPrefabs
 		input.label = input.label ?? PrefabBuilder.Label(input.gameObject, "Label");
 		EventDelegate.Add(input.onChange, new EventDelegate(friend, "PlayerSearchInputOnChange"));
 		Wire(PrefabBuilder.Get<UIButton>(friend, "PlayerSearchButton").gameObject, friend, "SearchButtonClickCallback");
+
+		// the card detail its deck viewer copies, as the card list's
+		UnityEngine.Object.DestroyImmediate(PrefabBuilder.Get<CardDetailUI>(friend, "_cardDetailPrefab").gameObject);
+		PrefabBuilder.Set(friend, "_cardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>());
 
 		// the player a dialog shows (the search's find), filled as a row is
 		GameObject info = PrefabBuilder.Get<GameObject>(friend, "FriendInfoObject");
