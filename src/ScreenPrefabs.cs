@@ -331,7 +331,8 @@ public static class ScreenPrefabs
 		foreach (string name in new[] { "_normalRankingCompo", "_classRankingCompo" })
 		{
 			Component list = PrefabBuilder.Get<Component>(ranking, name);
-			Part<Wizard.UI.Ranking.Header>(list, "_partsHeader", ranking);
+			// the term's backdrop, hidden where terms are not shown
+			PrefabBuilder.Sprite(Part<Wizard.UI.Ranking.Header>(list, "_partsHeader", ranking).gameObject, "Sprite_Base");
 			PrefabBuilder.Get<GameObject>(list, "_partsErrorMsg").AddComponent<UILabel>();
 			Part<Wizard.UI.Ranking.RankingItem>(list, "_partsRankingItem", ranking);
 		}

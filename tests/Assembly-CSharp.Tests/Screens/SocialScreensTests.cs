@@ -95,5 +95,33 @@ namespace Wizard.Tests.Screens
                         .Where(label => label.gameObject.activeInHierarchy && label.text != "").Select(label => label.text));
             }
         }
+
+        [Fact]
+        public void AGuildMadeByItsLeaderKeepsItsChatsMessagesForItsMembers()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                var create = new Wizard.Scripts.Network.Data.TaskData.Guild.GuildCreateTask();
+                create.SetParameter("Guild1", (int)Wizard.Scripts.Network.Data.TaskData.Guild.GuildDetailInfo.ActivityType.ALL,
+                    (int)Wizard.Scripts.Network.Data.TaskData.Guild.GuildDetailInfo.JoinConditionType.FREE);
+                game.Session.ConnectOk(create);
+                var info = new Wizard.Scripts.Network.Data.TaskData.Guild.GuildInfoTask();
+                game.Session.ConnectOk(info);
+                Assert.Equal(Wizard.Scripts.Network.Data.TaskData.Guild.GuildInfo.eGUILD_STATUS.JOINING, info.GuildInfoData.GuildStatus);
+                Assert.Equal("Guild1", info.GuildInfoData.DetailInfo.GuildName);
+                Assert.Equal(Wizard.Scripts.Network.Data.TaskData.Guild.GuildMemberInfo.RoleType.LEADER, Assert.Single(info.GuildInfoData.MemberList).Role);
+
+                var post = new ChatPostTask(ApiType.Type.GuildChatPost);
+                post.SetParameter(ChatPostTask.eMessageType.TEXT, "Hello, guild");
+                game.Session.ConnectOk(post);
+                var messages = new ChatGetMessagesTask(ApiType.Type.GuildChatMessages);
+                messages.SetParameterLatestLog(0);
+                game.Session.ConnectOk(messages);
+
+                ChatMessageInfo message = Assert.Single(messages.ChatInfo.MessageList);
+                Assert.Equal("Hello, guild", message.Message);
+                Assert.Equal(game.User.ViewerId, message.UserInfo.ViewerId);
+            }
+        }
     }
 }
