@@ -17,11 +17,14 @@ namespace Start
             Friends(player);
             Profile(player);
             Guild(player);
+            Add("back on my page", () => IsAt(UIManager.ViewScene.MyPage));
         }
 
         /// <summary>
-        /// The guild, from my page's home: a new player's categories (finding and making a guild),
-        /// the guild search's list shown; then back.
+        /// The guild, from my page's home: a new player's categories (finding and making a guild)
+        /// with the guild search; a guild made by its settings dialog (its name typed), the
+        /// member's categories and chat shown, a message typed and sent and shown back in the
+        /// chat's log; then back.
         /// </summary>
         private void Guild(Player player)
         {

@@ -8,8 +8,8 @@ namespace Wizard.Tests.Screens
 {
     /// <summary>
     /// The social screens my page opens, used by their own buttons from a booted game against the
-    /// server stand-in: the friends' id search, the profile's emblem and degree choices, and a new
-    /// player's guild screen.
+    /// server stand-in: the friends' id search, the profile's emblem choice, a new player's guild
+    /// screen, and a guild's chat through the game's tasks.
     /// </summary>
     public sealed class SocialScreensTests
     {
