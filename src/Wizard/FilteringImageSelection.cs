@@ -354,11 +354,7 @@ namespace Wizard
 
         private void OnDestroy()
         {
-            // A selection never initialized (the template a screen copies) has nothing loaded.
-            if (_dataList != null)
-            {
-                UnloadAllTexture();
-            }
+            UnloadAllTexture();
         }
 
         #endregion
