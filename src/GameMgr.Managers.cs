@@ -99,7 +99,7 @@ public partial class GameMgr
 	public void Init()
 	{
 		m_DataMgr.Load();
-		m_EffectMgr.Initialize();
+		m_EffectMgr.InitTouchEffect();
 	}
 
 	public void Update()

@@ -24,10 +24,13 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide("UI/Zenvalor_NoticeWidget", ZenvalorNoticeWidget.BuildPrefab);
 		PrefabBuilder.Provide(SelectRandomSkinDialog.PREFAB_PATH, SelectRandomSkinDialog.BuildPrefab);
 		PrefabBuilder.Provide("UI/NtLabelToggleDialogPart", BuildLabelToggleDialogPart);
+		PrefabBuilder.Provide("Gacha/GachaObj", BuildGachaObj);
+		// the container of the effects shown outside battle (the pack opening's)
+		PrefabBuilder.Provide("Prefab/Container/_EffectContainer", () => new GameObject("_EffectContainer"));
 
 		ProvideView<CardAllListUI>(UIManager.ViewScene.CardAllList);
 		ProvideView<DeckCardEditUI>(UIManager.ViewScene.DeckCardEdit);
-		ProvideView<GachaUI>(UIManager.ViewScene.Gacha);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Gacha, BuildGacha);
 		ProvideView<CardDestructUI>(UIManager.ViewScene.CardDestruct);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtDeckPage, BuildDeckPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtDeckCreatePage, BuildDeckCreatePage);
@@ -40,6 +43,56 @@ public static class ShopPrefabs
 	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => Build(typeof(T), scene.ToString(), 0));
+	}
+
+	/// <summary>The card pack screen; its pack opening's touch prompt is a label, hidden until the box waits for a touch.</summary>
+	private static GameObject BuildGacha()
+	{
+		GameObject view = Build(typeof(GachaUI), UIManager.ViewScene.Gacha.ToString(), 0);
+		NguiObjs touch = PrefabBuilder.Get<NguiObjs>(PrefabBuilder.Get<CardPackManager>(view.GetComponent<GachaUI>(), "_cardPackManager"), "TouchObj");
+		touch.labels = new[] { PrefabBuilder.Label(touch.gameObject, "Label0") };
+		touch.gameObject.SetActive(false);
+		return view;
+	}
+
+	/// <summary>
+	/// The pack opening's objects (its camera, light, the box's place, the rarity textures), and
+	/// what the opening loads as it starts: each pack on sale's box, whose animation opens it, with
+	/// the box's idle, tap and shine effects, and the effects the cards take.
+	/// </summary>
+	private static GameObject BuildGachaObj()
+	{
+		foreach (PackConfig pack in Data.PackInfo.dataList)
+		{
+			int id = pack.GetGachaIdForEffectResource();
+			PrefabBuilder.Provide(PackAssetPath("md_gachabox_" + id, Cute.ResourcesManager.AssetLoadPathType.PackBox), () => BuildPackBox("md_gachabox_" + id));
+			foreach (string effect in new[] { "gch_box_idle_1_", "gch_box_tap_1_", "gch_box_shine_1_" })
+			{
+				string name = effect + id;
+				PrefabBuilder.Provide(PackAssetPath(name, Cute.ResourcesManager.AssetLoadPathType.Effect2D), () => new GameObject(name));
+			}
+		}
+		foreach (string effect in new[] { "cmn_gacha_stay_2", "cmn_gacha_stay_3", "cmn_gacha_stay_4", "cmn_gacha_move_1", "cmn_gacha_special_1" })
+		{
+			string name = effect;
+			PrefabBuilder.Provide(PackAssetPath(name, Cute.ResourcesManager.AssetLoadPathType.Effect2D), () => new GameObject(name));
+		}
+		return PrefabBuilder.Filled<GachaObj>("GachaObj");
+	}
+
+	private static string PackAssetPath(string name, Cute.ResourcesManager.AssetLoadPathType type)
+	{
+		return Cute.Toolbox.ResourcesManager.GetAssetTypePath(name, type, false);
+	}
+
+	/// <summary>A pack's box: its animation opens the box, played backwards it shuts it.</summary>
+	private static GameObject BuildPackBox(string name)
+	{
+		GameObject box = new GameObject(name);
+		AnimationClip open = new AnimationClip();
+		open.name = name + "_open";
+		box.AddComponent<Animation>().clip = open;
+		return box;
 	}
 
 	/// <summary>The deck page with its deck list: a frame (a button with the deck's name) a deck.</summary>

@@ -221,6 +221,7 @@ public class UIBase_CardManager : MonoBehaviour
 		data.ids = cardId;
 		data.CardObj = obj;
 		data.isPremiere = isPremiere;
+		obj.AddComponent<CharIdx>().SetCardId(cardId);
 		CardParameter card = CardMaster.GetInstance().GetCardParameterFromId(cardId);
 		AddCardParts(obj, card, layer);
 		if (card != null)
@@ -242,13 +243,17 @@ public class UIBase_CardManager : MonoBehaviour
 
 	/// <summary>
 	/// The card's parts the screens look up: the base the sleeve is drawn on (its one level of
-	/// detail), the cost and name
-	/// (and a follower's attack and life) labels, and the kind's specular layer.
+	/// detail) with the base's specular layer, the cost and name
+	/// (and a follower's attack and life) labels, the kind's specular layer, and the collider
+	/// that takes touches of the card (tagged a card).
 	/// </summary>
 	private static void AddCardParts(GameObject obj, CardParameter card, int layer)
 	{
 		MeshRenderer cardBase = new GameObject("CardBase").AddComponent<MeshRenderer>();
 		cardBase.transform.parent = obj.transform;
+		new GameObject("CardBase_Specular").AddComponent<MeshRenderer>().transform.parent = cardBase.transform;
+		obj.tag = "Card";
+		new GameObject("Collider").AddComponent<BoxCollider>().transform.parent = obj.transform;
 		obj.AddComponent<LODGroup>().SetLODs(new[] { new LOD(1f, new Renderer[] { cardBase }) });
 		bool isUnit = card != null && card.CharType == CardBasePrm.CharaType.NORMAL;
 		AddCardLabel(obj, "Cost", card != null ? card.Cost.ToString() : "");

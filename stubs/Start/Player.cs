@@ -22,6 +22,8 @@ namespace Start
             { "Common_0036", 1 },   // the news page: close
             { "Dia_DeckSelect_001_Title", 1 },  // the chosen deck: decide
             { "Story_0022", 1 },    // the practice's difficulty: decide
+            { "Mail_0021", 1 },     // the presents received: close
+            { "Dia_BuyCard_001_Title", 1 },     // a card pack's purchase: buy
         };
 
         private readonly Action<string> m_Print;

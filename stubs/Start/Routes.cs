@@ -39,6 +39,7 @@ namespace Start
                 case "screens":
                     route.Screens(player);
                     break;
+                case "packs": route.Packs(player); break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }

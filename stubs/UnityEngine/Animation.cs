@@ -183,6 +183,9 @@ namespace UnityEngine
     public sealed class Animation : Behaviour
     {
         private readonly List<AnimationState> m_States = new List<AnimationState>();
+        // the clips by name, which a copy (Instantiate) takes over and makes its own states of
+        private List<string> m_ClipNames = new List<string>();
+        private List<AnimationClip> m_Clips = new List<AnimationClip>();
         private AnimationClip m_Clip;
 
         public AnimationClip clip
@@ -203,7 +206,7 @@ namespace UnityEngine
         public bool animatePhysics { get; set; }
         public bool isPlaying
         {
-            get { return m_States.Any(s => s.Playing); }
+            get { return States.Any(s => s.Playing); }
         }
 
         public AnimationState this[string name]
@@ -213,12 +216,12 @@ namespace UnityEngine
 
         private AnimationState GetState(string name)
         {
-            return m_States.FirstOrDefault(s => s.name == name);
+            return States.FirstOrDefault(s => s.name == name);
         }
 
         public int GetClipCount()
         {
-            return m_States.Count;
+            return States.Count;
         }
 
         public AnimationClip GetClip(string name)
@@ -227,9 +230,35 @@ namespace UnityEngine
             return state != null ? state.clip : null;
         }
 
+        /// <summary>The states, one a clip (a copy's made as it is first used).</summary>
+        private List<AnimationState> States
+        {
+            get
+            {
+                for (int i = m_States.Count; i < m_ClipNames.Count; i++)
+                {
+                    AddState(m_Clips[i], m_ClipNames[i]);
+                }
+                return m_States;
+            }
+        }
+
         public void AddClip(AnimationClip clip, string newName)
         {
-            m_States.RemoveAll(s => s.name == newName);
+            States.RemoveAll(s => s.name == newName);
+            int index = m_ClipNames.IndexOf(newName);
+            if (index >= 0)
+            {
+                m_ClipNames.RemoveAt(index);
+                m_Clips.RemoveAt(index);
+            }
+            m_ClipNames.Add(newName);
+            m_Clips.Add(clip);
+            AddState(clip, newName);
+        }
+
+        private void AddState(AnimationClip clip, string newName)
+        {
             AnimationState state = new AnimationState(clip, newName);
             if (state.wrapMode == WrapMode.Default)
             {
@@ -257,7 +286,7 @@ namespace UnityEngine
                 Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
                 return false;
             }
-            foreach (AnimationState other in m_States)
+            foreach (AnimationState other in States)
             {
                 if (other != state && (mode == PlayMode.StopAll || other.layer == state.layer))
                 {
@@ -276,7 +305,7 @@ namespace UnityEngine
 
         public void Stop()
         {
-            foreach (AnimationState state in m_States)
+            foreach (AnimationState state in States)
             {
                 state.enabled = false;
                 state.time = 0f;
