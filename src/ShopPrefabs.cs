@@ -27,6 +27,7 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide("Gacha/GachaObj", BuildGachaObj);
 		// the container of the effects shown outside battle (the pack opening's)
 		PrefabBuilder.Provide("Prefab/Container/_EffectContainer", () => new GameObject("_EffectContainer"));
+		ProvideResidentEffects();
 
 		ProvideView<CardAllListUI>(UIManager.ViewScene.CardAllList);
 		ProvideView<DeckCardEditUI>(UIManager.ViewScene.DeckCardEdit);
@@ -78,6 +79,30 @@ public static class ShopPrefabs
 			PrefabBuilder.Provide(PackAssetPath(name, Cute.ResourcesManager.AssetLoadPathType.Effect2D), () => new GameObject(name));
 		}
 		return PrefabBuilder.Filled<GachaObj>("GachaObj");
+	}
+
+	/// <summary>
+	/// The effects kept ready from the start (the touch effects' data, each effect's type, prefab
+	/// and number): the card detail's crafting and destructing, a track for each particle of a
+	/// card of the highest rarity.
+	/// </summary>
+	private static void ProvideResidentEffects()
+	{
+		string[][] effects =
+		{
+			new[] { "CMN_CRAFT_CARD_1", "1" }, new[] { "CMN_CRAFT_CARD_2", "1" }, new[] { "CMN_CRAFT_TRACK_1", "4" },
+			new[] { "CMN_CRAFT_ICON_1", "1" }, new[] { "CMN_CRAFT_SPLASH_1", "1" }, new[] { "CMN_CRAFT_SPLASH_2", "1" },
+			new[] { "CMN_CRAFT_SPLASH_3", "1" }, new[] { "CMN_CRAFT_SPLASH_4", "1" },
+		};
+		List<string> rows = new List<string>();
+		foreach (string[] effect in effects)
+		{
+			string name = effect[0].ToLowerInvariant();
+			string path = "Effect/" + name;
+			PrefabBuilder.Provide(path, () => new GameObject(name));
+			rows.Add("{\"TYPE\":\"" + effect[0] + "\",\"PATH\":\"" + path + "\",\"NUM\":\"" + effect[1] + "\"}");
+		}
+		Resources.Provide("Json/TouchEffectData", () => new TextAsset("[" + string.Join(",", rows) + "]"));
 	}
 
 	private static string PackAssetPath(string name, Cute.ResourcesManager.AssetLoadPathType type)
@@ -220,6 +245,18 @@ public static class ShopPrefabs
 			SetPart(cardDetail, "cvObj", ZenvalorCVandIllustrator.BuildPrefab());
 			SetPart(cardDetail, "noticeObj", ZenvalorNoticeWidget.BuildPrefab());
 			SetPart(cardDetail, "illustrateObj", ZenvalorDetailIllustrate.BuildPrefab());
+			// the red ether held that the detail counts on a craft or destruct is the craft panel's
+			UILabel etherHeld = PrefabBuilder.Get<UILabel>(cardDetail, "_redEtherHaveValueLabel");
+			if (etherHeld != null)
+			{
+				UnityEngine.Object.DestroyImmediate(etherHeld.gameObject);
+			}
+			PrefabBuilder.Set(cardDetail, "_redEtherHaveValueLabel", PrefabBuilder.Get<UILabel>(PrefabBuilder.Get<CardCraftPanel>(cardDetail, "_craftPanel"), "_haveRedEtherLabel"));
+			// crafting and destructing the card shown
+			if (cardDetail.GetComponent<CardMake>() == null)
+			{
+				cardDetail.gameObject.AddComponent<CardMake>();
+			}
 		}
 	}
 

@@ -2,6 +2,7 @@
 // rupies and opened, a spare card destructed for red ether and a card crafted with it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Wizard;
 
@@ -9,6 +10,9 @@ namespace Start
 {
     public sealed partial class Route
     {
+        /// <summary>Copies of one card a deck may hold.</summary>
+        private const int SAME_CARD_MAX = 3;
+
         /// <summary>
         /// From my page: the present box, its presents received (the day's login bonus); the card
         /// packs, a pack bought with rupies through the game's confirmation and opened to its
@@ -18,6 +22,7 @@ namespace Start
         {
             Presents(player);
             OpenPack(player);
+            MakeCards(player);
         }
 
         /// <summary>The present box opened by my page's present button, every present received, and back.</summary>
@@ -60,8 +65,9 @@ namespace Start
             Add(null, () => true, () => Input.SetMouseButton(0, false));
             Add("the pack's cards show: tap on OK", () => (ok = PrefabBuilder.Get<UIButton>(opening, "OkBtn")).gameObject.activeInHierarchy && ok.isEnabled,
                 () => { PackCards(); player.Tap(ok); });
+            // the screen is dark from the opening's end until its packs show again
             Add(null, () => IsAt(UIManager.ViewScene.Gacha) && !Gacha().IsDuringPackOpen && PrefabBuilder.Get<object>(Gacha(), "_packOpenData") == null
-                && UIManager.GetInstance().NowOpenDialog == null,
+                && !UIManager.GetInstance().NtIsHasBlackFade() && UIManager.GetInstance().NowOpenDialog == null,
                 () => { Goods("pack opened"); Back(player, UIManager.GetInstance()._Footer); });
         }
 
@@ -74,6 +80,98 @@ namespace Start
                 cards.Add(CardMaster.GetInstance().GetCardParameterFromId(card.card_id).CardName + " (rarity " + card.rarity + ")");
             }
             Console.WriteLine("the pack's cards: " + string.Join(", ", cards));
+        }
+
+        /// <summary>
+        /// The card list from the card page (after the deck page it guides a new player to): a card the player has spare (the most red ether of
+        /// the cards held in more than one copy, a copy a deck cannot hold first) tapped, a copy
+        /// destructed from its detail for red ether; then, if the red ether is enough, a card
+        /// crafted (of those held fewest, the dearest the ether pays for); and back to my page.
+        /// </summary>
+        private void MakeCards(Player player)
+        {
+            // a new player's card page guides to the deck page first, the card list comes after it
+            OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_deckButton", UIManager.ViewScene.NtDeckPage);
+            OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_cardListButton", UIManager.ViewScene.CardAllList, false);
+            CardAction(player, "destruct", () => ListCards()
+                .Where(c => Owned(c.CardId) > 1 && Param(c.CardId).GetRedEther > 0 && !Param(c.CardId).IsNotCraftDestruct)
+                .OrderByDescending(c => Owned(c.CardId) > SAME_CARD_MAX).ThenByDescending(c => Param(c.CardId).GetRedEther).FirstOrDefault(),
+                "_liquefyButton", () => PlayerStaticData.UserRedEtherCount);
+            CardAction(player, "craft", () => ListCards()
+                .Where(c => Owned(c.CardId) < SAME_CARD_MAX && !Param(c.CardId).IsFoil && !Param(c.CardId).IsNotCraftDestruct
+                    && Param(c.CardId).UseRedEther > 0 && Param(c.CardId).UseRedEther <= PlayerStaticData.UserRedEtherCount)
+                .OrderBy(c => Owned(c.CardId)).ThenByDescending(c => Param(c.CardId).UseRedEther).FirstOrDefault(),
+                "_createButton", () => -PlayerStaticData.UserRedEtherCount);
+            Add(null, () => IsAt(UIManager.ViewScene.CardAllList), () => Back(player, UIManager.GetInstance()._Footer));
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage), () => Goods("back at my page"));
+        }
+
+        /// <summary>
+        /// The card chosen, if any, tapped in the list; its detail's craft panel button; the
+        /// dialog answered by the player (Card_0080, Card_0081); the red ether's change awaited
+        /// (gained grows), and the detail closed by its return button.
+        /// </summary>
+        private void CardAction(Player player, string what, Func<Wizard.CardListTemplate> choose, string button, Func<int> gained)
+        {
+            Wizard.CardListTemplate card = null;
+            int before = 0;
+            Add(null, () => IsAt(UIManager.ViewScene.CardAllList) && ListCards().Any(), () =>
+            {
+                card = choose();
+                if (card == null)
+                {
+                    Console.WriteLine("no card to " + what);
+                    return;
+                }
+                Console.WriteLine("tap on " + Param(card.CardId).CardName + " (" + Owned(card.CardId) + " held) to " + what + " it");
+                player.PressAndTap(card.transform);
+            });
+            CardDetailUI detail = null;
+            UIButton tapped = null;
+            Add(null, () => card == null || (detail = CardDetail()) != null && detail.gameObject.activeInHierarchy && detail.IsEnableShowDetail
+                && (tapped = PrefabBuilder.Get<UIButton>(PrefabBuilder.Get<CardCraftPanel>(detail, "_craftPanel"), button)).gameObject.activeInHierarchy && tapped.isEnabled,
+                () =>
+                {
+                    if (card != null)
+                    {
+                        Console.WriteLine("the card's detail: tap on " + what);
+                        before = gained();
+                        player.Tap(tapped);
+                    }
+                });
+            Add(null, () => card == null || gained() > before && UIManager.GetInstance().NowOpenDialog == null && !PrefabBuilder.Get<bool>(detail, "isAnimation"),
+                () =>
+                {
+                    if (card != null)
+                    {
+                        Goods(what + " done, " + Param(card.CardId).CardName + " held " + Owned(card.CardId));
+                        player.Tap(PrefabBuilder.Get<GameObject>(detail, "ReturnButton").transform);
+                    }
+                });
+            Add(null, () => card == null || !detail.gameObject.activeSelf);
+        }
+
+        /// <summary>The cards the card list shows.</summary>
+        private static IEnumerable<Wizard.CardListTemplate> ListCards()
+        {
+            UIBase list = UIManager.GetInstance().GetUIBase(UIManager.ViewScene.CardAllList);
+            return list == null ? Enumerable.Empty<Wizard.CardListTemplate>()
+                : PrefabBuilder.Get<Component>(list, "AllCardGrid").GetComponentsInChildren<Wizard.CardListTemplate>().Where(c => c.gameObject.activeInHierarchy);
+        }
+
+        private static CardDetailUI CardDetail()
+        {
+            return PrefabBuilder.Get<CardDetailUI>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.CardAllList), "CardDetail");
+        }
+
+        private static CardParameter Param(int cardId)
+        {
+            return CardMaster.GetInstance().GetCardParameterFromId(cardId);
+        }
+
+        private static int Owned(int cardId)
+        {
+            return GameMgr.GetIns().GetDataMgr().GetPossessionCardNum(cardId, false);
         }
 
         /// <summary>The card pack screen's purchase with rupies, once it shows and may be tapped.</summary>

@@ -24,6 +24,8 @@ namespace Start
             { "Story_0022", 1 },    // the practice's difficulty: decide
             { "Mail_0021", 1 },     // the presents received: close
             { "Dia_BuyCard_001_Title", 1 },     // a card pack's purchase: buy
+            { "Card_0080", 1 },     // a card's destruct: destruct
+            { "Card_0081", 1 },     // a card's craft: craft
         };
 
         private readonly Action<string> m_Print;
