@@ -142,7 +142,7 @@ public class UIBase_CardManager : MonoBehaviour
 	public readonly Card3DFrameManager _3dCardFrameManager = new Card3DFrameManager();
 
 	private readonly List<CardObjData> _cardList = new List<CardObjData>();
-	private List<CardObjData> _selectCardList;
+	private List<CardObjData> _selectCardList = new List<CardObjData>();
 	private long _sleeveId = Cute.ResourcesManager.DEFAULT_SLEEVE_ID;
 	private bool _isCreateEnd = true;
 	private readonly List<string> _sleeveTexturePaths = new List<string>();

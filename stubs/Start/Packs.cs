@@ -83,10 +83,11 @@ namespace Start
         }
 
         /// <summary>
-        /// The card list from the card page (after the deck page it guides a new player to): a card the player has spare (the most red ether of
-        /// the cards held in more than one copy, a copy a deck cannot hold first) tapped, a copy
-        /// destructed from its detail for red ether; then, if the red ether is enough, a card
-        /// crafted (of those held fewest, the dearest the ether pays for); and back to my page.
+        /// The card list from the card page (after the deck page it guides a new player to): a
+        /// card the player has spare (the most red ether of the cards held in more than one copy,
+        /// a copy a deck cannot hold first) tapped, a copy destructed from its detail for red
+        /// ether; then, if the red ether is enough, a card crafted (of those held fewest, the
+        /// dearest the ether pays for); and back to my page.
         /// </summary>
         private void MakeCards(Player player)
         {
@@ -184,7 +185,8 @@ namespace Start
             }
             GachaLayoutPurchaseButton layout = PrefabBuilder.Get<GachaLayoutPurchaseButton>(PrefabBuilder.Get<GachaPackAreaLayout>(gacha, "_packAreaLayout"), "_layoutPurchaseRupyButton");
             UIButton button = layout == null ? null : layout._purchaseButton;
-            return button != null && button.gameObject.activeInHierarchy && button.isEnabled ? button : null;
+            // the screen's layout gives the button its purchase once the packs show
+            return button != null && button.gameObject.activeInHierarchy && button.isEnabled && button.onClick.Count > 0 ? button : null;
         }
 
         private static GachaUI Gacha()
@@ -195,8 +197,9 @@ namespace Start
         /// <summary>The player's goods as the client holds them.</summary>
         private static void Goods(string when)
         {
+            Dictionary<int, int> cards = GameMgr.GetIns().GetDataMgr().GetUserOwnCardData(false);
             Console.WriteLine("goods " + when + ": rupies " + PlayerStaticData.UserRupyCount + ", red ether " + PlayerStaticData.UserRedEtherCount
-                + ", cards " + GameMgr.GetIns().GetDataMgr().GetUserOwnCardData(false).Count);
+                + ", cards " + cards.Values.Sum() + " (" + cards.Count(c => c.Value > 0) + " kinds)");
         }
     }
 }
