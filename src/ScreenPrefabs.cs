@@ -27,13 +27,18 @@ public static class ScreenPrefabs
 		ProvideView<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TwoPick, BuildTwoPick);
 		ProvideView<ColosseumUI>(UIManager.ViewScene.Colosseum);
-		ProvideView<Guild>(UIManager.ViewScene.Guild);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Guild, BuildGuild);
 		ProvideView<Wizard.Lottery.LotteryPage>(UIManager.ViewScene.LotteryPage);
 	}
 
 	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => View<T>(scene).gameObject);
+	}
+
+	internal static GameObject BuildGuild()
+	{
+		return View<Guild>(UIManager.ViewScene.Guild).gameObject;
 	}
 
 	/// <summary>A screen: a panel with its script, the script's fields filled (count of each list).</summary>
@@ -277,7 +282,7 @@ public static class ScreenPrefabs
 	/// The friends: the category menu, the list in its scroll view with its bar, the backdrop
 	/// shown when the list is empty.
 	/// </summary>
-	private static GameObject BuildFriend()
+	internal static GameObject BuildFriend()
 	{
 		Wizard.UIFriend.Friend friend = View<Wizard.UIFriend.Friend>(UIManager.ViewScene.Friend);
 		Add(friend, "NoneObject", typeof(UISprite));
@@ -299,7 +304,7 @@ public static class ScreenPrefabs
 	}
 
 	/// <summary>The profile: its pages, and the row of a class's wins its list copies.</summary>
-	private static GameObject BuildProfile()
+	internal static GameObject BuildProfile()
 	{
 		Wizard.UI.Profile.ProfileUI profile = View<Wizard.UI.Profile.ProfileUI>(UIManager.ViewScene.Profile);
 		Part<Wizard.UI.Profile.ClassWinNumItem>(PrefabBuilder.Get<Component>(profile, "_classWinNumList"), "_partsWinNumItem", profile);
@@ -326,7 +331,8 @@ public static class ScreenPrefabs
 		foreach (string name in new[] { "_normalRankingCompo", "_classRankingCompo" })
 		{
 			Component list = PrefabBuilder.Get<Component>(ranking, name);
-			Part<Wizard.UI.Ranking.Header>(list, "_partsHeader", ranking);
+			// the term's backdrop, hidden where terms are not shown
+			PrefabBuilder.Sprite(Part<Wizard.UI.Ranking.Header>(list, "_partsHeader", ranking).gameObject, "Sprite_Base");
 			PrefabBuilder.Get<GameObject>(list, "_partsErrorMsg").AddComponent<UILabel>();
 			Part<Wizard.UI.Ranking.RankingItem>(list, "_partsRankingItem", ranking);
 		}
@@ -367,6 +373,7 @@ public static class ScreenPrefabs
 		view.DecideButton = classSelect.DecideButton;
 		view.ImageButton = classSelect.ImageButton;
 		UnityEngine.Object.DestroyImmediate(classSelect.gameObject);
+		ArenaPrefabs.CompleteTwoPick(twoPick);
 		return twoPick.gameObject;
 	}
 

@@ -18,8 +18,10 @@ public static class UIPrefabs
 		ShopPrefabs.Register();
 		UIViewPrefabs.Register();
 		ScreenPrefabs.Register();
+		SocialPrefabs.Register();
 		BattlePrefabs.Register();
 		PracticePrefabs.Register();
+		ArenaPrefabs.Register();
 	}
 
 	/// <summary>

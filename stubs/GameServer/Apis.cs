@@ -95,10 +95,12 @@ namespace GameServer
             AddShopApis();
             AddPurchaseInfoApis();
             AddSealedApis();
+            AddArenaApis();
             AddQuestApis();
             AddScreenApis();
             AddMyPageApis();
             AddPracticeApis();
+            AddSocialApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

@@ -10,9 +10,6 @@ namespace Start
 {
     public sealed partial class Route
     {
-        /// <summary>Copies of one card a deck may hold.</summary>
-        private const int SAME_CARD_MAX = 3;
-
         /// <summary>
         /// From my page: the present box, its presents received (the day's login bonus); the card
         /// packs, a pack bought with rupies through the game's confirmation and opened to its

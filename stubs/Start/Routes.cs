@@ -36,10 +36,21 @@ namespace Start
                 case "practice":
                     route.Practice(player);
                     break;
+                case "social":
+                    route.Social(player);
+                    break;
                 case "screens":
                     route.Screens(player);
                     break;
-                case "packs": route.Packs(player); break;
+                case "decks":
+                    route.Decks(player);
+                    break;
+                case "arena":
+                    route.Arena(player);
+                    break;
+                case "packs":
+                    route.Packs(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
