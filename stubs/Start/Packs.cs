@@ -118,7 +118,7 @@ namespace Start
                 card = choose();
                 if (card == null)
                 {
-                    Console.WriteLine("no card to " + what);
+                    Console.WriteLine("no card of the list to " + what);
                     return;
                 }
                 Console.WriteLine("tap on " + Param(card.CardId).CardName + " (" + Owned(card.CardId) + " held) to " + what + " it");
