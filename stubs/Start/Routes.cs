@@ -48,6 +48,9 @@ namespace Start
                 case "arena":
                     route.Arena(player);
                     break;
+                case "packs":
+                    route.Packs(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
