@@ -10,10 +10,13 @@ namespace Start
 {
     public sealed partial class Route
     {
+        /// <summary>The spare copies destructed at most for a craft (a card of the lowest rarity's craft takes five of its destructs).</summary>
+        private const int DESTRUCT_MAX = 5;
+
         /// <summary>
         /// From my page: the present box, its presents received (the day's login bonus); the card
         /// packs, a pack bought with rupies through the game's confirmation and opened to its
-        /// cards; the card list, a spare card destructed and a card crafted; back to my page.
+        /// cards; the card list, spare cards destructed until the red ether pays for a card crafted; back to my page.
         /// </summary>
         private void Packs(Player player)
         {
@@ -91,15 +94,15 @@ namespace Start
             // a new player's card page guides to the deck page first, the card list comes after it
             OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_deckButton", UIManager.ViewScene.NtDeckPage);
             OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_cardListButton", UIManager.ViewScene.CardAllList, false);
-            CardAction(player, "destruct", () => ListCards()
-                .Where(c => Owned(c.CardId) > 1 && Param(c.CardId).GetRedEther > 0 && !Param(c.CardId).IsNotCraftDestruct)
-                .OrderByDescending(c => Owned(c.CardId) > SAME_CARD_MAX).ThenByDescending(c => Param(c.CardId).GetRedEther).FirstOrDefault(),
-                "_liquefyButton", () => PlayerStaticData.UserRedEtherCount);
-            CardAction(player, "craft", () => ListCards()
-                .Where(c => Owned(c.CardId) < SAME_CARD_MAX && !Param(c.CardId).IsFoil && !Param(c.CardId).IsNotCraftDestruct
-                    && Param(c.CardId).UseRedEther > 0 && Param(c.CardId).UseRedEther <= PlayerStaticData.UserRedEtherCount)
-                .OrderBy(c => Owned(c.CardId)).ThenByDescending(c => Param(c.CardId).UseRedEther).FirstOrDefault(),
-                "_createButton", () => -PlayerStaticData.UserRedEtherCount);
+            // spare copies destructed one at a time until the red ether pays for a card to craft
+            for (int i = 0; i < DESTRUCT_MAX; i++)
+            {
+                CardAction(player, "destruct", () => CardToCraft() != null ? null : ListCards()
+                    .Where(c => Owned(c.CardId) > 1 && Param(c.CardId).GetRedEther > 0 && !Param(c.CardId).IsNotCraftDestruct)
+                    .OrderByDescending(c => Owned(c.CardId) > SAME_CARD_MAX).ThenByDescending(c => Param(c.CardId).GetRedEther).FirstOrDefault(),
+                    "_liquefyButton", () => PlayerStaticData.UserRedEtherCount, i == 0);
+            }
+            CardAction(player, "craft", CardToCraft, "_createButton", () => -PlayerStaticData.UserRedEtherCount);
             Add(null, () => IsAt(UIManager.ViewScene.CardAllList), () => Back(player, UIManager.GetInstance()._Footer));
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage), () => Goods("back at my page"));
         }
@@ -109,7 +112,7 @@ namespace Start
         /// dialog answered by the player (Card_0080, Card_0081); the red ether's change awaited
         /// (gained grows), and the detail closed by its return button.
         /// </summary>
-        private void CardAction(Player player, string what, Func<Wizard.CardListTemplate> choose, string button, Func<int> gained)
+        private void CardAction(Player player, string what, Func<Wizard.CardListTemplate> choose, string button, Func<int> gained, bool tellNone = true)
         {
             Wizard.CardListTemplate card = null;
             int before = 0;
@@ -118,7 +121,10 @@ namespace Start
                 card = choose();
                 if (card == null)
                 {
-                    Console.WriteLine("no card of the list to " + what);
+                    if (tellNone)
+                    {
+                        Console.WriteLine("no card of the list to " + what);
+                    }
                     return;
                 }
                 Console.WriteLine("tap on " + Param(card.CardId).CardName + " (" + Owned(card.CardId) + " held) to " + what + " it");
@@ -147,6 +153,15 @@ namespace Start
                     }
                 });
             Add(null, () => card == null || !detail.gameObject.activeSelf);
+        }
+
+        /// <summary>Of the cards the list shows held fewer than a deck may take, the one held fewest (the dearest) the red ether pays for.</summary>
+        private static Wizard.CardListTemplate CardToCraft()
+        {
+            return ListCards()
+                .Where(c => Owned(c.CardId) < SAME_CARD_MAX && !Param(c.CardId).IsFoil && !Param(c.CardId).IsNotCraftDestruct
+                    && Param(c.CardId).UseRedEther > 0 && Param(c.CardId).UseRedEther <= PlayerStaticData.UserRedEtherCount)
+                .OrderBy(c => Owned(c.CardId)).ThenByDescending(c => Param(c.CardId).UseRedEther).FirstOrDefault();
         }
 
         /// <summary>The cards the card list shows.</summary>
