@@ -20,6 +20,7 @@ public static class UIPrefabs
 		ScreenPrefabs.Register();
 		BattlePrefabs.Register();
 		PracticePrefabs.Register();
+		StoryPrefabs.Register();
 	}
 
 	/// <summary>

@@ -99,6 +99,7 @@ namespace GameServer
             AddScreenApis();
             AddMyPageApis();
             AddPracticeApis();
+            AddStoryApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

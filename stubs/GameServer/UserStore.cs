@@ -70,6 +70,10 @@ namespace GameServer
         public SealedRun Sealed { get; set; } = new SealedRun();
         /// <summary>The quest stage started last, and each quest mission's count.</summary>
         public int QuestStageId { get; set; }
+        /// <summary>The story's chapters the user has finished, by story id.</summary>
+        public List<int> StoriesFinished { get; set; } = new List<int>();
+        /// <summary>The story chapters started last (story/start), finished by story/finish.</summary>
+        public List<int> StoriesStarted { get; set; } = new List<int>();
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
         /// <summary>When the practice battle under way started (server time), 0 when none is.</summary>
         public long PracticeStartedAt { get; set; }

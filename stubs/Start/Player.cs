@@ -30,6 +30,7 @@ namespace Start
         private bool m_TitleTapped;
         private CreateNameDynamicView m_NameView;
         private float m_NameViewSeenAt;
+        private float m_TipsTappedAt;
 
         public Player(Action<string> print)
         {
@@ -47,6 +48,7 @@ namespace Start
             TypeName();
             AnswerDialog(ui);
             SkipLoginBonus(ui);
+            TapFirstTips();
         }
 
         private static bool IsBusy()
@@ -140,6 +142,19 @@ namespace Start
         {
             m_Print("tap on the header's back button");
             Tap(header.BackButton.gameObject);
+        }
+
+        /// <summary>A first guide shown: its page turned by a tap, a second after the last, until it closes.</summary>
+        private void TapFirstTips()
+        {
+            Wizard.FirstTips tips = UnityEngine.Object.FindObjectOfType<Wizard.FirstTips>();
+            if (tips == null || Time.time - m_TipsTappedAt < 1f)
+            {
+                return;
+            }
+            m_TipsTappedAt = Time.time;
+            m_Print("first guide: tap");
+            Tap(tips.transform.Find("TapArea").gameObject);
         }
 
         /// <summary>The login bonus's skip button, once it shows.</summary>

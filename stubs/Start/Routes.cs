@@ -36,6 +36,9 @@ namespace Start
                 case "practice":
                     route.Practice(player);
                     break;
+                case "story":
+                    route.Story(player);
+                    break;
                 case "screens":
                     route.Screens(player);
                     break;

@@ -1,0 +1,102 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The prefabs of the story, its chapters and scenarios, the quests and the lottery, built in
+/// code in their plainest working form. UIPrefabs registers them.
+/// </summary>
+public static class StoryPrefabs
+{
+	public static void Register()
+	{
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "FirstTips", BuildFirstTips);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.AreaSelect, BuildAreaSelect);
+	}
+
+	/// <summary>A screen: inactive (UIManager shows the copy it makes), a panel with its script, the script's parts filled.</summary>
+	private static T View<T>(UIManager.ViewScene scene, int depth = 1) where T : UIBase
+	{
+		GameObject root = new GameObject(scene.ToString());
+		root.SetActive(false);
+		root.AddComponent<UIPanel>();
+		T view = root.AddComponent<T>();
+		PrefabBuilder.Fill(view, depth);
+		return view;
+	}
+
+	/// <summary>A section's chapters: the chapter list with its original button, the map and the chapter's summary.</summary>
+	public static GameObject BuildAreaSelect()
+	{
+		AreaSelectUI area = View<AreaSelectUI>(UIManager.ViewScene.AreaSelect);
+		// the map and its icons are parts of plain classes the screen holds
+		FillPlain(area.gameObject, PrefabBuilder.Get<AreaSelectBG>(area, "_BG"));
+		FillPlain(area.gameObject, PrefabBuilder.Get<AreaSelectMapIcon>(area, "_mapIcon"));
+		return area.gameObject;
+	}
+
+	/// <summary>
+	/// Fills the serialized fields of a plain class a screen holds, as PrefabBuilder.Fill does a
+	/// script's: an object, a part or a list of one part, each under a child of the screen.
+	/// </summary>
+	private static void FillPlain(GameObject parent, object holder)
+	{
+		foreach (FieldInfo field in holder.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true) || field.GetValue(holder) != null && !(field.GetValue(holder) is UnityEngine.Object))
+			{
+				continue;
+			}
+			Type type = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+			object part;
+			if (type == typeof(GameObject))
+			{
+				part = PrefabBuilder.Child(parent, field.Name);
+			}
+			else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			{
+				GameObject holderObj = new GameObject(field.Name);
+				Component component = PrefabBuilder.Child(parent, field.Name).AddComponent(type);
+				UnityEngine.Object.DestroyImmediate(holderObj);
+				if (component is MonoBehaviour)
+				{
+					PrefabBuilder.Fill(component);
+				}
+				part = component;
+			}
+			else
+			{
+				continue;
+			}
+			if (field.FieldType.IsArray)
+			{
+				Array array = Array.CreateInstance(type, 1);
+				array.SetValue(part, 0);
+				part = array;
+			}
+			field.SetValue(holder, part);
+		}
+	}
+
+	/// <summary>
+	/// A first guide: its panel faded in by its tween, the image and text of a page, the mark of a
+	/// next page, the mask, and the area whose tap turns the page.
+	/// </summary>
+	public static GameObject BuildFirstTips()
+	{
+		GameObject root = new GameObject("FirstTips");
+		UIPanel panel = root.AddComponent<UIPanel>();
+		TweenAlpha tween = root.AddComponent<TweenAlpha>();
+		tween.from = 0f;
+		tween.to = 1f;
+		tween.duration = FirstTips.TWEEN_ALPHA_TIME;
+		FirstTips tips = root.AddComponent<FirstTips>();
+		PrefabBuilder.Set(tips, "_panel", panel);
+		PrefabBuilder.Set(tips, "m_TweenAlpha", tween);
+		PrefabBuilder.Fill(tips);
+		UIButton tapArea = PrefabBuilder.Button(root, "TapArea");
+		EventDelegate.Add(tapArea.onClick, new EventDelegate(tips, "TipsClickCallBack"));
+		return root;
+	}
+}

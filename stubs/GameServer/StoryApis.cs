@@ -1,0 +1,141 @@
+// Stand-in for the game server's story: a section's chapters for the class (or character) chosen,
+// each ending in a battle against the computer, the next released once the one before is
+// finished; the decks to play one with, its start and its finish, which marks it cleared.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Apis
+    {
+        /// <summary>The chapters of each section and class, numbered from 1.</summary>
+        public const int STORY_CHAPTERS = 2;
+        /// <summary>The class whose leader the computer plays in a story battle, and its story logic (story_ai_setting).</summary>
+        public const int STORY_ENEMY_CLASS = 2;
+        public const int STORY_ENEMY_AI = 1;
+
+        private void AddStoryApis()
+        {
+            _sessionApis["story/info"] = StoryInfo;
+            _sessionApis["story/get_deck_list"] = StoryDeckList;
+            _sessionApis["story/start"] = StoryStart;
+            _sessionApis["story/finish"] = StoryFinish;
+        }
+
+        /// <summary>A chapter's story id: its section, class (or character) and chapter.</summary>
+        public static int StoryId(int sectionId, int charaId, int chapter)
+        {
+            return sectionId * 100000 + charaId * 100 + chapter;
+        }
+
+        /// <summary>
+        /// story/info (section_id, chara_id): the chapters of the section for the class chosen,
+        /// where each shows on the map, its battle and what the user has finished; a chapter is
+        /// released once the one before is finished.
+        /// </summary>
+        private JsonObject StoryInfo(Request request, User user)
+        {
+            int sectionId = request.Int("section_id");
+            int charaId = request.Int("chara_id");
+            if (!StorySections.Any(s => s.Id == sectionId))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonArray chapters = new JsonArray();
+            for (int chapter = 1; chapter <= STORY_CHAPTERS; chapter++)
+            {
+                int storyId = StoryId(sectionId, charaId, chapter);
+                JsonObject row = new JsonObject();
+                row["story_id"] = storyId;
+                row["chara_id"] = charaId;
+                row["chapter_id"] = chapter;
+                row["next_chapter_id"] = chapter < STORY_CHAPTERS ? chapter + 1 : 0;
+                row["x_coordinate"] = (chapter * 200).ToString();
+                row["y_coordinate"] = "0";
+                row["show_coordinate"] = 1;
+                row["show_subtitles"] = 0;
+                row["is_camera_ movable"] = 0;
+                row["battle_exists"] = true;
+                row["enemy_chara_id"] = STORY_ENEMY_CLASS;
+                row["enemy_class"] = STORY_ENEMY_CLASS;
+                row["enemy_ai_id"] = STORY_ENEMY_AI;
+                row["bg_file_name"] = sectionId.ToString();
+                row["battle3dfield_id"] = 0;
+                row["bgm_id"] = "0";
+                row["is_maintenance_chapter"] = false;
+                row["is_released"] = chapter == 1 || user.StoriesFinished.Contains(StoryId(sectionId, charaId, chapter - 1));
+                row["story_reward"] = new JsonArray();
+                JsonObject setting = new JsonObject();
+                setting["deck_class_id"] = charaId >= CLASS_ID_MIN && charaId <= CLASS_ID_MAX ? charaId : CLASS_ID_MIN;
+                setting["player_emotion_override"] = 0;
+                setting["enemy_emotion_override"] = 0;
+                setting["skin_id_override"] = 0;
+                setting["battle3dfield_id_override"] = 0;
+                setting["bgm_id_override"] = "0";
+                setting["deck_skin_id_override"] = 0;
+                row["battle_settings"] = new JsonArray(setting);
+                row["is_finish"] = user.StoriesFinished.Contains(storyId);
+                row["is_skipped"] = false;
+                chapters.Add(row);
+            }
+            JsonObject data = new JsonObject();
+            data["story_master_list"] = chapters;
+            data["maintenance_card_list"] = new JsonArray();
+            return Result(OK, user, data);
+        }
+
+        /// <summary>story/get_deck_list: the user's decks and the default decks to play a chapter with.</summary>
+        private JsonObject StoryDeckList(Request request, User user)
+        {
+            JsonObject data = new JsonObject();
+            data["user_deck_rotation"] = DeckRows(user, FORMAT_ROTATION);
+            data["user_deck_unlimited"] = DeckRows(user, FORMAT_UNLIMITED);
+            data["trial_deck_list"] = new JsonArray();
+            data["build_deck_list"] = new JsonArray();
+            data["default_deck_list"] = DefaultDecks();
+            data["maintenance_card_list"] = new JsonArray();
+            return Result(OK, user, data);
+        }
+
+        /// <summary>story/start (story_ids, deck_no): the chapters the user now plays; no special battle setting.</summary>
+        private JsonObject StoryStart(Request request, User user)
+        {
+            List<int> ids = (request.Params["story_ids"] as JsonArray ?? new JsonArray()).Select(id => int.Parse(id.ToString())).ToList();
+            if (ids.Count == 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u => u.StoriesStarted = ids);
+            JsonObject answer = Result(OK, user, null);
+            answer["data"] = new JsonArray(new JsonObject());
+            return answer;
+        }
+
+        /// <summary>
+        /// story/finish (story_id, is_success): a chapter started ends; won (or without a battle) it
+        /// is finished, and the class gains experience for the battle. A finish of a chapter not
+        /// started is refused.
+        /// </summary>
+        private JsonObject StoryFinish(Request request, User user)
+        {
+            int storyId = request.Int("story_id");
+            if (!user.StoriesStarted.Contains(storyId))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            bool success = request.Int("is_success") == 1;
+            JsonObject data = new JsonObject();
+            _server.Users.Update(user, u =>
+            {
+                u.StoriesStarted = new List<int>();
+                if (success && !u.StoriesFinished.Contains(storyId))
+                {
+                    u.StoriesFinished.Add(storyId);
+                }
+            });
+            data["reward_list"] = new JsonArray();
+            return Result(OK, user, data);
+        }
+    }
+}
