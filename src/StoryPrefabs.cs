@@ -13,6 +13,12 @@ public static class StoryPrefabs
 	{
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "FirstTips", BuildFirstTips);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.AreaSelect, BuildAreaSelect);
+		for (int id = 1; id <= 3; id++)
+		{
+			// a section map's effect (particles without art)
+			string effectName = "scn_map_world_" + id;
+			PrefabBuilder.Provide("effect2d/" + effectName, () => { GameObject effect = new GameObject(effectName); effect.AddComponent<ParticleSystem>(); return effect; });
+		}
 	}
 
 	/// <summary>A screen: inactive (UIManager shows the copy it makes), a panel with its script, the script's parts filled.</summary>
@@ -33,6 +39,11 @@ public static class StoryPrefabs
 		// the map and its icons are parts of plain classes the screen holds
 		FillPlain(area.gameObject, PrefabBuilder.Get<AreaSelectBG>(area, "_BG"));
 		FillPlain(area.gameObject, PrefabBuilder.Get<AreaSelectMapIcon>(area, "_mapIcon"));
+		// a chapter's button: its name scrolls in a panel of its own
+		ChapterSelectButton chapter = PrefabBuilder.Get<ChapterSelectButton>(area, "_chapterSelectButtonOriginal");
+		PrefabBuilder.Fill(PrefabBuilder.Get<UIMarquee>(chapter, "_chapterNameMarquee"));
+		// the chapter's rewards: the frame behind them
+		PrefabBuilder.Child(PrefabBuilder.Get<AreaSelInfo>(area, "ClearPresentInfo").gameObject, "WakuBack");
 		return area.gameObject;
 	}
 

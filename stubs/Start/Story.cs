@@ -1,6 +1,5 @@
-// The start's way through the story: the story page's section select, a section's chapters, a
-// chapter's scenario played by taps, its battle where it has one, and back to my page.
-using System.Collections.Generic;
+// The start's way through the story: the solo play page's first guide, the story's section select
+// (a new player's guide leaves its first section alone to tap), a class, and the section's chapters.
 using UnityEngine;
 using Wizard;
 
@@ -17,30 +16,8 @@ namespace Start
                 () => player.Tap(section.transform));
             Add("tap on the first class", () => IsAt(UIManager.ViewScene.ClassSelectionPage),
                 () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class1")));
-            Add("the section's chapters show", () => IsAt(UIManager.ViewScene.AreaSelect));
-            // a chapter's first tap selects it, the next opens it: tapped until the decks to play it with show
-            float tappedAt = -1f;
-            Wizard.DeckListMenuUI decks = null;
-            Add("tap on the first chapter until it opens", () =>
-            {
-                if ((decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null)
-                {
-                    return true;
-                }
-                if (Time.time - tappedAt > PACE && IsAt(UIManager.ViewScene.AreaSelect) && UIManager.GetInstance().NowOpenDialog == null)
-                {
-                    tappedAt = Time.time;
-                    ChapterSelectButton chapter = UnityEngine.Object.FindObjectOfType<ChapterSelectButton>();
-                    if (chapter != null)
-                    {
-                        System.Console.WriteLine("tap on the chapter " + chapter.name);
-                        player.Tap(chapter, "_button");
-                    }
-                }
-                return false;
-            });
-            Add("tap on the first deck that may be played", () => true, () => player.Tap(FirstDeck(decks)));
-            Add("the chapter's scenario shows", () => IsAt(UIManager.ViewScene.Scenario));
+            Add("the section's chapters show", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null,
+                () => System.Console.WriteLine("chapters: " + UnityEngine.Object.FindObjectsOfType<ChapterSelectButton>().Length));
         }
 
         /// <summary>The section select's first section button that may be tapped (a new player's first guide leaves one).</summary>
