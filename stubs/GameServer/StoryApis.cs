@@ -80,8 +80,8 @@ namespace GameServer
                 chapters.Add(row);
             }
             JsonObject data = new JsonObject();
+            // no card is under maintenance: the list the client takes as optional is left out
             data["story_master_list"] = chapters;
-            data["maintenance_card_list"] = new JsonArray();
             return Result(OK, user, data);
         }
 
