@@ -13,6 +13,8 @@ public static class StoryPrefabs
 	{
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "FirstTips", BuildFirstTips);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.AreaSelect, BuildAreaSelect);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Prologue, BuildPrologue);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Scenario, BuildScenario);
 		for (int id = 1; id <= 3; id++)
 		{
 			// a section map's effect (particles without art)
@@ -45,6 +47,34 @@ public static class StoryPrefabs
 		// the chapter's rewards: the frame behind them
 		PrefabBuilder.Child(PrefabBuilder.Get<AreaSelInfo>(area, "ClearPresentInfo").gameObject, "WakuBack");
 		return area.gameObject;
+	}
+
+	/// <summary>
+	/// The prologue of a class's first chapter: the background and its tap area, its effect (set
+	/// up by its own script), the text typed out, the class's character and information, and the
+	/// tap mark.
+	/// </summary>
+	public static GameObject BuildPrologue()
+	{
+		Prologue prologue = View<Prologue>(UIManager.ViewScene.Prologue);
+		PrefabBuilder.Get<ParticleSystem>(prologue, "BgEffect").gameObject.AddComponent<EffectSetUp>();
+		PrefabBuilder.Get<TypewriterEffect>(prologue, "m_PrologueTypeWriter").gameObject.AddComponent<UILabel>();
+		return prologue.gameObject;
+	}
+
+	/// <summary>
+	/// A chapter's scenario: its cameras, the background whose tap moves the scenario on, the
+	/// roots of characters, effects and the ending, the fades, the message window (its text typed
+	/// out), the buttons and the log and choice managers.
+	/// </summary>
+	public static GameObject BuildScenario()
+	{
+		ScenarioUI scenario = View<ScenarioUI>(UIManager.ViewScene.Scenario);
+		ScenarioMessageWindow window = PrefabBuilder.Get<ScenarioMessageWindow>(scenario, "_messageWindow");
+		UILabel message = PrefabBuilder.Get<UILabel>(window, "_messageLabel");
+		UnityEngine.Object.DestroyImmediate(PrefabBuilder.Get<TypewriterEffect>(window, "_messageTypewriterEffect").gameObject);
+		PrefabBuilder.Set(window, "_messageTypewriterEffect", message.gameObject.AddComponent<TypewriterEffect>());
+		return scenario.gameObject;
 	}
 
 	/// <summary>

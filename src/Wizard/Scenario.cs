@@ -259,7 +259,7 @@ namespace Wizard
                 bool individualIsDiff = paramDiffListCsv.IndexOf(baseIndividualParamDiffdName + ".csv") >= 0;
                 string individualParamName = individualIsDiff ? baseIndividualParamDiffdName : baseIndividualParamName;
                 ResourcesManager.AssetLoadPathType individualParamType = individualIsDiff ? ResourcesManager.AssetLoadPathType.StoryParamDiff
-                                                                                            : ResourcesManager.AssetLoadPathType.StoryParamBase;
+                                                                                            : ResourcesManager.AssetLoadPathType.StoryParam;
 
                 string nameTextName = "scenario_text_name";
                 ResourcesManager.AssetLoadPathType nameTextType = ResourcesManager.AssetLoadPathType.StoryText;

@@ -677,7 +677,7 @@ namespace GameServer
                     continue;
                 }
                 JsonObject row = new JsonObject();
-                row["deck_no"] = classId;
+                row["deck_no"] = DEFAULT_DECK_NO_OFFSET + classId;
                 row["deck_format"] = FORMAT_ROTATION;
                 row["class_id"] = classId;
                 row["deck_name"] = "";
@@ -689,6 +689,9 @@ namespace GameServer
             }
             return decks;
         }
+
+        /// <summary>A default deck's number: its class's id after this (the client finds a class's default deck so).</summary>
+        public const int DEFAULT_DECK_NO_OFFSET = 90;
 
         /// <summary>The default deck of that number (its class's), as DefaultDecks gives it; null when there is none.</summary>
         private Deck DefaultDeck(int deckNo)

@@ -18,6 +18,35 @@ namespace Start
                 () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class1")));
             Add("the section's chapters show", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null,
                 () => System.Console.WriteLine("chapters: " + UnityEngine.Object.FindObjectsOfType<ChapterSelectButton>().Length));
+            // a chapter's first tap selects it, the next opens it: the first chapter of a class is its prologue
+            TapUntil(player, "the first chapter", UIManager.ViewScene.AreaSelect, UIManager.ViewScene.Prologue,
+                () => PrefabBuilder.Get<Component>(UnityEngine.Object.FindObjectOfType<ChapterSelectButton>(), "_button").transform);
+            // the prologue's text, its class's character, then the chapter's scenario
+            TapUntil(player, "the prologue", UIManager.ViewScene.Prologue, UIManager.ViewScene.Scenario,
+                () => PrefabBuilder.Get<Component>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Prologue), "BgArea").transform);
+            // the scenario's messages, each tapped on until its commands have run to their end and the battle shows
+            TapUntil(player, "the scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.Battle,
+                () => PrefabBuilder.Get<GameObject>(((ScenarioUI)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Scenario)).Background, "_collider").transform);
+        }
+
+        /// <summary>A screen's object tapped, a pace apart, until the next screen shows.</summary>
+        private void TapUntil(Player player, string name, UIManager.ViewScene at, UIManager.ViewScene next, System.Func<Transform> target)
+        {
+            float tappedAt = -1f;
+            Add("tap on " + name + " until " + next + " shows", () =>
+            {
+                if (IsAt(next))
+                {
+                    return true;
+                }
+                if (Time.time - tappedAt > PACE && IsAt(at) && UIManager.GetInstance().NowOpenDialog == null)
+                {
+                    tappedAt = Time.time;
+                    System.Console.WriteLine("tap on " + name);
+                    player.Tap(target());
+                }
+                return false;
+            });
         }
 
         /// <summary>The section select's first section button that may be tapped (a new player's first guide leaves one).</summary>
