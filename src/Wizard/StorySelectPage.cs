@@ -434,6 +434,9 @@ namespace Wizard
 				// On a redirect this runs before LoadImages, while _firstTipsTapEffect is still
 				// unset.
 				_firstTipsTapEffect.gameObject.SetActive(false);
+				// the guide is followed: the page, its header and the footer are free again
+				SetDisableBtnWithoutWazawaiSection(false);
+				Data.IsDisplayStoryFirstTips = false;
 			}
 
 			//ストーリーのプロローグ

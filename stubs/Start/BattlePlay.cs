@@ -8,9 +8,9 @@ namespace Start
     {
         /// <summary>
         /// The battle shown: the mulligan submitted, each of the player's turns ended, then the
-        /// result, and from its home button my page again.
+        /// result, and from its home button my page again (or the view the battle goes back to).
         /// </summary>
-        private void PlayBattle(Player player)
+        private void PlayBattle(Player player, UIManager.ViewScene back = UIManager.ViewScene.MyPage)
         {
             Add("mulligan: keep the hand", () => IsIdle() && (Battle.GetCurrentPhase() is MulliganPhase || Battle.GetCurrentPhase() is NetworkMulliganPhase),
                 () => Battle.MulliganSubmit());
@@ -28,7 +28,7 @@ namespace Start
             UIButton home = null;
             Add("tap on the result's home button", () => Battle != null && Battle.BattleResultControl != null && Battle.BattleResultControl.HomeBtnObj != null
                 && (home = Battle.BattleResultControl.HomeBtnObj.buttons[0]) != null && home.gameObject.activeInHierarchy && home.onClick.Count > 0, () => player.Tap(home));
-            Add("my page", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.MyPage);
+            Add(back == UIManager.ViewScene.MyPage ? "my page" : back + " again", () => UIManager.GetInstance().GetCurrentScene() == back);
         }
 
         private static BattleManagerBase Battle

@@ -27,6 +27,15 @@ namespace Start
             // the scenario's messages, each tapped on until its commands have run to their end and the battle shows
             TapUntil(player, "the scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.Battle,
                 () => PrefabBuilder.Get<GameObject>(((ScenarioUI)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Scenario)).Background, "_collider").transform);
+            // the battle to its result; a story's result goes back to the section's chapters
+            PlayBattle(player, UIManager.ViewScene.AreaSelect);
+            // back from the chapters: the class selection, the section select, my page
+            foreach (UIManager.ViewScene scene in new[] { UIManager.ViewScene.AreaSelect, UIManager.ViewScene.ClassSelectionPage, UIManager.ViewScene.StorySelectPage })
+            {
+                UIManager.ViewScene at = scene;
+                Add(at + " shows", () => IsAt(at) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
+            }
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage));
         }
 
         /// <summary>A screen's object tapped, a pace apart, until the next screen shows.</summary>
