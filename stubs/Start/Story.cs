@@ -36,6 +36,9 @@ namespace Start
                 Add(at + " shows", () => IsAt(at) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
             }
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage));
+            // the quests from the solo play page's quest card: the quest page, and back
+            OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_questButton", UIManager.ViewScene.QuestSelectionPage);
+            Add("my page again", () => IsAt(UIManager.ViewScene.MyPage));
         }
 
         /// <summary>A screen's object tapped, a pace apart, until the next screen shows.</summary>
