@@ -1,6 +1,8 @@
 // Stand-in for the game server's story: a section's chapters for the class (or character) chosen,
 // each ending in a battle against the computer, the next released once the one before is
-// finished; the decks to play one with, its start and its finish, which marks it cleared.
+// finished; the decks to play one with, its start and its finish, which marks it cleared. The
+// lottery: a campaign of the month whose boxes open as the user's login days add up.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -21,6 +23,8 @@ namespace GameServer
             _sessionApis["story/get_deck_list"] = StoryDeckList;
             _sessionApis["story/start"] = StoryStart;
             _sessionApis["story/finish"] = StoryFinish;
+            _sessionApis["lottery/info"] = LotteryInfo;
+            _sessionApis["lottery/Receive"] = LotteryReceive;
         }
 
         /// <summary>A chapter's story id: its section, class (or character) and chapter.</summary>
@@ -135,6 +139,96 @@ namespace GameServer
                 }
             });
             data["reward_list"] = new JsonArray();
+            return Result(OK, user, data);
+        }
+    
+        /// <summary>The lottery's campaign: its boxes, one a mission, the n-th opened on the user's n-th login day.</summary>
+        public const int LOTTERY_CAMPAIGN_ID = 1;
+        public const int LOTTERY_BOXES = 8;
+        /// <summary>The rupies in the n-th box: n times this.</summary>
+        public const int LOTTERY_RUPY = 100;
+        public const int LOTTERY_NOT_RECEIVED = 4;
+        public const int LOTTERY_RECEIVED = 5;
+        public const int LOTTERY_NOT_ACHIEVED = 6;
+
+        /// <summary>The campaign's times as the client reads them: China Standard Time, "yyyy-MM-dd HH:mm:ss".</summary>
+        private static string CstTime(DateTimeOffset time)
+        {
+            return time.ToOffset(TimeSpan.FromHours(8)).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A lottery box: its mission, state for the user and, once opened, the rupies it gave.</summary>
+        private static JsonObject LotteryBox(User user, int missionId, bool isCurrent)
+        {
+            bool received = user.LotteryReceived.Contains(missionId);
+            JsonObject row = new JsonObject();
+            row["mission_id"] = missionId;
+            row["status"] = received ? LOTTERY_RECEIVED : user.LoginBonusCount >= missionId ? LOTTERY_NOT_RECEIVED : LOTTERY_NOT_ACHIEVED;
+            row["grade_id"] = missionId;
+            row["is_current"] = isCurrent ? 1 : 0;
+            row["lottery_id"] = 0;
+            row["lottery_url"] = "";
+            row["dialog_message"] = "";
+            row["description_message"] = "Login day " + missionId;
+            JsonArray got = new JsonArray();
+            if (received)
+            {
+                JsonObject reward = new JsonObject();
+                reward["reward_type"] = GOODS_RUPY;
+                reward["reward_id"] = 0;
+                reward["reward_got_num"] = missionId * LOTTERY_RUPY;
+                got.Add(reward);
+            }
+            row["got_reward_list"] = got;
+            return row;
+        }
+
+        /// <summary>
+        /// lottery/info (campaign_id): the month's campaign, its times (the boxes are delivered a
+        /// week after it ends) and its boxes; the current box is the first not yet opened.
+        /// </summary>
+        private JsonObject LotteryInfo(Request request, User user)
+        {
+            DateTimeOffset now = DateTimeOffset.UtcNow;
+            DateTimeOffset begin = new DateTimeOffset(now.Year, now.Month, 1, 0, 0, 0, TimeSpan.Zero);
+            JsonObject data = new JsonObject();
+            data["campaign_id"] = LOTTERY_CAMPAIGN_ID;
+            data["info_url"] = "";
+            data["start_time"] = CstTime(begin);
+            data["end_time"] = CstTime(begin.AddMonths(1).AddSeconds(-1));
+            data["close_time"] = CstTime(begin.AddMonths(1).AddDays(7));
+            data["campaign_banner"] = "lottery_banner_" + LOTTERY_CAMPAIGN_ID;
+            data["campaign_bg_image"] = "bg_lottery_" + LOTTERY_CAMPAIGN_ID;
+            JsonArray boxes = new JsonArray();
+            int current = Enumerable.Range(1, LOTTERY_BOXES).FirstOrDefault(m => !user.LotteryReceived.Contains(m));
+            for (int missionId = 1; missionId <= LOTTERY_BOXES; missionId++)
+            {
+                boxes.Add(LotteryBox(user, missionId, missionId == current));
+            }
+            data["lottery_reward_list"] = boxes;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// lottery/Receive (mission_id): a box whose login day the user has reached opens once: its
+        /// rupies go to the user, and the answer is the opened box with the user's rupies.
+        /// </summary>
+        private JsonObject LotteryReceive(Request request, User user)
+        {
+            int missionId = request.Int("mission_id");
+            if (missionId < 1 || missionId > LOTTERY_BOXES || user.LoginBonusCount < missionId || user.LotteryReceived.Contains(missionId))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u =>
+            {
+                u.LotteryReceived.Add(missionId);
+                u.Rupy += missionId * LOTTERY_RUPY;
+            });
+            JsonObject box = LotteryBox(user, missionId, false);
+            box["reward_list"] = new JsonArray(GoodsRow(GOODS_RUPY, 0, user.Rupy));
+            JsonObject data = new JsonObject();
+            data["lottery_reward"] = box;
             return Result(OK, user, data);
         }
     }

@@ -74,6 +74,8 @@ namespace GameServer
         public List<int> StoriesFinished { get; set; } = new List<int>();
         /// <summary>The story chapters started last (story/start), finished by story/finish.</summary>
         public List<int> StoriesStarted { get; set; } = new List<int>();
+        /// <summary>The lottery boxes the user has opened, by their mission.</summary>
+        public List<int> LotteryReceived { get; set; } = new List<int>();
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
         /// <summary>When the practice battle under way started (server time), 0 when none is.</summary>
         public long PracticeStartedAt { get; set; }
