@@ -42,6 +42,12 @@ namespace Start
                 case "screens":
                     route.Screens(player);
                     break;
+                case "decks":
+                    route.Decks(player);
+                    break;
+                case "arena":
+                    route.Arena(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
