@@ -101,6 +101,7 @@ namespace GameServer
             AddMyPageApis();
             AddPracticeApis();
             AddStoryApis();
+            AddSocialApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

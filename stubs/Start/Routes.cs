@@ -39,6 +39,9 @@ namespace Start
                 case "story":
                     route.Story(player);
                     break;
+                case "social":
+                    route.Social(player);
+                    break;
                 case "screens":
                     route.Screens(player);
                     break;
