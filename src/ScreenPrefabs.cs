@@ -28,7 +28,6 @@ public static class ScreenPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TwoPick, BuildTwoPick);
 		ProvideView<ColosseumUI>(UIManager.ViewScene.Colosseum);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Guild, BuildGuild);
-		ProvideView<Wizard.Lottery.LotteryPage>(UIManager.ViewScene.LotteryPage);
 	}
 
 	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase

@@ -15,6 +15,10 @@ public static class StoryPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.AreaSelect, BuildAreaSelect);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Prologue, BuildPrologue);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Scenario, BuildScenario);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.LotteryPage, BuildLottery);
+		PrefabBuilder.Provide("UI/layoutParts/RankWinnerRewardResultPanel", BuildRewardResultPanel);
+		// a lottery box's opening (particles without art)
+		PrefabBuilder.Provide("effect2d/cmn_arena_treasure_6", () => new GameObject("cmn_arena_treasure_6"));
 		for (int id = 1; id <= 3; id++)
 		{
 			// a section map's effect (particles without art)
@@ -75,6 +79,33 @@ public static class StoryPrefabs
 		UnityEngine.Object.DestroyImmediate(PrefabBuilder.Get<TypewriterEffect>(window, "_messageTypewriterEffect").gameObject);
 		PrefabBuilder.Set(window, "_messageTypewriterEffect", message.gameObject.AddComponent<TypewriterEffect>());
 		return scenario.gameObject;
+	}
+
+	/// <summary>
+	/// The lottery: its campaign's texts and images, the grid of boxes copied from the original
+	/// boxes (each with its texts, reward image and box image), the double chance's box and the
+	/// mission boxes' list.
+	/// </summary>
+	public static GameObject BuildLottery()
+	{
+		Wizard.Lottery.LotteryPage lottery = View<Wizard.Lottery.LotteryPage>(UIManager.ViewScene.LotteryPage);
+		foreach (string original in new[] { "_originalTreasureBox", "_originalTreasureBox2" })
+		{
+			PrefabBuilder.Fill(PrefabBuilder.Get<GameObject>(lottery, original).AddComponent<Wizard.Lottery.LotteryTreasureBox>());
+		}
+		PrefabBuilder.Fill(PrefabBuilder.Get<GameObject>(lottery, "_missionListTreasureBoxOriginal").AddComponent<Wizard.Lottery.LotteryMissionTreasureBox>());
+		return lottery.gameObject;
+	}
+
+	/// <summary>A box's opening: its backdrop, window and box sprites and its message, on a panel of its own.</summary>
+	public static GameObject BuildRewardResultPanel()
+	{
+		GameObject root = new GameObject("RankWinnerRewardResultPanel");
+		root.AddComponent<UIPanel>();
+		NguiObjs parts = root.AddComponent<NguiObjs>();
+		parts.sprites = new[] { PrefabBuilder.Sprite(root, "Bg"), PrefabBuilder.Sprite(root, "Window"), PrefabBuilder.Sprite(root, "Box") };
+		parts.labels = new[] { PrefabBuilder.Label(root, "Message") };
+		return root;
 	}
 
 	/// <summary>
