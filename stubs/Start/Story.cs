@@ -1,5 +1,6 @@
 // The start's way through the story: the solo play page's first guide, the story's section select
-// (a new player's guide leaves its first section alone to tap), a class, and the section's chapters.
+// (a new player's guide leaves its first section alone to tap), a class, the section's chapters, the
+// first chapter's prologue, scenario and battle, back to my page, then the quest page and back.
 using UnityEngine;
 using Wizard;
 
@@ -7,7 +8,7 @@ namespace Start
 {
     public sealed partial class Route
     {
-        /// <summary>The story from the solo play page's story button.</summary>
+        /// <summary>The story from the solo play page's story button, then the quests from its quest button.</summary>
         private void Story(Player player)
         {
             OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_storyButton", UIManager.ViewScene.StorySelectPage, false);
