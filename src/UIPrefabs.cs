@@ -22,6 +22,7 @@ public static class UIPrefabs
 		BattlePrefabs.Register();
 		PracticePrefabs.Register();
 		ArenaPrefabs.Register();
+		StoryPrefabs.Register();
 	}
 
 	/// <summary>
