@@ -20,6 +20,23 @@ public static class PrefabBuilder
 	}
 
 	/// <summary>
+	/// The effect list at listPath as the effect manager reads it: each effect's type and number of
+	/// copies ({ "TYPE", "NUM" }), its prefab a plain object named in the list under folder, found
+	/// under readerFolder + folder (the folder its reader puts before the list's paths), no sound.
+	/// </summary>
+	public static void ProvideEffects(string listPath, string folder, string readerFolder, params string[][] effects)
+	{
+		List<string> rows = new List<string>();
+		foreach (string[] effect in effects)
+		{
+			string name = effect[0].ToLowerInvariant();
+			Provide(readerFolder + folder + name, () => new GameObject(name));
+			rows.Add("{\"TYPE\":\"" + effect[0] + "\",\"PATH\":\"" + folder + name + "\",\"SEPATH\":\"\",\"NUM\":\"" + effect[1] + "\"}");
+		}
+		Resources.Provide(listPath, () => new TextAsset("[" + string.Join(",", rows) + "]"));
+	}
+
+	/// <summary>
 	/// Sets the serialized field name of the component, public or [SerializeField].
 	/// </summary>
 	public static void Set(Component component, string name, object value)

@@ -82,27 +82,15 @@ public static class ShopPrefabs
 	}
 
 	/// <summary>
-	/// The effects kept ready from the start (the touch effects' data, each effect's type, prefab
-	/// and number): the card detail's crafting and destructing, a track for each particle of a
-	/// card of the highest rarity.
+	/// The effects kept ready from the start (the touch effects' data): the card detail's crafting
+	/// and destructing, a track for each particle of a card of the highest rarity.
 	/// </summary>
 	private static void ProvideResidentEffects()
 	{
-		string[][] effects =
-		{
+		PrefabBuilder.ProvideEffects("Json/TouchEffectData", "Effect/", "",
 			new[] { "CMN_CRAFT_CARD_1", "1" }, new[] { "CMN_CRAFT_CARD_2", "1" }, new[] { "CMN_CRAFT_TRACK_1", "4" },
 			new[] { "CMN_CRAFT_ICON_1", "1" }, new[] { "CMN_CRAFT_SPLASH_1", "1" }, new[] { "CMN_CRAFT_SPLASH_2", "1" },
-			new[] { "CMN_CRAFT_SPLASH_3", "1" }, new[] { "CMN_CRAFT_SPLASH_4", "1" },
-		};
-		List<string> rows = new List<string>();
-		foreach (string[] effect in effects)
-		{
-			string name = effect[0].ToLowerInvariant();
-			string path = "Effect/" + name;
-			PrefabBuilder.Provide(path, () => new GameObject(name));
-			rows.Add("{\"TYPE\":\"" + effect[0] + "\",\"PATH\":\"" + path + "\",\"NUM\":\"" + effect[1] + "\"}");
-		}
-		Resources.Provide("Json/TouchEffectData", () => new TextAsset("[" + string.Join(",", rows) + "]"));
+			new[] { "CMN_CRAFT_SPLASH_3", "1" }, new[] { "CMN_CRAFT_SPLASH_4", "1" });
 	}
 
 	private static string PackAssetPath(string name, Cute.ResourcesManager.AssetLoadPathType type)
