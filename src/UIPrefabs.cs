@@ -23,6 +23,7 @@ public static class UIPrefabs
 		PracticePrefabs.Register();
 		ArenaPrefabs.Register();
 		StoryPrefabs.Register();
+		SettingsPrefabs.Register();
 	}
 
 	/// <summary>

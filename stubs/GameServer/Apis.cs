@@ -102,6 +102,7 @@ namespace GameServer
             AddPracticeApis();
             AddStoryApis();
             AddSocialApis();
+            AddSettingsApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

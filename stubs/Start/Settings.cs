@@ -1,0 +1,83 @@
+// The start's way through the other page's remaining buttons: the settings (the sound turned off,
+// kept when they open again), the replays, the item history, a serial code, the real name's
+// registration and the data link.
+using System;
+using UnityEngine;
+using Wizard;
+using Wizard.Dialog.Setting;
+
+namespace Start
+{
+    public sealed partial class Route
+    {
+        /// <summary>The other page's buttons that open the game's own dialogs, each doing its job and closed in turn.</summary>
+        private void Settings(Player player)
+        {
+            // the settings: the sound turned off, then the settings again show it off
+            SettingBase setting = null;
+            OtherButton(player, "_btnSetting", "OtherTop_0003");
+            Add("tap on the sound's toggle", () => (setting = OpenDialog().GetComponentInChildren<SettingBase>()) != null,
+                () => player.Tap(setting.FindItem(SettingBase.ID.SOUND), "_toggle"));
+            Add("settings: OK", () => PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.SOUND_MUTE), () => TapDialogButton(player, 1));
+            OtherButton(player, "_btnSetting", "OtherTop_0003");
+            Add("settings again: the sound is kept off", () => (setting = OpenDialog().GetComponentInChildren<SettingBase>()) != null
+                && !((ItemToggle)setting.FindItem(SettingBase.ID.SOUND)).GetValue(), () => TapDialogButton(player, 1));
+
+            // the replays: none kept, the list says so
+            OtherButton(player, "_btnReplay", "OtherTop_0033");
+            Add("replays: none", () => PrefabBuilder.Get<GameObject>(OpenDialog().GetComponentInChildren<ReplayDialog>(), "_noReplayLabel").activeSelf,
+                () => TapDialogButton(player, 1));
+
+            // the items got: the history's list
+            OtherButton(player, "_btnItemsHistory", "Mail_0050");
+            Add("item history shows", () => OpenDialog().GetComponentInChildren<DialogRewardScroll>() != null,
+                () => { Console.WriteLine("items got: " + Data.ItemAcquireHistoryInfo.Histories.Count); TapDialogButton(player, 1); });
+
+            // a serial code typed and sent: the server's refusal
+            OtherButton(player, "_btnCodeInput", "Nt_Serialcode_001");
+            DialogBase codeInput = null;
+            Add("type a serial code, then send it", () => (codeInput = OpenDialog()) != null,
+                () => { codeInput.GetComponentInChildren<UIInput>().value = "abc123"; TapDialogButton(player, 1); });
+            DialogBase answer = null;
+            Add("the code's answer", () => (answer = OpenDialog()) != null && answer != codeInput && answer.GetTitleLabelStr() == Data.SystemText.Get("Nt_Serialcode_006"),
+                () => { Console.WriteLine("serial code refused: " + DialogText(answer)); TapDialogButton(player, 1); });
+            Add(null, () => OpenDialog() == codeInput, () => player.Tap(codeInput.transform.Find("CloseButton")));
+
+            // the real name's registration: shown, closed unsent (the restart it ends in belongs to the title)
+            OtherButton(player, "_btnRegistName", "Nt_RealName_003");
+            Add(null, () => true, () => OpenDialog().Close());
+
+            // the data link: the game's notice of the transfer
+            OtherButton(player, "_btnData", "Account_0001");
+            Add("data link: cancel", () => true, () => { Console.WriteLine("data link: " + DialogText(OpenDialog())); TapDialogButton(player, 2); });
+            Add("my page", () => OpenDialog() == null && IsAt(UIManager.ViewScene.MyPage));
+        }
+
+        /// <summary>The other page's button, its dialog shown with its title.</summary>
+        private void OtherButton(Player player, string name, string titleKey)
+        {
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && OpenDialog() == null,
+                () => { Footer footer = UIManager.GetInstance()._Footer; if (footer.CurrentIndex != (int)Footer.Kind.Other) { player.TapFooter(footer, Footer.Kind.Other); } });
+            Add("tap on " + name, () => OtherButtons() != null && OtherButtons().gameObject.activeInHierarchy && PrefabBuilder.Get<Component>(OtherButtons(), name).gameObject.activeInHierarchy,
+                () => player.Tap(OtherButtons(), name));
+            Add(titleKey + " shows", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get(titleKey));
+        }
+
+        /// <summary>The dialog on top, once it waits for input.</summary>
+        private static DialogBase OpenDialog()
+        {
+            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+            return dialog != null && dialog.GetNowScene() == DialogBase.DialogScene.WAIT ? dialog : null;
+        }
+
+        private static void TapDialogButton(Player player, int button)
+        {
+            player.Tap(OpenDialog().transform.Find("ButtonBase/Button" + button));
+        }
+
+        private static string DialogText(DialogBase dialog)
+        {
+            return dialog.transform.Find("ScrollView/DetailMsg").GetComponent<UILabel>().text;
+        }
+    }
+}
