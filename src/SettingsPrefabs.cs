@@ -12,6 +12,36 @@ public static class SettingsPrefabs
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "OptionSetting", BuildOptionSetting);
 	}
 
+	/// <summary>The other page's buttons' parts: the item history's scroll list.</summary>
+	public static void AddOtherButtonParts(Wizard.MyPageOtherButtons buttons)
+	{
+		PrefabBuilder.Set(buttons, "_dialogRewardScroll", BuildRewardScroll());
+	}
+
+	/// <summary>
+	/// The item history's list: a scroll view whose wrapped rows are copies of the row, its scroll
+	/// bar sized by the rows, and the label shown while the history is empty.
+	/// </summary>
+	private static GameObject BuildRewardScroll()
+	{
+		GameObject root = new GameObject("DialogRewardScroll");
+		DialogRewardScroll scroll = root.AddComponent<DialogRewardScroll>();
+		GameObject view = PrefabBuilder.Child(root, "ScrollView");
+		view.AddComponent<UIPanel>();
+		PrefabBuilder.Set(scroll, "ScrollView", view.AddComponent<UIScrollView>());
+		UIWrapContentWizard wrap = PrefabBuilder.Child<UIWrapContentWizard>(view, "WrapContent");
+		PrefabBuilder.Set(scroll, "WrapContent", wrap);
+		GameObject bar = PrefabBuilder.Child(root, "ScrollBar");
+		PrefabBuilder.Sprite(bar, "Foreground");
+		bar.AddComponent<UIScrollBar>();
+		PrefabBuilder.Set(scroll, "ScrollBar", bar.AddComponent<UIScrollBarWrapContent>());
+		WrapContentsScrollBarSize size = PrefabBuilder.Child<WrapContentsScrollBarSize>(view, "Contents");
+		size.wrapContent = wrap;
+		PrefabBuilder.Set(scroll, "WrapScrollbar", size);
+		PrefabBuilder.Fill(scroll);
+		return root;
+	}
+
 	/// <summary>
 	/// The settings: the scroll view its rows go in, and the toggle and slider rows it copies
 	/// (title, toggle or slider, separator line).

@@ -33,7 +33,7 @@ namespace Start
             Add("item history shows", () => OpenDialog().GetComponentInChildren<DialogRewardScroll>() != null,
                 () => { Console.WriteLine("items got: " + Data.ItemAcquireHistoryInfo.Histories.Count); TapDialogButton(player, 1); });
 
-            // a serial code typed and sent: the server's refusal
+            // a serial code typed and sent (the input closes): the server's refusal
             OtherButton(player, "_btnCodeInput", "Nt_Serialcode_001");
             DialogBase codeInput = null;
             Add("type a serial code, then send it", () => (codeInput = OpenDialog()) != null,
@@ -41,7 +41,6 @@ namespace Start
             DialogBase answer = null;
             Add("the code's answer", () => (answer = OpenDialog()) != null && answer != codeInput && answer.GetTitleLabelStr() == Data.SystemText.Get("Nt_Serialcode_006"),
                 () => { Console.WriteLine("serial code refused: " + DialogText(answer)); TapDialogButton(player, 1); });
-            Add(null, () => OpenDialog() == codeInput, () => player.Tap(codeInput.transform.Find("CloseButton")));
 
             // the real name's registration: shown, closed unsent (the restart it ends in belongs to the title)
             OtherButton(player, "_btnRegistName", "Nt_RealName_003");
@@ -70,9 +69,11 @@ namespace Start
             return dialog != null && dialog.GetNowScene() == DialogBase.DialogScene.WAIT ? dialog : null;
         }
 
+        /// <summary>The dialog's button (1 is the first), or its close button where it shows no buttons.</summary>
         private static void TapDialogButton(Player player, int button)
         {
-            player.Tap(OpenDialog().transform.Find("ButtonBase/Button" + button));
+            Transform target = OpenDialog().transform.Find("ButtonBase/Button" + button);
+            player.Tap(target.gameObject.activeInHierarchy ? target : OpenDialog().transform.Find("CloseButton"));
         }
 
         private static string DialogText(DialogBase dialog)
