@@ -10,6 +10,28 @@ public static class SettingsPrefabs
 	public static void Register()
 	{
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "OptionSetting", BuildOptionSetting);
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "AccountBase", BuildAccountBase);
+	}
+
+	/// <summary>
+	/// The data link's page: its containers (the top one with its line), the ID and password
+	/// input, the password setting, and a button of each way of transfer.
+	/// </summary>
+	private static GameObject BuildAccountBase()
+	{
+		// built inactive, the page waking once its parts are there
+		GameObject root = new GameObject("AccountBase");
+		root.SetActive(false);
+		Wizard.AccountBase account = root.AddComponent<Wizard.AccountBase>();
+		PrefabBuilder.Fill(account, 2);
+		PrefabBuilder.Child(PrefabBuilder.Get<GameObject>(account, "TopContainer"), "line");
+		foreach (NguiObjs buttons in new[] { account.BtnTransferCode, account.BtnGameCenter, account.BtnGoogle, account.BtnFaceBook, account.BtnApple, account.ButtonGetCode })
+		{
+			buttons.buttons = new[] { PrefabBuilder.Button(buttons.gameObject, "Button") };
+			buttons.labels = new[] { PrefabBuilder.Label(buttons.gameObject, "TopLabel"), PrefabBuilder.Label(buttons.gameObject, "BottomLabel") };
+		}
+		root.SetActive(true);
+		return root;
 	}
 
 	/// <summary>The other page's buttons' parts: the item history's scroll list.</summary>

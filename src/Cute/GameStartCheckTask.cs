@@ -11,7 +11,7 @@ namespace Cute
         /// </summary>
         public static bool IsSocialAccountDataTransNotSetAndTutorialClear;
         public static bool IsTutorialClear;
-        public static List<CuteNetworkDefine.ACCOUNT_TYPE> IsSocialAccountDataTransSet;
+        public static List<CuteNetworkDefine.ACCOUNT_TYPE> IsSocialAccountDataTransSet = new List<CuteNetworkDefine.ACCOUNT_TYPE>();
         public static bool IsSetTransitionPassword;
         public static int _tosId;
         public static int _privacyPolicyId;

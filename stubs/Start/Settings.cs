@@ -46,9 +46,12 @@ namespace Start
             OtherButton(player, "_btnRegistName", "Nt_RealName_003");
             Add(null, () => true, () => OpenDialog().Close());
 
-            // the data link: the game's notice of the transfer
+            // the data link: the game's notice of the transfer, then its page of the ways to transfer
             OtherButton(player, "_btnData", "Account_0001");
-            Add("data link: cancel", () => true, () => { Console.WriteLine("data link: " + DialogText(OpenDialog())); TapDialogButton(player, 2); });
+            DialogBase notice = null;
+            Add("data link: go on", () => (notice = OpenDialog()) != null, () => { Console.WriteLine("data link: " + DialogText(notice)); TapDialogButton(player, 1); });
+            Add("data link: its page, closed", () => OpenDialog() != null && OpenDialog() != notice && OpenDialog().GetComponentInChildren<AccountBase>() != null,
+                () => { Console.WriteLine("data link page: " + OpenDialog().GetComponentInChildren<AccountBase>().BtnTransferCode.labels[0].text); TapDialogButton(player, 1); });
             Add("my page", () => OpenDialog() == null && IsAt(UIManager.ViewScene.MyPage));
         }
 
