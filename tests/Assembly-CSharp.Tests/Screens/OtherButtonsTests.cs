@@ -6,7 +6,8 @@ namespace Wizard.Tests.Screens
 {
     /// <summary>
     /// The other page's buttons, tapped as my page shows them: the settings keep a change, the
-    /// item history lists what the server answers, and a serial code gets the server's answer.
+    /// item history lists what the server answers, a serial code gets the server's answer, and
+    /// the data link goes on to its page.
     /// </summary>
     public sealed class OtherButtonsTests
     {
@@ -82,6 +83,24 @@ namespace Wizard.Tests.Screens
                 game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog != input && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
                 Assert.Equal("Nt_Serialcode_006", ui.NowOpenDialog.GetTitleLabelStr());
                 Assert.Contains("Nt_Serialcode_008", GameAtMyPage.Texts(ui.NowOpenDialog));
+                ui.dialogAllClear();
+            }
+        }
+
+        [Fact]
+        public void TheDataLinkGoesOnFromItsNoticeToThePageOfTransferWays()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                DialogBase notice = Tap(game, Buttons(), "_btnData");
+                Assert.Contains("Account_0098", GameAtMyPage.Texts(notice));
+                UICamera.Notify(notice.transform.Find("ButtonBase/Button1").gameObject, "OnClick", null);
+                UIManager ui = UIManager.GetInstance();
+                game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog != notice && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
+                AccountBase page = ui.NowOpenDialog.GetComponentInChildren<AccountBase>();
+                Assert.Equal("Account_0001", ui.NowOpenDialog.GetTitleLabelStr());
+                Assert.Equal("Account_0094", page.BtnTransferCode.labels[0].text);
+                Assert.False(page.BtnGoogle.gameObject.activeSelf);
                 ui.dialogAllClear();
             }
         }
