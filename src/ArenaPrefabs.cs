@@ -94,22 +94,7 @@ public static class ArenaPrefabs
 		{
 			row.sprites[i] = PrefabBuilder.Sprite(row.gameObject, "Sprite" + i);
 		}
-		row.labels = new UILabel[labels];
-		for (int i = 0; i < labels; i++)
-		{
-			row.labels[i] = PrefabBuilder.Label(row.gameObject, "Label" + i);
-		}
-		row.textures = new UITexture[textures];
-		for (int i = 0; i < textures; i++)
-		{
-			row.textures[i] = PrefabBuilder.Texture(row.gameObject, "Texture" + i);
-		}
-		row.buttons = new UIButton[buttons];
-		for (int i = 0; i < buttons; i++)
-		{
-			row.buttons[i] = PrefabBuilder.Button(row.gameObject, "Button" + i);
-		}
-		return row;
+		return ScreenPrefabs.Row(row, labels, textures, buttons);
 	}
 
 	/// <summary>

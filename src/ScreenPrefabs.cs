@@ -71,7 +71,14 @@ public static class ScreenPrefabs
 				}
 			}
 		}
-		// a wrapped list scrolls in a scroll view of its own
+		InScrollViews(root);
+		root.SetActive(active);
+		return script;
+	}
+
+	/// <summary>Each wrapped list that has none scrolls in a scroll view of its own.</summary>
+	internal static void InScrollViews(GameObject root)
+	{
 		foreach (UIWrapContent wrap in root.GetComponentsInChildren<UIWrapContent>(true))
 		{
 			if (wrap.GetComponentInParent<UIScrollView>() == null)
@@ -82,8 +89,6 @@ public static class ScreenPrefabs
 				wrap.transform.parent = scrollView.transform;
 			}
 		}
-		root.SetActive(active);
-		return script;
 	}
 
 	/// <summary>
@@ -218,7 +223,7 @@ public static class ScreenPrefabs
 	}
 
 	/// <summary>A list's row: the labels, textures and buttons it shows, by index.</summary>
-	private static NguiObjs Row(NguiObjs row, int labels, int textures, int buttons)
+	internal static NguiObjs Row(NguiObjs row, int labels, int textures, int buttons)
 	{
 		row.labels = new UILabel[labels];
 		for (int i = 0; i < labels; i++)

@@ -20,21 +20,6 @@ public static class SocialPrefabs
 		PrefabBuilder.Provide("UI/layoutParts/Guild/GuildSettingDialog", BuildGuildSetting);
 	}
 
-	/// <summary>Each wrapped list that has none scrolls in a scroll view of its own.</summary>
-	private static void InScrollViews(GameObject root)
-	{
-		foreach (UIWrapContent wrap in root.GetComponentsInChildren<UIWrapContent>(true))
-		{
-			if (wrap.GetComponentInParent<UIScrollView>() == null)
-			{
-				GameObject scrollView = PrefabBuilder.Child(wrap.transform.parent.gameObject, wrap.name + "ScrollView");
-				scrollView.AddComponent<UIPanel>();
-				scrollView.AddComponent<UIScrollView>();
-				wrap.transform.parent = scrollView.transform;
-			}
-		}
-	}
-
 	/// <summary>The guild's settings (making a guild): the name's input showing in the name's label.</summary>
 	private static GameObject BuildGuildSetting()
 	{
@@ -62,7 +47,7 @@ public static class SocialPrefabs
 				category.SetActive(false);
 				PrefabBuilder.Fill(category.AddComponent(field.FieldType), 3);
 				field.SetValue(manager, category.GetComponent(field.FieldType));
-				InScrollViews(category);
+				ScreenPrefabs.InScrollViews(category);
 				// a list of plates scrolls in its scroll view, its bar sized by the list
 				foreach (SimpleScrollViewUI list in category.GetComponentsInChildren<SimpleScrollViewUI>(true))
 				{
@@ -78,7 +63,7 @@ public static class SocialPrefabs
 		GameObject chatRoot = new GameObject("Chat");
 		Chat chat = chatRoot.AddComponent<Chat>();
 		PrefabBuilder.Fill(chat, 3);
-		InScrollViews(chatRoot);
+		ScreenPrefabs.InScrollViews(chatRoot);
 		GuildChat guildChat = PrefabBuilder.Get<GuildChat>(manager, "_prefabGuildChat");
 		PrefabBuilder.Set(guildChat, "_chatPrefab", chat);
 		// the deck confirmation the chat's deck sending copies
