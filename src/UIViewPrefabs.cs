@@ -382,7 +382,7 @@ public static class UIViewPrefabs
 
 	/// <summary>
 	/// My page's banner: the banners in a scroll view that wraps them and centres the chosen one,
-	/// its background (Anchor/Bg), and the left and right buttons.
+	/// its background (Anchor/Bg), the left and right buttons, and a banner's image that takes taps.
 	/// </summary>
 	private static GameObject BuildMyPageBanner()
 	{
@@ -395,6 +395,11 @@ public static class UIViewPrefabs
 		GameObject contents = PrefabBuilder.Child(scroll, "Contents");
 		PrefabBuilder.Set(banner, "_uiWrapContent", contents.AddComponent<UIWrapContent>());
 		PrefabBuilder.Set(banner, "_uiCenterOnChild", contents.AddComponent<UICenterOnChild>());
+		UITexture image = new GameObject("BannerImage").AddComponent<UITexture>();
+		image.width = 600;
+		image.height = 200;
+		image.gameObject.AddComponent<BoxCollider>();
+		PrefabBuilder.Set(banner, "_bannerImagePrefab", image.gameObject);
 		PrefabBuilder.Fill(banner);
 		return root;
 	}

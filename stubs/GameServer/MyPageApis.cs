@@ -1,7 +1,7 @@
 // Stand-in for the game server's my page: what the home screen shows of the user's state (name,
 // presents waiting, mission rewards waiting, friend requests, the sealed arena, a battle left
-// unfinished), the arenas, with the features this server has not (guilds, tournaments, campaigns)
-// answered as not there.
+// unfinished), the arenas, the lottery's banner, with the features this server has not (guilds,
+// tournaments, other campaigns) answered as not there.
 using System;
 using System.Text.Json.Nodes;
 
@@ -101,6 +101,9 @@ namespace GameServer
             story["is_display_ribbon"] = false;
             story["is_display_badge"] = false;
             data["story_notification"] = story;
+
+            // The banners: the lottery's while its campaign runs.
+            data["banner"] = LotteryBanners(user);
 
             JsonObject gathering = new JsonObject();
             gathering["matching_established_message"] = "";

@@ -183,21 +183,68 @@ namespace GameServer
             return row;
         }
 
+        /// <summary>The campaign's banner, on my page and its page.</summary>
+        private static readonly string LotteryBanner = "lottery_banner_" + LOTTERY_CAMPAIGN_ID;
+
+        /// <summary>The campaign of the month of the time: its first second (UTC).</summary>
+        private static DateTimeOffset LotteryStart(DateTimeOffset now)
+        {
+            return new DateTimeOffset(now.Year, now.Month, 1, 0, 0, 0, TimeSpan.Zero);
+        }
+
+        /// <summary>The campaign's last second: the end of its month.</summary>
+        private static DateTimeOffset LotteryEnd(DateTimeOffset start)
+        {
+            return start.AddMonths(1).AddSeconds(-1);
+        }
+
+        /// <summary>True while the campaign runs at the time (its boxes are delivered a week longer).</summary>
+        private static bool LotteryRuns(DateTimeOffset now)
+        {
+            DateTimeOffset start = LotteryStart(now);
+            return now >= start && now <= LotteryEnd(start);
+        }
+
+        /// <summary>True when the user has reached a box not yet opened.</summary>
+        private static bool LotteryHasReward(User user)
+        {
+            return Enumerable.Range(1, Math.Min(user.LoginBonusCount, LOTTERY_BOXES)).Any(m => !user.LotteryReceived.Contains(m));
+        }
+
+        /// <summary>
+        /// My page's banners: the campaign's while it runs, its tap opening the campaign's page,
+        /// marked while a reached box waits; its image a web download of the server's (a blank
+        /// picture in its files).
+        /// </summary>
+        private JsonArray LotteryBanners(User user)
+        {
+            JsonArray banners = new JsonArray();
+            if (LotteryRuns(DateTimeOffset.UtcNow))
+            {
+                JsonObject banner = new JsonObject();
+                banner["image_name"] = "http://" + _server.HostAndPort + Server.PatchPath + "banner/" + LotteryBanner + ".png";
+                banner["click"] = "lottery";
+                banner["status"] = LOTTERY_CAMPAIGN_ID.ToString();
+                banner["has_reward"] = LotteryHasReward(user) ? 1 : 0;
+                banners.Add(banner);
+            }
+            return banners;
+        }
+
         /// <summary>
         /// lottery/info (campaign_id): the month's campaign, its times (the boxes are delivered a
         /// week after it ends) and its boxes; the current box is the first not yet opened.
         /// </summary>
         private JsonObject LotteryInfo(Request request, User user)
         {
-            DateTimeOffset now = DateTimeOffset.UtcNow;
-            DateTimeOffset begin = new DateTimeOffset(now.Year, now.Month, 1, 0, 0, 0, TimeSpan.Zero);
+            DateTimeOffset begin = LotteryStart(DateTimeOffset.UtcNow);
             JsonObject data = new JsonObject();
             data["campaign_id"] = LOTTERY_CAMPAIGN_ID;
             data["info_url"] = "";
             data["start_time"] = CstTime(begin);
-            data["end_time"] = CstTime(begin.AddMonths(1).AddSeconds(-1));
+            data["end_time"] = CstTime(LotteryEnd(begin));
             data["close_time"] = CstTime(begin.AddMonths(1).AddDays(7));
-            data["campaign_banner"] = "lottery_banner_" + LOTTERY_CAMPAIGN_ID;
+            data["campaign_banner"] = LotteryBanner;
             data["campaign_bg_image"] = "bg_lottery_" + LOTTERY_CAMPAIGN_ID;
             JsonArray boxes = new JsonArray();
             int current = Enumerable.Range(1, LOTTERY_BOXES).FirstOrDefault(m => !user.LotteryReceived.Contains(m));

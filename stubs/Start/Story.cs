@@ -1,6 +1,7 @@
 // The start's way through the story: the solo play page's first guide, the story's section select
 // (a new player's guide leaves its first section alone to tap), a class, the section's chapters, the
-// first chapter's prologue, scenario and battle, back to my page, then the quest page and back.
+// first chapter's prologue, scenario and battle, back to my page, then the quest page and back,
+// and the lottery from my page's banner: a box opened, and back.
 using UnityEngine;
 using Wizard;
 
@@ -40,6 +41,74 @@ namespace Start
             // the quests from the solo play page's quest card: the quest page, and back
             OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_questButton", UIManager.ViewScene.QuestSelectionPage);
             Add("my page again", () => IsAt(UIManager.ViewScene.MyPage));
+            Lottery(player);
+        }
+
+        /// <summary>
+        /// The lottery from my page's banner: my page's home, the lottery's banner (its image
+        /// downloaded) tapped, the lottery page, the box of the login day the player has reached
+        /// tapped open, its rupies, the dialog of what it gave closed, and back to my page.
+        /// </summary>
+        private void Lottery(Player player)
+        {
+            Footer footer = null;
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage),
+                () => { footer = UIManager.GetInstance()._Footer; if (footer.CurrentIndex != (int)Footer.Kind.Home) { player.TapFooter(footer, Footer.Kind.Home); } });
+            GameObject banner = null;
+            Add("tap on the lottery's banner", () => IsAt(UIManager.ViewScene.MyPage) && (banner = LotteryBanner()) != null, () =>
+            {
+                Texture image = banner.GetComponent<UITexture>().mainTexture;
+                System.Console.WriteLine("the lottery's banner: image " + image.width + "x" + image.height);
+                player.Tap(banner.transform);
+            });
+            Wizard.Lottery.LotteryTreasureBox box = null;
+            int rupies = 0;
+            Add("tap on the box the player has reached", () => IsAt(UIManager.ViewScene.LotteryPage) && (box = ReachedBox()) != null, () =>
+            {
+                rupies = PlayerStaticData.UserRupyCount;
+                System.Console.WriteLine("box " + box.LotteryRewardData.MissionId + " of " + UnityEngine.Object.FindObjectsOfType<Wizard.Lottery.LotteryTreasureBox>().Length + " boxes, rupies " + rupies);
+                player.Tap(box.transform);
+            });
+            DialogBase dialog = null;
+            Add("the box opens", () => box.LotteryRewardData.state == Wizard.Lottery.LotteryRewardData.eLotteryRewardState.Received
+                && (dialog = UIManager.GetInstance().NowOpenDialog) != null && dialog.GetNowScene() == DialogBase.DialogScene.WAIT, () =>
+            {
+                System.Console.WriteLine("rupies " + rupies + " -> " + PlayerStaticData.UserRupyCount);
+                player.Tap(dialog.transform.Find("ButtonBase/Button1"));
+            });
+            Add(null, () => IsAt(UIManager.ViewScene.LotteryPage) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, footer));
+            Add("my page at last", () => IsAt(UIManager.ViewScene.MyPage));
+        }
+
+        /// <summary>My page's lottery banner once its image is in; null before.</summary>
+        private static GameObject LotteryBanner()
+        {
+            MyPageBanner banners = MyPageBanner.instance;
+            if (banners == null || !banners.gameObject.activeInHierarchy)
+            {
+                return null;
+            }
+            foreach (MyPageBannerBase.BannerInfo banner in PrefabBuilder.Get<System.Collections.Generic.List<MyPageBannerBase.BannerInfo>>(banners, "_bannerList") ?? new System.Collections.Generic.List<MyPageBannerBase.BannerInfo>())
+            {
+                if (banner.Click == "lottery" && banner.BannerGameObject != null && banner.BannerGameObject.activeInHierarchy && banner.BannerGameObject.GetComponent<UITexture>().mainTexture != null)
+                {
+                    return banner.BannerGameObject;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The lottery page's first box the player has reached and not opened.</summary>
+        private static Wizard.Lottery.LotteryTreasureBox ReachedBox()
+        {
+            foreach (Wizard.Lottery.LotteryTreasureBox box in UIManager.GetInstance().GetUIBase(UIManager.ViewScene.LotteryPage).GetComponentsInChildren<Wizard.Lottery.LotteryTreasureBox>())
+            {
+                if (box.LotteryRewardData != null && box.gameObject.activeInHierarchy && box.LotteryRewardData.state == Wizard.Lottery.LotteryRewardData.eLotteryRewardState.NotReceived)
+                {
+                    return box;
+                }
+            }
+            return null;
         }
 
         /// <summary>A screen's object tapped, a pace apart, until the next screen shows.</summary>
