@@ -103,7 +103,7 @@ namespace GameServer
             data["story_notification"] = story;
 
             // The banners: the lottery's while its campaign runs.
-            data["banner"] = LotteryBanners(user);
+            data["banner"] = LotteryBanners();
 
             JsonObject gathering = new JsonObject();
             gathering["matching_established_message"] = "";

@@ -205,18 +205,11 @@ namespace GameServer
             return now >= start && now <= LotteryEnd(start);
         }
 
-        /// <summary>True when the user has reached a box not yet opened.</summary>
-        private static bool LotteryHasReward(User user)
-        {
-            return Enumerable.Range(1, Math.Min(user.LoginBonusCount, LOTTERY_BOXES)).Any(m => !user.LotteryReceived.Contains(m));
-        }
-
         /// <summary>
-        /// My page's banners: the campaign's while it runs, its tap opening the campaign's page,
-        /// marked while a reached box waits; its image a web download of the server's (a blank
-        /// picture in its files).
+        /// My page's banners: the campaign's while it runs, its tap opening the campaign's page;
+        /// its image a web download of the server's (a blank picture in its files).
         /// </summary>
-        private JsonArray LotteryBanners(User user)
+        private JsonArray LotteryBanners()
         {
             JsonArray banners = new JsonArray();
             if (LotteryRuns(DateTimeOffset.UtcNow))
@@ -225,7 +218,6 @@ namespace GameServer
                 banner["image_name"] = "http://" + _server.HostAndPort + Server.PatchPath + "banner/" + LotteryBanner + ".png";
                 banner["click"] = "lottery";
                 banner["status"] = LOTTERY_CAMPAIGN_ID.ToString();
-                banner["has_reward"] = LotteryHasReward(user) ? 1 : 0;
                 banners.Add(banner);
             }
             return banners;

@@ -66,7 +66,7 @@ namespace Start
             Add("tap on the box the player has reached", () => IsAt(UIManager.ViewScene.LotteryPage) && (box = ReachedBox()) != null, () =>
             {
                 rupies = PlayerStaticData.UserRupyCount;
-                System.Console.WriteLine("box " + box.LotteryRewardData.MissionId + " of " + UnityEngine.Object.FindObjectsOfType<Wizard.Lottery.LotteryTreasureBox>().Length + " boxes, rupies " + rupies);
+                System.Console.WriteLine("box " + box.LotteryRewardData.MissionId + ", rupies " + rupies);
                 player.Tap(box.transform);
             });
             DialogBase dialog = null;
