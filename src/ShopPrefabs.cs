@@ -35,8 +35,8 @@ public static class ShopPrefabs
 		ProvideView<CardDestructUI>(UIManager.ViewScene.CardDestruct);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtDeckPage, BuildDeckPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtDeckCreatePage, BuildDeckCreatePage);
-		ProvideView<BuildDeckPurchasePage>(UIManager.ViewScene.BuildDeckPurchasePage);
-		ProvideView<CardSleevePurchasePage>(UIManager.ViewScene.CardSleevePurchasePage);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.BuildDeckPurchasePage, () => WithPlate<BuildDeckPlate, BuildDeckSelectBuyMeansDialog>(Build(typeof(BuildDeckPurchasePage), UIManager.ViewScene.BuildDeckPurchasePage.ToString(), 0), "_prefabDialogSelectBuyMeans"));
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.CardSleevePurchasePage, () => WithPlate<CardSleevePlate, CardSleeveSelectBuyMeansDialog>(Build(typeof(CardSleevePurchasePage), UIManager.ViewScene.CardSleevePurchasePage.ToString(), 0), "SleevePurchaseDialog"));
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TradePage, () => WithPart<TradeScrollItem>(Build(typeof(TradePage), UIManager.ViewScene.TradePage.ToString(), 0), "_productPlateOriginal"));
 		ProvideView<NtActivityPanel>(UIManager.ViewScene.NtActivityPanel);
 	}
@@ -141,6 +141,21 @@ public static class ShopPrefabs
 	private static GameObject WithPart<T>(GameObject view, string child) where T : Component
 	{
 		Fill(view.transform.Find(child).gameObject.AddComponent<T>(), 1);
+		return view;
+	}
+
+	/// <summary>
+	/// A shop page whose product list (its wrap content) holds one product plate, and whose
+	/// dialog of the ways to pay (the prefab field named) holds its script.
+	/// </summary>
+	private static GameObject WithPlate<TPlate, TMeans>(GameObject view, string means) where TPlate : Component where TMeans : Component
+	{
+		UIBase page = view.GetComponent<UIBase>();
+		Transform list = PrefabBuilder.Get<UIWrapContent>(page, "_wrapContent").transform;
+		Build(typeof(TPlate), "Plate0", 1).transform.SetParent(list, false);
+		GameObject dialog = Build(typeof(TMeans), typeof(TMeans).Name, 1);
+		dialog.transform.SetParent(view.transform, false);
+		PrefabBuilder.Set(page, means, dialog);
 		return view;
 	}
 

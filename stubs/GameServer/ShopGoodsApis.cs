@@ -34,7 +34,10 @@ namespace GameServer
             _sessionApis.Add("item_purchase/info", ItemPurchaseInfo);
             _sessionApis.Add("item_purchase/purchase", ItemPurchase);
             _sessionApis.Add("build_deck/info", BuildDeckInfo);
+            _sessionApis.Add("build_deck/buy", BuildDeckBuy);
+            _sessionApis.Add("build_deck/get_purchase_count", BuildDeckPurchaseCount);
             _sessionApis.Add("exchange_info", ExchangeInfo);
+            _sessionApis.Add("exchange_buy", ExchangeBuy);
         }
 
         /// <summary>
@@ -58,7 +61,12 @@ namespace GameServer
             JsonObject data = new JsonObject();
             data["exchange_list"] = list;
             data["exchange_product_list"] = products;
-            data["user_product_count"] = new JsonObject();
+            JsonObject bought = new JsonObject();
+            foreach (KeyValuePair<int, int> product in user.ExchangePurchases)
+            {
+                bought[product.Key.ToString()] = product.Value;
+            }
+            data["user_product_count"] = bought;
             data["user_currency_count"] = currencies;
             return Result(OK, user, data);
         }
@@ -72,7 +80,7 @@ namespace GameServer
                 JsonObject row = (JsonObject)series.DeepClone();
                 foreach (JsonObject product in ((JsonArray)row["products"]).OfType<JsonObject>())
                 {
-                    product["purchase_num_current"] = 0;
+                    product["purchase_num_current"] = Bought(user.BuildDeckPurchases, (int)product["product_id"]);
                     product["is_first_price"] = false;
                 }
                 list.Add(row);
@@ -80,6 +88,160 @@ namespace GameServer
             JsonObject answer = Result(OK, user, null);
             answer["data"] = list;
             return answer;
+        }
+
+        /// <summary>
+        /// Buys a built deck the way sales_type says: refused when none is left to buy, else paid
+        /// as Buy does; its cards (the build deck package master's rows of the product) are given.
+        /// </summary>
+        private JsonObject BuildDeckBuy(Request request, User user)
+        {
+            int productId = request.Int("product_id");
+            JsonObject product = BuildDeckProduct(productId);
+            if (product == null || Bought(user.BuildDeckPurchases, productId) >= (int)product["purchase_num_max"])
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonArray rewards = (JsonArray)product["rewards"].DeepClone();
+            foreach (string[] row in BuildDeckCards(productId))
+            {
+                rewards.Add(GoodsRow(GOODS_CARD, int.Parse(row[1]), int.Parse(row[2])));
+            }
+            JsonObject answer = Buy(user, product, request.Int("sales_type"), 0, rewards);
+            if ((int)answer["data_headers"]["result_code"] == OK)
+            {
+                _server.Users.Update(user, u => u.BuildDeckPurchases[productId] = Bought(u.BuildDeckPurchases, productId) + 1);
+                answer["data"]["series_reward_list"] = new JsonArray();
+            }
+            return answer;
+        }
+
+        private JsonObject BuildDeckPurchaseCount(Request request, User user)
+        {
+            int productId = request.Int("product_id");
+            JsonObject product = BuildDeckProduct(productId);
+            if (product == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonObject data = new JsonObject();
+            data["purchase_num_current"] = Bought(user.BuildDeckPurchases, productId);
+            data["purchase_num_max"] = (int)product["purchase_num_max"];
+            return Result(OK, user, data);
+        }
+
+        private JsonObject BuildDeckProduct(int productId)
+        {
+            return ShopRows("build_deck_products.json", "build_deck_list")
+                .SelectMany(s => ((JsonArray)s["products"]).OfType<JsonObject>())
+                .FirstOrDefault(p => (int)p["product_id"] == productId);
+        }
+
+        /// <summary>The rows (product id, card id, number, spot card) of the build deck package master for the product.</summary>
+        private List<string[]> BuildDeckCards(int productId)
+        {
+            string path = Path.Combine(_server.DataDir, "patch", "AssetBundles", "master", "builddeck", "build_deck_package_master");
+            if (!File.Exists(path))
+            {
+                return new List<string[]>();
+            }
+            return File.ReadAllLines(path).Select(l => l.Split(','))
+                .Where(c => c.Length >= 3 && c[0].Trim() == productId.ToString()).ToList();
+        }
+
+        private static int Bought(Dictionary<int, int> purchases, int productId)
+        {
+            int bought;
+            purchases.TryGetValue(productId, out bought);
+            return bought;
+        }
+
+        /// <summary>
+        /// Trades buy_count of an exchange product for its price each in the exchange's currency:
+        /// refused when the product is unknown, the count is not positive or passes what is left of
+        /// its purchase limit, or the user holds too little; else the rewards are given.
+        /// </summary>
+        private JsonObject ExchangeBuy(Request request, User user)
+        {
+            int productId = request.Int("product_id");
+            int count = request.Int("buy_count");
+            JsonObject exchange = null;
+            JsonObject product = null;
+            foreach (JsonObject row in ShopRows("exchange_products.json", "exchange_list"))
+            {
+                product = ((JsonArray)row["products"]).OfType<JsonObject>().FirstOrDefault(p => (int)p["product_id"] == productId);
+                if (product != null)
+                {
+                    exchange = row;
+                    break;
+                }
+            }
+            if (product == null || count <= 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int limit = (int)product["purchase_limit"];
+            int bought = Bought(user.ExchangePurchases, productId);
+            if (limit > 0 && bought + count > limit)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int costType = (int)exchange["currency_type"];
+            int costId = (int)exchange["currency_id"];
+            int cost = (int)product["price"] * count;
+            if (Holding(user, costType, costId) < cost)
+            {
+                return Result(NOT_ENOUGH_GOODS, user, null);
+            }
+            JsonArray rewards = (JsonArray)product["rewards"];
+            _server.Users.Update(user, u =>
+            {
+                Pay(u, costType, costId, cost);
+                foreach (JsonObject reward in rewards.OfType<JsonObject>())
+                {
+                    Grant(u, (int)reward["reward_type"], (long)reward["reward_detail_id"], (int)reward["reward_number"] * count);
+                }
+                u.ExchangePurchases[productId] = bought + count;
+            });
+            JsonArray received = new JsonArray();
+            JsonArray totals = new JsonArray();
+            totals.Add(ExchangeGoodsRow(costType, costId, Holding(user, costType, costId)));
+            foreach (JsonObject reward in rewards.OfType<JsonObject>())
+            {
+                int type = (int)reward["reward_type"];
+                long id = (long)reward["reward_detail_id"];
+                JsonObject row = new JsonObject();
+                row["reward_type"] = type;
+                row["reward_detail_id"] = id;
+                row["reward_count"] = (int)reward["reward_number"] * count;
+                row["item_type"] = 0;
+                row["is_usable"] = false;
+                received.Add(row);
+                totals.Add(ExchangeGoodsRow(type, id, GoodsTotal(user, type, id)));
+            }
+            JsonObject crystals = new JsonObject();
+            crystals["total_crystal"] = user.Crystal;
+            crystals["free_crystal"] = user.Crystal;
+            crystals["crystal"] = 0;
+            crystals["red_ether"] = user.RedEther;
+            crystals["rupy"] = user.Rupy;
+            JsonObject data = new JsonObject();
+            data["total_receive_count_list"] = received;
+            data["reward_list"] = totals;
+            data["after_product_count"] = limit > 0 ? limit - bought - count : 0;
+            data["after_currency_count"] = Holding(user, costType, costId);
+            data["user_trigger_limit"] = (int)product["user_trigger_limit"];
+            data["user_crystal_count"] = crystals;
+            return Result(OK, user, data);
+        }
+
+        private static JsonObject ExchangeGoodsRow(int type, long id, int number)
+        {
+            JsonObject row = new JsonObject();
+            row["reward_type"] = type;
+            row["reward_id"] = id;
+            row["reward_num"] = number;
+            return row;
         }
 
         /// <summary>The sleeve series on sale; a product is purchased once its sleeves are all owned.</summary>

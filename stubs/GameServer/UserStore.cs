@@ -45,6 +45,9 @@ namespace GameServer
         public List<int> LeaderSkins { get; set; } = new List<int>();
         /// <summary>How many times each item shop product was bought, by purchase id.</summary>
         public Dictionary<int, int> ItemPurchases { get; set; } = new Dictionary<int, int>();
+        /// <summary>How many times each built deck and exchange product was bought, by product id.</summary>
+        public Dictionary<int, int> BuildDeckPurchases { get; set; } = new Dictionary<int, int>();
+        public Dictionary<int, int> ExchangePurchases { get; set; } = new Dictionary<int, int>();
         /// <summary>Each class's level, experience and leader skin, by class id.</summary>
         public Dictionary<int, ClassState> Classes { get; set; } = new Dictionary<int, ClassState>();
         /// <summary>The rank in each ranked format, by the format's code (the client's Format + 1).</summary>

@@ -54,6 +54,9 @@ namespace Start
                 case "packs":
                     route.Packs(player);
                     break;
+                case "purchases":
+                    route.Purchases(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
