@@ -166,7 +166,7 @@ namespace Wizard.Tests.Shop
             Open(UIManager.ViewScene.BuildDeckPurchasePage);
             Assert.Equal(new[] { 1001 }, Wizard.Data.BuildDeckPurchaseInfo.seriesList.SelectMany(s => s.productList).Select(p => p.product_id));
             Open(UIManager.ViewScene.TradePage);
-            Assert.Equal(new[] { 101 }, Wizard.Data.Load.data._exchangeProducts[1].Select(p => p.product_id));
+            Assert.Equal(new[] { 101, 102 }, Wizard.Data.Load.data._exchangeProducts[1].Select(p => p.product_id));
         }
 
         [Fact]
