@@ -302,7 +302,7 @@ namespace GameServer
                 config["gacha_detail"] = null;
                 config["override_draw_effect_pack_id"] = null;
                 config["override_ui_effect_pack_id"] = null;
-                config["gacha_point"] = null;
+                config["gacha_point"] = GachaPointRow(user, pack);
                 JsonArray children = new JsonArray();
                 foreach (JsonNode child in (JsonArray)pack["child_gacha_info"])
                 {
@@ -370,6 +370,10 @@ namespace GameServer
             _server.Users.Update(user, u =>
             {
                 Pay(u, goodsType, itemId, cost);
+                if (pack["gacha_point"] != null)
+                {
+                    u.GachaPoints[packId] = Bought(u.GachaPoints, packId) + (int)pack["gacha_point"]["increase"] * packNum;
+                }
                 foreach (JsonObject card in drawn)
                 {
                     int id = (int)card["card_id"];

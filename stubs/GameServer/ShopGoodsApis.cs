@@ -14,6 +14,9 @@ namespace GameServer
         public const int GOODS_SKIN = 10;
 
         // sales_type values (the client's ShopCommonUtility.SalesType).
+        /// <summary>The index of the card pack point exchange's list of every class (the client's ClanType.ALL).</summary>
+        public const int CLAN_ALL = 10;
+
         public const int SALES_FREE = 0;
         public const int SALES_CRYSTAL = 1;
         public const int SALES_RUPY = 2;
@@ -38,6 +41,8 @@ namespace GameServer
             _sessionApis.Add("build_deck/get_purchase_count", BuildDeckPurchaseCount);
             _sessionApis.Add("exchange_info", ExchangeInfo);
             _sessionApis.Add("exchange_buy", ExchangeBuy);
+            _sessionApis.Add("pack/get_gacha_point_rewards", GachaPointRewards);
+            _sessionApis.Add("pack/exchange_gacha_point", GachaPointExchange);
         }
 
         /// <summary>
@@ -232,6 +237,86 @@ namespace GameServer
             data["after_currency_count"] = Holding(user, costType, costId);
             data["user_trigger_limit"] = (int)product["user_trigger_limit"];
             data["user_crystal_count"] = crystals;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>A pack's points as its config tells them (null for a pack without points).</summary>
+        private static JsonObject GachaPointRow(User user, JsonObject pack)
+        {
+            JsonObject point = pack["gacha_point"] as JsonObject;
+            if (point == null)
+            {
+                return null;
+            }
+            int held = Bought(user.GachaPoints, (int)pack["pack_id"]);
+            JsonObject row = new JsonObject();
+            row["gacha_point"] = held;
+            row["exchangeable_gacha_point"] = (int)point["exchange_cost"];
+            row["is_exchangeable_gacha_point"] = held >= (int)point["exchange_cost"];
+            row["pack_id"] = (int)pack["pack_id"];
+            row["increase_gacha_point"] = (int)point["increase"];
+            return row;
+        }
+
+        /// <summary>
+        /// The cards a pack's points are exchanged for, by class (the card master's clan), each
+        /// with its reward and whether the user has exchanged it already.
+        /// </summary>
+        private JsonObject GachaPointRewards(Request request, User user)
+        {
+            JsonObject pack = PackRows().FirstOrDefault(p => (int)p["pack_id"] == request.Int("parent_gacha_id"));
+            if (pack == null || pack["gacha_point"] == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonArray byClass = new JsonArray();
+            for (int clan = 0; clan <= CLAN_ALL; clan++)
+            {
+                byClass.Add(new JsonObject());
+            }
+            foreach (int cardId in ((JsonArray)pack["gacha_point"]["cards"]).Select(c => (int)c))
+            {
+                JsonObject row = new JsonObject();
+                row["reward_list"] = new JsonArray(GoodsRow(GOODS_CARD, cardId, 1));
+                row["is_received"] = user.GachaPointCards.Contains(cardId);
+                JsonObject card;
+                int clan = CardRows().TryGetValue(cardId, out card) ? (int)card["clan"] : 0;
+                ((JsonObject)byClass[clan])[cardId.ToString()] = row;
+                ((JsonObject)byClass[CLAN_ALL])[cardId.ToString()] = row.DeepClone();
+            }
+            JsonObject data = new JsonObject();
+            data["gacha_point_rewards"] = byClass;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// A card of the pack's exchange for the pack's points: refused when it is not the pack's,
+        /// was exchanged already, or the user holds too few points; else the points are taken and
+        /// the card given.
+        /// </summary>
+        private JsonObject GachaPointExchange(Request request, User user)
+        {
+            int packId = request.Int("parent_gacha_id");
+            int cardId = request.Int("card_id");
+            JsonObject pack = PackRows().FirstOrDefault(p => (int)p["pack_id"] == packId);
+            if (pack == null || pack["gacha_point"] == null || !((JsonArray)pack["gacha_point"]["cards"]).Any(c => (int)c == cardId)
+                || user.GachaPointCards.Contains(cardId))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int cost = (int)pack["gacha_point"]["exchange_cost"];
+            if (Bought(user.GachaPoints, packId) < cost)
+            {
+                return Result(NOT_ENOUGH_GOODS, user, null);
+            }
+            _server.Users.Update(user, u =>
+            {
+                u.GachaPoints[packId] -= cost;
+                Grant(u, GOODS_CARD, cardId, 1);
+                u.GachaPointCards.Add(cardId);
+            });
+            JsonObject data = new JsonObject();
+            data["reward_list"] = new JsonArray(GoodsRow(GOODS_CARD, cardId, GoodsTotal(user, GOODS_CARD, cardId)));
             return Result(OK, user, data);
         }
 
