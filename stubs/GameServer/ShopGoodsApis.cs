@@ -14,6 +14,9 @@ namespace GameServer
         public const int GOODS_SKIN = 10;
 
         // sales_type values (the client's ShopCommonUtility.SalesType).
+        /// <summary>The index of the card pack point exchange's list of every class (the client's ClanType.ALL).</summary>
+        public const int CLAN_ALL = 10;
+
         public const int SALES_FREE = 0;
         public const int SALES_CRYSTAL = 1;
         public const int SALES_RUPY = 2;
@@ -34,7 +37,12 @@ namespace GameServer
             _sessionApis.Add("item_purchase/info", ItemPurchaseInfo);
             _sessionApis.Add("item_purchase/purchase", ItemPurchase);
             _sessionApis.Add("build_deck/info", BuildDeckInfo);
+            _sessionApis.Add("build_deck/buy", BuildDeckBuy);
+            _sessionApis.Add("build_deck/get_purchase_count", BuildDeckPurchaseCount);
             _sessionApis.Add("exchange_info", ExchangeInfo);
+            _sessionApis.Add("exchange_buy", ExchangeBuy);
+            _sessionApis.Add("pack/get_gacha_point_rewards", GachaPointRewards);
+            _sessionApis.Add("pack/exchange_gacha_point", GachaPointExchange);
         }
 
         /// <summary>
@@ -58,7 +66,12 @@ namespace GameServer
             JsonObject data = new JsonObject();
             data["exchange_list"] = list;
             data["exchange_product_list"] = products;
-            data["user_product_count"] = new JsonObject();
+            JsonObject bought = new JsonObject();
+            foreach (KeyValuePair<int, int> product in user.ExchangePurchases)
+            {
+                bought[product.Key.ToString()] = product.Value;
+            }
+            data["user_product_count"] = bought;
             data["user_currency_count"] = currencies;
             return Result(OK, user, data);
         }
@@ -72,7 +85,7 @@ namespace GameServer
                 JsonObject row = (JsonObject)series.DeepClone();
                 foreach (JsonObject product in ((JsonArray)row["products"]).OfType<JsonObject>())
                 {
-                    product["purchase_num_current"] = 0;
+                    product["purchase_num_current"] = Bought(user.BuildDeckPurchases, (int)product["product_id"]);
                     product["is_first_price"] = false;
                 }
                 list.Add(row);
@@ -80,6 +93,240 @@ namespace GameServer
             JsonObject answer = Result(OK, user, null);
             answer["data"] = list;
             return answer;
+        }
+
+        /// <summary>
+        /// Buys a built deck the way sales_type says: refused when none is left to buy, else paid
+        /// as Buy does; its cards (the build deck package master's rows of the product) are given.
+        /// </summary>
+        private JsonObject BuildDeckBuy(Request request, User user)
+        {
+            int productId = request.Int("product_id");
+            JsonObject product = BuildDeckProduct(productId);
+            if (product == null || Bought(user.BuildDeckPurchases, productId) >= (int)product["purchase_num_max"])
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonArray rewards = (JsonArray)product["rewards"].DeepClone();
+            foreach (string[] row in BuildDeckCards(productId))
+            {
+                rewards.Add(GoodsRow(GOODS_CARD, int.Parse(row[1]), int.Parse(row[2])));
+            }
+            JsonObject answer = Buy(user, product, request.Int("sales_type"), 0, rewards);
+            if ((int)answer["data_headers"]["result_code"] == OK)
+            {
+                _server.Users.Update(user, u => u.BuildDeckPurchases[productId] = Bought(u.BuildDeckPurchases, productId) + 1);
+                answer["data"]["series_reward_list"] = new JsonArray();
+            }
+            return answer;
+        }
+
+        private JsonObject BuildDeckPurchaseCount(Request request, User user)
+        {
+            int productId = request.Int("product_id");
+            JsonObject product = BuildDeckProduct(productId);
+            if (product == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonObject data = new JsonObject();
+            data["purchase_num_current"] = Bought(user.BuildDeckPurchases, productId);
+            data["purchase_num_max"] = (int)product["purchase_num_max"];
+            return Result(OK, user, data);
+        }
+
+        private JsonObject BuildDeckProduct(int productId)
+        {
+            return ShopRows("build_deck_products.json", "build_deck_list")
+                .SelectMany(s => ((JsonArray)s["products"]).OfType<JsonObject>())
+                .FirstOrDefault(p => (int)p["product_id"] == productId);
+        }
+
+        /// <summary>The rows (product id, card id, number, spot card) of the build deck package master for the product.</summary>
+        private List<string[]> BuildDeckCards(int productId)
+        {
+            string path = Path.Combine(_server.DataDir, "patch", "AssetBundles", "master", "builddeck", "build_deck_package_master");
+            if (!File.Exists(path))
+            {
+                return new List<string[]>();
+            }
+            return File.ReadAllLines(path).Select(l => l.Split(','))
+                .Where(c => c.Length >= 3 && c[0].Trim() == productId.ToString()).ToList();
+        }
+
+        private static int Bought(Dictionary<int, int> purchases, int productId)
+        {
+            int bought;
+            purchases.TryGetValue(productId, out bought);
+            return bought;
+        }
+
+        /// <summary>
+        /// Trades buy_count of an exchange product for its price each in the exchange's currency:
+        /// refused when the product is unknown, the count is not positive or passes what is left of
+        /// its purchase limit, or the user holds too little; else the rewards are given.
+        /// </summary>
+        private JsonObject ExchangeBuy(Request request, User user)
+        {
+            int productId = request.Int("product_id");
+            int count = request.Int("buy_count");
+            JsonObject exchange = null;
+            JsonObject product = null;
+            foreach (JsonObject row in ShopRows("exchange_products.json", "exchange_list"))
+            {
+                product = ((JsonArray)row["products"]).OfType<JsonObject>().FirstOrDefault(p => (int)p["product_id"] == productId);
+                if (product != null)
+                {
+                    exchange = row;
+                    break;
+                }
+            }
+            if (product == null || count <= 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int limit = (int)product["purchase_limit"];
+            int bought = Bought(user.ExchangePurchases, productId);
+            if (limit > 0 && bought + count > limit)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int costType = (int)exchange["currency_type"];
+            int costId = (int)exchange["currency_id"];
+            int cost = (int)product["price"] * count;
+            if (Holding(user, costType, costId) < cost)
+            {
+                return Result(NOT_ENOUGH_GOODS, user, null);
+            }
+            JsonArray rewards = (JsonArray)product["rewards"];
+            _server.Users.Update(user, u =>
+            {
+                Pay(u, costType, costId, cost);
+                foreach (JsonObject reward in rewards.OfType<JsonObject>())
+                {
+                    Grant(u, (int)reward["reward_type"], (long)reward["reward_detail_id"], (int)reward["reward_number"] * count);
+                }
+                u.ExchangePurchases[productId] = bought + count;
+            });
+            JsonArray received = new JsonArray();
+            JsonArray totals = new JsonArray();
+            totals.Add(ExchangeGoodsRow(costType, costId, Holding(user, costType, costId)));
+            foreach (JsonObject reward in rewards.OfType<JsonObject>())
+            {
+                int type = (int)reward["reward_type"];
+                long id = (long)reward["reward_detail_id"];
+                JsonObject row = new JsonObject();
+                row["reward_type"] = type;
+                row["reward_detail_id"] = id;
+                row["reward_count"] = (int)reward["reward_number"] * count;
+                row["item_type"] = 0;
+                row["is_usable"] = false;
+                received.Add(row);
+                totals.Add(ExchangeGoodsRow(type, id, GoodsTotal(user, type, id)));
+            }
+            JsonObject crystals = new JsonObject();
+            crystals["total_crystal"] = user.Crystal;
+            crystals["free_crystal"] = user.Crystal;
+            crystals["crystal"] = 0;
+            crystals["red_ether"] = user.RedEther;
+            crystals["rupy"] = user.Rupy;
+            JsonObject data = new JsonObject();
+            data["total_receive_count_list"] = received;
+            data["reward_list"] = totals;
+            data["after_product_count"] = limit > 0 ? limit - bought - count : 0;
+            data["after_currency_count"] = Holding(user, costType, costId);
+            data["user_trigger_limit"] = (int)product["user_trigger_limit"];
+            data["user_crystal_count"] = crystals;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>A pack's points as its config tells them (null for a pack without points).</summary>
+        private static JsonObject GachaPointRow(User user, JsonObject pack)
+        {
+            JsonObject point = pack["gacha_point"] as JsonObject;
+            if (point == null)
+            {
+                return null;
+            }
+            int held = Bought(user.GachaPoints, (int)pack["pack_id"]);
+            JsonObject row = new JsonObject();
+            row["gacha_point"] = held;
+            row["exchangeable_gacha_point"] = (int)point["exchange_cost"];
+            row["is_exchangeable_gacha_point"] = held >= (int)point["exchange_cost"];
+            row["pack_id"] = (int)pack["pack_id"];
+            row["increase_gacha_point"] = (int)point["increase"];
+            return row;
+        }
+
+        /// <summary>
+        /// The cards a pack's points are exchanged for, by class (the card master's clan), each
+        /// with its reward and whether the user has exchanged it already.
+        /// </summary>
+        private JsonObject GachaPointRewards(Request request, User user)
+        {
+            JsonObject pack = PackRows().FirstOrDefault(p => (int)p["pack_id"] == request.Int("parent_gacha_id"));
+            if (pack == null || pack["gacha_point"] == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonArray byClass = new JsonArray();
+            for (int clan = 0; clan <= CLAN_ALL; clan++)
+            {
+                byClass.Add(new JsonObject());
+            }
+            foreach (int cardId in ((JsonArray)pack["gacha_point"]["cards"]).Select(c => (int)c))
+            {
+                JsonObject row = new JsonObject();
+                row["reward_list"] = new JsonArray(GoodsRow(GOODS_CARD, cardId, 1));
+                row["is_received"] = user.GachaPointCards.Contains(cardId);
+                JsonObject card;
+                int clan = CardRows().TryGetValue(cardId, out card) ? (int)card["clan"] : 0;
+                ((JsonObject)byClass[clan])[cardId.ToString()] = row;
+                ((JsonObject)byClass[CLAN_ALL])[cardId.ToString()] = row.DeepClone();
+            }
+            JsonObject data = new JsonObject();
+            data["gacha_point_rewards"] = byClass;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// A card of the pack's exchange for the pack's points: refused when it is not the pack's,
+        /// was exchanged already, or the user holds too few points; else the points are taken and
+        /// the card given.
+        /// </summary>
+        private JsonObject GachaPointExchange(Request request, User user)
+        {
+            int packId = request.Int("parent_gacha_id");
+            int cardId = request.Int("card_id");
+            JsonObject pack = PackRows().FirstOrDefault(p => (int)p["pack_id"] == packId);
+            if (pack == null || pack["gacha_point"] == null || !((JsonArray)pack["gacha_point"]["cards"]).Any(c => (int)c == cardId)
+                || user.GachaPointCards.Contains(cardId))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int cost = (int)pack["gacha_point"]["exchange_cost"];
+            if (Bought(user.GachaPoints, packId) < cost)
+            {
+                return Result(NOT_ENOUGH_GOODS, user, null);
+            }
+            _server.Users.Update(user, u =>
+            {
+                u.GachaPoints[packId] -= cost;
+                Grant(u, GOODS_CARD, cardId, 1);
+                u.GachaPointCards.Add(cardId);
+            });
+            JsonObject data = new JsonObject();
+            data["reward_list"] = new JsonArray(GoodsRow(GOODS_CARD, cardId, GoodsTotal(user, GOODS_CARD, cardId)));
+            return Result(OK, user, data);
+        }
+
+        private static JsonObject ExchangeGoodsRow(int type, long id, int number)
+        {
+            JsonObject row = new JsonObject();
+            row["reward_type"] = type;
+            row["reward_id"] = id;
+            row["reward_num"] = number;
+            return row;
         }
 
         /// <summary>The sleeve series on sale; a product is purchased once its sleeves are all owned.</summary>
