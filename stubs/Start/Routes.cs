@@ -22,7 +22,7 @@ namespace Start
         private int m_Next;
         private float m_LastAt = -1f;
 
-        /// <summary>The ways the start knows: my page alone, or on to a free match, a practice, my page's screens, the decks, the arena, the social screens, the packs, the story or the purchases.</summary>
+        /// <summary>The ways the start knows: my page alone, or on to a free match, a practice, my page's screens, the decks, the arena, the social screens, the packs, the story, the purchases or the settings.</summary>
         public static Route Make(string name, Player player)
         {
             Route route = new Route();
