@@ -134,6 +134,17 @@ public abstract partial class BattleManagerBase
         BattleStartControl.SetUp(battleLoad);
     }
 
+    /// <summary>
+    /// Takes the battle scene's objects from its loader as the loading starts: the camera with the
+    /// cut-in camera over it, and the battle's own UI root.
+    /// </summary>
+    public void SetSceneObjects(SBattleLoad battleLoad)
+    {
+        SBattleLoad = battleLoad;
+        _battleCamera = new BattleCamera(battleLoad.m_BattleCamera) { m_CutInCamera = battleLoad.m_CutInCamera };
+        BattleUIContainer = battleLoad.m_BattleUIContainer;
+    }
+
     /// <summary>Loads what the opponent's side shows; the effect ends when it is ready.</summary>
     public virtual VfxBase LoadOpponentObjects()
     {

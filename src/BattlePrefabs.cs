@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The battle's prefabs, built in code in their plainest working form: the host of the battle's
 /// coroutines, and the battle view with its loader, its control and the turn end button, the life
-/// pool icon and the deck card the loader hands out. UIPrefabs registers them.
+/// pool icon, the deck card, the cameras and UI root the loader hands out. UIPrefabs registers them.
 /// </summary>
 public static class BattlePrefabs
 {
@@ -28,8 +28,9 @@ public static class BattlePrefabs
 
 	/// <summary>
 	/// The battle view: BattleUI with the loader (SBattleLoad) and the control (BattleControl) it
-	/// names, the turn end button (its button, label, countdown and pulse), the life pool icon and
-	/// the deck card template.
+	/// names, the turn end button (its button, label, countdown and pulse), the life pool icon, the
+	/// deck card template, the battle's camera with the cut-in camera under it, and the battle's
+	/// own UI root with its battery mark.
 	/// </summary>
 	public static GameObject BuildBattleView()
 	{
@@ -51,6 +52,14 @@ public static class BattlePrefabs
 		loader.LifePoolIcon = PrefabBuilder.Child(root, "LifePoolIcon");
 		loader.m_DeckCardTemplate = PrefabBuilder.Child(root, "DeckCard");
 		loader.m_DeckCardTemplate.SetActive(false);
+		// the field's camera sees the field's layer, the cut-in camera the cut-in cards' layer
+		loader.m_BattleCamera = PrefabBuilder.Child<Camera>(root, "BattleCamera");
+		loader.m_BattleCamera.cullingMask = 1 << (int)BattleManagerBase.GameObjectLayerType.Default;
+		loader.m_CutInCamera = PrefabBuilder.Child<Camera>(loader.m_BattleCamera.gameObject, "CutInCamera");
+		loader.m_CutInCamera.cullingMask = 1 << (int)BattleManagerBase.GameObjectLayerType.CutInCard;
+		loader.m_BattleUIContainer = PrefabBuilder.Child<BattleUIContainer>(root, "BattleUIContainer");
+		loader.m_BattleUIContainer.Battery = PrefabBuilder.Child(loader.m_BattleUIContainer.gameObject, "Battery");
+		loader.m_BattleUIContainer.Battery.SetActive(false);
 		return root;
 	}
 

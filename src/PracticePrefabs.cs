@@ -59,8 +59,9 @@ public static class PracticePrefabs
 
 	/// <summary>
 	/// The result screen: its script's parts filled with placeholders, without the parts of the
-	/// rank match and quest screens (their presence tells those screens), and the children it
-	/// looks up by name: the arrows' insides, the card edit button's grey cover; the pager's mark
+	/// rank match and quest screens (their presence tells those screens) and without a missions'
+	/// dialog (set when the screen opens one), and the children it
+	/// looks up by name: the arrows (sprites) and their insides, the card edit button's grey cover; the missions' row; the pager's mark
 	/// and grids; the statistics panel with both sides' parts.
 	/// </summary>
 	public static GameObject BuildBattleResultUI()
@@ -73,9 +74,21 @@ public static class PracticePrefabs
 		Object.DestroyImmediate(result.QuestBattleResultObject.gameObject);
 		result.RankMatchBattleResultObject = null;
 		result.QuestBattleResultObject = null;
-		PrefabBuilder.Sprite(result._leftArr, "Inner");
-		PrefabBuilder.Sprite(PrefabBuilder.Get<GameObject>(result, "_rightArr"), "Inner");
+		// the missions' dialog is the one the screen opens (UIManager's dialog), none before
+		Object.DestroyImmediate(result._missionDialog.gameObject);
+		result._missionDialog = null;
+		foreach (GameObject arrow in new[] { result._leftArr, PrefabBuilder.Get<GameObject>(result, "_rightArr") })
+		{
+			arrow.AddComponent<UISprite>();
+			PrefabBuilder.Sprite(arrow, "Inner");
+		}
 		PrefabBuilder.Child(result._cardEdit.gameObject, "GreyBG");
+
+		// the row of the missions' list, hidden: a window with the mission's parts
+		GameObject missionRow = PrefabBuilder.Get<GameObject>(result, "m_MissionBase");
+		missionRow.AddComponent<UISprite>();
+		PrefabBuilder.Fill(missionRow.AddComponent<AchievementWindowBase>());
+		missionRow.SetActive(false);
 
 		// the pager: its mark, and the grids the marks go in
 		PrefabBuilder.Get<GameObject>(result, "_pagerPrefab").AddComponent<UISprite>();

@@ -19,6 +19,11 @@ public class SBattleLoad : MonoBehaviour
     public GameObject m_TurnEndBtnUI;
     /// <summary>The icon a leader's life is shown in, cloned for each side.</summary>
     public GameObject LifePoolIcon;
+    /// <summary>The camera that looks at the battle field, and the one that shows cut-ins over it.</summary>
+    public Camera m_BattleCamera;
+    public Camera m_CutInCamera;
+    /// <summary>The battle's own UI root.</summary>
+    public BattleUIContainer m_BattleUIContainer;
 
     /// <summary>True once everything the battle shows has loaded.</summary>
     public bool isLoadEnd { get; private set; }
@@ -35,7 +40,7 @@ public class SBattleLoad : MonoBehaviour
     private bool _isStarted;
 
     /// <summary>
-    /// Starts loading the battle once: the scene's loader is handed to the battle manager, the
+    /// Starts loading the battle once: the scene's loader and objects are handed to the battle manager, the
     /// battle runs each frame from now on, and its first phase makes and loads both sides.
     /// </summary>
     private void StartLoad()
@@ -48,7 +53,7 @@ public class SBattleLoad : MonoBehaviour
         var battleMgr = BattleManagerBase.GetIns();
         if (battleMgr != null)
         {
-            battleMgr.SBattleLoad = this;
+            battleMgr.SetSceneObjects(this);
             gameObject.AddComponent<UnityEventAgent>().SetBattleMgr(battleMgr);
         }
         StartCoroutine(LoadBattle());

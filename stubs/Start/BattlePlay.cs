@@ -8,7 +8,8 @@ namespace Start
     {
         /// <summary>
         /// The battle shown: the mulligan submitted, each of the player's turns ended, then the
-        /// result, and from its home button my page again (or the view the battle goes back to).
+        /// result played to its end, its missions opened and closed, and from its home button my
+        /// page again (or the view the battle goes back to).
         /// </summary>
         private void PlayBattle(Player player, UIManager.ViewScene back = UIManager.ViewScene.MyPage)
         {
@@ -25,8 +26,16 @@ namespace Start
                 return Battle.IsBattleEnd;
             });
             Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
+            // the result's animations played: its buttons have risen to their place; its missions
+            // button opens the list of missions (the player closes it), then its home button leaves
+            UIButton missions = null;
+            Add("tap on the result's missions button", () => IsResultShown() && (missions = Battle.BattleResultControl.MissionBtnObj.buttons[0]).onClick.Count > 0
+                && UIManager.GetInstance().NowOpenDialog == null, () => player.Tap(missions));
+            DialogBase missionList = null;
+            Add("the result's missions: close", () => (missionList = Battle.BattleResultControl._missionDialog) != null && missionList.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () => player.Tap(missionList.transform.Find("ButtonBase/Button1")));
             UIButton home = null;
-            Add("tap on the result's home button", () => Battle != null && Battle.BattleResultControl != null && Battle.BattleResultControl.HomeBtnObj != null
+            Add("tap on the result's home button", () => IsResultShown() && Battle.BattleResultControl._missionDialog == null
                 && (home = Battle.BattleResultControl.HomeBtnObj.buttons[0]) != null && home.gameObject.activeInHierarchy && home.onClick.Count > 0, () => player.Tap(home));
             Add(back == UIManager.ViewScene.MyPage ? "my page" : back + " again", () => UIManager.GetInstance().GetCurrentScene() == back);
         }
@@ -34,6 +43,14 @@ namespace Start
         private static BattleManagerBase Battle
         {
             get { return BattleManagerBase.GetIns(); }
+        }
+
+        /// <summary>The result screen has played its animations: its buttons have risen to their place.</summary>
+        private static bool IsResultShown()
+        {
+            BattleResultUIController result = Battle != null ? Battle.BattleResultControl : null;
+            return result != null && result.ButtonGrid.gameObject.activeInHierarchy && result.DefaultPosDict.ContainsKey("ButtonGrid")
+                && result.ButtonGrid.transform.localPosition == result.DefaultPosDict["ButtonGrid"];
         }
 
         /// <summary>The battle waits for the player: its effects have played and no answer of the opponent is awaited.</summary>

@@ -126,8 +126,9 @@ namespace Start
             int button;
             if (!s_Answers.TryGetValue(title, out button))
             {
-                UILabel text = dialog.transform.Find("ScrollView/DetailMsg").GetComponent<UILabel>();
-                m_Print("dialog \"" + title + "\" open, not answered: " + text.text);
+                // a dialog of content of its own (a list) has no text
+                Transform text = dialog.transform.Find("ScrollView/DetailMsg");
+                m_Print("dialog \"" + title + "\" open, not answered: " + (text != null ? text.GetComponent<UILabel>().text : ""));
                 return;
             }
             m_Print("dialog \"" + title + "\": button " + button);
