@@ -35,7 +35,14 @@ namespace Wizard.Tests.Battle
                 var root = new GameObject("GameMgr");
                 if (Cute.Toolbox.AudioManager == null)
                 {
+                    // the sound manager with a source in each of its pools
                     Cute.Toolbox.AudioManager = root.AddComponent<Cute.AudioManager>();
+                    foreach (string pool in new[] { "_bgmParent", "_seParent", "_voiceParent" })
+                    {
+                        GameObject parent = PrefabBuilder.Child(root, pool);
+                        PrefabBuilder.Child<CriAtomSource>(parent, pool + "0");
+                        PrefabBuilder.Set(Cute.Toolbox.AudioManager, pool, parent);
+                    }
                 }
                 if (Cute.Toolbox.MovieManager == null)
                 {

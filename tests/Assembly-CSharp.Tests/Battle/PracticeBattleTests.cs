@@ -40,7 +40,7 @@ namespace Wizard.Tests.Battle
         /// The practice as my page's solo play page starts it: the player's deck of the deck list,
         /// the class and difficulty of the opponent on the class selection page, the start, the
         /// battle against the computer's deck of that difficulty, the finish the server answers on
-        /// the result screen, and its way back to my page.
+        /// the result screen, which plays to its end, and its way back to my page.
         /// </summary>
         [Fact]
         public void APracticeFromThePlayersDeckReachesItsFinish()
@@ -60,8 +60,11 @@ namespace Wizard.Tests.Battle
                 }
                 u.Decks.Add(new GameServer.Deck { DeckNo = 1, ClassId = 1, LeaderSkinId = 1, Name = "Elves", Format = GameServer.Apis.FORMAT_UNLIMITED, CardIds = deckCards });
             }))
+            using (var exceptions = new LoggedExceptions())
             {
                 new BattleTestHelper();
+                // the music of the result, as the game's set-up lists it
+                GameMgr.GetIns().GetSoundMgr().CreateBGMList();
                 Wizard.Data.SystemText = new SystemText();
                 if (Cute.Toolbox.DeviceManager == null)
                 {
@@ -110,9 +113,39 @@ namespace Wizard.Tests.Battle
                 Assert.True(Wizard.Data.PracticeFinish.data.get_class_chara_experience > 0);
                 Assert.Equal(Wizard.Data.PracticeFinish.data.class_chara_experience, session.User.Classes[1].Exp);
 
+                // the result screen plays its animations to their end, without an exception
+                bool finished = false;
+                mgr.BattleResultControl.OnResultFinish += () => finished = true;
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => finished, 20f), string.Join("\n", exceptions.Messages));
+                Assert.Empty(exceptions.Messages);
+
                 // the result screen's home button leaves the battle for my page
                 Tap(mgr.BattleResultControl.HomeBtnObj.buttons[0].gameObject);
                 Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.MyPage && BattleManagerBase.GetIns() == null, 20f));
+            }
+        }
+
+        /// <summary>The exceptions logged while it is open.</summary>
+        private sealed class LoggedExceptions : System.IDisposable
+        {
+            public readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+
+            public LoggedExceptions()
+            {
+                UnityEngine.Application.logMessageReceived += OnLog;
+            }
+
+            private void OnLog(string message, string stackTrace, UnityEngine.LogType type)
+            {
+                if (type == UnityEngine.LogType.Exception)
+                {
+                    Messages.Add(message + "\n" + stackTrace);
+                }
+            }
+
+            public void Dispose()
+            {
+                UnityEngine.Application.logMessageReceived -= OnLog;
             }
         }
 
