@@ -244,6 +244,22 @@ public static class ShopPrefabs
 			// the purchased mark is a label
 			purchaseButton._purchasedRoot.AddComponent<UILabel>();
 		}
+		Wizard.FilterController filter = component as Wizard.FilterController;
+		if (filter != null)
+		{
+			// the menu's rows: class (all, neutral and the eight classes), cost (all, 0 to 8), rarity (all, 1 to 4)
+			List<Wizard.FilterController.ButtonArray> rows = new List<Wizard.FilterController.ButtonArray>();
+			foreach (KeyValuePair<string, int> row in new[] { new KeyValuePair<string, int>("Class", 10), new KeyValuePair<string, int>("Cost", 10), new KeyValuePair<string, int>("Rarity", 5) })
+			{
+				UIButton[] buttons = new UIButton[row.Value];
+				for (int i = 0; i < buttons.Length; i++)
+				{
+					buttons[i] = PrefabBuilder.Button(filter.gameObject, row.Key + i);
+				}
+				rows.Add(new Wizard.FilterController.ButtonArray { array = buttons });
+			}
+			PrefabBuilder.Set(filter, "_buttonArrays", rows.ToArray());
+		}
 		CardDetailUI cardDetail = component as CardDetailUI;
 		if (cardDetail != null)
 		{

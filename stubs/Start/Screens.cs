@@ -37,7 +37,47 @@ namespace Start
             CardDetailUI detail = null;
             Add("the card detail shows", () => (detail = PrefabBuilder.Get<CardDetailUI>(list, "CardDetail")) != null && detail.gameObject.activeInHierarchy && detail.IsEnableShowDetail,
                 () => player.Tap(PrefabBuilder.Get<GameObject>(detail, "ReturnButton").transform));
+            CardFilter(player);
             Add(null, () => !detail.gameObject.activeSelf, () => Back(player, UIManager.GetInstance()._Footer));
+        }
+
+        /// <summary>
+        /// The card list's filter menu from its sorting button: the class row's neutral button
+        /// tapped, the list showing neutral cards alone, then its all button and the menu closed.
+        /// </summary>
+        private void CardFilter(Player player)
+        {
+            Func<Component> list = () => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.CardAllList);
+            DialogBase dialog = null;
+            Wizard.FilterController filter = null;
+            Add("tap on the card list's filter", () => true, () => player.Tap(PrefabBuilder.Get<GameObject>(list(), "CardSortingButton").transform));
+            Add("tap on the neutral class", () => (dialog = UIManager.GetInstance().NowOpenDialog) != null && (filter = dialog.GetComponentInChildren<Wizard.FilterController>()) != null,
+                () => player.Tap(filter.transform.Find("Class1")));
+            Add(null, () => !PrefabBuilder.Get<bool>(list(), "isLoading") && ListedClasses(list()).Count > 0, () =>
+            {
+                Console.WriteLine("the card list shows the classes " + string.Join(", ", ListedClasses(list())));
+                player.Tap(filter.transform.Find("Class0"));
+            });
+            Add(null, () => !PrefabBuilder.Get<bool>(list(), "isLoading"), () =>
+            {
+                Console.WriteLine("the card list shows the classes " + string.Join(", ", ListedClasses(list())));
+                player.Tap(dialog.transform.Find("ButtonBase/Button1"));
+            });
+            Add(null, () => UIManager.GetInstance().NowOpenDialog == null);
+        }
+
+        private static System.Collections.Generic.List<CardBasePrm.ClanType> ListedClasses(Component list)
+        {
+            System.Collections.Generic.List<CardBasePrm.ClanType> classes = new System.Collections.Generic.List<CardBasePrm.ClanType>();
+            foreach (Wizard.CardListTemplate card in PrefabBuilder.Get<Component>(list, "AllCardGrid").GetComponentsInChildren<Wizard.CardListTemplate>())
+            {
+                CardBasePrm.ClanType clan = CardMaster.GetInstance().GetCardParameterFromId(card.CardId).Clan;
+                if (card.gameObject.activeInHierarchy && !classes.Contains(clan))
+                {
+                    classes.Add(clan);
+                }
+            }
+            return classes;
         }
 
         private static Component OtherButtons()
