@@ -64,6 +64,8 @@ public class DeckData
 	public void Initialize(JsonData deck)
 	{
 		if (Has(deck, "deck_no")) { _deckId = deck["deck_no"].ToInt(); }
+		// a deck made before its format is known (Format.Max) takes the one its entry gives
+		if (Format == Format.Max && Has(deck, "deck_format")) { Format = Wizard.Data.ParseApiFormat(deck["deck_format"].ToInt()); }
 		if (Has(deck, "class_id")) { _classId = deck["class_id"].ToInt(); }
 		if (Has(deck, "deck_name")) { _deckName = deck["deck_name"].ToString(); }
 		if (Has(deck, "sleeve_id")) { _sleeveId = deck["sleeve_id"].ToLong(); }

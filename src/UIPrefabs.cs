@@ -24,6 +24,7 @@ public static class UIPrefabs
 		ArenaPrefabs.Register();
 		StoryPrefabs.Register();
 		SettingsPrefabs.Register();
+		GuidePrefabs.Register();
 	}
 
 	/// <summary>

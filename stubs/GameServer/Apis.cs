@@ -103,6 +103,7 @@ namespace GameServer
             AddStoryApis();
             AddSocialApis();
             AddSettingsApis();
+            AddGuideApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

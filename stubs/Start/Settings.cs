@@ -52,17 +52,40 @@ namespace Start
             Add("data link: go on", () => (notice = OpenDialog()) != null, () => { Console.WriteLine("data link: " + DialogText(notice)); TapDialogButton(player, 1); });
             Add("data link: its page, closed", () => OpenDialog() != null && OpenDialog() != notice && OpenDialog().GetComponentInChildren<AccountBase>() != null,
                 () => { Console.WriteLine("data link page: " + OpenDialog().GetComponentInChildren<AccountBase>().BtnTransferCode.labels[0].text); TapDialogButton(player, 1); });
+
+            // the game guide: the deck introduction, the first class with decks chosen and its decks listed, closed
+            OtherButton(player, "_btnGameGuide", null);
+            DeckIntroduction guide = null;
+            Add("the guide lists its decks", () => OpenDialog() != null && (guide = MyPageMenu.Instance.OtherMenu.GetComponentInChildren<DeckIntroduction>()) != null
+                    && GuideItems(guide).Length > 0,
+                () =>
+                {
+                    DeckIntroductionItem[] items = GuideItems(guide);
+                    Console.WriteLine("game guide: " + PrefabBuilder.Get<UILabel>(guide, "_className").text + ", " + items.Length + " deck(s): "
+                        + string.Join(", ", Array.ConvertAll(items, item => PrefabBuilder.Get<UILabel>(item, "_deckName").text + " by " + PrefabBuilder.Get<UILabel>(item, "_playerName").text)));
+                    TapDialogButton(player, 2);
+                });
             Add("my page", () => OpenDialog() == null && IsAt(UIManager.ViewScene.MyPage));
         }
 
-        /// <summary>The other page's button, its dialog shown with its title.</summary>
+        /// <summary>The other page's button, its dialog shown with its title (when one is given).</summary>
         private void OtherButton(Player player, string name, string titleKey)
         {
             Add(null, () => IsAt(UIManager.ViewScene.MyPage) && OpenDialog() == null,
                 () => { Footer footer = UIManager.GetInstance()._Footer; if (footer.CurrentIndex != (int)Footer.Kind.Other) { player.TapFooter(footer, Footer.Kind.Other); } });
             Add("tap on " + name, () => OtherButtons() != null && OtherButtons().gameObject.activeInHierarchy && PrefabBuilder.Get<Component>(OtherButtons(), name).gameObject.activeInHierarchy,
                 () => player.Tap(OtherButtons(), name));
+            if (titleKey == null)
+            {
+                return;
+            }
             Add(titleKey + " shows", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get(titleKey));
+        }
+
+        /// <summary>The deck introduction's rows shown.</summary>
+        private static DeckIntroductionItem[] GuideItems(DeckIntroduction guide)
+        {
+            return Array.FindAll(PrefabBuilder.Get<UIGrid>(guide, "_deckListGrid").GetComponentsInChildren<DeckIntroductionItem>(), item => item.gameObject.activeInHierarchy);
         }
 
         /// <summary>The dialog on top, once it waits for input.</summary>
