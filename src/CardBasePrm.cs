@@ -9,8 +9,9 @@ public class CardBasePrm
 	{
 		NONE = -1,
 		NEUTRAL = 0,
-		MIN = NEUTRAL,
+		ALL = NEUTRAL,
 		ELF = 1,
+		MIN = ELF,
 		ROYAL = 2,
 		WITCH = 3,
 		DRAGON = 4,
@@ -21,7 +22,6 @@ public class CardBasePrm
 		MAX = 9,
 		NUM = MAX,
 		CLAN_TYPE_MAX = MAX,
-		ALL = 10,
 		ALL_NOT_BASE = 11,
 		SHADOW = 12,
 	}

@@ -14,8 +14,8 @@ namespace GameServer
         public const int GOODS_SKIN = 10;
 
         // sales_type values (the client's ShopCommonUtility.SalesType).
-        /// <summary>The index of the card pack point exchange's list of every class (the client's ClanType.ALL).</summary>
-        public const int CLAN_ALL = 10;
+        /// <summary>The index of the card pack point exchange's list of every class, neutral cards among them (the client's ClanType.ALL).</summary>
+        public const int CLAN_ALL = 0;
 
         public const int SALES_FREE = 0;
         public const int SALES_CRYSTAL = 1;
@@ -270,7 +270,7 @@ namespace GameServer
                 return Result(INVALID_PARAMETER, user, null);
             }
             JsonArray byClass = new JsonArray();
-            for (int clan = 0; clan <= CLAN_ALL; clan++)
+            for (int clan = CLAN_ALL; clan <= CLASS_ID_MAX; clan++)
             {
                 byClass.Add(new JsonObject());
             }
@@ -281,8 +281,11 @@ namespace GameServer
                 row["is_received"] = user.GachaPointCards.Contains(cardId);
                 JsonObject card;
                 int clan = CardRows().TryGetValue(cardId, out card) ? (int)card["clan"] : 0;
-                ((JsonObject)byClass[clan])[cardId.ToString()] = row;
-                ((JsonObject)byClass[CLAN_ALL])[cardId.ToString()] = row.DeepClone();
+                ((JsonObject)byClass[CLAN_ALL])[cardId.ToString()] = row;
+                if (clan != CLAN_ALL)
+                {
+                    ((JsonObject)byClass[clan])[cardId.ToString()] = row.DeepClone();
+                }
             }
             JsonObject data = new JsonObject();
             data["gacha_point_rewards"] = byClass;
