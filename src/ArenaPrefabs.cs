@@ -85,6 +85,43 @@ public static class ArenaPrefabs
 		view.DeckTypeNameLabel = PrefabBuilder.Label(view.BaseObj, "DeckTypeName");
 	}
 
+	/// <summary>
+	/// The colosseum's page beyond its filled fields: the card detail it copies, and the effects it
+	/// loads as it opens (its background's, the decide button's and the battles' orbs').
+	/// </summary>
+	public static ColosseumUI CompleteColosseum(ColosseumUI colosseum)
+	{
+		UnityEngine.Object.DestroyImmediate(colosseum.CardDetailPrefab.gameObject);
+		colosseum.CardDetailPrefab = ShopPrefabs.BuildPart<CardDetailUI>();
+		// the results' window is a sprite, which its panel shows as it moves in
+		NGUITools.AddMissingComponent<UISprite>(PrefabBuilder.Get<GameObject>(colosseum, "WindowObj"));
+		// each battle's orb: its sprite, and its title, win and lose labels
+		foreach (NguiObjs orb in PrefabBuilder.Get<NguiObjs[]>(colosseum, "BattleOrbs"))
+		{
+			foreach (UILabel label in orb.labels)
+			{
+				UnityEngine.Object.DestroyImmediate(label.gameObject);
+			}
+			ScreenPrefabs.Row(orb, 3, 0, 0);
+		}
+		foreach (string effect in new[] { "cmn_bg_colosseum_1", "cmn_bg_colosseum_2", "cmn_bg_gp_special_01", "cmn_bg_gp_special_02", "cmn_ui_btn_1",
+			"cmn_ui_orb_1", "cmn_ui_orb_2", "cmn_ui_orb_gp_1", "cmn_ui_orb_gp_2" })
+		{
+			string name = effect;
+			PrefabBuilder.Provide(Cute.Toolbox.ResourcesManager.GetAssetTypePath(name, Cute.ResourcesManager.AssetLoadPathType.Effect2D, false), () => new GameObject(name));
+		}
+		// the reward boxes' effects, a grade a win of the seven battles a run has at most
+		for (int grade = 1; grade <= 8; grade++)
+		{
+			foreach (string box in new[] { "cmn_arena_treasure_" + grade, "cmn_arena_treasure_gp_" + grade })
+			{
+				string name = box;
+				PrefabBuilder.Provide(Cute.Toolbox.ResourcesManager.GetAssetTypePath(name, Cute.ResourcesManager.AssetLoadPathType.Effect2D, false), () => new GameObject(name));
+			}
+		}
+		return colosseum;
+	}
+
 	/// <summary>A part of a few sprites, labels, textures and buttons, in their order.</summary>
 	private static NguiObjs Row(GameObject parent, string name, int sprites, int labels, int textures, int buttons)
 	{
@@ -110,12 +147,14 @@ public static class ArenaPrefabs
 			obj.AddComponent<BoxCollider>();
 			obj.AddComponent<UIButton>();
 		}
-		// the new mode's and take two's panels take the first place of the page's card panels
-		// (whichever the sealed arena's release chooses), fading by a panel of their own
-		foreach (string panel in new[] { "_newModeCardPanel", "_2PickCardPanel" })
-		{
-			NGUITools.AddMissingComponent<UIPanel>(PrefabBuilder.Get<MyPageCardPanel>(arena, panel).gameObject);
-		}
+		// take two's panel takes the first place of the page's card panels in place of the new
+		// mode's when the sealed arena is not released, fading by a panel of its own as the
+		// panels of the list do
+		NGUITools.AddMissingComponent<UIPanel>(PrefabBuilder.Get<MyPageCardPanel>(arena, "_2PickCardPanel").gameObject);
+		// the page's card panels in the order of its card panel indexes (new mode or take two,
+		// colosseum, convention, offline race)
+		PrefabBuilder.Set(arena, "_cardPanelList", System.Array.ConvertAll(new[] { "_newModeCardPanel", "_colosseumCardPanel", "_conventionCardPanel", "_offlineRaceCardPanel" },
+			panel => PrefabBuilder.Get<MyPageCardPanel>(arena, panel)));
 		GameObject menu = PrefabBuilder.Get<GameObject>(arena, "_newModeMenuRoot");
 		// the colosseum's entry: its button of the colosseum's details, and the details it opens
 		ColosseumEntry colosseum = PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").GetComponent<ColosseumEntry>();
@@ -123,6 +162,19 @@ public static class ArenaPrefabs
 		EventDelegate.Add(detailButton.onClick, new EventDelegate(colosseum, "OnClickDetailButton"));
 		UnityEngine.Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(colosseum, "_detailPrefab"));
 		PrefabBuilder.Set(colosseum, "_detailPrefab", ColosseumDetail());
+		PrefabBuilder.Set(colosseum, "_myPageItemArena", arena);
+		// its entry button is the one the entry's state greys, its head line shows what the player
+		// holds, and its entry dialog asks how the entry is paid
+		UnityEngine.Object.DestroyImmediate(PrefabBuilder.Get<UIButton>(colosseum, "ButtonEntry").gameObject);
+		PrefabBuilder.Set(colosseum, "ButtonEntry", PrefabBuilder.Get<UIButton>(colosseum, "_entryButton"));
+		// the head line is a part of the costs, which show once the entry's state is known
+		GameObject costs = PrefabBuilder.Get<GameObject>(colosseum, "_costRoot");
+		GameObject headLine = PrefabBuilder.Get<GameObject>(colosseum, "HeadLineObject");
+		headLine.transform.parent = costs.transform;
+		PrefabBuilder.Fill(headLine.AddComponent<ColosseumHeadLine>());
+		costs.SetActive(false);
+		UnityEngine.Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(colosseum, "ArenaEntryDialog"));
+		PrefabBuilder.Set(colosseum, "ArenaEntryDialog", ColosseumEntryDialog());
 		MyPageTransitionButton2Pick twoPick = TransitionButton<MyPageTransitionButton2Pick>(menu, "TwoPickButton");
 		PrefabBuilder.Set(twoPick, "_entryDialogPrefab", EntryDialog());
 		PrefabBuilder.Set(twoPick, "_entryConfirmDialogPrefab", Part<ArenaBuyDialog>("ArenaBuyDialog"));
@@ -144,6 +196,23 @@ public static class ArenaPrefabs
 		PrefabBuilder.Fill(root.AddComponent<ColosseumDetail>(), 1, 4);
 		root.SetActive(true);
 		return root;
+	}
+
+	/// <summary>
+	/// The colosseum's entry dialog: the ticket, rupy and crystal buttons (greyed by a colour tween
+	/// when the player holds too little), what the player holds and what the entry takes, and the
+	/// confirmation it opens.
+	/// </summary>
+	private static GameObject ColosseumEntryDialog()
+	{
+		ArenaEntryDialogData data = Part<ArenaEntryDialogData>("ColosseumEntryDialog");
+		foreach (UIButton button in new[] { data._ticketButton, data._rupyButton, data._crystalButton })
+		{
+			button.gameObject.AddComponent<TweenColor>();
+		}
+		UnityEngine.Object.DestroyImmediate(data.BuyDialogObject);
+		data.BuyDialogObject = Part<ArenaBuyDialog>("ArenaBuyDialog").gameObject;
+		return data.gameObject;
 	}
 
 	/// <summary>A button of the menu: its button, and no maintenance that closes it.</summary>

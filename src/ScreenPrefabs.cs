@@ -26,7 +26,7 @@ public static class ScreenPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.StorySelectPage, BuildStorySelect);
 		ProvideView<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TwoPick, BuildTwoPick);
-		ProvideView<ColosseumUI>(UIManager.ViewScene.Colosseum);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Colosseum, () => ArenaPrefabs.CompleteColosseum(View<ColosseumUI>(UIManager.ViewScene.Colosseum, 7)).gameObject);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Guild, BuildGuild);
 	}
 

@@ -1,7 +1,8 @@
 // Stand-in for the game server's take-two arena and colosseum: a take-two entry paid in crystals,
 // rupies or a take-two ticket, three classes offered and one chosen, then pairs of the class's and
-// neutral cards picked two at a time until the deck is whole; and the colosseum of the month, its
-// rounds' periods by the date and their groups, with the user's entries left.
+// neutral cards picked two at a time until the deck is whole; and the colosseum held from the
+// server's opening day, its rounds' periods and their groups, the user's entries (the first one
+// free, the others paid), the deck registered, its battles and retirement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +19,21 @@ namespace GameServer
         public List<int> CardIds { get; set; } = new List<int>();
         /// <summary>The two pairs offered for the next pick, each of two card ids.</summary>
         public List<List<int>> Candidates { get; set; } = new List<List<int>>();
+    }
+
+    /// <summary>The user's place in a colosseum: its entries, the run under way and its deck and battles.</summary>
+    public sealed class ColosseumRun
+    {
+        /// <summary>The colosseum the entries are of (a new one starts them again).</summary>
+        public int ColosseumId { get; set; }
+        public int Entries { get; set; }
+        public bool FreeEntryUsed { get; set; }
+        public bool IsJoin { get; set; }
+        /// <summary>The deck registered for the run (its number, class and cards), 0 before it is.</summary>
+        public int DeckNo { get; set; }
+        public int ClassId { get; set; }
+        public List<int> CardIds { get; set; } = new List<int>();
+        public List<bool> Results { get; set; } = new List<bool>();
     }
 
     public sealed partial class Apis
@@ -46,6 +62,13 @@ namespace GameServer
         // The client's ArenaColosseum.eRound: the first round, and out of the colosseum.
         public const int COLOSSEUM_ROUND_FIRST = 1;
         public const int COLOSSEUM_ROUND_LOSE = 6;
+        public const int COLOSSEUM_TICKET_ITEM_ID = 2002;
+        public const int ARENA_PAY_FREE = 4;
+        /// <summary>The rupies of the reward box of a colosseum's run, a grade (the box's grade is one more a win).</summary>
+        public const int COLOSSEUM_BOX_RUPY = 50;
+
+        /// <summary>The day the server opened (0:00 server time), when its colosseum's first round began.</summary>
+        private readonly long m_ColosseumOpened = ServerDayStart(Now());
 
         private void AddArenaApis()
         {
@@ -55,6 +78,11 @@ namespace GameServer
             _sessionApis["arena_two_pick/card_choose"] = TwoPickCardChoose;
             _sessionApis["arena_colosseum/get_fee_info"] = ColosseumFeeInfo;
             _sessionApis["arena_colosseum/event_info"] = ColosseumEventInfo;
+            _sessionApis["arena_colosseum/entry"] = ColosseumEntry;
+            _sessionApis["arena_colosseum/register_deck"] = ColosseumRegisterDeck;
+            _sessionApis["arena_colosseum/top"] = ColosseumTop;
+            _sessionApis["arena_colosseum/retire"] = ColosseumRetire;
+            _sessionApis["colosseum_battle/do_matching"] = (request, user) => DoMatching(request, user, "colosseum_battle");
         }
 
         /// <summary>My page's take-two part: whether the user is in a run, and the entry's costs.</summary>
@@ -236,28 +264,40 @@ namespace GameServer
             data["entry_info"] = entry;
         }
 
-        /// <summary>
-        /// The colosseum held this month (server time): the first round from the month's start,
-        /// the second ten days on, the final ten days after that until the month's end; the round
-        /// under way with its start and end.
-        /// </summary>
-        internal static JsonObject ColosseumInfo(long now)
+        private static long ServerDayStart(long now)
         {
             DateTimeOffset local = DateTimeOffset.FromUnixTimeSeconds(now).ToOffset(PresentBox.ServerZone);
-            DateTimeOffset monthStart = new DateTimeOffset(local.Year, local.Month, 1, 0, 0, 0, local.Offset);
-            int round = Math.Min(3, (local.Day - 1) / COLOSSEUM_ROUND_DAYS + 1);
-            DateTimeOffset start = monthStart.AddDays((round - 1) * COLOSSEUM_ROUND_DAYS);
-            DateTimeOffset end = round < 3 ? start.AddDays(COLOSSEUM_ROUND_DAYS) : monthStart.AddMonths(1);
+            return new DateTimeOffset(local.Year, local.Month, local.Day, 0, 0, 0, local.Offset).ToUnixTimeSeconds();
+        }
+
+        /// <summary>
+        /// The colosseum held now: one of three rounds of COLOSSEUM_ROUND_DAYS each, the first from
+        /// the server's opening day, then the next colosseum; its number, its first day, and the
+        /// round under way (1 to 3).
+        /// </summary>
+        private void HeldColosseum(long now, out int number, out DateTimeOffset opened, out int round)
+        {
+            long days = Math.Max(0, (now - m_ColosseumOpened) / 86400);
+            number = (int)(days / (3 * COLOSSEUM_ROUND_DAYS)) + 1;
+            round = (int)(days % (3 * COLOSSEUM_ROUND_DAYS)) / COLOSSEUM_ROUND_DAYS + 1;
+            opened = DateTimeOffset.FromUnixTimeSeconds(m_ColosseumOpened + (number - 1) * 3L * COLOSSEUM_ROUND_DAYS * 86400).ToOffset(PresentBox.ServerZone);
+        }
+
+        /// <summary>The colosseum held now and the round under way, with its start and end.</summary>
+        internal JsonObject ColosseumInfo(long now)
+        {
+            HeldColosseum(now, out int number, out DateTimeOffset opened, out int round);
+            DateTimeOffset start = opened.AddDays((round - 1) * COLOSSEUM_ROUND_DAYS);
             JsonObject info = new JsonObject();
             info["is_colosseum_period"] = true;
-            info["colosseum_id"] = local.Year * 100 + local.Month;
-            info["colosseum_name"] = "Colosseum " + local.ToString("yyyy-MM");
+            info["colosseum_id"] = number;
+            info["colosseum_name"] = "Colosseum " + number;
             info["deck_format"] = COLOSSEUM_DECK_FORMAT;
             info["is_round_period"] = true;
             info["is_special_mode"] = 0;
             info["now_round"] = round;
             info["start_time"] = PresentBox.ServerTimeText(start.ToUnixTimeSeconds());
-            info["end_time"] = PresentBox.ServerTimeText(end.ToUnixTimeSeconds());
+            info["end_time"] = PresentBox.ServerTimeText(start.AddDays(COLOSSEUM_ROUND_DAYS).ToUnixTimeSeconds());
             info["is_display_tips"] = 0;
             return info;
         }
@@ -269,24 +309,21 @@ namespace GameServer
         /// </summary>
         private JsonObject ColosseumEventInfo(Request request, User user)
         {
-            DateTimeOffset local = DateTimeOffset.FromUnixTimeSeconds(Now()).ToOffset(PresentBox.ServerZone);
-            DateTimeOffset monthStart = new DateTimeOffset(local.Year, local.Month, 1, 0, 0, 0, local.Offset);
-            JsonObject now = ColosseumInfo(Now());
+            HeldColosseum(Now(), out int number, out DateTimeOffset opened, out int nowRound);
             JsonObject data = new JsonObject();
             JsonObject info = new JsonObject();
             info["format"] = COLOSSEUM_DECK_FORMAT;
-            info["start_time"] = PresentBox.ServerTimeText(monthStart.ToUnixTimeSeconds());
-            info["end_time"] = PresentBox.ServerTimeText(monthStart.AddMonths(1).ToUnixTimeSeconds());
+            info["start_time"] = PresentBox.ServerTimeText(opened.ToUnixTimeSeconds());
+            info["end_time"] = PresentBox.ServerTimeText(opened.AddDays(3 * COLOSSEUM_ROUND_DAYS).ToUnixTimeSeconds());
             info["final_round_eliminate_count"] = COLOSSEUM_FINAL_ELIMINATE_COUNT;
             data["colosseum_info"] = info;
             for (int stage = 1; stage <= 3; stage++)
             {
-                DateTimeOffset start = monthStart.AddDays((stage - 1) * COLOSSEUM_ROUND_DAYS);
-                DateTimeOffset end = stage < 3 ? start.AddDays(COLOSSEUM_ROUND_DAYS) : monthStart.AddMonths(1);
+                DateTimeOffset start = opened.AddDays((stage - 1) * COLOSSEUM_ROUND_DAYS);
                 JsonObject round = new JsonObject();
                 round["start_time"] = PresentBox.ServerTimeText(start.ToUnixTimeSeconds());
-                round["end_time"] = PresentBox.ServerTimeText(end.ToUnixTimeSeconds());
-                round["is_now_round"] = (int)now["now_round"] == stage;
+                round["end_time"] = PresentBox.ServerTimeText(start.AddDays(COLOSSEUM_ROUND_DAYS).ToUnixTimeSeconds());
+                round["is_now_round"] = nowRound == stage;
                 JsonArray groups = new JsonArray();
                 foreach (string group in stage == 1 ? new[] { "" } : new[] { "A", "B" })
                 {
@@ -300,40 +337,209 @@ namespace GameServer
                 round["round_detail"] = groups;
                 data[stage.ToString()] = round;
             }
-            data["colosseum_status"] = ColosseumStatus(now);
+            data["colosseum_status"] = ColosseumStatus(user);
             return Result(OK, user, data);
         }
 
         /// <summary>
-        /// The user's place in the colosseum, who has entered no round: the first round's entries
-        /// are left, a later round is closed to the user.
+        /// The user's run of the colosseum held now: a run of an earlier colosseum is over, and its
+        /// entries start again.
         /// </summary>
-        private static JsonObject ColosseumStatus(JsonObject info)
+        private ColosseumRun HeldRun(User user)
         {
-            bool firstRound = (int)info["now_round"] == 1;
+            HeldColosseum(Now(), out int number, out DateTimeOffset opened, out int round);
+            if (user.Colosseum.ColosseumId != number)
+            {
+                _server.Users.Update(user, u => u.Colosseum = new ColosseumRun { ColosseumId = number });
+            }
+            return user.Colosseum;
+        }
+
+        /// <summary>
+        /// The user's place in the colosseum: in the first round the entries left; a later round
+        /// is closed to the user, who has gone through none.
+        /// </summary>
+        private JsonObject ColosseumStatus(User user)
+        {
+            HeldColosseum(Now(), out int number, out DateTimeOffset opened, out int round);
+            bool firstRound = round == 1;
             JsonObject status = new JsonObject();
-            status["rest_entry_num"] = firstRound ? COLOSSEUM_ENTRY_NUM : 0;
+            status["rest_entry_num"] = firstRound ? COLOSSEUM_ENTRY_NUM - HeldRun(user).Entries : 0;
             status["now_round_id"] = firstRound ? COLOSSEUM_ROUND_FIRST : COLOSSEUM_ROUND_LOSE;
             status["next_round_id"] = firstRound ? 0 : COLOSSEUM_ROUND_LOSE;
             return status;
         }
 
         /// <summary>
-        /// The colosseum's entry: its costs, the colosseum and the user's place in it.
+        /// The colosseum's entry: the run under way, whether the next entry is free (the first of
+        /// the colosseum), its costs, the colosseum and the user's place in it; the deck's format
+        /// while the run waits for its deck.
         /// </summary>
         private JsonObject ColosseumFeeInfo(Request request, User user)
         {
+            ColosseumRun run = HeldRun(user);
             JsonObject data = new JsonObject();
-            data["is_unfinished_entry_exists"] = false;
-            data["is_allowed_free_entry"] = false;
+            data["is_unfinished_entry_exists"] = run.IsJoin;
+            data["is_allowed_free_entry"] = !run.FreeEntryUsed;
+            if (run.IsJoin && run.DeckNo == 0)
+            {
+                data["deck_format"] = COLOSSEUM_DECK_FORMAT;
+            }
             JsonObject fees = new JsonObject();
             fees["crystal_cost"] = COLOSSEUM_CRYSTAL_COST;
             fees["rupy_cost"] = COLOSSEUM_RUPY_COST;
             fees["ticket_cost"] = COLOSSEUM_TICKET_COST;
             data["fee_list"] = fees;
+            data["colosseum_info"] = ColosseumInfo(Now());
+            data["colosseum_status"] = ColosseumStatus(user);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// consume_item_type: an entry of the first round, free the first time, else paid as asked
+        /// if the user holds enough; none while a run is under way or no entries are left.
+        /// </summary>
+        private JsonObject ColosseumEntry(Request request, User user)
+        {
+            int pay = request.Int("consume_item_type");
+            ColosseumRun run = HeldRun(user);
+            if (run.IsJoin || (int)ColosseumStatus(user)["rest_entry_num"] <= 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int tickets = user.Items.TryGetValue(COLOSSEUM_TICKET_ITEM_ID, out int held) ? held : 0;
+            JsonArray paid = new JsonArray();
+            if (pay == ARENA_PAY_FREE && !run.FreeEntryUsed)
+            {
+                _server.Users.Update(user, u => u.Colosseum.FreeEntryUsed = true);
+            }
+            else if (pay == SEALED_PAY_CRYSTAL && user.Crystal >= COLOSSEUM_CRYSTAL_COST)
+            {
+                _server.Users.Update(user, u => u.Crystal -= COLOSSEUM_CRYSTAL_COST);
+                paid.Add(GoodsRow(PresentBox.GOODS_CRYSTAL, 0, user.Crystal));
+            }
+            else if (pay == SEALED_PAY_RUPY && user.Rupy >= COLOSSEUM_RUPY_COST)
+            {
+                _server.Users.Update(user, u => u.Rupy -= COLOSSEUM_RUPY_COST);
+                paid.Add(GoodsRow(PresentBox.GOODS_RUPY, 0, user.Rupy));
+            }
+            else if (pay == ARENA_PAY_TICKET && tickets >= COLOSSEUM_TICKET_COST)
+            {
+                _server.Users.Update(user, u => u.Items[COLOSSEUM_TICKET_ITEM_ID] = tickets - COLOSSEUM_TICKET_COST);
+                paid.Add(GoodsRow(PresentBox.GOODS_ITEM, COLOSSEUM_TICKET_ITEM_ID, tickets - COLOSSEUM_TICKET_COST));
+            }
+            else
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u =>
+            {
+                u.Colosseum.Entries++;
+                u.Colosseum.IsJoin = true;
+                u.Colosseum.DeckNo = 0;
+                u.Colosseum.CardIds = new List<int>();
+                u.Colosseum.Results = new List<bool>();
+            });
+            JsonObject data = new JsonObject();
+            data["reward_list"] = paid;
+            JsonObject entry = new JsonObject();
+            entry["deck_format"] = COLOSSEUM_DECK_FORMAT;
+            data["entry_info"] = entry;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// deck_no_list: the one deck of the run, the user's own or a class's default deck, whole
+        /// (DECK_CARD_NUM cards), registered once the run is entered.
+        /// </summary>
+        private JsonObject ColosseumRegisterDeck(Request request, User user)
+        {
+            JsonArray numbers = JsonNode.Parse(request.Text("deck_no_list") ?? "[]") as JsonArray;
+            ColosseumRun run = HeldRun(user);
+            if (!run.IsJoin || run.DeckNo != 0 || numbers == null || numbers.Count != 1)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int deckNo = (int)numbers[0];
+            Deck deck = user.Decks.FirstOrDefault(d => d.DeckNo == deckNo) ?? DefaultDeck(deckNo);
+            if (deck == null || deck.CardIds.Count != DECK_CARD_NUM)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u =>
+            {
+                u.Colosseum.DeckNo = deck.DeckNo;
+                u.Colosseum.ClassId = deck.ClassId;
+                u.Colosseum.CardIds = new List<int>(deck.CardIds);
+            });
+            return Result(OK, user, new JsonObject());
+        }
+
+        /// <summary>
+        /// The run under way: its entry (by the deck's number, which its battles are matched with),
+        /// the colosseum, the round, the deck, the battles and the wins that go through.
+        /// </summary>
+        private JsonObject ColosseumTop(Request request, User user)
+        {
+            ColosseumRun run = HeldRun(user);
+            if (!run.IsJoin || run.DeckNo == 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonObject data = new JsonObject();
+            JsonObject entry = new JsonObject();
+            entry["id"] = run.DeckNo;
+            data["entry_info"] = entry;
             JsonObject info = ColosseumInfo(Now());
             data["colosseum_info"] = info;
-            data["colosseum_status"] = ColosseumStatus(info);
+            data["now_round_id"] = COLOSSEUM_ROUND_FIRST;
+            JsonObject deck = new JsonObject();
+            deck["deck_no"] = run.DeckNo;
+            deck["deck_format"] = COLOSSEUM_DECK_FORMAT;
+            deck["class_id"] = run.ClassId;
+            deck["deck_name"] = "";
+            deck["sleeve_id"] = 0;
+            deck["leader_skin_id"] = 0;
+            deck["card_id_array"] = new JsonArray(run.CardIds.Select(id => (JsonNode)id).ToArray());
+            deck["is_complete_deck"] = true;
+            data["user_deck"] = new JsonArray(deck);
+            data["max_battle_count"] = COLOSSEUM_BATTLE_NUM;
+            int wins = run.Results.Count(r => r);
+            data["is_finish"] = run.Results.Count >= COLOSSEUM_BATTLE_NUM || wins >= COLOSSEUM_BREAKTHROUGH_NUM;
+            JsonObject battles = new JsonObject();
+            battles["result_list"] = new JsonArray(run.Results.Select(r => (JsonNode)(r ? 1 : 0)).ToArray());
+            battles["win_count"] = wins;
+            data["battle_results"] = battles;
+            data["final_round_eliminate_count"] = COLOSSEUM_FINAL_ELIMINATE_COUNT;
+            data["end_time"] = info["end_time"].DeepClone();
+            data["breakthrough_number"] = COLOSSEUM_BREAKTHROUGH_NUM;
+            // the reward box's grade by the wins: one grade more a win
+            data["box_grade_list"] = new JsonArray(Enumerable.Range(1, COLOSSEUM_BATTLE_NUM + 1).Select(grade => (JsonNode)grade).ToArray());
+            data["colosseum_status"] = ColosseumStatus(user);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// The run given up: it ends with the box of the wins it had, its rupies
+        /// (COLOSSEUM_BOX_RUPY a grade) to the user.
+        /// </summary>
+        private JsonObject ColosseumRetire(Request request, User user)
+        {
+            ColosseumRun run = HeldRun(user);
+            if (!run.IsJoin)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int rupy = COLOSSEUM_BOX_RUPY * (run.Results.Count(r => r) + 1);
+            _server.Users.Update(user, u =>
+            {
+                u.Colosseum.IsJoin = false;
+                u.Rupy += rupy;
+            });
+            JsonObject data = new JsonObject();
+            data["rewards"] = new JsonArray(RewardRow(PresentBox.GOODS_RUPY, 0, rupy));
+            data["reward_list"] = new JsonArray(GoodsRow(PresentBox.GOODS_RUPY, 0, user.Rupy));
+            data["colosseum_status"] = ColosseumStatus(user);
             return Result(OK, user, data);
         }
     }

@@ -76,6 +76,8 @@ namespace GameServer
         public SealedRun Sealed { get; set; } = new SealedRun();
         /// <summary>The user's take-two run.</summary>
         public TwoPickRun TwoPick { get; set; } = new TwoPickRun();
+        /// <summary>The user's place in the colosseum held.</summary>
+        public ColosseumRun Colosseum { get; set; } = new ColosseumRun();
         /// <summary>The quest stage started last, and each quest mission's count.</summary>
         public int QuestStageId { get; set; }
         /// <summary>The story's chapters the user has finished, by story id.</summary>

@@ -1,6 +1,6 @@
 // The start's way through the arena: the arena page of my page, the entries of take two and
-// sealed as far as the player's goods take them, and the colosseum's entry with its period and
-// details.
+// sealed as far as the player's goods take them, and the colosseum: its period and details, its
+// free entry, deck, page, matching and retirement.
 using System;
 using UnityEngine;
 using Wizard;
@@ -12,7 +12,8 @@ namespace Start
         /// <summary>
         /// From the battle page to the arena page: the new mode card, take two's entry (its
         /// class and a few picks if the entry goes through), sealed's entry, then the colosseum's
-        /// card with its period and its details, and back to my page's home.
+        /// card with its period and its details, its entry and what follows it, and back to my
+        /// page's home.
         /// </summary>
         private void Arena(Player player)
         {
@@ -42,9 +43,61 @@ namespace Start
                     Array.ConvertAll(Wizard.Data.ArenaData.ColosseumData.DetailData, d => (d.GroupName + " " + d.RoundTimeText).Trim())));
                 player.Tap(details.transform.Find("CloseButton"));
             });
-            Add(null, () => UIManager.GetInstance().NowOpenDialog == null, () => Back(player, footer));
+            ColosseumEnter(player, () => colosseum);
             Add(null, () => IsAt(UIManager.ViewScene.MyPage), () => player.TapFooter(footer, Footer.Kind.Home));
             Add("my page's home", () => IsAt(UIManager.ViewScene.MyPage) && footer.CurrentIndex == (int)Footer.Kind.Home);
+        }
+
+        /// <summary>
+        /// The colosseum's entry: free the first time (the entry goes straight on), else its entry
+        /// dialog paid as the player can (a refusal answered, and back). An entry goes on to the
+        /// deck list of the colosseum's format, the first deck that may be played and its
+        /// confirmation, the deck registered, and the colosseum's own page with its battles.
+        /// </summary>
+        private void ColosseumEnter(Player player, Func<ColosseumEntry> entry)
+        {
+            Add("tap on the colosseum's entry", () => UIManager.GetInstance().NowOpenDialog == null && Shows(PrefabBuilder.Get<UIButton>(entry(), "_entryButton"))
+                && PrefabBuilder.Get<UIButton>(entry(), "_entryButton").onClick.Count > 0,
+                () =>
+                {
+                    Console.WriteLine("colosseum's entry: " + PrefabBuilder.Get<UIButton>(entry(), "_entryButton").GetComponentInChildren<UILabel>().text
+                        + (Wizard.Data.ArenaData.ColosseumData.IsFreeEntry ? " (free)" : "") + ", " + Wizard.Data.ArenaData.ColosseumData.RetryRemainingNum + " entries left");
+                    player.Tap(entry(), "_entryButton");
+                });
+            Add(null, () => WaitingDialog() != null, () =>
+            {
+                Route next = new Route();
+                DialogBase dialog = WaitingDialog();
+                ArenaEntryDialogData pay = dialog.GetComponentInChildren<ArenaEntryDialogData>();
+                if (pay != null)
+                {
+                    // a paid entry: the player holds too little of all, and crystals are tapped
+                    Console.WriteLine("colosseum's entry dialog: ticket " + pay._ticketHaveNum.text + ", rupies " + pay._rupyHaveNum.text + ", crystals " + pay._crystalHaveNum.text);
+                    player.Tap(pay._crystalButton.transform);
+                    DialogBase answer = null;
+                    next.Add(null, () => (answer = WaitingDialog()) != null && answer != dialog, () =>
+                    {
+                        Console.WriteLine("colosseum: the entry refused: \"" + answer.GetTitleLabelStr() + "\"");
+                        CloseDialog(player, answer);
+                    });
+                    next.Add("colosseum: the entry dialog closed", () => WaitingDialog() == dialog, () => CloseDialog(player, dialog));
+                    next.Add(null, () => UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
+                }
+                else
+                {
+                    Wizard.DeckListMenuUI decks = null;
+                    next.Add("colosseum: tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
+                        () => player.Tap(FirstDeck(decks)));
+                    ColosseumUI colosseum = null;
+                    next.Add("the colosseum's page", () => IsAt(UIManager.ViewScene.Colosseum) && (colosseum = ColosseumUI.GetInstance()) != null
+                        && colosseum.Step == ColosseumUI.STEP.BATTLE && !UIManager.GetInstance().isFading() && !Cute.Toolbox.NetworkManager.isConnect,
+                        () => Console.WriteLine("colosseum's page: deck of class " + Wizard.Data.ArenaData.ColosseumData.DeckList[0].GetDeckClassID() + ", "
+                            + Wizard.Data.ArenaData.ColosseumData.DeckList[0].GetCardIdList().Count + " cards; battles " + Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count
+                            + "/" + Wizard.Data.ArenaData.ColosseumData.BattleMax + "; " + PrefabBuilder.Get<UILabel>(colosseum, "_colosseumInfoLabel").text));
+                    ColosseumPlay(next, player, () => colosseum);
+                }
+                m_Steps.InsertRange(m_Next, next.m_Steps);
+            });
         }
 
         /// <summary>
@@ -113,6 +166,40 @@ namespace Start
                 () => Console.WriteLine("take two: " + Wizard.Data.TwoPickInfo.deckInfo.cardIds.Length + " cards picked"));
             route.Add(null, () => true, () => Back(player, UIManager.GetInstance()._Footer));
             route.ToNewModeMenu(player);
+        }
+
+        /// <summary>
+        /// The colosseum's page: its battle button to the matching (the server stand-in has no
+        /// second player of the colosseum waiting), the matching cancelled back to the page, then
+        /// the run retired: its reward box opened and its rewards, the entries left, and back to
+        /// my page.
+        /// </summary>
+        private static void ColosseumPlay(Route route, Player player, Func<ColosseumUI> page)
+        {
+            route.Add("tap on the colosseum's battle", () => true, () => player.Tap(PrefabBuilder.Get<NguiObjs>(page(), "BattleBtnObj").buttons[0]));
+            RankMatchUI matching = null;
+            route.Add("colosseum: matching", () => IsAt(UIManager.ViewScene.RankMatch) && (matching = UnityEngine.Object.FindObjectOfType<RankMatchUI>()) != null
+                && Shows(PrefabBuilder.Get<UIButton>(matching, "CancelButton")) && !UIManager.GetInstance().isFading()
+                && Wizard.Data.DoMatchingDetail.data.matchingState != 0,
+                () =>
+                {
+                    Console.WriteLine("colosseum: the matching's state " + Wizard.Data.DoMatchingDetail.data.matchingState + "; tap on its cancel");
+                    player.Tap(PrefabBuilder.Get<UIButton>(matching, "CancelButton"));
+                });
+            ColosseumUI colosseum = null;
+            route.Add("colosseum: the matching cancelled", () => IsAt(UIManager.ViewScene.Colosseum) && (colosseum = ColosseumUI.GetInstance()) != null
+                && colosseum.Step == ColosseumUI.STEP.BATTLE && !UIManager.GetInstance().isFading() && !Cute.Toolbox.NetworkManager.isConnect,
+                () => player.Tap(PrefabBuilder.Get<UIButton>(colosseum, "_retireButton")));
+            DialogBase retire = null;
+            route.Add("colosseum: retire", () => (retire = WaitingDialog()) != null, () => player.Tap(retire.transform.Find("ButtonBase/Button1")));
+            DialogBase status = null;
+            route.Add(null, () => (status = WaitingDialog()) != null && status.GetTitleLabelStr() == "Colosseum_0001", () =>
+            {
+                Console.WriteLine("colosseum: retired; rewards " + string.Join(", ", Wizard.Data.ArenaData.ColosseumData.RewardList.ConvertAll(r => r.reward_type + "x" + r.reward_count))
+                    + "; rupies " + PlayerStaticData.UserRupyCount + "; " + Wizard.Data.ArenaData.ColosseumData.RetryRemainingNum + " entries left");
+                player.Tap(status.transform.Find("ButtonBase/Button1"));
+            });
+            route.Add("colosseum: back to my page", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null);
         }
 
         /// <summary>On my page, on to the arena page's new mode menu, where the way goes on.</summary>
