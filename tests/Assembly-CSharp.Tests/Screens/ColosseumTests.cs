@@ -20,11 +20,10 @@ namespace Wizard.Tests.Screens
                     "{\"two_pick\":{\"is_join\":false,\"cost\":150,\"rupy_cost\":150,\"ticket_cost\":1}}"));
                 session.ConnectOk(new ColosseumEntryInfoTask());
 
-                // the rounds of the month in server time (UTC+8): from the 1st, the 11th and the 21st
+                // the first round, from the server's opening day (server time, UTC+8), for ten days
                 DateTimeOffset now = DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromHours(8));
-                int round = Math.Min(3, (now.Day - 1) / 10 + 1);
-                DateTimeOffset end = round < 3 ? new DateTimeOffset(now.Year, now.Month, round * 10 + 1, 0, 0, 0, now.Offset)
-                    : new DateTimeOffset(now.Year, now.Month, 1, 0, 0, 0, now.Offset).AddMonths(1);
+                int round = 1;
+                DateTimeOffset end = new DateTimeOffset(now.Year, now.Month, now.Day, 0, 0, 0, now.Offset).AddDays(10);
                 ArenaColosseum colosseum = Wizard.Data.ArenaData.ColosseumData;
                 Assert.True(colosseum.IsColosseumPeriod);
                 Assert.True(colosseum.IsRoundPeriod);
