@@ -12,8 +12,9 @@ namespace Start
         /// <summary>
         /// From the battle page to the arena page: the new mode card, take two's entry (its
         /// class and a few picks if the entry goes through), sealed's entry, then the colosseum's
-        /// card with its period and its details, its entry and what follows it, and back to my
-        /// page's home.
+        /// card with its period and its details, its entry and what follows it; the present box's
+        /// presents received, sealed's entry again, paid with what the player now holds, and back
+        /// to my page's home.
         /// </summary>
         private void Arena(Player player)
         {
@@ -44,7 +45,13 @@ namespace Start
                 player.Tap(details.transform.Find("CloseButton"));
             });
             ColosseumEnter(player, () => colosseum);
-            Add(null, () => IsAt(UIManager.ViewScene.MyPage), () => player.TapFooter(footer, Footer.Kind.Home));
+            // the colosseum's reward and the day's login bonus of the present box pay sealed's entry now
+            Presents(player);
+            ToNewModeMenu(player);
+            ArenaEntry<MyPageTransitionButtonSealed>(player, "SealedButton", SealedPlay);
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && Shows(PrefabBuilder.Get<GameObject>(ArenaPage(), "_newModeMenuRoot")),
+                () => Back(player, footer));
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null, () => player.TapFooter(footer, Footer.Kind.Home));
             Add("my page's home", () => IsAt(UIManager.ViewScene.MyPage) && footer.CurrentIndex == (int)Footer.Kind.Home);
         }
 
@@ -232,7 +239,8 @@ namespace Start
 
         /// <summary>
         /// Sealed once entered: the entry made, the view it changes to (the sealed screen, whose
-        /// prefab the game here has not), and by the footer back to the arena's new mode menu.
+        /// class the game here has not), by the footer back to the arena's new mode menu, and the
+        /// sealed button's resume of the run offered and cancelled.
         /// </summary>
         private static void SealedPlay(Route route, Player player)
         {
@@ -241,6 +249,15 @@ namespace Start
                 () => Console.WriteLine("sealed: entered; the view is " + UIManager.GetInstance().GetCurrentScene()));
             route.Add(null, () => true, () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Arena));
             route.ToNewModeMenu(player);
+            // the run under way: the sealed button offers its resume (which leads to the same screen), cancelled
+            MyPageTransitionButtonSealed button = null;
+            route.Add("tap on SealedButton again", () => (button = PrefabBuilder.Get<GameObject>(ArenaPage(), "_newModeMenuRoot").GetComponentInChildren<MyPageTransitionButtonSealed>()) != null
+                && Shows(button) && UIManager.GetInstance().NowOpenDialog == null,
+                () => player.Tap(button, "_button"));
+            DialogBase resume = null;
+            route.Add("sealed: its resume offered", () => (resume = WaitingDialog()) != null && resume.GetTitleLabelStr() == "Sealed_Resume_0001",
+                () => CloseDialog(player, resume));
+            route.Add(null, () => UIManager.GetInstance().NowOpenDialog == null);
         }
 
         /// <summary>The way of paying the entry dialog's player can afford first, else crystals.</summary>
