@@ -86,13 +86,17 @@ public static class ArenaPrefabs
 	}
 
 	/// <summary>
-	/// The colosseum's page beyond its filled fields: the card detail it copies, and the effects it
+	/// The colosseum's page beyond its filled fields: the card detail it copies, its results' window
+	/// and battles' orbs, and the effects it
 	/// loads as it opens (its background's, the decide button's and the battles' orbs').
 	/// </summary>
 	public static ColosseumUI CompleteColosseum(ColosseumUI colosseum)
 	{
+		// the page makes its card detail of the prefab, in place of the one the fields were filled with
 		UnityEngine.Object.DestroyImmediate(colosseum.CardDetailPrefab.gameObject);
 		colosseum.CardDetailPrefab = ShopPrefabs.BuildPart<CardDetailUI>();
+		UnityEngine.Object.DestroyImmediate(colosseum.CardDetail.gameObject);
+		colosseum.CardDetail = null;
 		// the results' window is a sprite, which its panel shows as it moves in
 		NGUITools.AddMissingComponent<UISprite>(PrefabBuilder.Get<GameObject>(colosseum, "WindowObj"));
 		// each battle's orb: its sprite, and its title, win and lose labels

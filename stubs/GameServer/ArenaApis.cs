@@ -370,6 +370,13 @@ namespace GameServer
             return status;
         }
 
+        /// <summary>Whether the user's next entry of the colosseum is free: the first of the colosseum, while entries are open.</summary>
+        internal bool ColosseumFreeEntry(User user)
+        {
+            ColosseumRun run = HeldRun(user);
+            return !run.FreeEntryUsed && !run.IsJoin && (int)ColosseumStatus(user)["rest_entry_num"] > 0;
+        }
+
         /// <summary>
         /// The colosseum's entry: the run under way, whether the next entry is free (the first of
         /// the colosseum), its costs, the colosseum and the user's place in it; the deck's format
@@ -380,7 +387,7 @@ namespace GameServer
             ColosseumRun run = HeldRun(user);
             JsonObject data = new JsonObject();
             data["is_unfinished_entry_exists"] = run.IsJoin;
-            data["is_allowed_free_entry"] = !run.FreeEntryUsed;
+            data["is_allowed_free_entry"] = ColosseumFreeEntry(user);
             if (run.IsJoin && run.DeckNo == 0)
             {
                 data["deck_format"] = COLOSSEUM_DECK_FORMAT;
@@ -409,7 +416,7 @@ namespace GameServer
             }
             int tickets = user.Items.TryGetValue(COLOSSEUM_TICKET_ITEM_ID, out int held) ? held : 0;
             JsonArray paid = new JsonArray();
-            if (pay == ARENA_PAY_FREE && !run.FreeEntryUsed)
+            if (pay == ARENA_PAY_FREE && ColosseumFreeEntry(user))
             {
                 _server.Users.Update(user, u => u.Colosseum.FreeEntryUsed = true);
             }

@@ -62,7 +62,7 @@ namespace GameServer
             data["sealed_info"] = sealedInfo;
 
             data["colosseum_info"] = ColosseumInfo(now);
-            data["is_available_colosseum_free_entry"] = false;
+            data["is_available_colosseum_free_entry"] = ColosseumFreeEntry(user);
 
             // No tournaments here.
             JsonObject convention = new JsonObject();
