@@ -272,26 +272,27 @@ namespace GameServer
 
         /// <summary>
         /// The colosseum held now: one of three rounds of COLOSSEUM_ROUND_DAYS each, the first from
-        /// the server's opening day, then the next colosseum; its number, its first day, and the
-        /// round under way (1 to 3).
+        /// the server's opening day, then the next colosseum; its id (the server day it opened, so
+        /// that a server opened anew holds a new one), its first day, and the round under way (1 to 3).
         /// </summary>
-        private void HeldColosseum(long now, out int number, out DateTimeOffset opened, out int round)
+        private void HeldColosseum(long now, out int id, out DateTimeOffset opened, out int round)
         {
             long days = Math.Max(0, (now - m_ColosseumOpened) / 86400);
-            number = (int)(days / (3 * COLOSSEUM_ROUND_DAYS)) + 1;
+            long held = days / (3 * COLOSSEUM_ROUND_DAYS);
             round = (int)(days % (3 * COLOSSEUM_ROUND_DAYS)) / COLOSSEUM_ROUND_DAYS + 1;
-            opened = DateTimeOffset.FromUnixTimeSeconds(m_ColosseumOpened + (number - 1) * 3L * COLOSSEUM_ROUND_DAYS * 86400).ToOffset(PresentBox.ServerZone);
+            opened = DateTimeOffset.FromUnixTimeSeconds(m_ColosseumOpened + held * 3L * COLOSSEUM_ROUND_DAYS * 86400).ToOffset(PresentBox.ServerZone);
+            id = (int)PresentBox.ServerDay(opened.ToUnixTimeSeconds());
         }
 
         /// <summary>The colosseum held now and the round under way, with its start and end.</summary>
         internal JsonObject ColosseumInfo(long now)
         {
-            HeldColosseum(now, out int number, out DateTimeOffset opened, out int round);
+            HeldColosseum(now, out int id, out DateTimeOffset opened, out int round);
             DateTimeOffset start = opened.AddDays((round - 1) * COLOSSEUM_ROUND_DAYS);
             JsonObject info = new JsonObject();
             info["is_colosseum_period"] = true;
-            info["colosseum_id"] = number;
-            info["colosseum_name"] = "Colosseum " + number;
+            info["colosseum_id"] = id;
+            info["colosseum_name"] = "Colosseum " + opened.ToString("yyyy-MM-dd");
             info["deck_format"] = COLOSSEUM_DECK_FORMAT;
             info["is_round_period"] = true;
             info["is_special_mode"] = 0;
@@ -309,7 +310,7 @@ namespace GameServer
         /// </summary>
         private JsonObject ColosseumEventInfo(Request request, User user)
         {
-            HeldColosseum(Now(), out int number, out DateTimeOffset opened, out int nowRound);
+            HeldColosseum(Now(), out int id, out DateTimeOffset opened, out int nowRound);
             JsonObject data = new JsonObject();
             JsonObject info = new JsonObject();
             info["format"] = COLOSSEUM_DECK_FORMAT;
@@ -347,10 +348,10 @@ namespace GameServer
         /// </summary>
         private ColosseumRun HeldRun(User user)
         {
-            HeldColosseum(Now(), out int number, out DateTimeOffset opened, out int round);
-            if (user.Colosseum.ColosseumId != number)
+            HeldColosseum(Now(), out int id, out DateTimeOffset opened, out int round);
+            if (user.Colosseum.ColosseumId != id)
             {
-                _server.Users.Update(user, u => u.Colosseum = new ColosseumRun { ColosseumId = number });
+                _server.Users.Update(user, u => u.Colosseum = new ColosseumRun { ColosseumId = id });
             }
             return user.Colosseum;
         }
@@ -361,7 +362,7 @@ namespace GameServer
         /// </summary>
         private JsonObject ColosseumStatus(User user)
         {
-            HeldColosseum(Now(), out int number, out DateTimeOffset opened, out int round);
+            HeldColosseum(Now(), out int id, out DateTimeOffset opened, out int round);
             bool firstRound = round == 1;
             JsonObject status = new JsonObject();
             status["rest_entry_num"] = firstRound ? COLOSSEUM_ENTRY_NUM - HeldRun(user).Entries : 0;
