@@ -243,15 +243,24 @@ public static class ScreenPrefabs
 		return row;
 	}
 
-	/// <summary>The missions: a tab button and page a tab, and the mission list with its row.</summary>
+	/// <summary>
+	/// The missions: a tab button and page a tab, the mission list with its row (retire and
+	/// receive buttons) and the achievement list with its row (receive button), each on its tab's page.
+	/// </summary>
 	private static GameObject BuildMission()
 	{
 		Mission mission = View<Mission>(UIManager.ViewScene.Mission, 4);
-		MissionBase list = PrefabBuilder.Get<MissionBase>(mission, "_missionList");
-		GameObject grid = PrefabBuilder.Child(list.gameObject, "Grid");
-		grid.AddComponent<UIGrid>();
-		list.ListItemObjs.transform.parent = grid.transform;
-		Row(list.ListItemObjs, 3, 1, 1);
+		string[] lists = { "_missionList", "_achievementList" };
+		for (int i = 0; i < lists.Length; i++)
+		{
+			string name = lists[i];
+			MissionBase list = PrefabBuilder.Get<MissionBase>(mission, name);
+			list.transform.parent = PrefabBuilder.Get<GameObject[]>(mission, "_tabPages")[i].transform;
+			GameObject grid = PrefabBuilder.Child(list.gameObject, "Grid");
+			grid.AddComponent<UIGrid>();
+			list.ListItemObjs.transform.parent = grid.transform;
+			Row(list.ListItemObjs, 3, 1, name == "_missionList" ? 2 : 1);
+		}
 		return mission.gameObject;
 	}
 

@@ -64,7 +64,8 @@ namespace GameServer
 
         /// <summary>
         /// class_id, is_win: the practice started last ends; the class gains experience (more for a
-        /// win), and the answer tells what it got, its experience and level. A finish without a
+        /// win), the user's practice missions count it, and the answer tells what it got, its
+        /// experience and level. A finish without a
         /// start is refused.
         /// </summary>
         private JsonObject PracticeFinish(Request request, User user)
@@ -91,6 +92,7 @@ namespace GameServer
                 data["class_experience"] = state.Exp;
                 data["class_level"] = state.Level;
             });
+            Missions.Progress(user, Missions.KIND_PRACTICE, 1);
             return Result(OK, user, data);
         }
     }

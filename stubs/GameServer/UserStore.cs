@@ -72,6 +72,10 @@ namespace GameServer
         public int NextFriendApplyId { get; set; } = 1;
         /// <summary>The missions the user has now, with how far each is done.</summary>
         public List<MissionState> Missions { get; set; } = new List<MissionState>();
+        /// <summary>How the user's cleared missions are received: 0 one by one on the mission screen, 1 at once into the present box.</summary>
+        public int MissionReceiveType { get; set; } = 1;
+        /// <summary>The highest level of each achievement whose reward the user received, by achievement type.</summary>
+        public Dictionary<int, int> AchievementLevels { get; set; } = new Dictionary<int, int>();
         /// <summary>The user's sealed arena run.</summary>
         public SealedRun Sealed { get; set; } = new SealedRun();
         /// <summary>The user's take-two run.</summary>
