@@ -4,15 +4,23 @@ using UnityEngine;
 namespace Wizard
 {
 	/// <summary>
-	/// The quest page. Choosing a quest's deck opens the deck list with the decks of a bonus
-	/// format or class marked; a chosen deck starts the quest's battle.
+	/// The quest page: a button an opponent (quest stage), as the quest information brings them.
+	/// Choosing one opens the deck list with the decks of a bonus format or class marked; a
+	/// chosen deck starts the quest's battle.
 	/// </summary>
 	public class QuestSelectionPage : UIBase
 	{
+		/// <summary>An opponent's button, copied for each.</summary>
+		[SerializeField] private QuestClassSelectionButton _stageButtonOriginal;
+		[SerializeField] private UIGrid _stageGrid;
+
+		private readonly List<QuestClassSelectionButton> _stageButtons = new List<QuestClassSelectionButton>();
+
 		public override void onFirstStart()
 		{
 			IsShowFooterMenu = true;
 			base.onFirstStart();
+			_stageButtonOriginal.gameObject.SetActive(false);
 		}
 
 		/// <summary>The page shows with its header, whose back button returns to my page.</summary>
@@ -21,7 +29,39 @@ namespace Wizard
 			base.onOpen();
 			TopBar topBar = UIManager.GetInstance().CreateTopBar(gameObject, "", UIManager.ViewScene.MyPage);
 			topBar.gameObject.layer = LayerMask.NameToLayer("MyPage");
+			var task = new QuestInfoTask();
+			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code => UpdateStages(task.OpponentList)));
 			UIManager.GetInstance().OnReadyViewScene(true);
+		}
+
+		/// <summary>A button an opponent; its tap opens the deck list for its stage.</summary>
+		private void UpdateStages(List<QuestOpponentData> opponents)
+		{
+			foreach (QuestClassSelectionButton button in _stageButtons)
+			{
+				Destroy(button.gameObject);
+			}
+			_stageButtons.Clear();
+			foreach (QuestOpponentData opponent in opponents)
+			{
+				QuestClassSelectionButton button = NGUITools.AddChild(_stageGrid.gameObject, _stageButtonOriginal.gameObject).GetComponent<QuestClassSelectionButton>();
+				button.gameObject.SetActive(true);
+				_stageButtons.Add(button);
+				QuestOpponentData selected = opponent;
+				button.Initialize(opponent, false, false, () => OnSelectStage(selected));
+			}
+			_stageGrid.Reposition();
+		}
+
+		/// <summary>The opponent's battle becomes the quest battle; its deck list opens with the bonus decks marked.</summary>
+		private void OnSelectStage(QuestOpponentData opponent)
+		{
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+			GameMgr.GetIns().GetDataMgr().SetQuestBattleData(opponent.BattleData);
+			var task = new QuestDeckListTask();
+			task.SetParameter(opponent.BattleData.QuestStageId);
+			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>
+				CreateQuestDeckDialog(task.DisplayDeckListParamData, task.BonusFormatList, task.BonusClassList, false)));
 		}
 
 		/// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for the game server's quests: a few quest stages, each against one class with bonus
-// formats and classes and its missions; the deck list to fight one with, its start, and the
-// missions of the stage the user started last.
+// formats and classes and its missions; the stages with the user's cleared missions, the deck
+// list to fight one with, its start, and the missions of the stage the user started last.
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -12,6 +12,7 @@ namespace GameServer
         {
             public int Id;
             public string Name;
+            public string Difficulty;
             public int ClassId;
             public int[] BonusFormats;
             public int[] BonusClassIds;
@@ -30,7 +31,7 @@ namespace GameServer
         {
             new QuestStage
             {
-                Id = 1, Name = "Forest Trial", ClassId = 1, BonusFormats = new[] { FORMAT_ROTATION }, BonusClassIds = new[] { 2 },
+                Id = 1, Name = "Forest Trial", Difficulty = "Beginner", ClassId = 1, BonusFormats = new[] { FORMAT_ROTATION }, BonusClassIds = new[] { 2 },
                 Missions = new[]
                 {
                     new QuestMission { Id = 101, Name = "Win the battle", Point = 100, Target = 1 },
@@ -39,7 +40,7 @@ namespace GameServer
             },
             new QuestStage
             {
-                Id = 2, Name = "Tide Trial", ClassId = 2, BonusFormats = new[] { FORMAT_UNLIMITED }, BonusClassIds = new[] { 1 },
+                Id = 2, Name = "Tide Trial", Difficulty = "Intermediate", ClassId = 2, BonusFormats = new[] { FORMAT_UNLIMITED }, BonusClassIds = new[] { 1 },
                 Missions = new[]
                 {
                     new QuestMission { Id = 201, Name = "Win the battle", Point = 100, Target = 1 },
@@ -50,12 +51,36 @@ namespace GameServer
 
         private void AddQuestApis()
         {
+            _sessionApis.Add("quest/info", QuestInfo);
             _sessionApis.Add("quest/get_deck_list", QuestDeckList);
             _sessionApis.Add("quest/start", QuestStart);
             _sessionApis.Add("quest/mission", QuestMissionList);
         }
 
-        /// <summary>quest_stage_id: the user's decks to fight the stage with, and its bonus formats and classes.</summary>
+        /// <summary>The quest stages: each one's opponent class, its missions and how many the user cleared, its bonus formats and classes.</summary>
+        private JsonObject QuestInfo(Request request, User user)
+        {
+            JsonArray stages = new JsonArray();
+            foreach (QuestStage stage in QuestStages)
+            {
+                JsonObject row = new JsonObject();
+                row["quest_stage_id"] = stage.Id;
+                row["name"] = stage.Name;
+                row["difficulty"] = stage.Difficulty;
+                row["class_id"] = stage.ClassId;
+                row["chara_id"] = stage.ClassId;
+                row["mission_num"] = stage.Missions.Length;
+                row["clear_mission_num"] = stage.Missions.Count(m => user.QuestMissionCounts.TryGetValue(m.Id, out int done) && done >= m.Target);
+                row["bonus_deck_format"] = new JsonArray(stage.BonusFormats.Select(f => (JsonNode)f).ToArray());
+                row["bonus_class_id"] = new JsonArray(stage.BonusClassIds.Select(c => (JsonNode)c).ToArray());
+                stages.Add(row);
+            }
+            JsonObject data = new JsonObject();
+            data["quest_stage_list"] = stages;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>quest_stage_id: the user's decks and the default decks to fight the stage with, and its bonus formats and classes.</summary>
         private JsonObject QuestDeckList(Request request, User user)
         {
             QuestStage stage = QuestStages.FirstOrDefault(s => s.Id == request.Int("quest_stage_id"));
@@ -68,7 +93,7 @@ namespace GameServer
             data["user_deck_unlimited"] = DeckRows(user, FORMAT_UNLIMITED);
             data["trial_deck_list"] = new JsonArray();
             data["build_deck_list"] = new JsonArray();
-            data["default_deck_list"] = new JsonArray();
+            data["default_deck_list"] = DefaultDecks();
             data["maintenance_card_list"] = new JsonArray();
             data["bonus_deck_format"] = new JsonArray(stage.BonusFormats.Select(f => (JsonNode)f).ToArray());
             data["bonus_class_id"] = new JsonArray(stage.BonusClassIds.Select(c => (JsonNode)c).ToArray());

@@ -2,7 +2,8 @@
 // by one, the first mission swapped twice (the practice mission comes), a practice battle played,
 // its mission's reward received by its row's button, receiving set back to at once; the
 // achievements' tab and one achievement's reward received into the goods; the present box with
-// the mission's reward, all received; and the quest page opened from the solo play page.
+// the mission's reward, all received; and the quest page from the solo play page, its opponents
+// listed and the first one's deck list opened and closed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,8 +29,35 @@ namespace Start
             Achievements(player);
             Add(null, () => true, () => Back(player, UIManager.GetInstance()._Footer));
             PresentBox(player);
-            OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_questButton", UIManager.ViewScene.QuestSelectionPage);
+            QuestPage(player);
             Add("my page at last", () => IsAt(UIManager.ViewScene.MyPage));
+        }
+
+        /// <summary>
+        /// The quest page from the solo play page: its opponents listed, the first one's button
+        /// tapped, its deck list shown with the bonus decks marked and closed, then back.
+        /// </summary>
+        private void QuestPage(Player player)
+        {
+            OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_questButton", UIManager.ViewScene.QuestSelectionPage, false);
+            List<QuestClassSelectionButton> stages = null;
+            Add("tap on the first opponent", () => IsAt(UIManager.ViewScene.QuestSelectionPage) && !Cute.Toolbox.NetworkManager.isConnect
+                && (stages = PrefabBuilder.Get<List<QuestClassSelectionButton>>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.QuestSelectionPage), "_stageButtons")).Count > 0, () =>
+                {
+                    Console.WriteLine("the quest's opponents: " + string.Join("; ", stages.Select(stage => PrefabBuilder.Get<UILabel>(stage, "_charaNameLabel").text + ", "
+                        + PrefabBuilder.Get<UILabel>(stage, "_difficultyLabel").text)));
+                    player.Tap(PrefabBuilder.Get<UIButton>(stages[0], "_button"));
+                });
+            DialogBase decks = null;
+            Wizard.DeckListMenuUI menu = null;
+            Add("the opponent's deck list: close", () => (decks = UIManager.GetInstance().NowOpenDialog) != null && decks.GetNowScene() == DialogBase.DialogScene.WAIT
+                && (menu = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(menu) != null, () =>
+                {
+                    Console.WriteLine("the quest's decks (" + GameMgr.GetIns().GetDataMgr().QuestBattleData.QuestStageId + "): "
+                        + string.Join("; ", menu.GetComponentsInChildren<UILabel>().Where(label => label.gameObject.activeInHierarchy && label.text != "").Select(label => label.text).Distinct()));
+                    player.Tap(PrefabBuilder.Get<UIButton>(decks, "CloseButton"));
+                });
+            Add(null, () => IsAt(UIManager.ViewScene.QuestSelectionPage) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
         }
 
         private static Mission MissionView()
