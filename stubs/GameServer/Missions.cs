@@ -72,7 +72,7 @@ namespace GameServer
         {
             new Achievement { Type = ACHIEVEMENT_CARDS, Name = "Own {0} different cards", Count = u => u.Cards.Count(c => c.Value > 0), Requires = new[] { 10, 100, 300 }, RewardType = PresentBox.GOODS_RUPY, RewardNumber = 100 },
             new Achievement { Type = ACHIEVEMENT_FRIENDS, Name = "Make {0} friend(s)", Count = u => u.Friends.Count, Requires = new[] { 1, 5, 10 }, RewardType = PresentBox.GOODS_RUPY, RewardNumber = 100 },
-            new Achievement { Type = ACHIEVEMENT_CLASS_LEVEL, Name = "Raise a class to level {0}", Count = u => u.Classes.Values.Select(c => c.Level).DefaultIfEmpty(1).Max(), Requires = new[] { 2, 5, 10 }, RewardType = PresentBox.GOODS_RED_ETHER, RewardNumber = 50 },
+            new Achievement { Type = ACHIEVEMENT_CLASS_LEVEL, Name = "Raise a class to level {0}", Count = u => u.Classes.Values.Select(c => c.Level).DefaultIfEmpty(1).Max(), Requires = new[] { 2, 5, 10 }, RewardType = PresentBox.GOODS_RUPY, RewardNumber = 200 },
         };
 
         private readonly Server _server;
@@ -239,10 +239,11 @@ namespace GameServer
             return user.AchievementLevels.TryGetValue(type, out int level) ? level : 0;
         }
 
-        /// <summary>The rewards of cleared missions still waiting in the user's present box.</summary>
+        /// <summary>The rewards of cleared missions not yet received: waiting in the user's present box, or on the mission screen.</summary>
         public static int UnreceivedRewardCount(User user)
         {
-            return user.Presents.Count(p => p.Message.StartsWith(REWARD_MESSAGE, StringComparison.Ordinal));
+            return user.Presents.Count(p => p.Message.StartsWith(REWARD_MESSAGE, StringComparison.Ordinal))
+                + user.Missions.Count(m => Find(m.MissionId) != null && m.Count >= Find(m.MissionId).Require);
         }
 
         private static Mission Find(int id)

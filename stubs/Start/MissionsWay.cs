@@ -23,6 +23,8 @@ namespace Start
             Add(null, () => true, () => Back(player, UIManager.GetInstance()._Footer));
             Add(null, () => IsAt(UIManager.ViewScene.MyPage));
             Practice(player);
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage), () => Console.WriteLine("the mission button's count of rewards to receive: "
+                + PrefabBuilder.Get<UILabel>(UnityEngine.Object.FindObjectOfType<MyPageItemHome>(), "_missionNumberLabel").text));
             MissionScreen(player, "missions after the practice");
             ReceiveClearedMission(player);
             SetMissionReceiving(player, MissionInfoDetail.eMissionReceiveType.Auto);

@@ -42,6 +42,8 @@ namespace Wizard.Tests.Missions
                 UserMission practice = Wizard.Data.MissionInfo.data.user_mission_list.Single(m => m.id == PRACTICE_MISSION);
                 Assert.Equal(1, practice.total_count);
                 Assert.Empty(session.User.Presents.Where(p => p.Message.Contains("practice")));
+                // my page's mission button counts it as a reward to receive
+                Assert.Equal(1, GameServer.Missions.UnreceivedRewardCount(session.User));
 
                 var receive = new MissionReceiveRewardTask();
                 receive.SetParameter(PRACTICE_MISSION);
