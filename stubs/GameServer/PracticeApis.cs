@@ -65,8 +65,7 @@ namespace GameServer
         /// <summary>
         /// class_id, is_win: the practice started last ends; the class gains experience (more for a
         /// win), the user's practice missions count it, and the answer tells what it got, its
-        /// experience and level. A finish without a
-        /// start is refused.
+        /// experience and level. A finish without a start is refused.
         /// </summary>
         private JsonObject PracticeFinish(Request request, User user)
         {
