@@ -98,9 +98,14 @@ namespace Wizard.Battle.Touch
                         _battleManager,
                         targetCard);
                 }
-                // This throws before PlayCard if _actCard is no longer in its owner's hand.
-                CheckPlayCardInHand();
-                vfx.Register(battleOperationMgr.PlayCard(_actCard, true, _selectedCards, _isEvol));
+                // SetCardProcessor's InitSetCard has taken the card from the hand, and played it
+                // when it had no target to choose: what is left is the play with the chosen targets.
+                if (_actCard.IsInHand || _selectedCards.IsNotNullOrEmpty())
+                {
+                    // This throws before PlayCard if _actCard is no longer in its owner's hand.
+                    if (_actCard.IsInHand) CheckPlayCardInHand();
+                    vfx.Register(battleOperationMgr.PlayCard(_actCard, true, _selectedCards, _isEvol));
+                }
             }
             else // 中断
             {
