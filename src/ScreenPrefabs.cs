@@ -386,7 +386,9 @@ public static class ScreenPrefabs
 	{
 		Wizard.Dialog.Setting.SettingBase setting = Filled<Wizard.Dialog.Setting.SettingBase>(name);
 		Part<Wizard.Dialog.Setting.ItemToggle>(setting, "m_itemToggle", null);
-		Part<Wizard.Dialog.Setting.ItemSlider>(setting, "m_itemSlider", null);
+		Wizard.Dialog.Setting.ItemSlider slider = Part<Wizard.Dialog.Setting.ItemSlider>(setting, "m_itemSlider", null);
+		// the slider's thumb drags the scroll view too
+		PrefabBuilder.Child<UIDragScrollView>(PrefabBuilder.Get<UISlider>(slider, "m_slider").gameObject, "Thumb");
 		Part<Wizard.Dialog.Setting.ItemGrid>(setting, "m_itemGrid", null);
 		Part<Wizard.Dialog.Setting.ItemLabel>(setting, "m_itemLabel", null);
 		Part<Wizard.Dialog.Setting.ItemButton>(setting, "m_itemButton", null);

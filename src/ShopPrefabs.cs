@@ -83,14 +83,17 @@ public static class ShopPrefabs
 
 	/// <summary>
 	/// The effects kept ready from the start (the touch effects' data): the card detail's crafting
-	/// and destructing, a track for each particle of a card of the highest rarity.
+	/// and destructing, a track for each particle of a card of the highest rarity, and the chapter
+	/// map's marks.
 	/// </summary>
 	private static void ProvideResidentEffects()
 	{
 		PrefabBuilder.ProvideEffects("Json/TouchEffectData", "Effect/", "",
 			new[] { "CMN_CRAFT_CARD_1", "1" }, new[] { "CMN_CRAFT_CARD_2", "1" }, new[] { "CMN_CRAFT_TRACK_1", "4" },
 			new[] { "CMN_CRAFT_ICON_1", "1" }, new[] { "CMN_CRAFT_SPLASH_1", "1" }, new[] { "CMN_CRAFT_SPLASH_2", "1" },
-			new[] { "CMN_CRAFT_SPLASH_3", "1" }, new[] { "CMN_CRAFT_SPLASH_4", "1" });
+			new[] { "CMN_CRAFT_SPLASH_3", "1" }, new[] { "CMN_CRAFT_SPLASH_4", "1" },
+			// the chapter map's mark on the chapter the player stands at
+			new[] { "CMN_MAP_MAPICON_CLEARED", "1" }, new[] { "CMN_MAP_MAPICON_NOTCLEARED", "1" });
 	}
 
 	private static string PackAssetPath(string name, Cute.ResourcesManager.AssetLoadPathType type)
