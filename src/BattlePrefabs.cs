@@ -17,8 +17,6 @@ public static class BattlePrefabs
 		PrefabBuilder.Provide(BATTLE_COROUTINE_PATH, BuildBattleCoroutine);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Battle, BuildBattleView);
 		PrefabBuilder.Provide(BATTLE_START_PATH, BuildBattleStart);
-		PrefabBuilder.Provide("Prefab/UI/Tutorial/BtnSkipTutorial", BuildTutorialSkipButton);
-		PrefabBuilder.Provide("Prefab/UI/Tutorial/DragAndDropText", BuildDragAndDropText);
 	}
 
 	public static GameObject BuildBattleCoroutine()
@@ -84,26 +82,6 @@ public static class BattlePrefabs
 			PrefabBuilder.Set(control, panelName, panel);
 		}
 		PrefabBuilder.Fill(control);
-		return root;
-	}
-
-	/// <summary>A tutorial battle's skip button, anchored to the UI's camera.</summary>
-	public static GameObject BuildTutorialSkipButton()
-	{
-		GameObject root = new GameObject("BtnSkipTutorial");
-		root.AddComponent<UIButton>();
-		root.AddComponent<BoxCollider>();
-		root.AddComponent<UIAnchor>();
-		PrefabBuilder.Label(root, "Label");
-		return root;
-	}
-
-	/// <summary>A tutorial battle's drag and drop hint: its label, anchored to the UI's camera.</summary>
-	public static GameObject BuildDragAndDropText()
-	{
-		GameObject root = new GameObject("DragAndDropText");
-		root.AddComponent<UIAnchor>();
-		PrefabBuilder.Label(root, "Label");
 		return root;
 	}
 }

@@ -29,7 +29,7 @@ namespace Start
                     {
                         return false;
                     }
-                    System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end");
+                    System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life + ")");
                     Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
                 }
                 return Battle.IsBattleEnd;
