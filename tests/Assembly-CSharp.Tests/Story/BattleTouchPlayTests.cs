@@ -35,6 +35,11 @@ namespace Wizard.Tests.Story
             Assert.Contains(knight, player.InPlayCards);
             Assert.Equal(0, player.Pp);
             Assert.Equal(life - 2, mgr.BattleEnemy.Class.Life);
+
+            // the battle left for another screen, so that the next battle opens a view of its own
+            GameMgr.GetIns().DestroyBattleManagements();
+            UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.ClassSelectionPage);
+            Assert.True(UnityEngine.PlayerLoop.RunUntil(() => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.ClassSelectionPage && !UIManager.GetInstance().IsLocked(), 20f));
         }
     }
 }
