@@ -102,8 +102,11 @@ namespace Wizard.Battle.Touch
                 // when it had no target to choose: what is left is the play with the chosen targets.
                 if (_actCard.IsInHand || _selectedCards.IsNotNullOrEmpty())
                 {
-                    // This throws before PlayCard if _actCard is no longer in its owner's hand.
-                    if (_actCard.IsInHand) CheckPlayCardInHand();
+                    if (_actCard.IsInHand)
+                    {
+                        // This throws before PlayCard if _actCard is in its owner's hand more than once.
+                        CheckPlayCardInHand();
+                    }
                     vfx.Register(battleOperationMgr.PlayCard(_actCard, true, _selectedCards, _isEvol));
                 }
             }
