@@ -4,7 +4,8 @@ using Zenvalor;
 
 /// <summary>
 /// The popup of the login queue while the player waits: the place in the queue and the time
-/// left, kept up to date as the queue answers. Closing it asks whether to leave the queue.
+/// left, kept up to date as the queue answers. Closing it asks whether to leave the queue. The
+/// queue opens it at each answer of waiting: the latest one stays, and it goes once the wait ends.
 /// </summary>
 public class NtLoginQueueUI : MonoBehaviour
 {
@@ -16,9 +17,23 @@ public class NtLoginQueueUI : MonoBehaviour
 	private int _shownPos = int.MinValue;
 	private int _shownWaitTime = int.MinValue;
 
+	private static int s_Opened;
+	private int _number;
+
+	private void Awake()
+	{
+		_number = ++s_Opened;
+	}
+
 	private void Update()
 	{
 		LoginQueueManager queue = LoginQueueManager.Current;
+		DialogBase dialog = GetComponentInParent<DialogBase>();
+		if ((_number != s_Opened || queue == null || queue.IsEnded) && dialog != null && dialog.IsOpen())
+		{
+			dialog.Close();
+			return;
+		}
 		if (queue == null || (queue.m_Pos == _shownPos && queue.m_WaitTime == _shownWaitTime))
 		{
 			return;

@@ -46,9 +46,9 @@ namespace GameServer
         public const int DECK_CARD_NUM = 40;
 
         // The channel's optional functions (the client's OpenFlagType, one bit each): here the
-        // exchanges of the shop (EXCHANGE_FLAG, bit 25) and the login on PC (PC_PLATFORM_LOGIN_FLAG,
-        // bit 34).
-        public const long CHANNEL_SWITCH = 1L << 25 | 1L << 34;
+        // exchanges of the shop (EXCHANGE_FLAG, bit 25), the login on PC (PC_PLATFORM_LOGIN_FLAG,
+        // bit 34) and the anti-addiction checks (ANTI_ADDICTION_FLAG, bit 43).
+        public const long CHANNEL_SWITCH = 1L << 25 | 1L << 34 | 1L << 43;
 
         // The id of this game server (a number, as the client reads it).
         public const string GAME_ID = "1";
@@ -104,6 +104,7 @@ namespace GameServer
             AddSocialApis();
             AddSettingsApis();
             AddGuideApis();
+            AddEventApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
@@ -399,7 +400,7 @@ namespace GameServer
             data["get_orderId_url"] = "";
             data["env_secret_key"] = "";
             data["gm_token_url"] = "";
-            data["queue_url"] = "";
+            data["queue_url"] = QueueUrl;
             data["dabaike_url"] = "";
             data["announcement_url"] = "";
             data["live_video_url"] = "";

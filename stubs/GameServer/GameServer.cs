@@ -41,6 +41,8 @@ namespace GameServer
         public Billing Billing { get; private set; }
         /// <summary>The logs the clients sent.</summary>
         public ClientLogs ClientLogs { get; private set; } = new ClientLogs();
+        /// <summary>The login queue and the anti-addiction rules, with each account's place and play time.</summary>
+        public EventState Events { get; private set; } = new EventState();
 
         /// <summary>
         /// The tutorial step a new account starts at: 0, the tutorial's start, unless set (100 is
