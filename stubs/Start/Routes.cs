@@ -60,6 +60,7 @@ namespace Start
                 case "purchases":
                     route.Purchases(player);
                     break;
+                case "events": route.Events(player); break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
