@@ -417,6 +417,7 @@ public static class UIViewPrefabs
 		PrefabBuilder.Set(list, "ScrollViewObject", scroll);
 		PrefabBuilder.Set(list, "GridContents", PrefabBuilder.Child<UIGrid>(scroll, "Grid"));
 		PrefabBuilder.Fill(list);
+		EventPrefabs.AddBannerListParts(list);
 		return list;
 	}
 

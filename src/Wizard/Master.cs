@@ -219,7 +219,7 @@ namespace Wizard
 		public List<ZenvalorNewerGuideData>            newerGuideDatas                                             { get; set; }
 
 		// fe17 ： CG
-		public List<ZenvalorCGData>                    ntCGDatas                                                   { get; set; }
+		public List<ZenvalorCGData>                    ntCGDatas                                                   { get; set; } = new List<ZenvalorCGData>();
 
 		// BGM
 		public List<ZenvalorBgmData>                   bgmDatas                                                    { get; set; }

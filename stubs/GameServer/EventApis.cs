@@ -1,8 +1,10 @@
 // Stand-in for the game's login queue server and its anti-addiction service: the queue lets a
 // player in once the players ahead of it are in; the anti-addiction service counts each account's
-// play time a day and answers what is left of the day's allowance.
+// play time a day and answers what is left of the day's allowance. And the newer guide: its
+// missions' progress from the user's state, offered on my page by a banner until they are done.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -53,10 +55,27 @@ namespace GameServer
             get { return "http://" + _server.HostAndPort + Server.AppPath; }
         }
 
+        /// <summary>The newer guide's missions (the guide master's mission ids), each counted from the user's state.</summary>
+        private static readonly KeyValuePair<int, Func<User, int>>[] NewerGuideMissions =
+        {
+            new KeyValuePair<int, Func<User, int>>(101, user => user.Decks.Count),  // build a deck of your own
+            new KeyValuePair<int, Func<User, int>>(102, user => user.StoriesFinished.Count),  // clear a story chapter
+        };
+
+        /// <summary>What each of the newer guide's missions takes.</summary>
+        public const int NEWER_GUIDE_REQUIRE = 1;
+
+        /// <summary>My page's banner of the newer guide.</summary>
+        public const string NEWER_GUIDE_BANNER = "newer_guide";
+
         private void AddEventApis()
         {
             _sessionApis["queue"] = LoginQueue;
             _sessionApis["nt_aas_keep_live"] = AasKeepLive;
+            _sessionApis["nt_newer_guide"] = NewerGuide;
+            // my page offers the newer guide, by its banner, to a player who has not done it
+            Func<Request, User, JsonObject> myPage = _sessionApis["mypage/index"];
+            _sessionApis["mypage/index"] = (request, user) => WithNewerGuide(myPage(request, user), user);
         }
 
         /// <summary>
@@ -132,6 +151,51 @@ namespace GameServer
             }
             data["wait_interval"] = AAS_PING_INTERVAL;
             return Result(OK, user, data);
+        }
+
+        /// <summary>nt_newer_guide: each of the newer guide's missions, what it takes and how far the user is.</summary>
+        private JsonObject NewerGuide(Request request, User user)
+        {
+            JsonArray missions = new JsonArray();
+            foreach (KeyValuePair<int, Func<User, int>> mission in NewerGuideMissions)
+            {
+                JsonObject row = new JsonObject();
+                row["mission_id"] = mission.Key;
+                row["require_number"] = NEWER_GUIDE_REQUIRE;
+                row["total_count"] = Math.Min(NEWER_GUIDE_REQUIRE, mission.Value(user));
+                missions.Add(row);
+            }
+            JsonObject answer = Result(OK, user, null);
+            answer["data"] = missions;
+            return answer;
+        }
+
+        /// <summary>
+        /// My page's answer told whether the user is on the newer guide (tutorial_cn_flag: some of
+        /// its missions not done), and while it is, the guide's banner among the banners.
+        /// </summary>
+        private JsonObject WithNewerGuide(JsonObject answer, User user)
+        {
+            JsonObject data = answer["data"] as JsonObject;
+            if (data == null)
+            {
+                return answer;
+            }
+            bool onGuide = NewerGuideMissions.Any(mission => mission.Value(user) < NEWER_GUIDE_REQUIRE);
+            data["tutorial_cn_flag"] = onGuide;
+            JsonArray banners = new JsonArray();
+            if (onGuide)
+            {
+                JsonObject banner = new JsonObject();
+                banner["id"] = 1;
+                banner["banner_image_link"] = "http://" + _server.HostAndPort + Server.PatchPath + "banner/" + NEWER_GUIDE_BANNER + ".png";
+                banner["tag_type"] = 0;
+                banner["click"] = "nt_newer_guide";
+                banner["status"] = "";
+                banners.Add(banner);
+            }
+            data["banner_zenvalor"] = banners;
+            return answer;
         }
     }
 }

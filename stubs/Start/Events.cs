@@ -1,6 +1,7 @@
 // The start's way through the game's own notices around the title and my page: what the title's
-// login queue and anti-addiction check were answered, and a card's craft with too little red
-// ether, whose ways to get it are listed and one taken, to the missions.
+// login queue and anti-addiction check were answered; a card's craft with too little red ether,
+// whose ways to get it are listed and one taken, to the missions; and my page's newer guide, its
+// missions, a mission's guide and its step taken, to the deck page.
 using System;
 using System.Linq;
 using NtAas;
@@ -21,7 +22,8 @@ namespace Start
         /// <summary>
         /// The login queue's and the anti-addiction check's answers told; then the card list's
         /// card the player cannot pay for, its craft, the ways to get red ether listed, the way to
-        /// the missions taken, and back to my page.
+        /// the missions taken, and back to my page; then my page's newer guide banner, its
+        /// missions listed, the first one's guide and its step to the deck page, and back.
         /// </summary>
         private void Events(Player player)
         {
@@ -60,7 +62,72 @@ namespace Start
             });
             Add("the missions show", () => IsAt(UIManager.ViewScene.Mission) && UIManager.GetInstance().NowOpenDialog == null,
                 () => Back(player, UIManager.GetInstance()._Footer));
+
+            // my page's banner of the newer guide: its missions, the first one's guide and its step to the deck page
+            GameObject banner = null;
+            Add("tap on the newer guide's banner", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null && (banner = NewerGuideBanner()) != null,
+                () => player.Tap(banner.transform));
+            NtNewerGuideItem[] missions = null;
+            Add("the newer guide's missions", () => (missions = NewerGuideMissions()).Length > 0, () =>
+            {
+                foreach (NtNewerGuideItem mission in missions)
+                {
+                    Console.WriteLine("  " + PrefabBuilder.Get<UILabel>(mission, "description").text + " " + PrefabBuilder.Get<UILabel>(mission, "gaugeText").text
+                        + ", reward " + PrefabBuilder.Get<UILabel>(mission, "rewardText").text);
+                }
+                player.Tap(PrefabBuilder.Get<UIButton>(missions[0], "guideBtn"));
+            });
+            DialogTaskItem1 step = null;
+            Add("the mission's guide", () => (step = GuideStep()) != null, () =>
+            {
+                Console.WriteLine("  step: " + PrefabBuilder.Get<UILabel>(step, "_titleLabel").text);
+                player.Tap(PrefabBuilder.Get<UIButton>(step, "_forwardButton"));
+            });
+            // the step closes its own dialog and the latest one (its own again): the guide's stays open over the screen
+            Add("the step's screen shows", () => IsAt(UIManager.ViewScene.NtDeckPage) && (UIManager.GetInstance().NowOpenDialog == null
+                    || UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT),
+                () =>
+                {
+                    DialogBase guide = UIManager.GetInstance().NowOpenDialog;
+                    if (guide != null)
+                    {
+                        Console.WriteLine("the newer guide's dialog stays over it: closed");
+                        player.Tap(guide.transform.Find("CloseButton"));
+                    }
+                });
+            Add(null, () => UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage));
+        }
+
+        /// <summary>My page's banner of the newer guide, once its picture is in.</summary>
+        private static GameObject NewerGuideBanner()
+        {
+            MyPageItemHome home = MyPageMenu.Instance != null ? MyPageMenu.Instance.HomeMenu : null;
+            NtBannerList list = home != null ? PrefabBuilder.Get<NtMyPageBannerListWrap>(home, "_bannerList").ntBannerList : null;
+            if (list == null || !list.gameObject.activeInHierarchy)
+            {
+                return null;
+            }
+            System.Collections.Generic.List<NtBannerList.BannerInfo> banners = PrefabBuilder.Get<System.Collections.Generic.List<NtBannerList.BannerInfo>>(list, "_bannerList");
+            int index = banners == null ? -1 : banners.FindIndex(b => b.Click == "nt_newer_guide");
+            Transform banner = index < 0 ? null : PrefabBuilder.Get<UIGrid>(list, "GridContents").transform.Find(index.ToString());
+            return banner != null && banner.gameObject.activeInHierarchy && banner.GetComponent<UITexture>().mainTexture != null ? banner.gameObject : null;
+        }
+
+        /// <summary>The newer guide's missions listed, once its dialog waits for input.</summary>
+        private static NtNewerGuideItem[] NewerGuideMissions()
+        {
+            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+            return dialog == null || dialog.GetNowScene() != DialogBase.DialogScene.WAIT ? new NtNewerGuideItem[0]
+                : dialog.GetComponentsInChildren<NtNewerGuideItem>().Where(item => item.gameObject.activeInHierarchy).ToArray();
+        }
+
+        /// <summary>The first step of a mission's guide shown.</summary>
+        private static DialogTaskItem1 GuideStep()
+        {
+            DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+            return dialog == null || dialog.GetNowScene() != DialogBase.DialogScene.WAIT ? null
+                : dialog.GetComponentsInChildren<DialogTaskItem1>().FirstOrDefault(item => item.gameObject.activeInHierarchy);
         }
 
         /// <summary>A card of the card list the player may craft but whose red ether it lacks.</summary>
