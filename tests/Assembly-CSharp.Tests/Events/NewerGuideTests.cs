@@ -40,6 +40,16 @@ namespace Wizard.Tests.Events
                 game.Settle(() => (missions = guideDialog.GetComponentsInChildren<NtNewerGuideItem>().Where(item => item.gameObject.activeInHierarchy).ToArray()).Length > 0);
                 Assert.Equal(new[] { "0/1", "0/1" }, missions.Select(item => PrefabBuilder.Get<UILabel>(item, "gaugeText").text));
 
+                // the story's mission has a picture guide: its description over its steps
+                UICamera.Notify(PrefabBuilder.Get<UIButton>(missions[1], "guideBtn").gameObject, "OnClick", null);
+                DialogTaskGuide2 pictureGuide = null;
+                game.Settle(() => ui.NowOpenDialog != guideDialog && (pictureGuide = ui.NowOpenDialog.GetComponentInChildren<DialogTaskGuide2>()) != null
+                    && pictureGuide.GetComponentsInChildren<DialogTaskItem2>().Length > 0);
+                Assert.Equal("The story's chapters are played from the solo play page", PrefabBuilder.Get<UILabel>(pictureGuide, "_txtDesc").text);
+                Assert.Equal("Open the story", PrefabBuilder.Get<UILabel>(pictureGuide.GetComponentInChildren<DialogTaskItem2>(), "_titleLabel").text);
+                ui.NowOpenDialog.CloseWithoutSelect();
+                game.Settle(() => ui.NowOpenDialog == guideDialog);
+
                 UICamera.Notify(PrefabBuilder.Get<UIButton>(missions[0], "guideBtn").gameObject, "OnClick", null);
                 DialogTaskItem1 step = null;
                 game.Settle(() => ui.NowOpenDialog != guideDialog && (step = ui.NowOpenDialog.GetComponentInChildren<DialogTaskItem1>()) != null);
