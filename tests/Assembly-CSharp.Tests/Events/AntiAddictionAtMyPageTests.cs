@@ -8,6 +8,12 @@ namespace Wizard.Tests.Events
     /// <summary>The anti-addiction check while an account with a daily allowance plays on my page.</summary>
     public sealed class AntiAddictionAtMyPageTests : IDisposable
     {
+        // the manager a booted game's title left is not this account's
+        public AntiAddictionAtMyPageTests()
+        {
+            Dispose();
+        }
+
         public void Dispose()
         {
             typeof(NtAasManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
