@@ -63,6 +63,9 @@ namespace Start
                 case "missions":
                     route.Missions(player);
                     break;
+                case "events":
+                    route.Events(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
