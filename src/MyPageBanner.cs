@@ -341,6 +341,8 @@ public class MyPageBanner : MyPageBannerBase
 
         UIEventListener.Get(go).onPress = BannerOnPress;
         go.name = index.ToString();
+        // the banner is shown by the object the wrap gives it now
+        _bannerList[index].BannerGameObject = go;
         InitializeEventHandler(go, _bannerList[index]);
 
         UIEventListener.Get(go).onClick += delegate (GameObject gameobject)

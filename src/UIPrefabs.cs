@@ -25,6 +25,7 @@ public static class UIPrefabs
 		StoryPrefabs.Register();
 		SettingsPrefabs.Register();
 		GuidePrefabs.Register();
+		BattlePassPrefabs.Register();
 	}
 
 	/// <summary>

@@ -403,6 +403,9 @@ public static class UIViewPrefabs
 		image.height = 200;
 		image.gameObject.AddComponent<BoxCollider>();
 		PrefabBuilder.Set(banner, "_bannerImagePrefab", image.gameObject);
+		// the pager: a marker a banner, in a grid
+		PrefabBuilder.Set(banner, "_pagerPrefab", PrefabBuilder.Sprite(root, "Pager", 20, 20).gameObject);
+		PrefabBuilder.Set(banner, "_pagerBaseObject", PrefabBuilder.Child<UIGrid>(root, "PagerBase").gameObject);
 		PrefabBuilder.Fill(banner);
 		return root;
 	}

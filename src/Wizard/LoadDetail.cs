@@ -143,6 +143,11 @@ namespace Wizard
 			{
 				RotationCardSetList.Add(int.Parse(row.ToString()));
 			}
+			// The battle pass's levels and the points each takes
+			foreach (JsonData row in Rows(data, "battle_pass_level_info"))
+			{
+				BattlePassLevelInfoList[Int(row, "level")] = new BattlePassLevelInfo(row);
+			}
 			// ローディング画面に出さないカード
 			LoadingExclusionCardList = new List<int>();
 			foreach (JsonData row in Rows(data, "loading_exclusion_card_list"))

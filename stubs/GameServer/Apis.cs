@@ -46,9 +46,9 @@ namespace GameServer
         public const int DECK_CARD_NUM = 40;
 
         // The channel's optional functions (the client's OpenFlagType, one bit each): here the
-        // exchanges of the shop (EXCHANGE_FLAG, bit 25) and the login on PC (PC_PLATFORM_LOGIN_FLAG,
-        // bit 34).
-        public const long CHANNEL_SWITCH = 1L << 25 | 1L << 34;
+        // crystal shop (RECHARGE_FLAG, bit 3), the exchanges of the shop (EXCHANGE_FLAG, bit 25)
+        // and the login on PC (PC_PLATFORM_LOGIN_FLAG, bit 34).
+        public const long CHANNEL_SWITCH = 1L << 3 | 1L << 25 | 1L << 34;
 
         // The id of this game server (a number, as the client reads it).
         public const string GAME_ID = "1";
@@ -104,6 +104,7 @@ namespace GameServer
             AddSocialApis();
             AddSettingsApis();
             AddGuideApis();
+            AddBattlePassApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
@@ -558,6 +559,7 @@ namespace GameServer
                 rankInfo.Add(row);
             }
             data["rank_info"] = rankInfo;
+            data["battle_pass_level_info"] = BattlePassLevelInfo();
 
             JsonArray fields = new JsonArray();
             foreach (string field in user.OpenBattleFieldIds)

@@ -45,6 +45,7 @@ namespace GameServer
             data["feature_maintenance_list"] = new JsonArray();
             data["pre_release_status"] = 0;
             data["channel_switch"] = CHANNEL_SWITCH;
+            data["is_battle_pass_period"] = IsBattlePassPeriod() ? 1 : 0;
 
             // The arenas: take two and the sealed arena, with the user's runs.
             JsonObject arena = new JsonObject();
@@ -102,8 +103,8 @@ namespace GameServer
             story["is_display_badge"] = false;
             data["story_notification"] = story;
 
-            // The banners: the lottery's while its campaign runs.
-            data["banner"] = LotteryBanners();
+            // The banners: the lottery's while its campaign runs, the battle pass's while its season does.
+            data["banner"] = BattlePassBanners(LotteryBanners());
 
             JsonObject gathering = new JsonObject();
             gathering["matching_established_message"] = "";

@@ -23,6 +23,9 @@ namespace GameServer
                 data[key] = 0;
             }
             data["goods_id"] = "";
+            // no card running (left_days below 0), so no day's reward waits to be received
+            data["left_days"] = -1;
+            data["recieved"] = 1;
             return Result(OK, user, data);
         }
 

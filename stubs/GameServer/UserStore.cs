@@ -87,6 +87,8 @@ namespace GameServer
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
         /// <summary>When the practice battle under way started (server time), 0 when none is.</summary>
         public long PracticeStartedAt { get; set; }
+        /// <summary>The user's battle pass of the season.</summary>
+        public BattlePassState BattlePass { get; set; } = new BattlePassState();
     }
 
     /// <summary>A sealed arena run: entered, the class, the cards drawn and lent, the deck, the battles and the end.</summary>

@@ -60,6 +60,9 @@ namespace Start
                 case "purchases":
                     route.Purchases(player);
                     break;
+                case "battlepass":
+                    route.BattlePass(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
