@@ -13,6 +13,7 @@ public static class BattlePassPrefabs
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.BattlePass, BuildBattlePass);
 		PrefabBuilder.Provide("UI/layoutParts/BattlePass/DialogBattlePassPurchase", BuildPurchaseDialog);
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "NtShopCrystalBuy", BuildCrystalShop);
 		// the card detail the card pool opens for a reward card
 		PrefabBuilder.Provide(DialogCreator.CARD_DETAIL_PREFAB_PATH, () => ShopPrefabs.BuildPart<CardDetailUI>().gameObject);
 	}
@@ -44,6 +45,46 @@ public static class BattlePassPrefabs
 		{
 			PrefabBuilder.Sprite(gauge.gameObject, "Bar", 400, 20);
 		}
+		return root;
+	}
+
+	/// <summary>
+	/// The crystal shop: its products' grid in a scroll view with the row it copies, the reward
+	/// grid in its panel, the tabs (sprites), the banner and background textures it loads, and
+	/// its other parts as PrefabBuilder fills them.
+	/// </summary>
+	private static GameObject BuildCrystalShop()
+	{
+		GameObject root = new GameObject("NtShopCrystalBuy");
+		root.SetActive(false);
+		NtShopCrystalBuy shop = root.AddComponent<NtShopCrystalBuy>();
+		GameObject scroll = PrefabBuilder.Child(root, "ScrollView");
+		scroll.AddComponent<UIPanel>();
+		shop.scrollView = scroll.AddComponent<UIScrollView>();
+		shop.grid = PrefabBuilder.Child<UIGrid>(scroll, "Grid");
+		shop.PanelReward = PrefabBuilder.Child<UIPanel>(root, "PanelReward");
+		shop.GridReward = PrefabBuilder.Child<UIGrid>(shop.PanelReward.gameObject, "GridReward");
+		GameObject row = PrefabBuilder.Child(root, "Unit");
+		NtShopCrystalBuyItem item = row.AddComponent<NtShopCrystalBuyItem>();
+		PrefabBuilder.Fill(item, 2);
+		item.btnGoWebView.AddComponent<BoxCollider>();
+		row.SetActive(false);
+		shop.unit = row;
+		shop.BtnTabItem = PrefabBuilder.Sprite(root, "BtnTabItem").gameObject;
+		shop.BtnTabReward = PrefabBuilder.Sprite(root, "BtnTabReward").gameObject;
+		shop.BtnConsume = PrefabBuilder.Sprite(root, "BtnConsume").gameObject;
+		foreach (string name in new[] { "crystal_shop_banner", "crystal_shop_bg" })
+		{
+			UITexture texture = PrefabBuilder.Texture(root, name);
+			UIBase_Textuer named = texture.gameObject.AddComponent<UIBase_Textuer>();
+			named.texObj = texture;
+			named.TextuerName = name;
+		}
+		PrefabBuilder.Fill(shop, 2);
+		// the dialog a product opens is set when it opens, not part of the shop
+		Object.DestroyImmediate(shop.nsDialog.gameObject);
+		shop.nsDialog = null;
+		root.SetActive(true);
 		return root;
 	}
 

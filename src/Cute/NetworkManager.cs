@@ -134,7 +134,8 @@ namespace Cute
         private IEnumerator Run(ConnectRequest request)
         {
             NetworkTask task = request.Task;
-            int serial = ++_connectSerial;
+            // a request made while another runs does not end it: only StopConnectCoroutine does
+            int serial = _connectSerial;
             _lastRequest = request;
             isConnect = true;
             isError = false;

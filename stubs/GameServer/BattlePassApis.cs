@@ -43,6 +43,8 @@ namespace GameServer
             _sessionApis.Add("battle_pass/info", BattlePassInfo);
             _sessionApis.Add("battle_pass/item_list", BattlePassItemList);
             _sessionApis.Add("battle_pass/buy", BattlePassBuy);
+            // the crystal shop's reward for crystals spent: no such activity runs
+            _sessionApis.Add("consume_reward", (request, user) => Result(OK, user, new JsonObject()));
         }
 
         /// <summary>The levels and the points each takes from the start, as the load gives them.</summary>

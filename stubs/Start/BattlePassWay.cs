@@ -1,7 +1,7 @@
-// The start's way through the battle pass: opened by my page's button, its season, gauge and each
+// The start's way through the battle pass: opened by my page's banner, its season, gauge and each
 // level's rewards shown, the premium pass's purchase tried with the crystals the player has (the
-// shortage told), and from there the crystal shop's list, one product tapped and its payment left
-// unpaid by the billing service.
+// shortage told, its way to the crystal shop), and the crystal shop from my page's header: its
+// list, one product tapped and its payment left unpaid by the billing service.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -31,8 +31,81 @@ namespace Start
             Add("the battle pass shows its rewards", () => IsAt(UIManager.ViewScene.BattlePass) && (pass = UnityEngine.Object.FindObjectOfType<Wizard.BattlePass>()) != null
                 && pass.GetComponentsInChildren<BattlePassRewardItem>().Length > 0,
                 () => Console.WriteLine(BattlePassShown(pass)));
-            Add(null, () => true, () => Back(player, UIManager.GetInstance()._Footer));
-            Add("my page", () => IsAt(UIManager.ViewScene.MyPage), () => Goods("back at my page"));
+            PremiumPurchase(player, () => pass);
+            Add(null, () => IsAt(UIManager.ViewScene.BattlePass) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
+            Add("my page: tap on the header's crystals", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null && Shows(MyPageMenu.Instance.TopBar.BuyCrystalButton),
+                () => { Goods("back at my page"); player.Tap(MyPageMenu.Instance.TopBar.BuyCrystalButton); });
+            CrystalShop(player);
+        }
+
+        /// <summary>
+        /// The premium pass's button; the purchase dialog's product (its price, the crystals held)
+        /// and its buy button; the shortage told, its button to the crystal shop; the crystal
+        /// shop's products, the first one's buy button, its confirmation's buy; the payment's
+        /// failure told and closed; the crystal shop closed, the crystals as before.
+        /// </summary>
+        private void PremiumPurchase(Player player, Func<Wizard.BattlePass> pass)
+        {
+            Add("tap on the premium pass's purchase", () => UIManager.GetInstance().NowOpenDialog == null && Shows(PrefabBuilder.Get<UIButton>(pass(), "_premiumPassPurchaseButton")),
+                () => player.Tap(pass(), "_premiumPassPurchaseButton"));
+            BattlePassPurchaseProductView product = null;
+            Add("tap on the premium pass's buy", () => Waiting() != null && (product = Waiting().GetComponentsInChildren<BattlePassPurchaseProductView>().FirstOrDefault(v => v.gameObject.activeInHierarchy)) != null, () =>
+            {
+                BattlePassPurchaseDialog purchase = Waiting().GetComponentInChildren<BattlePassPurchaseDialog>();
+                Console.WriteLine("the premium pass: " + PrefabBuilder.Get<UILabel>(purchase, "_descriptionLabel").text.Replace("\n", " ") + "; price "
+                    + PrefabBuilder.Get<UILabel>(product, "_priceLabel").text + " crystals, held " + PrefabBuilder.Get<UILabel>(purchase, "_haveCrystalNumLabel").text);
+                player.Tap(product, "_buyBtn");
+            });
+            DialogBase shortage = null;
+            Add("the shortage: tap on its way to the crystal shop", () => (shortage = Waiting()) != null && shortage.GetComponentInChildren<BattlePassPurchaseDialog>() == null, () =>
+            {
+                Console.WriteLine("dialog \"" + shortage.GetTitleLabelStr() + "\": " + Text(shortage));
+                player.Tap(shortage.transform.Find("ButtonBase/Button1"));
+            });
+            DialogBase shop = null;
+            Add("the crystal shop shown, closed", () => (shop = Waiting()) != null && shop.GetComponentInChildren<NtShopCrystalBuy>() != null
+                && !Cute.Toolbox.NetworkManager.isConnect && !UIManager.GetInstance().IsLocked(), () =>
+            {
+                Console.WriteLine("the crystal shop from the shortage: " + Listed(shop) + " products listed");
+                player.Tap(shop.transform.Find("CloseButton"));
+            });
+        }
+
+        private static int Listed(DialogBase shop)
+        {
+            return shop.GetComponentsInChildren<NtShopCrystalBuyItem>().Count(i => i.gameObject.activeInHierarchy);
+        }
+
+        /// <summary>
+        /// The crystal shop from my page's header once its products are in: each product's name, crystals and price; the
+        /// first one's buy button, its confirmation's buy; the payment's failure told and closed;
+        /// the shop closed.
+        /// </summary>
+        private void CrystalShop(Player player)
+        {
+            DialogBase shop = null;
+            NtShopCrystalBuyItem first = null;
+            Add("the crystal shop: tap on the first product's buy", () => (shop = Waiting()) != null && shop.GetComponentInChildren<NtShopCrystalBuy>() != null
+                && (first = shop.GetComponentsInChildren<NtShopCrystalBuyItem>().FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null, () =>
+            {
+                Console.WriteLine("the crystal shop: held " + shop.GetComponentInChildren<NtShopCrystalBuy>().txtCurCrystalNum.text + "; " + string.Join("; ", shop.GetComponentsInChildren<NtShopCrystalBuyItem>()
+                    .Where(i => i.gameObject.activeInHierarchy).Select(i => i.txtName.text + " " + i.txtNum.text + " for " + i.txtPrice.text)));
+                player.Tap(first.btnBuy.transform);
+            });
+            DialogBase confirm = null;
+            Add("tap on the crystals' buy", () => (confirm = Waiting()) != null && confirm != shop, () =>
+            {
+                Console.WriteLine("dialog \"" + confirm.GetTitleLabelStr() + "\": " + Text(confirm));
+                player.Tap(confirm.transform.Find("ButtonBase/Button1"));
+            });
+            DialogBase told = null;
+            Add("the payment answered", () => (told = Waiting()) != null && told != shop && told != confirm, () =>
+            {
+                Console.WriteLine("dialog \"" + told.GetTitleLabelStr() + "\": " + Text(told));
+                player.Tap(told.transform.Find("ButtonBase/Button1"));
+            });
+            Add("the crystal shop closed", () => Waiting() == shop, () => player.Tap(shop.transform.Find("CloseButton")));
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null, () => Console.WriteLine("crystals after the crystal shop: " + PlayerStaticData.UserCrystalCount));
         }
 
         /// <summary>My page's battle pass banner once its image is in; null before.</summary>
