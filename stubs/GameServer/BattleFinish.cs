@@ -107,6 +107,7 @@ namespace GameServer
                     data["rank_protect_setting"] = 0;
                 }
             });
+            Apis.AddBattlePassPoint(_server, user, isWin, data);
             data["battle_result"] = isWin ? RESULT_WIN : RESULT_LOSE;
             data["continue_lose"] = 0;
             _server.Matching.Finish(user.ViewerId);

@@ -29,8 +29,8 @@ namespace GameServer
         public const int BATTLE_PASS_POINT_PER_LEVEL = 100;
         public const int BATTLE_PASS_WEEKLY_LIMIT = 1000;
         /// <summary>The points a battle brings: a win, a loss.</summary>
-        public const int BATTLE_PASS_WIN_POINT = 150;
-        public const int BATTLE_PASS_LOSE_POINT = 50;
+        public const int BATTLE_PASS_WIN_POINT = 200;
+        public const int BATTLE_PASS_LOSE_POINT = 100;
         /// <summary>The premium pass, its id and its price in crystals.</summary>
         public const int BATTLE_PASS_PREMIUM_ID = 1;
         public const int BATTLE_PASS_PREMIUM_PRICE = 500;
@@ -148,13 +148,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Adds a battle's points (up to the week's limit), gives the rewards they reach, and the
-        /// gauge as the battle's result shows it (before and after).
+        /// A battle's points added to the finish's answer data: up to the week's limit, the rewards
+        /// they reach given, the gauge as the battle's result shows it (before and after), and the
+        /// goods the rewards changed as the user holds them now (reward_list).
         /// </summary>
-        internal JsonObject AddBattlePassPoint(User user, bool isWin)
+        internal static void AddBattlePassPoint(Server server, User user, bool isWin, JsonObject data)
         {
             JsonObject gauge = null;
-            _server.Users.Update(user, u =>
+            List<int[]> given = null;
+            server.Users.Update(user, u =>
             {
                 BattlePassState pass = BattlePassOf(u);
                 int beforePoint = pass.Point;
@@ -162,7 +164,7 @@ namespace GameServer
                 add = Math.Max(0, Math.Min(add, (BATTLE_PASS_LEVEL_MAX - 1) * BATTLE_PASS_POINT_PER_LEVEL - pass.Point));
                 pass.Point += add;
                 pass.WeeklyPoint += add;
-                GiveReachedRewards(u);
+                given = GiveReachedRewards(u);
                 gauge = BattlePassGauge(pass);
                 gauge["before_current_point"] = beforePoint;
                 gauge["before_target_level"] = BattlePassLevel(beforePoint);
@@ -172,7 +174,11 @@ namespace GameServer
                 gauge["is_premium"] = pass.IsPremium;
                 gauge["point_add"] = add;
             });
-            return gauge;
+            data["battle_pass_gauge_info"] = gauge;
+            if (given.Count > 0)
+            {
+                data["reward_list"] = new JsonArray(Goods(GOODS_RUPY, 0, user.Rupy), Goods(GOODS_RED_ETHER, 0, user.RedEther));
+            }
         }
 
         private static JsonObject BattlePassGauge(BattlePassState pass)

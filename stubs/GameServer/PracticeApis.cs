@@ -91,6 +91,7 @@ namespace GameServer
                 data["class_experience"] = state.Exp;
                 data["class_level"] = state.Level;
             });
+            AddBattlePassPoint(_server, user, request.Int("is_win") == 1, data);
             return Result(OK, user, data);
         }
     }

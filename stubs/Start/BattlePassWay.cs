@@ -12,7 +12,7 @@ namespace Start
     public sealed partial class Route
     {
         /// <summary>
-        /// From my page: the battle pass's banner; the pass shows its level, gauge and the rewards of
+        /// From my page: a practice played (its points); the battle pass's banner; the pass shows its level, gauge and the rewards of
         /// its first page (given or not, locked or not); the premium pass's button, the purchase
         /// dialog's product and its buy button; the shortage of crystals told, its button to the
         /// crystal shop; the shop's products listed, the first one's purchase confirmed; the
@@ -20,6 +20,8 @@ namespace Start
         /// </summary>
         private void BattlePass(Player player)
         {
+            // a practice first: its finish brings the battle pass's points
+            Practice(player);
             Footer footer = null;
             Add(null, () => IsAt(UIManager.ViewScene.MyPage),
                 () => { footer = UIManager.GetInstance()._Footer; if (footer.CurrentIndex != (int)Footer.Kind.Home) { player.TapFooter(footer, Footer.Kind.Home); } });
