@@ -4,7 +4,6 @@
 // brings.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -61,7 +60,7 @@ namespace GameServer
             return levels;
         }
 
-        /// <summary>Whether the season runs: it runs every month.</summary>
+        /// <summary>Whether a season runs: the season is the month under way, so one always does.</summary>
         internal static bool IsBattlePassPeriod()
         {
             return true;
