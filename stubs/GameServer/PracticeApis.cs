@@ -92,6 +92,7 @@ namespace GameServer
                 data["class_level"] = state.Level;
             });
             Missions.Progress(user, Missions.KIND_PRACTICE, 1);
+            AddBattlePassPoint(_server, user, request.Int("is_win") == 1, data);
             return Result(OK, user, data);
         }
     }

@@ -66,6 +66,9 @@ namespace Start
                 case "events":
                     route.Events(player);
                     break;
+                case "battlepass":
+                    route.BattlePass(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
