@@ -136,13 +136,14 @@ public abstract partial class BattleManagerBase
 
     /// <summary>
     /// Takes the battle scene's objects from its loader as the loading starts: the camera with the
-    /// cut-in camera over it, and the battle's own UI root.
+    /// cut-in camera over it, the battle's own UI root and its menu button.
     /// </summary>
     public void SetSceneObjects(SBattleLoad battleLoad)
     {
         SBattleLoad = battleLoad;
         _battleCamera = new BattleCamera(battleLoad.m_BattleCamera) { m_CutInCamera = battleLoad.m_CutInCamera };
         BattleUIContainer = battleLoad.m_BattleUIContainer;
+        MenuButtonObject = battleLoad.m_MenuButton;
     }
 
     /// <summary>Loads what the opponent's side shows; the effect ends when it is ready.</summary>

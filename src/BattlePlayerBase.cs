@@ -251,7 +251,8 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     /// <summary>Makes the side's leader from its character id.</summary>
     public void SetupClass(int charaId)
     {
-        var buildInfo = new BattleCardBase.BuildInfo(charaId, IsPlayer, null, null, this, Opponent, -1, BattleMgr.BattleResourceMgr, BattleMgr.BattleCamera, null, true);
+        // the leader's parameter is of no card of the master: its card ids are 0, as scripted battles name the leader
+        var buildInfo = new BattleCardBase.BuildInfo(charaId, IsPlayer, null, new Wizard.CardParameter(LitJson.JsonMapper.ToObject("{}")), this, Opponent, -1, BattleMgr.BattleResourceMgr, BattleMgr.BattleCamera, null, true);
         Class = new ClassBattleCardBase(buildInfo, charaId);
     }
 

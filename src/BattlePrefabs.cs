@@ -17,6 +17,15 @@ public static class BattlePrefabs
 		PrefabBuilder.Provide(BATTLE_COROUTINE_PATH, BuildBattleCoroutine);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Battle, BuildBattleView);
 		PrefabBuilder.Provide(BATTLE_START_PATH, BuildBattleStart);
+		PrefabBuilder.Provide("Prefab/UI/Tutorial/BtnSkipTutorial", BuildTutorialSkipButton);
+		PrefabBuilder.Provide("Prefab/UI/Tutorial/DragAndDropText", BuildDragAndDropText);
+		// the tutorial's praise when an action is done (its effect listed with the guides' effects)
+		PrefabBuilder.Provide("effect2d/cmn_tutorial_nice_1", BuildTutorialNice);
+		foreach (Wizard.TutorialData.POPUP_TYPE type in System.Enum.GetValues(typeof(Wizard.TutorialData.POPUP_TYPE)))
+		{
+			string name = type.ToString();
+			PrefabBuilder.Provide("Prefab/UI/Tutorial/" + name, () => BuildTutorialPopup(name));
+		}
 	}
 
 	public static GameObject BuildBattleCoroutine()
@@ -30,7 +39,7 @@ public static class BattlePrefabs
 	/// The battle view: BattleUI with the loader (SBattleLoad) and the control (BattleControl) it
 	/// names, the turn end button (its button, label, countdown and pulse), the life pool icon, the
 	/// deck card template, the battle's camera with the cut-in camera under it, and the battle's
-	/// own UI root with its battery mark.
+	/// own UI root with its battery mark, its buttons' control and the menu button.
 	/// </summary>
 	public static GameObject BuildBattleView()
 	{
@@ -60,6 +69,8 @@ public static class BattlePrefabs
 		loader.m_BattleUIContainer = PrefabBuilder.Child<BattleUIContainer>(root, "BattleUIContainer");
 		loader.m_BattleUIContainer.Battery = PrefabBuilder.Child(loader.m_BattleUIContainer.gameObject, "Battery");
 		loader.m_BattleUIContainer.Battery.SetActive(false);
+		loader.m_BattleUIContainer.ButtonControl = loader.m_BattleUIContainer.gameObject.AddComponent<Wizard.BattleButtonControl>();
+		loader.m_MenuButton = PrefabBuilder.Button(loader.m_BattleUIContainer.gameObject, "MenuButton").gameObject;
 		return root;
 	}
 
@@ -82,6 +93,53 @@ public static class BattlePrefabs
 			PrefabBuilder.Set(control, panelName, panel);
 		}
 		PrefabBuilder.Fill(control);
+		return root;
+	}
+
+	/// <summary>A tutorial battle's skip button, anchored to the UI's camera.</summary>
+	public static GameObject BuildTutorialSkipButton()
+	{
+		GameObject root = new GameObject("BtnSkipTutorial");
+		root.AddComponent<UIButton>();
+		root.AddComponent<BoxCollider>();
+		root.AddComponent<UIAnchor>();
+		PrefabBuilder.Label(root, "Label");
+		return root;
+	}
+
+	/// <summary>A tutorial battle's drag and drop hint: its label, anchored to the UI's camera.</summary>
+	public static GameObject BuildDragAndDropText()
+	{
+		GameObject root = new GameObject("DragAndDropText");
+		root.AddComponent<UIAnchor>();
+		PrefabBuilder.Label(root, "Label");
+		return root;
+	}
+
+	/// <summary>
+	/// A tutorial pop-up's body, put into its dialog: its picture (the first texture) and its
+	/// texts (the labels, the first to the third), as NguiObjs hands them to the battle.
+	/// </summary>
+	public static GameObject BuildTutorialPopup(string name)
+	{
+		GameObject root = new GameObject(name);
+		NguiObjs nguis = root.AddComponent<NguiObjs>();
+		nguis.textures = new[] { PrefabBuilder.Texture(root, "Texture") };
+		nguis.labels = new[] { PrefabBuilder.Label(root, "Text1"), PrefabBuilder.Label(root, "Text2"), PrefabBuilder.Label(root, "Text3") };
+		return root;
+	}
+
+	/// <summary>A tutorial battle's praise: its label, which fades and grows in, shown for a second.</summary>
+	public static GameObject BuildTutorialNice()
+	{
+		GameObject root = new GameObject("cmn_tutorial_nice_1");
+		UILabel label = PrefabBuilder.Label(root, "Label");
+		label.gameObject.AddComponent<TweenAlpha>();
+		label.gameObject.AddComponent<TweenScale>();
+		// its particle's second ends the effect
+		ParticleSystem.MainModule main = root.AddComponent<ParticleSystem>().main;
+		main.loop = false;
+		main.duration = 1f;
 		return root;
 	}
 }

@@ -20,9 +20,11 @@ public class OperateMgr
     public event Action OnTurnEnd;
     /// <summary>The player's own moves, as a tutorial follows them.</summary>
     public event Action OnBeforePlayerTurnEnd;
-    public event Action OnPlayerSetCard;
-    public event Action<BattleCardBase, BattleCardBase> OnPlayerAttack;
-    public event Action OnPlayerEvolve;
+    // the player's set card, attack and evolve: the listeners' effects (a tutorial's next
+    // instruction) play after the operation's own
+    public event Func<VfxBase> OnPlayerSetCard;
+    public event Func<BattleCardBase, BattleCardBase, VfxBase> OnPlayerAttack;
+    public event Func<VfxBase> OnPlayerEvolve;
     public event Func<VfxBase> OnPlayerBattleCardSelect;
 
     public OperateMgr(BattleManagerBase battleMgr)
@@ -54,7 +56,8 @@ public class OperateMgr
     /// </summary>
     public VfxBase InitSetCard(BattleCardBase card, bool isSelfTurn, bool hasSelectSkill, bool isRecovery = false, bool isVirtual = false, bool isShowTransformEffect = false, bool triggerFanfare = true, bool isConfirmFusion = false, bool playSoundConfirmation = true)
     {
-        if (!isSelfTurn || _battleMgr.IsBattleEnd)
+        // a card is set on its own side's turn (the callers' flag tells the player's side from the opponent's)
+        if (!card.SelfBattlePlayer.IsSelfTurn || _battleMgr.IsBattleEnd)
         {
             return NullVfx.GetInstance();
         }
@@ -63,10 +66,7 @@ public class OperateMgr
         {
             return NullVfx.GetInstance();
         }
-        if (player.IsPlayer)
-        {
-            OnPlayerSetCard?.Invoke();
-        }
+        VfxBase listeners = player.IsPlayer ? OnPlayerSetCard.GetAllFuncVfxResults() : NullVfx.GetInstance();
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(player.UsePp());
         if (!isVirtual)
@@ -77,6 +77,7 @@ public class OperateMgr
         {
             sequence.Register(PlayCard(card, isSelfTurn, null, isRecovery));
         }
+        sequence.Register(listeners);
         return sequence;
     }
 
@@ -173,10 +174,7 @@ public class OperateMgr
             return NullVfx.GetInstance();
         }
         attacker.CountAttack();
-        if (attacker.IsPlayer)
-        {
-            OnPlayerAttack?.Invoke(attacker, target);
-        }
+        VfxBase listeners = attacker.IsPlayer ? OnPlayerAttack.GetAllFuncVfxResults(attacker, target) : NullVfx.GetInstance();
         GetActionProcessor(attacker.IsPlayer).Attack(attacker, target);
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(SkillProcessor.CallAttack(attacker, target, false));
@@ -185,6 +183,7 @@ public class OperateMgr
             // A skill before the blow removed one of them: the attack does not land.
             sequence.Register(DestroyDeadCards());
             sequence.Register(_battleMgr.JudgeBattleResult());
+            sequence.Register(listeners);
             return sequence;
         }
         sequence.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
@@ -214,6 +213,7 @@ public class OperateMgr
         sequence.Register(SkillProcessor.CallAttack(attacker, target, true));
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
+        sequence.Register(listeners);
         return sequence;
     }
 
@@ -288,10 +288,7 @@ public class OperateMgr
         var player = card.SelfBattlePlayer;
         player.UseEp();
         player.RecordEvolve(card);
-        if (player.IsPlayer)
-        {
-            OnPlayerEvolve?.Invoke();
-        }
+        VfxBase listeners = player.IsPlayer ? OnPlayerEvolve.GetAllFuncVfxResults() : NullVfx.GetInstance();
         var sequence = SequentialVfxPlayer.Create(Array.Empty<VfxBase>());
         sequence.Register(card.Evolve());
         Wizard.Battle.UI.BattleLogManager.GetInstance().AddLogEvolve(card, null);
@@ -305,6 +302,7 @@ public class OperateMgr
         sequence.Register(DestroyDeadCards());
         sequence.Register(_battleMgr.JudgeBattleResult());
         _selectingCard = null;
+        sequence.Register(listeners);
         return sequence;
     }
 

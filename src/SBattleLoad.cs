@@ -17,6 +17,8 @@ public class SBattleLoad : MonoBehaviour
     /// <summary>A card of the deck model at each side's deck place.</summary>
     public GameObject m_DeckCardTemplate;
     public GameObject m_TurnEndBtnUI;
+    /// <summary>The battle menu's button.</summary>
+    public GameObject m_MenuButton;
     /// <summary>The icon a leader's life is shown in, cloned for each side.</summary>
     public GameObject LifePoolIcon;
     /// <summary>The camera that looks at the battle field, and the one that shows cut-ins over it.</summary>

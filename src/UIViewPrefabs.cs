@@ -21,7 +21,7 @@ public static class UIViewPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.MyPage, BuildMyPage);
 		// the guides' tap and drag effects (my page's first guides, the tutorial battles)
 		PrefabBuilder.ProvideEffects("Json/EffectTutorialData", "", "effect2d/", new[] { "CMN_TUTORIAL_TAP_1", "1" }, new[] { "CMN_TUTORIAL_TAP_2", "1" },
-			new[] { "CMN_TUTORIAL_DRAG_1", "1" }, new[] { "CMN_TUTORIAL_DRAG_2", "1" });
+			new[] { "CMN_TUTORIAL_DRAG_1", "1" }, new[] { "CMN_TUTORIAL_DRAG_2", "1" }, new[] { "CMN_TUTORIAL_NICE_1", "12" });
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.LoginBonus, BuildLoginBonus);
 		for (int i = 1; i <= 3; i++)
 		{

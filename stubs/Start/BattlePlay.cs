@@ -5,6 +5,7 @@
 using System.Linq;
 using Wizard.Battle.Phase;
 using Wizard.Battle.Touch;
+using Wizard.Battle.Tutorial;
 
 namespace Start
 {
@@ -47,6 +48,129 @@ namespace Start
             Add("tap on the result's home button", () => IsResultShown() && Battle.BattleResultControl._missionDialog == null
                 && (home = Battle.BattleResultControl.HomeBtnObj.buttons[0]) != null && home.gameObject.activeInHierarchy && home.onClick.Count > 0, () => player.Tap(home));
             Add(back == UIManager.ViewScene.MyPage ? "my page" : back + " again", () => UIManager.GetInstance().GetCurrentScene() == back);
+        }
+
+        /// <summary>
+        /// A class's tutorial battle, played as its manager directs: the mulligan kept, each pop-up
+        /// closed by its button, and on each of the player's turns the tutorial's current action
+        /// done through the game's own touch paths (the card played, the attack made, the target
+        /// chosen, the card evolved), the turn ended when the script leaves it free; then its
+        /// result, which goes back to the chapter's scenario.
+        /// </summary>
+        private void PlayTutorialBattle(Player player)
+        {
+            Add("mulligan: keep the hand", () => IsIdle() && Battle is TutorialBattleMgrBase && (Battle.GetCurrentPhase() is MulliganPhase || Battle.BattlePlayer.Turn > 0),
+                () => { if (Battle.GetCurrentPhase() is MulliganPhase) { Battle.MulliganSubmit(); } });
+            string last = null;
+            Add("the tutorial's actions followed until the battle has a result", () =>
+            {
+                DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+                TutorialAction action = CurrentTutorialAction();
+                string now = action == null ? "none" : action.actionType + " " + action.targetCardID1 + " " + action.targetCardID2;
+                if (now != last)
+                {
+                    System.Console.WriteLine("tutorial: turn " + Battle.BattlePlayer.Turn + ", action " + now + " (hand " + string.Join(",", Battle.BattlePlayer.HandCardList.Select(c => c.CardId)) + "; field " + string.Join(",", Battle.BattlePlayer.InPlayCards.Select(c => c.CardId))
+                        + "; enemy's hand " + string.Join(",", Battle.BattleEnemy.HandCardList.Select(c => c.CardId)) + "; enemy's field " + string.Join(",", Battle.BattleEnemy.InPlayCards.Select(c => c.CardId)) + ")");
+                    last = now;
+                }
+                if (Battle.IsBattleEnd)
+                {
+                    return true;
+                }
+                if (dialog != null)
+                {
+                    if (dialog.GetNowScene() == DialogBase.DialogScene.WAIT)
+                    {
+                        System.Console.WriteLine("tutorial: pop-up closed");
+                        player.Tap(dialog.transform.Find("ButtonBase/Button1"));
+                    }
+                    return false;
+                }
+                if (action != null && (action.actionType == TutorialAction.ActionType.SELECT_ENEMY || action.actionType == TutorialAction.ActionType.SELECT_SELF))
+                {
+                    SelectTarget(action);
+                    return false;
+                }
+                if (!IsIdle() || !Battle.BattlePlayer.IsSelfTurn || Battle.TouchControl.HasTouchProcessor)
+                {
+                    return false;
+                }
+                if (action == null)
+                {
+                    System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life + ")");
+                    Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
+                    return false;
+                }
+                TutorialAct(action);
+                return false;
+            });
+            Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
+        }
+
+        /// <summary>
+        /// The target the tutorial names chosen in the skill's target selection, once the selection
+        /// waits for a touch: what the selection's processor records when a touch is let go on the
+        /// target (the cards' views have no colliders here to hit-test it); the processor then ends
+        /// the selection and plays the card on the target.
+        /// </summary>
+        private static void SelectTarget(TutorialAction action)
+        {
+            SkillTargetSelectTouchProcessor select = Field(Battle.TouchControl, typeof(TouchControl), "_touchProcessor") as SkillTargetSelectTouchProcessor;
+            BattleCardBase target = (action.actionType == TutorialAction.ActionType.SELECT_ENEMY ? Battle.BattleEnemy.ClassAndInPlayCardList : Battle.BattlePlayer.ClassAndInPlayCardList)
+                .FirstOrDefault(c => c.BaseParameter.BaseCardId == action.targetCardID1 && c.AreCanBeSelectedConditionsFulfilled);
+            if (select == null || target == null || select.CheckIsEnd() || !(bool)Field(select, typeof(SkillTargetSelectTouchProcessor), "_isSelectNow"))
+            {
+                return;
+            }
+            System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": choose " + target.CardId);
+            System.Type type = typeof(SkillTargetSelectTouchProcessor);
+            type.GetField("_selectedCard", FIELDS).SetValue(select, target);
+            ((System.Collections.Generic.List<BattleCardBase>)Field(select, type, "_selectedCards")).Add(target);
+            type.GetField("_selectCompleteFlag", FIELDS).SetValue(select, true);
+        }
+
+        private const System.Reflection.BindingFlags FIELDS = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+
+        private static object Field(object owner, System.Type type, string name)
+        {
+            return type.GetField(name, FIELDS).GetValue(owner);
+        }
+
+        /// <summary>The tutorial battle's current action (the manager keeps it to itself), null when the script leaves the player free.</summary>
+        private static TutorialAction CurrentTutorialAction()
+        {
+            return Field(Battle, typeof(TutorialBattleMgrBase), "currentAction") as TutorialAction;
+        }
+
+        /// <summary>The tutorial's current action done as the player's touches do it.</summary>
+        private static void TutorialAct(TutorialAction action)
+        {
+            BattlePlayer player = Battle.BattlePlayer;
+            switch (action.actionType)
+            {
+                case TutorialAction.ActionType.PLAY:
+                    BattleCardBase card = player.HandCardList.FirstOrDefault(c => c.BaseParameter.BaseCardId == action.targetCardID1);
+                    if (card != null)
+                    {
+                        System.Console.WriteLine("turn " + player.Turn + ": play " + card.CardId);
+                        Battle.TouchControl.RegisterTouchProcessor(Battle.TouchControl.CreateSetCardProcessor(card));
+                    }
+                    break;
+                case TutorialAction.ActionType.ATTACK:
+                    BattleCardBase attacker = player.InPlayCards.FirstOrDefault(c => c.BaseParameter.BaseCardId == action.targetCardID1 && TouchControl.CanInPlayCardBeDragged(c, player));
+                    BattleCardBase target = Battle.BattleEnemy.ClassAndInPlayCardList.FirstOrDefault(t => t.BaseParameter.BaseCardId == action.targetCardID2);
+                    if (attacker != null && target != null && Battle.OperateMgr.CanAttack(attacker, target))
+                    {
+                        System.Console.WriteLine("turn " + player.Turn + ": attack with " + attacker.CardId + " on " + (target.IsClass ? "the leader" : target.CardId.ToString()));
+                        Battle.TouchControl.GetPrediction().Clear();
+                        Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.Attack(attacker, target, true));
+                    }
+                    else
+                    {
+                        System.Console.WriteLine("DEBUG attack: " + string.Join(",", player.InPlayCards.Select(c => c.CardId + ":" + TouchControl.CanInPlayCardBeDragged(c, player) + ":" + c.Attackable)) + " / " + string.Join(",", Battle.BattleEnemy.ClassAndInPlayCardList.Select(c => c.BaseParameter.BaseCardId.ToString())) + " " + (attacker != null && target != null ? Battle.OperateMgr.CanAttack(attacker, target).ToString() : ""));
+                    }
+                    break;
+            }
         }
 
         /// <summary>

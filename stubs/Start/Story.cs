@@ -27,20 +27,11 @@ namespace Start
             // the prologue's text, its class's character, then the chapter's scenario
             TapUntil(player, "the prologue", UIManager.ViewScene.Prologue, UIManager.ViewScene.Scenario,
                 () => PrefabBuilder.Get<Component>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Prologue), "BgArea").transform);
-            // the scenario's first message tapped on; the chapter's battle after it is its class's
-            // tutorial battle, scripted with the tutorial's pop-ups and target choices, which the
-            // player does not play: the scenario's settings and their return button lead back to
-            // the section's chapters
-            ScenarioUI scenario = null;
-            Add("tap on the scenario's message", () => IsAt(UIManager.ViewScene.Scenario) && UIManager.GetInstance().NowOpenDialog == null
-                && (scenario = (ScenarioUI)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Scenario)) != null,
-                () => player.Tap(PrefabBuilder.Get<GameObject>(scenario.Background, "_collider").transform));
-            Add("tap on the scenario's settings", () => IsAt(UIManager.ViewScene.Scenario) && UIManager.GetInstance().NowOpenDialog == null,
-                () => player.Tap(PrefabBuilder.Get<GameObject>(scenario, "m_objSettingBtn").transform));
-            DialogBase settings = null;
-            Add("tap on the settings' return to the chapters", () => (settings = UIManager.GetInstance().NowOpenDialog) != null && settings.GetNowScene() == DialogBase.DialogScene.WAIT,
-                () => player.Tap(settings.transform.Find("ButtonBase/Button2")));
-            Add("the chapters again", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null);
+            // the scenario's messages, each tapped on until its commands have run to their end and the
+            // chapter's battle shows: its class's tutorial battle
+            TapUntil(player, "the scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.Battle,
+                () => PrefabBuilder.Get<GameObject>(((ScenarioUI)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Scenario)).Background, "_collider").transform);
+            PlayTutorialBattle(player);
             // back from the chapters: the class selection, the section select, my page
             foreach (UIManager.ViewScene scene in new[] { UIManager.ViewScene.AreaSelect, UIManager.ViewScene.ClassSelectionPage, UIManager.ViewScene.StorySelectPage })
             {
