@@ -555,9 +555,12 @@ public abstract partial class BattleManagerBase
         return TurnStart(next);
     }
 
+    /// <summary>The enemy's turn the computer was last started on.</summary>
+    private int _enemyAIStartedTurn = -1;
+
     /// <summary>
-    /// On the enemy's turn the computer plays it; with no computer player set up, the enemy
-    /// passes at once.
+    /// On the enemy's turn the computer plays it (started once a turn); with no computer player
+    /// set up, the enemy passes at once.
     /// </summary>
     public virtual void UpdateEnemyTurn(float dt)
     {
@@ -567,7 +570,11 @@ public abstract partial class BattleManagerBase
         }
         if (EnemyAI != null && BattleEnemy.EnableEnemyAI)
         {
-            EnemyAI.ExecuteEnemyAI(false);
+            if (_enemyAIStartedTurn != BattleEnemy.Turn)
+            {
+                _enemyAIStartedTurn = BattleEnemy.Turn;
+                EnemyAI.ExecuteEnemyAI(false);
+            }
             return;
         }
         VfxMgr.RegisterSequentialVfx(OperateMgr.TurnEndOperation(false));

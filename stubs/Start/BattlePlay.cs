@@ -62,6 +62,7 @@ namespace Start
             Add("mulligan: keep the hand", () => IsIdle() && Battle is TutorialBattleMgrBase && (Battle.GetCurrentPhase() is MulliganPhase || Battle.BattlePlayer.Turn > 0),
                 () => { if (Battle.GetCurrentPhase() is MulliganPhase) { Battle.MulliganSubmit(); } });
             string last = null;
+            bool skipped = false;
             Add("the tutorial's actions followed until the battle has a result", () =>
             {
                 DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
@@ -70,7 +71,7 @@ namespace Start
                 if (now != last)
                 {
                     System.Console.WriteLine("tutorial: turn " + Battle.BattlePlayer.Turn + ", action " + now + " (hand " + string.Join(",", Battle.BattlePlayer.HandCardList.Select(c => c.CardId)) + "; field " + string.Join(",", Battle.BattlePlayer.InPlayCards.Select(c => c.CardId))
-                        + "; enemy's hand " + string.Join(",", Battle.BattleEnemy.HandCardList.Select(c => c.CardId)) + "; enemy's field " + string.Join(",", Battle.BattleEnemy.InPlayCards.Select(c => c.CardId)) + ")");
+                        + "; enemy's hand " + string.Join(",", Battle.BattleEnemy.HandCardList.Select(c => c.CardId)) + "; enemy's field " + string.Join(",", Battle.BattleEnemy.InPlayCards.Select(c => c.CardId)) + "; pp " + Battle.BattlePlayer.Pp + "/" + Battle.BattleEnemy.Pp + ")");
                     last = now;
                 }
                 if (Battle.IsBattleEnd)
@@ -101,7 +102,17 @@ namespace Start
                     Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
                     return false;
                 }
-                TutorialAct(action);
+                if (!TutorialAct(action))
+                {
+                    // an action the player cannot follow here: the tutorial's skip button
+                    UIButton skip = Field(Battle, typeof(TutorialBattleMgrBase), "TutoSkipBtn") as UIButton;
+                    if (skip != null && !skipped)
+                    {
+                        skipped = true;
+                        System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": the tutorial's " + action.actionType + " is not followed: skip");
+                        EventDelegate.Execute(skip.onClick);
+                    }
+                }
                 return false;
             });
             Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
@@ -109,24 +120,29 @@ namespace Start
 
         /// <summary>
         /// The target the tutorial names chosen in the skill's target selection, once the selection
-        /// waits for a touch: what the selection's processor records when a touch is let go on the
-        /// target (the cards' views have no colliders here to hit-test it); the processor then ends
-        /// the selection and plays the card on the target.
+        /// waits for a touch: what the touch control does when the selection's processor has hit
+        /// the target under a touch let go (the cards have no objects here to hit-test): the
+        /// processor, its target recorded, ends and plays the card on it, and the processor it
+        /// hands on runs.
         /// </summary>
         private static void SelectTarget(TutorialAction action)
         {
             SkillTargetSelectTouchProcessor select = Field(Battle.TouchControl, typeof(TouchControl), "_touchProcessor") as SkillTargetSelectTouchProcessor;
             BattleCardBase target = (action.actionType == TutorialAction.ActionType.SELECT_ENEMY ? Battle.BattleEnemy.ClassAndInPlayCardList : Battle.BattlePlayer.ClassAndInPlayCardList)
                 .FirstOrDefault(c => c.BaseParameter.BaseCardId == action.targetCardID1 && c.AreCanBeSelectedConditionsFulfilled);
-            if (select == null || target == null || select.CheckIsEnd() || !(bool)Field(select, typeof(SkillTargetSelectTouchProcessor), "_isSelectNow"))
+            if (select == null || target == null || !(bool)Field(select, typeof(SkillTargetSelectTouchProcessor), "_isSelectNow"))
             {
                 return;
             }
             System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": choose " + target.CardId);
-            System.Type type = typeof(SkillTargetSelectTouchProcessor);
-            type.GetField("_selectedCard", FIELDS).SetValue(select, target);
-            ((System.Collections.Generic.List<BattleCardBase>)Field(select, type, "_selectedCards")).Add(target);
-            type.GetField("_selectCompleteFlag", FIELDS).SetValue(select, true);
+            typeof(SkillTargetSelectTouchProcessor).GetField("_selectedCard", FIELDS).SetValue(select, target);
+            Wizard.Battle.View.Vfx.VfxWith<ITouchProcessor> next = select.End();
+            typeof(TouchControl).GetField("_touchProcessor", FIELDS).SetValue(Battle.TouchControl, null);
+            Battle.VfxMgr.RegisterImmediateVfx(next.Vfx);
+            if (next.Value != null)
+            {
+                Battle.TouchControl.RegisterTouchProcessor(next.Value);
+            }
         }
 
         private const System.Reflection.BindingFlags FIELDS = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
@@ -142,8 +158,8 @@ namespace Start
             return Field(Battle, typeof(TutorialBattleMgrBase), "currentAction") as TutorialAction;
         }
 
-        /// <summary>The tutorial's current action done as the player's touches do it.</summary>
-        private static void TutorialAct(TutorialAction action)
+        /// <summary>The tutorial's current action done as the player's touches do it; false for one the player does not follow.</summary>
+        private static bool TutorialAct(TutorialAction action)
         {
             BattlePlayer player = Battle.BattlePlayer;
             switch (action.actionType)
@@ -165,12 +181,14 @@ namespace Start
                         Battle.TouchControl.GetPrediction().Clear();
                         Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.Attack(attacker, target, true));
                     }
-                    else
-                    {
-                        System.Console.WriteLine("DEBUG attack: " + string.Join(",", player.InPlayCards.Select(c => c.CardId + ":" + TouchControl.CanInPlayCardBeDragged(c, player) + ":" + c.Attackable)) + " / " + string.Join(",", Battle.BattleEnemy.ClassAndInPlayCardList.Select(c => c.BaseParameter.BaseCardId.ToString())) + " " + (attacker != null && target != null ? Battle.OperateMgr.CanAttack(attacker, target).ToString() : ""));
-                    }
                     break;
+                case TutorialAction.ActionType.WAIT:
+                case TutorialAction.ActionType.POPUP:
+                    break;
+                default:
+                    return false;
             }
+            return true;
         }
 
         /// <summary>

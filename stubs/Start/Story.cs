@@ -1,8 +1,8 @@
-// The start's way through the story: the solo play page's first guide, the story's section select
-// (a new player's guide leaves its first section alone to tap), a class, the section's chapters, the
-// first chapter's prologue and scenario, and from the scenario's settings back to the chapters (the
-// first chapter's battle is its class's tutorial battle), back to my page, then the quest page and
-// back, and the lottery from my page's banner: a box opened, and back.
+// The start's way through the story: the lottery from my page's banner (a box opened, and back),
+// then the solo play page's first guide, the story's section select (a new player's guide leaves its
+// first section alone to tap), a class, the section's chapters, the first chapter's prologue and
+// scenario, and the chapter's battle, its class's tutorial battle, played as its manager directs
+// (BattlePlay.cs) until its result.
 using UnityEngine;
 using Wizard;
 
@@ -10,9 +10,11 @@ namespace Start
 {
     public sealed partial class Route
     {
-        /// <summary>The story from the solo play page's story button, then the quests from its quest button.</summary>
+        /// <summary>The lottery, then the story from the solo play page's story button to its first chapter's tutorial battle.</summary>
         private void Story(Player player)
         {
+            // the lottery from my page's banner first: the story's way ends in its tutorial battle
+            Lottery(player);
             OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_storyButton", UIManager.ViewScene.StorySelectPage, false);
             StorySectionBtn section = null;
             Add("tap on the first section", () => IsAt(UIManager.ViewScene.StorySelectPage) && (section = FirstSection()) != null,
@@ -32,17 +34,6 @@ namespace Start
             TapUntil(player, "the scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.Battle,
                 () => PrefabBuilder.Get<GameObject>(((ScenarioUI)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Scenario)).Background, "_collider").transform);
             PlayTutorialBattle(player);
-            // back from the chapters: the class selection, the section select, my page
-            foreach (UIManager.ViewScene scene in new[] { UIManager.ViewScene.AreaSelect, UIManager.ViewScene.ClassSelectionPage, UIManager.ViewScene.StorySelectPage })
-            {
-                UIManager.ViewScene at = scene;
-                Add(at + " shows", () => IsAt(at) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
-            }
-            Add("my page", () => IsAt(UIManager.ViewScene.MyPage));
-            // the quests from the solo play page's quest card: the quest page, and back
-            OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_questButton", UIManager.ViewScene.QuestSelectionPage);
-            Add("my page again", () => IsAt(UIManager.ViewScene.MyPage));
-            Lottery(player);
         }
 
         /// <summary>
