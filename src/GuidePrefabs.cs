@@ -11,6 +11,14 @@ public static class GuidePrefabs
 	{
 		PrefabBuilder.Provide("UI/layoutParts/MyPage/DeckIntroduction", BuildDeckIntroduction);
 		// the profile's atlas, whose class icons the introduction's tabs show
+		// the drum roll (the series' list) drawn by a panel of its own, which the introduction
+		// raises above its own
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "DrumrollDialog", () =>
+		{
+			GameObject drumroll = UIPrefabs.BuildDrumrollDialog();
+			drumroll.AddComponent<UIPanel>();
+			return drumroll;
+		});
 		PrefabBuilder.Provide("Ui/TextureAtlas/Profile/" + Wizard.UIAtlasManager.AssetBundleNames.Profile, () => PrefabBuilder.Filled<UIAtlas>("Profile"));
 	}
 

@@ -9,8 +9,10 @@ public static class SettingsPrefabs
 {
 	public static void Register()
 	{
-		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "OptionSetting", BuildOptionSetting);
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "OptionSetting", () => BuildSetting<OptionSetting>("OptionSetting"));
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "Setting", () => BuildSetting<SettingBase>("Setting"));
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "AccountBase", BuildAccountBase);
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "SwitchLanguage", BuildSwitchLanguage);
 	}
 
 	/// <summary>
@@ -31,6 +33,23 @@ public static class SettingsPrefabs
 			buttons.labels = new[] { PrefabBuilder.Label(buttons.gameObject, "TopLabel"), PrefabBuilder.Label(buttons.gameObject, "BottomLabel") };
 		}
 		root.SetActive(true);
+		return root;
+	}
+
+	/// <summary>
+	/// The language's choice: the text and voice languages chosen, each on a button that opens
+	/// the list to choose from.
+	/// </summary>
+	private static GameObject BuildSwitchLanguage()
+	{
+		GameObject root = new GameObject("SwitchLanguage");
+		SwitchLanguage language = root.AddComponent<SwitchLanguage>();
+		UIButton text = PrefabBuilder.Button(root, "BtnTextLanguage");
+		UIButton voice = PrefabBuilder.Button(root, "BtnVoiceLanguage");
+		PrefabBuilder.Set(language, "_labelSelectTextLanguage", text.GetComponentInChildren<UILabel>());
+		PrefabBuilder.Set(language, "_labelSelectVoiceLanguage", voice.GetComponentInChildren<UILabel>());
+		EventDelegate.Add(text.onClick, new EventDelegate(language, "CreateSwitchTextLanguageDialog"));
+		EventDelegate.Add(voice.onClick, new EventDelegate(language, "CreateSwitchVoiceLanguageDialog"));
 		return root;
 	}
 
@@ -65,19 +84,23 @@ public static class SettingsPrefabs
 	}
 
 	/// <summary>
-	/// The settings: the scroll view its rows go in, and the toggle and slider rows it copies
-	/// (title, toggle or slider, separator line).
+	/// The settings (the other page's settings, or the plain ones of the quality button): the
+	/// scroll view its rows go in, and the toggle, slider and effect slider rows it copies (title,
+	/// toggle or slider, separator line; the effect slider with its tip and help mark).
 	/// </summary>
-	private static GameObject BuildOptionSetting()
+	private static GameObject BuildSetting<T>(string name) where T : SettingBase
 	{
-		GameObject root = new GameObject("OptionSetting");
-		OptionSetting setting = root.AddComponent<OptionSetting>();
+		GameObject root = new GameObject(name);
+		T setting = root.AddComponent<T>();
 		PrefabBuilder.Fill(setting);
 		GameObject scroll = PrefabBuilder.Get<GameObject>(setting, "m_scrollView");
 		scroll.AddComponent<UIPanel>();
 		scroll.AddComponent<UIScrollView>();
-		PrefabBuilder.Set(setting, "_itemRoot", scroll);
-		foreach (string row in new[] { "m_itemToggle", "m_itemSlider" })
+		if (setting is OptionSetting)
+		{
+			PrefabBuilder.Set(setting, "_itemRoot", scroll);
+		}
+		foreach (string row in new[] { "m_itemToggle", "m_itemSlider", "m_itemEffectSlider" })
 		{
 			GameObject template = PrefabBuilder.Get<GameObject>(setting, row);
 			Component item = row == "m_itemToggle" ? (Component)template.AddComponent<ItemToggle>() : template.AddComponent<ItemSlider>();
@@ -88,12 +111,18 @@ public static class SettingsPrefabs
 			PrefabBuilder.Fill(item);
 			if (item is ItemSlider)
 			{
-				// the slider's thumb drags the scroll view too
-				PrefabBuilder.Child<UIDragScrollView>(PrefabBuilder.Get<UISlider>(item, "m_slider").gameObject, "Thumb");
+				// the slider's thumb drags the scroll view too; its bar's length is what a drag moves along
+				UISlider slider = PrefabBuilder.Get<UISlider>(item, "m_slider");
+				PrefabBuilder.Child<UIDragScrollView>(slider.gameObject, "Thumb");
+				slider.backgroundWidget = PrefabBuilder.Get<UISprite>(item, "m_backgroundSprite");
+				slider.backgroundWidget.width = SLIDER_LENGTH;
 			}
 			// a prefab of its own the rows are copied from, not a row of the settings
 			template.transform.parent = null;
 		}
 		return root;
 	}
+
+	/// <summary>The length of a setting's slider bar.</summary>
+	private const int SLIDER_LENGTH = 400;
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game server's answers to the other page's buttons: the history of items got
-// and the serial codes.
+// the serial codes and the push notifications' setting.
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -13,6 +13,7 @@ namespace GameServer
         {
             _sessionApis["item_acquire_history/info"] = ItemAcquireHistory;
             _sessionApis["gift_code"] = GiftCode;
+            _sessionApis["push_open"] = PushOpen;
         }
 
         /// <summary>
@@ -30,6 +31,18 @@ namespace GameServer
         private JsonObject GiftCode(Request request, User user)
         {
             return Result(string.IsNullOrEmpty(request.Text("code")) ? INVALID_PARAMETER : GIFT_CODE_UNKNOWN, user, null);
+        }
+
+        /// <summary>push_open: whether the user allows push notifications (1) or not (0), kept in the user's state.</summary>
+        private JsonObject PushOpen(Request request, User user)
+        {
+            int allow = request.Int("allow_push");
+            if (request.Params["allow_push"] == null || allow != 0 && allow != 1)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u => u.AllowPush = allow);
+            return Result(OK, user, null);
         }
     }
 }

@@ -43,6 +43,8 @@ namespace GameServer
         /// <summary>The sleeves and leader skins the user owns.</summary>
         public List<long> Sleeves { get; set; } = new List<long>();
         public List<int> LeaderSkins { get; set; } = new List<int>();
+        /// <summary>Whether the user allows push notifications (1) or not (0).</summary>
+        public int AllowPush { get; set; }
         /// <summary>How many times each item shop product was bought, by purchase id.</summary>
         public Dictionary<int, int> ItemPurchases { get; set; } = new Dictionary<int, int>();
         /// <summary>How many times each built deck and exchange product was bought, by product id.</summary>

@@ -1,6 +1,7 @@
 // The start's way through the other page's remaining buttons: the settings (the sound turned off,
 // kept when they open again), the replays, the item history, a serial code, the real name's
-// registration and the data link.
+// registration, the data link, the game guide (its series and the beginner's picks), the
+// graphics quality, the push notifications and the language.
 using System;
 using UnityEngine;
 using Wizard;
@@ -63,9 +64,79 @@ namespace Start
                     DeckIntroductionItem[] items = GuideItems(guide);
                     Console.WriteLine("game guide: " + PrefabBuilder.Get<UILabel>(guide, "_className").text + ", " + items.Length + " deck(s): "
                         + string.Join(", ", Array.ConvertAll(items, item => PrefabBuilder.Get<UILabel>(item, "_deckName").text + " by " + PrefabBuilder.Get<UILabel>(item, "_playerName").text)));
-                    TapDialogButton(player, 2);
+                    TapDialogButton(player, 1);
                 });
+
+            // the guide's series: the unlimited series picked, its decks shown in unlimited
+            Add("the series' list: the unlimited series picked", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("OtherTop_0066"),
+                () =>
+                {
+                    UIEventListener[] rows = OpenDialog().GetComponentsInChildren<UIEventListener>();
+                    Console.WriteLine("series: " + string.Join(", ", Array.ConvertAll(rows, row => row.GetComponent<UILabel>().text)));
+                    player.Tap(Array.Find(rows, row => row.GetComponent<UILabel>().text.Contains("unlimited")).transform);
+                    TapDialogButton(player, 1);
+                });
+            Add("the series' decks", () => OpenDialog() != null && GuideItems(guide).Length > 0 && GuideDeckName(guide).Contains("unlimited"),
+                () => { Console.WriteLine("series picked: " + GuideDeckName(guide) + " (" + PrefabBuilder.Get<UILabel>(guide, "_className").text + ")"); TapDialogButton(player, 3); });
+
+            // the beginner's picks: a deck of the player's own cards
+            Add("the beginner's picks", () => OpenDialog() != null && GuideItems(guide).Length > 0 && GuideDeckName(guide) == "Deck of your cards",
+                () => { Console.WriteLine("beginner's pick: " + GuideDeckName(guide) + " (" + PrefabBuilder.Get<UILabel>(guide, "_className").text + ")"); TapDialogButton(player, 2); });
+
+            // the graphics quality: the leader's animation turned off, then the quality again shows it off
+            // (the battle effects' level stays where the restricted resources hold it)
+            SettingBase quality = null;
+            OtherButton(player, "_btnGameQuality", "Nt_Setting_001");
+            Add("tap on the leader's animation", () => (quality = OpenDialog().GetComponentInChildren<SettingBase>()) != null,
+                () => player.Tap(quality.FindItem(SettingBase.ID.LEADER_ANIMATION_DISPLAY), "_toggle"));
+            Add("quality: OK", () => !PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.SHOW_LEADER_ANIMATION), () => TapDialogButton(player, 1));
+            OtherButton(player, "_btnGameQuality", "Nt_Setting_001");
+            Add("quality again: the leader's animation is kept off", () => (quality = OpenDialog().GetComponentInChildren<SettingBase>()) != null
+                    && !((ItemToggle)quality.FindItem(SettingBase.ID.LEADER_ANIMATION_DISPLAY)).GetValue(),
+                () =>
+                {
+                    Console.WriteLine("quality: battle effects at level " + PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_SIMPLE_BATTLE_EFFECT) + " ("
+                        + ((ItemSlider)quality.FindItem(SettingBase.ID.BATTLE_EFFECT_DISPLAY)).m_NtSimpleEffectTips.text + "), leader's animation off");
+                    TapDialogButton(player, 1);
+                });
+
+            // the push notifications: turned on (the game's notice of it), the server told, the button says so
+            OtherButton(player, "_btnPush", null);
+            Add("push: on", () => OpenDialog() != null && DialogText(OpenDialog()) == Data.SystemText.Get("Nt_Setting_021")
+                    && PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.ENABLE_PUSH_NOTIFICATION) == 1,
+                () => { Console.WriteLine("push: " + PushLabel().text); TapDialogButton(player, 1); });
+
+            // the language: traditional Chinese chosen, the game asks to confirm the change; cancelled
+            // (the restart it ends in belongs to the title), the language stays as it was
+            OtherButton(player, "_btnSwitchLanguage", "Dia_Language_003_Title");
+            DialogBase languages = null;
+            Add("tap on the text language", () => (languages = OpenDialog()) != null,
+                () => player.Tap(languages.GetComponentInChildren<SwitchLanguage>().transform.Find("BtnTextLanguage")));
+            Add("choose a language", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Dia_Language_001_Text_Title"),
+                () =>
+                {
+                    UIEventListener[] rows = OpenDialog().GetComponentsInChildren<UIEventListener>();
+                    player.Tap(Array.Find(rows, row => row.GetComponent<UILabel>().text == Global.GetDisplayLanguage("Cht")).transform);
+                    TapDialogButton(player, 1);
+                });
+            Add("language chosen: OK", () => OpenDialog() == languages && languages.GetComponentInChildren<SwitchLanguage>().transform.Find("BtnTextLanguage").GetComponentInChildren<UILabel>().text == Global.GetDisplayLanguage("Cht"),
+                () => TapDialogButton(player, 1));
+            Add("the change to confirm, cancelled", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("System_0040"),
+                () => { Console.WriteLine("language: " + DialogText(OpenDialog())); TapDialogButton(player, 2); });
+            Add("the language is kept", () => OpenDialog() == null, () => Console.WriteLine("language kept: " + Cute.Toolbox.SavedataManager.GetString("LANG_SETTING", SystemDefine._languagePref)));
             Add("my page", () => OpenDialog() == null && IsAt(UIManager.ViewScene.MyPage));
+            Add("the push is kept on", () => PushLabel().text.Contains(Data.SystemText.Get("Nt_Setting_019")), () => Console.WriteLine("push again: " + PushLabel().text));
+        }
+
+        private static UILabel PushLabel()
+        {
+            return PrefabBuilder.Get<UILabel>(OtherButtons(), "_pushLabel");
+        }
+
+        /// <summary>The name of the guide's first deck shown.</summary>
+        private static string GuideDeckName(DeckIntroduction guide)
+        {
+            return PrefabBuilder.Get<UILabel>(GuideItems(guide)[0], "_deckName").text;
         }
 
         /// <summary>The other page's button, its dialog shown with its title (when one is given).</summary>
