@@ -13,6 +13,9 @@ public static class SettingsPrefabs
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "Setting", () => BuildSetting<SettingBase>("Setting"));
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "AccountBase", BuildAccountBase);
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "SwitchLanguage", BuildSwitchLanguage);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.ContestQuizzes, BuildContestQuizzes);
+		PrefabBuilder.Provide("UI/ContestQuizzes/ContestQuizzesVoteDetailPopup", () => PrefabBuilder.Filled<ContestQuizzesVoteDetailPopup>("ContestQuizzesVoteDetailPopup", 2));
+		PrefabBuilder.Provide("UI/ContestQuizzes/ContestQuizzesAfterVotePopup", () => PrefabBuilder.Filled<ContestQuizzesVoteDetailPopup>("ContestQuizzesAfterVotePopup", 2));
 	}
 
 	/// <summary>
@@ -33,6 +36,34 @@ public static class SettingsPrefabs
 			buttons.labels = new[] { PrefabBuilder.Label(buttons.gameObject, "TopLabel"), PrefabBuilder.Label(buttons.gameObject, "BottomLabel") };
 		}
 		root.SetActive(true);
+		return root;
+	}
+
+	/// <summary>
+	/// The contest quizzes' screen: its main page (the tabs of the quizzes held now and of those to
+	/// come, each a list) and its vote page (the quiz's candidates), the rows they copy, and the
+	/// card detail.
+	/// </summary>
+	private static GameObject BuildContestQuizzes()
+	{
+		// a screen stays inactive: UIManager shows the copy it makes
+		GameObject root = new GameObject(UIManager.ViewScene.ContestQuizzes.ToString());
+		root.SetActive(false);
+		root.AddComponent<UIPanel>();
+		ContestQuizzesUI quizzes = root.AddComponent<ContestQuizzesUI>();
+		PrefabBuilder.Set(quizzes, "_contestQuizzesCurrentItem", PrefabBuilder.Filled<ContestQuizzesCurrentItem>("ContestQuizzesCurrentItem"));
+		PrefabBuilder.Set(quizzes, "_contestQuizzesNextItem", PrefabBuilder.Filled<ContestQuizzesNextItem>("ContestQuizzesNextItem"));
+		PrefabBuilder.Set(quizzes, "_contestQuizzesVoteItem", PrefabBuilder.Filled<ContestQuizzesVoteItem>("ContestQuizzesVoteItem", 2));
+		PrefabBuilder.Set(quizzes, "_cardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>());
+		// the main page and the vote page
+		PrefabBuilder.Fill(quizzes, 1, 2);
+		foreach (string list in new[] { "_scrollViewPanelCurrent", "_scrollViewPanelNext", "_scrollViewPanelVote" })
+		{
+			GameObject panel = PrefabBuilder.Get<GameObject>(quizzes, list);
+			panel.AddComponent<UIPanel>();
+			panel.AddComponent<UIScrollView>();
+			panel.AddComponent<UIGrid>();
+		}
 		return root;
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the game server's answers to the other page's buttons: the history of items got
-// the serial codes and the push notifications' setting.
+// the serial codes, the push notifications' setting and the contest quizzes.
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -9,11 +9,28 @@ namespace GameServer
         /// <summary>The answer to a serial code the server does not know.</summary>
         public const int GIFT_CODE_UNKNOWN = 99101;
 
+        /// <summary>The answer to a vote in a quiz that is not held now, or already answered.</summary>
+        public const int CONTEST_QUIZ_CLOSED = 99201;
+        public const int CONTEST_QUIZ_ANSWERED = 99202;
+
+        /// <summary>
+        /// The quizzes: today's (held the whole server day), answered free of items, and
+        /// tomorrow's, to come. Their candidates are the classes.
+        /// </summary>
+        public const int CONTEST_QUIZ_TODAY = 1;
+        public const int CONTEST_QUIZ_TOMORROW = 2;
+        private const int CONTEST_NO_ITEM = 1;
+        private const int CONTEST_ICON_SKIN = 0;
+        private const int CONTEST_ITEM_TYPE = 254;
+        private const int CONTEST_ITEM_ID = 91;
+
         private void AddSettingsApis()
         {
             _sessionApis["item_acquire_history/info"] = ItemAcquireHistory;
             _sessionApis["gift_code"] = GiftCode;
             _sessionApis["push_open"] = PushOpen;
+            _sessionApis["contest_quizzes/info"] = ContestQuizzesInfo;
+            _sessionApis["contest_quizzes/vote"] = ContestQuizzesVote;
         }
 
         /// <summary>
@@ -43,6 +60,97 @@ namespace GameServer
             }
             _server.Users.Update(user, u => u.AllowPush = allow);
             return Result(OK, user, null);
+        }
+    
+        /// <summary>
+        /// contest_quizzes/info: the screen's pictures, today's quiz (its candidates, the one the
+        /// user chose, and each candidate's share of the users' answers) and tomorrow's.
+        /// </summary>
+        private JsonObject ContestQuizzesInfo(Request request, User user)
+        {
+            long dayStart = ServerDayStart();
+            JsonObject today = new JsonObject();
+            today["vote_id"] = CONTEST_QUIZ_TODAY;
+            int chosen;
+            today["vote_player_id"] = user.ContestVotes.TryGetValue(CONTEST_QUIZ_TODAY, out chosen) ? chosen : 0;
+            today["vote_type"] = CONTEST_NO_ITEM;
+            today["title"] = "Which class wins the most battles today?";
+            today["desc"] = "Choose the class you think wins the most battles today.";
+            today["start_time"] = PresentBox.ServerTimeText(dayStart);
+            today["end_time"] = PresentBox.ServerTimeText(dayStart + 86400);
+            today["logo_icon"] = "contest_quiz_1";
+            today["min_vote_num"] = 0;
+            today["max_vote_num"] = 0;
+            JsonArray candidates = new JsonArray();
+            int answers = 0;
+            foreach (User other in _server.Users.All())
+            {
+                answers += other.ContestVotes.ContainsKey(CONTEST_QUIZ_TODAY) ? 1 : 0;
+            }
+            for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
+            {
+                int votes = 0;
+                foreach (User other in _server.Users.All())
+                {
+                    votes += other.ContestVotes.TryGetValue(CONTEST_QUIZ_TODAY, out chosen) && chosen == classId ? 1 : 0;
+                }
+                JsonObject candidate = new JsonObject();
+                candidate["id"] = classId;
+                candidate["player_id"] = classId;
+                candidate["player_name"] = "Class " + classId;
+                candidate["player_desc"] = "The class of id " + classId + ".";
+                candidate["rate"] = (answers == 0 ? 0.0 : (double)votes / answers).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                candidate["player_icon_type"] = CONTEST_ICON_SKIN;
+                candidate["player_icon_pic"] = "";
+                candidates.Add(candidate);
+            }
+            today["vote_list"] = candidates;
+            JsonObject tomorrow = new JsonObject();
+            tomorrow["vote_id"] = CONTEST_QUIZ_TOMORROW;
+            tomorrow["title"] = "Which class wins the most battles tomorrow?";
+            tomorrow["start_time"] = PresentBox.ServerTimeText(dayStart + 86400);
+            tomorrow["logo_icon"] = "contest_quiz_2";
+            JsonObject data = new JsonObject();
+            data["logo_image"] = "contest_quizzes_logo";
+            data["skin_image"] = "contest_quizzes_skin";
+            data["bg_image1"] = "bg_contest_quizzes_1";
+            data["bg_image2"] = "bg_contest_quizzes_2";
+            data["vote_item_type"] = CONTEST_ITEM_TYPE;
+            data["vote_item_id"] = CONTEST_ITEM_ID;
+            data["current_items"] = new JsonArray(today);
+            data["next_items"] = new JsonArray(tomorrow);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// contest_quizzes/vote: the user's answer to a quiz, judged from the user's state: only
+        /// today's quiz is held, a candidate of it must be chosen, and a quiz is answered once
+        /// (items are not asked for: the quiz is free).
+        /// </summary>
+        private JsonObject ContestQuizzesVote(Request request, User user)
+        {
+            int quiz = request.Int("vote_id");
+            int candidate = request.Int("player_id");
+            if (quiz != CONTEST_QUIZ_TODAY)
+            {
+                return Result(CONTEST_QUIZ_CLOSED, user, null);
+            }
+            if (candidate < CLASS_ID_MIN || candidate > CLASS_ID_MAX || request.Int("vote_num") != 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            if (user.ContestVotes.ContainsKey(quiz))
+            {
+                return Result(CONTEST_QUIZ_ANSWERED, user, null);
+            }
+            _server.Users.Update(user, u => u.ContestVotes[quiz] = candidate);
+            return Result(OK, user, null);
+        }
+
+        /// <summary>The start of the server's day now, in seconds.</summary>
+        private static long ServerDayStart()
+        {
+            return PresentBox.ServerDay(Now()) * 86400 - (long)PresentBox.ServerZone.TotalSeconds;
         }
     }
 }

@@ -45,6 +45,8 @@ namespace GameServer
         public List<int> LeaderSkins { get; set; } = new List<int>();
         /// <summary>Whether the user allows push notifications (1) or not (0).</summary>
         public int AllowPush { get; set; }
+        /// <summary>The contest quizzes the user answered: the quiz's id, the candidate chosen.</summary>
+        public Dictionary<int, int> ContestVotes { get; set; } = new Dictionary<int, int>();
         /// <summary>How many times each item shop product was bought, by purchase id.</summary>
         public Dictionary<int, int> ItemPurchases { get; set; } = new Dictionary<int, int>();
         /// <summary>How many times each built deck and exchange product was bought, by product id.</summary>

@@ -1,7 +1,7 @@
 // The start's way through the other page's remaining buttons: the settings (the sound turned off,
 // kept when they open again), the replays, the item history, a serial code, the real name's
 // registration, the data link, the game guide (its series and the beginner's picks), the
-// graphics quality, the push notifications and the language.
+// graphics quality, the push notifications, the language and the contest quizzes.
 using System;
 using UnityEngine;
 using Wizard;
@@ -125,7 +125,51 @@ namespace Start
                 () => { Console.WriteLine("language: " + DialogText(OpenDialog())); TapDialogButton(player, 2); });
             Add("the language is kept", () => OpenDialog() == null, () => Console.WriteLine("language kept: " + Cute.Toolbox.SavedataManager.GetString("LANG_SETTING", SystemDefine._languagePref)));
             Add("my page", () => OpenDialog() == null && IsAt(UIManager.ViewScene.MyPage));
-            Add("the push is kept on", () => PushLabel().text.Contains(Data.SystemText.Get("Nt_Setting_019")), () => Console.WriteLine("push again: " + PushLabel().text));
+
+            // the contest quizzes: today's quiz answered (a class chosen), the server takes the answer,
+            // the candidate chosen marked
+            ContestQuizzesUI quizzes = null;
+            OtherButton(player, "_btnContestQuizzes", null);
+            Add("today's quiz: go", () => IsAt(UIManager.ViewScene.ContestQuizzes) && (quizzes = UnityEngine.Object.FindObjectOfType<ContestQuizzesUI>()) != null && QuizRows<ContestQuizzesCurrentItem>(quizzes).Length > 0,
+                () =>
+                {
+                    Console.WriteLine("contest quizzes: " + QuizText(QuizRows<ContestQuizzesCurrentItem>(quizzes)[0], "_lableTitle") + "; to come: "
+                        + QuizText(QuizRows<ContestQuizzesNextItem>(quizzes)[0], "_lableTitle"));
+                    player.Tap(QuizRows<ContestQuizzesCurrentItem>(quizzes)[0], "_btnGo");
+                });
+            Add("answer with the first class", () => QuizRows<ContestQuizzesVoteItem>(quizzes).Length > 0 && OpenDialog() == null && !UIManager.GetInstance().IsLocked(),
+                () =>
+                {
+                    Console.WriteLine("candidates: " + string.Join(", ", Array.ConvertAll(QuizRows<ContestQuizzesVoteItem>(quizzes), row => QuizText(row, "_lblPlayerName"))));
+                    player.Tap(QuizRows<ContestQuizzesVoteItem>(quizzes)[0], "_btnVote");
+                });
+            Add("the candidate: answer", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Nt_ContestQuizzes_028"), () => TapDialogButton(player, 1));
+            Add("the answer: confirm", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Nt_ContestQuizzes_018"), () => TapDialogButton(player, 1));
+            Add("the answer taken", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Nt_ContestQuizzes_019"),
+                () => { Console.WriteLine("answered: " + DialogText(OpenDialog())); TapDialogButton(player, 1); });
+            Add("the answer marked", () => OpenDialog() == null && Array.Exists(QuizRows<ContestQuizzesVoteItem>(quizzes), row => PrefabBuilder.Get<UITexture>(row, "_votedSign").gameObject.activeSelf),
+                () =>
+                {
+                    Console.WriteLine("the quiz's answer: " + ContestQuizzesManager.GetInstance().contestQuizzesCurrentItemList[0].getVotePlayerName());
+                    Back(player, UIManager.GetInstance()._Footer);
+                });
+            Add("back from the quizzes", () => QuizRows<ContestQuizzesVoteItem>(quizzes).Length == 0 && QuizRows<ContestQuizzesCurrentItem>(quizzes).Length > 0 && !UIManager.GetInstance().IsLocked(),
+                () => Back(player, UIManager.GetInstance()._Footer));
+            Add("my page", () => OpenDialog() == null && IsAt(UIManager.ViewScene.MyPage));
+            Add(null, () => true,
+                () => { Footer footer = UIManager.GetInstance()._Footer; if (footer.CurrentIndex != (int)Footer.Kind.Other) { player.TapFooter(footer, Footer.Kind.Other); } });
+            Add("the push is kept on", () => OtherButtons() != null && OtherButtons().gameObject.activeInHierarchy && PushLabel().text.Contains(Data.SystemText.Get("Nt_Setting_019")), () => Console.WriteLine("push again: " + PushLabel().text));
+        }
+
+        /// <summary>The contest quizzes' rows of that kind shown.</summary>
+        private static T[] QuizRows<T>(ContestQuizzesUI quizzes) where T : Component
+        {
+            return Array.FindAll(quizzes.GetComponentsInChildren<T>(), row => row.gameObject.activeInHierarchy);
+        }
+
+        private static string QuizText(Component row, string label)
+        {
+            return PrefabBuilder.Get<UILabel>(row, label).text;
         }
 
         private static UILabel PushLabel()
