@@ -88,6 +88,61 @@ public static class SettingsPrefabs
 	public static void AddOtherButtonParts(Wizard.MyPageOtherButtons buttons)
 	{
 		PrefabBuilder.Set(buttons, "_dialogRewardScroll", BuildRewardScroll());
+		PrefabBuilder.Set(buttons, "_dialogUserTicketCountPrefab", BuildTicketCount());
+		PrefabBuilder.Set(buttons, "_dialogNotificationMenu", BuildNotificationMenu());
+	}
+
+	/// <summary>Rows of the ticket list's scroll view, reused as it scrolls.</summary>
+	private const int TICKET_ROWS = 5;
+
+	/// <summary>
+	/// The tickets held: a scroll view whose wrapped rows each show a ticket (name, icon, number
+	/// held, time limit and the button to where it is used), its scroll bar sized by the rows, and
+	/// what shows while none is held.
+	/// </summary>
+	private static GameObject BuildTicketCount()
+	{
+		GameObject root = new GameObject("UserTicketCountDialog");
+		UserTicketCountDialog tickets = root.AddComponent<UserTicketCountDialog>();
+		GameObject view = PrefabBuilder.Child(root, "ScrollView");
+		view.AddComponent<UIPanel>();
+		UIScrollView scrollView = view.AddComponent<UIScrollView>();
+		UIWrapContent wrap = PrefabBuilder.Child<UIWrapContent>(view, "WrapContent");
+		for (int row = 0; row < TICKET_ROWS; row++)
+		{
+			GameObject item = PrefabBuilder.Child(wrap.gameObject, "Row" + row);
+			PrefabBuilder.Fill(item.AddComponent<UserTicketCountContents>());
+		}
+		PrefabBuilder.Set(tickets, "_wrapContents", wrap);
+		GameObject bar = PrefabBuilder.Child(root, "ScrollBar");
+		PrefabBuilder.Sprite(bar, "Foreground");
+		UIScrollBarWrapContent scrollBar = bar.AddComponent<UIScrollBarWrapContent>();
+		scrollView.verticalScrollBar = scrollBar;
+		PrefabBuilder.Set(tickets, "_wrapScrollbarContents", scrollBar);
+		WrapContentsScrollBarSize size = PrefabBuilder.Child<WrapContentsScrollBarSize>(view, "Contents");
+		size.wrapContent = wrap;
+		PrefabBuilder.Set(tickets, "_wrapScrollbarSize", size);
+		PrefabBuilder.Fill(tickets);
+		return root;
+	}
+
+	/// <summary>
+	/// The notices' menu: a button to each page of the terms (use, copyright, privacy), and the
+	/// rating button, hidden.
+	/// </summary>
+	private static GameObject BuildNotificationMenu()
+	{
+		// built inactive, the menu waking once its parts are there
+		GameObject root = new GameObject("NotificationMenu");
+		root.SetActive(false);
+		Wizard.NotificationMenu menu = root.AddComponent<Wizard.NotificationMenu>();
+		PrefabBuilder.Fill(menu);
+		foreach (string page in new[] { "OnBtnTOS", "OnBtnCopyright", "OnBtnPrivacyPolicy" })
+		{
+			EventDelegate.Add(PrefabBuilder.Button(root, page.Substring(2)).onClick, new EventDelegate(menu, page));
+		}
+		root.SetActive(true);
+		return root;
 	}
 
 	/// <summary>

@@ -106,6 +106,26 @@ namespace Start
                     && PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.ENABLE_PUSH_NOTIFICATION) == 1,
                 () => { Console.WriteLine("push: " + PushLabel().text); TapDialogButton(player, 1); });
 
+            // the personalised recommendations: turned on, kept in the player's preferences, the button says so
+            OtherButton(player, "_btnPersonalizedRecommendation", null);
+            Add("recommendations: on", () => PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_PERSONALIZED_RECOMMENDATION_TOGGLE) == 1,
+                () => Console.WriteLine("recommendations: " + PrefabBuilder.Get<UILabel>(OtherButtons(), "_personalizedReLabel").text));
+
+            // the tickets held: the list, or what shows while none is held
+            OtherButton(player, "_btnTicketCount", "OtherTop_0062");
+            Add("tickets show", () => OpenDialog() != null && OpenDialog().GetComponentInChildren<UserTicketCountDialog>() != null,
+                () =>
+                {
+                    UserTicketCountDialog tickets = OpenDialog().GetComponentInChildren<UserTicketCountDialog>();
+                    Console.WriteLine("tickets: " + (PrefabBuilder.Get<GameObject>(tickets, "_noItemObject").activeSelf ? "none held"
+                        : string.Join(", ", Array.ConvertAll(tickets.GetComponentsInChildren<UserTicketCountContents>(), row => PrefabBuilder.Get<UILabel>(row, "ItemNameLabel").text))));
+                    TapDialogButton(player, 1);
+                });
+
+            // the notices: the menu of the terms' pages (each a web page), closed
+            OtherButton(player, "_btnNotification", "OtherTop_0014");
+            Add("the notices' menu, closed", () => OpenDialog() != null && OpenDialog().GetComponentInChildren<NotificationMenu>() != null, () => TapDialogButton(player, 1));
+
             // the language: traditional Chinese chosen, the game asks to confirm the change; cancelled
             // (the restart it ends in belongs to the title), the language stays as it was
             OtherButton(player, "_btnSwitchLanguage", "Dia_Language_003_Title");

@@ -144,6 +144,43 @@ namespace Wizard.Tests.Settings
         }
 
         [Fact]
+        public void TheTicketsListShowsItsNoticeWhileNoneIsHeld()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                DialogBase dialog = TapForDialog(game, Button(Buttons(), "_btnTicketCount"));
+                Assert.Equal("OtherTop_0062", dialog.GetTitleLabelStr());
+                UserTicketCountDialog tickets = dialog.GetComponentInChildren<UserTicketCountDialog>();
+                Assert.True(PrefabBuilder.Get<GameObject>(tickets, "_noItemObject").activeSelf);
+                Assert.False(PrefabBuilder.Get<UIWrapContent>(tickets, "_wrapContents").gameObject.activeSelf);
+                UIManager.GetInstance().dialogAllClear();
+            }
+        }
+
+        [Fact]
+        public void ThePersonalisedRecommendationsTurnedOffAreToldOfAndKept()
+        {
+            int recommendations = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_PERSONALIZED_RECOMMENDATION_TOGGLE);
+            using (var game = new GameAtMyPage())
+            {
+                try
+                {
+                    PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.NT_PERSONALIZED_RECOMMENDATION_TOGGLE, 1);
+                    MyPageOtherButtons buttons = Buttons();
+                    DialogBase notice = TapForDialog(game, Button(buttons, "_btnPersonalizedRecommendation"));
+                    Assert.Contains("Nt_Setting_026", GameAtMyPage.Texts(notice));
+                    Assert.Equal(0, PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.NT_PERSONALIZED_RECOMMENDATION_TOGGLE));
+                    Assert.Equal("Nt_Setting_025:Nt_Setting_020", PrefabBuilder.Get<UILabel>(buttons, "_personalizedReLabel").text);
+                    UIManager.GetInstance().dialogAllClear();
+                }
+                finally
+                {
+                    PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.NT_PERSONALIZED_RECOMMENDATION_TOGGLE, recommendations);
+                }
+            }
+        }
+
+        [Fact]
         public void ALanguageChosenAsksToConfirmAndCancelledKeepsTheLanguage()
         {
             using (var game = new GameAtMyPage())
