@@ -126,6 +126,22 @@ namespace Start
             OtherButton(player, "_btnNotification", "OtherTop_0014");
             Add("the notices' menu, closed", () => OpenDialog() != null && OpenDialog().GetComponentInChildren<NotificationMenu>() != null, () => TapDialogButton(player, 1));
 
+            // the hand-offs: the help and the live broadcasts (web pages), the user centre and the QR
+            // code scanner (the sign-in SDK), the recording and live service, and the
+            // portal and official sites (web pages, after the game's notice)
+            foreach (string handOff in new[] { "_btnHelp", "_btnWatchLive", "_btnUserCenter", "_btnGameScan", "_btnRecordAndLive",
+                "_btnPortalSite", "_btnOffcialSite" })
+            {
+                string name = handOff;
+                OtherButton(player, name, null);
+                Add(null, () => true, () =>
+                {
+                    DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+                    Console.WriteLine(name + ": " + (dialog != null ? "dialog \"" + dialog.GetTitleLabelStr() + "\"" : "handed off"));
+                });
+                Add(null, () => UIManager.GetInstance().NowOpenDialog == null || OpenDialog() != null, () => { if (OpenDialog() != null) { TapDialogButton(player, 2); } });
+            }
+
             // the language: traditional Chinese chosen, the game asks to confirm the change; cancelled
             // (the restart it ends in belongs to the title), the language stays as it was
             OtherButton(player, "_btnSwitchLanguage", "Dia_Language_003_Title");
