@@ -90,6 +90,17 @@ public static class SettingsPrefabs
 		PrefabBuilder.Set(buttons, "_dialogRewardScroll", BuildRewardScroll());
 		PrefabBuilder.Set(buttons, "_dialogUserTicketCountPrefab", BuildTicketCount());
 		PrefabBuilder.Set(buttons, "_dialogNotificationMenu", BuildNotificationMenu());
+		PrefabBuilder.Set(buttons, "_dialogContactMenu", BuildContactMenu());
+	}
+
+	/// <summary>The contact's menu: a button to the support's form and one to the report's.</summary>
+	private static GameObject BuildContactMenu()
+	{
+		GameObject root = new GameObject("DialogContactMenu");
+		Wizard.UI.Dialog.DialogContactMenu menu = root.AddComponent<Wizard.UI.Dialog.DialogContactMenu>();
+		EventDelegate.Add(PrefabBuilder.Button(root, "BtnContact").onClick, new EventDelegate(menu, "OnBtnContact"));
+		EventDelegate.Add(PrefabBuilder.Button(root, "BtnReport").onClick, new EventDelegate(menu, "OnBtnReport"));
+		return root;
 	}
 
 	/// <summary>Rows of the ticket list's scroll view, reused as it scrolls.</summary>

@@ -127,10 +127,13 @@ namespace Start
             Add("the notices' menu, closed", () => OpenDialog() != null && OpenDialog().GetComponentInChildren<NotificationMenu>() != null, () => TapDialogButton(player, 1));
 
             // the hand-offs: the help and the live broadcasts (web pages), the user centre and the QR
-            // code scanner (the sign-in SDK), the recording and live service, and the
-            // portal and official sites (web pages, after the game's notice)
+            // code scanner (the sign-in SDK), the recording and live service, the portal and
+            // official sites (web pages, after the game's notice), the video hosting (its notice that
+            // the device has none); and the game's notices closed unanswered:
+            // the account's link, the contact's menu and the return to the title (the restart it
+            // ends in belongs to the title)
             foreach (string handOff in new[] { "_btnHelp", "_btnWatchLive", "_btnUserCenter", "_btnGameScan", "_btnRecordAndLive",
-                "_btnPortalSite", "_btnOffcialSite" })
+                "_btnPortalSite", "_btnOffcialSite", "_btnVideoHosting", "_btnAccountConnect", "_btnContact", "_btnReturnTitle" })
             {
                 string name = handOff;
                 OtherButton(player, name, null);
