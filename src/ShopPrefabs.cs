@@ -25,6 +25,7 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide(SelectRandomSkinDialog.PREFAB_PATH, SelectRandomSkinDialog.BuildPrefab);
 		PrefabBuilder.Provide("UI/NtLabelToggleDialogPart", BuildLabelToggleDialogPart);
 		PrefabBuilder.Provide("Gacha/GachaObj", BuildGachaObj);
+		PrefabBuilder.Provide(DialogCreator.CARD_DETAIL_PREFAB_PATH, () => BuildPart<CardDetailUI>().gameObject);
 		// the container of the effects shown outside battle (the pack opening's)
 		PrefabBuilder.Provide("Prefab/Container/_EffectContainer", () => new GameObject("_EffectContainer"));
 		ProvideResidentEffects();
@@ -53,7 +54,44 @@ public static class ShopPrefabs
 		NguiObjs touch = PrefabBuilder.Get<NguiObjs>(PrefabBuilder.Get<CardPackManager>(view.GetComponent<GachaUI>(), "_cardPackManager"), "TouchObj");
 		touch.labels = new[] { PrefabBuilder.Label(touch.gameObject, "Label0") };
 		touch.gameObject.SetActive(false);
+		BuildPointExchange(view.GetComponent<GachaUI>());
 		return view;
+	}
+
+	/// <summary>The card pack screen's pack point exchange: its list's plate, its class tabs and its two confirmations' contents.</summary>
+	private static void BuildPointExchange(GachaUI gacha)
+	{
+		GachaPointExchange exchange = PrefabBuilder.Get<GachaPointExchange>(PrefabBuilder.Get<GachaPointExchangeDialog>(gacha, "_gachaPointExchangeDialog"), "_gachaPointExchangeOriginal");
+		BuildExchangeParts(exchange, "_gachaPointScrollView", typeof(GachaPointExchangePlate));
+		SetPart(exchange, "_prefabRewardConfirmDialog", Build(typeof(RewardConfirmDialog), "RewardConfirmDialog", 1));
+		SetPart(exchange, "_prefabExchangeConfirmDialog", Build(typeof(ExchangeConfirmDialog), "ExchangeConfirmDialog", 1));
+	}
+
+	/// <summary>The shop page's spot card exchange: the exchange the dialog opens, its list's plate, its class tabs and its confirmation's content.</summary>
+	public static void BuildSpotCardExchange(SpotCardExchangeDialog dialog)
+	{
+		SpotCardExchange exchange = PrefabBuilder.Get<SpotCardExchange>(dialog, "_spotCardExchangeOriginal");
+		if (exchange == null)
+		{
+			exchange = Build(typeof(SpotCardExchange), "SpotCardExchange", 1).GetComponent<SpotCardExchange>();
+			exchange.transform.SetParent(dialog.transform, false);
+			PrefabBuilder.Set(dialog, "_spotCardExchangeOriginal", exchange);
+		}
+		Fill(exchange, 1);
+		BuildExchangeParts(exchange, "_spotCardScrollView", typeof(SpotCardExchangePlate));
+	}
+
+	/// <summary>An exchange's list (its plate, one a card) and its class tabs (the tab each class's copies).</summary>
+	private static void BuildExchangeParts(Component exchange, string list, Type plate)
+	{
+		SetPart(PrefabBuilder.Get<SimpleScrollViewUI>(exchange, list), "_plateOriginal", Build(plate, plate.Name, 1));
+		Wizard.UI.Common.TabList tabs = PrefabBuilder.Get<Wizard.UI.Common.TabList>(exchange, "_tabListClass");
+		if (PrefabBuilder.Get<Wizard.UI.Common.Tab>(tabs, "_partsTab") == null)
+		{
+			Wizard.UI.Common.Tab tab = PrefabBuilder.Child<Wizard.UI.Common.Tab>(tabs.gameObject, "_partsTab");
+			PrefabBuilder.Fill(tab);
+			PrefabBuilder.Set(tabs, "_partsTab", tab);
+		}
 	}
 
 	/// <summary>

@@ -176,7 +176,7 @@ public class UIBase_CardManager : MonoBehaviour
 		List<CardObjData> list = new List<CardObjData>();
 		foreach (int id in cardIdList)
 		{
-			list.Add(CreateCard(parent, id, layer, isPremium));
+			list.Add(CreateCard(parent, id, layer, isPremium, is2D));
 		}
 		_selectCardList = list;
 		_isCreateEnd = true;
@@ -211,11 +211,14 @@ public class UIBase_CardManager : MonoBehaviour
 		isAssetAllReady = true;
 	}
 
-	private CardObjData CreateCard(GameObject parent, int cardId, int layer, bool isPremiere)
+	private CardObjData CreateCard(GameObject parent, int cardId, int layer, bool isPremiere, bool is2D = false)
 	{
-		GameObject obj = parent != null ? NGUITools.AddChild(parent) : new GameObject();
+		GameObject obj = is2D ? CreateListCard(parent, cardId) : parent != null ? NGUITools.AddChild(parent) : new GameObject();
 		obj.name = "Card_" + cardId;
-		obj.AddComponent<UITexture>();
+		if (!is2D)
+		{
+			obj.AddComponent<UITexture>();
+		}
 		// the card prefab tells the card it shows
 		obj.AddComponent<CharIdx>().SetCardId(cardId);
 		UIManager.GetInstance().SetLayerRecursive(obj.transform, layer);
@@ -225,7 +228,10 @@ public class UIBase_CardManager : MonoBehaviour
 		data.isPremiere = isPremiere;
 		obj.AddComponent<CharIdx>().SetCardId(cardId);
 		CardParameter card = CardMaster.GetInstance().GetCardParameterFromId(cardId);
-		AddCardParts(obj, card, layer);
+		if (!is2D)
+		{
+			AddCardParts(obj, card, layer);
+		}
 		if (card != null)
 		{
 			data.Names = card.CardName;
@@ -241,6 +247,20 @@ public class UIBase_CardManager : MonoBehaviour
 			data.EvolOk = card.CharType == CardBasePrm.CharaType.NORMAL;
 		}
 		return data;
+	}
+
+	/// <summary>
+	/// A card of a 2D list: the card list template with its labels, its picture on a material of
+	/// its own as the card's asset has it (the lists move it to the texture).
+	/// </summary>
+	private static GameObject CreateListCard(GameObject parent, int cardId)
+	{
+		GameObject obj = new CardCreator().Create(cardId, parent != null ? parent.transform : null, null, 1f, FormatBehaviorManager.GetDefaultBehaviour(Data.CurrentFormat));
+		UITexture picture = obj.GetComponent<CardListTemplate>()._cardTexture;
+		Material material = new Material((Shader)null);
+		material.mainTexture = picture.mainTexture;
+		picture.material = material;
+		return obj;
 	}
 
 	/// <summary>

@@ -477,6 +477,10 @@ public static class UIViewPrefabs
 		{
 			PrefabBuilder.Set(item, "_cardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>());
 		}
+		if (item is MyPageItemShop)
+		{
+			ShopPrefabs.BuildSpotCardExchange(PrefabBuilder.Get<Wizard.SpotCardExchangeDialog>(item, "_dialogSpotCardExchange"));
+		}
 		if (item is MyPageItemHome)
 		{
 			PrefabBuilder.Set(item, "_bannerPrefab", BuildMyPageBanner());

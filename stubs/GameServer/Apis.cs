@@ -104,6 +104,7 @@ namespace GameServer
             AddSocialApis();
             AddSettingsApis();
             AddGuideApis();
+            AddSpotCardApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

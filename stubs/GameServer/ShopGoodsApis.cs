@@ -251,7 +251,8 @@ namespace GameServer
             int held = Bought(user.GachaPoints, (int)pack["pack_id"]);
             JsonObject row = new JsonObject();
             row["gacha_point"] = held;
-            row["exchangeable_gacha_point"] = (int)point["exchange_cost"];
+            // the points the exchange may spend: those held
+            row["exchangeable_gacha_point"] = held;
             row["is_exchangeable_gacha_point"] = held >= (int)point["exchange_cost"];
             row["pack_id"] = (int)pack["pack_id"];
             row["increase_gacha_point"] = (int)point["increase"];
@@ -260,7 +261,7 @@ namespace GameServer
 
         /// <summary>
         /// The cards a pack's points are exchanged for, by class (the card master's clan), each
-        /// with its reward and whether the user has exchanged it already.
+        /// with the goods given besides it and whether the user has exchanged it already.
         /// </summary>
         private JsonObject GachaPointRewards(Request request, User user)
         {
@@ -277,7 +278,8 @@ namespace GameServer
             foreach (int cardId in ((JsonArray)pack["gacha_point"]["cards"]).Select(c => (int)c))
             {
                 JsonObject row = new JsonObject();
-                row["reward_list"] = new JsonArray(GoodsRow(GOODS_CARD, cardId, 1));
+                // the goods given with the card besides it (a sleeve, an emblem, a skin): none in the pack data
+                row["reward_list"] = new JsonArray();
                 row["is_received"] = user.GachaPointCards.Contains(cardId);
                 JsonObject card;
                 int clan = CardRows().TryGetValue(cardId, out card) ? (int)card["clan"] : 0;

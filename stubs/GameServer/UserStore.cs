@@ -51,6 +51,9 @@ namespace GameServer
         /// <summary>The card pack points by pack id, and the cards exchanged for them.</summary>
         public Dictionary<int, int> GachaPoints { get; set; } = new Dictionary<int, int>();
         public List<int> GachaPointCards { get; set; } = new List<int>();
+        /// <summary>The spot card points, and the cards exchanged for them.</summary>
+        public int SpotCardPoints { get; set; } = Apis.SPOT_CARD_POINT_START;
+        public List<int> SpotCardsExchanged { get; set; } = new List<int>();
         /// <summary>Each class's level, experience and leader skin, by class id.</summary>
         public Dictionary<int, ClassState> Classes { get; set; } = new Dictionary<int, ClassState>();
         /// <summary>The rank in each ranked format, by the format's code (the client's Format + 1).</summary>

@@ -13,6 +13,9 @@ namespace Start
         /// <summary>The spare copies destructed at most for a craft (a card of the lowest rarity's craft takes five of its destructs).</summary>
         private const int DESTRUCT_MAX = 5;
 
+        /// <summary>The most packs bought at once (the number's choice goes up to ten).</summary>
+        private const int PACKS_MAX = 10;
+
         /// <summary>
         /// From my page: the present box, its presents received (the day's login bonus); the card
         /// packs, a pack bought with rupies through the game's confirmation and opened to its
@@ -39,11 +42,12 @@ namespace Start
 
         /// <summary>
         /// The card packs from the shop page: the screen's automatic opening of the cards chosen,
-        /// a pack bought with rupies (its number, then the purchase's confirmation), the pack's
-        /// box touched, the pack's cards shown and left by the opening's OK button, and back once the
-        /// screen shows its packs again.
+        /// a pack bought with rupies (its number, the most the rupies pay when most is set, then
+        /// the purchase's confirmation), the pack's box touched, the pack's cards shown and left by
+        /// the opening's OK button, and back once the screen shows its packs again (with most, the
+        /// way stays on the screen once the opening has ended).
         /// </summary>
-        private void OpenPack(Player player)
+        private void OpenPack(Player player, bool most = false)
         {
             OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_cardButton/_buyCardPackButton", UIManager.ViewScene.Gacha, false);
             UIToggle autoOpen = null;
@@ -53,9 +57,17 @@ namespace Start
             Add("tap on the pack's rupy purchase", () => autoOpen.value && (buy = RupyPurchase()) != null,
                 () => player.Tap(buy));
             GachaSelectBuyNumPopup number = null;
-            Add("tap on the number's purchase", () => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT
-                && (number = UIManager.GetInstance().NowOpenDialog.GetComponentInChildren<GachaSelectBuyNumPopup>()) != null,
-                () => player.Tap(number, "_buttonPurchase"));
+            Func<bool> numberShows = () => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT
+                && (number = UIManager.GetInstance().NowOpenDialog.GetComponentInChildren<GachaSelectBuyNumPopup>()) != null;
+            if (most)
+            {
+                Add("tap on the most packs", numberShows, () => player.Tap(number, "_buttonMax"));
+                Add("tap on the number's purchase", () => true, () => player.Tap(number, "_buttonPurchase"));
+            }
+            else
+            {
+                Add("tap on the number's purchase", numberShows, () => player.Tap(number, "_buttonPurchase"));
+            }
             // the purchase's confirmation is answered by the player (Dia_BuyCard_001_Title)
             CardPackManager opening = null;
             Add("the pack's box shows: touch it", () => Gacha() != null && Gacha().IsDuringPackOpen
@@ -65,10 +77,18 @@ namespace Start
             Add(null, () => true, () => Input.SetMouseButton(0, false));
             Add("the pack's cards show: tap on OK", () => (ok = PrefabBuilder.Get<UIButton>(opening, "OkBtn")).gameObject.activeInHierarchy && ok.isEnabled,
                 () => { PackCards(); player.Tap(ok); });
+            // the further cards show in turn, left by the same button
+            for (int i = 1; most && i < PACKS_MAX; i++)
+            {
+                // the opening shows its cards (animCnt 8) until the button is tapped
+                Func<bool> shown = () => Gacha().IsDuringPackOpen && PrefabBuilder.Get<int>(opening, "animCnt") == 8 && ok.gameObject.activeInHierarchy && ok.isEnabled;
+                Add(null, () => !Gacha().IsDuringPackOpen || shown(),
+                    () => { if (shown()) { Console.WriteLine("the next cards show: tap on OK"); player.Tap(ok); } });
+            }
             // the screen is dark from the opening's end until its packs show again
             Add(null, () => IsAt(UIManager.ViewScene.Gacha) && !Gacha().IsDuringPackOpen && PrefabBuilder.Get<object>(Gacha(), "_packOpenData") == null
-                && !UIManager.GetInstance().NtIsHasBlackFade() && UIManager.GetInstance().NowOpenDialog == null,
-                () => { Goods("pack opened"); Back(player, UIManager.GetInstance()._Footer); });
+                && !UIManager.GetInstance().NtIsHasBlackFade() && (most || UIManager.GetInstance().NowOpenDialog == null),
+                () => { Goods("pack opened"); if (!most) { Back(player, UIManager.GetInstance()._Footer); } });
         }
 
         /// <summary>The cards the pack opening shows.</summary>

@@ -60,6 +60,9 @@ namespace Start
                 case "purchases":
                     route.Purchases(player);
                     break;
+                case "exchanges":
+                    route.Exchanges(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }

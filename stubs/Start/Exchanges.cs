@@ -1,0 +1,155 @@
+// The start's way through the card exchanges: packs bought for their pack points and a card
+// exchanged for them from the card pack screen, then a card exchanged for spot card points.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard;
+
+namespace Start
+{
+    public sealed partial class Route
+    {
+        /// <summary>
+        /// From my page: the presents received (the day's rupies); the card packs, the most packs
+        /// the rupies pay bought and opened; the game's offer of the pack point exchange left; the
+        /// exchange opened by the pack's point button, its class tabs and cards, a class's tab, a
+        /// card exchanged through its dialogs; back to my page; the shop page's spot card exchange,
+        /// its cards, one exchanged through its dialogs, closed; back to my page.
+        /// </summary>
+        private void Exchanges(Player player)
+        {
+            Presents(player);
+            OpenPack(player, true);
+            PackPointExchange(player);
+            Add(null, () => IsAt(UIManager.ViewScene.Gacha) && UIManager.GetInstance().NowOpenDialog == null,
+                () => { Goods("pack points exchanged"); Back(player, UIManager.GetInstance()._Footer); });
+            SpotCardExchange(player);
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null, () => Goods("back at my page"));
+        }
+
+        /// <summary>
+        /// The game's offer of the exchange once the points suffice, cancelled; the pack's point
+        /// button; the exchange's tabs and its list of every class, a class's tab and its list;
+        /// the first card's exchange, its confirmation and its success told (which closes the exchange).
+        /// </summary>
+        private void PackPointExchange(Player player)
+        {
+            DialogBase offer = null;
+            Add("the game offers the exchange: cancel", () => (offer = Titled("Shop_0171")) != null,
+                () => player.Tap(offer.transform.Find("ButtonBase/Button2")));
+            UIButton button = null;
+            Add("tap on the pack's point exchange", () => IsAt(UIManager.ViewScene.Gacha) && UIManager.GetInstance().NowOpenDialog == null
+                && (button = PointButton()) != null && button.gameObject.activeInHierarchy && button.isEnabled,
+                () => { Console.WriteLine("the pack's points: " + PrefabBuilder.Get<UILabel>(PointLayout(), "_labelPoint").text); player.Tap(button); });
+            GachaPointExchange exchange = null;
+            Add(null, () => Waiting() != null && (exchange = Waiting().GetComponentInChildren<GachaPointExchange>()) != null
+                && Plates<GachaPointExchangePlate>(exchange, "_gachaPointScrollView").Any() && !UIManager.GetInstance().IsLocked(),
+                () => { Tabs(exchange); PointCards(exchange, "every class"); });
+            CardBasePrm.ClanType shown = CardBasePrm.ClanType.NONE;
+            Add(null, () => true, () =>
+            {
+                shown = PrefabBuilder.Get<Dictionary<CardBasePrm.ClanType, List<GachaPointExchangeInfo>>>(exchange, "_exchangableRewardListInClassDict")
+                    .Where(c => c.Key != CardBasePrm.ClanType.ALL && c.Value.Count > 0).Select(c => c.Key).First();
+                Console.WriteLine("tap on the tab of class " + shown);
+                player.Tap(TabTransform(exchange, shown));
+            });
+            Add(null, () => PrefabBuilder.Get<CardBasePrm.ClanType>(exchange, "_displayClassType") == shown
+                && Plates<GachaPointExchangePlate>(exchange, "_gachaPointScrollView").Any() && !UIManager.GetInstance().IsLocked(),
+                () => PointCards(exchange, "class " + shown));
+            Add("tap on the first card's exchange", () => true,
+                () => player.Tap(PrefabBuilder.Get<UIButton>(Plates<GachaPointExchangePlate>(exchange, "_gachaPointScrollView").First(), "_btnExchangeCard")));
+            Confirm(player, "Shop_0173");
+        }
+
+        /// <summary>
+        /// The shop page's spot card exchange: its list of every class and the points held, the
+        /// first card the points pay exchanged, its confirmation, its success told; the exchange
+        /// closed by its close button.
+        /// </summary>
+        private void SpotCardExchange(Player player)
+        {
+            OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_cardButton/_exchangeSpotCardButton", UIManager.ViewScene.MyPage, false);
+            Wizard.SpotCardExchange exchange = null;
+            Add(null, () => Waiting() != null && (exchange = Waiting().GetComponentInChildren<Wizard.SpotCardExchange>()) != null
+                && Plates<SpotCardExchangePlate>(exchange, "_spotCardScrollView").Any() && !UIManager.GetInstance().IsLocked(),
+                () => { Tabs(exchange); SpotCards(exchange); });
+            Add("tap on the first card the points pay", () => true,
+                () => player.Tap(PrefabBuilder.Get<UIButton>(Plates<SpotCardExchangePlate>(exchange, "_spotCardScrollView")
+                    .First(p => !Greyed(PrefabBuilder.Get<UIButton>(p, "_btnExchangeSpotCard").gameObject)), "_btnExchangeSpotCard")));
+            Confirm(player, "Shop_0153");
+            Add(null, () => Plates<SpotCardExchangePlate>(exchange, "_spotCardScrollView").Any() && !UIManager.GetInstance().IsLocked(),
+                () => { SpotCards(exchange); player.Tap(PrefabBuilder.Get<UIButton>(Waiting(), "CloseButton")); });
+        }
+
+        /// <summary>The exchange's confirmation (its title's key) answered exchange, and the success dialog closed.</summary>
+        private void Confirm(Player player, string title)
+        {
+            DialogBase confirm = null;
+            Add("the confirmation: exchange", () => (confirm = Titled(title)) != null,
+                () => { Console.WriteLine("dialog \"" + confirm.GetTitleLabelStr() + "\": " + Text(confirm)); player.Tap(confirm.transform.Find("ButtonBase/Button1")); });
+            DialogBase told = null;
+            Add("the exchange is told: OK", () => (told = Titled("Common_0021")) != null,
+                () => { Console.WriteLine("dialog \"" + told.GetTitleLabelStr() + "\": " + Text(told)); Goods("card exchanged"); player.Tap(told.transform.Find("ButtonBase/Button1")); });
+        }
+
+        /// <summary>The dialog waiting whose title is the system text of the key.</summary>
+        private static DialogBase Titled(string key)
+        {
+            DialogBase dialog = Waiting();
+            return dialog != null && dialog.GetTitleLabelStr() == Data.SystemText.Get(key) ? dialog : null;
+        }
+
+        /// <summary>Greyed out by the game (UIManager.SetObjectToGrey): its colliders off, its pictures grey.</summary>
+        private static bool Greyed(GameObject obj)
+        {
+            return obj.GetComponentsInChildren<Collider>(true).Any(c => !c.enabled) || obj.GetComponentsInChildren<UIWidget>(true).Any(w => !(w is UILabel) && w.color.r < 1f);
+        }
+
+        private static GachaPackPointLayout PointLayout()
+        {
+            GachaUI gacha = Gacha();
+            return gacha == null ? null : PrefabBuilder.Get<GachaPackPointLayout>(PrefabBuilder.Get<GachaPackAreaLayout>(gacha, "_packAreaLayout"), "_packPointLayout");
+        }
+
+        private static UIButton PointButton()
+        {
+            GachaPackPointLayout layout = PointLayout();
+            return layout == null ? null : PrefabBuilder.Get<UIButton>(layout, "_buttonExchange");
+        }
+
+        /// <summary>The plates the exchange's list shows.</summary>
+        private static IEnumerable<TPlate> Plates<TPlate>(Component exchange, string list) where TPlate : Component
+        {
+            return PrefabBuilder.Get<Component>(exchange, list).GetComponentsInChildren<TPlate>().Where(p => p.gameObject.activeInHierarchy);
+        }
+
+        private static Transform TabTransform(Component exchange, CardBasePrm.ClanType clan)
+        {
+            return PrefabBuilder.Get<List<Wizard.UI.Common.Tab>>(PrefabBuilder.Get<Wizard.UI.Common.TabList>(exchange, "_tabListClass"), "_tabList")[(int)clan].transform;
+        }
+
+        /// <summary>The exchange's class tabs, those greyed (no card) marked.</summary>
+        private static void Tabs(Component exchange)
+        {
+            List<Wizard.UI.Common.Tab> tabs = PrefabBuilder.Get<List<Wizard.UI.Common.Tab>>(PrefabBuilder.Get<Wizard.UI.Common.TabList>(exchange, "_tabListClass"), "_tabList");
+            Console.WriteLine("the exchange's class tabs: " + string.Join(", ", tabs.Select((t, i) => (i == (int)CardBasePrm.ClanType.ALL ? "ALL" : ((CardBasePrm.ClanType)i).ToString()) + (Greyed(t.gameObject) ? " (greyed)" : ""))));
+        }
+
+        /// <summary>The cards the pack point exchange lists on the tab shown, each with the copies held.</summary>
+        private static void PointCards(GachaPointExchange exchange, string tab)
+        {
+            List<GachaPointExchangeInfo> cards = PrefabBuilder.Get<Dictionary<CardBasePrm.ClanType, List<GachaPointExchangeInfo>>>(exchange, "_exchangableRewardListInClassDict")[PrefabBuilder.Get<CardBasePrm.ClanType>(exchange, "_displayClassType")];
+            Console.WriteLine("the pack point exchange's cards of " + tab + " (" + Plates<GachaPointExchangePlate>(exchange, "_gachaPointScrollView").Count() + " shown): "
+                + string.Join(", ", cards.Select(c => Param(c.CardId).CardName + " (" + Owned(c.CardId) + " held" + (c.IsReceived ? ", exchanged" : "") + ")")));
+        }
+
+        /// <summary>The cards the spot card exchange lists on the tab shown, each with its points and whether it was exchanged.</summary>
+        private static void SpotCards(Wizard.SpotCardExchange exchange)
+        {
+            List<SpotCardExchangeInfo> cards = PrefabBuilder.Get<Dictionary<CardBasePrm.ClanType, List<SpotCardExchangeInfo>>>(exchange, "_spotCardListInClassDict")[PrefabBuilder.Get<CardBasePrm.ClanType>(exchange, "_displayClassType")];
+            Console.WriteLine("the spot card exchange's cards (points held " + PrefabBuilder.Get<UILabel>(exchange, "_labelSpotCardPoint").text + ", " + Plates<SpotCardExchangePlate>(exchange, "_spotCardScrollView").Count() + " shown): "
+                + string.Join(", ", cards.Select(c => Param(c.CardId).CardName + " for " + c.ExchangePoint + " (" + Owned(c.CardId) + " held" + (c.SpotCardExchangeStatus == SpotCardExchangeInfo.ExchangeStatus.AlreadyExchange ? ", exchanged" : "") + ")")));
+        }
+    }
+}
