@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GameServer;
 using Wizard.Scripts.Network.Data.TaskData.SpotCardExchange;
 using Xunit;
@@ -21,6 +22,19 @@ namespace Wizard.Tests.Shop
         public void Dispose()
         {
             _client.Dispose();
+        }
+
+        [Fact]
+        public void ThePackCardIsListedUnderAllAndItsClass()
+        {
+            GachaPointExchangeInfoTask task = new GachaPointExchangeInfoTask();
+            task.SetParameter(PACK);
+            Assert.Equal(Apis.OK, _client.Connect(task));
+
+            // the first tab (ALL, index 0 of the server's list) and the card's class (ELF) list it; others are empty
+            Assert.Equal(new[] { LEGEND }, task.ExchangeableRewardListInClassDict[CardBasePrm.ClanType.ALL].Select(c => c.CardId));
+            Assert.Equal(new[] { LEGEND }, task.ExchangeableRewardListInClassDict[CardBasePrm.ClanType.ELF].Select(c => c.CardId));
+            Assert.Empty(task.ExchangeableRewardListInClassDict[CardBasePrm.ClanType.ROYAL]);
         }
 
         [Fact]
