@@ -314,6 +314,7 @@ public static class ScreenPrefabs
 		Part<Wizard.UI.Profile.ClassWinNumItem>(PrefabBuilder.Get<Component>(profile, "_classWinNumList"), "_partsWinNumItem", profile);
 		Wizard.UI.Profile.NtProfileUI page = PrefabBuilder.Get<Wizard.UI.Profile.NtProfileUI>(profile, "_profileUI");
 		Part<Wizard.UI.Profile.ClassWinNumItem>(page, "ItemClass", profile);
+		page._skinSelectOriginal = ShopPrefabs.BuildSkinSelectList(page.gameObject);
 		Add(page, "ItemTab", typeof(UISprite));
 		Add(page, "ItemTabAll", typeof(UISprite));
 		Add(page, "BtnMasterMenu", typeof(UISprite), typeof(UIButton));

@@ -81,6 +81,29 @@ public static class ShopPrefabs
 		BuildExchangeParts(exchange, "_spotCardScrollView", typeof(SpotCardExchangePlate));
 	}
 
+	/// <summary>
+	/// The leader skin choice (and purchase) of a class, under parent: its pages of skins in panels
+	/// of their own, the skin's animation in a panel of its own, and its parts filled.
+	/// </summary>
+	public static NtSkinSelectList BuildSkinSelectList(GameObject parent)
+	{
+		GameObject root = PrefabBuilder.Child(parent, "NtSkinSelectList");
+		NtSkinSelectList list = root.AddComponent<NtSkinSelectList>();
+		GameObject pages = PrefabBuilder.Child(root, "Pages");
+		pages.AddComponent<UIPanel>();
+		list.pageParent = pages;
+		list.gridPage1 = PrefabBuilder.Child<UIGrid>(pages, "gridPage1");
+		list.gridPage2 = PrefabBuilder.Child<UIGrid>(pages, "gridPage2");
+		list.gridPage3 = PrefabBuilder.Child<UIGrid>(pages, "gridPage3");
+		GameObject animate = PrefabBuilder.Child(root, "Animate");
+		animate.AddComponent<UIPanel>();
+		list.BtnCloseAnimate = PrefabBuilder.Child(animate, "BtnCloseAnimate");
+		list.AnimateObj = PrefabBuilder.Child(animate, "AnimateObj");
+		Fill(list, 1);
+		SetPart(list, "_PrefabDialogSelectBuyMeans", Build(typeof(ClassSkinSelectBuyMeansDialog), "ClassSkinSelectBuyMeansDialog", 1));
+		return list;
+	}
+
 	/// <summary>An exchange's list (its plate, one a card) and its class tabs (the tab each class's copies).</summary>
 	private static void BuildExchangeParts(Component exchange, string list, Type plate)
 	{

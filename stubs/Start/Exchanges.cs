@@ -1,5 +1,6 @@
 // The start's way through the card exchanges: packs bought for their pack points and a card
-// exchanged for them from the card pack screen, then a card exchanged for spot card points.
+// exchanged for them from the card pack screen, a card exchanged for spot card points, and the
+// leader skins of a class chosen from and bought in the profile.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,8 @@ namespace Start
         /// the rupies pay bought and opened; the game's offer of the pack point exchange left; the
         /// exchange opened by the pack's point button, its class tabs and cards, a class's tab, a
         /// card exchanged through its dialogs; back to my page; the shop page's spot card exchange,
-        /// its cards, one exchanged through its dialogs, closed; back to my page.
+        /// its cards, one exchanged through its dialogs, closed; back to my page; the profile's
+        /// leader skins.
         /// </summary>
         private void Exchanges(Player player)
         {
@@ -26,6 +28,44 @@ namespace Start
                 () => { Goods("pack points exchanged"); Back(player, UIManager.GetInstance()._Footer); });
             SpotCardExchange(player);
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null, () => Goods("back at my page"));
+            SkinSelection(player);
+        }
+
+        /// <summary>
+        /// The profile from the other page: the first class's page, its leader skin change; the
+        /// skins listed (those owned, then all), the skin on sale chosen and its purchase tapped,
+        /// its crystal price tapped and the game's answer (the player holds no crystals) closed;
+        /// the skins closed, back to my page.
+        /// </summary>
+        private void SkinSelection(Player player)
+        {
+            OpenScreen(player, Footer.Kind.Other, OtherButtons, "_btnProfile", UIManager.ViewScene.Profile, false);
+            Wizard.UI.Profile.NtProfileUI page = null;
+            List<GameObject> tabs = null;
+            Add("tap on the first class's tab", () => IsAt(UIManager.ViewScene.Profile) && (page = UnityEngine.Object.FindObjectOfType<Wizard.UI.Profile.NtProfileUI>()) != null
+                && (tabs = PrefabBuilder.Get<List<GameObject>>(page, "itemTabList")) != null && tabs.Count > 0,
+                () => player.Tap(tabs[0].transform));
+            Add("tap on the skin change", () => page.BtnChangeSkin.activeInHierarchy, () => player.Tap(page.BtnChangeSkin.transform));
+            NtSkinSelectList skins = null;
+            Add("the leader skins show", () => Waiting() != null && (skins = Waiting().GetComponentInChildren<NtSkinSelectList>()) != null && !UIManager.GetInstance().IsLocked(),
+                () => { Skins(skins); player.Tap(skins.btnTab2.transform); });
+            NtSkinSelectListItem onSale = null;
+            Add("tap on the skin on sale", () => (onSale = skins.GetComponentsInChildren<NtSkinSelectListItem>().FirstOrDefault(i => i.Item != null && i.Item.productInfo != null && !i.Item.CharaPrm.IsAcquired)) != null,
+                () => player.Tap(onSale.transform));
+            Add("tap on its purchase", () => skins.ContainerBuy.activeInHierarchy && skins.BtnBuy.activeInHierarchy,
+                () => { Skins(skins); player.Tap(skins.BtnBuy.transform); });
+            BaseSelectBuyMeansDialog means = null;
+            DialogBase meansDialog = null;
+            Add("tap on the crystal purchase", () => (meansDialog = Waiting()) != null && (means = meansDialog.GetComponentInChildren<BaseSelectBuyMeansDialog>()) != null,
+                () => { Console.WriteLine("the skin's prices: " + Prices(means)); player.Tap(means, "_buttonCrystal"); });
+            DialogBase answer = null;
+            Add("the game answers", () => (answer = Waiting()) != null && answer != meansDialog,
+                () => { Console.WriteLine("dialog \"" + answer.GetTitleLabelStr() + "\": " + Text(answer)); player.Tap(PrefabBuilder.Get<UIButton>(answer, "CloseButton")); });
+            Add("close the leader skins", () => Waiting() != null && Waiting().GetComponentInChildren<NtSkinSelectList>() == skins,
+                () => player.Tap(PrefabBuilder.Get<UIButton>(Waiting(), "CloseButton")));
+            Add(null, () => IsAt(UIManager.ViewScene.Profile) && UIManager.GetInstance().NowOpenDialog == null,
+                () => { Goods("leader skins seen"); Back(player, UIManager.GetInstance()._Footer); });
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage));
         }
 
         /// <summary>
@@ -98,6 +138,16 @@ namespace Start
         {
             DialogBase dialog = Waiting();
             return dialog != null && dialog.GetTitleLabelStr() == Data.SystemText.Get(key) ? dialog : null;
+        }
+
+        /// <summary>The skins the list holds (of the class and those of every class), those owned marked, and the one shown.</summary>
+        private static void Skins(NtSkinSelectList list)
+        {
+            Dictionary<string, NtSkinItem> all = PrefabBuilder.Get<Dictionary<string, NtSkinItem>>(list, "allSkinItemList");
+            Dictionary<string, NtSkinItem> owned = PrefabBuilder.Get<Dictionary<string, NtSkinItem>>(list, "getSkinItemList");
+            Console.WriteLine("the leader skins (" + owned.Count + " owned of " + all.Count + "): " + string.Join(", ", all.Values.Select(s => s.SkinID + " " + s.CharaPrm.chara_name
+                + (owned.ContainsKey(s.SkinID) ? " (owned)" : s.productInfo != null ? " (on sale)" : ""))) + "; shown: " + list.TxtCurSkinName.text
+                + ", buy " + list.ContainerBuy.activeSelf + ", change " + list.ContainerChange.activeSelf + ", rupies " + list.TxtMoney.text + ", crystals " + list.TxtDiamond.text);
         }
 
         /// <summary>Greyed out by the game (UIManager.SetObjectToGrey): its colliders off, its pictures grey.</summary>
