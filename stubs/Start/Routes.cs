@@ -69,6 +69,9 @@ namespace Start
                 case "battlepass":
                     route.BattlePass(player);
                     break;
+                case "exchanges":
+                    route.Exchanges(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
