@@ -26,7 +26,7 @@ public static class ScreenPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.StorySelectPage, BuildStorySelect);
 		ProvideView<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TwoPick, BuildTwoPick);
-		ProvideView<ColosseumUI>(UIManager.ViewScene.Colosseum);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Colosseum, () => ArenaPrefabs.CompleteColosseum(View<ColosseumUI>(UIManager.ViewScene.Colosseum, 7)).gameObject);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Guild, BuildGuild);
 	}
 
@@ -243,15 +243,24 @@ public static class ScreenPrefabs
 		return row;
 	}
 
-	/// <summary>The missions: a tab button and page a tab, and the mission list with its row.</summary>
+	/// <summary>
+	/// The missions: a tab button and page a tab, the mission list with its row (retire and
+	/// receive buttons) and the achievement list with its row (receive button), each on its tab's page.
+	/// </summary>
 	private static GameObject BuildMission()
 	{
 		Mission mission = View<Mission>(UIManager.ViewScene.Mission, 4);
-		MissionBase list = PrefabBuilder.Get<MissionBase>(mission, "_missionList");
-		GameObject grid = PrefabBuilder.Child(list.gameObject, "Grid");
-		grid.AddComponent<UIGrid>();
-		list.ListItemObjs.transform.parent = grid.transform;
-		Row(list.ListItemObjs, 3, 1, 1);
+		string[] lists = { "_missionList", "_achievementList" };
+		for (int i = 0; i < lists.Length; i++)
+		{
+			string name = lists[i];
+			MissionBase list = PrefabBuilder.Get<MissionBase>(mission, name);
+			list.transform.parent = PrefabBuilder.Get<GameObject[]>(mission, "_tabPages")[i].transform;
+			GameObject grid = PrefabBuilder.Child(list.gameObject, "Grid");
+			grid.AddComponent<UIGrid>();
+			list.ListItemObjs.transform.parent = grid.transform;
+			Row(list.ListItemObjs, 3, 1, name == "_missionList" ? 2 : 1);
+		}
 		return mission.gameObject;
 	}
 
@@ -314,6 +323,7 @@ public static class ScreenPrefabs
 		Part<Wizard.UI.Profile.ClassWinNumItem>(PrefabBuilder.Get<Component>(profile, "_classWinNumList"), "_partsWinNumItem", profile);
 		Wizard.UI.Profile.NtProfileUI page = PrefabBuilder.Get<Wizard.UI.Profile.NtProfileUI>(profile, "_profileUI");
 		Part<Wizard.UI.Profile.ClassWinNumItem>(page, "ItemClass", profile);
+		page._skinSelectOriginal = ShopPrefabs.BuildSkinSelectList(page.gameObject);
 		Add(page, "ItemTab", typeof(UISprite));
 		Add(page, "ItemTabAll", typeof(UISprite));
 		Add(page, "BtnMasterMenu", typeof(UISprite), typeof(UIButton));
@@ -386,7 +396,9 @@ public static class ScreenPrefabs
 	{
 		Wizard.Dialog.Setting.SettingBase setting = Filled<Wizard.Dialog.Setting.SettingBase>(name);
 		Part<Wizard.Dialog.Setting.ItemToggle>(setting, "m_itemToggle", null);
-		Part<Wizard.Dialog.Setting.ItemSlider>(setting, "m_itemSlider", null);
+		Wizard.Dialog.Setting.ItemSlider slider = Part<Wizard.Dialog.Setting.ItemSlider>(setting, "m_itemSlider", null);
+		// the slider's thumb drags the scroll view too
+		PrefabBuilder.Child<UIDragScrollView>(PrefabBuilder.Get<UISlider>(slider, "m_slider").gameObject, "Thumb");
 		Part<Wizard.Dialog.Setting.ItemGrid>(setting, "m_itemGrid", null);
 		Part<Wizard.Dialog.Setting.ItemLabel>(setting, "m_itemLabel", null);
 		Part<Wizard.Dialog.Setting.ItemButton>(setting, "m_itemButton", null);

@@ -25,6 +25,7 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide(SelectRandomSkinDialog.PREFAB_PATH, SelectRandomSkinDialog.BuildPrefab);
 		PrefabBuilder.Provide("UI/NtLabelToggleDialogPart", BuildLabelToggleDialogPart);
 		PrefabBuilder.Provide("Gacha/GachaObj", BuildGachaObj);
+		PrefabBuilder.Provide(DialogCreator.CARD_DETAIL_PREFAB_PATH, () => BuildPart<CardDetailUI>().gameObject);
 		// the container of the effects shown outside battle (the pack opening's)
 		PrefabBuilder.Provide("Prefab/Container/_EffectContainer", () => new GameObject("_EffectContainer"));
 		ProvideResidentEffects();
@@ -53,7 +54,67 @@ public static class ShopPrefabs
 		NguiObjs touch = PrefabBuilder.Get<NguiObjs>(PrefabBuilder.Get<CardPackManager>(view.GetComponent<GachaUI>(), "_cardPackManager"), "TouchObj");
 		touch.labels = new[] { PrefabBuilder.Label(touch.gameObject, "Label0") };
 		touch.gameObject.SetActive(false);
+		BuildPointExchange(view.GetComponent<GachaUI>());
 		return view;
+	}
+
+	/// <summary>The card pack screen's pack point exchange: its list's plate, its class tabs and its two confirmations' contents.</summary>
+	private static void BuildPointExchange(GachaUI gacha)
+	{
+		GachaPointExchange exchange = PrefabBuilder.Get<GachaPointExchange>(PrefabBuilder.Get<GachaPointExchangeDialog>(gacha, "_gachaPointExchangeDialog"), "_gachaPointExchangeOriginal");
+		BuildExchangeParts(exchange, "_gachaPointScrollView", typeof(GachaPointExchangePlate));
+		SetPart(exchange, "_prefabRewardConfirmDialog", Build(typeof(RewardConfirmDialog), "RewardConfirmDialog", 1));
+		SetPart(exchange, "_prefabExchangeConfirmDialog", Build(typeof(ExchangeConfirmDialog), "ExchangeConfirmDialog", 1));
+	}
+
+	/// <summary>The shop page's spot card exchange: the exchange the dialog opens, its list's plate, its class tabs and its confirmation's content.</summary>
+	public static void BuildSpotCardExchange(SpotCardExchangeDialog dialog)
+	{
+		SpotCardExchange exchange = PrefabBuilder.Get<SpotCardExchange>(dialog, "_spotCardExchangeOriginal");
+		if (exchange == null)
+		{
+			exchange = Build(typeof(SpotCardExchange), "SpotCardExchange", 1).GetComponent<SpotCardExchange>();
+			exchange.transform.SetParent(dialog.transform, false);
+			PrefabBuilder.Set(dialog, "_spotCardExchangeOriginal", exchange);
+		}
+		Fill(exchange, 1);
+		BuildExchangeParts(exchange, "_spotCardScrollView", typeof(SpotCardExchangePlate));
+	}
+
+	/// <summary>
+	/// The leader skin choice (and purchase) of a class, under parent: its pages of skins in panels
+	/// of their own, the skin's animation in a panel of its own, and its parts filled.
+	/// </summary>
+	public static NtSkinSelectList BuildSkinSelectList(GameObject parent)
+	{
+		GameObject root = PrefabBuilder.Child(parent, "NtSkinSelectList");
+		NtSkinSelectList list = root.AddComponent<NtSkinSelectList>();
+		GameObject pages = PrefabBuilder.Child(root, "Pages");
+		pages.AddComponent<UIPanel>();
+		list.pageParent = pages;
+		list.gridPage1 = PrefabBuilder.Child<UIGrid>(pages, "gridPage1");
+		list.gridPage2 = PrefabBuilder.Child<UIGrid>(pages, "gridPage2");
+		list.gridPage3 = PrefabBuilder.Child<UIGrid>(pages, "gridPage3");
+		GameObject animate = PrefabBuilder.Child(root, "Animate");
+		animate.AddComponent<UIPanel>();
+		list.BtnCloseAnimate = PrefabBuilder.Child(animate, "BtnCloseAnimate");
+		list.AnimateObj = PrefabBuilder.Child(animate, "AnimateObj");
+		Fill(list, 1);
+		SetPart(list, "_PrefabDialogSelectBuyMeans", Build(typeof(ClassSkinSelectBuyMeansDialog), "ClassSkinSelectBuyMeansDialog", 1));
+		return list;
+	}
+
+	/// <summary>An exchange's list (its plate, one a card) and its class tabs (the tab each class's copies).</summary>
+	private static void BuildExchangeParts(Component exchange, string list, Type plate)
+	{
+		SetPart(PrefabBuilder.Get<SimpleScrollViewUI>(exchange, list), "_plateOriginal", Build(plate, plate.Name, 1));
+		Wizard.UI.Common.TabList tabs = PrefabBuilder.Get<Wizard.UI.Common.TabList>(exchange, "_tabListClass");
+		if (PrefabBuilder.Get<Wizard.UI.Common.Tab>(tabs, "_partsTab") == null)
+		{
+			Wizard.UI.Common.Tab tab = PrefabBuilder.Child<Wizard.UI.Common.Tab>(tabs.gameObject, "_partsTab");
+			PrefabBuilder.Fill(tab);
+			PrefabBuilder.Set(tabs, "_partsTab", tab);
+		}
 	}
 
 	/// <summary>
@@ -83,14 +144,17 @@ public static class ShopPrefabs
 
 	/// <summary>
 	/// The effects kept ready from the start (the touch effects' data): the card detail's crafting
-	/// and destructing, a track for each particle of a card of the highest rarity.
+	/// and destructing, a track for each particle of a card of the highest rarity, and the chapter
+	/// map's marks.
 	/// </summary>
 	private static void ProvideResidentEffects()
 	{
 		PrefabBuilder.ProvideEffects("Json/TouchEffectData", "Effect/", "",
 			new[] { "CMN_CRAFT_CARD_1", "1" }, new[] { "CMN_CRAFT_CARD_2", "1" }, new[] { "CMN_CRAFT_TRACK_1", "4" },
 			new[] { "CMN_CRAFT_ICON_1", "1" }, new[] { "CMN_CRAFT_SPLASH_1", "1" }, new[] { "CMN_CRAFT_SPLASH_2", "1" },
-			new[] { "CMN_CRAFT_SPLASH_3", "1" }, new[] { "CMN_CRAFT_SPLASH_4", "1" });
+			new[] { "CMN_CRAFT_SPLASH_3", "1" }, new[] { "CMN_CRAFT_SPLASH_4", "1" },
+			// the chapter map's mark on the chapter the player stands at
+			new[] { "CMN_MAP_MAPICON_CLEARED", "1" }, new[] { "CMN_MAP_MAPICON_NOTCLEARED", "1" });
 	}
 
 	private static string PackAssetPath(string name, Cute.ResourcesManager.AssetLoadPathType type)

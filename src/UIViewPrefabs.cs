@@ -403,6 +403,9 @@ public static class UIViewPrefabs
 		image.height = 200;
 		image.gameObject.AddComponent<BoxCollider>();
 		PrefabBuilder.Set(banner, "_bannerImagePrefab", image.gameObject);
+		// the pager: a marker a banner, in a grid
+		PrefabBuilder.Set(banner, "_pagerPrefab", PrefabBuilder.Sprite(root, "Pager", 20, 20).gameObject);
+		PrefabBuilder.Set(banner, "_pagerBaseObject", PrefabBuilder.Child<UIGrid>(root, "PagerBase").gameObject);
 		PrefabBuilder.Fill(banner);
 		return root;
 	}
@@ -417,6 +420,7 @@ public static class UIViewPrefabs
 		PrefabBuilder.Set(list, "ScrollViewObject", scroll);
 		PrefabBuilder.Set(list, "GridContents", PrefabBuilder.Child<UIGrid>(scroll, "Grid"));
 		PrefabBuilder.Fill(list);
+		EventPrefabs.AddBannerListParts(list);
 		return list;
 	}
 
@@ -476,6 +480,10 @@ public static class UIViewPrefabs
 		if (item is MyPageItemBattle)
 		{
 			PrefabBuilder.Set(item, "_cardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>());
+		}
+		if (item is MyPageItemShop)
+		{
+			ShopPrefabs.BuildSpotCardExchange(PrefabBuilder.Get<Wizard.SpotCardExchangeDialog>(item, "_dialogSpotCardExchange"));
 		}
 		if (item is MyPageItemHome)
 		{

@@ -55,6 +55,9 @@ namespace GameServer
         /// <summary>The card pack points by pack id, and the cards exchanged for them.</summary>
         public Dictionary<int, int> GachaPoints { get; set; } = new Dictionary<int, int>();
         public List<int> GachaPointCards { get; set; } = new List<int>();
+        /// <summary>The spot card points, and the cards exchanged for them.</summary>
+        public int SpotCardPoints { get; set; } = Apis.SPOT_CARD_POINT_START;
+        public List<int> SpotCardsExchanged { get; set; } = new List<int>();
         /// <summary>Each class's level, experience and leader skin, by class id.</summary>
         public Dictionary<int, ClassState> Classes { get; set; } = new Dictionary<int, ClassState>();
         /// <summary>The rank in each ranked format, by the format's code (the client's Format + 1).</summary>
@@ -76,10 +79,16 @@ namespace GameServer
         public int NextFriendApplyId { get; set; } = 1;
         /// <summary>The missions the user has now, with how far each is done.</summary>
         public List<MissionState> Missions { get; set; } = new List<MissionState>();
+        /// <summary>How the user's cleared missions are received: 0 one by one on the mission screen, 1 at once into the present box.</summary>
+        public int MissionReceiveType { get; set; } = 1;
+        /// <summary>The highest level of each achievement whose reward the user received, by achievement type.</summary>
+        public Dictionary<int, int> AchievementLevels { get; set; } = new Dictionary<int, int>();
         /// <summary>The user's sealed arena run.</summary>
         public SealedRun Sealed { get; set; } = new SealedRun();
         /// <summary>The user's take-two run.</summary>
         public TwoPickRun TwoPick { get; set; } = new TwoPickRun();
+        /// <summary>The user's place in the colosseum held.</summary>
+        public ColosseumRun Colosseum { get; set; } = new ColosseumRun();
         /// <summary>The quest stage started last, and each quest mission's count.</summary>
         public int QuestStageId { get; set; }
         /// <summary>The story's chapters the user has finished, by story id.</summary>
@@ -91,6 +100,8 @@ namespace GameServer
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
         /// <summary>When the practice battle under way started (server time), 0 when none is.</summary>
         public long PracticeStartedAt { get; set; }
+        /// <summary>The user's battle pass of the season.</summary>
+        public BattlePassState BattlePass { get; set; } = new BattlePassState();
     }
 
     /// <summary>A sealed arena run: entered, the class, the cards drawn and lent, the deck, the battles and the end.</summary>

@@ -60,6 +60,18 @@ namespace Start
                 case "purchases":
                     route.Purchases(player);
                     break;
+                case "missions":
+                    route.Missions(player);
+                    break;
+                case "events":
+                    route.Events(player);
+                    break;
+                case "battlepass":
+                    route.BattlePass(player);
+                    break;
+                case "exchanges":
+                    route.Exchanges(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
