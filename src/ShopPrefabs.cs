@@ -25,6 +25,8 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide(SelectRandomSkinDialog.PREFAB_PATH, SelectRandomSkinDialog.BuildPrefab);
 		PrefabBuilder.Provide("UI/NtLabelToggleDialogPart", BuildLabelToggleDialogPart);
 		PrefabBuilder.Provide("Gacha/GachaObj", BuildGachaObj);
+		PrefabBuilder.Provide("UI/layoutParts/Dialog/SelectSkinCardDialog", BuildSelectSkinCardDialog);
+		PrefabBuilder.Provide("UI/layoutParts/Dialog/DialogSubText", () => Build(typeof(DialogSubText), "DialogSubText", 1));
 		PrefabBuilder.Provide(DialogCreator.CARD_DETAIL_PREFAB_PATH, () => BuildPart<CardDetailUI>().gameObject);
 		// the container of the effects shown outside battle (the pack opening's)
 		PrefabBuilder.Provide("Prefab/Container/_EffectContainer", () => new GameObject("_EffectContainer"));
@@ -65,6 +67,24 @@ public static class ShopPrefabs
 		BuildExchangeParts(exchange, "_gachaPointScrollView", typeof(GachaPointExchangePlate));
 		SetPart(exchange, "_prefabRewardConfirmDialog", Build(typeof(RewardConfirmDialog), "RewardConfirmDialog", 1));
 		SetPart(exchange, "_prefabExchangeConfirmDialog", Build(typeof(ExchangeConfirmDialog), "ExchangeConfirmDialog", 1));
+	}
+
+	/// <summary>
+	/// The select-skin pack's choice of cards: its list's plate (whose toggle shows its check as
+	/// a sprite), its class tabs and its exclude button.
+	/// </summary>
+	private static GameObject BuildSelectSkinCardDialog()
+	{
+		GameObject root = Build(typeof(SelectSkinCardDialog), "SelectSkinCardDialog", 1);
+		SelectSkinCardDialog dialog = root.GetComponent<SelectSkinCardDialog>();
+		BuildExchangeParts(dialog, "_cardListScrollView", typeof(SelectSkinCardPlate));
+		UIToggle toggle = PrefabBuilder.Get<UIToggle>(PrefabBuilder.Get<SimpleScrollViewUI>(dialog, "_cardListScrollView").GetComponentInChildren<SelectSkinCardPlate>(true), "_toggleSelect");
+		toggle.activeSprite = PrefabBuilder.Child<UISprite>(toggle.gameObject, "Checkmark");
+		toggle.gameObject.AddComponent<BoxCollider>();
+		// the exclude button is a button with its picture and collider, greyed by the game
+		UnityEngine.Object.DestroyImmediate(PrefabBuilder.Get<UIButton>(dialog, "_btnExclude").gameObject);
+		PrefabBuilder.Set(dialog, "_btnExclude", PrefabBuilder.Button(root, "_btnExclude"));
+		return root;
 	}
 
 	/// <summary>The shop page's spot card exchange: the exchange the dialog opens, its list's plate, its class tabs and its confirmation's content.</summary>

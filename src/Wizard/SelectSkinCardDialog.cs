@@ -346,7 +346,7 @@ namespace Wizard
 			int defaultSelectedIndex = 0;
 			
 			// プレイヤーが使用可能なクラスは1～8
-			for (int i = (int)CardBasePrm.ClanType.MIN + 1; i < (int)CardBasePrm.ClanType.MAX; i++)
+			for (int i = (int)CardBasePrm.ClanType.MIN; i < (int)CardBasePrm.ClanType.MAX; i++)
 			{
 				CardBasePrm.ClanType clanType = (CardBasePrm.ClanType)i;
 				string spriteName = "class_tab_" + i.ToString("00");

@@ -37,6 +37,7 @@ namespace GameServer
         public const int PACK_TICKET_MULTI = 5;
         public const int PACK_RUPY = 6;
         public const int PACK_RUPY_MULTI = 7;
+        public const int PACK_CRYSTAL_SELECT_SKIN = 9;
 
         private const string DECK_CODE_CHARS = "abcdefghijkmnpqrstuvwxyz23456789";
         private const int DECK_CODE_LENGTH = 4;
@@ -53,6 +54,7 @@ namespace GameServer
             _sessionApis.Add("pack/info_tutorial_end", PackInfo);
             _sessionApis.Add("card/comment_num", CardCommentNum);
             _sessionApis.Add("pack/open", PackOpen);
+            _sessionApis.Add("pack/get_leader_skin_owned_status", LeaderSkinOwnedStatus);
             _sessionApis.Add("deck_code", GenerateDeckCode);
             _sessionApis.Add("deck", DeckFromCode);
             _sessionApis.Add("config/update_foil_preferred", UpdateFoilPreferred);
@@ -294,14 +296,15 @@ namespace GameServer
                 config["complete_date"] = DateTimeOffset.UtcNow.AddYears(1).ToString("yyyy-MM-dd HH:mm:ss");
                 config["is_hide"] = false;
                 config["open_count"] = 0;
-                config["open_count_limit"] = 0;
+                config["open_count_limit"] = pack["open_count_limit"] == null ? 0 : (int)pack["open_count_limit"];
                 config["cardpack_banner_list"] = new JsonArray();
                 config["is_new"] = false;
                 config["is_pre_release"] = false;
-                // Keys the client reads whatever their value; null when the pack has none.
-                config["gacha_detail"] = null;
-                config["override_draw_effect_pack_id"] = null;
-                config["override_ui_effect_pack_id"] = null;
+                // Keys the client reads whatever their value; null when the pack has none (a
+                // special pack has its text and takes the effects of another pack).
+                config["gacha_detail"] = pack["gacha_detail"]?.DeepClone();
+                config["override_draw_effect_pack_id"] = pack["override_draw_effect_pack_id"]?.DeepClone();
+                config["override_ui_effect_pack_id"] = pack["override_ui_effect_pack_id"]?.DeepClone();
                 config["gacha_point"] = GachaPointRow(user, pack);
                 JsonArray children = new JsonArray();
                 foreach (JsonNode child in (JsonArray)pack["child_gacha_info"])
@@ -402,12 +405,50 @@ namespace GameServer
             return Result(OK, user, data);
         }
 
+        /// <summary>
+        /// The cards with a leader skin of the select-skin pack parent_gacha_id, by class (keys
+        /// "1" to "8"; an empty object for a class with none), each keyed by its card id with its
+        /// skin and whether the user owns that skin.
+        /// </summary>
+        private JsonObject LeaderSkinOwnedStatus(Request request, User user)
+        {
+            int packId = request.Int("parent_gacha_id");
+            JsonObject pack = PackRows().FirstOrDefault(p => (int)p["pack_id"] == packId);
+            JsonArray skinCards = pack == null ? null : pack["skin_cards"] as JsonArray;
+            if (skinCards == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            Dictionary<int, JsonObject> cards = CardRows();
+            JsonObject data = new JsonObject();
+            for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
+            {
+                data[classId.ToString()] = new JsonObject();
+            }
+            foreach (JsonObject skinCard in skinCards.OfType<JsonObject>())
+            {
+                int cardId = (int)skinCard["card_id"];
+                int skinId = (int)skinCard["leader_skin_id"];
+                if (!cards.TryGetValue(cardId, out JsonObject card) || !(data[((int)card["clan"]).ToString()] is JsonObject inClass))
+                {
+                    return Result(INVALID_PARAMETER, user, null);
+                }
+                JsonObject row = new JsonObject();
+                row["card_id"] = cardId;
+                row["leader_skin_id"] = skinId;
+                row["has_leader_skin"] = user.LeaderSkins.Contains(skinId);
+                inClass[cardId.ToString()] = row;
+            }
+            return Result(OK, user, data);
+        }
+
         private static int PackGoodsType(int typeDetail)
         {
             switch (typeDetail)
             {
                 case PACK_CRYSTAL:
                 case PACK_CRYSTAL_MULTI:
+                case PACK_CRYSTAL_SELECT_SKIN:
                     return GOODS_CRYSTAL;
                 case PACK_RUPY:
                 case PACK_RUPY_MULTI:

@@ -17,7 +17,7 @@ namespace Start
         /// exchange opened by the pack's point button, its class tabs and cards, a class's tab, a
         /// card exchanged through its dialogs; back to my page; the shop page's spot card exchange,
         /// its cards, one exchanged through its dialogs, closed; back to my page; the profile's
-        /// leader skins.
+        /// leader skins; the select-skin pack's choice of cards and its purchase.
         /// </summary>
         private void Exchanges(Player player)
         {
@@ -29,6 +29,99 @@ namespace Start
             SpotCardExchange(player);
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null, () => Goods("back at my page"));
             SkinSelection(player);
+            SelectSkinPack(player);
+        }
+
+        /// <summary>
+        /// The card packs: the select-skin pack chosen on the drum, its crystal purchase tapped; the
+        /// game asks which of its skin cards' skins the player owns and shows its choice of cards,
+        /// its class tabs (those without a card greyed) and the cards of the first class with one;
+        /// the next class with cards, then back; the choice confirmed, and the game's own check of the
+        /// crystals ten packs cost refuses it, showing the ways to get crystals; closed, back to
+        /// my page.
+        /// </summary>
+        private void SelectSkinPack(Player player)
+        {
+            OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_cardButton/_buyCardPackButton", UIManager.ViewScene.Gacha, false);
+            int index = -1;
+            List<GameObject> items = null;
+            Add("tap on the select-skin pack", () => IsAt(UIManager.ViewScene.Gacha) && UIManager.GetInstance().NowOpenDialog == null && !UIManager.GetInstance().IsLocked()
+                && (index = Data.PackInfo.dataList.FindIndex(p => p.ChildGachaInfoList.Any(c => c.PackType == GachaUI.CardPackType.CRYSTAL_SELECT_SKIN))) >= 0
+                && (items = PrefabBuilder.Get<ShopDrumrollScrollManager>(Gacha(), "_drumrollManager").ItemList).Count > index,
+                () => player.Tap(items[index].transform));
+            UIButton buy = null;
+            Add("tap on its crystal purchase", () => PrefabBuilder.Get<PackConfig>(Gacha(), "m_CurrentPackConfig") == Data.PackInfo.dataList[index]
+                && (buy = CrystalPurchase()) != null,
+                () =>
+                {
+                    GachaLayoutPurchaseButton layout = PrefabBuilder.Get<GachaLayoutPurchaseButton>(PrefabBuilder.Get<GachaPackAreaLayout>(Gacha(), "_packAreaLayout"), "_layoutPurchaseCrystalButton");
+                    Console.WriteLine("the pack " + Data.PackInfo.dataList[index].PackId + ": " + PrefabBuilder.Get<UILabel>(PrefabBuilder.Get<GachaPackAreaLayout>(Gacha(), "_packAreaLayout"), "_labelPackDescription").text
+                        + "; price " + layout._buyCostLabel.text + ", crystals held " + (PlayerStaticData.UserCrystalCount + PlayerStaticData.UserGachaCrystalCount));
+                    player.Tap(buy);
+                });
+            SelectSkinCardDialog choice = null;
+            DialogBase choiceDialog = null;
+            Add(null, () => (choiceDialog = Waiting()) != null && (choice = choiceDialog.GetComponentInChildren<SelectSkinCardDialog>()) != null
+                && PrefabBuilder.Get<CardBasePrm.ClanType>(choice, "_displayClassType") != CardBasePrm.ClanType.MAX && SkinPlates(choice).Any() && !UIManager.GetInstance().IsLocked(),
+                () => SkinChoice(choice, "the select-skin pack's choice"));
+            CardBasePrm.ClanType first = CardBasePrm.ClanType.NONE;
+            CardBasePrm.ClanType other = CardBasePrm.ClanType.NONE;
+            Add(null, () => true, () =>
+            {
+                first = PrefabBuilder.Get<CardBasePrm.ClanType>(choice, "_displayClassType");
+                other = PrefabBuilder.Get<Dictionary<CardBasePrm.ClanType, List<SelectSkinCardInfo>>>(choice, "_selectSkinCardListInClassDic")
+                    .Where(c => c.Key > first && c.Value.Count > 0).Select(c => c.Key).DefaultIfEmpty(first).First();
+                Console.WriteLine("tap on the tab of class " + other);
+                player.Tap(SkinTab(choice, other));
+            });
+            Add(null, () => PrefabBuilder.Get<CardBasePrm.ClanType>(choice, "_displayClassType") == other && SkinPlates(choice).Any() && !UIManager.GetInstance().IsLocked(), () =>
+            {
+                SkinChoice(choice, "class " + other);
+                Console.WriteLine("tap on the tab of class " + first);
+                player.Tap(SkinTab(choice, first));
+            });
+            Add("confirm the choice", () => PrefabBuilder.Get<CardBasePrm.ClanType>(choice, "_displayClassType") == first && SkinPlates(choice).Any() && !UIManager.GetInstance().IsLocked(),
+                () => { SkinChoice(choice, "class " + first); player.Tap(choiceDialog.transform.Find("ButtonBase/Button1")); });
+            Zenvalor.NtJumpDialogTips tips = null;
+            Add("the game refuses: the ways to get crystals", () => (tips = JumpTips()) != null, () =>
+            {
+                Console.WriteLine("  " + string.Join(", ", JumpItems(tips).Select(item => PrefabBuilder.Get<UILabel>(item, "_titleLabel").text)));
+                player.Tap(PrefabBuilder.Get<UIButton>(Waiting(), "CloseButton"));
+            });
+            Add(null, () => IsAt(UIManager.ViewScene.Gacha) && Waiting() == choiceDialog, () => player.Tap(PrefabBuilder.Get<UIButton>(choiceDialog, "CloseButton")));
+            Add(null, () => IsAt(UIManager.ViewScene.Gacha) && UIManager.GetInstance().NowOpenDialog == null,
+                () => { Goods("select-skin pack refused"); Back(player, UIManager.GetInstance()._Footer); });
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null);
+        }
+
+        private static UIButton CrystalPurchase()
+        {
+            GachaLayoutPurchaseButton layout = PrefabBuilder.Get<GachaLayoutPurchaseButton>(PrefabBuilder.Get<GachaPackAreaLayout>(Gacha(), "_packAreaLayout"), "_layoutPurchaseCrystalButton");
+            UIButton button = layout == null ? null : layout._purchaseButton;
+            return button != null && button.gameObject.activeInHierarchy && button.isEnabled && button.onClick.Count > 0 ? button : null;
+        }
+
+        private static IEnumerable<SelectSkinCardPlate> SkinPlates(SelectSkinCardDialog choice)
+        {
+            return Plates<SelectSkinCardPlate>(choice, "_cardListScrollView");
+        }
+
+        /// <summary>The choice's class tab (index 0 the first class).</summary>
+        private static Transform SkinTab(SelectSkinCardDialog choice, CardBasePrm.ClanType clan)
+        {
+            return PrefabBuilder.Get<List<Wizard.UI.Common.Tab>>(PrefabBuilder.Get<Wizard.UI.Common.TabList>(choice, "_tabListClass"), "_tabList")[clan - CardBasePrm.ClanType.MIN].transform;
+        }
+
+        /// <summary>The choice's class tabs (those greyed marked), the cards shown with their skins, those chosen, and its OK and exclude buttons.</summary>
+        private static void SkinChoice(SelectSkinCardDialog choice, string shown)
+        {
+            List<Wizard.UI.Common.Tab> tabs = PrefabBuilder.Get<List<Wizard.UI.Common.Tab>>(PrefabBuilder.Get<Wizard.UI.Common.TabList>(choice, "_tabListClass"), "_tabList");
+            Dictionary<int, bool> chosen = PrefabBuilder.Get<Dictionary<int, bool>>(choice, "_selectCardStateDict");
+            Console.WriteLine(shown + ": class tabs " + string.Join(", ", tabs.Select((t, i) => (CardBasePrm.ClanType.MIN + i) + (Greyed(t.gameObject) ? " (greyed)" : "")))
+                + "; cards " + string.Join(", ", SkinPlates(choice).Select(p => PrefabBuilder.Get<UILabel>(p, "_labelCardName").text + " (" + PrefabBuilder.Get<UILabel>(p, "_labelCardPossessionNum").text
+                    + (PrefabBuilder.Get<UILabel>(p, "_labelAcquired").gameObject.activeSelf ? ", skin owned" : "") + (Greyed(PrefabBuilder.Get<UIToggle>(p, "_toggleSelect").gameObject) ? ", toggle greyed" : "") + ")"))
+                + "; chosen " + string.Join(", ", chosen.Where(c => c.Value).Select(c => Param(c.Key).CardName))
+                + "; exclude " + (Greyed(PrefabBuilder.Get<UIButton>(choice, "_btnExclude").gameObject) ? "greyed" : "open"));
         }
 
         /// <summary>
