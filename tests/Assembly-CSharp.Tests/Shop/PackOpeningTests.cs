@@ -52,7 +52,7 @@ namespace Wizard.Tests.Shop
                 Assert.True(PlayerLoop.RunUntil(() => ok.isEnabled, 20f));
 
                 var drawn = Wizard.Data.PackOpen.data.pack_list;
-                int cost = Wizard.Data.PackInfo.dataList.Single().ChildGachaInfoList.First(g => g.PackType == GachaUI.CardPackType.RUPY_MULTI).Cost;
+                int cost = Wizard.Data.PackInfo.dataList.Single(p => !p.IsSpecialCardPack).ChildGachaInfoList.First(g => g.PackType == GachaUI.CardPackType.RUPY_MULTI).Cost;
                 // the cards shown, in the order drawn, each the card drawn at its place
                 Assert.Equal(Enumerable.Range(0, drawn.Count), opening.GetCardPackList().Select(c => c.GetComponent<CharIdx>().m_Idx));
                 Assert.Equal(drawn.Select(c => c.card_id), opening.GetCardPackList().Select(c => c.GetComponent<CharIdx>().GetCardId()));

@@ -160,7 +160,7 @@ namespace Wizard.Tests.Shop
 
             // the shop: the card packs on sale
             Open(UIManager.ViewScene.Gacha, new GachaUIParam());
-            Assert.Equal(new[] { 10000 }, Wizard.Data.PackInfo.dataList.Select(p => p.PackId));
+            Assert.Equal(new[] { 10000, 8001 }, Wizard.Data.PackInfo.dataList.Select(p => p.PackId));
             Open(UIManager.ViewScene.CardSleevePurchasePage);
             Assert.Equal(new[] { 1 }, Wizard.Data.SleevePurchaseInfo.seriesList.Select(s => s.series_id));
             Open(UIManager.ViewScene.BuildDeckPurchasePage);
