@@ -86,6 +86,27 @@ public static class PrefabBuilder
 		return Child(parent, name).AddComponent<T>();
 	}
 
+	/// <summary>
+	/// A scroll view under root whose wrapped rows its owner makes, and the scroll bar sized by the
+	/// rows, set into the owner's fields ScrollView, WrapContent, ScrollBar and WrapScrollbar.
+	/// </summary>
+	public static UIWrapContentWizard WrappedScroll(Component owner, GameObject root)
+	{
+		GameObject view = Child(root, "ScrollView");
+		view.AddComponent<UIPanel>();
+		Set(owner, "ScrollView", view.AddComponent<UIScrollView>());
+		UIWrapContentWizard wrap = Child<UIWrapContentWizard>(view, "WrapContent");
+		Set(owner, "WrapContent", wrap);
+		GameObject bar = Child(root, "ScrollBar");
+		Sprite(bar, "Foreground");
+		bar.AddComponent<UIScrollBar>();
+		Set(owner, "ScrollBar", bar.AddComponent<UIScrollBarWrapContent>());
+		WrapContentsScrollBarSize size = Child<WrapContentsScrollBarSize>(view, "Contents");
+		size.wrapContent = wrap;
+		Set(owner, "WrapScrollbar", size);
+		return wrap;
+	}
+
 	public static UILabel Label(GameObject parent, string name, string text = "")
 	{
 		UILabel label = Child<UILabel>(parent, name);

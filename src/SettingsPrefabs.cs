@@ -164,18 +164,7 @@ public static class SettingsPrefabs
 	{
 		GameObject root = new GameObject("DialogRewardScroll");
 		DialogRewardScroll scroll = root.AddComponent<DialogRewardScroll>();
-		GameObject view = PrefabBuilder.Child(root, "ScrollView");
-		view.AddComponent<UIPanel>();
-		PrefabBuilder.Set(scroll, "ScrollView", view.AddComponent<UIScrollView>());
-		UIWrapContentWizard wrap = PrefabBuilder.Child<UIWrapContentWizard>(view, "WrapContent");
-		PrefabBuilder.Set(scroll, "WrapContent", wrap);
-		GameObject bar = PrefabBuilder.Child(root, "ScrollBar");
-		PrefabBuilder.Sprite(bar, "Foreground");
-		bar.AddComponent<UIScrollBar>();
-		PrefabBuilder.Set(scroll, "ScrollBar", bar.AddComponent<UIScrollBarWrapContent>());
-		WrapContentsScrollBarSize size = PrefabBuilder.Child<WrapContentsScrollBarSize>(view, "Contents");
-		size.wrapContent = wrap;
-		PrefabBuilder.Set(scroll, "WrapScrollbar", size);
+		PrefabBuilder.WrappedScroll(scroll, root);
 		PrefabBuilder.Fill(scroll);
 		return root;
 	}
