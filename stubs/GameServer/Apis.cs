@@ -107,6 +107,7 @@ namespace GameServer
             AddGuideApis();
             AddEventApis();
             AddBattlePassApis();
+            AddSpotCardApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

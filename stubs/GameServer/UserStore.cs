@@ -43,6 +43,10 @@ namespace GameServer
         /// <summary>The sleeves and leader skins the user owns.</summary>
         public List<long> Sleeves { get; set; } = new List<long>();
         public List<int> LeaderSkins { get; set; } = new List<int>();
+        /// <summary>Whether the user allows push notifications (1) or not (0).</summary>
+        public int AllowPush { get; set; }
+        /// <summary>The contest quizzes the user answered: the quiz's id, the candidate chosen.</summary>
+        public Dictionary<int, int> ContestVotes { get; set; } = new Dictionary<int, int>();
         /// <summary>How many times each item shop product was bought, by purchase id.</summary>
         public Dictionary<int, int> ItemPurchases { get; set; } = new Dictionary<int, int>();
         /// <summary>How many times each built deck and exchange product was bought, by product id.</summary>
@@ -51,6 +55,9 @@ namespace GameServer
         /// <summary>The card pack points by pack id, and the cards exchanged for them.</summary>
         public Dictionary<int, int> GachaPoints { get; set; } = new Dictionary<int, int>();
         public List<int> GachaPointCards { get; set; } = new List<int>();
+        /// <summary>The spot card points, and the cards exchanged for them.</summary>
+        public int SpotCardPoints { get; set; } = Apis.SPOT_CARD_POINT_START;
+        public List<int> SpotCardsExchanged { get; set; } = new List<int>();
         /// <summary>Each class's level, experience and leader skin, by class id.</summary>
         public Dictionary<int, ClassState> Classes { get; set; } = new Dictionary<int, ClassState>();
         /// <summary>The rank in each ranked format, by the format's code (the client's Format + 1).</summary>
