@@ -665,7 +665,7 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
         {
             return true;
         }
-        if (!IsSelfTurn || !AreCanEvolveConditionsFulfilled)
+        if (!IsSelfTurn)
         {
             return false;
         }

@@ -136,7 +136,8 @@ public abstract partial class BattleManagerBase
 
     /// <summary>
     /// Takes the battle scene's objects from its loader as the loading starts: the camera with the
-    /// cut-in camera over it, the battle's own UI root and its menu button.
+    /// cut-in camera over it, the battle's own UI root, its menu button and its card detail panels
+    /// (drawn by the UI's camera); a tutorial's result screen.
     /// </summary>
     public void SetSceneObjects(SBattleLoad battleLoad)
     {
@@ -144,6 +145,12 @@ public abstract partial class BattleManagerBase
         _battleCamera = new BattleCamera(battleLoad.m_BattleCamera) { m_CutInCamera = battleLoad.m_CutInCamera };
         BattleUIContainer = battleLoad.m_BattleUIContainer;
         MenuButtonObject = battleLoad.m_MenuButton;
+        DetailMgr = new DetailMgr(UIManager.GetInstance().getCamera(), battleLoad.m_DetailPanel, battleLoad.m_SubDetailPanel, null, null, null);
+        if (this is Wizard.Battle.Tutorial.TutorialBattleMgrBase)
+        {
+            // a tutorial's result screen comes with its view: its script waits for the result's end
+            CreateBattleResultControl(BattleResultUIController.BattleResultObjectPass);
+        }
     }
 
     /// <summary>Loads what the opponent's side shows; the effect ends when it is ready.</summary>

@@ -127,6 +127,8 @@ public abstract partial class BattleManagerBase
     protected BattleManagerBase(IBattleMgrContentsCreator contentsCreator)
     {
         _instance = this;
+        // the tutorial's own battles (a story's tutorial battle is the story's)
+        IsTutorial = this is Wizard.Battle.Tutorial.TutorialBattleMgrBase && !IsStoryTutorial;
         ContentsCreator = contentsCreator;
         RandomSeed = contentsCreator.RandomSeed;
         Random = new System.Random(RandomSeed);
@@ -643,12 +645,21 @@ public abstract partial class BattleManagerBase
     {
         _isBattleEnd = true;
         _isPlayerWin = isPlayerWin;
+        // a story's battle is its chapter's success when won (the story's finish reports it)
+        isStorySuccessful = isPlayerWin ? 1 : 0;
         if (isPlayerWin)
         {
             OnWin?.Invoke();
         }
+        // a result screen made with the view (a tutorial's) starts as the result phase sets up
+        bool isResultWithView = BattleResultControl != null;
         FinishBattle();
-        return ChangePhase(PhaseCreator.CreateResultPhase(isPlayerWin));
+        IResultPhase result = PhaseCreator.CreateResultPhase(isPlayerWin);
+        if (isResultWithView)
+        {
+            result.OnSetupEnd += () => BattleResultControl.StartUI(isPlayerWin, Camera);
+        }
+        return ChangePhase(result);
     }
 
     public virtual void InitiateGameEndSequence(bool hasWon)

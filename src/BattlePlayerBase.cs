@@ -97,7 +97,10 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public ObscuredInt CurrentEpCount { get; private set; }
     public int UsedEpCount { get; private set; }
     public int EvolveWaitTurnCount { get; private set; }
-    public bool NowTurnEvol { get; private set; }
+    /// <summary>Evolution is open to the side this turn (as the detail panel's evolve button and the EP icon show it).</summary>
+    public bool NowTurnEvol { get { return CanEvolveThisTurn; } }
+    /// <summary>The side has used an evolution point this turn.</summary>
+    public bool IsTurnEvolved { get; private set; }
 
     /// <summary>True from the turn start until its effects have played.</summary>
     public bool IsTurnStartEffectNotFinished { get; protected set; }
@@ -332,7 +335,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     /// <summary>Evolution is open from the waiting turn on, while points are left, once a turn.</summary>
     public bool CanEvolveThisTurn
     {
-        get { return IsSelfTurn && Turn >= EvolveWaitTurnCount && CurrentEpCount > 0 && !NowTurnEvol; }
+        get { return IsSelfTurn && Turn >= EvolveWaitTurnCount && CurrentEpCount > 0 && !IsTurnEvolved; }
     }
 
     public void SetupEp(bool isGameFirst)
@@ -346,7 +349,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     {
         CurrentEpCount = CurrentEpCount - 1;
         UsedEpCount++;
-        NowTurnEvol = true;
+        IsTurnEvolved = true;
     }
 
     /// <summary>The turn of its own from which the side may evolve, as a scripted battle sets it.</summary>
@@ -663,7 +666,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
         Turn++;
         IsSelfTurn = true;
         IsTurnStartEffectNotFinished = true;
-        NowTurnEvol = false;
+        IsTurnEvolved = false;
         TurnPlayCardCount = 0;
         TurnEvolveCount = 0;
         TurnNecromanceCount = 0;

@@ -17,15 +17,7 @@ public static class BattlePrefabs
 		PrefabBuilder.Provide(BATTLE_COROUTINE_PATH, BuildBattleCoroutine);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Battle, BuildBattleView);
 		PrefabBuilder.Provide(BATTLE_START_PATH, BuildBattleStart);
-		PrefabBuilder.Provide("Prefab/UI/Tutorial/BtnSkipTutorial", BuildTutorialSkipButton);
-		PrefabBuilder.Provide("Prefab/UI/Tutorial/DragAndDropText", BuildDragAndDropText);
-		// the tutorial's praise when an action is done (its effect listed with the guides' effects)
-		PrefabBuilder.Provide("effect2d/cmn_tutorial_nice_1", BuildTutorialNice);
-		foreach (Wizard.TutorialData.POPUP_TYPE type in System.Enum.GetValues(typeof(Wizard.TutorialData.POPUP_TYPE)))
-		{
-			string name = type.ToString();
-			PrefabBuilder.Provide("Prefab/UI/Tutorial/" + name, () => BuildTutorialPopup(name));
-		}
+		PrefabBuilder.Provide(DetailPanelControl.PREFAB_PATH, BuildDetailPanel);
 	}
 
 	public static GameObject BuildBattleCoroutine()
@@ -39,7 +31,8 @@ public static class BattlePrefabs
 	/// The battle view: BattleUI with the loader (SBattleLoad) and the control (BattleControl) it
 	/// names, the turn end button (its button, label, countdown and pulse), the life pool icon, the
 	/// deck card template, the battle's camera with the cut-in camera under it, and the battle's
-	/// own UI root with its battery mark, its buttons' control and the menu button.
+	/// own UI root with its battery mark, its buttons' control, the menu button and the card detail
+	/// panels (the main one and the sub panel, their keyword buttons' control the UI root's).
 	/// </summary>
 	public static GameObject BuildBattleView()
 	{
@@ -71,6 +64,8 @@ public static class BattlePrefabs
 		loader.m_BattleUIContainer.Battery.SetActive(false);
 		loader.m_BattleUIContainer.ButtonControl = loader.m_BattleUIContainer.gameObject.AddComponent<Wizard.BattleButtonControl>();
 		loader.m_MenuButton = PrefabBuilder.Button(loader.m_BattleUIContainer.gameObject, "MenuButton").gameObject;
+		loader.m_DetailPanel = DetailPanel(loader.m_BattleUIContainer, "DetailPanel");
+		loader.m_SubDetailPanel = DetailPanel(loader.m_BattleUIContainer, "SubDetailPanel");
 		return root;
 	}
 
@@ -96,50 +91,55 @@ public static class BattlePrefabs
 		return root;
 	}
 
-	/// <summary>A tutorial battle's skip button, anchored to the UI's camera.</summary>
-	public static GameObject BuildTutorialSkipButton()
+	private static DetailPanelControl DetailPanel(BattleUIContainer container, string name)
 	{
-		GameObject root = new GameObject("BtnSkipTutorial");
-		root.AddComponent<UIButton>();
-		root.AddComponent<BoxCollider>();
-		root.AddComponent<UIAnchor>();
-		PrefabBuilder.Label(root, "Label");
-		return root;
-	}
-
-	/// <summary>A tutorial battle's drag and drop hint: its label, anchored to the UI's camera.</summary>
-	public static GameObject BuildDragAndDropText()
-	{
-		GameObject root = new GameObject("DragAndDropText");
-		root.AddComponent<UIAnchor>();
-		PrefabBuilder.Label(root, "Label");
-		return root;
+		GameObject panel = BuildDetailPanel();
+		panel.name = name;
+		panel.transform.SetParent(container.transform, false);
+		DetailPanelControl control = panel.GetComponent<DetailPanelControl>();
+		PrefabBuilder.Set(control, "battleButtonControl", container.ButtonControl);
+		return control;
 	}
 
 	/// <summary>
-	/// A tutorial pop-up's body, put into its dialog: its picture (the first texture) and its
-	/// texts (the labels, the first to the third), as NguiObjs hands them to the battle.
+	/// A card's detail panel in battle: its screen anchor, its parts filled (the main panel and its
+	/// window, the follower's and evolved side's panels with their lit frames, the evolve and fusion
+	/// buttons, the evolve target's panel with its label and collider, the buffs' panel with its
+	/// title and scroll view), and the pages of a follower, its evolved side and other cards (header,
+	/// class background, name, class, cost and skill text in a scroll view, the other cards' page
+	/// with its scroll bar).
 	/// </summary>
-	public static GameObject BuildTutorialPopup(string name)
+	public static GameObject BuildDetailPanel()
 	{
-		GameObject root = new GameObject(name);
-		NguiObjs nguis = root.AddComponent<NguiObjs>();
-		nguis.textures = new[] { PrefabBuilder.Texture(root, "Texture") };
-		nguis.labels = new[] { PrefabBuilder.Label(root, "Text1"), PrefabBuilder.Label(root, "Text2"), PrefabBuilder.Label(root, "Text3") };
-		return root;
-	}
-
-	/// <summary>A tutorial battle's praise: its label, which fades and grows in, shown for a second.</summary>
-	public static GameObject BuildTutorialNice()
-	{
-		GameObject root = new GameObject("cmn_tutorial_nice_1");
-		UILabel label = PrefabBuilder.Label(root, "Label");
-		label.gameObject.AddComponent<TweenAlpha>();
-		label.gameObject.AddComponent<TweenScale>();
-		// its particle's second ends the effect
-		ParticleSystem.MainModule main = root.AddComponent<ParticleSystem>().main;
-		main.loop = false;
-		main.duration = 1f;
+		GameObject root = new GameObject("DetailPanel");
+		PrefabBuilder.Child<UIAnchor>(root, "AnchorL");
+		DetailPanelControl control = root.AddComponent<DetailPanelControl>();
+		PrefabBuilder.Fill(control, 0);
+		PrefabBuilder.Child(PrefabBuilder.Get<GameObject>(control, "FollowerPanel"), "LightFrame");
+		PrefabBuilder.Child(PrefabBuilder.Get<GameObject>(control, "EvoPanel"), "LightFrame");
+		PrefabBuilder.Label(control.EvoTargetPanel, "Label");
+		control.EvoTargetPanel.AddComponent<BoxCollider>();
+		PrefabBuilder.Label(PrefabBuilder.Get<UISprite>(control, "_buffPanelSprite").gameObject, "TitleLabel");
+		PrefabBuilder.Get<UIPanel>(control, "_buffContentsPanel").gameObject.AddComponent<UIScrollView>();
+		foreach (string name in new[] { "_followerPanel", "_followerEvoPanel", "_nonFollowerPanel" })
+		{
+			GameObject page = PrefabBuilder.Child(root, name);
+			UIScrollView scrollView = PrefabBuilder.Child<UIScrollView>(page, "ScrollView");
+			PrefabBuilder.Child(page, "ScrollBar");
+			PrefabBuilder.Set(control, name, new CardDetailBase.DetailPanelInfo
+			{
+				_root = page,
+				_bg = PrefabBuilder.Child<UIWidget>(page, "Bg"),
+				_logImage = PrefabBuilder.Texture(page, "LogImage"),
+				_classBG = PrefabBuilder.Sprite(page, "ClassBG"),
+				_nameLabel = PrefabBuilder.Label(page, "NameLabel"),
+				_classLabel = PrefabBuilder.Label(page, "ClassLabel"),
+				_costSprite = PrefabBuilder.Sprite(page, "CostSprite"),
+				_costLabel = PrefabBuilder.Label(page, "CostLabel"),
+				_scrollView = scrollView,
+				_detailLabel = PrefabBuilder.Label(scrollView.gameObject, "DetailLabel"),
+			});
+		}
 		return root;
 	}
 }

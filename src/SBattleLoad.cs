@@ -19,6 +19,9 @@ public class SBattleLoad : MonoBehaviour
     public GameObject m_TurnEndBtnUI;
     /// <summary>The battle menu's button.</summary>
     public GameObject m_MenuButton;
+    /// <summary>The card detail panel, and the sub panel beside it.</summary>
+    public DetailPanelControl m_DetailPanel;
+    public DetailPanelControl m_SubDetailPanel;
     /// <summary>The icon a leader's life is shown in, cloned for each side.</summary>
     public GameObject LifePoolIcon;
     /// <summary>The camera that looks at the battle field, and the one that shows cut-ins over it.</summary>

@@ -20,6 +20,7 @@ public static class UIPrefabs
 		ScreenPrefabs.Register();
 		SocialPrefabs.Register();
 		BattlePrefabs.Register();
+		TutorialPrefabs.Register();
 		PracticePrefabs.Register();
 		ArenaPrefabs.Register();
 		StoryPrefabs.Register();

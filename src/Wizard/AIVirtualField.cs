@@ -113,7 +113,7 @@ namespace Wizard
 			field.AllyEp = ally.CurrentEpCount;
 			field.EnemyEp = enemy.CurrentEpCount;
 			field.IsAllyEvolveTurn = ally.Turn >= ally.EvolveWaitTurnCount;
-			field.IsUsedEvoThisTurn = ally.NowTurnEvol;
+			field.IsUsedEvoThisTurn = ally.IsTurnEvolved;
 			field.AllyRallyCount = ally.RallyCount;
 			field.EnemyRallyCount = enemy.RallyCount;
 			field.VirtualCemetery = new AIVirtualCemetery(ally.CemeteryList.Count, enemy.CemeteryList.Count);

@@ -62,7 +62,7 @@ namespace Start
             Add("mulligan: keep the hand", () => IsIdle() && Battle is TutorialBattleMgrBase && (Battle.GetCurrentPhase() is MulliganPhase || Battle.BattlePlayer.Turn > 0),
                 () => { if (Battle.GetCurrentPhase() is MulliganPhase) { Battle.MulliganSubmit(); } });
             string last = null;
-            bool skipped = false;
+            float tappedAt = -1f;
             Add("the tutorial's actions followed until the battle has a result", () =>
             {
                 DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
@@ -70,7 +70,7 @@ namespace Start
                 string now = action == null ? "none" : action.actionType + " " + action.targetCardID1 + " " + action.targetCardID2;
                 if (now != last)
                 {
-                    System.Console.WriteLine("tutorial: turn " + Battle.BattlePlayer.Turn + ", action " + now + " (hand " + string.Join(",", Battle.BattlePlayer.HandCardList.Select(c => c.CardId)) + "; field " + string.Join(",", Battle.BattlePlayer.InPlayCards.Select(c => c.CardId))
+                    System.Console.WriteLine("tutorial: turn " + Battle.BattlePlayer.Turn + ", action " + now + " (hand " + string.Join(",", Battle.BattlePlayer.HandCardList.Select(c => c.CardId)) + "; field " + string.Join(",", Battle.BattlePlayer.InPlayCards.Select(c => c.CardId + (c.IsEvolution ? " (evolved)" : "")))
                         + "; enemy's hand " + string.Join(",", Battle.BattleEnemy.HandCardList.Select(c => c.CardId)) + "; enemy's field " + string.Join(",", Battle.BattleEnemy.InPlayCards.Select(c => c.CardId)) + "; pp " + Battle.BattlePlayer.Pp + "/" + Battle.BattleEnemy.Pp + ")");
                     last = now;
                 }
@@ -78,6 +78,7 @@ namespace Start
                 {
                     return true;
                 }
+
                 if (dialog != null)
                 {
                     if (dialog.GetNowScene() == DialogBase.DialogScene.WAIT)
@@ -92,6 +93,20 @@ namespace Start
                     SelectTarget(action);
                     return false;
                 }
+                // the evolve from the detail panel (the cards are not touched until it is done):
+                // the panel's evolve button tapped once the panel shows the card; its confirmation
+                // is a dialog, whose button evolves the card
+                DetailPanelControl detail = Battle.DetailMgr.DetailPanelControl;
+                if (action != null && action.actionType == TutorialAction.ActionType.EVOLVE_OPEN_DIALOGUE)
+                {
+                    if (detail.IsShow && detail.EvolveButton.gameObject.activeInHierarchy && detail.EvolveButton.isEnabled && UnityEngine.Time.time - tappedAt > PACE)
+                    {
+                        tappedAt = UnityEngine.Time.time;
+                        System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": tap on the detail panel's evolve button (" + detail._card.CardId + ")");
+                        player.Tap(detail.EvolveButton);
+                    }
+                    return false;
+                }
                 if (!IsIdle() || !Battle.BattlePlayer.IsSelfTurn || Battle.TouchControl.HasTouchProcessor)
                 {
                     return false;
@@ -102,17 +117,7 @@ namespace Start
                     Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
                     return false;
                 }
-                if (!TutorialAct(action))
-                {
-                    // an action the player cannot follow here: the tutorial's skip button
-                    UIButton skip = Field(Battle, typeof(TutorialBattleMgrBase), "TutoSkipBtn") as UIButton;
-                    if (skip != null && !skipped)
-                    {
-                        skipped = true;
-                        System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": the tutorial's " + action.actionType + " is not followed: skip");
-                        EventDelegate.Execute(skip.onClick);
-                    }
-                }
+                TutorialAct(action);
                 return false;
             });
             Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
@@ -158,8 +163,8 @@ namespace Start
             return Field(Battle, typeof(TutorialBattleMgrBase), "currentAction") as TutorialAction;
         }
 
-        /// <summary>The tutorial's current action done as the player's touches do it; false for one the player does not follow.</summary>
-        private static bool TutorialAct(TutorialAction action)
+        /// <summary>The tutorial's current action done as the player's touches do it (a wait or a pop-up's turn is waited for).</summary>
+        private static void TutorialAct(TutorialAction action)
         {
             BattlePlayer player = Battle.BattlePlayer;
             switch (action.actionType)
@@ -182,13 +187,18 @@ namespace Start
                         Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.Attack(attacker, target, true));
                     }
                     break;
-                case TutorialAction.ActionType.WAIT:
-                case TutorialAction.ActionType.POPUP:
+                case TutorialAction.ActionType.OPEN_DETAIL:
+                    // a tap on the card in play: the touch control's processor for a touch on it
+                    // opens its detail panel as the touch is let go
+                    BattleCardBase shown = player.InPlayCards.FirstOrDefault(c => c.BaseParameter.BaseCardId == action.targetCardID1);
+                    if (shown != null)
+                    {
+                        System.Console.WriteLine("turn " + player.Turn + ": tap on " + shown.CardId + " for its detail");
+                        Battle.TouchControl.RegisterTouchProcessor((ITouchProcessor)typeof(TouchControl).GetMethod("CreateTouchProcessor", FIELDS)
+                            .Invoke(Battle.TouchControl, new object[] { shown, GameMgr.GetIns().GetInputMgr() }));
+                    }
                     break;
-                default:
-                    return false;
             }
-            return true;
         }
 
         /// <summary>

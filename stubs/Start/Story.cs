@@ -1,8 +1,9 @@
-// The start's way through the story: the lottery from my page's banner (a box opened, and back),
-// then the solo play page's first guide, the story's section select (a new player's guide leaves its
-// first section alone to tap), a class, the section's chapters, the first chapter's prologue and
-// scenario, and the chapter's battle, its class's tutorial battle, played as its manager directs
-// (BattlePlay.cs) until its result.
+// The start's way through the story: the solo play page's first guide, the story's section select
+// (a new player's guide leaves its first section alone to tap), a class, the section's chapters, the
+// first chapter's prologue and scenario, and the chapter's battle, its class's tutorial battle, played
+// as its manager directs (BattlePlay.cs) to its result; the scenario after it, the chapters again
+// (the first cleared, the next open), back to my page, then the quest page and back, and the
+// lottery from my page's banner: a box opened, and back.
 using UnityEngine;
 using Wizard;
 
@@ -10,11 +11,13 @@ namespace Start
 {
     public sealed partial class Route
     {
-        /// <summary>The lottery, then the story from the solo play page's story button to its first chapter's tutorial battle.</summary>
+        /// <summary>
+        /// The story from the solo play page's story button to its first chapter's tutorial battle,
+        /// played to its end, the chapters again with the next one open; then the quests from its
+        /// quest button, and the lottery.
+        /// </summary>
         private void Story(Player player)
         {
-            // the lottery from my page's banner first: the story's way ends in its tutorial battle
-            Lottery(player);
             OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_storyButton", UIManager.ViewScene.StorySelectPage, false);
             StorySectionBtn section = null;
             Add("tap on the first section", () => IsAt(UIManager.ViewScene.StorySelectPage) && (section = FirstSection()) != null,
@@ -22,7 +25,7 @@ namespace Start
             Add("tap on the first class", () => IsAt(UIManager.ViewScene.ClassSelectionPage),
                 () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class1")));
             Add("the section's chapters show", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null,
-                () => System.Console.WriteLine("chapters: " + UnityEngine.Object.FindObjectsOfType<ChapterSelectButton>().Length));
+                () => System.Console.WriteLine("chapters: " + Chapters()));
             // a chapter's first tap selects it, the next opens it: the first chapter of a class is its prologue
             TapUntil(player, "the first chapter", UIManager.ViewScene.AreaSelect, UIManager.ViewScene.Prologue,
                 () => PrefabBuilder.Get<Component>(UnityEngine.Object.FindObjectOfType<ChapterSelectButton>(), "_button").transform);
@@ -31,9 +34,46 @@ namespace Start
                 () => PrefabBuilder.Get<Component>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Prologue), "BgArea").transform);
             // the scenario's messages, each tapped on until its commands have run to their end and the
             // chapter's battle shows: its class's tutorial battle
-            TapUntil(player, "the scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.Battle,
-                () => PrefabBuilder.Get<GameObject>(((ScenarioUI)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Scenario)).Background, "_collider").transform);
+            TapUntil(player, "the scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.Battle, ScenarioMessage);
             PlayTutorialBattle(player);
+            // the result's animations, then the tutorial's last pop-up, whose button leads back to
+            // the chapter's scenario; its messages tapped on until the chapters show again
+            DialogBase last = null;
+            Add("the result, then the tutorial's last pop-up", () => IsAt(UIManager.ViewScene.Scenario)
+                || (last = UIManager.GetInstance().NowOpenDialog) != null && last.GetNowScene() == DialogBase.DialogScene.WAIT, () =>
+            {
+                if (!IsAt(UIManager.ViewScene.Scenario))
+                {
+                    player.Tap(last.transform.Find("ButtonBase/Button1"));
+                }
+            });
+            TapUntil(player, "the scenario after the battle", UIManager.ViewScene.Scenario, UIManager.ViewScene.AreaSelect, ScenarioMessage);
+            Add("the chapters again, the first cleared and the next open", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null
+                && AreaSelectUI.GetInstance().ChapterDataList.Count > 1 && AreaSelectUI.GetInstance().ChapterDataList[0].IsCleared && AreaSelectUI.GetInstance().ChapterDataList[1].IsOpen,
+                () => System.Console.WriteLine("chapters: " + Chapters()));
+            // back from the chapters: the class selection, the section select, my page
+            foreach (UIManager.ViewScene scene in new[] { UIManager.ViewScene.AreaSelect, UIManager.ViewScene.ClassSelectionPage, UIManager.ViewScene.StorySelectPage })
+            {
+                UIManager.ViewScene at = scene;
+                Add(at + " shows", () => IsAt(at) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
+            }
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage));
+            // the quests from the solo play page's quest card: the quest page, and back
+            OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_questButton", UIManager.ViewScene.QuestSelectionPage);
+            Add("my page again", () => IsAt(UIManager.ViewScene.MyPage));
+            Lottery(player);
+        }
+
+        /// <summary>The scenario's message area, which a tap moves on.</summary>
+        private static Transform ScenarioMessage()
+        {
+            return PrefabBuilder.Get<GameObject>(((ScenarioUI)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Scenario)).Background, "_collider").transform;
+        }
+
+        /// <summary>The section's chapters: each one's id, whether it is open and how far it is played.</summary>
+        private static string Chapters()
+        {
+            return string.Join(", ", AreaSelectUI.GetInstance().ChapterDataList.ConvertAll(c => c.ChapterID + (c.IsOpen ? " open " : " closed ") + c.ClearState));
         }
 
         /// <summary>
