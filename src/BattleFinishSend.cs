@@ -40,8 +40,8 @@ public class BattleFinishSendBase
 		//進化数の設定
 		int evolveCount = _battleMgr.BattlePlayer._cumulativeEvolutionCount;
 		int evolveEnemyCount = _battleMgr.BattleEnemy._cumulativeEvolutionCount;
-		// The value is 1 when the player's class is not dead and 0 when it is, despite the name.
-		int isPlayerDead = _battleMgr.BattlePlayer.Class.IsDead ? 0 : 1;
+		// The value is 1 when the player's class is not dead and 0 when it is (or its deck ran out), despite the name.
+		int isPlayerDead = _battleMgr.BattlePlayer.Class.IsDead || _battleMgr.BattlePlayer.IsShortageDeckLose ? 0 : 1;
 		// 1 when the player retired, otherwise 0.
 		int isRetire = _battleMgr.IsPlayerRetire ? 1 : 0;
 

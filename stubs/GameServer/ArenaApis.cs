@@ -2,7 +2,7 @@
 // rupies or a take-two ticket, three classes offered and one chosen, then pairs of the class's and
 // neutral cards picked two at a time until the deck is whole; and the colosseum held from the
 // server's opening day, its rounds' periods and their groups, the user's entries (the first one
-// free, the others paid), the deck registered, its battles and retirement.
+// free, the others paid), the deck registered, its battles' results and retirement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -83,6 +83,7 @@ namespace GameServer
             _sessionApis["arena_colosseum/top"] = ColosseumTop;
             _sessionApis["arena_colosseum/retire"] = ColosseumRetire;
             _sessionApis["colosseum_battle/do_matching"] = (request, user) => DoMatching(request, user, "colosseum_battle");
+            _sessionApis["colosseum_battle/finish"] = ColosseumBattleFinish;
         }
 
         /// <summary>My page's take-two part: whether the user is in a run, and the entry's costs.</summary>
@@ -525,6 +526,26 @@ namespace GameServer
             data["box_grade_list"] = new JsonArray(Enumerable.Range(1, COLOSSEUM_BATTLE_NUM + 1).Select(grade => (JsonNode)grade).ToArray());
             data["colosseum_status"] = ColosseumStatus(user);
             return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// A colosseum battle's end, reported once by each side of a battle the colosseum's
+        /// matching paired: the finish of any battle, and its win or loss added to the run's
+        /// battles (no more once the run is over).
+        /// </summary>
+        private JsonObject ColosseumBattleFinish(Request request, User user)
+        {
+            ColosseumRun run = HeldRun(user);
+            Matchmaking.Entry battle = _server.Matching.Find(user.ViewerId);
+            if (!run.IsJoin || run.DeckNo == 0 || battle == null || battle.Queue != "colosseum_battle" || battle.BattleId == null
+                || run.Results.Count >= COLOSSEUM_BATTLE_NUM || run.Results.Count(r => r) >= COLOSSEUM_BREAKTHROUGH_NUM)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonObject answer = Finishes.Finish(request, user, 0);
+            bool isWin = (int)answer["data"]["battle_result"] == BattleFinish.RESULT_WIN;
+            _server.Users.Update(user, u => u.Colosseum.Results.Add(isWin));
+            return answer;
         }
 
         /// <summary>

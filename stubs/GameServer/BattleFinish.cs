@@ -63,7 +63,7 @@ namespace GameServer
         /// client reads it, the class's experience and level, and for a ranked format (format above 0)
         /// the rank, the points after and the run of wins.
         /// </summary>
-        private JsonObject Finish(Request request, User user, int format)
+        internal JsonObject Finish(Request request, User user, int format)
         {
             bool isWin = request.Int("battle_result") == 1 && request.Int("is_retire") == 0;
             int classId = request.Int("class_id");

@@ -59,9 +59,10 @@ namespace Start
         /// The colosseum's entry: free the first time (the entry goes straight on), else its entry
         /// dialog paid as the player can (a refusal answered, and back). An entry goes on to the
         /// deck list of the colosseum's format, the first deck that may be played and its
-        /// confirmation, the deck registered, and the colosseum's own page with its battles.
+        /// confirmation, the deck registered, and the colosseum's own page with its battles, where
+        /// the way goes on (then; by default a matching cancelled and the run retired).
         /// </summary>
-        private void ColosseumEnter(Player player, Func<ColosseumEntry> entry)
+        private void ColosseumEnter(Player player, Func<ColosseumEntry> entry, Action<Route, Player, Func<ColosseumUI>> then = null)
         {
             Add("tap on the colosseum's entry", () => UIManager.GetInstance().NowOpenDialog == null && Shows(PrefabBuilder.Get<UIButton>(entry(), "_entryButton"))
                 && PrefabBuilder.Get<UIButton>(entry(), "_entryButton").onClick.Count > 0,
@@ -101,7 +102,7 @@ namespace Start
                         () => Console.WriteLine("colosseum's page: deck of class " + Wizard.Data.ArenaData.ColosseumData.DeckList[0].GetDeckClassID() + ", "
                             + Wizard.Data.ArenaData.ColosseumData.DeckList[0].GetCardIdList().Count + " cards; battles " + Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count
                             + "/" + Wizard.Data.ArenaData.ColosseumData.BattleMax + "; " + PrefabBuilder.Get<UILabel>(colosseum, "_colosseumInfoLabel").text));
-                    ColosseumPlay(next, player, () => colosseum);
+                    (then ?? ColosseumPlay)(next, player, () => colosseum);
                 }
                 m_Steps.InsertRange(m_Next, next.m_Steps);
             });

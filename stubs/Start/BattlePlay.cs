@@ -13,9 +13,10 @@ namespace Start
         /// <summary>
         /// The battle shown: the mulligan submitted, each of the player's turns played and ended, then the
         /// result played to its end, its missions opened and closed, and from its home button my
-        /// page again (or the view the battle goes back to).
+        /// page again (or the view the battle goes back to; with retry, by the result's retry
+        /// button, which leads an arena's battle back to its run).
         /// </summary>
-        private void PlayBattle(Player player, UIManager.ViewScene back = UIManager.ViewScene.MyPage)
+        private void PlayBattle(Player player, UIManager.ViewScene back = UIManager.ViewScene.MyPage, bool retry = false)
         {
             Add("mulligan: keep the hand", () => IsIdle() && (Battle.GetCurrentPhase() is MulliganPhase || Battle.GetCurrentPhase() is NetworkMulliganPhase),
                 () => Battle.MulliganSubmit());
@@ -44,8 +45,8 @@ namespace Start
             Add("the result's missions: close", () => (missionList = Battle.BattleResultControl._missionDialog) != null && missionList.GetNowScene() == DialogBase.DialogScene.WAIT,
                 () => player.Tap(missionList.transform.Find("ButtonBase/Button1")));
             UIButton home = null;
-            Add("tap on the result's home button", () => IsResultShown() && Battle.BattleResultControl._missionDialog == null
-                && (home = Battle.BattleResultControl.HomeBtnObj.buttons[0]) != null && home.gameObject.activeInHierarchy && home.onClick.Count > 0, () => player.Tap(home));
+            Add(retry ? "tap on the result's retry button" : "tap on the result's home button", () => IsResultShown() && Battle.BattleResultControl._missionDialog == null
+                && (home = (retry ? Battle.BattleResultControl.RetryBtnObj : Battle.BattleResultControl.HomeBtnObj).buttons[0]) != null && home.gameObject.activeInHierarchy && home.onClick.Count > 0, () => player.Tap(home));
             Add(back == UIManager.ViewScene.MyPage ? "my page" : back + " again", () => UIManager.GetInstance().GetCurrentScene() == back);
         }
 

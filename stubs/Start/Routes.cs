@@ -51,6 +51,9 @@ namespace Start
                 case "arena":
                     route.Arena(player);
                     break;
+                case "colosseum":
+                    route.Colosseum(player);
+                    break;
                 case "settings":
                     route.Settings(player);
                     break;

@@ -7,8 +7,9 @@ namespace Wizard.Tests.Arena
 {
     /// <summary>
     /// A colosseum run through the colosseum's tasks: the free first entry, the deck registered and
-    /// the run's page; the matching of two players of the colosseum; and the run retired with its
-    /// reward box, after which an entry the player cannot pay is refused.
+    /// the run's page; the matching of two players of the colosseum, and their battle's finish in
+    /// their runs; and the run retired with its reward box, after which an entry the player cannot
+    /// pay is refused.
     /// </summary>
     public sealed class ColosseumRunTests
     {
@@ -83,6 +84,53 @@ namespace Wizard.Tests.Arena
                 session.ConnectOk(matched);
                 Assert.NotEqual(GameServer.Matchmaking.MATCHING_WAITING, Wizard.Data.DoMatchingDetail.data.matchingState);
                 Assert.Equal(first.ViewerId, session.Server.Matching.Opponent(second.ViewerId).ViewerId);
+            }
+        }
+
+        /// <summary>
+        /// Two entered players are paired by the colosseum's matching; each reports the battle's
+        /// end, which goes into its run's battles (the winner's and the loser's), once.
+        /// </summary>
+        [Fact]
+        public void AColosseumBattlesFinishGoesIntoEachPlayersRun()
+        {
+            using (var session = new ServerSession())
+            {
+                GameServer.User first = session.User;
+                GameServer.User second = session.Server.Users.SignUp("second-udid", u => { });
+                Wizard.Data.Load.data = new LoadDetail();
+                foreach (GameServer.User user in new[] { first, second })
+                {
+                    session.SignInAs(user);
+                    Enter(session);
+                    session.ConnectOk(new ColosseumEntryInfoTask());
+                    RegisterDefaultDeck(session, user == first ? 1 : 2);
+                    var matching = new ColosseumDoMatchingTask();
+                    matching.SetParameter(user.Colosseum.DeckNo, 1, 0);
+                    session.ConnectOk(matching);
+                }
+                Assert.Equal(first.ViewerId, session.Server.Matching.Opponent(second.ViewerId).ViewerId);
+
+                // the second's leader fell, the first's stood
+                foreach (GameServer.User user in new[] { second, first })
+                {
+                    session.SignInAs(user);
+                    var finish = new ColosseumBattleFinishTask();
+                    finish.SettingFinishBattleParameter(user.Colosseum.ClassId, 7, 0, 0, user == first ? 1 : 0, 0);
+                    session.ConnectOk(finish);
+                    Assert.Equal(user == first ? BattleManagerBase.BATTLE_RESULT_TYPE.WIN : BattleManagerBase.BATTLE_RESULT_TYPE.LOSE,
+                        Wizard.Data.ColosseumBattleFinish.data.battleResult);
+                    session.ConnectOk(new ColosseumTopTask());
+                    Assert.Equal(new[] { user == first }, Wizard.Data.ArenaData.ColosseumData.BattleResultList);
+                    Assert.Equal(user == first ? 1 : 0, Wizard.Data.ArenaData.ColosseumData.WinBattleNum);
+                }
+
+                // the battle is over: its finish goes in once
+                var again = new ColosseumBattleFinishTask();
+                again.SettingFinishBattleParameter(first.Colosseum.ClassId, 7, 0, 0, 1, 0);
+                session.Connect(again);
+                Assert.Equal(new[] { GameServer.Apis.INVALID_PARAMETER }, session.ErrorCodes);
+                Assert.Single(first.Colosseum.Results);
             }
         }
 
