@@ -1,5 +1,6 @@
 // Stand-in for the game server's answers to the other page's buttons: the history of items got
-// the serial codes, the push notifications' setting and the contest quizzes.
+// the serial codes, the push notifications' setting, the contest quizzes and the customer service page's token.
+using System;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -31,6 +32,33 @@ namespace GameServer
             _sessionApis["push_open"] = PushOpen;
             _sessionApis["contest_quizzes/info"] = ContestQuizzesInfo;
             _sessionApis["contest_quizzes/vote"] = ContestQuizzesVote;
+            _sessionApis["gm_get_token"] = GmGetToken;
+            _sessionApis["gm_open_mission_finish"] = GmOpenMissionFinish;
+        }
+
+        /// <summary>How long a customer service token lasts, in seconds.</summary>
+        public const int GM_TOKEN_LIFETIME = 3600;
+
+        /// <summary>
+        /// gm_get_token: a new token for the customer service page, as the JSON text the client
+        /// reads (its code, the page's address with the token and the user, and when it expires).
+        /// </summary>
+        private JsonObject GmGetToken(Request request, User user)
+        {
+            string token = Guid.NewGuid().ToString("N");
+            JsonObject json = new JsonObject();
+            json["code"] = 200;
+            json["refer"] = "http://" + _server.HostAndPort + "/gm?token=" + token + "&game_uid=" + user.ViewerId;
+            json["expireTime"] = Now() + GM_TOKEN_LIFETIME;
+            JsonObject data = new JsonObject();
+            data["token"] = json.ToJsonString();
+            return Result(OK, user, data);
+        }
+
+        /// <summary>gm_open_mission_finish: the customer service page was opened; no mission of the stand-in counts it, so nothing is achieved.</summary>
+        private JsonObject GmOpenMissionFinish(Request request, User user)
+        {
+            return Result(OK, user, new JsonObject());
         }
 
         /// <summary>

@@ -145,6 +145,11 @@ namespace Start
                 Add(null, () => UIManager.GetInstance().NowOpenDialog == null || OpenDialog() != null, () => { if (OpenDialog() != null) { TapDialogButton(player, 2); } });
             }
 
+            // the customer service page: its token asked of the server, then the page handed off
+            OtherButton(player, "_btnGM", null);
+            Add("the customer service page handed off", () => !string.IsNullOrEmpty(GMSDK.instance.TokenJson) && !Cute.Toolbox.NetworkManager.isConnect && OpenDialog() == null,
+                () => Console.WriteLine("customer service: " + LitJson.JsonMapper.ToObject(GMSDK.instance.TokenJson)["refer"]));
+
             // the language: traditional Chinese chosen, the game asks to confirm the change; cancelled
             // (the restart it ends in belongs to the title), the language stays as it was
             OtherButton(player, "_btnSwitchLanguage", "Dia_Language_003_Title");

@@ -144,6 +144,31 @@ namespace Wizard.Tests.Settings
         }
 
         [Fact]
+        public void TheCustomerServicePageOpensWithATokenOfTheServerKeptUntilItExpires()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                try
+                {
+                    MyPageOtherButtons buttons = Buttons();
+                    UICamera.Notify(Button(buttons, "_btnGM"), "OnClick", null);
+                    game.Settle(() => !string.IsNullOrEmpty(GMSDK.instance.TokenJson) && Cute.Toolbox.SavedataManager.GetInt("GMSDKFinishTask") == 1);
+                    string token = GMSDK.instance.TokenJson;
+                    Assert.StartsWith("http://127.0.0.1:", LitJson.JsonMapper.ToObject(token)["refer"].ToString());
+                    Assert.False(GMSDK.instance.isOverExpireTime());
+                    UICamera.Notify(Button(buttons, "_btnGM"), "OnClick", null);
+                    game.Settle(() => !Cute.Toolbox.NetworkManager.isConnect);
+                    Assert.Equal(token, GMSDK.instance.TokenJson);
+                }
+                finally
+                {
+                    GMSDK.instance.Reset();
+                    Cute.Toolbox.SavedataManager.SetInt("GMSDKFinishTask", 0);
+                }
+            }
+        }
+
+        [Fact]
         public void TheTicketsListShowsItsNoticeWhileNoneIsHeld()
         {
             using (var game = new GameAtMyPage())
