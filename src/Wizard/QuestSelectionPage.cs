@@ -57,6 +57,7 @@ namespace Wizard
 		private void OnSelectStage(QuestOpponentData opponent)
 		{
 			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+			GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.Quest;
 			GameMgr.GetIns().GetDataMgr().SetQuestBattleData(opponent.BattleData);
 			var task = new QuestDeckListTask();
 			task.SetParameter(opponent.BattleData.QuestStageId);

@@ -1,6 +1,8 @@
 // Stand-in for the game server's quests: a few quest stages, each against one class with bonus
 // formats and classes and its missions; the stages with the user's cleared missions, the deck
-// list to fight one with, its start, and the missions of the stage the user started last.
+// list to fight one with, its start, its finish (the quest points, the missions it clears and the
+// rewards of the point lines reached), and the missions of the stage the user started last.
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -14,6 +16,8 @@ namespace GameServer
             public string Name;
             public string Difficulty;
             public int ClassId;
+            /// <summary>The computer's logic and deck (a row of the quest_ai_setting master).</summary>
+            public int EnemyAiId;
             public int[] BonusFormats;
             public int[] BonusClassIds;
             public QuestMission[] Missions;
@@ -25,26 +29,55 @@ namespace GameServer
             public string Name;
             public int Point;
             public int Target;
+            /// <summary>What a battle counts towards it: a win, the evolutions used, or a win by the turn given.</summary>
+            public string Kind;
+            public int Turn;
         }
+
+        public const string QUEST_MISSION_WIN = "win";
+        public const string QUEST_MISSION_EVOLVE = "evolve";
+        public const string QUEST_MISSION_WIN_BY_TURN = "win_by_turn";
+
+        /// <summary>The quest points of a battle won or lost, and of each bonus (the deck of a bonus class or format).</summary>
+        public const int QUEST_POINT_WIN = 100;
+        public const int QUEST_POINT_LOSE = 30;
+        public const int QUEST_BONUS_POINT = 20;
+        public const int QUEST_CLASS_EXP_WIN = 10;
+        public const int QUEST_CLASS_EXP_LOSE = 5;
+
+        /// <summary>A line of the user's quest points and the reward for reaching it.</summary>
+        public sealed class QuestPointReward
+        {
+            public int Point;
+            public int RewardType;
+            public int RewardNumber;
+        }
+
+        public static readonly QuestPointReward[] QuestPointRewards =
+        {
+            new QuestPointReward { Point = 100, RewardType = PresentBox.GOODS_RUPY, RewardNumber = 100 },
+            new QuestPointReward { Point = 300, RewardType = PresentBox.GOODS_RUPY, RewardNumber = 200 },
+            new QuestPointReward { Point = 600, RewardType = PresentBox.GOODS_RED_ETHER, RewardNumber = 50 },
+        };
 
         public static readonly QuestStage[] QuestStages =
         {
             new QuestStage
             {
-                Id = 1, Name = "Forest Trial", Difficulty = "Beginner", ClassId = 1, BonusFormats = new[] { FORMAT_ROTATION }, BonusClassIds = new[] { 2 },
+                Id = 1, Name = "Forest Trial", Difficulty = "Beginner", ClassId = 1, EnemyAiId = 1, BonusFormats = new[] { FORMAT_ROTATION }, BonusClassIds = new[] { 2 },
                 Missions = new[]
                 {
-                    new QuestMission { Id = 101, Name = "Win the battle", Point = 100, Target = 1 },
-                    new QuestMission { Id = 102, Name = "Evolve 2 followers", Point = 50, Target = 2 },
+                    new QuestMission { Id = 101, Name = "Win the battle", Point = 100, Target = 1, Kind = QUEST_MISSION_WIN },
+                    new QuestMission { Id = 102, Name = "Evolve 2 followers", Point = 50, Target = 2, Kind = QUEST_MISSION_EVOLVE },
                 },
             },
             new QuestStage
             {
-                Id = 2, Name = "Tide Trial", Difficulty = "Intermediate", ClassId = 2, BonusFormats = new[] { FORMAT_UNLIMITED }, BonusClassIds = new[] { 1 },
+                Id = 2, Name = "Tide Trial", Difficulty = "Intermediate", ClassId = 2, EnemyAiId = 1, BonusFormats = new[] { FORMAT_UNLIMITED }, BonusClassIds = new[] { 1 },
                 Missions = new[]
                 {
-                    new QuestMission { Id = 201, Name = "Win the battle", Point = 100, Target = 1 },
-                    new QuestMission { Id = 202, Name = "Win by turn 8", Point = 80, Target = 1 },
+                    new QuestMission { Id = 201, Name = "Win the battle", Point = 100, Target = 1, Kind = QUEST_MISSION_WIN },
+                    new QuestMission { Id = 202, Name = "Win by turn 8", Point = 80, Target = 1, Kind = QUEST_MISSION_WIN_BY_TURN, Turn = 8 },
                 },
             },
         };
@@ -54,6 +87,7 @@ namespace GameServer
             _sessionApis.Add("quest/info", QuestInfo);
             _sessionApis.Add("quest/get_deck_list", QuestDeckList);
             _sessionApis.Add("quest/start", QuestStart);
+            _sessionApis.Add("quest/finish", QuestFinish);
             _sessionApis.Add("quest/mission", QuestMissionList);
         }
 
@@ -69,6 +103,7 @@ namespace GameServer
                 row["difficulty"] = stage.Difficulty;
                 row["class_id"] = stage.ClassId;
                 row["chara_id"] = stage.ClassId;
+                row["enemy_ai_id"] = stage.EnemyAiId;
                 row["mission_num"] = stage.Missions.Length;
                 row["clear_mission_num"] = stage.Missions.Count(m => user.QuestMissionCounts.TryGetValue(m.Id, out int done) && done >= m.Target);
                 row["bonus_deck_format"] = new JsonArray(stage.BonusFormats.Select(f => (JsonNode)f).ToArray());
@@ -110,6 +145,107 @@ namespace GameServer
             }
             _server.Users.Update(user, u => u.QuestStageId = stage.Id);
             return Result(OK, user, null);
+        }
+
+        /// <summary>
+        /// quest_stage_id, deck_no, deck_format, is_win, mission (turn, used_ep_count,
+        /// leader_life): the stage started last ends. The deck's class gains experience; the user
+        /// gets the quest points of the battle, of its bonuses (the deck's class or format among the
+        /// stage's) and of the stage's missions it clears; a point line reached puts its reward in
+        /// the present box. The answer tells the points, the missions cleared, the point lines and
+        /// the rewards. A finish of a stage not started is refused.
+        /// </summary>
+        private JsonObject QuestFinish(Request request, User user)
+        {
+            QuestStage stage = QuestStages.FirstOrDefault(s => s.Id == request.Int("quest_stage_id"));
+            if (stage == null || user.QuestStageId != stage.Id)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            bool isWin = request.Text("is_win") == "true" || request.Int("is_win") == 1;
+            JsonObject mission = request.Params["mission"] as JsonObject ?? new JsonObject();
+            int turn = mission["turn"] == null ? 0 : (int)mission["turn"];
+            int evolved = mission["used_ep_count"] == null ? 0 : (int)mission["used_ep_count"];
+            int format = request.Int("deck_format");
+            int deckNo = request.Int("deck_no");
+            Deck deck = user.Decks.FirstOrDefault(d => d.DeckNo == deckNo && d.Format == format) ?? DefaultDeck(deckNo);
+            int classId = deck != null ? deck.ClassId : 0;
+
+            JsonObject data = new JsonObject();
+            JsonArray characterMissions = new JsonArray();
+            JsonArray rewards = new JsonArray();
+            _server.Users.Update(user, u =>
+            {
+                u.QuestStageId = 0;
+                int gotExp = isWin ? QUEST_CLASS_EXP_WIN : QUEST_CLASS_EXP_LOSE;
+                ClassState state;
+                if (!u.Classes.TryGetValue(classId, out state))
+                {
+                    state = new ClassState();
+                    u.Classes[classId] = state;
+                }
+                state.Exp += gotExp;
+                state.Level = System.Math.Min(BattleFinish.CLASS_LEVEL_MAX, 1 + state.Exp / BattleFinish.CLASS_EXP_PER_LEVEL);
+                data["get_class_experience"] = gotExp;
+                data["class_experience"] = state.Exp;
+                data["class_level"] = state.Level;
+
+                int classBonus = stage.BonusClassIds.Contains(classId) ? QUEST_BONUS_POINT : 0;
+                int formatBonus = stage.BonusFormats.Contains(format) ? QUEST_BONUS_POINT : 0;
+                int added = (isWin ? QUEST_POINT_WIN : QUEST_POINT_LOSE) + classBonus + formatBonus;
+                foreach (QuestMission m in stage.Missions)
+                {
+                    int count = u.QuestMissionCounts.TryGetValue(m.Id, out int done) ? done : 0;
+                    int counted = m.Kind == QUEST_MISSION_WIN ? (isWin ? 1 : 0)
+                        : m.Kind == QUEST_MISSION_EVOLVE ? evolved
+                        : m.Kind == QUEST_MISSION_WIN_BY_TURN ? (isWin && turn <= m.Turn ? 1 : 0) : 0;
+                    u.QuestMissionCounts[m.Id] = count + counted;
+                    if (count < m.Target && count + counted >= m.Target)
+                    {
+                        JsonObject cleared = new JsonObject();
+                        cleared["name"] = m.Name;
+                        cleared["point"] = m.Point;
+                        characterMissions.Add(cleared);
+                        added += m.Point;
+                    }
+                }
+                int before = u.QuestPoint;
+                u.QuestPoint += added;
+                foreach (QuestPointReward line in QuestPointRewards.Where(r => before < r.Point && u.QuestPoint >= r.Point))
+                {
+                    Present present = PresentBox.Add(u, line.RewardType, 0, line.RewardNumber, "Quest points: " + line.Point, Now());
+                    JsonObject reward = new JsonObject();
+                    reward["reward_type"] = present.RewardType;
+                    reward["reward_detail_id"] = present.RewardDetailId;
+                    reward["reward_number"] = present.RewardCount;
+                    reward["reward_message"] = present.Message;
+                    rewards.Add(reward);
+                }
+                data["current_point"] = u.QuestPoint;
+                data["add_point"] = added;
+                data["class_bonus_point"] = classBonus;
+                data["format_bonus_point"] = formatBonus;
+            });
+            JsonObject clearMissions = new JsonObject();
+            clearMissions["common_mission"] = new JsonArray();
+            clearMissions["character_mission"] = characterMissions;
+            data["clear_mission_list"] = clearMissions;
+            JsonArray lines = new JsonArray();
+            foreach (QuestPointReward line in QuestPointRewards)
+            {
+                JsonObject row = new JsonObject();
+                row["point"] = line.Point;
+                row["reward_type"] = line.RewardType;
+                row["reward_number"] = line.RewardNumber;
+                lines.Add(row);
+            }
+            data["point_reward_list"] = lines;
+            JsonObject achieved = new JsonObject();
+            achieved["reward_list"] = rewards;
+            data["achieved_info"] = achieved;
+            // the rewards went to the present box: the goods the user holds are as they were
+            data["reward_list"] = new JsonArray();
+            return Result(OK, user, data);
         }
 
         /// <summary>The missions of the stage started last, with the user's progress; the answer's data is their list.</summary>
