@@ -143,7 +143,7 @@ namespace GameServer
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
-            _server.Users.Update(user, u => u.QuestStageId = stage.Id);
+            _server.Users.Update(user, u => { u.QuestStageId = stage.Id; u.QuestUnderWay = true; });
             return Result(OK, user, null);
         }
 
@@ -153,12 +153,12 @@ namespace GameServer
         /// gets the quest points of the battle, of its bonuses (the deck's class or format among the
         /// stage's) and of the stage's missions it clears; a point line reached puts its reward in
         /// the present box. The answer tells the points, the missions cleared, the point lines and
-        /// the rewards. A finish of a stage not started is refused.
+        /// the rewards. A finish of a stage not under way is refused.
         /// </summary>
         private JsonObject QuestFinish(Request request, User user)
         {
             QuestStage stage = QuestStages.FirstOrDefault(s => s.Id == request.Int("quest_stage_id"));
-            if (stage == null || user.QuestStageId != stage.Id)
+            if (stage == null || user.QuestStageId != stage.Id || !user.QuestUnderWay)
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
@@ -176,7 +176,7 @@ namespace GameServer
             JsonArray rewards = new JsonArray();
             _server.Users.Update(user, u =>
             {
-                u.QuestStageId = 0;
+                u.QuestUnderWay = false;
                 int gotExp = isWin ? QUEST_CLASS_EXP_WIN : QUEST_CLASS_EXP_LOSE;
                 ClassState state;
                 if (!u.Classes.TryGetValue(classId, out state))

@@ -98,6 +98,8 @@ namespace GameServer
         /// <summary>The lottery boxes the user has opened, by their mission.</summary>
         public List<int> LotteryReceived { get; set; } = new List<int>();
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
+        /// <summary>The quest stage started last is being fought (started, not finished).</summary>
+        public bool QuestUnderWay { get; set; }
         /// <summary>The quest points the user has gathered.</summary>
         public int QuestPoint { get; set; }
         /// <summary>When the practice battle under way started (server time), 0 when none is.</summary>

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle.Phase;
+using Wizard.Tests.Screens;
+using Xunit;
+
+namespace Wizard.Tests.Missions
+{
+    /// <summary>A quest battle from the quest page: its opponent, its deck, its start against the computer and its finish.</summary>
+    public sealed class QuestBattleTests
+    {
+        private static void Tap(UnityEngine.Component target)
+        {
+            UICamera.Notify(target.gameObject, "OnClick", null);
+        }
+
+        /// <summary>
+        /// The first opponent of the quest page makes the battle a quest battle of its stage; a
+        /// deck of its deck list, decided, starts the stage on the server and the battle against
+        /// the computer of the stage's AI setting; the won battle's finish gives the user the
+        /// stage's points and the mission of a win, and the reward of the point line reached.
+        /// </summary>
+        [Fact]
+        public void AQuestBattleFromTheQuestPageReachesTheServersState()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                // the card master, as the title loads it
+                var cardMaster = new GetCardMasterTask("");
+                game.Session.ConnectOk(cardMaster);
+                CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(cardMaster.CardMasterJsonData));
+                UIManager ui = UIManager.GetInstance();
+                DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+                var page = game.Open<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
+                var stages = PrefabBuilder.Get<List<QuestClassSelectionButton>>(page, "_stageButtons");
+                Tap(PrefabBuilder.Get<UIButton>(stages[0], "_button"));
+                game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
+                Assert.Equal(DataMgr.BattleType.Quest, dataMgr.m_BattleType);
+                Assert.Equal(1, dataMgr.QuestBattleData.QuestStageId);
+
+                // the first deck of the list (a class's default deck), decided
+                var menu = UnityEngine.Object.FindObjectOfType<DeckListMenuUI>();
+                var deck = PrefabBuilder.Get<List<KeyValuePair<UIButton, DeckData>>>(menu, "_frames").First(f => f.Key.gameObject.activeInHierarchy && f.Value.IsUsable());
+                var deckList = ui.NowOpenDialog;
+                Tap(deck.Key);
+                game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog != deckList && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
+                var before = BattleManagerBase.GetIns();
+                Tap(ui.NowOpenDialog.transform.Find("ButtonBase/Button1"));
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => BattleManagerBase.GetIns() != before && BattleManagerBase.GetIns() != null
+                    && BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase, 60f));
+                Assert.Equal(1, game.User.QuestStageId);
+                Assert.True(game.User.QuestUnderWay);
+                Assert.Equal(1, dataMgr.GetEnemyClassId());
+                Assert.Equal(Wizard.Data.Master.QuestAISettingList.GetSettingData(1).DeckId, dataMgr.m_EnemyAIDeckId);
+                Assert.NotEmpty(dataMgr.GetCurrentEnemyDeckData());
+
+                // the battle won: its finish as the result screen reports it
+                var reporter = new QuestResultReporter();
+                reporter.Report(true);
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => reporter.IsEnd, 20f));
+                var finish = Wizard.Data.QuestFinish.data;
+                var win = Assert.Single(finish.CharacterMissionClearInfoList);
+                Assert.Equal("Win the battle", win.MissionText);
+                Assert.Equal(game.User.QuestPoint, finish.CurrentPoint);
+                Assert.Equal(GameServer.Apis.QUEST_POINT_WIN + win.MissionPoint + finish.GetTotalBonusPoint(), finish.CurrentPoint);
+                Assert.Equal(GameServer.Apis.QUEST_POINT_WIN, finish.AddPoint);
+                Assert.Equal(1, game.User.QuestMissionCounts[101]);
+                Assert.False(game.User.QuestUnderWay);
+                // the first point line reached: its reward waits in the present box
+                var reward = Assert.Single(finish.Rewards);
+                Assert.Contains(game.User.Presents, p => p.RewardType == reward.reward_type && p.RewardCount == reward.reward_count);
+                reporter.Destroy();
+            }
+        }
+    }
+}
