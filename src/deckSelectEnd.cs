@@ -243,9 +243,12 @@ public class deckSelectEnd
 		task.SetParameter(dataManager.QuestBattleData.QuestStageId, dataManager.QuestBattleData.ExtraDeckScheduleId);
 		UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, delegate
 		{
-			UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
-			param.IsShow_CardIntroduction = true;
-			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+			UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(new Wizard.QuestMissionInfoTask(), delegate
+			{
+				UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
+				param.IsShow_CardIntroduction = true;
+				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+			}));
 		}));
 	}
 

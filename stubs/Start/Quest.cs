@@ -31,6 +31,7 @@ namespace Start
             {
                 DataMgr data = GameMgr.GetIns().GetDataMgr();
                 Console.WriteLine("against the computer: class " + data.GetEnemyClassId() + ", deck " + data.m_EnemyAIDeckId + " (" + data.GetCurrentEnemyDeckData().Count + " cards)");
+                Console.WriteLine("the quest's missions: " + string.Join("; ", Data.QuestMissionInfo.MissionDataList.Select(m => m.Name + " " + m.CurrentNum + "/" + m.TargetNum)));
             });
             PlayBattle(player, UIManager.ViewScene.QuestSelectionPage);
             Add(null, () => IsAt(UIManager.ViewScene.QuestSelectionPage) && !Cute.Toolbox.NetworkManager.isConnect && UIManager.GetInstance().NowOpenDialog == null, () =>

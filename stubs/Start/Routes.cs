@@ -72,7 +72,9 @@ namespace Start
                 case "exchanges":
                     route.Exchanges(player);
                     break;
-                case "quest": route.Quest(player); break;
+                case "quest":
+                    route.Quest(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }

@@ -18,7 +18,8 @@ namespace Wizard.Tests.Missions
         /// The first opponent of the quest page makes the battle a quest battle of its stage; a
         /// deck of its deck list, decided, starts the stage on the server and the battle against
         /// the computer of the stage's AI setting; the won battle's finish gives the user the
-        /// stage's points and the mission of a win, and the reward of the point line reached.
+        /// stage's points and the mission of a win, and the reward of the point line reached. The
+        /// stage's missions are loaded before the battle.
         /// </summary>
         [Fact]
         public void AQuestBattleFromTheQuestPageReachesTheServersState()
@@ -29,6 +30,7 @@ namespace Wizard.Tests.Missions
                 var cardMaster = new GetCardMasterTask("");
                 game.Session.ConnectOk(cardMaster);
                 CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(cardMaster.CardMasterJsonData));
+                Wizard.Data.QuestMissionInfo = null;
                 UIManager ui = UIManager.GetInstance();
                 DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
                 var page = game.Open<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
@@ -53,6 +55,8 @@ namespace Wizard.Tests.Missions
                 Assert.Equal(1, dataMgr.GetEnemyClassId());
                 Assert.Equal(Wizard.Data.Master.QuestAISettingList.GetSettingData(1).DeckId, dataMgr.m_EnemyAIDeckId);
                 Assert.NotEmpty(dataMgr.GetCurrentEnemyDeckData());
+                // the stage's missions, loaded for the battle's menu and result
+                Assert.Equal(new[] { "Win the battle", "Evolve 2 followers" }, Wizard.Data.QuestMissionInfo.MissionDataList.Select(m => m.Name));
 
                 // the battle won: its finish as the result screen reports it
                 var reporter = new QuestResultReporter();
