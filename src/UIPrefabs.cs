@@ -27,6 +27,7 @@ public static class UIPrefabs
 		SettingsPrefabs.Register();
 		GuidePrefabs.Register();
 		BattlePassPrefabs.Register();
+		QuestPrefabs.Register();
 	}
 
 	/// <summary>
