@@ -254,8 +254,11 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     /// <summary>Makes the side's leader from its character id.</summary>
     public void SetupClass(int charaId)
     {
-        // the leader's parameter is of no card of the master: its card ids are 0, as scripted battles name the leader
-        var buildInfo = new BattleCardBase.BuildInfo(charaId, IsPlayer, null, new Wizard.CardParameter(LitJson.JsonMapper.ToObject("{}")), this, Opponent, -1, BattleMgr.BattleResourceMgr, BattleMgr.BattleCamera, null, true);
+        // the leader's parameter is of no card of the master: its card ids are 0, as scripted battles
+        // name the leader, with its character's class and a leader's life
+        ClassCharacterMasterData chara = GameMgr.GetIns().GetDataMgr().GetCharaPrmByCharaId(charaId);
+        var parameter = new Wizard.CardParameter(LitJson.JsonMapper.ToObject("{\"clan\":" + (chara != null ? (int)chara.clan : 0) + ",\"life\":" + ClassBattleCardBase.CLASS_MAX_LIFE + "}"));
+        var buildInfo = new BattleCardBase.BuildInfo(charaId, IsPlayer, null, parameter, this, Opponent, -1, BattleMgr.BattleResourceMgr, BattleMgr.BattleCamera, null, true);
         Class = new ClassBattleCardBase(buildInfo, charaId);
     }
 

@@ -1,0 +1,85 @@
+using System.Linq;
+using UnityEngine;
+using Wizard.Battle.Phase;
+using Wizard.Battle.Tutorial;
+using Wizard.BattleMgr;
+using Wizard.Tests.Screens;
+using Xunit;
+
+namespace Wizard.Tests.Story
+{
+    /// <summary>The story's first chapter of a class: its scenario leads to the class's tutorial battle.</summary>
+    public sealed class StoryTutorialBattleTests
+    {
+        private static TutorialAction CurrentAction(BattleManagerBase mgr)
+        {
+            return (TutorialAction)typeof(TutorialBattleMgrBase).GetField("currentAction", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(mgr);
+        }
+
+        /// <summary>
+        /// Section 1 chapter 1 of the first class: the scenario's end opens the battle with the
+        /// class's tutorial manager, whose first turn shows its pop-up, then asks for its card to
+        /// be played, then waits.
+        /// </summary>
+        [Fact]
+        public void TheFirstChaptersBattleIsItsClasssTutorialDrivenStepByStep()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                try
+                {
+                    // the card master (the tutorial's cards among them), as the first scene readies it,
+                    // and the container the tutorial's effects go in, made as the boot readies the game data
+                    bool isReady = false;
+                    CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
+                    Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
+                    GameMgr.GetIns().GetEffectMgr().InitTouchEffect();
+                    var info = new StoryInfoTask(false);
+                    info.SetParameter(1, 1);
+                    game.Session.ConnectOk(info);
+                    AreaSelectUI._selectSectionId = 1;
+                    AreaSelectUI.SetSelectStoryData(Wizard.Data.StoryInfo.DataList[0]);
+                    AreaSelectUI._selectStoryType = AreaSelectUI.StoryType.BeforeBattle;
+                    Assert.True(AreaSelectUI.IsClassTutorial);
+
+                    ScenarioUI scenario = game.Open<ScenarioUI>(UIManager.ViewScene.Scenario);
+                    GameObject background = PrefabBuilder.Get<GameObject>(scenario.Background, "_collider");
+                    UIManager ui = UIManager.GetInstance();
+                    Assert.True(PlayerLoop.RunUntil(() =>
+                    {
+                        if (ui.GetCurrentScene() == UIManager.ViewScene.Scenario && !ui.isFading() && !ui.IsLocked())
+                        {
+                            UICamera.Notify(background, "OnClick", null);
+                        }
+                        return BattleManagerBase.GetIns() is StoryTutorialElfBattleMgr && (BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase || BattleManagerBase.GetIns().BattlePlayer.Turn > 0);
+                    }, 60f));
+                    var mgr = BattleManagerBase.GetIns();
+                    if (mgr.GetCurrentPhase() is MulliganPhase)
+                    {
+                        mgr.MulliganSubmit();
+                    }
+
+                    // the first turn's pop-up, closed by its button
+                    DialogBase popup = null;
+                    Assert.True(PlayerLoop.RunUntil(() => (popup = ui.NowOpenDialog) != null && popup.GetNowScene() == DialogBase.DialogScene.WAIT, 30f));
+                    Assert.Equal(TutorialAction.ActionType.POPUP, CurrentAction(mgr).actionType);
+                    UICamera.Notify(popup.transform.Find("ButtonBase/Button1").gameObject, "OnClick", null);
+                    Assert.True(PlayerLoop.RunUntil(() => CurrentAction(mgr).actionType == TutorialAction.ActionType.PLAY && mgr.VfxMgr.IsEnd, 20f));
+
+                    // the card it names played as a card let go past the play line is: the script waits
+                    var card = mgr.BattlePlayer.HandCardList.First(c => c.BaseParameter.BaseCardId == CurrentAction(mgr).targetCardID1);
+                    mgr.TouchControl.RegisterTouchProcessor(mgr.TouchControl.CreateSetCardProcessor(card));
+                    Assert.True(PlayerLoop.RunUntil(() => CurrentAction(mgr).actionType == TutorialAction.ActionType.WAIT, 20f));
+                    Assert.Contains(card, mgr.BattlePlayer.InPlayCards);
+                }
+                finally
+                {
+                    GameMgr.GetIns().DestroyBattleManagements();
+                    AreaSelectUI.ResetStoryParameters();
+                    AreaSelectUI._selectSectionId = 1;
+                    Wizard.Data.StoryInfo.DataList.Clear();
+                }
+            }
+        }
+    }
+}
