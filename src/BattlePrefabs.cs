@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The battle's prefabs, built in code in their plainest working form: the host of the battle's
 /// coroutines, and the battle view with its loader, its control and the turn end button, the life
-/// pool icon, the deck card, the cameras and UI root the loader hands out. UIPrefabs registers them.
+/// pool icon, the deck card, the cameras and UI root the loader hands out, and a card's detail panel.
+/// UIPrefabs registers them.
 /// </summary>
 public static class BattlePrefabs
 {

@@ -79,7 +79,6 @@ namespace Start
                 {
                     return true;
                 }
-
                 if (dialog != null)
                 {
                     if (dialog.GetNowScene() == DialogBase.DialogScene.WAIT)
