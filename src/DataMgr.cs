@@ -538,7 +538,8 @@ public class DataMgr
 
 	public void SetMaintenanceCardIds(IEnumerable<int> cardIds)
 	{
-		m_MaintenanceCardIds = new HashSet<int>(cardIds);
+		// no list: no card is under maintenance
+		m_MaintenanceCardIds = cardIds != null ? new HashSet<int>(cardIds) : new HashSet<int>();
 	}
 
 	public bool IsMaintenanceCard(int cardId)

@@ -146,13 +146,7 @@ public static class ShopPrefabs
 	{
 		foreach (PackConfig pack in Data.PackInfo.dataList)
 		{
-			int id = pack.GetGachaIdForEffectResource();
-			PrefabBuilder.Provide(PackAssetPath("md_gachabox_" + id, Cute.ResourcesManager.AssetLoadPathType.PackBox), () => BuildPackBox("md_gachabox_" + id));
-			foreach (string effect in new[] { "gch_box_idle_1_", "gch_box_tap_1_", "gch_box_shine_1_" })
-			{
-				string name = effect + id;
-				PrefabBuilder.Provide(PackAssetPath(name, Cute.ResourcesManager.AssetLoadPathType.Effect2D), () => new GameObject(name));
-			}
+			ProvidePackBox(pack.GetGachaIdForEffectResource());
 		}
 		foreach (string effect in new[] { "cmn_gacha_stay_2", "cmn_gacha_stay_3", "cmn_gacha_stay_4", "cmn_gacha_move_1", "cmn_gacha_special_1" })
 		{
@@ -160,6 +154,17 @@ public static class ShopPrefabs
 			PrefabBuilder.Provide(PackAssetPath(name, Cute.ResourcesManager.AssetLoadPathType.Effect2D), () => new GameObject(name));
 		}
 		return PrefabBuilder.Filled<GachaObj>("GachaObj");
+	}
+
+	/// <summary>The box of the pack of the effects' id, with its idle, tap and shine effects.</summary>
+	internal static void ProvidePackBox(int id)
+	{
+		PrefabBuilder.Provide(PackAssetPath("md_gachabox_" + id, Cute.ResourcesManager.AssetLoadPathType.PackBox), () => BuildPackBox("md_gachabox_" + id));
+		foreach (string effect in new[] { "gch_box_idle_1_", "gch_box_tap_1_", "gch_box_shine_1_" })
+		{
+			string name = effect + id;
+			PrefabBuilder.Provide(PackAssetPath(name, Cute.ResourcesManager.AssetLoadPathType.Effect2D), () => new GameObject(name));
+		}
 	}
 
 	/// <summary>
@@ -250,7 +255,7 @@ public static class ShopPrefabs
 	}
 
 	/// <summary>The object of the script, its widgets and objects made for its serialized fields.</summary>
-	private static GameObject Build(Type type, string name, int depth)
+	internal static GameObject Build(Type type, string name, int depth)
 	{
 		GameObject root = new GameObject(name);
 		if (typeof(UIBase).IsAssignableFrom(type) || typeof(DialogBase).IsAssignableFrom(type))

@@ -304,7 +304,7 @@ public class UIBase_CardManager : MonoBehaviour
 	/// </summary>
 	public List<int> SortIDList(List<int> idList, CardMaster.CardMasterId masterId = CardMaster.CardMasterId.Default, bool isNewSort = false)
 	{
-		CardMaster master = CardMaster.GetInstance();
+		CardMaster master = CardMaster.GetInstance(masterId);
 		IOrderedEnumerable<int> sorted = isNewSort
 			? idList.OrderByDescending(id => id)
 			: idList.OrderBy(id => master.GetCardParameterFromId(id).Cost).ThenBy(id => id);

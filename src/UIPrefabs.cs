@@ -26,6 +26,7 @@ public static class UIPrefabs
 		SettingsPrefabs.Register();
 		GuidePrefabs.Register();
 		BattlePassPrefabs.Register();
+		SealedPrefabs.Register();
 	}
 
 	/// <summary>

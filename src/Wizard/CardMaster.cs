@@ -16,6 +16,8 @@ namespace Wizard
 		public enum CardMasterId
 		{
 			Default = 0,
+			/// <summary>The default cards and the sealed run's cards under their sealed ids.</summary>
+			Sealed = 1,
 		}
 
 		private static readonly Dictionary<CardMasterId, CardMaster> s_Instances = new Dictionary<CardMasterId, CardMaster>();
@@ -45,6 +47,26 @@ namespace Wizard
 					_cardIds.Add(parameter.CardId);
 				}
 				_parameters[parameter.CardId] = parameter;
+			}
+		}
+
+		/// <summary>
+		/// The source master's cards and, after them, the copies (cards under ids of their own).
+		/// </summary>
+		public CardMaster(CardMaster source, IEnumerable<CardParameter> copies)
+		{
+			_cardIds.AddRange(source._cardIds);
+			foreach (KeyValuePair<int, CardParameter> pair in source._parameters)
+			{
+				_parameters[pair.Key] = pair.Value;
+			}
+			foreach (CardParameter copy in copies)
+			{
+				if (!_parameters.ContainsKey(copy.CardId))
+				{
+					_cardIds.Add(copy.CardId);
+				}
+				_parameters[copy.CardId] = copy;
 			}
 		}
 

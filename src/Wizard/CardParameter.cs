@@ -199,6 +199,20 @@ namespace Wizard
 		}
 
 		/// <summary>
+		/// The card under an id of its own (a sealed card's): a kind of its own, shown as the card
+		/// it copies, phantom or not.
+		/// </summary>
+		public CardParameter CopyAs(int cardId, bool isPhantom)
+		{
+			CardParameter copy = (CardParameter)MemberwiseClone();
+			copy.CardId = cardId;
+			copy.BaseCardId = cardId;
+			copy.NormalCardId = cardId;
+			copy.IsPhantomCard = isPhantom;
+			return copy;
+		}
+
+		/// <summary>
 		/// Whether a deck of the format may hold the card: rotation takes the basic cards and the
 		/// card sets now in rotation, unlimited every card not banned from it, other formats any.
 		/// </summary>

@@ -4,12 +4,13 @@ namespace Wizard
 {
 	/// <summary>
 	/// The rules of each deck format. Rotation and the rotation to come share the rotation rules;
-	/// unlimited's rules hold for every other format, which draws on all cards.
+	/// sealed has its own; unlimited's rules hold for every other format, which draws on all cards.
 	/// </summary>
 	public static partial class FormatBehaviorManager
 	{
 		private static readonly IFormatBehavior s_Rotation = new RotationFormatBehavior();
 		private static readonly IFormatBehavior s_Unlimited = new UnlimitedFormatBehavior();
+		private static readonly IFormatBehavior s_Sealed = new SealedFormatBehavior();
 
 		public static IFormatBehavior GetDefaultBehaviour(Format format)
 		{
@@ -18,6 +19,8 @@ namespace Wizard
 			case Format.Rotation:
 			case Format.PreRotation:
 				return s_Rotation;
+			case Format.Sealed:
+				return s_Sealed;
 			default:
 				return s_Unlimited;
 			}

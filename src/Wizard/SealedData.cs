@@ -145,6 +145,7 @@ namespace Wizard
 					SealedCardInfo card = new SealedCardInfo(list[i]["card_id"].ToInt(), list[i].GetValueOrDefault<bool>("is_phantom", false), list[i].GetValueOrDefault<int>("number", 1));
 					_sealedCards[card.SealedCardId] = card;
 				}
+				SetSealedCardMaster();
 			}
 			JsonData deck;
 			if (isSetDeck && data.TryGetValue("deck_card_list", out deck) && deck != null)
@@ -158,6 +159,29 @@ namespace Wizard
 				DeckData.SetDeckClassID(SelectedClassId);
 				DeckData.SetCardIdList(cardIds, false);
 			}
+		}
+
+		/// <summary>The sealed card master: the default cards and the sealed cards owned under their sealed ids.</summary>
+		private void SetSealedCardMaster()
+		{
+			CardMaster master = CardMaster.GetInstance();
+			List<CardParameter> copies = new List<CardParameter>();
+			foreach (SealedCardInfo card in _sealedCards.Values)
+			{
+				CardParameter parameter = master.GetCardParameterFromId(card.OriginalCardId);
+				if (parameter != null)
+				{
+					copies.Add(parameter.CopyAs(card.SealedCardId, card.IsPhantom));
+				}
+			}
+			CardMaster.SetInstance(CardMaster.CardMasterId.Sealed, new CardMaster(master, copies));
+		}
+
+		/// <summary>The copies of the sealed card owned.</summary>
+		public int GetOwnSealedCardNum(int sealedCardId)
+		{
+			SealedCardInfo info;
+			return _sealedCards.TryGetValue(sealedCardId, out info) ? info.Number : 0;
 		}
 
 		public void SetDeckCompleted(JsonData data)

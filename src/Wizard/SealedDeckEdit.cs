@@ -94,6 +94,8 @@ namespace Wizard {
 			DeckCardEditUI.SetDeckEditParameter(SealedData.DeckData);
 			_deckEdit = NGUITools.AddChild(gameObject, _deckEditPrefab.gameObject).GetComponent<DeckCardEditUI>();
 			_deckEdit.OnChangeDeckCardNum += OnChangeDeckCardNum;
+			// the editor inside this screen is opened by it, as it is closed by it
+			_deckEdit.Open();
 			_dataManager = GameMgr.GetIns().GetDataMgr();
 			// Number of owned cards under maintenance. OnChangeDeckCardNum subtracts this from the
 			// deck maximum.

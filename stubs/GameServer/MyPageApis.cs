@@ -60,6 +60,7 @@ namespace GameServer
             sealedInfo["ticket_cost"] = SEALED_TICKET_COST;
             sealedInfo["crystal_daily_limit"] = 0;
             sealedInfo["crystal_daily_count"] = 0;
+            sealedInfo["card_pack_id_list"] = SealedCardPackIdList();
             data["sealed_info"] = sealedInfo;
 
             data["colosseum_info"] = ColosseumInfo(now);

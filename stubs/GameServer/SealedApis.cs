@@ -37,6 +37,29 @@ namespace GameServer
             _sessionApis.Add("arena_sealed/retire", SealedRetire);
             _sessionApis.Add("arena_sealed/finish", SealedFinish);
             _sessionApis.Add("arena_sealed/select_phantom_card", SealedSelectPhantomCard);
+            _sessionApis.Add("arena_sealed/pack_info", PackInfo);
+            _sessionApis["arena_sealed_battle/do_matching"] = (request, user) => DoMatching(request, user, "arena_sealed_battle");
+        }
+
+        /// <summary>
+        /// The card sets of a run's packs (the sealed arena's card_pack_id_list): the sets of the
+        /// packs on sale in turn, a pack each.
+        /// </summary>
+        public List<int> SealedCardPackIds()
+        {
+            List<int> sets = PackRows().Select(pack => (int)pack["card_set_id"]).Distinct().ToList();
+            List<int> ids = new List<int>();
+            for (int i = 0; i < SEALED_PACK_NUM && sets.Count > 0; i++)
+            {
+                ids.Add(sets[i % sets.Count]);
+            }
+            return ids;
+        }
+
+        /// <summary>The card sets of a run's packs as the home page names them.</summary>
+        public JsonArray SealedCardPackIdList()
+        {
+            return new JsonArray(SealedCardPackIds().Select(id => (JsonNode)id.ToString()).ToArray());
         }
 
         /// <summary>The whole run: entry, class, cards, deck and results.</summary>
@@ -113,12 +136,20 @@ namespace GameServer
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
+            // each pack of its card set's cards (all of the pool's when the set has none of them)
+            List<int> packSets = SealedCardPackIds();
             List<JsonObject> drawn = new List<JsonObject>();
             lock (s_Random)
             {
                 for (int i = 0; i < SEALED_PACK_NUM * SEALED_PACK_CARD_NUM; i++)
                 {
-                    drawn.Add(pool[s_Random.Next(pool.Count)]);
+                    int cardSetId = packSets.Count > 0 ? packSets[i / SEALED_PACK_CARD_NUM] : 0;
+                    List<JsonObject> packPool = pool.Where(card => card["card_set_id"] != null && (int)card["card_set_id"] == cardSetId).ToList();
+                    if (packPool.Count == 0)
+                    {
+                        packPool = pool;
+                    }
+                    drawn.Add(packPool[s_Random.Next(packPool.Count)]);
                 }
             }
             JsonObject phantom = pool.Where(card => (int)card["clan"] == classId)
@@ -149,7 +180,7 @@ namespace GameServer
             JsonObject data = new JsonObject();
             data["class_id"] = classId;
             data["gacha_card_list"] = gacha;
-            data["supply_list"] = new JsonArray();
+            // no supplies are given with the packs here, so no supply_list
             AddSealedCards(data, user.Sealed);
             return Result(OK, user, data);
         }
@@ -218,12 +249,21 @@ namespace GameServer
             return Result(OK, user, EndSealedRun(user));
         }
 
-        /// <summary>The run ends once all its battles are played.</summary>
+        /// <summary>The run ends once all its battles are played; a run ended already answers its result again.</summary>
         private JsonObject SealedFinish(Request request, User user)
         {
-            if (!user.Sealed.IsJoin || user.Sealed.IsRetire || user.Sealed.WinCount + user.Sealed.LoseCount < SEALED_BATTLE_NUM)
+            if (!user.Sealed.IsJoin || !user.Sealed.IsRetire && user.Sealed.WinCount + user.Sealed.LoseCount < SEALED_BATTLE_NUM)
             {
                 return Result(INVALID_PARAMETER, user, null);
+            }
+            if (user.Sealed.IsRetire)
+            {
+                // a run already ended (retired) answers its result again: the cards it offers, its rewards given
+                JsonObject data = new JsonObject();
+                data["reward_card_candidate_list"] = new JsonArray(user.Sealed.RewardCardCandidates.Select(id => (JsonNode)id).ToArray());
+                data["rewards"] = new JsonArray();
+                data["reward_list"] = new JsonArray();
+                return Result(OK, user, data);
             }
             return Result(OK, user, EndSealedRun(user));
         }

@@ -1,5 +1,5 @@
 // The start's way through the arena: the arena page of my page, the entries of take two and
-// sealed as far as the player's goods take them, and the colosseum: its period and details, its
+// sealed as far as the player's goods take them (sealed's run in Sealed.cs), and the colosseum: its period and details, its
 // free entry, deck, page, matching and retirement.
 using System;
 using UnityEngine;
@@ -236,29 +236,6 @@ namespace Start
 
         /// <summary>The picks of take two the way makes.</summary>
         private const int TWO_PICK_PICKS = 3;
-
-        /// <summary>
-        /// Sealed once entered: the entry made, the view it changes to (the sealed screen, whose
-        /// class the game here has not), by the footer back to the arena's new mode menu, and the
-        /// sealed button's resume of the run offered and cancelled.
-        /// </summary>
-        private static void SealedPlay(Route route, Player player)
-        {
-            route.Add(null, () => Wizard.Data.ArenaData.SealedMyPageResponseData != null && Wizard.Data.ArenaData.SealedData.IsJoin && !UIManager.GetInstance().IsLocked()
-                && !UIManager.GetInstance().isFading() && !Cute.Toolbox.NetworkManager.isConnect,
-                () => Console.WriteLine("sealed: entered; the view is " + UIManager.GetInstance().GetCurrentScene()));
-            route.Add(null, () => true, () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Arena));
-            route.ToNewModeMenu(player);
-            // the run under way: the sealed button offers its resume (which leads to the same screen), cancelled
-            MyPageTransitionButtonSealed button = null;
-            route.Add("tap on SealedButton again", () => (button = PrefabBuilder.Get<GameObject>(ArenaPage(), "_newModeMenuRoot").GetComponentInChildren<MyPageTransitionButtonSealed>()) != null
-                && Shows(button) && UIManager.GetInstance().NowOpenDialog == null,
-                () => player.Tap(button, "_button"));
-            DialogBase resume = null;
-            route.Add("sealed: its resume offered", () => (resume = WaitingDialog()) != null && resume.GetTitleLabelStr() == "Sealed_Resume_0001",
-                () => CloseDialog(player, resume));
-            route.Add(null, () => UIManager.GetInstance().NowOpenDialog == null);
-        }
 
         /// <summary>The way of paying the entry dialog's player can afford first, else crystals.</summary>
         private static string PayButton(ArenaCommonEntryDialog content)
