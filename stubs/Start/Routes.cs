@@ -51,6 +51,9 @@ namespace Start
                 case "arena":
                     route.Arena(player);
                     break;
+                case "colosseum":
+                    route.Colosseum(player);
+                    break;
                 case "settings":
                     route.Settings(player);
                     break;
@@ -71,6 +74,9 @@ namespace Start
                     break;
                 case "exchanges":
                     route.Exchanges(player);
+                    break;
+                case "quest":
+                    route.Quest(player);
                     break;
                 default:
                     throw new ArgumentException("no such way: " + name);
