@@ -200,7 +200,7 @@ namespace Wizard
 				return;
 			}
 			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
-			SystemText systemText = Data.SystemText;
+			// the class is confirmed before the run's packs are opened for it
 			DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
 			dialog.SetTitleLabel(GameMgr.GetIns().GetDataMgr().GetClanNameByKey(classId));
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
