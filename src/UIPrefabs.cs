@@ -28,6 +28,7 @@ public static class UIPrefabs
 		GuidePrefabs.Register();
 		BattlePassPrefabs.Register();
 		QuestPrefabs.Register();
+		SealedPrefabs.Register();
 	}
 
 	/// <summary>
