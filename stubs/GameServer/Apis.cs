@@ -121,11 +121,12 @@ namespace GameServer
 
         /// <summary>
         /// do_matching: waiting (3003) until a second player of the same API comes, then the
-        /// battle id and where its node server is (3004; 3007 for the one who waited).
+        /// battle id and where its node server is (3004; 3007 for the one who waited); the deck
+        /// played is the one given, else the user's of deck_no.
         /// </summary>
-        private JsonObject DoMatching(Request request, User user, string queue)
+        private JsonObject DoMatching(Request request, User user, string queue, Deck deck = null)
         {
-            Matchmaking.Entry entry = queue == "open_room_battle" ? _server.Matching.Find(user.ViewerId) : _server.Matching.DoMatching(user, queue, request.Int("deck_no"));
+            Matchmaking.Entry entry = queue == "open_room_battle" ? _server.Matching.Find(user.ViewerId) : _server.Matching.DoMatching(user, queue, request.Int("deck_no"), deck);
             JsonObject data = new JsonObject();
             bool matched = entry != null && entry.BattleId != null && _server.Matching.Opponent(user.ViewerId) != null;
             data["matching_state"] = !matched ? Matchmaking.MATCHING_WAITING : entry.IsOwner ? Matchmaking.MATCHING_SUCCEEDED_OWNER : Matchmaking.MATCHING_SUCCEEDED;

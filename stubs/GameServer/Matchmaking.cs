@@ -51,9 +51,10 @@ namespace GameServer
 
         /// <summary>
         /// A do_matching call: the player waits in the queue of its API until a second one comes;
-        /// then both are given the same new battle id (the first to wait owns the battle).
+        /// then both are given the same new battle id (the first to wait owns the battle). The deck
+        /// is the user's of the deck number, or the one given (an arena run's own deck).
         /// </summary>
-        public Entry DoMatching(User user, string queue, int deckNo)
+        public Entry DoMatching(User user, string queue, int deckNo, Deck deck = null)
         {
             lock (_lock)
             {
@@ -62,7 +63,7 @@ namespace GameServer
                 {
                     return entry;
                 }
-                entry = new Entry { ViewerId = user.ViewerId, Queue = queue, Deck = FindDeck(user, deckNo) };
+                entry = new Entry { ViewerId = user.ViewerId, Queue = queue, Deck = deck ?? FindDeck(user, deckNo) };
                 _entries[user.ViewerId] = entry;
                 Entry waiting = _entries.Values.FirstOrDefault(e => e != entry && e.Queue == queue && e.BattleId == null);
                 if (waiting != null)

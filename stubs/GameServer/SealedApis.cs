@@ -1,6 +1,7 @@
 // Stand-in for the game server's sealed arena: an entry paid in crystals, rupies or a ticket, a
 // class chosen, packs of that class's and neutral cards opened with a few phantom cards lent, a
-// deck built of them, and at the end one card chosen of the offered ones.
+// deck built of them, its battles matched against another run's player and their wins and losses
+// counted, and at the end one card chosen of the offered ones.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +39,48 @@ namespace GameServer
             _sessionApis.Add("arena_sealed/finish", SealedFinish);
             _sessionApis.Add("arena_sealed/select_phantom_card", SealedSelectPhantomCard);
             _sessionApis.Add("arena_sealed/pack_info", PackInfo);
-            _sessionApis["arena_sealed_battle/do_matching"] = (request, user) => DoMatching(request, user, "arena_sealed_battle");
+            _sessionApis["arena_sealed_battle/do_matching"] = SealedBattleDoMatching;
+            _sessionApis["arena_sealed_battle/finish"] = SealedBattleFinish;
+        }
+
+        /// <summary>The run's battle matched against another player of a sealed run, with the run's deck; a run without a whole deck is refused.</summary>
+        private JsonObject SealedBattleDoMatching(Request request, User user)
+        {
+            if (!user.Sealed.IsJoin || user.Sealed.IsRetire || user.Sealed.DeckCardIds.Count != DECK_CARD_NUM
+                || user.Sealed.WinCount + user.Sealed.LoseCount >= SEALED_BATTLE_NUM)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            Deck deck = new Deck { ClassId = user.Sealed.ClassId, CardIds = user.Sealed.DeckCardIds.Select(id => Math.Abs(id) - SealedRun.SEALED_CARD_ID_OFFSET).ToList() };
+            return DoMatching(request, user, "arena_sealed_battle", deck);
+        }
+
+        /// <summary>
+        /// The result of the run's battle the server paired: its win or loss added to the run; a
+        /// battle not paired (or already reported) and a run with all its battles played are refused.
+        /// </summary>
+        private JsonObject SealedBattleFinish(Request request, User user)
+        {
+            Matchmaking.Entry battle = _server.Matching.Find(user.ViewerId);
+            if (!user.Sealed.IsJoin || user.Sealed.IsRetire || battle == null || battle.Queue != "arena_sealed_battle" || battle.BattleId == null
+                || user.Sealed.WinCount + user.Sealed.LoseCount >= SEALED_BATTLE_NUM)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonObject answer = Finishes.Finish(request, user, 0);
+            bool isWin = (int)answer["data"]["battle_result"] == BattleFinish.RESULT_WIN;
+            _server.Users.Update(user, u =>
+            {
+                if (isWin)
+                {
+                    u.Sealed.WinCount++;
+                }
+                else
+                {
+                    u.Sealed.LoseCount++;
+                }
+            });
+            return answer;
         }
 
         /// <summary>

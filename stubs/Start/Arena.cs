@@ -178,22 +178,30 @@ namespace Start
 
         /// <summary>
         /// The colosseum's page: its battle button to the matching (the server stand-in has no
-        /// second player of the colosseum waiting), the matching cancelled back to the page, then
-        /// the run retired: its reward box opened and its rewards, the entries left, and back to
-        /// my page.
+        /// second player of the colosseum waiting), the matching cancelled back to the page (unless
+        /// not to match), then the run retired: its reward box opened and its rewards, the entries
+        /// left, and back to my page.
         /// </summary>
         private static void ColosseumPlay(Route route, Player player, Func<ColosseumUI> page)
         {
-            route.Add("tap on the colosseum's battle", () => true, () => player.Tap(PrefabBuilder.Get<NguiObjs>(page(), "BattleBtnObj").buttons[0]));
-            RankMatchUI matching = null;
-            route.Add("colosseum: matching", () => IsAt(UIManager.ViewScene.RankMatch) && (matching = UnityEngine.Object.FindObjectOfType<RankMatchUI>()) != null
-                && Shows(PrefabBuilder.Get<UIButton>(matching, "CancelButton")) && !UIManager.GetInstance().isFading()
-                && Wizard.Data.DoMatchingDetail.data.matchingState != 0,
-                () =>
-                {
-                    Console.WriteLine("colosseum: the matching's state " + Wizard.Data.DoMatchingDetail.data.matchingState + "; tap on its cancel");
-                    player.Tap(PrefabBuilder.Get<UIButton>(matching, "CancelButton"));
-                });
+            ColosseumPlay(route, player, page, true);
+        }
+
+        private static void ColosseumPlay(Route route, Player player, Func<ColosseumUI> page, bool match)
+        {
+            if (match)
+            {
+                route.Add("tap on the colosseum's battle", () => true, () => player.Tap(PrefabBuilder.Get<NguiObjs>(page(), "BattleBtnObj").buttons[0]));
+                RankMatchUI matching = null;
+                route.Add("colosseum: matching", () => IsAt(UIManager.ViewScene.RankMatch) && (matching = UnityEngine.Object.FindObjectOfType<RankMatchUI>()) != null
+                    && Shows(PrefabBuilder.Get<UIButton>(matching, "CancelButton")) && !UIManager.GetInstance().isFading()
+                    && Wizard.Data.DoMatchingDetail.data.matchingState != 0,
+                    () =>
+                    {
+                        Console.WriteLine("colosseum: the matching's state " + Wizard.Data.DoMatchingDetail.data.matchingState + "; tap on its cancel");
+                        player.Tap(PrefabBuilder.Get<UIButton>(matching, "CancelButton"));
+                    });
+            }
             ColosseumUI colosseum = null;
             route.Add("colosseum: the matching cancelled", () => IsAt(UIManager.ViewScene.Colosseum) && (colosseum = ColosseumUI.GetInstance()) != null
                 && colosseum.Step == ColosseumUI.STEP.BATTLE && !UIManager.GetInstance().isFading() && !Cute.Toolbox.NetworkManager.isConnect,

@@ -11,9 +11,10 @@ namespace Start
         /// <summary>
         /// From the battle page to the arena page's colosseum card: its entry (free the first
         /// time), the first deck that may be played registered, the colosseum's page; then its
-        /// battle against another player of the same server and back to my page.
+        /// battle against another player of the same server and back to my page (or what the page
+        /// goes on to: then).
         /// </summary>
-        private void Colosseum(Player player)
+        private void Colosseum(Player player, Action<Route, Player, Func<ColosseumUI>> then = null)
         {
             MyPageItemArena arena = null;
             Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete,
@@ -26,7 +27,7 @@ namespace Start
             ColosseumEntry colosseum = null;
             Add("the colosseum shows", () => (colosseum = PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").GetComponent<ColosseumEntry>()) != null
                 && Shows(colosseum) && !Cute.Toolbox.NetworkManager.isConnect);
-            ColosseumEnter(player, () => colosseum, ColosseumBattle);
+            ColosseumEnter(player, () => colosseum, then ?? ColosseumBattle);
         }
 
         /// <summary>

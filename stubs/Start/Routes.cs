@@ -54,6 +54,9 @@ namespace Start
                 case "colosseum":
                     route.Colosseum(player);
                     break;
+                case "sealed-match":
+                    route.SealedMatch(player);
+                    break;
                 case "settings":
                     route.Settings(player);
                     break;

@@ -15,9 +15,15 @@ namespace Start
         /// <summary>
         /// Sealed once entered: its lobby's class choice, left by the header for the arena page and
         /// the run resumed by the sealed button; a class chosen, the packs opened, the deck built
-        /// and saved, the matching and its cancel, the retirement, a card chosen and the rewards.
+        /// and saved, the matching and its cancel, the retirement, a card chosen and the rewards
+        /// (or from the battle's tap on, its battle: battle).
         /// </summary>
         private static void SealedPlay(Route route, Player player)
+        {
+            SealedPlay(route, player, null);
+        }
+
+        private static void SealedPlay(Route route, Player player, Action<Route, Player> battle)
         {
             SealedUI lobby = null;
             Func<SealedUI.STEP, bool> lobbyAt = step => IsAt(UIManager.ViewScene.Sealed) && (lobby = SealedUI.GetInstance()) != null && lobby.Step == step
@@ -92,6 +98,11 @@ namespace Start
                     + ", wins " + PrefabBuilder.Get<UILabel>(lobby, "_winLabel").text + ", losses " + PrefabBuilder.Get<UILabel>(lobby, "_loseLabel").text);
                 player.Tap(lobby, "_battleButton");
             });
+            if (battle != null)
+            {
+                battle(route, player);
+                return;
+            }
             RankMatchUI matching = null;
             route.Add("sealed: matching", () => IsAt(UIManager.ViewScene.RankMatch) && (matching = UnityEngine.Object.FindObjectOfType<RankMatchUI>()) != null
                 && Shows(PrefabBuilder.Get<UIButton>(matching, "CancelButton")) && Wizard.Data.DoMatchingDetail.data.matchingState != 0,
