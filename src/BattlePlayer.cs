@@ -7,7 +7,7 @@ public class BattlePlayer : BattlePlayerBase
 {
     public BattlePlayer(BattleManagerBase battleMgr) : base(battleMgr, true)
     {
-        BattleView = new NullPlayerView();
+        BattleView = new DetailPanelPlayerView();
     }
 
     public IPlayerView PlayerBattleView { get { return BattleView as IPlayerView; } }

@@ -152,7 +152,7 @@ namespace Wizard.Battle.View
         public void HideDetailPanel() { }
         public void ShowTurnEndDialog(GameObject return_obj = null) { }
         public void UpdateTurnEndPulseEffect(){ }
-        public void CallOnOpenEvolveDialoguePanel(){ OnOpenEvolveDialoguePanel?.Invoke(); }
+        public void CallOnOpenEvolveDialoguePanel(){ }
         /// <summary>
         /// These settable flags keep whatever is written, so state set by callers reads back
         /// unchanged even though nothing is shown.
@@ -180,15 +180,10 @@ namespace Wizard.Battle.View
         }
 
         /// <summary>
-        /// The card is shown on the battle's detail panel as it is; the texture option, the robbed
-        /// buffs and the divergenceId are not used.
+        /// The divergenceId default is only used to fill the signature; the body ignores all
+        /// arguments.
         /// </summary>
-        public void ShowDetailPanel(BattleManagerBase battleMgrBase, OperateMgr operateMgr, BattleCardBase card, DetailPanelControl.ShowRequest showRequest, BattleLogItem.CardTextureOption textureOption = BattleLogItem.CardTextureOption.Null, bool isRobBuff = false, string divergenceId = "")
-        {
-            // the battle's detail panel still shows the card (its evolve button is a tutorial's step)
-            OnOpenDetailPanel?.Invoke();
-            battleMgrBase.DetailMgr.DetailPanelControl.Show(battleMgrBase, operateMgr, card, showRequest);
-        }
+        public void ShowDetailPanel(BattleManagerBase battleMgrBase, OperateMgr operateMgr, BattleCardBase card, DetailPanelControl.ShowRequest showRequest, BattleLogItem.CardTextureOption textureOption = BattleLogItem.CardTextureOption.Null, bool isRobBuff = false, string divergenceId = "") { }
 
         public BattleCardBase GetDetailCard() { return null; }
         public void ResetTouchable() { }
@@ -224,7 +219,11 @@ namespace Wizard.Battle.View
             remove {}
         }
 
-        public event System.Action OnOpenEvolveDialoguePanel;
+        public event System.Action OnOpenEvolveDialoguePanel
+        {
+            add {}
+            remove {}
+        }
 
         public event System.Action OnLockOn
         {
@@ -238,7 +237,11 @@ namespace Wizard.Battle.View
             remove {}
         }
 
-        public event System.Action OnOpenDetailPanel;
+        public event System.Action OnOpenDetailPanel
+        {
+            add { }
+            remove { }
+        }
 
         public event System.Action OnMoveOverPlayLine
         {
