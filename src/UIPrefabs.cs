@@ -29,6 +29,7 @@ public static class UIPrefabs
 		BattlePassPrefabs.Register();
 		QuestPrefabs.Register();
 		SealedPrefabs.Register();
+		RoomPrefabs.Register();
 	}
 
 	/// <summary>

@@ -480,6 +480,7 @@ public static class UIViewPrefabs
 		if (item is MyPageItemBattle)
 		{
 			PrefabBuilder.Set(item, "_cardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>());
+			RoomPrefabs.AddBattlePageParts(item as MyPageItemBattle);
 		}
 		if (item is MyPageItemShop)
 		{

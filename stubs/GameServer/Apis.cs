@@ -108,6 +108,7 @@ namespace GameServer
             AddEventApis();
             AddBattlePassApis();
             AddSpotCardApis();
+            AddRoomApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

@@ -19,7 +19,7 @@ namespace GameServer
     ///   alive the keep-alive (Gungnir): answered with both sides' connection states and the last
     ///         pubSeq had; after a reconnection, what the client missed follows as Resume.
     /// </summary>
-    public sealed class NodeBattles
+    public sealed partial class NodeBattles
     {
         /// <summary>How long an opponent who lost its connection counts as waiting before offline.</summary>
         public static readonly TimeSpan OfflineAfter = TimeSpan.FromSeconds(30);
@@ -203,6 +203,10 @@ namespace GameServer
                 case "PingStat":
                     break;
                 default:
+                    if (HandleRoom(player, uri, message, sends))
+                    {
+                        break;
+                    }
                     if (uri == "Swap")
                     {
                         player.Swapped = true;

@@ -81,6 +81,9 @@ namespace Start
                 case "quest":
                     route.Quest(player);
                     break;
+                case "room":
+                    route.Room(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }

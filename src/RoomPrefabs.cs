@@ -1,0 +1,66 @@
+using UnityEngine;
+using Wizard;
+using Wizard.RoomMatch;
+
+/// <summary>
+/// The room (private match) built in code in its plainest working form: the room view, whose root
+/// holds the room of one deck (Bo1) with the owner's and the opponent's displays, and the rule
+/// select window of the room's creation.
+/// </summary>
+public static class RoomPrefabs
+{
+	/// <summary>The room's backdrop (RoomBase's), its picture's size and its effect.</summary>
+	private const string BG_IMAGE = "bg_mausoleum_1_1";
+	private const int BG_WIDTH = 2048;
+	private const int BG_HEIGHT = 1024;
+	private const string BG_EFFECT = "scn_bg_mausoleum_1";
+
+	public static void Register()
+	{
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Room, BuildRoom);
+		PrefabBuilder.Provide(RoomRuleSelectDialog.ROOM_PREFAB_PATH_BASE_RULE, () => PrefabBuilder.Filled<RoomRuleSelectDialog>("RoomRuleSelectWindow"));
+	}
+
+	/// <summary>The battle page's offline room buttons, each a button of its own (its sprite and label).</summary>
+	public static void AddBattlePageParts(MyPageItemBattle page)
+	{
+		foreach (string name in new[] { "_offlineCreateButton", "_offlineJoinButton", "_offlineWatchButton" })
+		{
+			Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(page, name));
+			PrefabBuilder.Set(page, name, PrefabBuilder.Button(page.gameObject, name).gameObject);
+		}
+	}
+
+	/// <summary>The room view: its root and the room of one deck it puts under itself.</summary>
+	private static GameObject BuildRoom()
+	{
+		GameObject root = new GameObject(UIManager.ViewScene.Room.ToString());
+		root.SetActive(false);
+		root.AddComponent<UIPanel>();
+		RoomRoot room = root.AddComponent<RoomRoot>();
+		PrefabBuilder.Set(room, "_roomSingleDeckPrefab", BuildBo1());
+		// the room's backdrop: its picture, blank, and its effect, an object without art
+		Cute.ResourcesManager resources = Cute.Toolbox.ResourcesManager;
+		Resources.Provide(resources.GetAssetTypePath(BG_IMAGE, Cute.ResourcesManager.AssetLoadPathType.StoryBackground, false), () => new Texture2D(BG_WIDTH, BG_HEIGHT));
+		PrefabBuilder.Provide(resources.GetAssetTypePath(BG_EFFECT, Cute.ResourcesManager.AssetLoadPathType.Effect2D, false), () => new GameObject(BG_EFFECT));
+		return root;
+	}
+
+	/// <summary>The room of one deck: its ready buttons, room id, deck button and the players' displays.</summary>
+	private static GameObject BuildBo1()
+	{
+		GameObject root = new GameObject("RoomBo1");
+		RoomBo1UI room = root.AddComponent<RoomBo1UI>();
+		PrefabBuilder.Set(room, "_playerDisplayPrefab", PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("PlayerDisplay"));
+		PrefabBuilder.Set(room, "_enemyDisplayPrefab", PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("EnemyDisplay"));
+		PrefabBuilder.Set(room, "_CardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>().gameObject);
+		PrefabBuilder.Set(room, "_DeckViewPrefab", ShopPrefabs.BuildPart<UICardList>().gameObject);
+		// the ready and cancel buttons, and the deck button, are buttons with their labels
+		GameObject readyRoot = PrefabBuilder.Child(root, "ReadyButtons");
+		PrefabBuilder.Set(room, "m_btnReady", PrefabBuilder.Button(readyRoot, "m_btnReady").GetComponent<UISprite>());
+		PrefabBuilder.Set(room, "m_btnCancelReady", PrefabBuilder.Button(readyRoot, "m_btnCancelReady").GetComponent<UISprite>());
+		PrefabBuilder.Set(room, "_deckButton", PrefabBuilder.Button(root, "_deckButton").gameObject);
+		PrefabBuilder.Fill(room);
+		return root;
+	}
+}
