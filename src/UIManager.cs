@@ -407,6 +407,14 @@ public partial class UIManager : MonoBehaviour
 		{
 			param = new ChangeViewSceneParam();
 		}
+		// A room left for another screen (not its battle) is closed or left first, once the player agrees.
+		Wizard.RoomMatch.RoomRoot room = _currentScene == ViewScene.Room && scene != ViewScene.Room && scene != ViewScene.Battle
+			&& Wizard.RoomMatch.RoomBase.IsConnectControllerActive() ? GetUIBase(ViewScene.Room) as Wizard.RoomMatch.RoomRoot : null;
+		if (room != null)
+		{
+			room.CreateChangeSceneDialog(scene, param);
+			return;
+		}
 		if (sceneParam != null)
 		{
 			_sceneParams[scene] = sceneParam;

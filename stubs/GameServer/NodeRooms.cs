@@ -1,5 +1,5 @@
 // Stand-in for the game's node (realtime) server, its rooms (private matches): the owner makes a
-// room under its battle id, a guest enters it, and what one says in the room goes to the other.
+// room under its battle id, a guest enters it, and what one says in the room goes to the other (the one who closes or leaves is told it is done).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -60,10 +60,12 @@ namespace GameServer
                     Player other = room != null ? room.FirstOrDefault(p => p != player) : null;
                     if (other != null)
                     {
-                        JsonObject relayed = (JsonObject)message.DeepClone();
-                        relayed.Remove("pubSeq");
-                        relayed.Remove("try");
-                        Queue(other, relayed, sends);
+                        Queue(other, Relayed(message, false), sends);
+                    }
+                    // the one who closes or leaves is told it is done
+                    if (uri == "Release" || uri == "Leave")
+                    {
+                        Queue(player, Relayed(message, true), sends);
                     }
                     if (room != null && (uri == "Release" || uri == "Leave"))
                     {
@@ -79,6 +81,17 @@ namespace GameServer
                     break;
             }
             return true;
+        }
+
+        /// <summary>A room's message as the other player (or, isSelf, the sender) is sent it, done (resultCode).</summary>
+        private static JsonObject Relayed(JsonObject message, bool isSelf)
+        {
+            JsonObject relayed = (JsonObject)message.DeepClone();
+            relayed.Remove("pubSeq");
+            relayed.Remove("try");
+            relayed["resultCode"] = ROOM_SUCCESS;
+            relayed["isSelf"] = isSelf ? 1 : 0;
+            return relayed;
         }
 
         private List<Player> RoomOf(Player player)

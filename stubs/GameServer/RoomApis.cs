@@ -1,5 +1,6 @@
 // Stand-in for the game server's room (private match) APIs beside making and entering a room: the
-// owner closes its room, a guest leaves it.
+// deck chosen in a room, the owner closing its room, a guest leaving it.
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -10,6 +11,7 @@ namespace GameServer
         {
             _sessionApis["open_room/close_room"] = CloseRoom;
             _sessionApis["open_room/leave_room"] = LeaveRoom;
+            _sessionApis["open_room_battle/set_deck"] = SetRoomDeck;
         }
 
         /// <summary>The owner closes its room: the room and whoever was in it are gone from the matching.</summary>
@@ -21,6 +23,20 @@ namespace GameServer
                 _server.Matching.Finish(guest.ViewerId);
             }
             _server.Matching.Finish(user.ViewerId);
+            return Result(OK, user, new JsonObject());
+        }
+
+        /// <summary>The deck chosen in the room (its number, or a default deck's) is the one its battle is played with.</summary>
+        private JsonObject SetRoomDeck(Request request, User user)
+        {
+            Matchmaking.Entry entry = _server.Matching.Find(user.ViewerId);
+            int deckNo = request.Int("deck_no");
+            Deck deck = user.Decks.FirstOrDefault(d => d.DeckNo == deckNo) ?? _server.Matching.DefaultDeck(deckNo);
+            if (entry == null || deck == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            entry.Deck = deck;
             return Result(OK, user, new JsonObject());
         }
 
