@@ -19,6 +19,7 @@ public static class RoomPrefabs
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Room, BuildRoom);
 		PrefabBuilder.Provide(RoomRuleSelectDialog.ROOM_PREFAB_PATH_BASE_RULE, () => PrefabBuilder.Filled<RoomRuleSelectDialog>("RoomRuleSelectWindow"));
+		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "IdInput", BuildIdInput);
 	}
 
 	/// <summary>The battle page's offline room buttons, each a button of its own (its sprite and label).</summary>
@@ -29,6 +30,40 @@ public static class RoomPrefabs
 			Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(page, name));
 			PrefabBuilder.Set(page, name, PrefabBuilder.Button(page.gameObject, name).gameObject);
 		}
+	}
+
+	/// <summary>The digits a room's id has (the battle page's id input's).</summary>
+	private const int ROOM_ID_DIGITS = 5;
+
+	/// <summary>
+	/// The id input of a dialog: a button of each digit (named by its digit, which a tap types),
+	/// the clear and paste buttons, and the id's digits, a label each, as one layout.
+	/// </summary>
+	private static GameObject BuildIdInput()
+	{
+		GameObject root = new GameObject("IdInput");
+		root.AddComponent<UIPanel>();
+		IDInput input = root.AddComponent<IDInput>();
+		GameObject pad = PrefabBuilder.Child(root, "Pad");
+		UIButton[] digits = new UIButton[10];
+		for (int i = 0; i < digits.Length; i++)
+		{
+			digits[i] = PrefabBuilder.Button(pad, i.ToString(), i.ToString());
+		}
+		PrefabBuilder.Set(input, "m_InputBtns", digits);
+		IDInput.LayoutSet layout = new IDInput.LayoutSet();
+		layout._root = PrefabBuilder.Child(root, "Digits");
+		layout._label = new UILabel[ROOM_ID_DIGITS];
+		for (int i = 0; i < layout._label.Length; i++)
+		{
+			layout._label[i] = PrefabBuilder.Label(layout._root, "Digit" + i, "_");
+		}
+		PrefabBuilder.Set(input, "_layoutSet", new[] { layout });
+		PrefabBuilder.Fill(input);
+		// the dialog it is put in is set by who makes it, not part of the input
+		Object.DestroyImmediate(input._CurrentDialogBase.gameObject);
+		input._CurrentDialogBase = null;
+		return root;
 	}
 
 	/// <summary>The room view: its root and the room of one deck it puts under itself.</summary>

@@ -43,6 +43,8 @@ namespace GameServer
         private readonly Dictionary<int, Entry> _entries = new Dictionary<int, Entry>();
         private readonly Random _random = new Random();
         private int _nextBattleId = 100001;
+        /// <summary>A room's id has five digits, as the client's id input takes it.</summary>
+        private int _nextRoomId = 10001;
 
         public Matchmaking(UserStore users)
         {
@@ -80,7 +82,7 @@ namespace GameServer
             lock (_lock)
             {
                 Entry entry = new Entry { ViewerId = user.ViewerId, Queue = "room", Deck = FindDeck(user, deckNo), IsOwner = true, Seed = _random.Next(1, int.MaxValue) };
-                entry.BattleId = (_nextBattleId++).ToString();
+                entry.BattleId = (_nextRoomId++).ToString();
                 _entries[user.ViewerId] = entry;
                 return entry;
             }

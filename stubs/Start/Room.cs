@@ -9,6 +9,9 @@ namespace Start
 {
     public sealed partial class Route
     {
+        /// <summary>Seconds a guest stays in the room with its deck before it leaves.</summary>
+        private const float ROOM_STAY = 5f;
+
         /// <summary>
         /// The battle page's room match: its create button, the normal battle and the rule
         /// dialog's create button (the rules as offered); the room view shows the room's id and
@@ -16,6 +19,14 @@ namespace Start
         /// its header's back button and its question, back to my page.
         /// </summary>
         private void Room(Player player)
+        {
+            RoomCreate(player);
+            RoomDeck(player);
+            RoomLeave(player);
+        }
+
+        /// <summary>The battle page's room creation: its create button, the normal battle, the rule dialog's create; the room shown with its id.</summary>
+        private void RoomCreate(Player player)
         {
             MyPageItemBattle page = null;
             Add("tap on the room match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null && IsAt(UIManager.ViewScene.MyPage)
@@ -33,18 +44,89 @@ namespace Start
             Add("the room shows", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("room id: " + room.m_labelRoomID.text + "; " + RoomSide(room, "_roomSingleDeckDisplayPlayer")
                     + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "awaited")));
-            Add("tap on the room's deck button", () => true, () => player.Tap(PrefabBuilder.Get<GameObject>(room, "_deckButton").transform));
+        }
+
+        /// <summary>The room's deck button, the first deck that may be played and its confirmation.</summary>
+        private void RoomDeck(Player player)
+        {
+            RoomBase room = null;
+            Add("tap on the room's deck button", () => (room = RoomBase.GetInstance()) != null, () => player.Tap(PrefabBuilder.Get<GameObject>(room, "_deckButton").transform));
             Wizard.DeckListMenuUI decks = null;
             Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
                 () => player.Tap(FirstDeck(decks)));
             Add("the room's deck", () => IsAt(UIManager.ViewScene.Room) && UIManager.GetInstance().NowOpenDialog == null && RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null,
                 () => Console.WriteLine("the room's deck: " + RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck.GetDeckName() + " (class "
                     + RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck.GetDeckClassID() + "); ready button " + (PrefabBuilder.Get<UISprite>(room, "m_btnReady").GetComponent<UIButton>().isEnabled ? "enabled" : "disabled")));
-            Add(null, () => true, () => Back(player, UIManager.GetInstance()._Footer));
+        }
+
+        /// <summary>The room left by its header's back button and its question; my page.</summary>
+        private void RoomLeave(Player player)
+        {
+            Add(null, () => IsAt(UIManager.ViewScene.Room) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
             DialogBase leave = null;
             Add("leave the room", () => (leave = UIManager.GetInstance().NowOpenDialog) != null && leave.GetNowScene() == DialogBase.DialogScene.WAIT,
                 () => player.Tap(leave.transform.Find("ButtonBase/Button1")));
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && !RoomBase.IsConnectControllerActive());
+        }
+
+        /// <summary>
+        /// A room's battle between two clients of one server: the first (no ROOM_ID) makes the
+        /// room as the room way does, prints its id and, its deck chosen, waits for the
+        /// opponent; the second, given the id in ROOM_ID, taps the battle page's room join
+        /// button, types the id into the game's id input and enters. Each sees the other in the
+        /// room; the guest leaves the room, the owner is told and leaves it too; back to my page.
+        /// </summary>
+        private void RoomMatch(Player player)
+        {
+            // ROOM_ID: the room the second client enters (the first client prints it)
+            string roomId = Environment.GetEnvironmentVariable("ROOM_ID");
+            if (string.IsNullOrEmpty(roomId))
+            {
+                RoomCreate(player);
+                RoomDeck(player);
+                Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && RoomBase.GetInstance().IsExistOppo,
+                    () => Console.WriteLine("the room's opponent: " + RoomSide(RoomBase.GetInstance(), "_roomSingleDeckDisplayEnemy")));
+                DialogBase told = null;
+                Add("the opponent left: close", () => (told = UIManager.GetInstance().NowOpenDialog) != null && told.GetNowScene() == DialogBase.DialogScene.WAIT && !RoomBase.GetInstance().IsExistOppo,
+                    () => player.Tap(told.transform.Find("ButtonBase/Button1")));
+            }
+            else
+            {
+                RoomJoin(player, roomId);
+                RoomDeck(player);
+                // the owner sees the guest a while before it goes
+                float decidedAt = 0f;
+                Add(null, () => true, () => decidedAt = Time.time);
+                Add("a while in the room", () => Time.time - decidedAt > ROOM_STAY);
+            }
+            RoomLeave(player);
+        }
+
+        /// <summary>The battle page's room join button, the id typed digit by digit into the game's id input, and its decide button.</summary>
+        private void RoomJoin(Player player, string roomId)
+        {
+            MyPageItemBattle page = null;
+            Add("tap on the room match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null && IsAt(UIManager.ViewScene.MyPage)
+                && !PrefabBuilder.Get<MyPageCardPanelAnimation>(page, "_cardMove").IsCardMoving,
+                () => player.Tap(page, "_roomMatchButton"));
+            Add("tap on the room's join button", () => Shows(PrefabBuilder.Get<UIButton>(page, "_roomJoinButton")) && PrefabBuilder.Get<UIButton>(page, "_roomJoinButton").isEnabled,
+                () => player.Tap(page, "_roomJoinButton"));
+            IDInput input = null;
+            Add("type the room id " + roomId, () => (input = UnityEngine.Object.FindObjectOfType<IDInput>()) != null && UIManager.GetInstance().NowOpenDialog != null
+                && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () =>
+                {
+                    foreach (char digit in roomId)
+                    {
+                        player.Tap(Array.Find(PrefabBuilder.Get<UIButton[]>(input, "m_InputBtns"), b => b.name == digit.ToString()));
+                    }
+                });
+            Add("tap on the id's decide button", () => input.InputID == roomId,
+                () => player.Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1")));
+            RoomBase room = null;
+            Add("the room shows", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("room id: " + room.m_labelRoomID.text + "; " + RoomSide(room, "_roomSingleDeckDisplayPlayer")
+                    + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "awaited")));
         }
 
         /// <summary>A side of the room as its display shows it: the player's name and whether owner or guest.</summary>

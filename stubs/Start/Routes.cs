@@ -84,6 +84,9 @@ namespace Start
                 case "room":
                     route.Room(player);
                     break;
+                case "room-match":
+                    route.RoomMatch(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
