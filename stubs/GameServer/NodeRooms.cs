@@ -112,8 +112,9 @@ namespace GameServer
             profile["countryCode"] = "";
             profile["rank"] = 1;
             profile["maxRank"] = 1;
-            profile["isGuildMember"] = Text(entry, "isGuildMember") == "1" || Text(entry, "isGuildMember") == "true" ? 1 : 0;
-            profile["isGuildJoined"] = Text(entry, "isGuildJoined") == "1" || Text(entry, "isGuildJoined") == "true" ? 1 : 0;
+            // the guild's flags are true or false, as the guest sent them
+            profile["isGuildMember"] = Text(entry, "isGuildMember") == "true";
+            profile["isGuildJoined"] = Text(entry, "isGuildJoined") == "true";
             profile["oppoId"] = guest.ViewerId;
             profile["isOfficial"] = 0;
             profile["isFriend"] = Text(entry, "isFriend") == "1" ? 1 : 0;

@@ -87,8 +87,13 @@ namespace Start
                 Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && RoomBase.GetInstance().IsExistOppo,
                     () => Console.WriteLine("the room's opponent: " + RoomSide(RoomBase.GetInstance(), "_roomSingleDeckDisplayEnemy")));
                 DialogBase told = null;
+                // the room's notice has its close button alone
                 Add("the opponent left: close", () => (told = UIManager.GetInstance().NowOpenDialog) != null && told.GetNowScene() == DialogBase.DialogScene.WAIT && !RoomBase.GetInstance().IsExistOppo,
-                    () => player.Tap(told.transform.Find("ButtonBase/Button1")));
+                    () =>
+                    {
+                        Transform button = told.transform.Find("ButtonBase/Button1");
+                        player.Tap(button.gameObject.activeInHierarchy ? button : told.transform.Find("CloseButton"));
+                    });
             }
             else
             {
