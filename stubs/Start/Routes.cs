@@ -81,6 +81,12 @@ namespace Start
                 case "quest":
                     route.Quest(player);
                     break;
+                case "room":
+                    route.Room(player);
+                    break;
+                case "room-match":
+                    route.RoomMatch(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
