@@ -70,7 +70,7 @@ namespace Start
         }
 
         /// <summary>
-        /// A room's battle between two clients of one server: the first (no ROOM_ID) makes the
+        /// A room between two clients of one server: the first (no ROOM_ID) makes the
         /// room as the room way does, prints its id and, its deck chosen, waits for the
         /// opponent; the second, given the id in ROOM_ID, taps the battle page's room join
         /// button, types the id into the game's id input and enters. Each sees the other in the
