@@ -17,7 +17,6 @@ public static class ScreenPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mission, BuildMission);
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "OptionSetting", () => BuildSetting("OptionSetting"));
 		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "Setting", () => BuildSetting("Setting"));
-		PrefabBuilder.Provide(UIManager.DIALOG_PREFAB_ROOT + "ReplayDialog", () => Filled<ReplayDialog>("ReplayDialog").gameObject);
 		PrefabBuilder.Provide("UI/FilteringNtHonourSelection", () => Filled<FilteringNtHonourSelection>("FilteringNtHonourSelection").gameObject);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Mail, BuildMail);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Friend, BuildFriend);

@@ -110,6 +110,7 @@ namespace GameServer
             Apis.AddBattlePassPoint(_server, user, isWin, data);
             data["battle_result"] = isWin ? RESULT_WIN : RESULT_LOSE;
             data["continue_lose"] = 0;
+            _server.Battles.RecordResult(user.ViewerId, isWin);
             _server.Matching.Finish(user.ViewerId);
             return Apis.Result(Apis.OK, user, data);
         }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
@@ -160,6 +161,27 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// A request's parameters; a name sent twice (a task's field hiding its base's) keeps its
+        /// last value. Null when the body is no object.
+        /// </summary>
+        private static JsonObject ParseParams(string body)
+        {
+            using (JsonDocument document = JsonDocument.Parse(body))
+            {
+                if (document.RootElement.ValueKind != JsonValueKind.Object)
+                {
+                    return null;
+                }
+                JsonObject parameters = new JsonObject();
+                foreach (JsonProperty property in document.RootElement.EnumerateObject())
+                {
+                    parameters[property.Name] = JsonNode.Parse(property.Value.GetRawText());
+                }
+                return parameters;
+            }
+        }
+
         private async Task HandleApi(HttpListenerContext context, string api)
         {
             if (AnswerDelay > TimeSpan.Zero)
@@ -181,7 +203,7 @@ namespace GameServer
             {
                 try
                 {
-                    parameters = JsonNode.Parse(body) as JsonObject;
+                    parameters = ParseParams(body);
                 }
                 catch (Exception)
                 {

@@ -190,6 +190,7 @@ namespace GameServer
                     if (battle != null && battle.Matched && !battle.Started && battle.Players.All(p => p.Loaded))
                     {
                         battle.Started = true;
+                        RecordStart(battle);
                         long startDate = (DateTime.UtcNow - DateTime.UnixEpoch).Ticks / 10;
                         for (int i = 0; i < battle.Players.Count; i++)
                         {
@@ -207,6 +208,7 @@ namespace GameServer
                     {
                         break;
                     }
+                    Record(player, uri, message);
                     if (uri == "Swap")
                     {
                         player.Swapped = true;

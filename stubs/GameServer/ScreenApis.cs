@@ -18,6 +18,7 @@ namespace GameServer
             _sessionApis["ranking/get_viewable_ranking_period_list"] = RankingPeriods;
             _sessionApis["guild/info"] = GuildInfo;
             _sessionApis["replay/info"] = ReplayList;
+            _sessionApis["replay/detail"] = ReplayDetail;
             _sessionApis["ranking/master_point_rotation_info"] = (request, user) => MasterPointRanking(user, FORMAT_ROTATION);
             _sessionApis["ranking/master_point_unlimited_info"] = (request, user) => MasterPointRanking(user, FORMAT_UNLIMITED);
         }
@@ -129,15 +130,95 @@ namespace GameServer
         }
 
         /// <summary>
-        /// replay/info: the replays the user kept; the stand-in's battles keep none, so the list
-        /// is empty.
+        /// replay/info: the finished network battles the node kept that the user played, the
+        /// latest first, each as the user saw it (the other side its opponent).
         /// </summary>
         private JsonObject ReplayList(Request request, User user)
         {
+            JsonArray items = new JsonArray();
+            foreach (NodeBattles.ReplayRecord record in _server.Battles.FindReplays(user.ViewerId))
+            {
+                int self = record.ViewerId(0) == user.ViewerId ? 0 : 1;
+                JsonObject opponent = record.Players[1 - self];
+                JsonObject item = ReplayHead(record, user);
+                item["class_id"] = record.Players[self]["classId"]?.DeepClone();
+                item["opponent_name"] = opponent["name"]?.DeepClone();
+                item["opponent_class_id"] = opponent["classId"]?.DeepClone();
+                item["opponent_country_code"] = "";
+                item["opponent_emblem_id"] = (opponent["emblemId"] ?? 0).ToString();
+                item["opponent_degree_id"] = (opponent["degreeId"] ?? 0).ToString();
+                item["battle_start_time"] = CstTime(record.StartedAt);
+                items.Add(item);
+            }
             JsonObject answer = Result(OK, user, null);
-            answer["data"] = new JsonArray();
+            answer["data"] = items;
             return answer;
         }
+
+        /// <summary>
+        /// replay/detail: a kept battle as the viewer of the request played it: both players
+        /// (the viewer's side first), their decks, the seed and field, who went first, and both
+        /// sides' messages as the watch playlist carries them. A battle the viewer did not play,
+        /// or none of the id, is an invalid parameter.
+        /// </summary>
+        private JsonObject ReplayDetail(Request request, User user)
+        {
+            long battleId;
+            long.TryParse(request.Text("battle_id"), out battleId);
+            int viewerId = request.Int("viewer_id") != 0 ? request.Int("viewer_id") : user.ViewerId;
+            NodeBattles.ReplayRecord record = _server.Battles.FindReplay(battleId);
+            if (record == null || record.ViewerId(0) != viewerId && record.ViewerId(1) != viewerId)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int self = record.ViewerId(0) == viewerId ? 0 : 1;
+            JsonObject data = ReplayHead(record, _server.Users.Find(viewerId) ?? user);
+            data["seed"] = record.Players[0]["seed"]?.DeepClone();
+            data["field_id"] = record.Players[0]["fieldId"]?.DeepClone();
+            data["first_turn"] = record.ViewerId(0);
+            data["is_two_pick"] = 0;
+            AddReplayPlayer(data, "", record.Players[self]);
+            AddReplayPlayer(data, "opponent_", record.Players[1 - self]);
+            JsonObject plays = new JsonObject();
+            plays["uri"] = "Watch";
+            plays["playlist"] = new JsonArray(record.Plays.Select(p => p.DeepClone()).ToArray());
+            data["play_list"] = plays;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>What the list and the detail both tell of a kept battle: its id, kind, format and whether the user won.</summary>
+        private static JsonObject ReplayHead(NodeBattles.ReplayRecord record, User user)
+        {
+            JsonObject head = new JsonObject();
+            head["battle_id"] = record.BattleId;
+            head["battle_type"] = REPLAY_BATTLE_TYPE_FREE;
+            head["deck_format"] = record.DeckFormat;
+            head["is_win"] = record.WinnerViewerId == user.ViewerId ? 1 : 0;
+            return head;
+        }
+
+        /// <summary>A player of a kept battle under the detail's keys (prefix "" for the viewer, "opponent_" for the other).</summary>
+        private static void AddReplayPlayer(JsonObject data, string prefix, JsonObject info)
+        {
+            string[,] keys =
+            {
+                { "viewer_id", "viewerId" }, { "name", "name" }, { "chara_id", "charaId" }, { "class_id", "classId" },
+                { "sleeve_id", "sleeveId" }, { "rank", "rank" }, { "degree_id", "degreeId" }, { "emblem_id", "emblemId" },
+                { "battle_point", "battlePoint" }, { "deck", "deck" },
+            };
+            for (int i = 0; i < keys.GetLength(0); i++)
+            {
+                JsonNode value = info[keys[i, 1]];
+                if (value != null)
+                {
+                    data[prefix + keys[i, 0]] = value.DeepClone();
+                }
+            }
+            data[prefix + "country_code"] = "";
+        }
+
+        /// <summary>The battle type of the replays kept here (the client's NetworkDefine.ServerBattleType.Free).</summary>
+        public const int REPLAY_BATTLE_TYPE_FREE = 1;
 
         public const int GUILD_MAX_MEMBER = 30;
         public const int GUILD_MAX_SUB_LEADER = 3;
