@@ -106,6 +106,11 @@ public abstract partial class BattleManagerBase
     {
         if (DataMgr.IsNetworkBattleType(battleType))
         {
+            // a replay is played from its record, which is kept for no resumption
+            if (GameMgr.GetIns().IsReplayBattle)
+            {
+                return new NetworkReplayBattleMgr(new NetworkBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager()));
+            }
             bool isAI = GameMgr.GetIns().IsAINetwork;
             var networkCreator = new NetworkBattleMgrContentsCreator(isAI
                 ? new Wizard.Battle.Recovery.AINetworkBattleRecoveryRecordManager(Wizard.Battle.Recovery.RecoveryRecordManagerBase.DEFAULT_RECOVERY_AI_NETWORK_FILE_NAME)

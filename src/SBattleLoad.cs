@@ -50,6 +50,7 @@ public class SBattleLoad : MonoBehaviour
     /// </summary>
     private void StartLoad()
     {
+        LoadAnewForNewBattle();
         if (_isLoadStarted)
         {
             return;
@@ -59,9 +60,26 @@ public class SBattleLoad : MonoBehaviour
         if (battleMgr != null)
         {
             battleMgr.SetSceneObjects(this);
-            gameObject.AddComponent<UnityEventAgent>().SetBattleMgr(battleMgr);
+            UnityEventAgent agent = GetComponent<UnityEventAgent>();
+            if (agent == null)
+            {
+                agent = gameObject.AddComponent<UnityEventAgent>();
+            }
+            agent.SetBattleMgr(battleMgr);
         }
         StartCoroutine(LoadBattle());
+    }
+
+    /// <summary>The battle view stays for the battles after: a battle manager this loader was not yet handed to is loaded anew.</summary>
+    private void LoadAnewForNewBattle()
+    {
+        var battleMgr = BattleManagerBase.GetIns();
+        if (_isLoadStarted && battleMgr != null && battleMgr.SBattleLoad != this)
+        {
+            _isLoadStarted = false;
+            _isStarted = false;
+            isLoadEnd = false;
+        }
     }
 
     private IEnumerator LoadBattle()
@@ -87,6 +105,7 @@ public class SBattleLoad : MonoBehaviour
     /// <summary>Starts the battle once it is loaded: the opening begins.</summary>
     public void StartBattleScene()
     {
+        LoadAnewForNewBattle();
         if (_isStarted)
         {
             return;
