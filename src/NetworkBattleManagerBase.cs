@@ -671,6 +671,11 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     {
         if (receiveData.IsPlayer)
         {
+            // a watched (or replayed) battle's player side starts its turn as its message says
+            if (GameMgr.GetIns().IsWatchBattle && !BattlePlayer.IsSelfTurn)
+            {
+                VfxMgr.RegisterSequentialVfx(TurnStart(BattlePlayer));
+            }
             return;
         }
         notTurnStartToLoseChecker.FinishChecker();

@@ -128,6 +128,28 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 
 	}
 
+	/// <summary>The replay's end (judged from the board, or as its record says): the result screen shows the recorded result.</summary>
+	public override void FinishBattle()
+	{
+		base.FinishBattle();
+		ShowReplayResult();
+	}
+
+	public override void InitiateGameEndSequence(bool hasWon)
+	{
+		base.InitiateGameEndSequence(hasWon);
+		ShowReplayResult();
+	}
+
+	/// <summary>The result screen, made once, started with the recorded result once the end's effects have played.</summary>
+	private void ShowReplayResult()
+	{
+		if (CreateBattleResultControl(BattleResultUIController.BattleResultObjectPass))
+		{
+			VfxMgr.RegisterSequentialVfx(Wizard.Battle.View.Vfx.InstantVfx.Create(() => BattleResultControl.StartUI(Data.ReplayBattleInfo.is_win, Camera)));
+		}
+	}
+
 	public override void DisposeBattleGameObj()
 	{
 		base.DisposeBattleGameObj();
@@ -189,13 +211,13 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 	}
 	IEnumerator NtWaitTillTurnEndUIReady()
 	{
-		while(!BattlePlayer.PlayerBattleView.TurnEndBtn)
+		while(TurnEndButton() == null)
 		{
 			yield return null;
 		}
 
 		GameMgr.GetIns().GetPrefabMgr().Load(REPLAY_BUTTON_PREFAB_PATH);
-		var replay = NGUITools.AddChild(BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton(), GameMgr.GetIns().GetPrefabMgr().Get(REPLAY_BUTTON_PREFAB_PATH));
+		var replay = NGUITools.AddChild(TurnEndButton(), GameMgr.GetIns().GetPrefabMgr().Get(REPLAY_BUTTON_PREFAB_PATH));
 		NguiObjs nguiObjs = replay.GetComponent<NguiObjs>();
 		nguiObjs.transform.localPosition = new Vector3(0, 0);
 		ReplayObjs = nguiObjs;
@@ -266,9 +288,23 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 
 		// Whenever the PP effect changes sorting order, the replay panels take the same order as
 		// the turn end button so they draw together.
-		BattlePlayer.BattleView.StatusParentPanel.GetComponent<PlayerStatusPanelControl>().SetPpEffectCallback(new System.Action<int>(SetReplayBtnSortingOrder));
+		if (BattlePlayer.BattleView.StatusParentPanel != null)
+		{
+			BattlePlayer.BattleView.StatusParentPanel.GetComponent<PlayerStatusPanelControl>().SetPpEffectCallback(new System.Action<int>(SetReplayBtnSortingOrder));
+		}
 
 	}
+	/// <summary>The turn end button the replay's buttons sit beside: the player's view's, or where the view shows none, the battle's own.</summary>
+	private GameObject TurnEndButton()
+	{
+		GameObject button = BattlePlayer.PlayerBattleView.TurnEndButtonUI.GetTurnEndButton();
+		if (button == null && SBattleLoad != null)
+		{
+			button = SBattleLoad.m_TurnEndBtnUI;
+		}
+		return button;
+	}
+
 	/// <summary>
 	/// ターン終了ボタンとリプレイボタンのパネルに同じSortingOrderを設定する
 	/// </summary>

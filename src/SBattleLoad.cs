@@ -157,6 +157,12 @@ public class SBattleLoad : MonoBehaviour
         }
         else if (battleMgr != null && !battleMgr.IsRecovery)
         {
+            // a watched or replayed battle starts a frame later: its watcher, which waits for the
+            // load's end, follows the opening from its start
+            if (gameMgr.IsWatchBattle || gameMgr.IsReplayBattle)
+            {
+                yield return null;
+            }
             StartBattleScene();
         }
     }

@@ -28,22 +28,17 @@ namespace Start
                 player.Tap(row.transform.Find("ButtonGrid/ReplayButton"));
             });
             Add("replay", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle && BattleManagerBase.GetIns() is NetworkReplayBattleMgr);
-            float dbg = 0f;
-            Add("the replay played to its end", () => { if (Time.time - dbg > 3f) { dbg = Time.time; DebugReplay(); } return IsAt(UIManager.ViewScene.MyPage); },
+            Add("the replay's result", () => BattleManagerBase.GetIns() is NetworkReplayBattleMgr && BattleManagerBase.GetIns().IsBattleEnd, () =>
+            {
+                BattleManagerBase replay = BattleManagerBase.GetIns();
+                Console.WriteLine("the replay ended at turn " + replay.BattlePlayer.Turn + " : " + replay.BattleEnemy.Turn + ", " + (Data.ReplayBattleInfo.is_win ? "won" : "lost"));
+            });
+            Add("the replay played to its end", () => IsAt(UIManager.ViewScene.MyPage),
                 () => Console.WriteLine("back from the replay: " + UIManager.GetInstance().GetCurrentScene()));
             DialogBase list = null;
             Add("the replays again: close", () => ReplayRow() != null && (list = UIManager.GetInstance().NowOpenDialog) != null && list.GetNowScene() == DialogBase.DialogScene.WAIT,
                 () => player.Tap(PrefabBuilder.Get<UIButton>(list, "CloseButton")));
             Add(null, () => UIManager.GetInstance().NowOpenDialog == null);
-        }
-
-        private static void DebugReplay()
-        {
-            NetworkReplayBattleMgr m = BattleManagerBase.GetIns() as NetworkReplayBattleMgr;
-            if (m == null) { Console.WriteLine("DBG no replay mgr " + UIManager.GetInstance().GetCurrentScene()); return; }
-            var h = m.ReplayController != null ? m.ReplayController._replayDataHandler : null;
-            Console.WriteLine("DBG global " + Global.IS_LOAD_ALLDONE + " ui " + (UnityEngine.Object.FindObjectOfType<BattleUI>() != null) + " sl " + (UnityEngine.Object.FindObjectOfType<SBattleLoad>() != null) + " sload " + (m.SBattleLoad != null) + " vfxs " + string.Join(",", m.VfxMgr.GetSequentialVfxPlayerNames()) + " phase " + (m.GetCurrentPhase() == null ? "null" : m.GetCurrentPhase().GetType().Name) + " turn " + m.BattlePlayer.Turn + "/" + m.BattleEnemy.Turn + " load " + (m.SBattleLoad != null && m.SBattleLoad.isLoadEnd) + " ctrl " + (m.ReplayController != null)
-                + " handler " + (h != null ? h.GetCurrentSequenceNumber() + "/" + h.receivedMaxSequenceNum : "none") + " vfx " + m.VfxMgr.IsEnd + " end " + m.IsBattleEnd + " agent " + (ToolboxGame.RealTimeNetworkAgent != null ? ToolboxGame.RealTimeNetworkAgent.IsPlayReceiveDataOk(null).ToString() : "none"));
         }
 
         /// <summary>The first row of the replay list shown, once its dialog waits.</summary>

@@ -213,7 +213,7 @@ namespace Wizard.RoomMatch
                             }
 
                             // バトル終了時や、リプレイで送らない項目は処理をスキップ
-                            if (!_networkReplayBattleMgr.BattleResultControl.IsResultOn && !ReplayExceptUriList.Contains(dataUri))
+                            if ((_networkReplayBattleMgr.BattleResultControl == null || !_networkReplayBattleMgr.BattleResultControl.IsResultOn) && !ReplayExceptUriList.Contains(dataUri))
                             {
                                 _networkBattleMgr.GetNetworkBattleReceiver().ReceivedMessage(dataUri, true, frontData, isPlayer, this);
                             }
