@@ -171,6 +171,7 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
 		// ReplayRetireDiff; only a mismatch goes through the base retire handling.
 		if(isWin == Data.ReplayBattleInfo.is_win)
 		{	// リプレイから復元した勝敗が正しかった場合
+			JudgeResultReceiveCode = isWin ? NetworkBattleReceiver.RESULT_CODE.RetireWin : NetworkBattleReceiver.RESULT_CODE.RetireLose;
 			FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.ReplayRetireDiff, Data.ReplayBattleInfo.is_win);
 			return;
 		}

@@ -25,6 +25,8 @@ namespace GameServer
             public readonly List<JsonObject> Plays = new List<JsonObject>();
             /// <summary>The viewer id of the winner once the battle has a result, else 0.</summary>
             public int WinnerViewerId;
+            /// <summary>The players who reported the battle's end; its messages are kept until both did.</summary>
+            public readonly HashSet<int> Reported = new HashSet<int>();
 
             public int ViewerId(int seat)
             {
@@ -55,7 +57,7 @@ namespace GameServer
             _recording[battle] = record;
         }
 
-        /// <summary>A side's message, kept in the order the node had it, while its battle has no result.</summary>
+        /// <summary>A side's message, kept in the order the node had it, until both sides reported the battle's end.</summary>
         private void Record(Player player, string uri, JsonObject message)
         {
             ReplayRecord record;
@@ -73,22 +75,31 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A player's result as it reported its battle's end (the battle kind's finish): the record
-        /// of the battle it plays is kept with its winner; the other's report finds it kept.
+        /// A player's result as it reported its battle's end (the battle kind's finish): the first
+        /// report gives the record its winner and lists it; the messages that follow are kept
+        /// until the other has reported too.
         /// </summary>
         public void RecordResult(int viewerId, bool isWin)
         {
             lock (_lock)
             {
                 KeyValuePair<Battle, ReplayRecord> recording = _recording.FirstOrDefault(r => r.Key.Players.Any(p => p.ViewerId == viewerId));
-                if (recording.Key == null)
+                ReplayRecord record = recording.Value;
+                if (record == null)
                 {
                     return;
                 }
-                Player other = recording.Key.Players.FirstOrDefault(p => p.ViewerId != viewerId);
-                recording.Value.WinnerViewerId = isWin || other == null ? viewerId : other.ViewerId;
-                _replays.Add(recording.Value);
-                _recording.Remove(recording.Key);
+                if (record.WinnerViewerId == 0)
+                {
+                    Player other = recording.Key.Players.FirstOrDefault(p => p.ViewerId != viewerId);
+                    record.WinnerViewerId = isWin || other == null ? viewerId : other.ViewerId;
+                    _replays.Add(record);
+                }
+                record.Reported.Add(viewerId);
+                if (record.Reported.Count >= record.Players.Count)
+                {
+                    _recording.Remove(recording.Key);
+                }
             }
         }
 
@@ -107,6 +118,15 @@ namespace GameServer
             lock (_lock)
             {
                 return _replays.FirstOrDefault(r => r.BattleId == battleId);
+            }
+        }
+
+        /// <summary>The record's messages as the watch playlist carries them (a copy: the battle may still add to them).</summary>
+        public JsonArray Playlist(ReplayRecord record)
+        {
+            lock (_lock)
+            {
+                return new JsonArray(record.Plays.Select(p => p.DeepClone()).ToArray());
             }
         }
 

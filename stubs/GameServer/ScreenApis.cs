@@ -181,7 +181,7 @@ namespace GameServer
             AddReplayPlayer(data, "opponent_", record.Players[1 - self]);
             JsonObject plays = new JsonObject();
             plays["uri"] = "Watch";
-            plays["playlist"] = new JsonArray(record.Plays.Select(p => p.DeepClone()).ToArray());
+            plays["playlist"] = _server.Battles.Playlist(record);
             data["play_list"] = plays;
             return Result(OK, user, data);
         }
