@@ -462,7 +462,8 @@ public partial class UIManager : MonoBehaviour
 		{
 			PushBackScene(prevScene, _currentParam);
 			prevView.Close();
-			if (param.IsDestroy_CurrentView)
+			// The room's view gives up its room when closed (RoomRoot.onClose): it is made anew when next opened.
+			if (param.IsDestroy_CurrentView || prevScene == ViewScene.Room)
 			{
 				DestroyView(prevScene);
 			}

@@ -130,6 +130,11 @@ namespace GameServer
             Matchmaking.Entry entry = queue == "open_room_battle" ? _server.Matching.Find(user.ViewerId) : _server.Matching.DoMatching(user, queue, request.Int("deck_no"), deck);
             JsonObject data = new JsonObject();
             bool matched = entry != null && entry.BattleId != null && _server.Matching.Opponent(user.ViewerId) != null;
+            if (matched && queue == "open_room_battle")
+            {
+                // the room's next battle begins
+                entry.BattleOver = false;
+            }
             data["matching_state"] = !matched ? Matchmaking.MATCHING_WAITING : entry.IsOwner ? Matchmaking.MATCHING_SUCCEEDED_OWNER : Matchmaking.MATCHING_SUCCEEDED;
             data["timeout_period"] = Matchmaking.TIMEOUT_PERIOD;
             data["retry_period"] = Matchmaking.RETRY_PERIOD;
@@ -137,7 +142,8 @@ namespace GameServer
             {
                 data["battle_id"] = entry.BattleId;
                 data["node_server_url"] = "ws://" + _server.HostAndPort;
-                data["battle_state"] = 1;
+                // a room's battle not yet begun waits (the client's Matching_Room.GAME_STATE.WAIT); others load
+                data["battle_state"] = queue == "open_room_battle" ? 0 : 1;
             }
             return Result(OK, user, data);
         }
@@ -211,7 +217,7 @@ namespace GameServer
             JsonObject data = new JsonObject();
             Matchmaking.Entry entry = _server.Matching.Find(user.ViewerId);
             Matchmaking.Entry opponent = _server.Matching.Opponent(user.ViewerId);
-            if (entry == null || opponent == null)
+            if (entry == null || opponent == null || entry.BattleOver)
             {
                 return Result(OK, user, data);
             }
@@ -575,7 +581,7 @@ namespace GameServer
 
             // 1 while a network battle of the user is paired and not finished: the client offers
             // to go back to it (battle/get_recovery_params) or give it up (battle/abort_recovery).
-            data["battle_recovery_status"] = _server.Matching.Opponent(user.ViewerId) != null ? 1 : 0;
+            data["battle_recovery_status"] = _server.Matching.InBattle(user.ViewerId) ? 1 : 0;
 
             // The emblem and degree shown for one the master does not know (a new user's own).
             data["default_emblem_id"] = new User().EmblemId;

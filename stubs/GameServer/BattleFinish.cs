@@ -1,6 +1,6 @@
 // Stand-in for the game server's end of a network battle: each side reports its result
 // ("<battle kind>/finish"); the leader's class gains experience, a ranked battle moves the rank
-// points, and the player leaves the matchmaking.
+// points, and the player leaves the matchmaking (a room's players stay in their room).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -110,7 +110,7 @@ namespace GameServer
             Apis.AddBattlePassPoint(_server, user, isWin, data);
             data["battle_result"] = isWin ? RESULT_WIN : RESULT_LOSE;
             data["continue_lose"] = 0;
-            _server.Matching.Finish(user.ViewerId);
+            _server.Matching.FinishBattle(user.ViewerId);
             return Apis.Result(Apis.OK, user, data);
         }
     }

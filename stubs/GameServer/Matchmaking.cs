@@ -36,6 +36,8 @@ namespace GameServer
             public int DeckFormat;
             public int Rule;
             public int TwoPickType;
+            /// <summary>A room's battle is over and its next not begun: its players stay in the room.</summary>
+            public bool BattleOver;
         }
 
         private readonly object _lock = new object();
@@ -134,6 +136,30 @@ namespace GameServer
             {
                 _entries.Remove(viewerId);
             }
+        }
+
+        /// <summary>The player's battle is over: it may match again; a room's players stay in their room for its next battle.</summary>
+        public void FinishBattle(int viewerId)
+        {
+            lock (_lock)
+            {
+                Entry entry;
+                if (_entries.TryGetValue(viewerId, out entry) && entry.Queue == "room")
+                {
+                    entry.BattleOver = true;
+                }
+                else
+                {
+                    _entries.Remove(viewerId);
+                }
+            }
+        }
+
+        /// <summary>True while the player's battle is paired and not over.</summary>
+        public bool InBattle(int viewerId)
+        {
+            Entry entry = Find(viewerId);
+            return entry != null && !entry.BattleOver && Opponent(viewerId) != null;
         }
 
         private void Pair(Entry owner, Entry guest)

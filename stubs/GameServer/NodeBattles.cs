@@ -45,6 +45,8 @@ namespace GameServer
             public readonly List<Player> Players = new List<Player>();
             public bool Matched;
             public bool Started;
+            /// <summary>The room whose battle this is, or null.</summary>
+            public string RoomId;
         }
 
         private readonly object _lock = new object();
@@ -238,7 +240,8 @@ namespace GameServer
             Battle battle = null;
             if (player.BattleId.Length > 0)
             {
-                if (!_battles.TryGetValue(player.BattleId, out battle))
+                battle = RoomBattle(player.BattleId);
+                if (battle == null && !_battles.TryGetValue(player.BattleId, out battle))
                 {
                     battle = new Battle { Id = player.BattleId };
                     _battles[battle.Id] = battle;

@@ -1,5 +1,6 @@
 // Stand-in for the game's node (realtime) server, its rooms (private matches): the owner makes a
-// room under its battle id, a guest enters it, and what one says in the room goes to the other (the one who closes or leaves is told it is done).
+// room under its battle id, a guest enters it, and what one says in the room goes to the other (the one who closes or leaves is told it is done);
+// once both players are ready, both are told the room is ready (RoomReady) and go to the room's battle.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -16,13 +17,18 @@ namespace GameServer
 
         /// <summary>Each open room's players by its battle id, the owner first.</summary>
         private readonly Dictionary<string, List<Player>> _rooms = new Dictionary<string, List<Player>>();
+        /// <summary>The players of a room who said they are ready (SetupComplete) and have not cancelled it.</summary>
+        private readonly HashSet<Player> _roomReady = new HashSet<Player>();
 
         /// <summary>
         /// A room's message (cat 3): RoomCreate opens the room of the battle id for its owner and
         /// RoomEntry puts a guest in it, each answered with its resultCode; the owner is told the
-        /// guest's profile. Release (the owner closes) and Leave (the guest goes) are passed on
-        /// and take the player out; anything else goes to the other player of the room. False for
-        /// a message of no room.
+        /// guest's profile; Reenter (back from the room's battle) seats the player's new connection
+        /// in its room again. Release (the owner closes) and Leave (the guest goes) are passed on
+        /// and take the player out; anything else goes to the other player of the room.
+        /// SetupComplete and SetupCancel (a player ready or no longer) go back to the sender too;
+        /// when both players of the room are ready, both are sent RoomReady. False for a message
+        /// of no room.
         /// </summary>
         private bool HandleRoom(Player player, string uri, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
@@ -56,16 +62,42 @@ namespace GameServer
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
                     Queue(entered[0], Profile(player, message), sends);
                     break;
+                case "Reenter":
+                    // back from the room's battle on a connection of its own: it takes its place in the room again
+                    List<Player> back;
+                    int seat = _rooms.TryGetValue(roomId, out back) ? back.FindIndex(p => p.ViewerId == player.ViewerId) : -1;
+                    if (seat >= 0)
+                    {
+                        _roomReady.Remove(back[seat]);
+                        back[seat] = player;
+                    }
+                    break;
                 default:
                     Player other = room != null ? room.FirstOrDefault(p => p != player) : null;
                     if (other != null)
                     {
                         Queue(other, Relayed(message, false), sends);
                     }
-                    // the one who closes or leaves is told it is done
-                    if (uri == "Release" || uri == "Leave")
+                    // the one who closes, leaves, gets ready or cancels it is told it is done
+                    if (uri == "Release" || uri == "Leave" || uri == "SetupComplete" || uri == "SetupCancel")
                     {
                         Queue(player, Relayed(message, true), sends);
+                    }
+                    if (uri == "SetupComplete" && room != null)
+                    {
+                        _roomReady.Add(player);
+                        if (room.Count == 2 && room.All(p => _roomReady.Contains(p)))
+                        {
+                            foreach (Player ready in room)
+                            {
+                                _roomReady.Remove(ready);
+                                Queue(ready, new JsonObject { ["uri"] = "RoomReady", ["cat"] = ROOM_CATEGORY, ["resultCode"] = ROOM_SUCCESS }, sends);
+                            }
+                        }
+                    }
+                    else if (uri == "SetupCancel" || uri == "Release" || uri == "Leave")
+                    {
+                        _roomReady.Remove(player);
                     }
                     if (room != null && (uri == "Release" || uri == "Leave"))
                     {
@@ -81,6 +113,26 @@ namespace GameServer
                     break;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The battle a room's player joins (InitRoomBattle): the one the other player of the room
+        /// opened, else a new one under an id of its own, so that each battle the room plays is one
+        /// of its own; null when the battle id names no room.
+        /// </summary>
+        private Battle RoomBattle(string roomId)
+        {
+            if (!_rooms.ContainsKey(roomId))
+            {
+                return null;
+            }
+            Battle battle = _battles.Values.FirstOrDefault(b => b.RoomId == roomId && !b.Matched);
+            if (battle == null)
+            {
+                battle = new Battle { Id = (_nextBattleId++).ToString(), RoomId = roomId };
+                _battles[battle.Id] = battle;
+            }
+            return battle;
         }
 
         /// <summary>A room's message as the other player (or, isSelf, the sender) is sent it, done (resultCode).</summary>

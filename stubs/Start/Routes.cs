@@ -87,6 +87,9 @@ namespace Start
                 case "room-match":
                     route.RoomMatch(player);
                     break;
+                case "room-battle":
+                    route.RoomBattle(player);
+                    break;
                 default:
                     throw new ArgumentException("no such way: " + name);
             }
