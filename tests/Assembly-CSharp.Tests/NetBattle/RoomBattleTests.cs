@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Wizard.RoomMatch;
+using Wizard.Tests.Screens;
+using Xunit;
+
+namespace Wizard.Tests.NetBattle
+{
+    /// <summary>
+    /// A room's battle begun as the room begins it, against the server stand-in: the owner's room
+    /// is the game's (made as the battle page makes it), the guest a second connection that enters
+    /// it and gets ready; the owner's ready button makes both ready, the room's matching answers
+    /// the battle as waiting to begin, and the room's battle pairs the two.
+    /// </summary>
+    public sealed class RoomBattleTests
+    {
+        [Fact]
+        public void BothPlayersReadyStartTheRoomsBattle()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                RealTimeNetworkAgent guestAgent = null;
+                try
+                {
+                    var myPage = new MyPageTask();
+                    myPage.SetParameter();
+                    game.Session.ConnectOk(myPage);
+                    UIManager ui = UIManager.GetInstance();
+                    var param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.OWNER, new RoomRuleSetting().BattleParameterInstance);
+                    // the room's node connection answers in real time: frames run at its pace
+                    PlayerLoop.FixedStep = 0f;
+                    ui.StartCoroutine(MyPageItemBattle.JoinRoomSub(param, false));
+                    game.Settle(() => ui.GetCurrentScene() == UIManager.ViewScene.Room && RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone);
+                    string roomId = RoomBase.ConnectController.RoomID;
+
+                    // the guest enters the room by its id, on the server and on the room's connection, and is ready
+                    GameServer.User guest = game.Session.Server.Users.SignUp("room-guest", u => u.Name = "Guest");
+                    game.Session.SignInAs(guest);
+                    var enter = new OpenRoomBattleEnterRoomTask();
+                    enter.SetParameter(roomId);
+                    game.Session.ConnectOk(enter);
+                    game.Session.SignInAs(game.User);
+                    guestAgent = new GameObject("GuestAgent").AddComponent<RealTimeNetworkAgent>();
+                    guestAgent.Connect(guest.ViewerId, roomId, () => { });
+                    Assert.True(PlayerLoop.RunUntil(() => guestAgent.IsOpen(), 20f));
+                    guestAgent.EmitMsgPack("RoomEntry", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
+                    game.Settle(() => RoomBase.GetInstance().IsExistOppo);
+                    guestAgent.EmitMsgPack("SetupComplete", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
+                    Assert.True(PlayerLoop.RunUntil(() => RoomBase.ConnectController.OppoCtrl.Target.IsReady, 20f));
+                    Assert.False(RoomBase.GetInstance().IsRoomReadyComplete);
+
+                    // the owner's ready button: both ready, the room is ready and its matching asks the server
+                    RoomBase.GetInstance().OnBtnReady(null);
+                    Assert.True(PlayerLoop.RunUntil(() => ToolboxGame.RealTimeNetworkAgent.CurrentMatchingStatus == RealTimeNetworkAgent.MatchingStatus.Connect, 20f));
+                    Assert.True(RoomBase.ConnectController.OwnCtrl.Target.IsReady);
+                    Assert.Equal((int)Matching.DoMatchingResult.RC_BATTLE_MATCHING_SUCCEEDED_OWNER, Wizard.Data.RoomBattleMatching.data.matching_state);
+                    Assert.Equal((int)Matching_Room.GAME_STATE.WAIT, Wizard.Data.RoomBattleMatching.data.battle_state);
+
+                    // the guest's side of the room's battle joins it: both are paired, the owner's battle loads
+                    guestAgent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.InitRoomBattle);
+                    Assert.True(PlayerLoop.RunUntil(() => ToolboxGame.RealTimeNetworkAgent.CurrentMatchingStatus == RealTimeNetworkAgent.MatchingStatus.StartLoad, 20f));
+                    Assert.Equal(guest.ViewerId, GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentUserID());
+                    // the battle is one of its own, not the room's id
+                    Assert.NotEqual(roomId, ToolboxGame.RealTimeNetworkAgent.GetBattleId().ToString());
+                }
+                finally
+                {
+                    if (guestAgent != null)
+                    {
+                        guestAgent.DestroyObj(RealTimeNetworkAgent.DESTROY_OBJECT_LOG.Room);
+                    }
+                    RoomBase.OnSoftwareReset();
+                    ToolboxGame.DestroyNetworkAgent();
+                    GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.None;
+                }
+            }
+        }
+    }
+}
