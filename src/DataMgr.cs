@@ -76,6 +76,7 @@ public class DataMgr
 	public SpotCardData SpotCardData = new SpotCardData();
 	public QuestBattleData QuestBattleData { get; private set; }
 	public int PuzzleQuestId;
+	public PuzzleQuestBoard PuzzleQuestBoard;
 	public int Practice3DfieldId;
 	public int PracticeDifficultyDegreeId;
 	public bool IsPreBuildDeck { get; private set; }

@@ -52,6 +52,8 @@ public partial class GameMgr
 		m_IsAdmin = null;
 		m_BattleControl = null;
 		isCallingBattleEnd = false;
+		// a puzzle quest ends with its battle: the next quest battle is a plain one unless one is chosen again
+		m_DataMgr.PuzzleQuestId = 0;
 	}
 
 	public BattleControl GetBattleCtrl() { return m_BattleControl; }

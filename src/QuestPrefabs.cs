@@ -4,8 +4,8 @@ using Wizard;
 /// <summary>
 /// The prefabs a quest battle needs, built in code in their plainest working form: the result
 /// screen of a battle against the computer with the quest's part (its points, gauge, bonuses,
-/// missions cleared, win bonus, and the content of its missions' dialog).
-/// UIPrefabs registers them.
+/// missions cleared, win bonus, and the content of its missions' dialog), the content of the puzzle
+/// quests' dialog, and the quest page's part of its opponent button. UIPrefabs registers them.
 /// </summary>
 public static class QuestPrefabs
 {
@@ -15,6 +15,19 @@ public static class QuestPrefabs
 	public static void Register()
 	{
 		PrefabBuilder.Provide(BattleResultUIController.QuestBattleResultObjectPass, BuildQuestBattleResultUI);
+		PrefabBuilder.Provide("UI/layoutParts/Dialog/PuzzleQuestSelectDialog", () => PrefabBuilder.Filled<PuzzleQuestSelectDialog>("PuzzleQuestSelectDialog"));
+	}
+
+	/// <summary>
+	/// The quest page's opponent button as the page copies it: its mission label shows its text
+	/// by the static text it carries (a puzzle opponent's button turns that off for its own).
+	/// </summary>
+	public static QuestSelectionPage CompleteQuestSelectionPage(QuestSelectionPage page)
+	{
+		QuestClassSelectionButton button = PrefabBuilder.Get<QuestClassSelectionButton>(page, "_stageButtonOriginal");
+		StaticTextForUILabel missionText = PrefabBuilder.Get<UILabel>(button, "_missionLabel").gameObject.AddComponent<StaticTextForUILabel>();
+		PrefabBuilder.Set(missionText, "m_textID", "Quest_0004");
+		return page;
 	}
 
 	/// <summary>

@@ -24,7 +24,7 @@ public static class ScreenPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Profile, BuildProfile);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Ranking, BuildRanking);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.StorySelectPage, BuildStorySelect);
-		ProvideView<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.QuestSelectionPage, () => QuestPrefabs.CompleteQuestSelectionPage(View<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage)).gameObject);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TwoPick, BuildTwoPick);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Colosseum, () => ArenaPrefabs.CompleteColosseum(View<ColosseumUI>(UIManager.ViewScene.Colosseum, 7)).gameObject);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Guild, BuildGuild);

@@ -14,11 +14,18 @@ namespace Wizard
 			dataMgr.SetEnemyCharaId(displayData.CharaId);
 		}
 
+		/// <summary>The server starts the quest and sends its board; then the battle scene opens.</summary>
 		public static void ChangeSceneToPuzzleQuest(PuzzleQuestSelectDialog.DisplayData displayData)
 		{
-			var param = new UIManager.ChangeViewSceneParam();
-			param.IsShow_CardIntroduction = true;
-			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+			var task = new QuestPuzzleStartTask();
+			task.SetParameter(displayData.PuzzleQuestId);
+			UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>
+			{
+				GameMgr.GetIns().GetDataMgr().LoadEnemyClassData();
+				var param = new UIManager.ChangeViewSceneParam();
+				param.IsShow_CardIntroduction = true;
+				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+			}));
 		}
 	}
 }

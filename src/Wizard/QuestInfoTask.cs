@@ -3,11 +3,13 @@ using System.Collections.Generic;
 namespace Wizard
 {
     /// <summary>
-    /// クエスト情報: the quest page's opponents, one a quest stage.
+    /// クエスト情報: the quest page's opponents, one a quest stage, and its puzzle quests.
     /// </summary>
     public class QuestInfoTask : BaseTask
     {
         public List<QuestOpponentData> OpponentList { get; private set; }
+        /// <summary>The puzzle quests, none when the answer has no puzzle_quest.</summary>
+        public List<PuzzleQuestSelectDialog.DisplayData> PuzzleQuestList { get; private set; }
 
         public QuestInfoTask()
             : base()
@@ -30,6 +32,9 @@ namespace Wizard
             {
                 OpponentList.Add(new QuestOpponentData(stages[i]));
             }
+            LitJson.JsonData puzzleQuest;
+            ResponseData["data"].TryGetValue("puzzle_quest", out puzzleQuest);
+            PuzzleQuestList = PuzzleQuestSelectDialog.CreateDisplayData(puzzleQuest);
 
             return result;
         }

@@ -1,12 +1,14 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Wizard
 {
 	/// <summary>
-	/// The quest page: a button an opponent (quest stage), as the quest information brings them.
-	/// Choosing one opens the deck list with the decks of a bonus format or class marked; a
-	/// chosen deck starts the quest's battle.
+	/// The quest page: a button an opponent (quest stage), as the quest information brings them,
+	/// then a button an opponent of its puzzle quests. Choosing a stage opens the deck list with the
+	/// decks of a bonus format or class marked; a chosen deck starts the quest's battle. Choosing a
+	/// puzzle opponent lists its puzzle quests; the one chosen starts.
 	/// </summary>
 	public class QuestSelectionPage : UIBase
 	{
@@ -15,6 +17,8 @@ namespace Wizard
 		[SerializeField] private UIGrid _stageGrid;
 
 		private readonly List<QuestClassSelectionButton> _stageButtons = new List<QuestClassSelectionButton>();
+		/// <summary>A button an opponent of puzzle quests, after the stages'.</summary>
+		private readonly List<QuestClassSelectionButton> _puzzleButtons = new List<QuestClassSelectionButton>();
 
 		public override void onFirstStart()
 		{
@@ -30,7 +34,11 @@ namespace Wizard
 			TopBar topBar = UIManager.GetInstance().CreateTopBar(gameObject, "", UIManager.ViewScene.MyPage);
 			topBar.gameObject.layer = LayerMask.NameToLayer("MyPage");
 			var task = new QuestInfoTask();
-			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code => UpdateStages(task.OpponentList)));
+			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>
+			{
+				UpdateStages(task.OpponentList);
+				UpdatePuzzles(task.PuzzleQuestList);
+			}));
 			UIManager.GetInstance().OnReadyViewScene(true);
 		}
 
@@ -51,6 +59,37 @@ namespace Wizard
 				button.Initialize(opponent, false, false, () => OnSelectStage(selected));
 			}
 			_stageGrid.Reposition();
+		}
+
+		/// <summary>A button an opponent of puzzle quests, with how many of its quests are cleared; its tap lists them.</summary>
+		private void UpdatePuzzles(List<PuzzleQuestSelectDialog.DisplayData> puzzles)
+		{
+			foreach (QuestClassSelectionButton button in _puzzleButtons)
+			{
+				Destroy(button.gameObject);
+			}
+			_puzzleButtons.Clear();
+			foreach (var group in puzzles.GroupBy(puzzle => puzzle.CharaId))
+			{
+				QuestClassSelectionButton button = NGUITools.AddChild(_stageGrid.gameObject, _stageButtonOriginal.gameObject).GetComponent<QuestClassSelectionButton>();
+				button.gameObject.SetActive(true);
+				_puzzleButtons.Add(button);
+				List<PuzzleQuestSelectDialog.DisplayData> list = group.ToList();
+				button.InitializePuzzleQuest(group.Key, list, () => OnSelectPuzzle(list));
+			}
+			_stageGrid.Reposition();
+		}
+
+		/// <summary>The opponent's puzzle quests by difficulty; the one chosen starts.</summary>
+		private void OnSelectPuzzle(List<PuzzleQuestSelectDialog.DisplayData> puzzles)
+		{
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
+			GameObject content = (GameObject)Resources.Load("UI/layoutParts/Dialog/PuzzleQuestSelectDialog");
+			PuzzleQuestSelectDialog.CreateDialog(content, puzzles, (puzzle, difficulty) =>
+			{
+				PuzzleUtil.SetPuzzleQuestData(puzzle, difficulty);
+				PuzzleUtil.ChangeSceneToPuzzleQuest(puzzle);
+			});
 		}
 
 		/// <summary>The opponent's battle becomes the quest battle; its deck list opens with the bonus decks marked.</summary>

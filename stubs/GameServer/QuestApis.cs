@@ -1,7 +1,9 @@
 // Stand-in for the game server's quests: a few quest stages, each against one class with bonus
 // formats and classes and its missions; the stages with the user's cleared missions, the deck
 // list to fight one with, its start, its finish (the quest points, the missions it clears and the
-// rewards of the point lines reached), and the missions of the stage the user started last.
+// rewards of the point lines reached), and the missions of the stage the user started last. Its
+// puzzle quests: each a set board against one opponent, listed with the stages, started (the board
+// sent) and finished (a win clears it).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -82,8 +84,52 @@ namespace GameServer
             },
         };
 
+        /// <summary>One side of a puzzle's board: its leader's life, play points, hand, field and deck (top first).</summary>
+        public sealed class PuzzleSide
+        {
+            public int CharaId;
+            public int Life;
+            public int Pp;
+            public int[] Hand;
+            public int[] InPlay;
+            public int[] Deck;
+        }
+
+        /// <summary>A puzzle quest: its opponent (a class character), name, difficulty and set board.</summary>
+        public sealed class PuzzleQuest
+        {
+            public int Id;
+            public int CharaId;
+            public string Name;
+            public int Difficulty;
+            public PuzzleSide Player;
+            public PuzzleSide Enemy;
+        }
+
+        /// <summary>The cards of the puzzles (the first rows of the card master).</summary>
+        public const int PUZZLE_STRIKER = 900011510;
+        public const int PUZZLE_WALL = 900011520;
+
+        public static readonly PuzzleQuest[] PuzzleQuests =
+        {
+            new PuzzleQuest
+            {
+                Id = 1, CharaId = 2, Name = "Break the Wall", Difficulty = 1,
+                Player = new PuzzleSide { CharaId = 1, Life = 4, Pp = 2, Hand = new[] { PUZZLE_STRIKER }, InPlay = new[] { 100011040, 900011060 }, Deck = new[] { 100011010 } },
+                Enemy = new PuzzleSide { CharaId = 2, Life = 5, Pp = 0, Hand = new int[0], InPlay = new[] { PUZZLE_WALL }, Deck = new[] { 100021010 } },
+            },
+            new PuzzleQuest
+            {
+                Id = 2, CharaId = 2, Name = "Two Walls", Difficulty = 2,
+                Player = new PuzzleSide { CharaId = 1, Life = 2, Pp = 4, Hand = new[] { PUZZLE_STRIKER, PUZZLE_STRIKER }, InPlay = new[] { 100011040 }, Deck = new[] { 100011010 } },
+                Enemy = new PuzzleSide { CharaId = 2, Life = 3, Pp = 0, Hand = new int[0], InPlay = new[] { PUZZLE_WALL, PUZZLE_WALL }, Deck = new[] { 100021010 } },
+            },
+        };
+
         private void AddQuestApis()
         {
+            _sessionApis.Add("quest/puzzle_start", QuestPuzzleStart);
+            _sessionApis.Add("quest/puzzle_finish", QuestPuzzleFinish);
             _sessionApis.Add("quest/info", QuestInfo);
             _sessionApis.Add("quest/get_deck_list", QuestDeckList);
             _sessionApis.Add("quest/start", QuestStart);
@@ -112,6 +158,7 @@ namespace GameServer
             }
             JsonObject data = new JsonObject();
             data["quest_stage_list"] = stages;
+            data["puzzle_quest"] = PuzzleRows(user);
             return Result(OK, user, data);
         }
 
@@ -271,6 +318,106 @@ namespace GameServer
             JsonObject answer = Result(OK, user, null);
             answer["data"] = missions;
             return answer;
+        }
+
+        /// <summary>The puzzle quests as the quest page and the puzzle's finish list them, each marked if the user cleared it.</summary>
+        private static JsonArray PuzzleRows(User user)
+        {
+            JsonArray rows = new JsonArray();
+            foreach (PuzzleQuest puzzle in PuzzleQuests)
+            {
+                JsonObject row = new JsonObject();
+                row["puzzle_quest_id"] = puzzle.Id;
+                row["chara_id"] = puzzle.CharaId;
+                row["name"] = puzzle.Name;
+                row["difficulty"] = puzzle.Difficulty;
+                row["is_cleared"] = user.PuzzlesCleared.Contains(puzzle.Id);
+                rows.Add(row);
+            }
+            return rows;
+        }
+
+        private static JsonObject PuzzleSideRow(PuzzleSide side)
+        {
+            JsonObject row = new JsonObject();
+            row["chara_id"] = side.CharaId;
+            row["life"] = side.Life;
+            row["pp"] = side.Pp;
+            row["hand"] = new JsonArray(side.Hand.Select(id => (JsonNode)id).ToArray());
+            row["inplay"] = new JsonArray(side.InPlay.Select(id => (JsonNode)id).ToArray());
+            row["deck"] = new JsonArray(side.Deck.Select(id => (JsonNode)id).ToArray());
+            return row;
+        }
+
+        /// <summary>puzzle_id: the puzzle the user now plays; the answer is its board, the player's side and the enemy's.</summary>
+        private JsonObject QuestPuzzleStart(Request request, User user)
+        {
+            PuzzleQuest puzzle = PuzzleQuests.FirstOrDefault(p => p.Id == request.Int("puzzle_id"));
+            if (puzzle == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u => u.PuzzleQuestId = puzzle.Id);
+            JsonObject data = new JsonObject();
+            data["puzzle_id"] = puzzle.Id;
+            data["player"] = PuzzleSideRow(puzzle.Player);
+            data["enemy"] = PuzzleSideRow(puzzle.Enemy);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// puzzle_id, is_win, retry_count: the puzzle started last ends; a win clears it. The
+        /// answer is a quest finish's (no points or experience for a puzzle: the user's as they
+        /// are) with the puzzle quests to choose the next from. A finish of a puzzle not started is
+        /// refused.
+        /// </summary>
+        private JsonObject QuestPuzzleFinish(Request request, User user)
+        {
+            int puzzleId = request.Int("puzzle_id");
+            if (puzzleId == 0 || user.PuzzleQuestId != puzzleId)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            bool isWin = request.Text("is_win") == "true" || request.Int("is_win") == 1;
+            _server.Users.Update(user, u =>
+            {
+                u.PuzzleQuestId = 0;
+                if (isWin && !u.PuzzlesCleared.Contains(puzzleId))
+                {
+                    u.PuzzlesCleared.Add(puzzleId);
+                }
+            });
+            PuzzleQuest puzzle = PuzzleQuests.First(p => p.Id == puzzleId);
+            ClassState state;
+            user.Classes.TryGetValue(puzzle.Player.CharaId, out state);
+            JsonObject data = new JsonObject();
+            data["get_class_experience"] = 0;
+            data["class_experience"] = state != null ? state.Exp : 0;
+            data["class_level"] = state != null ? state.Level : 1;
+            data["current_point"] = user.QuestPoint;
+            data["add_point"] = 0;
+            data["class_bonus_point"] = 0;
+            data["format_bonus_point"] = 0;
+            JsonObject clearMissions = new JsonObject();
+            clearMissions["common_mission"] = new JsonArray();
+            clearMissions["character_mission"] = new JsonArray();
+            data["clear_mission_list"] = clearMissions;
+            JsonArray lines = new JsonArray();
+            foreach (QuestPointReward line in QuestPointRewards)
+            {
+                JsonObject row = new JsonObject();
+                row["point"] = line.Point;
+                row["reward_type"] = line.RewardType;
+                row["reward_number"] = line.RewardNumber;
+                lines.Add(row);
+            }
+            data["point_reward_list"] = lines;
+            JsonObject achieved = new JsonObject();
+            achieved["reward_list"] = new JsonArray();
+            data["achieved_info"] = achieved;
+            data["reward_list"] = new JsonArray();
+            data["puzzle_quest"] = PuzzleRows(user);
+            return Result(OK, user, data);
         }
     }
 }

@@ -102,6 +102,10 @@ namespace GameServer
         public bool QuestUnderWay { get; set; }
         /// <summary>The quest points the user has gathered.</summary>
         public int QuestPoint { get; set; }
+        /// <summary>The puzzle quest started last and not yet finished, 0 when none is.</summary>
+        public int PuzzleQuestId { get; set; }
+        /// <summary>The puzzle quests the user has cleared.</summary>
+        public List<int> PuzzlesCleared { get; set; } = new List<int>();
         /// <summary>When the practice battle under way started (server time), 0 when none is.</summary>
         public long PracticeStartedAt { get; set; }
         /// <summary>The user's battle pass of the season.</summary>

@@ -81,6 +81,9 @@ namespace Start
                 case "quest":
                     route.Quest(player);
                     break;
+                case "puzzle":
+                    route.Puzzle(player);
+                    break;
                 case "room":
                     route.Room(player);
                     break;
