@@ -52,7 +52,7 @@ namespace Wizard.Tests.Data
             JsonData expected = JsonMapper.ToObject(File.ReadAllText(Path.Combine(_server.DataDir, "card_master.json")))["card_list"];
             Assert.Equal(expected.Count, cards.Count);
             Assert.Equal(expected[0]["card_id"].ToString(), cards[0]["card_id"].ToString());
-            Assert.Equal("Goblin", cards[0]["card_name"].ToString());
+            Assert.Equal(expected[0]["card_name"].ToString(), cards[0]["card_name"].ToString());
         }
     }
 }
