@@ -30,11 +30,6 @@ public static class ScreenPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Guild, BuildGuild);
 	}
 
-	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
-	{
-		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => View<T>(scene).gameObject);
-	}
-
 	internal static GameObject BuildGuild()
 	{
 		return View<Guild>(UIManager.ViewScene.Guild).gameObject;
