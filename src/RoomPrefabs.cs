@@ -87,7 +87,10 @@ public static class RoomPrefabs
 		GameObject root = new GameObject("RoomBo1");
 		RoomBo1UI room = root.AddComponent<RoomBo1UI>();
 		PrefabBuilder.Set(room, "_playerDisplayPrefab", PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("PlayerDisplay"));
-		PrefabBuilder.Set(room, "_enemyDisplayPrefab", PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("EnemyDisplay"));
+		// the opponent's display is marked as the enemy's (its name, friend mark and label are the opponent's)
+		GameObject enemy = PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("EnemyDisplay");
+		PrefabBuilder.Set(enemy.GetComponent<RoomSingleDeckPlayerDisplay>(), "_isEnemy", true);
+		PrefabBuilder.Set(room, "_enemyDisplayPrefab", enemy);
 		PrefabBuilder.Set(room, "_CardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>().gameObject);
 		PrefabBuilder.Set(room, "_DeckViewPrefab", ShopPrefabs.BuildPart<UICardList>().gameObject);
 		// the ready and cancel buttons, and the deck button, are buttons with their labels
