@@ -71,6 +71,9 @@ namespace Wizard.Tests.NetBattle
                     }
                     RoomBase.OnSoftwareReset();
                     ToolboxGame.DestroyNetworkAgent();
+                    RealTimeNetworkAgent.FinishTaskBase = null;
+                    GameMgr.GetIns().DestroyBattleManagements();
+                    GameMgr.GetIns().SetNetworkUserInfoData(null);
                     GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.None;
                 }
             }
