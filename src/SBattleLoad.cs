@@ -43,6 +43,8 @@ public class SBattleLoad : MonoBehaviour
 
     private bool _isLoadStarted;
     private bool _isStarted;
+    /// <summary>The battle manager the load was started for.</summary>
+    private BattleManagerBase _loadedFor;
 
     /// <summary>
     /// Starts loading the battle once: the scene's loader and objects are handed to the battle manager, the
@@ -56,10 +58,16 @@ public class SBattleLoad : MonoBehaviour
         }
         _isLoadStarted = true;
         var battleMgr = BattleManagerBase.GetIns();
+        _loadedFor = battleMgr;
         if (battleMgr != null)
         {
             battleMgr.SetSceneObjects(this);
-            gameObject.AddComponent<UnityEventAgent>().SetBattleMgr(battleMgr);
+            var agent = GetComponent<UnityEventAgent>();
+            if (agent == null)
+            {
+                agent = gameObject.AddComponent<UnityEventAgent>();
+            }
+            agent.SetBattleMgr(battleMgr);
         }
         StartCoroutine(LoadBattle());
     }
@@ -117,6 +125,13 @@ public class SBattleLoad : MonoBehaviour
     /// </summary>
     public void WaitCallBack()
     {
+        // the battle view is kept for the next battle, whose new manager is loaded and started anew
+        if (_isLoadStarted && _loadedFor != BattleManagerBase.GetIns())
+        {
+            _isLoadStarted = false;
+            _isStarted = false;
+            isLoadEnd = false;
+        }
         StartLoad();
         StartCoroutine(WaitLoadEnd());
     }

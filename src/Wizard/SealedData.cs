@@ -130,6 +130,13 @@ namespace Wizard
 			GachaSupplyList = ReadRewards(data, "supply_list");
 		}
 
+		/// <summary>The cards drawn and the supplies, once shown: dropped, so that they show once.</summary>
+		public void ClearGachaInfo()
+		{
+			GachaCardList = null;
+			GachaSupplyList = null;
+		}
+
 		/// <summary>
 		/// The sealed cards owned (sealed_card_list of card_id, number and is_phantom); with
 		/// isSetDeck the deck (deck_card_list of sealed card ids) is read too.

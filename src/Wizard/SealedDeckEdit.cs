@@ -90,6 +90,8 @@ namespace Wizard {
 			if (SealedData.GachaSupplyList != null) {
 				OpenSupplyReceiveDialog();
 			}
+			// shown once: a later deck edit of the run does not show them again
+			SealedData.ClearGachaInfo();
 			// The deck parameter is set before the DeckCardEditUI instance is created.
 			DeckCardEditUI.SetDeckEditParameter(SealedData.DeckData);
 			_deckEdit = NGUITools.AddChild(gameObject, _deckEditPrefab.gameObject).GetComponent<DeckCardEditUI>();

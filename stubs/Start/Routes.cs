@@ -57,6 +57,9 @@ namespace Start
                 case "sealed-match":
                     route.SealedMatch(player);
                     break;
+                case "sealed-run":
+                    route.SealedRun(player);
+                    break;
                 case "settings":
                     route.Settings(player);
                     break;
