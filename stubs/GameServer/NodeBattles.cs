@@ -230,7 +230,7 @@ namespace GameServer
             }
         }
 
-        /// <summary>Joins the battle of the player's BattleId, or the one waiting for a second player.</summary>
+        /// <summary>Joins the battle of the player's BattleId (a room's: its battle now, NodeRooms), or the one waiting for a second player.</summary>
         private void Join(Player player, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
             if (player.Battle != null)
