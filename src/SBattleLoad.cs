@@ -43,6 +43,8 @@ public class SBattleLoad : MonoBehaviour
 
     private bool _isLoadStarted;
     private bool _isStarted;
+    /// <summary>The battle manager the load was started for.</summary>
+    private BattleManagerBase _loadedFor;
 
     /// <summary>
     /// Starts loading the battle once: the scene's loader and objects are handed to the battle manager, the
@@ -50,17 +52,17 @@ public class SBattleLoad : MonoBehaviour
     /// </summary>
     private void StartLoad()
     {
-        LoadAnewForNewBattle();
         if (_isLoadStarted)
         {
             return;
         }
         _isLoadStarted = true;
         var battleMgr = BattleManagerBase.GetIns();
+        _loadedFor = battleMgr;
         if (battleMgr != null)
         {
             battleMgr.SetSceneObjects(this);
-            UnityEventAgent agent = GetComponent<UnityEventAgent>();
+            var agent = GetComponent<UnityEventAgent>();
             if (agent == null)
             {
                 agent = gameObject.AddComponent<UnityEventAgent>();
@@ -68,18 +70,6 @@ public class SBattleLoad : MonoBehaviour
             agent.SetBattleMgr(battleMgr);
         }
         StartCoroutine(LoadBattle());
-    }
-
-    /// <summary>The battle view stays for the battles after: a battle manager this loader was not yet handed to is loaded anew.</summary>
-    private void LoadAnewForNewBattle()
-    {
-        var battleMgr = BattleManagerBase.GetIns();
-        if (_isLoadStarted && battleMgr != null && battleMgr.SBattleLoad != this)
-        {
-            _isLoadStarted = false;
-            _isStarted = false;
-            isLoadEnd = false;
-        }
     }
 
     private IEnumerator LoadBattle()
@@ -105,7 +95,6 @@ public class SBattleLoad : MonoBehaviour
     /// <summary>Starts the battle once it is loaded: the opening begins.</summary>
     public void StartBattleScene()
     {
-        LoadAnewForNewBattle();
         if (_isStarted)
         {
             return;
@@ -136,6 +125,13 @@ public class SBattleLoad : MonoBehaviour
     /// </summary>
     public void WaitCallBack()
     {
+        // the battle view is kept for the next battle, whose new manager is loaded and started anew
+        if (_isLoadStarted && _loadedFor != BattleManagerBase.GetIns())
+        {
+            _isLoadStarted = false;
+            _isStarted = false;
+            isLoadEnd = false;
+        }
         StartLoad();
         StartCoroutine(WaitLoadEnd());
     }

@@ -57,6 +57,9 @@ namespace Start
                 case "sealed-match":
                     route.SealedMatch(player);
                     break;
+                case "sealed-run":
+                    route.SealedRun(player);
+                    break;
                 case "settings":
                     route.Settings(player);
                     break;
@@ -81,11 +84,17 @@ namespace Start
                 case "quest":
                     route.Quest(player);
                     break;
+                case "puzzle":
+                    route.Puzzle(player);
+                    break;
                 case "room":
                     route.Room(player);
                     break;
                 case "room-match":
                     route.RoomMatch(player);
+                    break;
+                case "room-battle":
+                    route.RoomBattle(player);
                     break;
                 case "replay":
                     route.Replay(player);
