@@ -215,8 +215,11 @@ namespace Wizard
                 return;
             }
 
-            VfxBase MakeInitVfx() => m_BtlMgrIns.OperateMgr.InitSetCard(card, false, false, false, false, false, true, false);
-            VfxBase MakePlayVfx() => m_BtlMgrIns.OperateMgr.PlayCard(card, false, null, false, null);
+            // The card the action names second (a follower, or the leader as 0) is its skill's target.
+            var targets = m_BtlMgrIns.BattlePlayer.ClassAndInPlayCardList.Concat(m_BtlMgrIns.BattleEnemy.ClassAndInPlayCardList)
+                .Where(c => currentAction.targetCardID2 >= 0 && c.BaseParameter.BaseCardId == currentAction.targetCardID2).Take(1).ToList();
+            VfxBase MakeInitVfx() => m_BtlMgrIns.OperateMgr.InitSetCard(card, false, true, false, false, false, true, false);
+            VfxBase MakePlayVfx() => m_BtlMgrIns.OperateMgr.PlayCard(card, false, targets.Count > 0 ? targets : null, false, null);
 
             // The card is set up first and then played, and both effects are queued in that order.
             m_BtlMgrIns.VfxMgr.RegisterSequentialVfx(MakeInitVfx());

@@ -12,18 +12,18 @@ namespace Start
     public sealed partial class Route
     {
         /// <summary>
-        /// The story from the solo play page's story button to its first chapter's tutorial battle,
-        /// played to its end, the chapters again with the next one open; then the quests from its
-        /// quest button, and the lottery.
+        /// The story from the solo play page's story button to the first chapter of a class (1 to
+        /// 8; the way "story-n"), its tutorial battle played to its end, the chapters again with
+        /// the next one open; then the quests from its quest button, and the lottery.
         /// </summary>
-        private void Story(Player player)
+        private void Story(Player player, int classId = 1)
         {
             OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_storyButton", UIManager.ViewScene.StorySelectPage, false);
             StorySectionBtn section = null;
             Add("tap on the first section", () => IsAt(UIManager.ViewScene.StorySelectPage) && (section = FirstSection()) != null,
                 () => player.Tap(section.transform));
-            Add("tap on the first class", () => IsAt(UIManager.ViewScene.ClassSelectionPage),
-                () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class1")));
+            Add("tap on class " + classId, () => IsAt(UIManager.ViewScene.ClassSelectionPage),
+                () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class" + classId)));
             Add("the section's chapters show", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null,
                 () => System.Console.WriteLine("chapters: " + Chapters()));
             // a chapter's first tap selects it, the next opens it: the first chapter of a class is its prologue

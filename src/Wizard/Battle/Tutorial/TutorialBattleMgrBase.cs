@@ -141,6 +141,8 @@ namespace Wizard.Battle.Tutorial
 
 			Wizard.Battle.View.Vfx.VfxBase vfx = ChangePhase(PhaseCreator.CreateOpeningPhase());
 			VfxMgr.RegisterSequentialVfx(vfx);
+			// the script's opening hands are dealt with the opening, before the first turn
+			VfxMgr.RegisterSequentialVfx(SetupInitialHandVfx());
 		}
 
 		/// <summary>
