@@ -523,7 +523,8 @@ public class BattleCardBase : IReadOnlyBattleCardInfo
         {
             return new List<SkillBase>();
         }
-        return skills.Where(s => s.IsSelectType).ToList();
+        // a skill of evolution asks for its target as the card evolves, the others as it is played
+        return skills.Where(s => s.IsSelectType && s.HasTiming(SkillBase.TIMING_WHEN_EVOLVE) == isEvolve).ToList();
     }
 
     /// <summary>Skills of the list that are not the same as one before them.</summary>

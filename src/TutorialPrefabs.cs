@@ -12,6 +12,8 @@ public static class TutorialPrefabs
 		PrefabBuilder.Provide("Prefab/UI/Tutorial/DragAndDropText", BuildDragAndDropText);
 		// the tutorial's praise when an action is done (its effect listed with the guides' effects)
 		PrefabBuilder.Provide("effect2d/cmn_tutorial_nice_1", BuildTutorialNice);
+		// the eighth class's first section map changes its look at a later chapter (particles without art)
+		PrefabBuilder.Provide("effect2d/scn_map_change_1", () => { GameObject effect = new GameObject("scn_map_change_1"); effect.AddComponent<ParticleSystem>(); return effect; });
 		foreach (Wizard.TutorialData.POPUP_TYPE type in System.Enum.GetValues(typeof(Wizard.TutorialData.POPUP_TYPE)))
 		{
 			string name = type.ToString();

@@ -140,7 +140,13 @@ namespace Start
                 return;
             }
             System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": choose " + target.CardId);
+            // the card hit, the selection complete and the target taken once for each skill it answers
             typeof(SkillTargetSelectTouchProcessor).GetField("_selectedCard", FIELDS).SetValue(select, target);
+            typeof(SkillTargetSelectTouchProcessor).GetField("_selectCompleteFlag", FIELDS).SetValue(select, true);
+            for (int i = 0; i < (int)Field(select, typeof(SkillTargetSelectTouchProcessor), "_extractionSelectSkillCount"); i++)
+            {
+                ((System.Collections.Generic.List<BattleCardBase>)Field(select, typeof(SkillTargetSelectTouchProcessor), "_selectedCards")).Add(target);
+            }
             Wizard.Battle.View.Vfx.VfxWith<ITouchProcessor> next = select.End();
             typeof(TouchControl).GetField("_touchProcessor", FIELDS).SetValue(Battle.TouchControl, null);
             Battle.VfxMgr.RegisterImmediateVfx(next.Vfx);

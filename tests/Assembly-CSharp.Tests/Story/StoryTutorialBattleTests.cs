@@ -81,5 +81,95 @@ namespace Wizard.Tests.Story
                 }
             }
         }
+
+        /// <summary>
+        /// Section 1 chapter 1 of the second class: its tutorial manager is the class's own, whose
+        /// script deals a card of its own into the opening hand beside the one drawn; both are
+        /// played on the first turn, and the enemy's scripted spell on its turn destroys the card
+        /// its action names, leaving the other.
+        /// </summary>
+        [Fact]
+        public void TheSecondClasssTutorialDealsItsOwnHandAndTheEnemysSpellHitsTheNamedCard()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                try
+                {
+                    bool isReady = false;
+                    CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
+                    Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
+                    GameMgr.GetIns().GetEffectMgr().InitTouchEffect();
+                    var info = new StoryInfoTask(false);
+                    info.SetParameter(1, 2);
+                    game.Session.ConnectOk(info);
+                    AreaSelectUI._selectSectionId = 1;
+                    AreaSelectUI.SetSelectStoryData(Wizard.Data.StoryInfo.DataList[0]);
+                    AreaSelectUI._selectStoryType = AreaSelectUI.StoryType.BeforeBattle;
+
+                    ScenarioUI scenario = game.Open<ScenarioUI>(UIManager.ViewScene.Scenario);
+                    GameObject background = PrefabBuilder.Get<GameObject>(scenario.Background, "_collider");
+                    UIManager ui = UIManager.GetInstance();
+                    Assert.True(PlayerLoop.RunUntil(() =>
+                    {
+                        if (ui.GetCurrentScene() == UIManager.ViewScene.Scenario && !ui.isFading() && !ui.IsLocked())
+                        {
+                            UICamera.Notify(background, "OnClick", null);
+                        }
+                        return BattleManagerBase.GetIns() is StoryTutorialRoyalBattleMgr && (BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase || BattleManagerBase.GetIns().BattlePlayer.Turn > 0);
+                    }, 60f));
+                    var mgr = BattleManagerBase.GetIns();
+                    if (mgr.GetCurrentPhase() is MulliganPhase)
+                    {
+                        mgr.MulliganSubmit();
+                    }
+
+                    // the first turn: the script's own card (not in the deck) in hand with the drawn one
+                    System.Action closePopup = () =>
+                    {
+                        DialogBase popup = null;
+                        Assert.True(PlayerLoop.RunUntil(() => (popup = ui.NowOpenDialog) != null && popup.GetNowScene() == DialogBase.DialogScene.WAIT, 30f));
+                        UICamera.Notify(popup.transform.Find("ButtonBase/Button1").gameObject, "OnClick", null);
+                    };
+                    closePopup();
+                    Assert.Equal(new[] { 100011020, 100211050 }, mgr.BattlePlayer.HandCardList.Select(c => c.BaseParameter.BaseCardId).OrderBy(id => id));
+                    Assert.DoesNotContain(mgr.BattlePlayer.DeckCardList, c => c.BaseParameter.BaseCardId == 100011020);
+                    foreach (int cardId in new[] { 100211050, 100011020 })
+                    {
+                        Assert.True(PlayerLoop.RunUntil(() => CurrentAction(mgr) != null && CurrentAction(mgr).actionType == TutorialAction.ActionType.PLAY && mgr.VfxMgr.IsEnd && ui.NowOpenDialog == null, 20f));
+                        Assert.Equal(cardId, CurrentAction(mgr).targetCardID1);
+                        var card = mgr.BattlePlayer.HandCardList.First(c => c.BaseParameter.BaseCardId == cardId);
+                        mgr.TouchControl.RegisterTouchProcessor(mgr.TouchControl.CreateSetCardProcessor(card));
+                        if (cardId == 100211050)
+                        {
+                            closePopup();
+                        }
+                    }
+                    Assert.True(PlayerLoop.RunUntil(() => CurrentAction(mgr) == null && mgr.VfxMgr.IsEnd, 20f));
+                    Assert.Equal(2, mgr.BattlePlayer.InPlayCards.Count);
+
+                    // the enemy's turn: its spell destroys the follower its action names
+                    mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.TurnEndOperation(true));
+                    Assert.True(PlayerLoop.RunUntil(() =>
+                    {
+                        // the pop-up the enemy's script shows after its spell, closed
+                        DialogBase shown = ui.NowOpenDialog;
+                        if (!mgr.BattlePlayer.IsSelfTurn && shown != null && shown.GetNowScene() == DialogBase.DialogScene.WAIT)
+                        {
+                            UICamera.Notify(shown.transform.Find("ButtonBase/Button1").gameObject, "OnClick", null);
+                        }
+                        return mgr.BattlePlayer.Turn == 2 && mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd;
+                    }, 30f));
+                    Assert.Equal(new[] { 100211050 }, mgr.BattlePlayer.InPlayCards.Select(c => c.BaseParameter.BaseCardId));
+                    Assert.Contains(mgr.BattlePlayer.CemeteryList, c => c.BaseParameter.BaseCardId == 100011020);
+                }
+                finally
+                {
+                    GameMgr.GetIns().DestroyBattleManagements();
+                    AreaSelectUI.ResetStoryParameters();
+                    AreaSelectUI._selectSectionId = 1;
+                    Wizard.Data.StoryInfo.DataList.Clear();
+                }
+            }
+        }
     }
 }

@@ -92,7 +92,7 @@ namespace Wizard.Battle.Touch
 			{
 				// OnEnd fires on both paths; here it runs before the confirm processor takes over.
 				_battleMgr.VfxMgr.RegisterImmediateVfx(OnEnd.GetAllFuncVfxResults(_targetCard));
-				List<SkillBase> selectableSkills = _targetCard.GetSelectTypeSkill().ToList();
+				List<SkillBase> selectableSkills = _targetCard.GetSelectTypeSkill(true).ToList();
 
 				touchProcessor = new CheckEvolutionCardProcessor(
 					_battleMgr,
