@@ -58,6 +58,9 @@ namespace Start
                 case "sealed-match":
                     route.SealedMatch(player);
                     break;
+                case "sealed-run":
+                    route.SealedRun(player);
+                    break;
                 case "settings":
                     route.Settings(player);
                     break;
@@ -81,6 +84,9 @@ namespace Start
                     break;
                 case "quest":
                     route.Quest(player);
+                    break;
+                case "puzzle":
+                    route.Puzzle(player);
                     break;
                 case "room":
                     route.Room(player);
