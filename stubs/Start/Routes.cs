@@ -39,7 +39,9 @@ namespace Start
                 case "story":
                     route.Story(player);
                     break;
-                case string story when story.StartsWith("story-"): route.Story(player, int.Parse(story.Substring("story-".Length))); break;
+                case string story when story.StartsWith("story-"):
+                    route.Story(player, int.Parse(story.Substring("story-".Length)));
+                    break;
                 case "social":
                     route.Social(player);
                     break;
