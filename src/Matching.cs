@@ -715,8 +715,8 @@ public class Matching
 
 	private IEnumerator CheckNetworkInfo(Action callback)
 	{
-		// Polls once per frame; BattleManagerBase must already exist or this throws.
-		while (!BattleManagerBase.GetIns().BattleStartControl.IsReady) 
+		// Polls once per frame, also while the battle's manager and its start screen are still being made.
+		while (BattleManagerBase.GetIns() == null || BattleManagerBase.GetIns().BattleStartControl == null || !BattleManagerBase.GetIns().BattleStartControl.IsReady) 
 		{
 			yield return null;
 		}

@@ -971,7 +971,7 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
     /// <summary>The battle view shows the result screen (as a single battle does), started after the leader falls.</summary>
     private void ShowResultUI(bool isWin)
     {
-        if (!CreateBattleResultControl(BattleResultUIController.BattleResultObjectPass))
+        if (!CreateBattleResultControl(GameMgr.GetIns().GetDataMgr().IsColosseumBattleType() ? BattleResultUIController.ColosseumBattleResultObjectPass : BattleResultUIController.BattleResultObjectPass))
         {
             return;
         }

@@ -30,6 +30,7 @@ public static class UIPrefabs
 		QuestPrefabs.Register();
 		SealedPrefabs.Register();
 		RoomPrefabs.Register();
+		ColosseumPrefabs.Register();
 	}
 
 	/// <summary>

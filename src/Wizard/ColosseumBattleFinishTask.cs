@@ -53,6 +53,15 @@ namespace Wizard
                 new BattleFinishResponsProcessing().Processing(ResponseData, data);
 
                 LitJson.JsonData ResponseData_data = ResponseData[data_str];
+                // The run's end and the round it goes on to, which the result's banner reads.
+                if (ResponseData_data.Keys.Contains("is_finish"))
+                {
+                    Wizard.Data.ArenaData.ColosseumData.IsFinish = ResponseData_data["is_finish"].ToBoolean();
+                }
+                if (ResponseData_data.Keys.Contains("colosseum_status"))
+                {
+                    ColosseumEntryInfoTask.SetColosseumOwnStatus(ResponseData_data["colosseum_status"]);
+                }
                 NtActivityManager ntam = NtActivityManager.GetInstance();
 
                 // Without cheer activity info the manager fields are reset to null and 0 so a

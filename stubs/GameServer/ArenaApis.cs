@@ -2,7 +2,7 @@
 // rupies or a take-two ticket, three classes offered and one chosen, then pairs of the class's and
 // neutral cards picked two at a time until the deck is whole; and the colosseum held from the
 // server's opening day, its rounds' periods and their groups, the user's entries (the first one
-// free, the others paid), the deck registered, its battles' results and retirement.
+// free, the others paid), the deck registered, its battles' results, its end and retirement.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +34,8 @@ namespace GameServer
         public int ClassId { get; set; }
         public List<int> CardIds { get; set; } = new List<int>();
         public List<bool> Results { get; set; } = new List<bool>();
+        /// <summary>The round the user goes on to (the client's ArenaColosseum.eRound), 0 until a run goes through.</summary>
+        public int NextRound { get; set; }
     }
 
     public sealed partial class Apis
@@ -62,6 +64,8 @@ namespace GameServer
         // The client's ArenaColosseum.eRound: the first round, and out of the colosseum.
         public const int COLOSSEUM_ROUND_FIRST = 1;
         public const int COLOSSEUM_ROUND_LOSE = 6;
+        /// <summary>The round a run of the first round goes on to by its wins: the second's group A.</summary>
+        public const int COLOSSEUM_ROUND_SECOND_A = 3;
         public const int COLOSSEUM_TICKET_ITEM_ID = 2002;
         public const int ARENA_PAY_FREE = 4;
         /// <summary>The rupies of the reward box of a colosseum's run, a grade (the box's grade is one more a win).</summary>
@@ -82,6 +86,7 @@ namespace GameServer
             _sessionApis["arena_colosseum/register_deck"] = ColosseumRegisterDeck;
             _sessionApis["arena_colosseum/top"] = ColosseumTop;
             _sessionApis["arena_colosseum/retire"] = ColosseumRetire;
+            _sessionApis["arena_colosseum/finish"] = ColosseumFinish;
             _sessionApis["colosseum_battle/do_matching"] = (request, user) => DoMatching(request, user, "colosseum_battle");
             _sessionApis["colosseum_battle/finish"] = ColosseumBattleFinish;
         }
@@ -368,7 +373,7 @@ namespace GameServer
             JsonObject status = new JsonObject();
             status["rest_entry_num"] = firstRound ? COLOSSEUM_ENTRY_NUM - HeldRun(user).Entries : 0;
             status["now_round_id"] = firstRound ? COLOSSEUM_ROUND_FIRST : COLOSSEUM_ROUND_LOSE;
-            status["next_round_id"] = firstRound ? 0 : COLOSSEUM_ROUND_LOSE;
+            status["next_round_id"] = firstRound ? HeldRun(user).NextRound : COLOSSEUM_ROUND_LOSE;
             return status;
         }
 
@@ -513,12 +518,7 @@ namespace GameServer
             deck["is_complete_deck"] = true;
             data["user_deck"] = new JsonArray(deck);
             data["max_battle_count"] = COLOSSEUM_BATTLE_NUM;
-            int wins = run.Results.Count(r => r);
-            data["is_finish"] = run.Results.Count >= COLOSSEUM_BATTLE_NUM || wins >= COLOSSEUM_BREAKTHROUGH_NUM;
-            JsonObject battles = new JsonObject();
-            battles["result_list"] = new JsonArray(run.Results.Select(r => (JsonNode)(r ? 1 : 0)).ToArray());
-            battles["win_count"] = wins;
-            data["battle_results"] = battles;
+            AddColosseumResults(data, run);
             data["final_round_eliminate_count"] = COLOSSEUM_FINAL_ELIMINATE_COUNT;
             data["end_time"] = info["end_time"].DeepClone();
             data["breakthrough_number"] = COLOSSEUM_BREAKTHROUGH_NUM;
@@ -531,21 +531,48 @@ namespace GameServer
         /// <summary>
         /// A colosseum battle's end, reported once by each side of a battle the colosseum's
         /// matching paired: the finish of any battle, and its win or loss added to the run's
-        /// battles (no more once the run is over).
+        /// battles (no more once the run is over); the run's record after it and the user's place
+        /// (the second round's group A once its wins go through).
         /// </summary>
         private JsonObject ColosseumBattleFinish(Request request, User user)
         {
             ColosseumRun run = HeldRun(user);
             Matchmaking.Entry battle = _server.Matching.Find(user.ViewerId);
             if (!run.IsJoin || run.DeckNo == 0 || battle == null || battle.Queue != "colosseum_battle" || battle.BattleId == null
-                || run.Results.Count >= COLOSSEUM_BATTLE_NUM || run.Results.Count(r => r) >= COLOSSEUM_BREAKTHROUGH_NUM)
+                || ColosseumRunOver(run))
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
             JsonObject answer = Finishes.Finish(request, user, 0);
             bool isWin = (int)answer["data"]["battle_result"] == BattleFinish.RESULT_WIN;
-            _server.Users.Update(user, u => u.Colosseum.Results.Add(isWin));
+            _server.Users.Update(user, u =>
+            {
+                u.Colosseum.Results.Add(isWin);
+                if (u.Colosseum.Results.Count(r => r) >= COLOSSEUM_BREAKTHROUGH_NUM)
+                {
+                    u.Colosseum.NextRound = COLOSSEUM_ROUND_SECOND_A;
+                }
+            });
+            JsonObject data = answer["data"].AsObject();
+            AddColosseumResults(data, user.Colosseum);
+            data["colosseum_status"] = ColosseumStatus(user);
             return answer;
+        }
+
+        /// <summary>A run is over once its battles are played or its wins go through.</summary>
+        private static bool ColosseumRunOver(ColosseumRun run)
+        {
+            return run.Results.Count >= COLOSSEUM_BATTLE_NUM || run.Results.Count(r => r) >= COLOSSEUM_BREAKTHROUGH_NUM;
+        }
+
+        /// <summary>Whether the run is over, and its battles' results (1 a win) with the wins.</summary>
+        private static void AddColosseumResults(JsonObject data, ColosseumRun run)
+        {
+            data["is_finish"] = ColosseumRunOver(run);
+            JsonObject battles = new JsonObject();
+            battles["result_list"] = new JsonArray(run.Results.Select(r => (JsonNode)(r ? 1 : 0)).ToArray());
+            battles["win_count"] = run.Results.Count(r => r);
+            data["battle_results"] = battles;
         }
 
         /// <summary>
@@ -559,6 +586,23 @@ namespace GameServer
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
+            return EndColosseumRun(user, run);
+        }
+
+        /// <summary>The run over (its battles played or its wins gone through): it ends with the box of its wins, as a retirement does.</summary>
+        private JsonObject ColosseumFinish(Request request, User user)
+        {
+            ColosseumRun run = HeldRun(user);
+            if (!run.IsJoin || !ColosseumRunOver(run))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            return EndColosseumRun(user, run);
+        }
+
+        /// <summary>The run ended: the box of the wins it had, its rupies (COLOSSEUM_BOX_RUPY a grade) to the user.</summary>
+        private JsonObject EndColosseumRun(User user, ColosseumRun run)
+        {
             int rupy = COLOSSEUM_BOX_RUPY * (run.Results.Count(r => r) + 1);
             _server.Users.Update(user, u =>
             {
