@@ -13,7 +13,7 @@ namespace Wizard.Tests.Arena
     /// </summary>
     public sealed class ColosseumRunTests
     {
-        private static void Enter(ServerSession session)
+        internal static void Enter(ServerSession session)
         {
             Wizard.Data.SystemText = new SystemText();
             Wizard.Data.ArenaData = new ArenaData(JsonMapper.ToObject(
@@ -25,7 +25,7 @@ namespace Wizard.Tests.Arena
             session.ConnectOk(entry);
         }
 
-        private static void RegisterDefaultDeck(ServerSession session, int classId)
+        internal static void RegisterDefaultDeck(ServerSession session, int classId)
         {
             ArenaColosseum colosseum = Wizard.Data.ArenaData.ColosseumData;
             colosseum.DeckList.Clear();
