@@ -35,6 +35,8 @@ namespace Wizard.Tests.Screens
                 }
             });
             TestGame.Managers();
+            // no battle left under way by an earlier game: this game makes its own
+            GameMgr.GetIns().DestroyBattleManagements();
             Toolbox.NetworkManager = UnityEngine.Object.FindObjectOfType<NetworkManager>();
             Toolbox.NetworkManager.gameObject.AddComponent<TaskManager>();
             GameObject managers = GameObject.Find("GameMgr");
