@@ -57,6 +57,9 @@ namespace Start
                 case "sealed-match":
                     route.SealedMatch(player);
                     break;
+                case "sealed-run":
+                    route.SealedRun(player);
+                    break;
                 case "settings":
                     route.Settings(player);
                     break;
@@ -89,6 +92,9 @@ namespace Start
                     break;
                 case "room-match":
                     route.RoomMatch(player);
+                    break;
+                case "room-battle":
+                    route.RoomBattle(player);
                     break;
                 default:
                     throw new ArgumentException("no such way: " + name);
