@@ -46,15 +46,6 @@ public class SBattleLoad : MonoBehaviour
     /// <summary>The battle manager the load was started for.</summary>
     private BattleManagerBase _loadedFor;
 
-    /// <summary>Shown again for the next battle, it loads anew, as a battle scene loaded anew does.</summary>
-    private void OnEnable()
-    {
-        isLoadEnd = false;
-        _isLoadStarted = false;
-        _isStarted = false;
-        OnEndWaitCallBack = null;
-    }
-
     /// <summary>
     /// Starts loading the battle once: the scene's loader and objects are handed to the battle manager, the
     /// battle runs each frame from now on, and its first phase makes and loads both sides.
