@@ -35,8 +35,9 @@ namespace Wizard.Tests.Screens
                 }
             });
             TestGame.Managers();
-            // no battle left under way by an earlier game: this game makes its own
+            // no battle or battle log left under way by an earlier game: this game makes its own
             GameMgr.GetIns().DestroyBattleManagements();
+            Wizard.Battle.UI.BattleLogManager.GetInstance().Clear();
             Toolbox.NetworkManager = UnityEngine.Object.FindObjectOfType<NetworkManager>();
             Toolbox.NetworkManager.gameObject.AddComponent<TaskManager>();
             GameObject managers = GameObject.Find("GameMgr");
