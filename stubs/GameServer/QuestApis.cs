@@ -273,6 +273,14 @@ namespace GameServer
                 data["class_bonus_point"] = classBonus;
                 data["format_bonus_point"] = formatBonus;
             });
+            // the rewards went to the present box: the goods the user holds are as they were
+            FinishLists(data, characterMissions, rewards);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>A finish's lists: the missions it cleared, the point line, the point line's rewards reached.</summary>
+        private static void FinishLists(JsonObject data, JsonArray characterMissions, JsonArray rewards)
+        {
             JsonObject clearMissions = new JsonObject();
             clearMissions["common_mission"] = new JsonArray();
             clearMissions["character_mission"] = characterMissions;
@@ -290,9 +298,7 @@ namespace GameServer
             JsonObject achieved = new JsonObject();
             achieved["reward_list"] = rewards;
             data["achieved_info"] = achieved;
-            // the rewards went to the present box: the goods the user holds are as they were
             data["reward_list"] = new JsonArray();
-            return Result(OK, user, data);
         }
 
         /// <summary>The missions of the stage started last, with the user's progress; the answer's data is their list.</summary>
@@ -398,24 +404,7 @@ namespace GameServer
             data["add_point"] = 0;
             data["class_bonus_point"] = 0;
             data["format_bonus_point"] = 0;
-            JsonObject clearMissions = new JsonObject();
-            clearMissions["common_mission"] = new JsonArray();
-            clearMissions["character_mission"] = new JsonArray();
-            data["clear_mission_list"] = clearMissions;
-            JsonArray lines = new JsonArray();
-            foreach (QuestPointReward line in QuestPointRewards)
-            {
-                JsonObject row = new JsonObject();
-                row["point"] = line.Point;
-                row["reward_type"] = line.RewardType;
-                row["reward_number"] = line.RewardNumber;
-                lines.Add(row);
-            }
-            data["point_reward_list"] = lines;
-            JsonObject achieved = new JsonObject();
-            achieved["reward_list"] = new JsonArray();
-            data["achieved_info"] = achieved;
-            data["reward_list"] = new JsonArray();
+            FinishLists(data, new JsonArray(), new JsonArray());
             data["puzzle_quest"] = PuzzleRows(user);
             return Result(OK, user, data);
         }

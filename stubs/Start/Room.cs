@@ -86,14 +86,7 @@ namespace Start
                 RoomDeck(player);
                 Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && RoomBase.GetInstance().IsExistOppo,
                     () => Console.WriteLine("the room's opponent: " + RoomSide(RoomBase.GetInstance(), "_roomSingleDeckDisplayEnemy")));
-                DialogBase told = null;
-                // the room's notice has its close button alone
-                Add("the opponent left: close", () => (told = UIManager.GetInstance().NowOpenDialog) != null && told.GetNowScene() == DialogBase.DialogScene.WAIT && !RoomBase.GetInstance().IsExistOppo,
-                    () =>
-                    {
-                        Transform button = told.transform.Find("ButtonBase/Button1");
-                        player.Tap(button.gameObject.activeInHierarchy ? button : told.transform.Find("CloseButton"));
-                    });
+                OpponentLeftClose(player);
             }
             else
             {
@@ -139,6 +132,18 @@ namespace Start
         {
             RoomPlayerDisplayBase side = PrefabBuilder.Get<RoomPlayerDisplayBase>(room, display);
             return PrefabBuilder.Get<UILabel>(side, "_playerName").text + " (" + PrefabBuilder.Get<UILabel>(side, "_ownerOrGuestLabel").text + ")";
+        }
+
+        /// <summary>The owner told the opponent left: the room's notice, which has its close button alone, closed.</summary>
+        private void OpponentLeftClose(Player player)
+        {
+            DialogBase told = null;
+            Add("the opponent left: close", () => (told = UIManager.GetInstance().NowOpenDialog) != null && told.GetNowScene() == DialogBase.DialogScene.WAIT && !RoomBase.GetInstance().IsExistOppo,
+                () =>
+                {
+                    Transform button = told.transform.Find("ButtonBase/Button1");
+                    player.Tap(button.gameObject.activeInHierarchy ? button : told.transform.Find("CloseButton"));
+                });
         }
     }
 }

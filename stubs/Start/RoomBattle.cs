@@ -41,14 +41,7 @@ namespace Start
                 () => Console.WriteLine("the room again: " + RoomSide(room, "_roomSingleDeckDisplayPlayer") + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "gone")));
             if (owner)
             {
-                DialogBase told = null;
-                // the room's notice has its close button alone
-                Add("the opponent left: close", () => (told = UIManager.GetInstance().NowOpenDialog) != null && told.GetNowScene() == DialogBase.DialogScene.WAIT && !RoomBase.GetInstance().IsExistOppo,
-                    () =>
-                    {
-                        Transform button = told.transform.Find("ButtonBase/Button1");
-                        player.Tap(button.gameObject.activeInHierarchy ? button : told.transform.Find("CloseButton"));
-                    });
+                OpponentLeftClose(player);
             }
             else
             {

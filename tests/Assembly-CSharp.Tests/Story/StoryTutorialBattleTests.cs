@@ -17,6 +17,54 @@ namespace Wizard.Tests.Story
         }
 
         /// <summary>
+        /// Section 1 chapter 1 of the class: the card master (the tutorial's cards among them), as the first
+        /// scene readies it, and the container the tutorial's effects go in, made as the boot readies the
+        /// game data; the chapter's scenario tapped through until its battle's manager is the class's
+        /// tutorial, its mulligan submitted.
+        /// </summary>
+        private static BattleManagerBase OpenChaptersBattle<T>(GameAtMyPage game, int classId) where T : BattleManagerBase
+        {
+            bool isReady = false;
+            CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
+            Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
+            GameMgr.GetIns().GetEffectMgr().InitTouchEffect();
+            var info = new StoryInfoTask(false);
+            info.SetParameter(1, classId);
+            game.Session.ConnectOk(info);
+            AreaSelectUI._selectSectionId = 1;
+            AreaSelectUI.SetSelectStoryData(Wizard.Data.StoryInfo.DataList[0]);
+            AreaSelectUI._selectStoryType = AreaSelectUI.StoryType.BeforeBattle;
+            Assert.True(AreaSelectUI.IsClassTutorial);
+
+            ScenarioUI scenario = game.Open<ScenarioUI>(UIManager.ViewScene.Scenario);
+            GameObject background = PrefabBuilder.Get<GameObject>(scenario.Background, "_collider");
+            UIManager ui = UIManager.GetInstance();
+            Assert.True(PlayerLoop.RunUntil(() =>
+            {
+                if (ui.GetCurrentScene() == UIManager.ViewScene.Scenario && !ui.isFading() && !ui.IsLocked())
+                {
+                    UICamera.Notify(background, "OnClick", null);
+                }
+                return BattleManagerBase.GetIns() is T && (BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase || BattleManagerBase.GetIns().BattlePlayer.Turn > 0);
+            }, 60f));
+            var mgr = BattleManagerBase.GetIns();
+            if (mgr.GetCurrentPhase() is MulliganPhase)
+            {
+                mgr.MulliganSubmit();
+            }
+            return mgr;
+        }
+
+        /// <summary>The story's statics the chapter set, and the battle, left as before.</summary>
+        private static void LeaveChapter()
+        {
+            GameMgr.GetIns().DestroyBattleManagements();
+            AreaSelectUI.ResetStoryParameters();
+            AreaSelectUI._selectSectionId = 1;
+            Wizard.Data.StoryInfo.DataList.Clear();
+        }
+
+        /// <summary>
         /// Section 1 chapter 1 of the first class: the scenario's end opens the battle with the
         /// class's tutorial manager, whose first turn shows its pop-up, then asks for its card to
         /// be played, then waits.
@@ -28,36 +76,8 @@ namespace Wizard.Tests.Story
             {
                 try
                 {
-                    // the card master (the tutorial's cards among them), as the first scene readies it,
-                    // and the container the tutorial's effects go in, made as the boot readies the game data
-                    bool isReady = false;
-                    CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
-                    Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
-                    GameMgr.GetIns().GetEffectMgr().InitTouchEffect();
-                    var info = new StoryInfoTask(false);
-                    info.SetParameter(1, 1);
-                    game.Session.ConnectOk(info);
-                    AreaSelectUI._selectSectionId = 1;
-                    AreaSelectUI.SetSelectStoryData(Wizard.Data.StoryInfo.DataList[0]);
-                    AreaSelectUI._selectStoryType = AreaSelectUI.StoryType.BeforeBattle;
-                    Assert.True(AreaSelectUI.IsClassTutorial);
-
-                    ScenarioUI scenario = game.Open<ScenarioUI>(UIManager.ViewScene.Scenario);
-                    GameObject background = PrefabBuilder.Get<GameObject>(scenario.Background, "_collider");
+                    var mgr = OpenChaptersBattle<StoryTutorialElfBattleMgr>(game, 1);
                     UIManager ui = UIManager.GetInstance();
-                    Assert.True(PlayerLoop.RunUntil(() =>
-                    {
-                        if (ui.GetCurrentScene() == UIManager.ViewScene.Scenario && !ui.isFading() && !ui.IsLocked())
-                        {
-                            UICamera.Notify(background, "OnClick", null);
-                        }
-                        return BattleManagerBase.GetIns() is StoryTutorialElfBattleMgr && (BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase || BattleManagerBase.GetIns().BattlePlayer.Turn > 0);
-                    }, 60f));
-                    var mgr = BattleManagerBase.GetIns();
-                    if (mgr.GetCurrentPhase() is MulliganPhase)
-                    {
-                        mgr.MulliganSubmit();
-                    }
 
                     // the first turn's pop-up, closed by its button
                     DialogBase popup = null;
@@ -74,10 +94,7 @@ namespace Wizard.Tests.Story
                 }
                 finally
                 {
-                    GameMgr.GetIns().DestroyBattleManagements();
-                    AreaSelectUI.ResetStoryParameters();
-                    AreaSelectUI._selectSectionId = 1;
-                    Wizard.Data.StoryInfo.DataList.Clear();
+                    LeaveChapter();
                 }
             }
         }
@@ -95,33 +112,8 @@ namespace Wizard.Tests.Story
             {
                 try
                 {
-                    bool isReady = false;
-                    CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
-                    Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
-                    GameMgr.GetIns().GetEffectMgr().InitTouchEffect();
-                    var info = new StoryInfoTask(false);
-                    info.SetParameter(1, 2);
-                    game.Session.ConnectOk(info);
-                    AreaSelectUI._selectSectionId = 1;
-                    AreaSelectUI.SetSelectStoryData(Wizard.Data.StoryInfo.DataList[0]);
-                    AreaSelectUI._selectStoryType = AreaSelectUI.StoryType.BeforeBattle;
-
-                    ScenarioUI scenario = game.Open<ScenarioUI>(UIManager.ViewScene.Scenario);
-                    GameObject background = PrefabBuilder.Get<GameObject>(scenario.Background, "_collider");
+                    var mgr = OpenChaptersBattle<StoryTutorialRoyalBattleMgr>(game, 2);
                     UIManager ui = UIManager.GetInstance();
-                    Assert.True(PlayerLoop.RunUntil(() =>
-                    {
-                        if (ui.GetCurrentScene() == UIManager.ViewScene.Scenario && !ui.isFading() && !ui.IsLocked())
-                        {
-                            UICamera.Notify(background, "OnClick", null);
-                        }
-                        return BattleManagerBase.GetIns() is StoryTutorialRoyalBattleMgr && (BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase || BattleManagerBase.GetIns().BattlePlayer.Turn > 0);
-                    }, 60f));
-                    var mgr = BattleManagerBase.GetIns();
-                    if (mgr.GetCurrentPhase() is MulliganPhase)
-                    {
-                        mgr.MulliganSubmit();
-                    }
 
                     // the first turn: the script's own card (not in the deck) in hand with the drawn one
                     System.Action closePopup = () =>
@@ -164,10 +156,7 @@ namespace Wizard.Tests.Story
                 }
                 finally
                 {
-                    GameMgr.GetIns().DestroyBattleManagements();
-                    AreaSelectUI.ResetStoryParameters();
-                    AreaSelectUI._selectSectionId = 1;
-                    Wizard.Data.StoryInfo.DataList.Clear();
+                    LeaveChapter();
                 }
             }
         }
