@@ -11,7 +11,8 @@ namespace Start
         /// <summary>
         /// A free match played to its end; then the other page's replay button, the list of the
         /// player's replays, the play button of the battle just kept; the replay plays to its
-        /// result and goes back to my page, which shows the list again; the list closed.
+        /// result, paused, stepped forward, resumed and skipped to its end on its own buttons on the
+        /// way, and goes back to my page, which shows the list again; the list closed.
         /// </summary>
         private void Replay(Player player)
         {
@@ -28,6 +29,7 @@ namespace Start
                 player.Tap(row.transform.Find("ButtonGrid/ReplayButton"));
             });
             Add("replay", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle && BattleManagerBase.GetIns() is NetworkReplayBattleMgr);
+            ReplayControls(player);
             Add("the replay's result", () => BattleManagerBase.GetIns() is NetworkReplayBattleMgr && BattleManagerBase.GetIns().IsBattleEnd, () =>
             {
                 BattleManagerBase replay = BattleManagerBase.GetIns();
@@ -39,6 +41,68 @@ namespace Start
             Add("the replays again: close", () => ReplayRow() != null && (list = UIManager.GetInstance().NowOpenDialog) != null && list.GetNowScene() == DialogBase.DialogScene.WAIT,
                 () => player.Tap(PrefabBuilder.Get<UIButton>(list, "CloseButton")));
             Add(null, () => UIManager.GetInstance().NowOpenDialog == null);
+        }
+
+        /// <summary>
+        /// The replay's buttons while it plays: pause once its second turn is played (the feed holds
+        /// for two seconds), forward (one battle message further, still paused), pause again to go
+        /// on, skip (the pace five times over to the turn's end), and skip again at each turn's end
+        /// until the replay's result.
+        /// </summary>
+        private void ReplayControls(Player player)
+        {
+            NetworkReplayBattleMgr replay = null;
+            int heldAt = 0;
+            float pausedAt = 0f;
+            float skippedAt = 0f;
+            Add("tap on the replay's pause", () => (replay = BattleManagerBase.GetIns() as NetworkReplayBattleMgr) != null && replay.ReplayController != null
+                && replay.ReplayController._replayDataHandler != null && replay.StopReplayBtn.gameObject.activeInHierarchy && replay.BattlePlayer.Turn + replay.BattleEnemy.Turn >= 2 && !replay.IsBattleEnd, () =>
+            {
+                player.Tap(replay.StopReplayBtn);
+                heldAt = FedMessages(replay);
+                pausedAt = Time.time;
+            });
+            Add("the replay held: tap on forward", () => replay.isStopReplay && Time.time - pausedAt >= 2f, () =>
+            {
+                Console.WriteLine("the replay paused at turn " + replay.BattlePlayer.Turn + " : " + replay.BattleEnemy.Turn + ", message " + heldAt
+                    + "; two seconds later still at message " + FedMessages(replay));
+                player.Tap(replay.ReplayForwardBtn);
+            });
+            Add("forward: tap on the pause again", () => !replay.isForwardReplay && FedMessages(replay) > heldAt, () =>
+            {
+                Console.WriteLine("forward went on to message " + FedMessages(replay) + ", paused there: " + replay.isStopReplay);
+                player.Tap(replay.StopReplayBtn);
+            });
+            Add("the replay goes on: tap on skip", () => !replay.isStopReplay, () =>
+            {
+                player.Tap(replay.ReplaySkipBtn);
+                skippedAt = Time.time;
+                Console.WriteLine("skip: the pace " + Time.timeScale + " times over");
+            });
+            // at each turn's end the skip stops (the pace back to 1); skip is tapped again, a second
+            // after the last tap at the earliest, until the replay's result
+            int skips = 1;
+            Add("skipped to the replay's end", () =>
+            {
+                if (replay.IsBattleEnd)
+                {
+                    return true;
+                }
+                if (!replay.isSkipReplay && Time.time - skippedAt >= 1f)
+                {
+                    player.Tap(replay.ReplaySkipBtn);
+                    skippedAt = Time.time;
+                    skips++;
+                }
+                return false;
+            }, () => Console.WriteLine("skip tapped " + skips + " times; the replay ended at turn " + replay.BattlePlayer.Turn + " : " + replay.BattleEnemy.Turn
+                + ", the pace back to " + Time.timeScale));
+        }
+
+        /// <summary>How many of the kept battle's messages the replay has fed to the battle.</summary>
+        private static int FedMessages(NetworkReplayBattleMgr replay)
+        {
+            return replay.ReplayController._replayDataHandler.stockReceiveMessageMgr.SequenceAlreadyNumber;
         }
 
         /// <summary>The first row of the replay list shown, once its dialog waits.</summary>
