@@ -34,8 +34,12 @@ public static class ReplayPrefabs
 		PrefabBuilder.Set(dialog, "_scrollView", scrollView);
 		PrefabBuilder.Set(dialog, "_wrapContent", PrefabBuilder.Child<UIWrapContent>(view, "WrapContent"));
 		PrefabBuilder.Set(dialog, "_noReplayLabel", PrefabBuilder.Label(root, "NoReplayLabel").gameObject);
-		PrefabBuilder.Set(dialog, "m_ReplayCodeScanBtn", PrefabBuilder.Button(root, "ReplayCodeScanButton"));
-		PrefabBuilder.Set(dialog, "m_ReplayCodeInputBtn", PrefabBuilder.Button(root, "ReplayCodeInputButton"));
+		UIButton scan = PrefabBuilder.Button(root, "ReplayCodeScanButton");
+		EventDelegate.Add(scan.onClick, new EventDelegate(dialog, "OnClickBtnCodeScan"));
+		PrefabBuilder.Set(dialog, "m_ReplayCodeScanBtn", scan);
+		UIButton input = PrefabBuilder.Button(root, "ReplayCodeInputButton");
+		EventDelegate.Add(input.onClick, new EventDelegate(dialog, "OnClickBtnCodeInput"));
+		PrefabBuilder.Set(dialog, "m_ReplayCodeInputBtn", input);
 		// the prefabs the list copies, kept out of sight under an object that stays inactive
 		GameObject prefabs = PrefabBuilder.Child(root, "Prefabs");
 		prefabs.SetActive(false);

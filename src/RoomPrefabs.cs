@@ -51,14 +51,21 @@ public static class RoomPrefabs
 			digits[i] = PrefabBuilder.Button(pad, i.ToString(), i.ToString());
 		}
 		PrefabBuilder.Set(input, "m_InputBtns", digits);
-		IDInput.LayoutSet layout = new IDInput.LayoutSet();
-		layout._root = PrefabBuilder.Child(root, "Digits");
-		layout._label = new UILabel[ROOM_ID_DIGITS];
-		for (int i = 0; i < layout._label.Length; i++)
+		// a layout for the room's id and one for a replay's code (ReplayDialog's input of 6)
+		IDInput.LayoutSet[] layouts = new IDInput.LayoutSet[2];
+		int[] counts = { ROOM_ID_DIGITS, 6 };
+		for (int l = 0; l < layouts.Length; l++)
 		{
-			layout._label[i] = PrefabBuilder.Label(layout._root, "Digit" + i, "_");
+			IDInput.LayoutSet layout = new IDInput.LayoutSet();
+			layout._root = PrefabBuilder.Child(root, l == 0 ? "Digits" : "Digits" + counts[l]);
+			layout._label = new UILabel[counts[l]];
+			for (int i = 0; i < layout._label.Length; i++)
+			{
+				layout._label[i] = PrefabBuilder.Label(layout._root, "Digit" + i, "_");
+			}
+			layouts[l] = layout;
 		}
-		PrefabBuilder.Set(input, "_layoutSet", new[] { layout });
+		PrefabBuilder.Set(input, "_layoutSet", layouts);
 		PrefabBuilder.Fill(input);
 		// the dialog it is put in is set by who makes it, not part of the input
 		Object.DestroyImmediate(input._CurrentDialogBase.gameObject);

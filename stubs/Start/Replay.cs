@@ -38,6 +38,23 @@ namespace Start
             Add("the replay played to its end", () => IsAt(UIManager.ViewScene.MyPage),
                 () => Console.WriteLine("back from the replay: " + UIManager.GetInstance().GetCurrentScene()));
             DialogBase list = null;
+            Add("the replays again: tap on the replay code's input", () => ReplayRow() != null && (list = UIManager.GetInstance().NowOpenDialog) != null && list.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () => player.Tap(list.GetComponentInChildren<ReplayDialog>(), "m_ReplayCodeInputBtn"));
+            IDInput input = null;
+            DialogBase inputDialog = null;
+            const string code = "123456";
+            Add("type a replay code", () => (input = UnityEngine.Object.FindObjectOfType<IDInput>()) != null && (inputDialog = UIManager.GetInstance().NowOpenDialog) != null
+                && inputDialog != list && inputDialog.GetNowScene() == DialogBase.DialogScene.WAIT, () =>
+                {
+                    foreach (char digit in code)
+                    {
+                        player.Tap(Array.Find(PrefabBuilder.Get<UIButton[]>(input, "m_InputBtns"), b => b.name == digit.ToString()));
+                    }
+                });
+            Add("tap on the code's decide button", () => input.InputID == code, () => player.Tap(inputDialog.transform.Find("ButtonBase/Button1")));
+            DialogBase answer = null;
+            Add("the code's answer: close", () => (answer = UIManager.GetInstance().NowOpenDialog) != null && answer != list && answer != inputDialog && answer.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () => player.Tap(answer.transform.Find("ButtonBase/Button1")));
             Add("the replays again: close", () => ReplayRow() != null && (list = UIManager.GetInstance().NowOpenDialog) != null && list.GetNowScene() == DialogBase.DialogScene.WAIT,
                 () => player.Tap(PrefabBuilder.Get<UIButton>(list, "CloseButton")));
             Add(null, () => UIManager.GetInstance().NowOpenDialog == null);
