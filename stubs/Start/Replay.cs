@@ -1,5 +1,6 @@
 // The start's way to a replay: a free match against another client of the same server, then from
-// the other page the player's replays, the battle just kept played back to its end, and back.
+// the other page the player's replays, the battle just kept played back to its end on the
+// replay's own buttons (pause, forward, skip), and back; then the list's replay code input.
 using System;
 using UnityEngine;
 using Wizard;
@@ -12,7 +13,8 @@ namespace Start
         /// A free match played to its end; then the other page's replay button, the list of the
         /// player's replays, the play button of the battle just kept; the replay plays to its
         /// result, paused, stepped forward, resumed and skipped to its end on its own buttons on the
-        /// way, and goes back to my page, which shows the list again; the list closed.
+        /// way, and goes back to my page, which shows the list again; there a replay code typed into the
+        /// list's code input and decided (the answer: not open yet), and the list closed.
         /// </summary>
         private void Replay(Player player)
         {
