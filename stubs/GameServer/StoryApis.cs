@@ -21,6 +21,7 @@ namespace GameServer
         {
             _sessionApis["story/info"] = StoryInfo;
             _sessionApis["story/get_deck_list"] = StoryDeckList;
+            _sessionApis["story/deck_info"] = StoryDeckList;
             _sessionApis["story/start"] = StoryStart;
             _sessionApis["story/finish"] = StoryFinish;
             _sessionApis["lottery/info"] = LotteryInfo;
@@ -89,7 +90,7 @@ namespace GameServer
             return Result(OK, user, data);
         }
 
-        /// <summary>story/get_deck_list: the user's decks and the default decks to play a chapter with.</summary>
+        /// <summary>story/get_deck_list, story/deck_info (story_id): the user's decks and the default decks to play a chapter with.</summary>
         private JsonObject StoryDeckList(Request request, User user)
         {
             JsonObject data = new JsonObject();

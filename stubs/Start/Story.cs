@@ -51,6 +51,7 @@ namespace Start
             Add("the chapters again, the first cleared and the next open", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null
                 && AreaSelectUI.GetInstance().ChapterDataList.Count > 1 && AreaSelectUI.GetInstance().ChapterDataList[0].IsCleared && AreaSelectUI.GetInstance().ChapterDataList[1].IsOpen,
                 () => System.Console.WriteLine("chapters: " + Chapters()));
+            NextChapter(player);
             // back from the chapters: the class selection, the section select, my page
             foreach (UIManager.ViewScene scene in new[] { UIManager.ViewScene.AreaSelect, UIManager.ViewScene.ClassSelectionPage, UIManager.ViewScene.StorySelectPage })
             {
@@ -62,6 +63,51 @@ namespace Start
             OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_questButton", UIManager.ViewScene.QuestSelectionPage);
             Add("my page again", () => IsAt(UIManager.ViewScene.MyPage));
             Lottery(player);
+        }
+
+        /// <summary>
+        /// The next chapter from the map: its first tap selects it, the next opens it; a regular
+        /// chapter's battle asks for a deck (the first that may be played), then its scenario, its
+        /// story battle against the computer played to its win, the scenario after it, and the
+        /// map again with the chapter cleared.
+        /// </summary>
+        private void NextChapter(Player player)
+        {
+            Wizard.DeckListMenuUI decks = null;
+            float tappedAt = -1f;
+            Add("tap on the second chapter until the deck list shows", () =>
+            {
+                if ((decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && decks.gameObject.activeInHierarchy && FirstDeck(decks) != null)
+                {
+                    return true;
+                }
+                if (Time.time - tappedAt > PACE && IsAt(UIManager.ViewScene.AreaSelect) && UIManager.GetInstance().NowOpenDialog == null && !PrefabBuilder.Get<bool>(AreaSelectUI.GetInstance(), "IsPlayingUnlockChapter"))
+                {
+                    tappedAt = Time.time;
+                    System.Console.WriteLine("tap on the second chapter");
+                    ChapterSelectButton second = PrefabBuilder.Get<System.Collections.Generic.List<ChapterSelectButton>>(AreaSelectUI.GetInstance(), "_chapterSelectButtonList")[1];
+                    player.Tap(PrefabBuilder.Get<Component>(second, "_button").transform);
+                }
+                return false;
+            });
+            Add("tap on the first deck that may be played", () => FirstDeck(decks) != null, () => player.Tap(FirstDeck(decks)));
+            TapUntil(player, "the second chapter's scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.Battle, ScenarioMessage);
+            Add("the chapter's story battle", () => Battle != null && IsAt(UIManager.ViewScene.Battle),
+                () => System.Console.WriteLine("story battle: " + Battle.GetType().Name + ", enemy class " + GameMgr.GetIns().GetDataMgr().GetEnemyClassId()));
+            PlayBattle(player, UIManager.ViewScene.Scenario);
+            // the result's home button leads a won battle on to the scenario after it, a lost one
+            // back to the chapters
+            bool won = false;
+            m_Steps[m_Steps.Count - 1] = new Step
+            {
+                Name = "the scenario after the battle, or the chapters after a loss",
+                Ready = () => IsAt(UIManager.ViewScene.Scenario) || IsAt(UIManager.ViewScene.AreaSelect),
+                Do = () => won = IsAt(UIManager.ViewScene.Scenario),
+            };
+            When(() => won, () => TapUntil(player, "the scenario after the second battle", UIManager.ViewScene.Scenario, UIManager.ViewScene.AreaSelect, ScenarioMessage));
+            Add("the chapters again, the second cleared if its battle was won", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null
+                && AreaSelectUI.GetInstance().ChapterDataList.Count > 1 && AreaSelectUI.GetInstance().ChapterDataList[1].IsCleared == won,
+                () => System.Console.WriteLine("chapters: " + Chapters()));
         }
 
         /// <summary>The scenario's message area, which a tap moves on.</summary>
