@@ -2,7 +2,9 @@
 // (a new player's guide leaves its first section alone to tap), a class, the section's chapters, the
 // first chapter's prologue and scenario, and the chapter's battle, its class's tutorial battle, played
 // as its manager directs (BattlePlay.cs) to its result; the scenario after it, the chapters again
-// (the first cleared, the next open), back to my page, then the quest page and back, and the
+// (the first cleared, the next open); the next chapter, its deck from the stage's deck list, its
+// scenario and its story battle against the computer to its result, the scenario after a win and
+// the chapters again (the second cleared if won); back to my page, then the quest page and back, and the
 // lottery from my page's banner: a box opened, and back.
 using UnityEngine;
 using Wizard;
