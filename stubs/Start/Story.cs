@@ -53,7 +53,11 @@ namespace Start
             Add("the chapters again, the first cleared and the next open", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null
                 && AreaSelectUI.GetInstance().ChapterDataList.Count > 1 && AreaSelectUI.GetInstance().ChapterDataList[0].IsCleared && AreaSelectUI.GetInstance().ChapterDataList[1].IsOpen,
                 () => System.Console.WriteLine("chapters: " + Chapters()));
-            NextChapter(player);
+            // the second chapter asks for a deck that may be played, which the stand-in's data gives the first class
+            if (classId == 1)
+            {
+                NextChapter(player);
+            }
             // back from the chapters: the class selection, the section select, my page
             foreach (UIManager.ViewScene scene in new[] { UIManager.ViewScene.AreaSelect, UIManager.ViewScene.ClassSelectionPage, UIManager.ViewScene.StorySelectPage })
             {
