@@ -38,14 +38,12 @@ public class PuzzleQuestBoard
         }
     }
 
-    public int PuzzleQuestId { get; private set; }
     public Side Player { get; private set; }
     public Side Enemy { get; private set; }
 
-    /// <summary>From puzzle_id and the player's and the enemy's sides.</summary>
+    /// <summary>From the player's and the enemy's sides.</summary>
     public PuzzleQuestBoard(JsonData data)
     {
-        PuzzleQuestId = data["puzzle_id"].ToInt();
         Player = new Side(data["player"]);
         Enemy = new Side(data["enemy"]);
     }

@@ -1,7 +1,7 @@
 namespace Wizard
 {
 	/// <summary>
-	/// 謎マスのクエストを開始する: tells the server which puzzle quest starts; its answer is the
+	/// Tells the server which puzzle quest starts; its answer is the
 	/// puzzle's board, which the player's data takes up (the leaders, the decks in their order).
 	/// </summary>
 	public class QuestPuzzleStartTask : BaseTask
