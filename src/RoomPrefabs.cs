@@ -4,8 +4,8 @@ using Wizard.RoomMatch;
 
 /// <summary>
 /// The room (private match) built in code in its plainest working form: the room view, whose root
-/// holds the room of one deck (Bo1) with the owner's and the opponent's displays, and the rule
-/// select window of the room's creation.
+/// holds the room of one deck (Bo1) and the room of several decks (Bo3, Bo5), each with the owner's
+/// and the opponent's displays, and the rule select window of the room's creation.
 /// </summary>
 public static class RoomPrefabs
 {
@@ -81,6 +81,7 @@ public static class RoomPrefabs
 		root.AddComponent<UIPanel>();
 		RoomRoot room = root.AddComponent<RoomRoot>();
 		PrefabBuilder.Set(room, "_roomSingleDeckPrefab", BuildBo1());
+		PrefabBuilder.Set(room, "_roomMultiDeckPrefab", BuildMultiDeck());
 		// the room's backdrop: its picture, blank, and its effect, an object without art
 		Cute.ResourcesManager resources = Cute.Toolbox.ResourcesManager;
 		Resources.Provide(resources.GetAssetTypePath(BG_IMAGE, Cute.ResourcesManager.AssetLoadPathType.StoryBackground, false), () => new Texture2D(BG_WIDTH, BG_HEIGHT));
@@ -106,6 +107,49 @@ public static class RoomPrefabs
 		PrefabBuilder.Set(room, "m_btnCancelReady", PrefabBuilder.Button(readyRoot, "m_btnCancelReady").GetComponent<UISprite>());
 		PrefabBuilder.Set(room, "_deckButton", PrefabBuilder.Button(root, "_deckButton").gameObject);
 		PrefabBuilder.Fill(room);
+		return root;
+	}
+
+	/// <summary>
+	/// The room of several decks: the players' displays (a deck slot a deck the rule asks for), the
+	/// deck set, rematch, ready and cancel buttons, and the panel shown once the room is set up.
+	/// </summary>
+	private static GameObject BuildMultiDeck()
+	{
+		GameObject root = new GameObject("RoomMultiDeck");
+		RoomMultiDeckUI room = root.AddComponent<RoomMultiDeckUI>();
+		PrefabBuilder.Set(room, "_roomMultiDeckPlayeryPrefab", BuildMultiDeckDisplay("PlayerDisplay", false));
+		PrefabBuilder.Set(room, "_roomMultiDeckEnemyPrefab", BuildMultiDeckDisplay("EnemyDisplay", true));
+		PrefabBuilder.Set(room, "_roomMultiDeckWatchOwnerPrefab", BuildMultiDeckDisplay("WatchOwnerDisplay", false));
+		PrefabBuilder.Set(room, "_roomMultiDeckWatchGuestPrefab", BuildMultiDeckDisplay("WatchGuestDisplay", true));
+		PrefabBuilder.Set(room, "_CardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>().gameObject);
+		PrefabBuilder.Set(room, "_DeckViewPrefab", ShopPrefabs.BuildPart<UICardList>().gameObject);
+		GameObject readyRoot = PrefabBuilder.Child(root, "ReadyButtons");
+		PrefabBuilder.Set(room, "m_btnReady", PrefabBuilder.Button(readyRoot, "m_btnReady").GetComponent<UISprite>());
+		PrefabBuilder.Set(room, "m_btnCancelReady", PrefabBuilder.Button(readyRoot, "m_btnCancelReady").GetComponent<UISprite>());
+		PrefabBuilder.Set(room, "_deckSetButton", PrefabBuilder.Button(root, "_deckSetButton"));
+		PrefabBuilder.Set(room, "_rematchButton", PrefabBuilder.Button(root, "_rematchButton").gameObject);
+		PrefabBuilder.Set(room, "_panel", PrefabBuilder.Child<UIPanel>(root, "_panel"));
+		PrefabBuilder.Fill(room);
+		return root;
+	}
+
+	/// <summary>
+	/// A player's display in the room of several decks: its deck slot (copied once a deck the rule
+	/// asks for), whose buttons open the decks' selection and pick the deck of the next battle.
+	/// </summary>
+	private static GameObject BuildMultiDeckDisplay(string name, bool isEnemy)
+	{
+		GameObject root = new GameObject(name);
+		RoomMultiDeckPlayerDisplay display = root.AddComponent<RoomMultiDeckPlayerDisplay>();
+		GameObject decks = PrefabBuilder.Child(root, "Decks");
+		RoomDeckDisplay deck = PrefabBuilder.Child<RoomDeckDisplay>(decks, "Deck");
+		deck.gameObject.AddComponent<BoxCollider>();
+		PrefabBuilder.Set(deck, "_collider", deck.GetComponent<BoxCollider>());
+		PrefabBuilder.Fill(deck);
+		PrefabBuilder.Set(display, "_deckDisplayOriginal", deck);
+		PrefabBuilder.Set(display, "_isEnemy", isEnemy);
+		PrefabBuilder.Fill(display);
 		return root;
 	}
 }

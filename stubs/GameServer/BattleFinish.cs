@@ -111,7 +111,7 @@ namespace GameServer
             data["battle_result"] = isWin ? RESULT_WIN : RESULT_LOSE;
             data["continue_lose"] = 0;
             _server.Battles.RecordResult(user.ViewerId, isWin);
-            _server.Matching.FinishBattle(user.ViewerId);
+            _server.Matching.FinishBattle(user.ViewerId, classId, isWin);
             return Apis.Result(Apis.OK, user, data);
         }
     }

@@ -38,6 +38,10 @@ namespace GameServer
             public int TwoPickType;
             /// <summary>A room's battle is over and its next not begun: its players stay in the room.</summary>
             public bool BattleOver;
+            /// <summary>A room's decks of a rule of several (deck/deck_entry), in their order.</summary>
+            public List<Deck> RoomDecks;
+            /// <summary>A room's past battles against each opponent (its viewer id): the class played and whether it won.</summary>
+            public readonly Dictionary<int, List<KeyValuePair<int, bool>>> RoomResults = new Dictionary<int, List<KeyValuePair<int, bool>>>();
         }
 
         private readonly object _lock = new object();
@@ -138,14 +142,24 @@ namespace GameServer
             }
         }
 
-        /// <summary>The player's battle is over: it may match again; a room's players stay in their room for its next battle.</summary>
-        public void FinishBattle(int viewerId)
+        /// <summary>
+        /// The player's battle is over: it may match again; a room's players stay in their room for
+        /// its next battle, and the first of them to report it keeps its result for both (the
+        /// class each played, who won).
+        /// </summary>
+        public void FinishBattle(int viewerId, int classId = 0, bool isWin = false)
         {
             lock (_lock)
             {
                 Entry entry;
                 if (_entries.TryGetValue(viewerId, out entry) && entry.Queue == "room")
                 {
+                    Entry other = _entries.Values.FirstOrDefault(e => e != entry && e.BattleId == entry.BattleId);
+                    if (other != null && !other.BattleOver && !entry.BattleOver)
+                    {
+                        RoomResult(entry, other.ViewerId, classId, isWin);
+                        RoomResult(other, viewerId, other.Deck.ClassId, !isWin);
+                    }
                     entry.BattleOver = true;
                 }
                 else
@@ -153,6 +167,17 @@ namespace GameServer
                     _entries.Remove(viewerId);
                 }
             }
+        }
+
+        private static void RoomResult(Entry entry, int opponentId, int classId, bool isWin)
+        {
+            List<KeyValuePair<int, bool>> results;
+            if (!entry.RoomResults.TryGetValue(opponentId, out results))
+            {
+                results = new List<KeyValuePair<int, bool>>();
+                entry.RoomResults[opponentId] = results;
+            }
+            results.Add(new KeyValuePair<int, bool>(classId, isWin));
         }
 
         /// <summary>True while the player's battle is paired and not over.</summary>

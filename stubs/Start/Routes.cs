@@ -99,6 +99,9 @@ namespace Start
                 case "room-battle":
                     route.RoomBattle(player);
                     break;
+                case "room-rules":
+                    route.RoomRules(player);
+                    break;
                 case "replay":
                     route.Replay(player);
                     break;
