@@ -11,7 +11,8 @@ namespace Wizard.Tests.NetBattle
     /// <summary>
     /// Rooms made and entered through the game's room tasks, sent by NetworkManager.Connect to the
     /// game server stand-in: the owner's room gets a battle id, a second player enters it by that id
-    /// and learns the owner and the room's rules; a third finds it full.
+    /// and learns the owner and the room's rules; a third finds it full. A room's battles' results
+    /// are read back by each player when the room is taken up again.
     /// </summary>
     public sealed class RoomTests : IDisposable
     {
@@ -124,6 +125,32 @@ namespace Wizard.Tests.NetBattle
             }
         }
 
+        /// <summary>open_room/initialize_room_battle as the room's task sends it (the room's id).</summary>
+        private sealed class InitializeRoomBattleTask : BaseTask
+        {
+            public InitializeRoomBattleTask(string roomId)
+            {
+                type = ApiType.Type.OpenRoomInitializeRoomBattle;
+                Params = new OpenRoomInitilizeRoomBattle.OpenRoomInitializeRoomBattleTaskParam { room_id = roomId };
+            }
+
+            /// <summary>The results under the key, read as the room's task reads them.</summary>
+            public Dictionary<int, List<InitializeRoomBattle.Result>> Results(string key)
+            {
+                return OpenRoomInitilizeRoomBattle.GetResultMap(ResponseData["data"], key);
+            }
+        }
+
+        /// <summary>open_room/initialize_room_battle_history as the room's task sends it.</summary>
+        private sealed class ResetHistoryTask : BaseTask
+        {
+            public ResetHistoryTask()
+            {
+                type = ApiType.Type.OpenRoomMultiResetHistory;
+                Params = new OpenRoomBattleResetHistoryTask.OpenRoomBattleResetHistoryTaskParam { is_deck_reset = 0 };
+            }
+        }
+
         /// <summary>Owner and guest of one room; the device speaks as the guest afterwards.</summary>
         private string MakeRoomOfTwo(out GameServer.User owner, out GameServer.User guest)
         {
@@ -197,6 +224,45 @@ namespace Wizard.Tests.NetBattle
             EnterRoomTask none = new EnterRoomTask("999999");
             Connect(none);
             Assert.Equal(1, none.ResponseData["data"]["result_reason"].ToInt());
+        }
+    
+        [Fact]
+        public void ARoomsPastResultsAreReadBackByBothPlayersUntilTheyBeginAnew()
+        {
+            GameServer.User owner, guest;
+            string battleId = MakeRoomOfTwo(out owner, out guest);
+
+            // The guest won the room's battle and reports it first; the owner's report of its loss follows.
+            RoomFinishTask won = new RoomFinishTask();
+            won.SettingFinishBattleParameter(DeckClassId, 9, 0, 0, 1, 0);
+            Connect(won);
+            UseSession(owner);
+            RoomFinishTask lost = new RoomFinishTask();
+            lost.SettingFinishBattleParameter(DeckClassId, 9, 0, 0, 0, 0);
+            Connect(lost);
+
+            // Taken up again, each reads its own results against the other and the other's against it:
+            // one battle each, the guest's a win with its class.
+            InitializeRoomBattleTask ownerView = new InitializeRoomBattleTask(battleId);
+            Connect(ownerView);
+            Assert.Equal(battleId, ownerView.ResponseData["data"]["battle_id"].ToString());
+            Assert.Equal(EventBattleResult.Lose, Assert.Single(ownerView.Results("my_battle_result")[guest.ViewerId])._result);
+            Assert.Empty(Wizard.RoomMatch.PlayerControllerForOwn.ConvertResultMap(ownerView.Results("my_battle_result"), guest.ViewerId));
+            Assert.Equal(new[] { DeckClassId }, Wizard.RoomMatch.PlayerControllerForOwn.ConvertResultMap(ownerView.Results("opponent_battle_result"), owner.ViewerId));
+            UseSession(guest);
+            InitializeRoomBattleTask guestView = new InitializeRoomBattleTask(battleId);
+            Connect(guestView);
+            Assert.Equal(new[] { DeckClassId }, Wizard.RoomMatch.PlayerControllerForOwn.ConvertResultMap(guestView.Results("my_battle_result"), owner.ViewerId));
+            Assert.Single(guestView.Results("opponent_battle_result")[guest.ViewerId]);
+
+            // The history cleared (as a player registering its decks anew clears it): none left for either.
+            Connect(new ResetHistoryTask());
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+            UseSession(owner);
+            InitializeRoomBattleTask anew = new InitializeRoomBattleTask(battleId);
+            Connect(anew);
+            Assert.Empty(anew.Results("my_battle_result")[guest.ViewerId]);
+            Assert.Empty(anew.Results("opponent_battle_result")[owner.ViewerId]);
         }
     }
 }
