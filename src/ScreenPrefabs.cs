@@ -382,6 +382,7 @@ public static class ScreenPrefabs
 		view.ImageButton = classSelect.ImageButton;
 		UnityEngine.Object.DestroyImmediate(classSelect.gameObject);
 		ArenaPrefabs.CompleteTwoPick(twoPick);
+		TwoPickPrefabs.CompleteLobby(twoPick);
 		return twoPick.gameObject;
 	}
 

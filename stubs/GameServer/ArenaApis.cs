@@ -19,6 +19,8 @@ namespace GameServer
         public List<int> CardIds { get; set; } = new List<int>();
         /// <summary>The two pairs offered for the next pick, each of two card ids.</summary>
         public List<List<int>> Candidates { get; set; } = new List<List<int>>();
+        /// <summary>The run's battles, true a win.</summary>
+        public List<bool> Results { get; set; } = new List<bool>();
     }
 
     /// <summary>The user's place in a colosseum: its entries, the run under way and its deck and battles.</summary>
@@ -261,10 +263,7 @@ namespace GameServer
                 }
                 data["candidate_card_list"] = candidates;
             }
-            JsonObject battles = new JsonObject();
-            battles["result_list"] = new JsonArray();
-            battles["win_count"] = 0;
-            data["battle_result"] = battles;
+            data["battle_result"] = TwoPickBattles(run);
             JsonObject entry = new JsonObject();
             entry["max_battle_count"] = TWO_PICK_BATTLE_NUM;
             data["entry_info"] = entry;

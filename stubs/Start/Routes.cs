@@ -63,6 +63,9 @@ namespace Start
                 case "sealed-run":
                     route.SealedRun(player);
                     break;
+                case "twopick-run":
+                    route.TwoPickWholeRun(player);
+                    break;
                 case "settings":
                     route.Settings(player);
                     break;

@@ -43,6 +43,10 @@ namespace Wizard.Scripts.Network.Task.Arena.TwoPick
 			// Conductorでは敵味方で1体ずつのものしか取れないみたい。
 			// 呼び出し側でStackのマイナスも呼んでおかなければならない。
 			new BattleFinishResponsProcessing().Processing(ResponseData, Wizard.Data.ArenaBattleFinish.data);
+			if (ResponseData["data"].IsObject && ResponseData["data"].Keys.Contains("battle_result_info"))
+			{
+				Wizard.Data.ArenaBattleFinish.data.SetBattleResult(ResponseData["data"]["battle_result_info"]);
+			}
 
 			return ret;
 		}
