@@ -46,6 +46,7 @@ public static class ArenaPrefabs
 	public static void CompleteTwoPick(TwoPickUI twoPick)
 	{
 		// the screen makes its card detail of the prefab, in place of the one the fields were filled with
+		UnityEngine.Object.DestroyImmediate(twoPick.CardDetailPrefab.gameObject);
 		twoPick.CardDetailPrefab = ShopPrefabs.BuildPart<CardDetailUI>();
 		UnityEngine.Object.DestroyImmediate(twoPick.CardDetail.gameObject);
 		twoPick.CardDetail = null;

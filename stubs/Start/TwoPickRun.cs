@@ -111,12 +111,12 @@ namespace Start
             route.Add("my page's home", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance()._Footer.CurrentIndex == (int)Footer.Kind.Home);
         }
 
-        /// <summary>Take two's lobby at its step, still and waiting for a tap.</summary>
+        /// <summary>Take two's lobby at its step, laid out for it (its battles' or its result's), still and waiting for a tap.</summary>
         private static bool TwoPickLobbyAt(TwoPickUI.STEP step)
         {
             TwoPickUI twoPick = TwoPickUI.GetInstance();
             return IsAt(UIManager.ViewScene.TwoPick) && twoPick != null && twoPick.Step == step && UIManager.GetInstance().NowOpenDialog == null
-                && !Cute.Toolbox.NetworkManager.isConnect;
+                && PrefabBuilder.Get<bool>(twoPick, step == TwoPickUI.STEP.SCENE_RESULT ? "isResult" : "isBattleReady") && !Cute.Toolbox.NetworkManager.isConnect;
         }
 
         /// <summary>The lobby's record: its orbs (won, lost, or to come) and its wins label.</summary>
