@@ -82,6 +82,7 @@ public static class RoomPrefabs
 		RoomRoot room = root.AddComponent<RoomRoot>();
 		PrefabBuilder.Set(room, "_roomSingleDeckPrefab", BuildBo1());
 		PrefabBuilder.Set(room, "_roomMultiDeckPrefab", BuildMultiDeck());
+		PrefabBuilder.Set(room, "_roomTwoPickPrefab", RoomTwoPickPrefabs.BuildRoom());
 		// the room's backdrop: its picture, blank, and its effect, an object without art
 		Cute.ResourcesManager resources = Cute.Toolbox.ResourcesManager;
 		Resources.Provide(resources.GetAssetTypePath(BG_IMAGE, Cute.ResourcesManager.AssetLoadPathType.StoryBackground, false), () => new Texture2D(BG_WIDTH, BG_HEIGHT));

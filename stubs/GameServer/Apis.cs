@@ -110,6 +110,7 @@ namespace GameServer
             AddBattlePassApis();
             AddSpotCardApis();
             AddRoomApis();
+            AddRoomTwoPickApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

@@ -130,8 +130,8 @@ namespace Start
         /// <summary>A side of the room as its display shows it: the player's name and whether owner or guest.</summary>
         private static string RoomSide(RoomBase room, string display)
         {
-            // a room of several decks has the displays of its base alone
-            RoomPlayerDisplayBase side = room is RoomSingleDeckUIBase ? PrefabBuilder.Get<RoomPlayerDisplayBase>(room, display)
+            // a room of several decks (or of take two) has the displays of its base alone
+            RoomPlayerDisplayBase side = room is RoomSingleDeckUIBase && !(room is RoomTwoPickUICommon) ? PrefabBuilder.Get<RoomPlayerDisplayBase>(room, display)
                 : PrefabBuilder.Get<RoomPlayerDisplayBase>(room, display.EndsWith("Enemy") ? "_roomDisplayBaseEnemy" : "_roomDisplayBasePlayer");
             return PrefabBuilder.Get<UILabel>(side, "_playerName").text + " (" + PrefabBuilder.Get<UILabel>(side, "_ownerOrGuestLabel").text + ")";
         }

@@ -105,6 +105,7 @@ namespace Start
                 case "room-rules":
                     route.RoomRules(player);
                     break;
+                case "room-twopick": route.RoomTwoPick(player); break;
                 case "replay":
                     route.Replay(player);
                     break;

@@ -99,6 +99,12 @@ namespace Wizard.RoomMatch
 
 		public override void StartDestory()
 		{
+			// A picker its last pick put away runs no coroutine (nor loads any more): it goes at once.
+			if (!base.gameObject.activeInHierarchy)
+			{
+				UnityEngine.Object.Destroy(base.gameObject);
+				return;
+			}
 			base.StartCoroutine(this.CoroutineCheckToDestroy());
 		}
 

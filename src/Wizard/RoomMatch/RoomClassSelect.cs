@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Wizard.RoomMatch
 {
     /// <summary>
-    /// The class choice of a two-pick room's draft. The choice is the room's (DecideAction sends
-    /// it to the other side), so no request is made here; a watcher only sees the choice.
+    /// The class choice of a two-pick room's draft: the choice is sent to the server, which offers
+    /// the first cards; a watcher only sees the choice.
     /// </summary>
     public class RoomClassSelect : TwoPickClassSelectBase
     {
@@ -37,7 +37,7 @@ namespace Wizard.RoomMatch
             return null;
         }
 
-        /// <summary>The choice needs no request: the callback named runs at once (a watcher's does not).</summary>
+        /// <summary>The choice is sent to the server (and told the other side), then the callback named runs (a watcher sends none).</summary>
         protected override void ConnectTask(GameObject sendObj, string msg, int classId)
         {
             if (isWatch)
@@ -45,7 +45,7 @@ namespace Wizard.RoomMatch
                 UIManager.GetInstance().closeInSceneLoading();
                 return;
             }
-            sendObj.SendMessage(msg);
+            (RoomBase.ConnectController.OwnCtrl as PlayerControllerForOwn).Send2PickSelectClassAPIAfterEmit(classId, () => sendObj.SendMessage(msg));
         }
 
         protected override string GetChaosDeckDesc(int chaosId)
