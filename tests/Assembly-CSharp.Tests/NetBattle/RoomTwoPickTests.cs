@@ -33,12 +33,12 @@ namespace Wizard.Tests.NetBattle
             Certification.InitializeFileds();
             _networkManager = new GameObject("Network").AddComponent<NetworkManager>();
             _networkManager.Certification();
-            Data.RoomTwoPickInfo = new RoomTwoPickInfo();
+            Wizard.Data.RoomTwoPickInfo = new global::RoomTwoPickInfo();
         }
 
         public void Dispose()
         {
-            Data.RoomTwoPickInfo = new RoomTwoPickInfo();
+            Wizard.Data.RoomTwoPickInfo = new global::RoomTwoPickInfo();
             Certification.InitializeFileds();
             _server.Dispose();
             PlayerLoop.Reset();
@@ -96,26 +96,26 @@ namespace Wizard.Tests.NetBattle
             OpenRoom2PickBattleBeginDeckCreateTask begin = new OpenRoom2PickBattleBeginDeckCreateTask(format, rule);
             begin.SetParameter();
             Connect(begin);
-            int[] classes = Data.RoomTwoPickInfo.candidateClassIds;
+            int[] classes = Wizard.Data.RoomTwoPickInfo.candidateClassIds;
             Assert.Equal(3, classes.Distinct().Count());
 
             OpenRoom2PickBattleSelectClassTask selectClass = new OpenRoom2PickBattleSelectClassTask(format, rule);
             selectClass.SetParameter(classes[1]);
             Connect(selectClass);
             List<int> picked = new List<int>();
-            while (!Data.RoomTwoPickInfo.deckData.isSelectCompleted)
+            while (!Wizard.Data.RoomTwoPickInfo.deckData.isSelectCompleted)
             {
                 // the second pair of those offered goes into the deck
-                Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.CandidateCard pair = Data.RoomTwoPickInfo.candidateCardInfo.candidateCards[1];
+                Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.CandidateCard pair = Wizard.Data.RoomTwoPickInfo.candidateCardInfo.candidateCards[1];
                 picked.Add(pair.cardId1);
                 picked.Add(pair.cardId2);
                 OpenRoom2PickBattleSelectCardTask selectCard = new OpenRoom2PickBattleSelectCardTask(format, rule);
                 selectCard.SetParameter(pair.id);
                 Connect(selectCard);
-                Assert.Equal(picked, Data.RoomTwoPickInfo.deckData.cardIds);
+                Assert.Equal(picked, Wizard.Data.RoomTwoPickInfo.deckData.cardIds);
             }
-            Assert.Equal(30, Data.RoomTwoPickInfo.deckData.cardIds.Length);
-            Assert.Equal(classes[1], Data.RoomTwoPickInfo.deckData.classId);
+            Assert.Equal(30, Wizard.Data.RoomTwoPickInfo.deckData.cardIds.Length);
+            Assert.Equal(classes[1], Wizard.Data.RoomTwoPickInfo.deckData.classId);
 
             // the room's battle is played with the drafted deck
             Deck played = _server.Matching.Find(Certification.ViewerId).Deck;
