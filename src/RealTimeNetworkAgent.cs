@@ -758,6 +758,24 @@ public class RealTimeNetworkAgent : MonoBehaviour {
     }
 
     /// <summary>
+    /// Sends the stocked messages never sent yet (waiting behind one whose ack has not come), in
+    /// order, before the connection closes at the battle's end: the other side needs them (the turn
+    /// start whose draw ran this side's deck out) to reach the same end.
+    /// </summary>
+    private void EmitWaitingStockData()
+    {
+        List<Dictionary<string, object>> stock = stockEmitMessageMgr.GetSequenceAllData();
+        if (stock == null)
+        {
+            return;
+        }
+        foreach (Dictionary<string, object> waiting in stock.Where(d => Convert.ToInt32(d[status_try].ToString()) == 0).ToList())
+        {
+            EmitDataToAckCallBack(waiting);
+        }
+    }
+
+    /// <summary>
     /// マッチングサーバにイベントデータの送信
     /// </summary>
     /// <param name="frontData">送信データ</param>
@@ -1901,6 +1919,7 @@ public class RealTimeNetworkAgent : MonoBehaviour {
             LocalLog.AccumulateLastTraceLog("FinishBattleTask Disconnected");
             return;
         }
+        EmitWaitingStockData();
         StopNetworkBattle(true);
         if (_battleFinishSendBase == null)
         {
