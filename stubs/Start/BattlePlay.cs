@@ -1,7 +1,8 @@
 // The start's way through a battle: the player keeps its opening hand; on each of its turns against
-// the computer it plays the cards it can pay for (as a card dragged past the play line is played, by
-// the battle's touch processors) and attacks with its followers, then ends the turn, until the battle
-// has a result; then from the result to my page.
+// the computer it plays the dearest cards it can pay for (as a card dragged past the play line is
+// played, by the battle's touch processors; a skill's target chosen), evolves its strongest follower
+// when it may, and attacks with its followers (trading with the enemy's where that pays), then ends
+// the turn, until the battle has a result; then from the result to my page.
 using System.Linq;
 using Wizard.Battle.Phase;
 using Wizard.Battle.Touch;
@@ -25,13 +26,18 @@ namespace Start
             // attacks made, one at a time, then the turn ended; until the battle has a result.
             Add("turns played until the battle has a result", () =>
             {
+                if (!Battle.IsBattleEnd && Battle.BattlePlayer.IsSelfTurn && ChooseTarget())
+                {
+                    return false;
+                }
                 if (!Battle.IsBattleEnd && IsIdle() && Battle.BattlePlayer.IsSelfTurn && !Battle.TouchControl.HasTouchProcessor && !Battle.IsStopOperate)
                 {
-                    if (!(Battle is NetworkBattleManagerBase) && (PlayCard() || Attack()))
+                    if (!(Battle is NetworkBattleManagerBase) && (PlayCard() || Evolve() || Attack()))
                     {
                         return false;
                     }
-                    System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life + ")");
+                    System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life
+                        + ", followers " + Battle.BattlePlayer.InPlayCards.Count(c => c.IsUnit) + " : " + Battle.BattleEnemy.InPlayCards.Count(c => c.IsUnit) + ")");
                     Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
                 }
                 return Battle.IsBattleEnd;
@@ -39,6 +45,7 @@ namespace Start
             Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
             // the result's animations played: its buttons have risen to their place; its missions
             // button opens the list of missions (the player closes it), then its home button leaves
+            // (where the result hides it, as a story's won battle does, its next button)
             UIButton missions = null;
             Add("tap on the result's missions button", () => IsResultShown() && (missions = Battle.BattleResultControl.MissionBtnObj.buttons[0]).onClick.Count > 0
                 && UIManager.GetInstance().NowOpenDialog == null, () => player.Tap(missions));
@@ -47,7 +54,7 @@ namespace Start
                 () => player.Tap(missionList.transform.Find("ButtonBase/Button1")));
             UIButton home = null;
             Add(retry ? "tap on the result's retry button" : "tap on the result's home button", () => IsResultShown() && Battle.BattleResultControl._missionDialog == null
-                && (home = (retry ? Battle.BattleResultControl.RetryBtnObj : Battle.BattleResultControl.HomeBtnObj).buttons[0]) != null && home.gameObject.activeInHierarchy && home.onClick.Count > 0, () => player.Tap(home));
+                && (home = (retry || !Battle.BattleResultControl.HomeBtnObj.gameObject.activeSelf ? Battle.BattleResultControl.RetryBtnObj : Battle.BattleResultControl.HomeBtnObj).buttons[0]) != null && home.gameObject.activeInHierarchy && home.onClick.Count > 0, () => player.Tap(home));
             Add(back == UIManager.ViewScene.MyPage ? "my page" : back + " again", () => UIManager.GetInstance().GetCurrentScene() == back);
         }
 
@@ -123,22 +130,56 @@ namespace Start
             Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
         }
 
+        /// <summary>The target the tutorial names chosen in the skill's target selection, once the selection waits for a touch.</summary>
+        private static void SelectTarget(TutorialAction action)
+        {
+            SkillTargetSelectTouchProcessor select = WaitingSelection();
+            BattleCardBase target = (action.actionType == TutorialAction.ActionType.SELECT_ENEMY ? Battle.BattleEnemy.ClassAndInPlayCardList : Battle.BattlePlayer.ClassAndInPlayCardList)
+                .FirstOrDefault(c => c.BaseParameter.BaseCardId == action.targetCardID1 && c.AreCanBeSelectedConditionsFulfilled);
+            if (select != null && target != null)
+            {
+                Choose(select, target);
+            }
+        }
+
         /// <summary>
-        /// The target the tutorial names chosen in the skill's target selection, once the selection
-        /// waits for a touch: what the touch control does when the selection's processor has hit
+        /// A played card's skill that asks for a target, once its selection waits for a touch: of
+        /// the cards the skill may choose, the enemy's follower of the most attack, else the first.
+        /// False when no selection waits.
+        /// </summary>
+        private static bool ChooseTarget()
+        {
+            SkillTargetSelectTouchProcessor select = WaitingSelection();
+            if (select == null)
+            {
+                return false;
+            }
+            SkillBase skill = (SkillBase)Field(select, typeof(SkillTargetSelectTouchProcessor), "_selectSkill");
+            System.Collections.Generic.List<BattleCardBase> cards = skill.GetSelectableCards(Battle.GetBattlePlayerPair(true), new SkillConditionCheckerOption(), false).ToList();
+            BattleCardBase target = cards.Where(c => !c.IsPlayer && c.IsUnit).OrderByDescending(c => c.Atk).FirstOrDefault() ?? cards.FirstOrDefault();
+            if (target == null)
+            {
+                return false;
+            }
+            Choose(select, target);
+            return true;
+        }
+
+        /// <summary>The skill's target selection when it waits for a touch; null when none does.</summary>
+        private static SkillTargetSelectTouchProcessor WaitingSelection()
+        {
+            SkillTargetSelectTouchProcessor select = Field(Battle.TouchControl, typeof(TouchControl), "_touchProcessor") as SkillTargetSelectTouchProcessor;
+            return select != null && (bool)Field(select, typeof(SkillTargetSelectTouchProcessor), "_isSelectNow") ? select : null;
+        }
+
+        /// <summary>
+        /// The target chosen: what the touch control does when the selection's processor has hit
         /// the target under a touch let go (the cards have no objects here to hit-test): the
         /// processor, its target recorded, ends and plays the card on it, and the processor it
         /// hands on runs.
         /// </summary>
-        private static void SelectTarget(TutorialAction action)
+        private static void Choose(SkillTargetSelectTouchProcessor select, BattleCardBase target)
         {
-            SkillTargetSelectTouchProcessor select = Field(Battle.TouchControl, typeof(TouchControl), "_touchProcessor") as SkillTargetSelectTouchProcessor;
-            BattleCardBase target = (action.actionType == TutorialAction.ActionType.SELECT_ENEMY ? Battle.BattleEnemy.ClassAndInPlayCardList : Battle.BattlePlayer.ClassAndInPlayCardList)
-                .FirstOrDefault(c => c.BaseParameter.BaseCardId == action.targetCardID1 && c.AreCanBeSelectedConditionsFulfilled);
-            if (select == null || target == null || !(bool)Field(select, typeof(SkillTargetSelectTouchProcessor), "_isSelectNow"))
-            {
-                return;
-            }
             System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": choose " + target.CardId);
             // the card hit, the selection complete and the target taken once for each skill it answers
             typeof(SkillTargetSelectTouchProcessor).GetField("_selectedCard", FIELDS).SetValue(select, target);
@@ -208,14 +249,18 @@ namespace Start
         }
 
         /// <summary>
-        /// A card of the hand the player can pay for and play without choosing a target, played as
-        /// a card dragged past the play line is: the set card's processor, then the play's. False
+        /// The dearest card of the hand the player can pay for (one whose skill asks for a target
+        /// too, when it has one, which ChooseTarget answers; none that asks for a choice or a
+        /// fusion), played as a
+        /// card dragged past the play line is: the set card's processor, then the play's. False
         /// when there is none.
         /// </summary>
         private static bool PlayCard()
         {
-            BattleCardBase card = Battle.BattlePlayer.HandCardList.FirstOrDefault(c => c.Movable(true, false) && c.AreCanPlayConditionsFulfilled
-                && c.GetSelectTypeSkill().Count == 0 && c.GetAccelerateOrCrystallizeTransformSkill() == null && !c.IsFusionable);
+            BattleCardBase card = Battle.BattlePlayer.HandCardList.Where(c => c.Movable(true, false) && c.AreCanPlayConditionsFulfilled
+                && c.GetSelectTypeSkill().All(s => !s.IsChoiceType && s.GetSelectableCards(Battle.GetBattlePlayerPair(true), new SkillConditionCheckerOption(), false).Any())
+                && c.GetAccelerateOrCrystallizeTransformSkill() == null && !c.IsFusionable)
+                .OrderByDescending(c => c.Cost).FirstOrDefault();
             if (card == null)
             {
                 return false;
@@ -226,28 +271,77 @@ namespace Start
         }
 
         /// <summary>
-        /// A follower that may attack attacks the enemy leader (or, when the leader may not be
-        /// attacked, a follower that may be): what the attack selection's processor does when its
-        /// arrow is let go on the target (the cards' views have no colliders here to hit-test the
-        /// drop). False when no follower may attack.
+        /// While the player may evolve this turn, its follower of the most attack that has not
+        /// evolved evolves, as the detail panel's evolve button does it (its skill's target, if
+        /// it asks for one, chosen by ChooseTarget). False when none may.
+        /// </summary>
+        private static bool Evolve()
+        {
+            BattleCardBase card = Battle.BattlePlayer.CanEvolveThisTurn ? Battle.BattlePlayer.InPlayCards.Where(c => c.CanEvolution(false, true)
+                && !c.GetSelectTypeSkill(true).Any(s => s.IsChoiceType)).OrderByDescending(c => c.Atk).FirstOrDefault() : null;
+            if (card == null)
+            {
+                return false;
+            }
+            System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": evolve " + card.CardId);
+            Battle.TouchControl.RegisterTouchProcessor(Battle.TouchControl.CreateEvolutionSimpleProcessor(card));
+            return true;
+        }
+
+        /// <summary>
+        /// An attack, as the attack selection's processor makes it when its arrow is let go on the
+        /// target (the cards' views have no colliders here to hit-test the drop): the leader when
+        /// the followers that may attack it can bring it down; else an enemy follower (the
+        /// strongest first, one with ward before any other) that the weakest follower able to kill
+        /// it survives, or kills in a trade of the like, or else strikes and survives (while the
+        /// enemy's followers threaten the player's leader, in any trade); else the leader. False
+        /// when no follower may attack.
         /// </summary>
         private static bool Attack()
         {
             BattlePlayer player = Battle.BattlePlayer;
-            foreach (BattleCardBase attacker in player.InPlayCards.Where(c => TouchControl.CanInPlayCardBeDragged(c, player)).ToList())
+            BattleCardBase leader = Battle.BattleEnemy.Class;
+            System.Collections.Generic.List<BattleCardBase> attackers = player.InPlayCards.Where(c => c.Atk > 0 && TouchControl.CanInPlayCardBeDragged(c, player)).OrderBy(c => c.Atk).ToList();
+            System.Collections.Generic.List<BattleCardBase> faces = attackers.Where(a => !HasGuard() && !a.IsCantAttackClass && Battle.OperateMgr.CanAttack(a, leader)).ToList();
+            if (faces.Count > 0 && faces.Sum(a => a.Atk) >= leader.Life)
             {
-                BattleCardBase target = Battle.BattleEnemy.ClassAndInPlayCardList.FirstOrDefault(t => Battle.OperateMgr.CanAttack(attacker, t)
-                    && !(t.IsClass && attacker.IsCantAttackClass) && (t.IsClass ? !HasGuard() : !HasGuard() || t.SkillApplyInformation.IsGuard));
-                if (target == null)
-                {
-                    continue;
-                }
-                System.Console.WriteLine("turn " + player.Turn + ": attack with " + attacker.CardId + " (" + attacker.Atk + ") on " + (target.IsClass ? "the leader (" + target.Life + ")" : target.CardId.ToString()));
-                Battle.TouchControl.GetPrediction().Clear();
-                Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.Attack(attacker, target, true));
-                return true;
+                return Attack(faces.Last(), leader);
             }
-            return false;
+            System.Collections.Generic.List<BattleCardBase> targets = Battle.BattleEnemy.InPlayCards.Where(t => t.IsUnit && (!HasGuard() || t.SkillApplyInformation.IsGuard)).OrderByDescending(t => t.Atk).ToList();
+            // the enemy's followers (one of them evolved) could bring the player's leader down next turn
+            bool threatened = Battle.BattleEnemy.InPlayCards.Where(t => t.IsUnit).Sum(t => t.Atk) + 2 >= player.Class.Life;
+            foreach (System.Func<BattleCardBase, BattleCardBase, bool> pays in new System.Func<BattleCardBase, BattleCardBase, bool>[]
+            {
+                (a, t) => a.Atk >= t.Life && t.Atk < a.Life,
+                (a, t) => a.Atk >= t.Life && (t.Atk >= a.Atk || threatened),
+                (a, t) => t.Atk < a.Life || threatened,
+            })
+            {
+                foreach (BattleCardBase target in targets)
+                {
+                    BattleCardBase attacker = attackers.FirstOrDefault(a => Battle.OperateMgr.CanAttack(a, target) && pays(a, target));
+                    if (attacker != null)
+                    {
+                        return Attack(attacker, target);
+                    }
+                }
+            }
+            if (faces.Count > 0)
+            {
+                return Attack(faces.Last(), leader);
+            }
+            // a ward still stands: the strongest follower that may strikes it
+            BattleCardBase hitter = targets.Count == 0 || !HasGuard() ? null : attackers.LastOrDefault(a => Battle.OperateMgr.CanAttack(a, targets[0]));
+            return hitter != null && Attack(hitter, targets[0]);
+        }
+
+        private static bool Attack(BattleCardBase attacker, BattleCardBase target)
+        {
+            System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": attack with " + attacker.CardId + " (" + attacker.Atk + "/" + attacker.Life + ") on "
+                + (target.IsClass ? "the leader (" + target.Life + ")" : target.CardId + " (" + target.Atk + "/" + target.Life + ")"));
+            Battle.TouchControl.GetPrediction().Clear();
+            Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.Attack(attacker, target, true));
+            return true;
         }
 
         /// <summary>The enemy has a follower with ward on the field, which must be attacked first.</summary>

@@ -4,7 +4,8 @@
 // as its manager directs (BattlePlay.cs) to its result; the scenario after it, the chapters again
 // (the first cleared, the next open); the next chapter, its deck from the stage's deck list, its
 // scenario and its story battle against the computer to its result, the scenario after a win and
-// the chapters again (the second cleared if won); back to my page, then the quest page and back, and the
+// the class selection (the class's last chapter done), the chapters again (the second cleared if
+// won); back to my page, then the quest page and back, and the
 // lottery from my page's banner: a box opened, and back.
 using UnityEngine;
 using Wizard;
@@ -16,7 +17,8 @@ namespace Start
         /// <summary>
         /// The story from the solo play page's story button to the first chapter of a class (1 to
         /// 8; the way "story-n"), its tutorial battle played to its end, the chapters again with
-        /// the next one open; then the quests from its quest button, and the lottery.
+        /// the next one open, and the next one played; then the quests from its quest button, and
+        /// the lottery.
         /// </summary>
         private void Story(Player player, int classId = 1)
         {
@@ -53,11 +55,8 @@ namespace Start
             Add("the chapters again, the first cleared and the next open", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null
                 && AreaSelectUI.GetInstance().ChapterDataList.Count > 1 && AreaSelectUI.GetInstance().ChapterDataList[0].IsCleared && AreaSelectUI.GetInstance().ChapterDataList[1].IsOpen,
                 () => System.Console.WriteLine("chapters: " + Chapters()));
-            // the second chapter asks for a deck that may be played, which the stand-in's data gives the first class
-            if (classId == 1)
-            {
-                NextChapter(player);
-            }
+            // the second chapter, played with a deck of the class
+            NextChapter(player, classId);
             // back from the chapters: the class selection, the section select, my page
             foreach (UIManager.ViewScene scene in new[] { UIManager.ViewScene.AreaSelect, UIManager.ViewScene.ClassSelectionPage, UIManager.ViewScene.StorySelectPage })
             {
@@ -74,10 +73,11 @@ namespace Start
         /// <summary>
         /// The next chapter from the map: its first tap selects it, the next opens it; a regular
         /// chapter's battle asks for a deck (the first that may be played), then its scenario, its
-        /// story battle against the computer played to its win, the scenario after it, and the
-        /// map again with the chapter cleared.
+        /// story battle against the computer played to its result; won, the scenario after it and
+        /// the class selection (the class's last chapter done), the class again; lost, the map
+        /// again; the map with the chapter cleared if won.
         /// </summary>
-        private void NextChapter(Player player)
+        private void NextChapter(Player player, int classId)
         {
             Wizard.DeckListMenuUI decks = null;
             float tappedAt = -1f;
@@ -110,7 +110,14 @@ namespace Start
                 Ready = () => IsAt(UIManager.ViewScene.Scenario) || IsAt(UIManager.ViewScene.AreaSelect),
                 Do = () => won = IsAt(UIManager.ViewScene.Scenario),
             };
-            When(() => won, () => TapUntil(player, "the scenario after the second battle", UIManager.ViewScene.Scenario, UIManager.ViewScene.AreaSelect, ScenarioMessage));
+            // the scenario after a won battle of the class's last chapter ends its story: the class
+            // selection, where the class tapped again opens its map
+            When(() => won, () =>
+            {
+                TapUntil(player, "the scenario after the second battle", UIManager.ViewScene.Scenario, UIManager.ViewScene.ClassSelectionPage, ScenarioMessage);
+                Add("tap on class " + classId + " again", () => IsAt(UIManager.ViewScene.ClassSelectionPage) && UIManager.GetInstance().NowOpenDialog == null,
+                    () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class" + classId)));
+            });
             Add("the chapters again, the second cleared if its battle was won", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null
                 && AreaSelectUI.GetInstance().ChapterDataList.Count > 1 && AreaSelectUI.GetInstance().ChapterDataList[1].IsCleared == won,
                 () => System.Console.WriteLine("chapters: " + Chapters()));

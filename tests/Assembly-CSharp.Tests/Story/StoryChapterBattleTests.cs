@@ -62,5 +62,48 @@ namespace Wizard.Tests.Story
                 }
             }
         }
+
+        /// <summary>
+        /// Every class's second chapter, once its first is finished, lists a deck of a class the
+        /// chapter allows that may be played: the class's own default deck, whole.
+        /// </summary>
+        [Fact]
+        public void EveryClasssSecondChapterListsADeckThatMayBePlayed()
+        {
+            using (var session = new ServerSession(u => u.StoriesFinished.AddRange(Enumerable.Range(1, 8).Select(c => GameServer.Apis.StoryId(1, c, 1)))))
+            {
+                try
+                {
+                    // the game's managers, the card master and the user's load (the card sets in rotation) as the title loads them
+                    TestGame.Managers();
+                    var cardMaster = new GetCardMasterTask("");
+                    session.ConnectOk(cardMaster);
+                    CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(cardMaster.CardMasterJsonData));
+                    var load = new LoadTask();
+                    load.SetParameter();
+                    session.ConnectOk(load);
+                    for (int classId = 1; classId <= 8; classId++)
+                    {
+                        var info = new StoryInfoTask(false);
+                        info.SetParameter(1, classId);
+                        session.ConnectOk(info);
+                        StoryInfoData chapter = Wizard.Data.StoryInfo.DataList[1];
+                        Assert.True(chapter.is_released);
+                        var decks = new StoryDeckListTask(chapter.DictDeckSkinIdOverride, false);
+                        decks.SetParameter(chapter.story_id, chapter.AvailableDeckClassList);
+                        session.ConnectOk(decks);
+                        DeckData deck = decks.DisplayDeckListParamData.GetDeckListByAttribute(DeckAttributeType.DefaultDeck)
+                            .First(d => chapter.AvailableDeckClassList.Contains(d.GetDeckClassID()));
+                        Assert.Equal(classId, deck.GetDeckClassID());
+                        DeckData.UnusableReason reason;
+                        Assert.True(deck.IsUsable(out reason), "class " + classId + ": " + reason);
+                    }
+                }
+                finally
+                {
+                    Wizard.Data.StoryInfo.DataList.Clear();
+                }
+            }
+        }
     }
 }
