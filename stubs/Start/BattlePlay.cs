@@ -1,8 +1,9 @@
-// The start's way through a battle: the player keeps its opening hand; on each of its turns against
-// the computer it plays the dearest cards it can pay for (as a card dragged past the play line is
-// played, by the battle's touch processors; a skill's target chosen), evolves its strongest follower
-// when it may, and attacks with its followers (trading with the enemy's where that pays), then ends
-// the turn, until the battle has a result; then from the result to my page.
+// The start's way through a battle: the player keeps its opening hand (against the computer it puts
+// its dear cards back); on each of its turns against the computer it plays the cards that spend the
+// most of its play points (as a card dragged past the play line is played, by the battle's touch
+// processors; a skill's target chosen), evolves a follower when it may, and attacks with its
+// followers (trading with the enemy's where that pays), then ends the turn, until the battle has a
+// result; then from the result to my page.
 using System.Linq;
 using Wizard.Battle.Phase;
 using Wizard.Battle.Touch;
@@ -20,8 +21,20 @@ namespace Start
         /// </summary>
         private void PlayBattle(Player player, UIManager.ViewScene back = UIManager.ViewScene.MyPage, bool retry = false)
         {
-            Add("mulligan: keep the hand", () => IsIdle() && (Battle.GetCurrentPhase() is MulliganPhase || Battle.GetCurrentPhase() is NetworkMulliganPhase),
-                () => Battle.MulliganSubmit());
+            Add("mulligan", () => IsIdle() && (Battle.GetCurrentPhase() is MulliganPhase || Battle.GetCurrentPhase() is NetworkMulliganPhase), () =>
+            {
+                // against the computer the opening hand's cards of more than 3 play points are put
+                // back, each marked as a drag to the put-back side marks it; else the hand is kept
+                if (Battle.SingleMulliganMgr != null)
+                {
+                    foreach (BattleCardBase card in Battle.SingleMulliganMgr.PlayerMlgCtrl.GetFirstDrawList().Where(c => c.Cost > 3).ToList())
+                    {
+                        System.Console.WriteLine("mulligan: put back " + card.CardId + " (cost " + card.Cost + ")");
+                        Battle.SingleMulliganMgr.PlayerMlgCtrl.RegisterAbandonCard(card);
+                    }
+                }
+                Battle.MulliganSubmit();
+            });
             // Each of the player's turns: against the computer its cards played and its followers'
             // attacks made, one at a time, then the turn ended; until the battle has a result.
             Add("turns played until the battle has a result", () =>
@@ -249,36 +262,45 @@ namespace Start
         }
 
         /// <summary>
-        /// The dearest card of the hand the player can pay for (one whose skill asks for a target
-        /// too, when it has one, which ChooseTarget answers; none that asks for a choice or a
-        /// fusion), played as a
-        /// card dragged past the play line is: the set card's processor, then the play's. False
-        /// when there is none.
+        /// A card of the hand the player can pay for (one whose skill asks for a target too, when
+        /// it has one, which ChooseTarget answers; none that asks for a choice or a fusion): of the
+        /// cards that together spend the most of its play points and fit the field, the dearest;
+        /// played as a card dragged past the play line is: the set card's processor, then the
+        /// play's. False when there is none.
         /// </summary>
         private static bool PlayCard()
         {
-            BattleCardBase card = Battle.BattlePlayer.HandCardList.Where(c => c.Movable(true, false) && c.AreCanPlayConditionsFulfilled
+            BattlePlayer player = Battle.BattlePlayer;
+            System.Collections.Generic.List<BattleCardBase> cards = player.HandCardList.Where(c => c.Movable(true, false) && c.AreCanPlayConditionsFulfilled
                 && c.GetSelectTypeSkill().All(s => !s.IsChoiceType && s.GetSelectableCards(Battle.GetBattlePlayerPair(true), new SkillConditionCheckerOption(), false).Any())
-                && c.GetAccelerateOrCrystallizeTransformSkill() == null && !c.IsFusionable)
-                .OrderByDescending(c => c.Cost).FirstOrDefault();
+                && c.GetAccelerateOrCrystallizeTransformSkill() == null && !c.IsFusionable).Take(10).ToList();
+            int room = BattlePlayer.MAX_INPLAY - player.InPlayCards.Count;
+            BattleCardBase card = Enumerable.Range(1, (1 << cards.Count) - 1)
+                .Select(set => cards.Where((c, i) => (set >> i & 1) == 1).ToList())
+                .Where(set => set.Sum(c => c.Cost) <= player.Pp && set.Count(c => !c.IsSpell) <= room)
+                .OrderByDescending(set => set.Sum(c => c.Cost)).Select(set => set.OrderByDescending(c => c.Cost).First()).FirstOrDefault();
             if (card == null)
             {
                 return false;
             }
-            System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": play " + card.CardId + " (cost " + card.Cost + ", pp " + Battle.BattlePlayer.Pp + ")");
+            System.Console.WriteLine("turn " + player.Turn + ": play " + card.CardId + " (cost " + card.Cost + ", pp " + player.Pp + ")");
             Battle.TouchControl.RegisterTouchProcessor(Battle.TouchControl.CreateSetCardProcessor(card));
             return true;
         }
 
         /// <summary>
-        /// While the player may evolve this turn, its follower of the most attack that has not
-        /// evolved evolves, as the detail panel's evolve button does it (its skill's target, if
-        /// it asks for one, chosen by ChooseTarget). False when none may.
+        /// While the player may evolve this turn, a follower evolves (as the detail panel's evolve
+        /// button does it; its skill's target, if it asks for one, chosen by ChooseTarget): one
+        /// that, evolved, kills an enemy follower and survives, or, with no enemy follower, the
+        /// strongest that may attack the leader. False when none may.
         /// </summary>
         private static bool Evolve()
         {
-            BattleCardBase card = Battle.BattlePlayer.CanEvolveThisTurn ? Battle.BattlePlayer.InPlayCards.Where(c => c.CanEvolution(false, true)
-                && !c.GetSelectTypeSkill(true).Any(s => s.IsChoiceType)).OrderByDescending(c => c.Atk).FirstOrDefault() : null;
+            System.Collections.Generic.List<BattleCardBase> cards = Battle.BattlePlayer.CanEvolveThisTurn ? Battle.BattlePlayer.InPlayCards.Where(c => c.CanEvolution(false, true)
+                && !c.GetSelectTypeSkill(true).Any(s => s.IsChoiceType)).OrderByDescending(c => c.Atk).ToList() : new System.Collections.Generic.List<BattleCardBase>();
+            BattleCardBase card = cards.FirstOrDefault(c => Battle.BattleEnemy.InPlayCards.Any(t => t.IsUnit && c.Atk + c.BaseParameter.EvoAtk - c.BaseParameter.Atk >= t.Life
+                && t.Atk < c.Life + c.BaseParameter.EvoLife - c.BaseParameter.Life))
+                ?? cards.FirstOrDefault(c => !Battle.BattleEnemy.InPlayCards.Any(t => t.IsUnit) && !c.IsCantAttackClass && TouchControl.CanInPlayCardBeDragged(c, Battle.BattlePlayer));
             if (card == null)
             {
                 return false;
@@ -294,8 +316,8 @@ namespace Start
         /// the followers that may attack it can bring it down; else an enemy follower (the
         /// strongest first, one with ward before any other) that the weakest follower able to kill
         /// it survives, or kills in a trade of the like, or else strikes and survives (while the
-        /// enemy's followers threaten the player's leader, in any trade); else the leader. False
-        /// when no follower may attack.
+        /// enemy's followers threaten the player's leader, in any trade, or striking one that the
+        /// followers together bring down); else the leader. False when no follower may attack.
         /// </summary>
         private static bool Attack()
         {
@@ -314,7 +336,7 @@ namespace Start
             {
                 (a, t) => a.Atk >= t.Life && t.Atk < a.Life,
                 (a, t) => a.Atk >= t.Life && (t.Atk >= a.Atk || threatened),
-                (a, t) => t.Atk < a.Life || threatened,
+                (a, t) => t.Atk < a.Life || threatened && attackers.Where(o => Battle.OperateMgr.CanAttack(o, t)).Sum(o => o.Atk) >= t.Life,
             })
             {
                 foreach (BattleCardBase target in targets)
