@@ -50,7 +50,8 @@ namespace Start
                         return false;
                     }
                     System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life
-                        + ", followers " + Battle.BattlePlayer.InPlayCards.Count(c => c.IsUnit) + " : " + Battle.BattleEnemy.InPlayCards.Count(c => c.IsUnit) + ")");
+                        + ", followers " + Battle.BattlePlayer.InPlayCards.Count(c => c.IsUnit) + " : " + Battle.BattleEnemy.InPlayCards.Count(c => c.IsUnit)
+                        + ", hand " + string.Join(",", Battle.BattlePlayer.HandCardList.Select(c => c.Cost)) + ")");
                     Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
                 }
                 return Battle.IsBattleEnd;
