@@ -61,8 +61,18 @@ namespace Start
             // button opens the list of missions (the player closes it), then its home button leaves
             // (where the result hides it, as a story's won battle does, its next button)
             UIButton missions = null;
-            Add("tap on the result's missions button", () => IsResultShown() && (missions = Battle.BattleResultControl.MissionBtnObj.buttons[0]).onClick.Count > 0
-                && UIManager.GetInstance().NowOpenDialog == null, () => player.Tap(missions));
+            // (the rewards of missions the battle achieved show first, in a dialog its button closes)
+            Add("tap on the result's missions button", () =>
+            {
+                DialogBase rewards = UIManager.GetInstance().NowOpenDialog;
+                if (rewards != null && rewards.GetComponentInChildren<Wizard.RewardBase>() != null && rewards.GetNowScene() == DialogBase.DialogScene.WAIT)
+                {
+                    System.Console.WriteLine("the result's rewards: close");
+                    player.Tap(rewards.transform.Find("ButtonBase/Button1"));
+                    return false;
+                }
+                return IsResultShown() && (missions = Battle.BattleResultControl.MissionBtnObj.buttons[0]).onClick.Count > 0 && rewards == null;
+            }, () => player.Tap(missions));
             DialogBase missionList = null;
             Add("the result's missions: close", () => (missionList = Battle.BattleResultControl._missionDialog) != null && missionList.GetNowScene() == DialogBase.DialogScene.WAIT,
                 () => player.Tap(missionList.transform.Find("ButtonBase/Button1")));
@@ -316,8 +326,8 @@ namespace Start
         /// target (the cards' views have no colliders here to hit-test the drop): the leader when
         /// the followers that may attack it can bring it down; else an enemy follower (the
         /// strongest first, one with ward before any other) that the weakest follower able to kill
-        /// it survives, or kills in a trade of the like, or else strikes and survives (while the
-        /// enemy's followers threaten the player's leader, in any trade, or striking one that the
+        /// it survives, or kills in a trade for no less attack and life (while the enemy's
+        /// followers threaten the player's leader: in any trade, or striking one that the
         /// followers together bring down); else the leader. False when no follower may attack.
         /// </summary>
         private static bool Attack()
@@ -336,8 +346,8 @@ namespace Start
             foreach (System.Func<BattleCardBase, BattleCardBase, bool> pays in new System.Func<BattleCardBase, BattleCardBase, bool>[]
             {
                 (a, t) => a.Atk >= t.Life && t.Atk < a.Life,
-                (a, t) => a.Atk >= t.Life && (t.Atk >= a.Atk || threatened),
-                (a, t) => t.Atk < a.Life || threatened && attackers.Where(o => Battle.OperateMgr.CanAttack(o, t)).Sum(o => o.Atk) >= t.Life,
+                (a, t) => a.Atk >= t.Life && (t.Atk + t.Life >= a.Atk + a.Life || threatened),
+                (a, t) => threatened && attackers.Where(o => Battle.OperateMgr.CanAttack(o, t)).Sum(o => o.Atk) >= t.Life,
             })
             {
                 foreach (BattleCardBase target in targets)
