@@ -49,7 +49,16 @@ public static class ArenaPrefabs
 		twoPick.CardDetailPrefab = ShopPrefabs.BuildPart<CardDetailUI>();
 		UnityEngine.Object.DestroyImmediate(twoPick.CardDetail.gameObject);
 		twoPick.CardDetail = null;
-		TwoPickClassSelectView classSelect = PrefabBuilder.Get<GameObject>(twoPick, "_classSelectPrefab").GetComponent<TwoPickClassSelectView>();
+		TwoPickSelects(PrefabBuilder.Get<GameObject>(twoPick, "_classSelectPrefab"), PrefabBuilder.Get<GameObject>(twoPick, "_cardSelectPrefab"));
+	}
+
+	/// <summary>
+	/// Take two's class choice and card pick (of take two or of the colosseum): the class panels
+	/// taking taps, the chosen class's fading description, and the card pick's parts.
+	/// </summary>
+	internal static void TwoPickSelects(GameObject classSelectPrefab, GameObject cardSelect)
+	{
+		TwoPickClassSelectView classSelect = classSelectPrefab.GetComponent<TwoPickClassSelectView>();
 		foreach (NguiObjs classObj in classSelect.ClassObjs)
 		{
 			classObj.gameObject.AddComponent<BoxCollider>();
@@ -57,7 +66,6 @@ public static class ArenaPrefabs
 		}
 		// the chosen class's description fades in by a panel of its own
 		classSelect.ChoiceBaseObject.AddComponent<UIPanel>();
-		GameObject cardSelect = PrefabBuilder.Get<GameObject>(twoPick, "_cardSelectPrefab");
 		TwoPickCardSelectView view = cardSelect.AddComponent<TwoPickCardSelectView>();
 		view.BaseObj = PrefabBuilder.Child(cardSelect, "Base");
 		view.BaseObj.AddComponent<UIPanel>();
@@ -97,6 +105,9 @@ public static class ArenaPrefabs
 		colosseum.CardDetailPrefab = ShopPrefabs.BuildPart<CardDetailUI>();
 		UnityEngine.Object.DestroyImmediate(colosseum.CardDetail.gameObject);
 		colosseum.CardDetail = null;
+		// a take-two colosseum's class choice and card pick
+		ScreenPrefabs.TwoPickClassSelect(PrefabBuilder.Get<GameObject>(colosseum, "_classSelectPrefab"));
+		TwoPickSelects(PrefabBuilder.Get<GameObject>(colosseum, "_classSelectPrefab"), PrefabBuilder.Get<GameObject>(colosseum, "_cardSelectPrefab"));
 		// the results' window is a sprite, which its panel shows as it moves in
 		NGUITools.AddMissingComponent<UISprite>(PrefabBuilder.Get<GameObject>(colosseum, "WindowObj"));
 		// each battle's orb: its sprite, and its title, win and lose labels

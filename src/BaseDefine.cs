@@ -1,7 +1,7 @@
 /// <summary>
-/// Numbers the decks of every mode share: a deck holds DEFAULT_DECK_CARD_NUM cards.
+/// Numbers of the take-two card pick: its deck is whole at DEFAULT_DECK_CARD_NUM cards.
 /// </summary>
 public static class BaseDefine
 {
-	public const int DEFAULT_DECK_CARD_NUM = 40;
+	public const int DEFAULT_DECK_CARD_NUM = 30;
 }

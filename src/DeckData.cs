@@ -216,7 +216,9 @@ public class DeckData
 			reason = UnusableReason.TooMuchCards;
 			return false;
 		}
-		if (!canUseNonPossessionCard && DeckAttributeType == DeckAttributeType.CustomDeck && ContainsNonPossessionCard(_cardIdList, behavior))
+		// (the hall of fame's and the windfall's decks are lent: their cards need not be owned)
+		if (!canUseNonPossessionCard && DeckAttributeType == DeckAttributeType.CustomDeck && Format != Format.Hof && Format != Format.Windfall
+			&& ContainsNonPossessionCard(_cardIdList, behavior))
 		{
 			reason = UnusableReason.NonPossessionCard;
 			return false;

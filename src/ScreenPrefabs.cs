@@ -360,9 +360,16 @@ public static class ScreenPrefabs
 	private static GameObject BuildTwoPick()
 	{
 		TwoPickUI twoPick = View<TwoPickUI>(UIManager.ViewScene.TwoPick);
+		TwoPickClassSelect(PrefabBuilder.Get<GameObject>(twoPick, "_classSelectPrefab"));
+		ArenaPrefabs.CompleteTwoPick(twoPick);
+		return twoPick.gameObject;
+	}
+
+	/// <summary>Take two's class choice (of take two or of the colosseum): its title and three classes (name, leader, icon).</summary>
+	internal static void TwoPickClassSelect(GameObject classSelectPrefab)
+	{
 		TwoPickClassSelectView classSelect = Filled<TwoPickClassSelectView>("ClassSelectView", Wizard.TwoPickClassSelectBase.CLASS_MAX);
 		// the class choice is made from its prefab when the screen starts
-		GameObject classSelectPrefab = PrefabBuilder.Get<GameObject>(twoPick, "_classSelectPrefab");
 		foreach (Transform part in classSelect.transform.Cast<Transform>().ToList())
 		{
 			part.parent = classSelectPrefab.transform;
@@ -381,8 +388,6 @@ public static class ScreenPrefabs
 		view.DecideButton = classSelect.DecideButton;
 		view.ImageButton = classSelect.ImageButton;
 		UnityEngine.Object.DestroyImmediate(classSelect.gameObject);
-		ArenaPrefabs.CompleteTwoPick(twoPick);
-		return twoPick.gameObject;
 	}
 
 	/// <summary>The settings: the scroll view the items go in, and an item of each kind it copies.</summary>

@@ -97,6 +97,7 @@ namespace GameServer
             AddPurchaseInfoApis();
             AddSealedApis();
             AddArenaApis();
+            AddColosseumApis();
             AddQuestApis();
             AddScreenApis();
             AddMyPageApis();

@@ -36,6 +36,11 @@ namespace GameServer
         public List<bool> Results { get; set; } = new List<bool>();
         /// <summary>The round the user goes on to (the client's ArenaColosseum.eRound), 0 until a run goes through.</summary>
         public int NextRound { get; set; }
+        /// <summary>A take-two colosseum's draft: the classes offered, and the pairs of cards offered next.</summary>
+        public List<int> CandidateClassIds { get; set; } = new List<int>();
+        public List<List<int>> Candidates { get; set; } = new List<List<int>>();
+        /// <summary>The decks a hall of fame or windfall colosseum offers the run to choose from.</summary>
+        public List<Deck> OfferedDecks { get; set; } = new List<Deck>();
     }
 
     public sealed partial class Apis
@@ -87,7 +92,7 @@ namespace GameServer
             _sessionApis["arena_colosseum/top"] = ColosseumTop;
             _sessionApis["arena_colosseum/retire"] = ColosseumRetire;
             _sessionApis["arena_colosseum/finish"] = ColosseumFinish;
-            _sessionApis["colosseum_battle/do_matching"] = (request, user) => DoMatching(request, user, "colosseum_battle");
+            _sessionApis["colosseum_battle/do_matching"] = (request, user) => DoMatching(request, user, "colosseum_battle", ColosseumRunDeck(user));
             _sessionApis["colosseum_battle/finish"] = ColosseumBattleFinish;
         }
 
@@ -288,6 +293,11 @@ namespace GameServer
             round = (int)(days % (3 * COLOSSEUM_ROUND_DAYS)) / COLOSSEUM_ROUND_DAYS + 1;
             opened = DateTimeOffset.FromUnixTimeSeconds(m_ColosseumOpened + held * 3L * COLOSSEUM_ROUND_DAYS * 86400).ToOffset(PresentBox.ServerZone);
             id = (int)PresentBox.ServerDay(opened.ToUnixTimeSeconds());
+            if (HeldColosseumFormat != COLOSSEUM_DECK_FORMAT)
+            {
+                // a colosseum of another kind is one of its own, its entries apart
+                id = id * 100 + HeldColosseumFormat;
+            }
         }
 
         /// <summary>The colosseum held now and the round under way, with its start and end.</summary>
@@ -299,7 +309,7 @@ namespace GameServer
             info["is_colosseum_period"] = true;
             info["colosseum_id"] = id;
             info["colosseum_name"] = "Colosseum " + opened.ToString("yyyy-MM-dd");
-            info["deck_format"] = COLOSSEUM_DECK_FORMAT;
+            info["deck_format"] = HeldColosseumFormat;
             info["is_round_period"] = true;
             info["is_special_mode"] = 0;
             info["now_round"] = round;
@@ -319,7 +329,7 @@ namespace GameServer
             HeldColosseum(Now(), out int id, out DateTimeOffset opened, out int nowRound);
             JsonObject data = new JsonObject();
             JsonObject info = new JsonObject();
-            info["format"] = COLOSSEUM_DECK_FORMAT;
+            info["format"] = HeldColosseumFormat;
             info["start_time"] = PresentBox.ServerTimeText(opened.ToUnixTimeSeconds());
             info["end_time"] = PresentBox.ServerTimeText(opened.AddDays(3 * COLOSSEUM_ROUND_DAYS).ToUnixTimeSeconds());
             info["final_round_eliminate_count"] = COLOSSEUM_FINAL_ELIMINATE_COUNT;
@@ -397,7 +407,11 @@ namespace GameServer
             data["is_allowed_free_entry"] = ColosseumFreeEntry(user);
             if (run.IsJoin && run.DeckNo == 0)
             {
-                data["deck_format"] = COLOSSEUM_DECK_FORMAT;
+                data["deck_format"] = HeldColosseumFormat;
+                if (HeldColosseumFormat == COLOSSEUM_FORMAT_TWO_PICK)
+                {
+                    data["two_pick_status"] = run.ClassId == 0 ? COLOSSEUM_TWO_PICK_CLASS_SELECT : COLOSSEUM_TWO_PICK_CARD_SELECT;
+                }
             }
             JsonObject fees = new JsonObject();
             fees["crystal_cost"] = COLOSSEUM_CRYSTAL_COST;
@@ -451,13 +465,16 @@ namespace GameServer
                 u.Colosseum.Entries++;
                 u.Colosseum.IsJoin = true;
                 u.Colosseum.DeckNo = 0;
+                u.Colosseum.ClassId = 0;
                 u.Colosseum.CardIds = new List<int>();
                 u.Colosseum.Results = new List<bool>();
+                u.Colosseum.CandidateClassIds = new List<int>();
+                u.Colosseum.Candidates = new List<List<int>>();
             });
             JsonObject data = new JsonObject();
             data["reward_list"] = paid;
             JsonObject entry = new JsonObject();
-            entry["deck_format"] = COLOSSEUM_DECK_FORMAT;
+            entry["deck_format"] = HeldColosseumFormat;
             data["entry_info"] = entry;
             return Result(OK, user, data);
         }
@@ -470,7 +487,7 @@ namespace GameServer
         {
             JsonArray numbers = JsonNode.Parse(request.Text("deck_no_list") ?? "[]") as JsonArray;
             ColosseumRun run = HeldRun(user);
-            if (!run.IsJoin || run.DeckNo != 0 || numbers == null || numbers.Count != 1)
+            if (!run.IsJoin || run.DeckNo != 0 || numbers == null || numbers.Count != 1 || HeldColosseumFormat != COLOSSEUM_DECK_FORMAT)
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
@@ -509,7 +526,7 @@ namespace GameServer
             data["now_round_id"] = COLOSSEUM_ROUND_FIRST;
             JsonObject deck = new JsonObject();
             deck["deck_no"] = run.DeckNo;
-            deck["deck_format"] = COLOSSEUM_DECK_FORMAT;
+            deck["deck_format"] = HeldColosseumFormat;
             deck["class_id"] = run.ClassId;
             deck["deck_name"] = "";
             deck["sleeve_id"] = 0;

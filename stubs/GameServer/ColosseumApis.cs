@@ -1,0 +1,316 @@
+// Stand-in for the game server's colosseums of other kinds than the unlimited deck's: take two in
+// the colosseum (three classes offered, one chosen, then pairs of the class's and neutral cards
+// picked until the deck is whole, which is the run's deck), the hall of fame (a deck of each class
+// offered, one registered) and the windfall (a deck of each class dealt anew at random, one
+// registered). The kind is the held colosseum's deck format, a setting of the stand-in.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Apis
+    {
+        // The colosseum's deck formats (the client's ArenaColosseum.API_FORMAT_*: its Format + 1).
+        public const int COLOSSEUM_FORMAT_TWO_PICK = 11;
+        public const int COLOSSEUM_FORMAT_HOF = 32;
+        public const int COLOSSEUM_FORMAT_WINDFALL = 34;
+        // Where a take-two colosseum's draft stands (the client's ArenaColosseum.eEntryStatus).
+        public const int COLOSSEUM_TWO_PICK_CLASS_SELECT = 0;
+        public const int COLOSSEUM_TWO_PICK_CARD_SELECT = 1;
+        /// <summary>The number a take-two colosseum's drafted deck is known by.</summary>
+        public const int COLOSSEUM_DRAFT_DECK_NO = 500;
+        /// <summary>The numbers of the decks a hall of fame or windfall colosseum offers: the class's id after these.</summary>
+        public const int COLOSSEUM_HOF_DECK_NO_OFFSET = 300;
+        public const int COLOSSEUM_WINDFALL_DECK_NO_OFFSET = 400;
+        /// <summary>The copies of a card a deck dealt at random holds at most.</summary>
+        private const int DEALT_COPIES_MAX = 3;
+
+        /// <summary>
+        /// The kind of the colosseum the stand-in holds, by its deck format: the unlimited deck's
+        /// (COLOSSEUM_DECK_FORMAT) unless set to take two's, the hall of fame's or the windfall's.
+        /// </summary>
+        public static int HeldColosseumFormat { get; set; } = COLOSSEUM_DECK_FORMAT;
+
+        private void AddColosseumApis()
+        {
+            _sessionApis["arena_colosseum/get_candidate_classes"] = ColosseumCandidateClasses;
+            _sessionApis["arena_colosseum/class_choose"] = ColosseumClassChoose;
+            _sessionApis["arena_colosseum/get_candidate_cards"] = ColosseumCandidateCards;
+            _sessionApis["arena_colosseum/card_choose"] = ColosseumCardChoose;
+            _sessionApis["arena_colosseum/get_hof_deck_list"] = (request, user) => ColosseumDeckList(user, COLOSSEUM_FORMAT_HOF);
+            _sessionApis["arena_colosseum/register_hof_deck"] = (request, user) => ColosseumRegisterOffered(request, user, COLOSSEUM_FORMAT_HOF);
+            _sessionApis["arena_colosseum/get_windfall_deck_list"] = (request, user) => ColosseumDeckList(user, COLOSSEUM_FORMAT_WINDFALL);
+            _sessionApis["arena_colosseum/register_windfall_deck"] = (request, user) => ColosseumRegisterOffered(request, user, COLOSSEUM_FORMAT_WINDFALL);
+        }
+
+        /// <summary>The run's registered deck, which its battles are played with; null before it is registered.</summary>
+        private Deck ColosseumRunDeck(User user)
+        {
+            ColosseumRun run = HeldRun(user);
+            if (!run.IsJoin || run.DeckNo == 0)
+            {
+                return null;
+            }
+            return new Deck { DeckNo = run.DeckNo, ClassId = run.ClassId, Format = HeldColosseumFormat, CardIds = new List<int>(run.CardIds) };
+        }
+
+        /// <summary>A take-two run entered and its deck not yet drafted.</summary>
+        private bool Drafting(ColosseumRun run)
+        {
+            return HeldColosseumFormat == COLOSSEUM_FORMAT_TWO_PICK && run.IsJoin && run.DeckNo == 0;
+        }
+
+        /// <summary>The three classes offered to the run's draft (drawn once, when it starts).</summary>
+        private JsonObject ColosseumCandidateClasses(Request request, User user)
+        {
+            ColosseumRun run = HeldRun(user);
+            if (!Drafting(run) || run.ClassId != 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            if (run.CandidateClassIds.Count == 0)
+            {
+                List<int> classes = Enumerable.Range(CLASS_ID_MIN, CLASS_ID_MAX - CLASS_ID_MIN + 1).ToList();
+                List<int> offered = new List<int>();
+                lock (s_Random)
+                {
+                    while (offered.Count < TWO_PICK_CLASS_CANDIDATE_NUM)
+                    {
+                        int index = s_Random.Next(classes.Count);
+                        offered.Add(classes[index]);
+                        classes.RemoveAt(index);
+                    }
+                }
+                _server.Users.Update(user, u => u.Colosseum.CandidateClassIds = offered);
+            }
+            return Result(OK, user, ColosseumClassInfo(user.Colosseum));
+        }
+
+        /// <summary>class_id: one of the classes offered; the first pairs of cards are offered.</summary>
+        private JsonObject ColosseumClassChoose(Request request, User user)
+        {
+            int classId = request.Int("class_id");
+            ColosseumRun run = HeldRun(user);
+            if (!Drafting(run) || run.ClassId != 0 || !run.CandidateClassIds.Contains(classId))
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            List<List<int>> candidates = ColosseumCardPairs(classId);
+            _server.Users.Update(user, u =>
+            {
+                u.Colosseum.ClassId = classId;
+                u.Colosseum.Candidates = candidates;
+            });
+            JsonObject data = new JsonObject();
+            data["class_info"] = ColosseumClassInfo(user.Colosseum);
+            data["candidate_card_list"] = ColosseumCardPairRows(user.Colosseum);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>The draft as far as it has gone: its class, the cards picked and the pairs offered.</summary>
+        private JsonObject ColosseumCandidateCards(Request request, User user)
+        {
+            ColosseumRun run = HeldRun(user);
+            if (!Drafting(run) || run.ClassId == 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            JsonObject data = new JsonObject();
+            data["class_info"] = ColosseumClassInfo(run);
+            data["deck_info"] = ColosseumDraftDeck(run);
+            data["candidate_card_list"] = ColosseumCardPairRows(run);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// selected_id: the pair taken (its id, 1 or 2) goes into the deck; the next pairs are
+        /// offered until the deck is whole, which then is the run's deck.
+        /// </summary>
+        private JsonObject ColosseumCardChoose(Request request, User user)
+        {
+            int selected = request.Int("selected_id");
+            ColosseumRun run = HeldRun(user);
+            if (!Drafting(run) || run.ClassId == 0 || selected < 1 || selected > run.Candidates.Count)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            List<int> pair = run.Candidates[selected - 1];
+            bool complete = run.CardIds.Count + pair.Count >= TWO_PICK_DECK_CARD_NUM;
+            List<List<int>> next = complete ? new List<List<int>>() : ColosseumCardPairs(run.ClassId);
+            _server.Users.Update(user, u =>
+            {
+                u.Colosseum.CardIds.AddRange(pair);
+                u.Colosseum.Candidates = next;
+                if (complete)
+                {
+                    u.Colosseum.DeckNo = COLOSSEUM_DRAFT_DECK_NO;
+                }
+            });
+            JsonObject data = new JsonObject();
+            data["deck_info"] = ColosseumDraftDeck(user.Colosseum);
+            data["candidate_card_list"] = ColosseumCardPairRows(user.Colosseum);
+            return Result(OK, user, data);
+        }
+
+        /// <summary>The classes offered and the one chosen (0 before one is).</summary>
+        private static JsonObject ColosseumClassInfo(ColosseumRun run)
+        {
+            JsonObject info = new JsonObject();
+            for (int i = 0; i < TWO_PICK_CLASS_CANDIDATE_NUM; i++)
+            {
+                info["class_id_" + (i + 1)] = i < run.CandidateClassIds.Count ? run.CandidateClassIds[i] : 0;
+            }
+            info["selected_class_id"] = run.ClassId;
+            return info;
+        }
+
+        /// <summary>The drafted deck: its class, the cards picked, and whether it is whole.</summary>
+        private static JsonObject ColosseumDraftDeck(ColosseumRun run)
+        {
+            JsonObject deck = new JsonObject();
+            deck["entry_id"] = run.DeckNo;
+            deck["class_id"] = run.ClassId;
+            deck["card_id_list"] = new JsonArray(run.CardIds.Select(id => (JsonNode)id).ToArray());
+            deck["is_select_completed"] = run.CardIds.Count >= TWO_PICK_DECK_CARD_NUM;
+            return deck;
+        }
+
+        private static JsonArray ColosseumCardPairRows(ColosseumRun run)
+        {
+            JsonArray rows = new JsonArray();
+            for (int i = 0; i < run.Candidates.Count; i++)
+            {
+                JsonObject pair = new JsonObject();
+                pair["id"] = i + 1;
+                pair["card_id_1"] = run.Candidates[i][0];
+                pair["card_id_2"] = run.Candidates[i][1];
+                rows.Add(pair);
+            }
+            return rows;
+        }
+
+        /// <summary>Two pairs of cards of the class or neutral, drawn at random.</summary>
+        private List<List<int>> ColosseumCardPairs(int classId)
+        {
+            List<int> pool = ClassCardPool(classId);
+            List<List<int>> pairs = new List<List<int>>();
+            if (pool.Count == 0)
+            {
+                return pairs;
+            }
+            lock (s_Random)
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    pairs.Add(new List<int> { pool[s_Random.Next(pool.Count)], pool[s_Random.Next(pool.Count)] });
+                }
+            }
+            return pairs;
+        }
+
+        /// <summary>The card master's cards of the class and the neutral ones, by id.</summary>
+        private List<int> ClassCardPool(int classId)
+        {
+            return CardRows().Values
+                .Where(card => (int)card["clan"] == 0 || (int)card["clan"] == classId)
+                .Select(card => (int)card["card_id"])
+                .OrderBy(id => id)
+                .ToList();
+        }
+
+        /// <summary>
+        /// The decks the run may choose from, offered anew: the hall of fame's, each class's
+        /// default deck; the windfall's, a whole deck of each class dealt at random of its class's
+        /// and the neutral cards. The data is the list itself.
+        /// </summary>
+        private JsonObject ColosseumDeckList(User user, int format)
+        {
+            ColosseumRun run = HeldRun(user);
+            if (HeldColosseumFormat != format || !run.IsJoin || run.DeckNo != 0)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            List<Deck> offered = new List<Deck>();
+            for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
+            {
+                Deck deck = format == COLOSSEUM_FORMAT_HOF ? DefaultDeck(DEFAULT_DECK_NO_OFFSET + classId) : DealtDeck(classId);
+                if (deck == null || deck.CardIds.Count != DECK_CARD_NUM)
+                {
+                    continue;
+                }
+                deck.DeckNo = (format == COLOSSEUM_FORMAT_HOF ? COLOSSEUM_HOF_DECK_NO_OFFSET : COLOSSEUM_WINDFALL_DECK_NO_OFFSET) + classId;
+                deck.Format = format;
+                offered.Add(deck);
+            }
+            _server.Users.Update(user, u => u.Colosseum.OfferedDecks = offered);
+            JsonArray rows = new JsonArray();
+            foreach (Deck deck in offered)
+            {
+                JsonObject row = new JsonObject();
+                row["deck_no"] = deck.DeckNo;
+                row["deck_format"] = deck.Format;
+                row["class_id"] = deck.ClassId;
+                row["deck_name"] = deck.Name;
+                row["sleeve_id"] = 0;
+                row["leader_skin_id"] = 0;
+                row["card_id_array"] = new JsonArray(deck.CardIds.Select(id => (JsonNode)id).ToArray());
+                row["is_complete_deck"] = true;
+                rows.Add(row);
+            }
+            JsonObject answer = Result(OK, user, null);
+            answer["data"] = rows;
+            return answer;
+        }
+
+        /// <summary>A whole deck of the class dealt at random of its class's and the neutral cards; null when they are too few.</summary>
+        private Deck DealtDeck(int classId)
+        {
+            List<int> pool = ClassCardPool(classId);
+            if (pool.Count * DEALT_COPIES_MAX < DECK_CARD_NUM)
+            {
+                return null;
+            }
+            List<int> cards = new List<int>();
+            lock (s_Random)
+            {
+                while (cards.Count < DECK_CARD_NUM)
+                {
+                    int card = pool[s_Random.Next(pool.Count)];
+                    if (cards.Count(id => id == card) < DEALT_COPIES_MAX)
+                    {
+                        cards.Add(card);
+                    }
+                }
+            }
+            cards.Sort();
+            return new Deck { ClassId = classId, CardIds = cards };
+        }
+
+        /// <summary>deck_no_list: the one deck of those offered the run registers.</summary>
+        private JsonObject ColosseumRegisterOffered(Request request, User user, int format)
+        {
+            JsonArray numbers = JsonNode.Parse(request.Text("deck_no_list") ?? "[]") as JsonArray;
+            ColosseumRun run = HeldRun(user);
+            if (HeldColosseumFormat != format || !run.IsJoin || run.DeckNo != 0 || numbers == null || numbers.Count != 1)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int deckNo = (int)numbers[0];
+            Deck deck = run.OfferedDecks.FirstOrDefault(d => d.DeckNo == deckNo);
+            if (deck == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            _server.Users.Update(user, u =>
+            {
+                u.Colosseum.DeckNo = deck.DeckNo;
+                u.Colosseum.ClassId = deck.ClassId;
+                u.Colosseum.CardIds = new List<int>(deck.CardIds);
+                u.Colosseum.OfferedDecks = new List<Deck>();
+            });
+            return Result(OK, user, new JsonObject());
+        }
+    }
+}
