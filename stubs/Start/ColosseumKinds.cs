@@ -36,7 +36,7 @@ namespace Start
                         GameServer.Apis.HeldColosseumFormat = kind.Item1;
                         Console.WriteLine("the server holds a colosseum of " + kind.Item2 + " (deck format " + kind.Item1 + ")");
                     });
-                ColosseumOfKind(player, kind.Item1 == GameServer.Apis.COLOSSEUM_FORMAT_TWO_PICK ? (Action<Route, Player, Func<ColosseumEntry>>)ColosseumDraft : ColosseumGivenDeck);
+                ColosseumOfKind(player, kind.Item1, ColosseumPlay);
                 Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete
                     && UIManager.GetInstance().NowOpenDialog == null,
                     () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Home));
@@ -45,10 +45,30 @@ namespace Start
         }
 
         /// <summary>
-        /// From the arena page to the colosseum's card and its format; its entry and deck as enter
-        /// goes, its page, its matching cancelled and the run retired.
+        /// A colosseum of the kind (its deck format) played by two clients of the same server: the
+        /// server holds the kind from the start, before the second client comes; the entry, the
+        /// deck as the kind gives it, and from the colosseum's page the battles of the pair to the
+        /// run's end and its reward box, as the unlimited colosseum's run goes.
         /// </summary>
-        private void ColosseumOfKind(Player player, Action<Route, Player, Func<ColosseumEntry>> enter)
+        private void ColosseumKind(Player player, int format)
+        {
+            GameServer.Apis.HeldColosseumFormat = format;
+            ColosseumOfKind(player, format, (route, p, page) => ColosseumBattle(this, route, p, page));
+            // the client whose process holds the server keeps it up a while, for the other client's last requests
+            float over = -1f;
+            Add(null, () => Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) != null
+                || Time.time - (over < 0f ? over = Time.time : over) >= OTHER_CLIENT_GRACE);
+        }
+
+        /// <summary>The seconds the server's client waits at its way's end for the other client to end its own.</summary>
+        private const float OTHER_CLIENT_GRACE = 15f;
+
+        /// <summary>
+        /// From the arena page to the colosseum's card and its format; its entry and deck as the
+        /// kind gives them (take two's draft, else the decks the colosseum offers), and its page,
+        /// where the way goes on (then).
+        /// </summary>
+        private void ColosseumOfKind(Player player, int format, Action<Route, Player, Func<ColosseumUI>> then)
         {
             MyPageItemArena arena = null;
             Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete,
@@ -62,16 +82,23 @@ namespace Start
                 && Shows(colosseum) && !Cute.Toolbox.NetworkManager.isConnect,
                 () => Console.WriteLine("colosseum: " + PrefabBuilder.Get<UILabel>(colosseum, "_formatLabel").text + " (rule " + Wizard.Data.ArenaData.ColosseumData.Rule
                     + ", colosseum " + Wizard.Data.ArenaData.ColosseumData.ColosseumId + ")"));
-            enter(this, player, () => colosseum);
+            if (format == GameServer.Apis.COLOSSEUM_FORMAT_TWO_PICK)
+            {
+                ColosseumDraft(this, player, () => colosseum, then);
+            }
+            else
+            {
+                ColosseumGivenDeck(this, player, () => colosseum, then);
+            }
         }
 
         /// <summary>
         /// Take two in the colosseum: its free entry straight to the colosseum's page, which shows
         /// the three classes offered; the first one chosen and decided, then the left pair of
-        /// each pick until the deck is whole; the page with the drafted deck, its matching
-        /// cancelled and the run retired.
+        /// each pick until the deck is whole; the page with the drafted deck, where the way goes
+        /// on (then).
         /// </summary>
-        private static void ColosseumDraft(Route route, Player player, Func<ColosseumEntry> entry)
+        private static void ColosseumDraft(Route route, Player player, Func<ColosseumEntry> entry, Action<Route, Player, Func<ColosseumUI>> then)
         {
             ColosseumFreeEntry(route, player, entry);
             ColosseumUI colosseum = null;
@@ -104,16 +131,15 @@ namespace Start
                 () => Console.WriteLine("colosseum's page: the drafted deck of class " + Wizard.Data.ArenaData.ColosseumData.DeckList[0].GetDeckClassID() + ", "
                     + Wizard.Data.ArenaData.ColosseumData.DeckList[0].GetCardIdList().Count + " cards (entry " + Wizard.Data.ArenaData.ColosseumData.DeckEntryId + "); battles "
                     + Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count + "/" + Wizard.Data.ArenaData.ColosseumData.BattleMax));
-            ColosseumPlay(route, player, () => colosseum);
+            then(route, player, () => colosseum);
         }
 
         /// <summary>
         /// A colosseum that gives its decks (the hall of fame's, the windfall's): its free entry
         /// opens the list of the decks it offers, the first one taken (lent: its cards need not be
-        /// the player's) and confirmed, the deck registered; the page with the deck, its matching
-        /// cancelled and the run retired.
+        /// the player's) and confirmed, the deck registered; the page with the deck, where the way goes on (then).
         /// </summary>
-        private static void ColosseumGivenDeck(Route route, Player player, Func<ColosseumEntry> entry)
+        private static void ColosseumGivenDeck(Route route, Player player, Func<ColosseumEntry> entry, Action<Route, Player, Func<ColosseumUI>> then)
         {
             ColosseumFreeEntry(route, player, entry);
             Wizard.DeckListMenuUI decks = null;
@@ -133,7 +159,7 @@ namespace Start
                 () => Console.WriteLine("colosseum's page: the deck registered " + Wizard.Data.ArenaData.ColosseumData.DeckEntryId + " of class "
                     + Wizard.Data.ArenaData.ColosseumData.DeckList[0].GetDeckClassID() + ", " + Wizard.Data.ArenaData.ColosseumData.DeckList[0].GetCardIdList().Count
                     + " cards; battles " + Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count + "/" + Wizard.Data.ArenaData.ColosseumData.BattleMax));
-            ColosseumPlay(route, player, () => colosseum);
+            then(route, player, () => colosseum);
         }
 
         /// <summary>The colosseum's entry button tapped, its entry free.</summary>

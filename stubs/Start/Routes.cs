@@ -60,6 +60,15 @@ namespace Start
                 case "colosseum-kinds":
                     route.ColosseumKinds(player);
                     break;
+                case "colosseum-take-two":
+                    route.ColosseumKind(player, GameServer.Apis.COLOSSEUM_FORMAT_TWO_PICK);
+                    break;
+                case "colosseum-hall-of-fame":
+                    route.ColosseumKind(player, GameServer.Apis.COLOSSEUM_FORMAT_HOF);
+                    break;
+                case "colosseum-windfall":
+                    route.ColosseumKind(player, GameServer.Apis.COLOSSEUM_FORMAT_WINDFALL);
+                    break;
                 case "sealed-match":
                     route.SealedMatch(player);
                     break;
