@@ -55,8 +55,8 @@ namespace GameServer
         public const int TWO_PICK_DECK_CARD_NUM = 30;
         public const int TWO_PICK_BATTLE_NUM = 5;
 
-        // The colosseum of the month: an unlimited deck, three rounds of about ten days each, and
-        // entries a round.
+        // The colosseum of the month: an unlimited deck (unless the stand-in holds another kind:
+        // HeldColosseumFormat), three rounds of about ten days each, and entries a round.
         public const int COLOSSEUM_DECK_FORMAT = FORMAT_UNLIMITED;
         public const int COLOSSEUM_ROUND_DAYS = 10;
         public const int COLOSSEUM_ENTRY_NUM = 3;

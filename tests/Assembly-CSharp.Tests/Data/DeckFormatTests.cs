@@ -99,6 +99,9 @@ namespace Wizard.Tests.Data
 
             Assert.Equal(Reason.NonPossessionCard, Judge(Format.Rotation, With(ThirtyNine(), 14)));
             Assert.Equal(Reason.None, Judge(Format.Rotation, With(ThirtyNine(), 14), DeckAttributeType.TrialDeck));
+            // the colosseum's lent decks of the hall of fame and the windfall
+            Assert.Equal(Reason.None, Judge(Format.Hof, With(ThirtyNine(), 14)));
+            Assert.Equal(Reason.None, Judge(Format.Windfall, With(ThirtyNine(), 14)));
         }
 
         [Fact]
