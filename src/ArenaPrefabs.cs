@@ -106,7 +106,7 @@ public static class ArenaPrefabs
 		UnityEngine.Object.DestroyImmediate(colosseum.CardDetail.gameObject);
 		colosseum.CardDetail = null;
 		// a take-two colosseum's class choice and card pick
-		ScreenPrefabs.TwoPickClassSelect(PrefabBuilder.Get<GameObject>(colosseum, "_classSelectPrefab"));
+		UnityEngine.Object.DestroyImmediate(ScreenPrefabs.TwoPickClassSelect(PrefabBuilder.Get<GameObject>(colosseum, "_classSelectPrefab")).gameObject);
 		TwoPickSelects(PrefabBuilder.Get<GameObject>(colosseum, "_classSelectPrefab"), PrefabBuilder.Get<GameObject>(colosseum, "_cardSelectPrefab"));
 		// the results' window is a sprite, which its panel shows as it moves in
 		NGUITools.AddMissingComponent<UISprite>(PrefabBuilder.Get<GameObject>(colosseum, "WindowObj"));

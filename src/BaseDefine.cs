@@ -1,5 +1,6 @@
 /// <summary>
-/// Numbers of the take-two card pick: its deck is whole at DEFAULT_DECK_CARD_NUM cards.
+/// Numbers the decks of the picked modes share: a deck picked two cards at a time holds
+/// DEFAULT_DECK_CARD_NUM cards (TwoPickUI.MAX_PICK_NUM picks).
 /// </summary>
 public static class BaseDefine
 {

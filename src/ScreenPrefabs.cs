@@ -356,17 +356,11 @@ public static class ScreenPrefabs
 		return story.gameObject;
 	}
 
-	/// <summary>Take two: the class choice's view with its title and three classes (name, leader, icon).</summary>
-	private static GameObject BuildTwoPick()
-	{
-		TwoPickUI twoPick = View<TwoPickUI>(UIManager.ViewScene.TwoPick);
-		TwoPickClassSelect(PrefabBuilder.Get<GameObject>(twoPick, "_classSelectPrefab"));
-		ArenaPrefabs.CompleteTwoPick(twoPick);
-		return twoPick.gameObject;
-	}
-
-	/// <summary>Take two's class choice (of take two or of the colosseum): its title and three classes (name, leader, icon).</summary>
-	internal static void TwoPickClassSelect(GameObject classSelectPrefab)
+	/// <summary>
+	/// Take two's class choice (of take two or of the colosseum) in its prefab: its title and three
+	/// classes (name, leader, icon); the view it was filled from is left to the caller to destroy.
+	/// </summary>
+	internal static TwoPickClassSelectView TwoPickClassSelect(GameObject classSelectPrefab)
 	{
 		TwoPickClassSelectView classSelect = Filled<TwoPickClassSelectView>("ClassSelectView", Wizard.TwoPickClassSelectBase.CLASS_MAX);
 		// the class choice is made from its prefab when the screen starts
@@ -387,7 +381,17 @@ public static class ScreenPrefabs
 		view.ChoiceClassInfoLabel = classSelect.ChoiceClassInfoLabel;
 		view.DecideButton = classSelect.DecideButton;
 		view.ImageButton = classSelect.ImageButton;
+		return classSelect;
+	}
+
+	/// <summary>Take two: the class choice's view with its title and three classes (name, leader, icon).</summary>
+	private static GameObject BuildTwoPick()
+	{
+		TwoPickUI twoPick = View<TwoPickUI>(UIManager.ViewScene.TwoPick);
+		TwoPickClassSelectView classSelect = TwoPickClassSelect(PrefabBuilder.Get<GameObject>(twoPick, "_classSelectPrefab"));
 		UnityEngine.Object.DestroyImmediate(classSelect.gameObject);
+		ArenaPrefabs.CompleteTwoPick(twoPick);
+		return twoPick.gameObject;
 	}
 
 	/// <summary>The settings: the scroll view the items go in, and an item of each kind it copies.</summary>
