@@ -96,8 +96,8 @@ namespace GameServer
             AddShopApis();
             AddPurchaseInfoApis();
             AddSealedApis();
-            AddArenaApis();
             AddColosseumApis();
+            AddArenaApis();
             AddQuestApis();
             AddScreenApis();
             AddMyPageApis();
