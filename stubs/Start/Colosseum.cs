@@ -29,6 +29,10 @@ namespace Start
             Add("the colosseum shows", () => (colosseum = PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").GetComponent<ColosseumEntry>()) != null
                 && Shows(colosseum) && !Cute.Toolbox.NetworkManager.isConnect);
             ColosseumEnter(player, () => colosseum, then ?? ((route, p, page) => ColosseumBattle(this, route, p, page)));
+            if (then == null)
+            {
+                OtherClientsEnd();
+            }
         }
 
         /// <summary>

@@ -54,7 +54,15 @@ namespace Start
         {
             GameServer.Apis.HeldColosseumFormat = format;
             ColosseumOfKind(player, format, (route, p, page) => ColosseumBattle(this, route, p, page));
-            // the client whose process holds the server keeps it up a while, for the other client's last requests
+            OtherClientsEnd();
+        }
+
+        /// <summary>
+        /// At the end of a way of two clients, the client whose process holds the server keeps it
+        /// up a while, for the other client's last requests.
+        /// </summary>
+        private void OtherClientsEnd()
+        {
             float over = -1f;
             Add(null, () => Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) != null
                 || Time.time - (over < 0f ? over = Time.time : over) >= OTHER_CLIENT_GRACE);
