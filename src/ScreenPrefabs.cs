@@ -391,6 +391,7 @@ public static class ScreenPrefabs
 		TwoPickClassSelectView classSelect = TwoPickClassSelect(PrefabBuilder.Get<GameObject>(twoPick, "_classSelectPrefab"));
 		UnityEngine.Object.DestroyImmediate(classSelect.gameObject);
 		ArenaPrefabs.CompleteTwoPick(twoPick);
+		TwoPickPrefabs.CompleteLobby(twoPick);
 		return twoPick.gameObject;
 	}
 

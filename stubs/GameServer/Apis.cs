@@ -98,6 +98,7 @@ namespace GameServer
             AddSealedApis();
             AddColosseumApis();
             AddArenaApis();
+            AddTwoPickApis();
             AddQuestApis();
             AddScreenApis();
             AddMyPageApis();

@@ -75,6 +75,9 @@ namespace Start
                 case "sealed-run":
                     route.SealedRun(player);
                     break;
+                case "twopick-run":
+                    route.TwoPickWholeRun(player);
+                    break;
                 case "settings":
                     route.Settings(player);
                     break;
@@ -110,6 +113,9 @@ namespace Start
                     break;
                 case "room-battle":
                     route.RoomBattle(player);
+                    break;
+                case "room-rules":
+                    route.RoomRules(player);
                     break;
                 case "replay":
                     route.Replay(player);
