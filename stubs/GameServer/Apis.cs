@@ -96,6 +96,7 @@ namespace GameServer
             AddShopApis();
             AddPurchaseInfoApis();
             AddSealedApis();
+            AddColosseumApis();
             AddArenaApis();
             AddTwoPickApis();
             AddQuestApis();
