@@ -20,6 +20,7 @@ namespace Wizard.Tests.Story
             {
                 try
                 {
+                    TestGame.Managers();
                     var info = new StoryInfoTask(false);
                     info.SetParameter(1, 1);
                     session.ConnectOk(info);
