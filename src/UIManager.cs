@@ -462,8 +462,9 @@ public partial class UIManager : MonoBehaviour
 		{
 			PushBackScene(prevScene, _currentParam);
 			prevView.Close();
-			// The room's view gives up its room when closed (RoomRoot.onClose): it is made anew when next opened.
-			if (param.IsDestroy_CurrentView || prevScene == ViewScene.Room)
+			// The room's view gives up its room when closed (RoomRoot.onClose), and take two's class choice
+			// is set up only once (TwoPickUI.onFirstStart): both are made anew when next opened.
+			if (param.IsDestroy_CurrentView || prevScene == ViewScene.Room || prevScene == ViewScene.TwoPick)
 			{
 				DestroyView(prevScene);
 			}

@@ -2,7 +2,8 @@
 // paid (by the colosseum's reward box and the present box's login bonus), its class chosen and its
 // pairs of cards picked until the deck is whole, then from its lobby every battle of the run matched
 // against the other client and played to its result, back to the lobby with the run's record, and
-// after the last the run's reward box by its wins, and my page.
+// after the last the run's reward box by its wins, and my page; then take two entered again, its class
+// choice offered anew.
 using System;
 using UnityEngine;
 using Wizard;
@@ -21,6 +22,13 @@ namespace Start
             Presents(player);
             ToNewModeMenu(player);
             ArenaEntry<MyPageTransitionButton2Pick>(player, "TwoPickButton", (route, p) => TwoPickRunPlay(this, route, p));
+            // take two entered again in the same session (paid by the run's rupies): its class choice offered anew, a class decided and a few picks
+            ToNewModeMenu(player);
+            ArenaEntry<MyPageTransitionButton2Pick>(player, "TwoPickButton", TwoPickPlay);
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && Shows(PrefabBuilder.Get<GameObject>(ArenaPage(), "_newModeMenuRoot")),
+                () => Back(player, UIManager.GetInstance()._Footer));
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null, () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Home));
+            Add("my page's home again", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance()._Footer.CurrentIndex == (int)Footer.Kind.Home);
         }
 
         /// <summary>
