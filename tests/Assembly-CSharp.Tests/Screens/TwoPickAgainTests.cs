@@ -21,7 +21,6 @@ namespace Wizard.Tests.Screens
                     game.Session.Server.Users.Update(game.User, u => u.Rupy = 2 * GameServer.Apis.TWO_PICK_RUPY_COST);
                     TwoPickUI.mode = TwoPickUI.eARENA_MODE.TWOPICK;
                     TwoPickUI.payType = ArenaData.eARENA_PAY.Rupy;
-                    UIManager ui = UIManager.GetInstance();
                     // the card master the picks that follow the class show their cards from
                     bool isReady = false;
                     CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
