@@ -220,11 +220,7 @@ namespace GameServer
         /// <summary>Two pairs of cards of the class or neutral, drawn at random.</summary>
         private List<List<int>> TwoPickCandidates(int classId)
         {
-            List<int> pool = CardRows().Values
-                .Where(card => (int)card["clan"] == 0 || (int)card["clan"] == classId)
-                .Select(card => (int)card["card_id"])
-                .OrderBy(id => id)
-                .ToList();
+            List<int> pool = ClassCardPool(classId);
             List<List<int>> pairs = new List<List<int>>();
             if (pool.Count == 0)
             {

@@ -97,7 +97,7 @@ namespace GameServer
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
-            List<List<int>> candidates = ColosseumCardPairs(classId);
+            List<List<int>> candidates = TwoPickCandidates(classId);
             _server.Users.Update(user, u =>
             {
                 u.Colosseum.ClassId = classId;
@@ -138,7 +138,7 @@ namespace GameServer
             }
             List<int> pair = run.Candidates[selected - 1];
             bool complete = run.CardIds.Count + pair.Count >= TWO_PICK_DECK_CARD_NUM;
-            List<List<int>> next = complete ? new List<List<int>>() : ColosseumCardPairs(run.ClassId);
+            List<List<int>> next = complete ? new List<List<int>>() : TwoPickCandidates(run.ClassId);
             _server.Users.Update(user, u =>
             {
                 u.Colosseum.CardIds.AddRange(pair);
@@ -189,25 +189,6 @@ namespace GameServer
                 rows.Add(pair);
             }
             return rows;
-        }
-
-        /// <summary>Two pairs of cards of the class or neutral, drawn at random.</summary>
-        private List<List<int>> ColosseumCardPairs(int classId)
-        {
-            List<int> pool = ClassCardPool(classId);
-            List<List<int>> pairs = new List<List<int>>();
-            if (pool.Count == 0)
-            {
-                return pairs;
-            }
-            lock (s_Random)
-            {
-                for (int i = 0; i < 2; i++)
-                {
-                    pairs.Add(new List<int> { pool[s_Random.Next(pool.Count)], pool[s_Random.Next(pool.Count)] });
-                }
-            }
-            return pairs;
         }
 
         /// <summary>The card master's cards of the class and the neutral ones, by id.</summary>
