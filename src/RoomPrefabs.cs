@@ -30,6 +30,7 @@ public static class RoomPrefabs
 			Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(page, name));
 			PrefabBuilder.Set(page, name, PrefabBuilder.Button(page.gameObject, name).gameObject);
 		}
+		OfflineTournamentPrefabs.AddBattlePageParts(page);
 	}
 
 	/// <summary>The digits a room's id has (the battle page's id input's).</summary>

@@ -47,9 +47,9 @@ namespace GameServer
 
         // The channel's optional functions (the client's OpenFlagType, one bit each): here the
         // crystal shop (RECHARGE_FLAG, bit 3), the customer service page (GAME_WIZARD_FLAG, bit 11),
-        // the exchanges of the shop (EXCHANGE_FLAG, bit 25), the login on PC (PC_PLATFORM_LOGIN_FLAG,
+        // the offline fast tournaments (OC_FLAG, bit 24), the exchanges of the shop (EXCHANGE_FLAG, bit 25), the login on PC (PC_PLATFORM_LOGIN_FLAG,
         // bit 34) and the anti-addiction checks (ANTI_ADDICTION_FLAG, bit 43).
-        public const long CHANNEL_SWITCH = 1L << 3 | 1L << 11 | 1L << 25 | 1L << 34 | 1L << 43;
+        public const long CHANNEL_SWITCH = 1L << 3 | 1L << 11 | 1L << 24 | 1L << 25 | 1L << 34 | 1L << 43;
 
         // The id of this game server (a number, as the client reads it).
         public const string GAME_ID = "1";
@@ -112,6 +112,7 @@ namespace GameServer
             AddSpotCardApis();
             AddRoomApis();
             AddRoomTwoPickApis();
+            AddOfflineTournamentApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

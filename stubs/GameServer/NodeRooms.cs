@@ -39,6 +39,10 @@ namespace GameServer
             {
                 return false;
             }
+            if (HandleTournament(player.Session, uri, message))
+            {
+                return true;
+            }
             string roomId = Text(message, "battleId");
             if (roomId.Length == 0)
             {

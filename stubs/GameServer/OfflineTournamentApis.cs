@@ -1,0 +1,431 @@
+// Stand-in for the game server's offline fast tournament: its APIs (a tournament made, a player
+// invited to a seat, the invitations a player has, a tournament entered) and its room node (the
+// tournament's socket: the room's state, its players and seats, told to each who is in it).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    /// <summary>
+    /// One tournament, under its owner's viewer id: its settings as made, its state (the client's
+    /// RoomStateType) and the times it began and ends, the seats of the players in it and of those
+    /// invited who have not yet come, and the node connection of each who is in it.
+    /// </summary>
+    public sealed class Tournament
+    {
+        public int Id;
+        public string Name = "";
+        public string Passwd = "";
+        public string Token = "";
+        public int RoomType;
+        public int WatchType;
+        public int MaxPlayers;
+        public int DeckFormat;
+        public bool CanComment;
+        public int State;
+        public long StateTime;
+        public long StateEndTime;
+        /// <summary>The seat (from 1; two a table, odd on the left) of each player in the room.</summary>
+        public readonly Dictionary<int, int> Seats = new Dictionary<int, int>();
+        /// <summary>The seat kept for each player invited who has not yet entered.</summary>
+        public readonly Dictionary<int, int> Reserved = new Dictionary<int, int>();
+        public readonly Dictionary<int, NodeSession> Sessions = new Dictionary<int, NodeSession>();
+    }
+
+    /// <summary>The tournaments of one server (of its user store), the API and the node sharing them.</summary>
+    public sealed class Tournaments
+    {
+        /// <summary>The seconds a tournament waits for its players before it closes (the client's OCFastRoomStateSettingTime).</summary>
+        public const int WAIT_SECONDS = 1800;
+
+        private static readonly ConditionalWeakTable<UserStore, Tournaments> _byStore = new ConditionalWeakTable<UserStore, Tournaments>();
+
+        public readonly object Lock = new object();
+        public readonly Dictionary<int, Tournament> Rooms = new Dictionary<int, Tournament>();
+
+        public static Tournaments Of(UserStore users)
+        {
+            return _byStore.GetValue(users, u => new Tournaments());
+        }
+
+        /// <summary>A table's number (deck_no) and side (1 left, 2 right) from a seat, and back.</summary>
+        public static int TableOf(int seat)
+        {
+            return (seat + 1) / 2;
+        }
+
+        public static int SideOf(int seat)
+        {
+            return seat % 2 == 1 ? 1 : 2;
+        }
+
+        public static int SeatOf(int table, int side)
+        {
+            return table * 2 - (side == 1 ? 1 : 0);
+        }
+
+        /// <summary>The player's number in the bracket (the client's getRoundTypeNo of its table and side).</summary>
+        public static int TreeNo(int seat)
+        {
+            int table = TableOf(seat);
+            return SideOf(seat) == 1 ? 2 * table - 2 + table % 2 : 2 * table + table % 2;
+        }
+
+        /// <summary>The first seat no one holds or is invited to, or 0 when the room is full.</summary>
+        public static int FreeSeat(Tournament room)
+        {
+            for (int seat = 1; seat <= room.MaxPlayers; seat++)
+            {
+                if (!room.Seats.ContainsValue(seat) && !room.Reserved.ContainsValue(seat))
+                {
+                    return seat;
+                }
+            }
+            return 0;
+        }
+    }
+
+    public sealed partial class Apis
+    {
+        /// <summary>The tournament's result codes: no such tournament to enter, its code wrong, or its seats all taken.</summary>
+        private const int TOURNAMENT_NOT_FOUND = 301;
+        private const int TOURNAMENT_WRONG_PASSWD = 302;
+        private const int TOURNAMENT_FULL = 305;
+
+        private void AddOfflineTournamentApis()
+        {
+            _sessionApis["oc_fast_competition_create_room"] = CreateTournament;
+            _sessionApis["oc_fast_competition_invite"] = InviteToTournament;
+            _sessionApis["oc_fast_competition_invite_list"] = TournamentInvites;
+            _sessionApis["oc_fast_competition_enter_room"] = EnterTournament;
+        }
+
+        /// <summary>The tournament's node: this server's socket.</summary>
+        private string TournamentAddress()
+        {
+            return "http://" + _server.HostAndPort + NodeEndpoint.Path;
+        }
+
+        /// <summary>
+        /// A tournament made by the user, under its viewer id, with the settings asked (room_type,
+        /// watch_type, can_comment, max_player_num, name, passwd, deck_format), the user in its
+        /// first seat; waiting for its players. Its id, node and token.
+        /// </summary>
+        private JsonObject CreateTournament(Request request, User user)
+        {
+            Tournaments all = Tournaments.Of(_server.Users);
+            Tournament room = new Tournament();
+            room.Id = user.ViewerId;
+            room.Name = request.Text("name");
+            room.Passwd = request.Text("passwd");
+            room.RoomType = request.Int("room_type");
+            room.WatchType = request.Int("watch_type");
+            room.MaxPlayers = Math.Max(2, request.Int("max_player_num"));
+            room.DeckFormat = request.Int("deck_format");
+            room.CanComment = request.Text("can_comment").ToLowerInvariant() == "true" || request.Text("can_comment") == "1";
+            room.Token = Guid.NewGuid().ToString("N");
+            room.StateTime = Now();
+            room.StateEndTime = room.StateTime + Tournaments.WAIT_SECONDS;
+            room.Seats[user.ViewerId] = 1;
+            lock (all.Lock)
+            {
+                all.Rooms[room.Id] = room;
+            }
+            JsonObject data = new JsonObject();
+            data["room_id"] = room.Id;
+            data["address"] = TournamentAddress();
+            data["token"] = room.Token;
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// The owner invites a player (invite_viewer_id) to a seat (deck_no, deck_side) of its
+        /// tournament: the seat is kept for that player until it enters.
+        /// </summary>
+        private JsonObject InviteToTournament(Request request, User user)
+        {
+            Tournaments all = Tournaments.Of(_server.Users);
+            int invited = request.Int("invite_viewer_id");
+            int seat = Tournaments.SeatOf(request.Int("deck_no"), request.Int("deck_side"));
+            lock (all.Lock)
+            {
+                Tournament room;
+                if (!all.Rooms.TryGetValue(user.ViewerId, out room) || room.State != 0 || _server.Users.Find(invited) == null)
+                {
+                    return Result(TOURNAMENT_NOT_FOUND, user, null);
+                }
+                if (seat < 1 || seat > room.MaxPlayers || room.Seats.ContainsValue(seat) || room.Reserved.ContainsValue(seat))
+                {
+                    seat = Tournaments.FreeSeat(room);
+                }
+                if (seat == 0)
+                {
+                    return Result(TOURNAMENT_FULL, user, null);
+                }
+                if (!room.Seats.ContainsKey(invited))
+                {
+                    room.Reserved[invited] = seat;
+                }
+            }
+            return Result(OK, user, null);
+        }
+
+        /// <summary>The tournaments waiting for their players that invited the user, under their ids: each one's name, deck format and owner.</summary>
+        private JsonObject TournamentInvites(Request request, User user)
+        {
+            Tournaments all = Tournaments.Of(_server.Users);
+            JsonObject list = new JsonObject();
+            lock (all.Lock)
+            {
+                foreach (Tournament room in all.Rooms.Values.Where(r => r.State == 0 && r.Reserved.ContainsKey(user.ViewerId)))
+                {
+                    User owner = _server.Users.Find(room.Id);
+                    JsonObject own = new JsonObject();
+                    own["viewer_id"] = room.Id;
+                    own["name"] = owner != null ? owner.Name : "";
+                    own["emblem_id"] = owner != null ? owner.EmblemId : 1;
+                    own["degree_id"] = owner != null ? owner.DegreeId : 1;
+                    own["battle_point"] = 0;
+                    own["rank"] = 1;
+                    own["state"] = 0;
+                    own["is_online"] = room.Sessions.ContainsKey(room.Id);
+                    own["master_point"] = 0;
+                    JsonObject invite = new JsonObject();
+                    invite["room_name"] = room.Name;
+                    invite["deck_format"] = room.DeckFormat;
+                    invite["own_info"] = own;
+                    list[room.Id.ToString()] = invite;
+                }
+            }
+            return Result(OK, user, new JsonObject { ["invite_list"] = list });
+        }
+
+        /// <summary>
+        /// The user enters a tournament waiting for its players (room_id): into the seat kept for it
+        /// when invited, else (its code, passwd, right) into the first free one. Its id, node, token
+        /// and state.
+        /// </summary>
+        private JsonObject EnterTournament(Request request, User user)
+        {
+            Tournaments all = Tournaments.Of(_server.Users);
+            JsonObject data = new JsonObject();
+            lock (all.Lock)
+            {
+                Tournament room;
+                if (!all.Rooms.TryGetValue(request.Int("room_id"), out room) || room.State != 0 && !room.Seats.ContainsKey(user.ViewerId))
+                {
+                    return Result(TOURNAMENT_NOT_FOUND, user, null);
+                }
+                if (!room.Seats.ContainsKey(user.ViewerId) && !room.Reserved.ContainsKey(user.ViewerId))
+                {
+                    if (room.Passwd.Length > 0 && request.Text("passwd") != room.Passwd)
+                    {
+                        return Result(TOURNAMENT_WRONG_PASSWD, user, null);
+                    }
+                    int seat = Tournaments.FreeSeat(room);
+                    if (seat == 0)
+                    {
+                        return Result(TOURNAMENT_FULL, user, null);
+                    }
+                    room.Reserved[user.ViewerId] = seat;
+                }
+                data["room_id"] = room.Id;
+                data["address"] = TournamentAddress();
+                data["token"] = room.Token;
+                data["state"] = room.State;
+            }
+            return Result(OK, user, data);
+        }
+    }
+
+    public sealed partial class NodeBattles
+    {
+        /// <summary>The tournament socket's messages (the client's OCFastCompetitionManager NOTIFY_TO_URI).</summary>
+        private static readonly HashSet<string> TournamentUris = new HashSet<string>
+        {
+            "createRoom", "enterRoom", "comeback", "retire", "kick", "setDeck", "reserve", "randomDeck", "startFight", "comment", "enterBattleRoom",
+        };
+
+        /// <summary>
+        /// A message of a tournament's socket (its viewerID, roomID and token): createRoom and
+        /// comeback are answered with the room (roomInfo); enterRoom seats the player in the seat
+        /// kept for it, answers it the room and tells the others (playerEnter); reserve (a player
+        /// invited) tells all (reserve); retire takes the player out (the owner's closes the
+        /// room: roomClose to the others; a player's: playerLeave). False for a message of no
+        /// tournament.
+        /// </summary>
+        private bool HandleTournament(NodeSession session, string uri, JsonObject message)
+        {
+            if (!TournamentUris.Contains(uri))
+            {
+                return false;
+            }
+            Tournaments all = Tournaments.Of(_users);
+            int viewerId;
+            int roomId;
+            int.TryParse(Text(message, "viewerID"), out viewerId);
+            int.TryParse(Text(message, "roomID"), out roomId);
+            List<KeyValuePair<NodeSession, JsonObject>> sends = new List<KeyValuePair<NodeSession, JsonObject>>();
+            lock (all.Lock)
+            {
+                Tournament room;
+                if (!all.Rooms.TryGetValue(roomId, out room) || Text(message, "token") != room.Token)
+                {
+                    return true;
+                }
+                switch (uri)
+                {
+                    case "createRoom":
+                    case "comeback":
+                    case "enterRoom":
+                        int reserved;
+                        if (room.Reserved.TryGetValue(viewerId, out reserved))
+                        {
+                            room.Reserved.Remove(viewerId);
+                            room.Seats[viewerId] = reserved;
+                        }
+                        if (!room.Seats.ContainsKey(viewerId) || session == null)
+                        {
+                            return true;
+                        }
+                        room.Sessions[viewerId] = session;
+                        sends.Add(new KeyValuePair<NodeSession, JsonObject>(session, new JsonObject { ["uri"] = "roomInfo", ["roomInfo"] = RoomInfo(room) }));
+                        if (uri == "enterRoom" && reserved > 0)
+                        {
+                            TellOthers(room, viewerId, new JsonObject { ["uri"] = "playerEnter", ["playerInfo"] = PlayerInfo(room, viewerId), ["deckInfo"] = TableInfo(room, Tournaments.TableOf(reserved)) }, sends);
+                        }
+                        break;
+                    case "reserve":
+                        int invited;
+                        int.TryParse(Text(message, "reserveViewerID"), out invited);
+                        int seat;
+                        if (viewerId == room.Id && room.Reserved.TryGetValue(invited, out seat))
+                        {
+                            TellOthers(room, 0, new JsonObject { ["uri"] = "reserve", ["playerInfo"] = PlayerInfo(room, invited), ["deckInfo"] = TableInfo(room, Tournaments.TableOf(seat)) }, sends);
+                        }
+                        break;
+                    case "retire":
+                        int left;
+                        if (!room.Seats.TryGetValue(viewerId, out left))
+                        {
+                            break;
+                        }
+                        if (viewerId == room.Id && room.State == 0)
+                        {
+                            TellOthers(room, viewerId, new JsonObject { ["uri"] = "roomClose", ["reason"] = 1 }, sends);
+                            all.Rooms.Remove(room.Id);
+                            break;
+                        }
+                        JsonObject leaver = PlayerInfo(room, viewerId);
+                        room.Seats.Remove(viewerId);
+                        room.Sessions.Remove(viewerId);
+                        TellOthers(room, viewerId, new JsonObject { ["uri"] = "playerLeave", ["playerInfo"] = leaver, ["deckInfo"] = TableInfo(room, Tournaments.TableOf(left)) }, sends);
+                        break;
+                }
+            }
+            foreach (KeyValuePair<NodeSession, JsonObject> send in sends)
+            {
+                send.Key.Emit("msg", NodeCodec.Pack(send.Value));
+            }
+            return true;
+        }
+
+        private static void TellOthers(Tournament room, int viewerId, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
+        {
+            foreach (KeyValuePair<int, NodeSession> other in room.Sessions.Where(s => s.Key != viewerId))
+            {
+                sends.Add(new KeyValuePair<NodeSession, JsonObject>(other.Value, message));
+            }
+        }
+
+        /// <summary>The room as the client's setRoomInfo reads it, with its players, those invited and its tables.</summary>
+        private JsonObject RoomInfo(Tournament room)
+        {
+            JsonObject info = new JsonObject();
+            info["id"] = room.Id;
+            info["name"] = room.Name;
+            info["roomType"] = room.RoomType;
+            info["watchType"] = room.WatchType;
+            info["deckFormat"] = room.DeckFormat;
+            info["canComment"] = room.CanComment;
+            info["maxPlayerNum"] = room.MaxPlayers;
+            info["passwd"] = room.Passwd;
+            info["ownerID"] = room.Id;
+            info["state"] = room.State;
+            info["stateTime"] = room.StateTime;
+            info["stateEndTime"] = room.StateEndTime;
+            info["canWinnerWatch"] = false;
+            JsonObject players = new JsonObject();
+            foreach (int id in room.Seats.Keys)
+            {
+                players[id.ToString()] = PlayerInfo(room, id);
+            }
+            info["players"] = players;
+            JsonObject reserved = new JsonObject();
+            foreach (int id in room.Reserved.Keys)
+            {
+                reserved[id.ToString()] = PlayerInfo(room, id);
+            }
+            info["reservePlayers"] = reserved;
+            JsonObject tables = new JsonObject();
+            foreach (int table in room.Seats.Values.Concat(room.Reserved.Values).Select(Tournaments.TableOf).Distinct().OrderBy(t => t))
+            {
+                tables[table.ToString()] = TableInfo(room, table);
+            }
+            info["currentEncounter"] = tables;
+            return info;
+        }
+
+        /// <summary>A player of the room (seated or invited) as the client's setPlayerInfo reads it.</summary>
+        private JsonObject PlayerInfo(Tournament room, int viewerId)
+        {
+            User user = _users.Find(viewerId);
+            int seat;
+            if (!room.Seats.TryGetValue(viewerId, out seat))
+            {
+                room.Reserved.TryGetValue(viewerId, out seat);
+            }
+            JsonObject info = new JsonObject();
+            info["viewerId"] = viewerId;
+            info["name"] = user != null ? user.Name : "";
+            info["emblemID"] = user != null ? user.EmblemId : 1;
+            info["degreeID"] = user != null ? user.DegreeId : 1;
+            info["battlePoint"] = 0;
+            info["rank"] = 1;
+            info["state"] = 0;
+            info["isOnline"] = room.Sessions.ContainsKey(viewerId);
+            info["ranking"] = 0;
+            info["masterPoint"] = 0;
+            info["NO"] = seat > 0 ? Tournaments.TreeNo(seat) : 0;
+            info["totalDisconnectSec"] = 0;
+            return info;
+        }
+
+        /// <summary>A table (the client's deckInfo): its number, the players of its left and right seats (seated or invited, 0 for none), its winner and its battle's room.</summary>
+        private static JsonObject TableInfo(Tournament room, int table)
+        {
+            JsonObject info = new JsonObject();
+            info["NO"] = table;
+            info["player1"] = Holder(room, Tournaments.SeatOf(table, 1));
+            info["player2"] = Holder(room, Tournaments.SeatOf(table, 2));
+            info["winner"] = 0;
+            info["battleRoomID"] = 0;
+            return info;
+        }
+
+        private static int Holder(Tournament room, int seat)
+        {
+            foreach (KeyValuePair<int, int> held in room.Seats.Concat(room.Reserved))
+            {
+                if (held.Value == seat)
+                {
+                    return held.Key;
+                }
+            }
+            return 0;
+        }
+    }
+}
