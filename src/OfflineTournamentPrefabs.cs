@@ -25,7 +25,13 @@ public static class OfflineTournamentPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.OCFastCompetitionCreate, BuildCreate);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.OCFastCompetitionRoom, () => BuildRoom("OCFastCompetitionRoom"));
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.OCFastCompetitionRoomHall, () => BuildRoom("OCFastCompetitionRoomHall"));
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus, BuildDraw);
 		PrefabBuilder.Provide(JOIN_PREFAB_PATH, BuildJoin);
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionMatchTableItem", () => PrefabBuilder.Filled<OCFastCompetitionMatchTableItem>("OCFastCompetitionMatchTableItem"));
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionMatchTableInfoPopup", () => PrefabBuilder.Filled<OCFastCompetitionMatchTableInfoPopup>("OCFastCompetitionMatchTableInfoPopup"));
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastRoomReadyDeckUI", () => PrefabBuilder.Filled<Wizard.RoomMatch.OCFastRoomReadyDeckUI>("OCFastRoomReadyDeckUI", 2));
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastRoomReadyMultiDeckUI", () => PrefabBuilder.Filled<Wizard.RoomMatch.OCFastRoomReadyMultiDeckUI>("OCFastRoomReadyMultiDeckUI", 2));
+		PrefabBuilder.Provide(OC_PREFAB_ROOT + "OCFastLogo", () => new GameObject("OCFastLogo"));
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionFriendItem", BuildFriendItem);
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionRoomItem", () => PrefabBuilder.Filled<OCFastCompetitionRoomItem>("OCFastCompetitionRoomItem"));
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionBottomDataUI", () => PrefabBuilder.Filled<OCFastCompetitionBottomDataUI>("OCFastCompetitionBottomDataUI"));
@@ -124,6 +130,27 @@ public static class OfflineTournamentPrefabs
 		PrefabBuilder.Fill(popUp);
 		room.PopUpPanel = popUp;
 		PrefabBuilder.Fill(room, 2);
+		return root;
+	}
+
+	/// <summary>
+	/// The draw (the bracket's tables): its three pages of tables (a table a prefab), its back
+	/// and battle room buttons, the bottom's data, the ready views of one deck and of several
+	/// (prefabs), its message, result, tree and table panels.
+	/// </summary>
+	private static GameObject BuildDraw()
+	{
+		GameObject root = new GameObject("OCFastCompetitionMatchDraw16Plus");
+		root.AddComponent<UIPanel>();
+		OCFastCompetitionMatchDraw16PlusUI draw = root.AddComponent<OCFastCompetitionMatchDraw16PlusUI>();
+		PrefabBuilder.Set(draw, "mTableItemPrefab", Load<OCFastCompetitionMatchTableItem>("OCFastCompetitionMatchTableItem"));
+		PrefabBuilder.Set(draw, "mTableInfoPrefab", Load<OCFastCompetitionMatchTableInfoPopup>("OCFastCompetitionMatchTableInfoPopup"));
+		PrefabBuilder.Set(draw, "m_BottomUIPrefab", Load<OCFastCompetitionBottomDataUI>("OCFastCompetitionBottomDataUI"));
+		PrefabBuilder.Set(draw, "_readySingleDeckPrefab", Resources.Load<GameObject>(PREFAB_ROOT + "OCFastRoomReadyDeckUI"));
+		PrefabBuilder.Set(draw, "_readyMultiDeckPrefab", Resources.Load<GameObject>(PREFAB_ROOT + "OCFastRoomReadyMultiDeckUI"));
+		draw.BtnBack = PrefabBuilder.Button(root, "BtnBack").gameObject;
+		draw.BtnRoom = PrefabBuilder.Button(root, "BtnRoom").gameObject;
+		PrefabBuilder.Fill(draw, 2);
 		return root;
 	}
 

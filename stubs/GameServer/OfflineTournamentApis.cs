@@ -40,6 +40,8 @@ namespace GameServer
     {
         /// <summary>The seconds a tournament waits for its players before it closes (the client's OCFastRoomStateSettingTime).</summary>
         public const int WAIT_SECONDS = 1800;
+        /// <summary>The seconds a round's battles have.</summary>
+        public const int ROUND_SECONDS = 1800;
 
         private static readonly ConditionalWeakTable<UserStore, Tournaments> _byStore = new ConditionalWeakTable<UserStore, Tournaments>();
 
@@ -305,6 +307,53 @@ namespace GameServer
                         if (viewerId == room.Id && room.Reserved.TryGetValue(invited, out seat))
                         {
                             TellOthers(room, 0, new JsonObject { ["uri"] = "reserve", ["playerInfo"] = PlayerInfo(room, invited), ["deckInfo"] = TableInfo(room, Tournaments.TableOf(seat)) }, sends);
+                        }
+                        break;
+                    case "startFight":
+                        // the owner starts it: the first round's tables fight (each table of two its battle made by its left player)
+                        if (viewerId != room.Id || room.State != 0)
+                        {
+                            break;
+                        }
+                        room.Reserved.Clear();
+                        room.State = 2;
+                        room.StateTime = Apis.Now();
+                        room.StateEndTime = room.StateTime + Tournaments.ROUND_SECONDS;
+                        TellOthers(room, 0, new JsonObject { ["uri"] = "stateChage", ["state"] = room.State, ["stateTime"] = room.StateTime, ["stateEndTime"] = room.StateEndTime }, sends);
+                        JsonObject players = new JsonObject();
+                        foreach (int id in room.Seats.Keys)
+                        {
+                            players[id.ToString()] = PlayerInfo(room, id);
+                        }
+                        JsonObject tables = new JsonObject();
+                        foreach (int table in room.Seats.Values.Select(Tournaments.TableOf).Distinct().OrderBy(t => t))
+                        {
+                            tables[table.ToString()] = TableInfo(room, table);
+                        }
+                        TellOthers(room, 0, new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players, ["deckInfos"] = tables }, sends);
+                        foreach (int table in room.Seats.Values.Select(Tournaments.TableOf).Distinct())
+                        {
+                            int leftPlayer = Holder(room, Tournaments.SeatOf(table, 1));
+                            NodeSession maker;
+                            if (leftPlayer != 0 && Holder(room, Tournaments.SeatOf(table, 2)) != 0 && room.Sessions.TryGetValue(leftPlayer, out maker))
+                            {
+                                sends.Add(new KeyValuePair<NodeSession, JsonObject>(maker, new JsonObject { ["uri"] = "createBattleRoom" }));
+                            }
+                        }
+                        break;
+                    case "enterBattleRoom":
+                        // the table's battle made (its room, as the room's maker has it) or entered: the other player of the table is told to enter it
+                        int mySeat;
+                        Matchmaking.Entry made = _matching.Find(viewerId);
+                        if (room.State != 2 || !room.Seats.TryGetValue(viewerId, out mySeat) || made == null || !made.IsOwner || made.Queue != "room")
+                        {
+                            break;
+                        }
+                        int other = Holder(room, Tournaments.SeatOf(Tournaments.TableOf(mySeat), Tournaments.SideOf(mySeat) == 1 ? 2 : 1));
+                        NodeSession otherSession;
+                        if (other != 0 && room.Sessions.TryGetValue(other, out otherSession))
+                        {
+                            sends.Add(new KeyValuePair<NodeSession, JsonObject>(otherSession, new JsonObject { ["uri"] = "enterBattleRoom", ["battleRoomID"] = int.Parse(made.BattleId) }));
                         }
                         break;
                     case "retire":

@@ -28,18 +28,22 @@ namespace Start
             if (owner)
             {
                 TournamentCreate(player, opponentFile);
-                Add("the opponent left the room", () => OCFastCompetitionManager.GetInstance().OCFastCompetitorDic.Count == 1,
-                    () => Console.WriteLine("the room's players: " + TournamentPlayers()));
-                TournamentLeave(player, UIManager.ViewScene.OCFastCompetitionRoom);
+                OCFastCompetitionRoomUI room = null;
+                Add("tap on the room's start button", () => IsAt(UIManager.ViewScene.OCFastCompetitionRoom) && UIManager.GetInstance().NowOpenDialog == null
+                    && (room = UIManager.GetInstance().GetUIBase(UIManager.ViewScene.OCFastCompetitionRoom) as OCFastCompetitionRoomUI) != null,
+                    () => player.Tap(room.BtnStart.transform));
+                DialogBase start = null;
+                Add("start with seats empty: yes", () => (start = UIManager.GetInstance().NowOpenDialog) != null && start.GetNowScene() == DialogBase.DialogScene.WAIT,
+                    () => player.Tap(start.transform.Find("ButtonBase/Button1")));
+                TournamentDraw();
+                TournamentLeave(player, UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus);
             }
             else
             {
                 Add(null, () => IsAt(UIManager.ViewScene.MyPage), () => Console.WriteLine("viewer id: " + Wizard.PlayerStaticData.UserViewerID));
                 TournamentJoin(player);
-                float enteredAt = 0f;
-                Add(null, () => true, () => enteredAt = Time.time);
-                Add("a while in the hall", () => Time.time - enteredAt > ROOM_STAY);
-                TournamentLeave(player, UIManager.ViewScene.OCFastCompetitionRoomHall);
+                TournamentDraw();
+                TournamentLeave(player, UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus);
             }
         }
 
@@ -136,12 +140,22 @@ namespace Start
                 () => Console.WriteLine("tournament id: " + manager.OCFastRoomId + "; " + manager.OCFastRoomName + "; up to " + manager.MaxCompetitor + " players; owner " + manager.OwnerViewID));
         }
 
-        /// <summary>The room's (or hall's) back button and its question: out of the tournament, back to my page.</summary>
+        /// <summary>The tournament started: the draw shows the first round's tables.</summary>
+        private void TournamentDraw()
+        {
+            OCFastCompetitionManager manager = null;
+            Add("the tournament's draw", () => IsAt(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus) && (manager = OCFastCompetitionManager.GetInstance()).RoomState == (int)OCFastCompetitionManager.RoomStateType.ROOM_STATE_FIGHTING
+                && manager.OCFastCompetitonTableDic.Count > 0,
+                () => Console.WriteLine("the draw: " + string.Join("; ", manager.OCFastCompetitonTableDic.Values.OrderBy(t => t.TableID)
+                    .Select(t => "table " + t.TableID + ": " + t.CompetitorLeftViewId + " against " + t.CompetitorRightViewId))));
+        }
+
+        /// <summary>The room's (hall's, draw's) back button and its question: out of the tournament, back to my page.</summary>
         private void TournamentLeave(Player player, UIManager.ViewScene scene)
         {
-            OCFastCompetitionRoomUI room = null;
-            Add("tap on the room's back button", () => IsAt(scene) && UIManager.GetInstance().NowOpenDialog == null && (room = UIManager.GetInstance().GetUIBase(scene) as OCFastCompetitionRoomUI) != null,
-                () => player.Tap(room.BtnBack.transform));
+            UIBase room = null;
+            Add("tap on the back button", () => IsAt(scene) && UIManager.GetInstance().NowOpenDialog == null && (room = UIManager.GetInstance().GetUIBase(scene)) != null,
+                () => player.Tap(PrefabBuilder.Get<GameObject>(room, "BtnBack").transform));
             DialogBase leave = null;
             Add("leave the tournament", () => (leave = UIManager.GetInstance().NowOpenDialog) != null && leave.GetNowScene() == DialogBase.DialogScene.WAIT,
                 () => player.Tap(leave.transform.Find("ButtonBase/Button1")));
