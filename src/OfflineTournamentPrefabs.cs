@@ -27,10 +27,19 @@ public static class OfflineTournamentPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.OCFastCompetitionRoomHall, () => BuildRoom("OCFastCompetitionRoomHall"));
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus, BuildDraw);
 		PrefabBuilder.Provide(JOIN_PREFAB_PATH, BuildJoin);
-		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionMatchTableItem", () => PrefabBuilder.Filled<OCFastCompetitionMatchTableItem>("OCFastCompetitionMatchTableItem"));
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionMatchTableItem", BuildTableItem);
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionMatchCenterPart", () => PrefabBuilder.Filled<OCFastCompetitionMatchCenterPart>("OCFastCompetitionMatchCenterPart"));
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionMatchTableInfoPopup", () => PrefabBuilder.Filled<OCFastCompetitionMatchTableInfoPopup>("OCFastCompetitionMatchTableInfoPopup"));
-		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastRoomReadyDeckUI", () => PrefabBuilder.Filled<Wizard.RoomMatch.OCFastRoomReadyDeckUI>("OCFastRoomReadyDeckUI", 2));
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastRoomReadyDeckUI", BuildReadyDeck);
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastRoomReadyMultiDeckUI", () => PrefabBuilder.Filled<Wizard.RoomMatch.OCFastRoomReadyMultiDeckUI>("OCFastRoomReadyMultiDeckUI", 2));
+		PrefabBuilder.Provide(OC_PREFAB_ROOT + "OCFastTreeUI", () => PrefabBuilder.Filled<OCFastTreeUI>("OCFastTreeUI"));
+		PrefabBuilder.Provide(OC_PREFAB_ROOT + "OCFastCompetitionResult", BuildResult);
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionResultItem", () => PrefabBuilder.Filled<OCFastCompetitionResultItem>("OCFastCompetitionResultItem"));
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionResultWinners", BuildResultWinners);
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionResultOthers", () => new GameObject("OCFastCompetitionResultOthers"));
+		// the result's two effects
+		PrefabBuilder.Provide("effect2d/nt_oc_cmn_arena_arcane_1", () => new GameObject("nt_oc_cmn_arena_arcane_1"));
+		PrefabBuilder.Provide("effect2d/nt_oc_cmn_arena_arcane_2", () => new GameObject("nt_oc_cmn_arena_arcane_2"));
 		PrefabBuilder.Provide(OC_PREFAB_ROOT + "OCFastLogo", () => new GameObject("OCFastLogo"));
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionFriendItem", BuildFriendItem);
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionRoomItem", () => PrefabBuilder.Filled<OCFastCompetitionRoomItem>("OCFastCompetitionRoomItem"));
@@ -151,6 +160,103 @@ public static class OfflineTournamentPrefabs
 		draw.BtnBack = PrefabBuilder.Button(root, "BtnBack").gameObject;
 		draw.BtnRoom = PrefabBuilder.Button(root, "BtnRoom").gameObject;
 		PrefabBuilder.Fill(draw, 2);
+		return root;
+	}
+
+	/// <summary>
+	/// A table of the draw: each seat's parts (its objects, textures, sprites and labels in the
+	/// order the row reads them) and its centre's prefab.
+	/// </summary>
+	private static GameObject BuildTableItem()
+	{
+		GameObject root = new GameObject("OCFastCompetitionMatchTableItem");
+		OCFastCompetitionMatchTableItem item = root.AddComponent<OCFastCompetitionMatchTableItem>();
+		foreach (string seat in new[] { "LeftSeatObjs", "RightSeatObjs" })
+		{
+			NguiObjs objs = PrefabBuilder.Child<NguiObjs>(root, seat);
+			objs.objs = new System.Collections.Generic.List<GameObject>();
+			for (int i = 0; i < 4; i++)
+			{
+				objs.objs.Add(PrefabBuilder.Child(objs.gameObject, "Obj" + i));
+			}
+			objs.textures = new UITexture[3];
+			objs.sprites = new UISprite[3];
+			for (int i = 0; i < 3; i++)
+			{
+				objs.textures[i] = PrefabBuilder.Texture(objs.gameObject, "Texture" + i);
+				objs.sprites[i] = PrefabBuilder.Sprite(objs.gameObject, "Sprite" + i);
+			}
+			objs.labels = new UILabel[4];
+			for (int i = 0; i < 4; i++)
+			{
+				objs.labels[i] = PrefabBuilder.Label(objs.gameObject, "Label" + i);
+			}
+			PrefabBuilder.Set(item, seat, objs);
+		}
+		PrefabBuilder.Set(item, "centerPartPrefab", Resources.Load<GameObject>(PREFAB_ROOT + "OCFastCompetitionMatchCenterPart"));
+		PrefabBuilder.Fill(item);
+		return root;
+	}
+
+	/// <summary>The battle room's backdrop (the room's: its picture's size and its effect).</summary>
+	private const string BG_IMAGE = "bg_mausoleum_1_1";
+	private const int BG_WIDTH = 2048;
+	private const int BG_HEIGHT = 1024;
+	private const string BG_EFFECT = "scn_bg_mausoleum_1";
+
+	/// <summary>
+	/// A table's battle room of one deck over the draw: its ready and cancel buttons, its deck
+	/// button, the players' displays (the opponent's marked as the enemy's), the card detail and
+	/// deck view, and the room's backdrop.
+	/// </summary>
+	private static GameObject BuildReadyDeck()
+	{
+		GameObject root = new GameObject("OCFastRoomReadyDeckUI");
+		Wizard.RoomMatch.OCFastRoomReadyDeckUI room = root.AddComponent<Wizard.RoomMatch.OCFastRoomReadyDeckUI>();
+		PrefabBuilder.Set(room, "_playerDisplayPrefab", PrefabBuilder.Filled<Wizard.RoomMatch.RoomSingleDeckPlayerDisplay>("PlayerDisplay"));
+		foreach (string enemyField in new[] { "_enemyDisplayPrefab", "_conventionEnemyDisplayPrefab" })
+		{
+			GameObject enemy = PrefabBuilder.Filled<Wizard.RoomMatch.RoomSingleDeckPlayerDisplay>("EnemyDisplay");
+			PrefabBuilder.Set(enemy.GetComponent<Wizard.RoomMatch.RoomSingleDeckPlayerDisplay>(), "_isEnemy", true);
+			PrefabBuilder.Set(room, enemyField, enemy);
+		}
+		PrefabBuilder.Set(room, "_CardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>().gameObject);
+		PrefabBuilder.Set(room, "_DeckViewPrefab", ShopPrefabs.BuildPart<UICardList>().gameObject);
+		GameObject readyRoot = PrefabBuilder.Child(root, "ReadyButtons");
+		PrefabBuilder.Set(room, "m_btnReady", PrefabBuilder.Button(readyRoot, "m_btnReady").GetComponent<UISprite>());
+		PrefabBuilder.Set(room, "m_btnCancelReady", PrefabBuilder.Button(readyRoot, "m_btnCancelReady").GetComponent<UISprite>());
+		PrefabBuilder.Set(room, "_deckButton", PrefabBuilder.Button(root, "_deckButton").gameObject);
+		PrefabBuilder.Fill(room);
+		Cute.ResourcesManager resources = Cute.Toolbox.ResourcesManager;
+		Resources.Provide(resources.GetAssetTypePath(BG_IMAGE, Cute.ResourcesManager.AssetLoadPathType.StoryBackground, false), () => new Texture2D(BG_WIDTH, BG_HEIGHT));
+		PrefabBuilder.Provide(resources.GetAssetTypePath(BG_EFFECT, Cute.ResourcesManager.AssetLoadPathType.Effect2D, false), () => new GameObject(BG_EFFECT));
+		return root;
+	}
+
+	/// <summary>
+	/// The tournament's result: its rows (a prefab), the panel of the winner and the runner-up
+	/// (a prefab with their two places) or of the others, and its labels.
+	/// </summary>
+	private static GameObject BuildResult()
+	{
+		GameObject root = new GameObject("OCFastCompetitionResult");
+		OCFastCompetitionResult result = root.AddComponent<OCFastCompetitionResult>();
+		PrefabBuilder.Set(result, "Item", Load<OCFastCompetitionResultItem>("OCFastCompetitionResultItem"));
+		PrefabBuilder.Set(result, "leftObjType1", Resources.Load<GameObject>(PREFAB_ROOT + "OCFastCompetitionResultWinners"));
+		PrefabBuilder.Set(result, "leftObjType2", Resources.Load<GameObject>(PREFAB_ROOT + "OCFastCompetitionResultOthers"));
+		PrefabBuilder.Set(result, "m_itemLabelList", new[] { PrefabBuilder.Child(root, "LabelType1"), PrefabBuilder.Child(root, "LabelType2") });
+		PrefabBuilder.Fill(result);
+		return root;
+	}
+
+	/// <summary>The result's panel of the winner and the runner-up: their places itemleft and itemright.</summary>
+	private static GameObject BuildResultWinners()
+	{
+		GameObject root = new GameObject("OCFastCompetitionResultWinners");
+		foreach (string place in new[] { "itemleft", "itemright" })
+		{
+			PrefabBuilder.Fill(PrefabBuilder.Child<OCFastCompetitionResultItem>(root, place));
+		}
 		return root;
 	}
 

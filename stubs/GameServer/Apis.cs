@@ -112,10 +112,10 @@ namespace GameServer
             AddSpotCardApis();
             AddRoomApis();
             AddRoomTwoPickApis();
-            AddOfflineTournamentApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
+            AddOfflineTournamentApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;

@@ -33,6 +33,12 @@ namespace GameServer
         /// <summary>The seat kept for each player invited who has not yet entered.</summary>
         public readonly Dictionary<int, int> Reserved = new Dictionary<int, int>();
         public readonly Dictionary<int, NodeSession> Sessions = new Dictionary<int, NodeSession>();
+        /// <summary>The winner of each table of the round that is decided.</summary>
+        public readonly Dictionary<int, int> Winners = new Dictionary<int, int>();
+        /// <summary>Each player's report of its table's battle (won or not) while the other's is awaited.</summary>
+        public readonly Dictionary<int, bool> Reports = new Dictionary<int, bool>();
+        /// <summary>The players out of the tournament, in the order they lost.</summary>
+        public readonly List<int> Losers = new List<int>();
     }
 
     /// <summary>The tournaments of one server (of its user store), the API and the node sharing them.</summary>
@@ -40,6 +46,8 @@ namespace GameServer
     {
         /// <summary>The seconds a tournament waits for its players before it closes (the client's OCFastRoomStateSettingTime).</summary>
         public const int WAIT_SECONDS = 1800;
+        /// <summary>The seconds after a table's battle is decided that its players are told.</summary>
+        public const int RESULT_TOLD_AFTER = 5;
         /// <summary>The seconds a round's battles have.</summary>
         public const int ROUND_SECONDS = 1800;
 
@@ -103,7 +111,21 @@ namespace GameServer
             _sessionApis["oc_fast_competition_invite"] = InviteToTournament;
             _sessionApis["oc_fast_competition_invite_list"] = TournamentInvites;
             _sessionApis["oc_fast_competition_enter_room"] = EnterTournament;
+            // a table's battle is a room's battle: its finish decides the table
+            Func<Request, User, JsonObject> roomFinish;
+            if (_sessionApis.TryGetValue(ROOM_BATTLE_FINISH, out roomFinish))
+            {
+                _sessionApis[ROOM_BATTLE_FINISH] = (request, user) =>
+                {
+                    JsonObject answer = roomFinish(request, user);
+                    _server.Battles.TournamentBattleFinished(user.ViewerId, request.Int("battle_result") == 1 && request.Int("is_retire") == 0);
+                    return answer;
+                };
+            }
         }
+
+        /// <summary>The finish of a room's battle (BattleFinish's).</summary>
+        private const string ROOM_BATTLE_FINISH = "open_room_battle/finish";
 
         /// <summary>The tournament's node: this server's socket.</summary>
         private string TournamentAddress()
@@ -255,8 +277,11 @@ namespace GameServer
         /// A message of a tournament's socket (its viewerID, roomID and token): createRoom and
         /// comeback are answered with the room (roomInfo); enterRoom seats the player in the seat
         /// kept for it, answers it the room and tells the others (playerEnter); reserve (a player
-        /// invited) tells all (reserve); retire takes the player out (the owner's closes the
-        /// room: roomClose to the others; a player's: playerLeave). False for a message of no
+        /// invited) tells all (reserve); startFight begins the first round (stateChage, the
+        /// tables: deckChange, and each table's left player told to make its battle:
+        /// createBattleRoom); enterBattleRoom (that battle made) tells the table's other player to
+        /// enter it; retire takes the player out (the owner's before the start closes the room:
+        /// roomClose to the others; else playerLeave). False for a message of no
         /// tournament.
         /// </summary>
         private bool HandleTournament(NodeSession session, string uri, JsonObject message)
@@ -368,10 +393,18 @@ namespace GameServer
                             all.Rooms.Remove(room.Id);
                             break;
                         }
-                        JsonObject leaver = PlayerInfo(room, viewerId);
-                        room.Seats.Remove(viewerId);
+                        // before the start the seat is given up; after it, the player keeps its place, gone from the room
                         room.Sessions.Remove(viewerId);
+                        JsonObject leaver = PlayerInfo(room, viewerId);
+                        if (room.State == 0)
+                        {
+                            room.Seats.Remove(viewerId);
+                        }
                         TellOthers(room, viewerId, new JsonObject { ["uri"] = "playerLeave", ["playerInfo"] = leaver, ["deckInfo"] = TableInfo(room, Tournaments.TableOf(left)) }, sends);
+                        if (room.State != 0 && room.Sessions.Count == 0)
+                        {
+                            all.Rooms.Remove(room.Id);
+                        }
                         break;
                 }
             }
@@ -388,6 +421,72 @@ namespace GameServer
             {
                 sends.Add(new KeyValuePair<NodeSession, JsonObject>(other.Value, message));
             }
+        }
+
+        /// <summary>
+        /// A table's battle finished (reported by each of its players, won or not): once both
+        /// reported, the last report decides its winner, told to all (deckChange). When the round's tables are all decided
+        /// and one player is left, the tournament is over (stateChage to its end, and finish with
+        /// the players' rankings); with more left, the round is over.
+        /// </summary>
+        public void TournamentBattleFinished(int viewerId, bool isWin)
+        {
+            Tournaments all = Tournaments.Of(_users);
+            List<KeyValuePair<NodeSession, JsonObject>> sends = new List<KeyValuePair<NodeSession, JsonObject>>();
+            lock (all.Lock)
+            {
+                int seat = 0;
+                Tournament room = all.Rooms.Values.FirstOrDefault(r => r.State == 2 && r.Seats.TryGetValue(viewerId, out seat));
+                if (room == null || room.Winners.ContainsKey(Tournaments.TableOf(seat)))
+                {
+                    return;
+                }
+                int table = Tournaments.TableOf(seat);
+                int other = Holder(room, Tournaments.SeatOf(table, Tournaments.SideOf(seat) == 1 ? 2 : 1));
+                // the table is decided once both its players reported (each still sees its battle's result until then)
+                bool won;
+                if (other != 0 && !room.Reports.TryGetValue(other, out won))
+                {
+                    room.Reports[viewerId] = isWin;
+                    return;
+                }
+                int winner = isWin || other == 0 ? viewerId : other;
+                room.Winners[table] = winner;
+                room.Losers.Add(winner == viewerId ? other : viewerId);
+                JsonObject players = new JsonObject();
+                foreach (int id in room.Seats.Keys)
+                {
+                    players[id.ToString()] = PlayerInfo(room, id);
+                }
+                JsonObject tables = new JsonObject();
+                tables[table.ToString()] = TableInfo(room, table);
+                TellOthers(room, 0, new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players, ["deckInfos"] = tables }, sends);
+                List<int> playing = room.Seats.Values.Select(Tournaments.TableOf).Distinct().ToList();
+                if (playing.All(t => room.Winners.ContainsKey(t) || Holder(room, Tournaments.SeatOf(t, 1)) == 0 || Holder(room, Tournaments.SeatOf(t, 2)) == 0))
+                {
+                    room.State = room.Seats.Count - room.Losers.Count <= 1 ? 4 : 3;
+                    room.StateTime = Apis.Now();
+                    room.StateEndTime = room.StateTime;
+                    TellOthers(room, 0, new JsonObject { ["uri"] = "stateChage", ["state"] = room.State, ["stateTime"] = room.StateTime, ["stateEndTime"] = room.StateEndTime }, sends);
+                    if (room.State == 4)
+                    {
+                        JsonObject ranked = new JsonObject();
+                        foreach (int id in room.Seats.Keys)
+                        {
+                            ranked[id.ToString()] = PlayerInfo(room, id);
+                        }
+                        TellOthers(room, 0, new JsonObject { ["uri"] = "finish", ["playerInfos"] = ranked }, sends);
+                    }
+                }
+            }
+            // told a while later, as the tournament's server hears it from the battle's: each player is back from its battle's result by then
+            System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.RESULT_TOLD_AFTER)).ContinueWith(_ =>
+            {
+                foreach (KeyValuePair<NodeSession, JsonObject> send in sends)
+                {
+                    send.Key.Emit("msg", NodeCodec.Pack(send.Value));
+                }
+            });
         }
 
         /// <summary>The room as the client's setRoomInfo reads it, with its players, those invited and its tables.</summary>
@@ -446,7 +545,8 @@ namespace GameServer
             info["rank"] = 1;
             info["state"] = 0;
             info["isOnline"] = room.Sessions.ContainsKey(viewerId);
-            info["ranking"] = 0;
+            // the ranking once the tournament is over: the winner first, then the last out before the first out
+            info["ranking"] = room.State == 4 ? (room.Losers.Contains(viewerId) ? room.Seats.Count - room.Losers.IndexOf(viewerId) : 1) : 0;
             info["masterPoint"] = 0;
             info["NO"] = seat > 0 ? Tournaments.TreeNo(seat) : 0;
             info["totalDisconnectSec"] = 0;
@@ -460,7 +560,8 @@ namespace GameServer
             info["NO"] = table;
             info["player1"] = Holder(room, Tournaments.SeatOf(table, 1));
             info["player2"] = Holder(room, Tournaments.SeatOf(table, 2));
-            info["winner"] = 0;
+            int winner;
+            info["winner"] = room.Winners.TryGetValue(table, out winner) ? winner : 0;
             info["battleRoomID"] = 0;
             return info;
         }

@@ -36,14 +36,16 @@ namespace Start
                 Add("start with seats empty: yes", () => (start = UIManager.GetInstance().NowOpenDialog) != null && start.GetNowScene() == DialogBase.DialogScene.WAIT,
                     () => player.Tap(start.transform.Find("ButtonBase/Button1")));
                 TournamentDraw();
-                TournamentLeave(player, UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus);
+                TournamentBattle(player);
+                TournamentResult(player, owner);
             }
             else
             {
                 Add(null, () => IsAt(UIManager.ViewScene.MyPage), () => Console.WriteLine("viewer id: " + Wizard.PlayerStaticData.UserViewerID));
                 TournamentJoin(player);
                 TournamentDraw();
-                TournamentLeave(player, UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus);
+                TournamentBattle(player);
+                TournamentResult(player, owner);
             }
         }
 
@@ -148,6 +150,58 @@ namespace Start
                 && manager.OCFastCompetitonTableDic.Count > 0,
                 () => Console.WriteLine("the draw: " + string.Join("; ", manager.OCFastCompetitonTableDic.Values.OrderBy(t => t.TableID)
                     .Select(t => "table " + t.TableID + ": " + t.CompetitorLeftViewId + " against " + t.CompetitorRightViewId))));
+        }
+
+        /// <summary>
+        /// The table's battle: its battle room (made by the left player, entered by the right one)
+        /// shown over the draw; its deck button, the first deck that may be played, the ready
+        /// button; the battle played to its result.
+        /// </summary>
+        private void TournamentBattle(Player player)
+        {
+            Wizard.RoomMatch.OCFastRoomReadyDeckUI ready = null;
+            Add("tap on the battle room's deck button", () => IsAt(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus) && UIManager.GetInstance().NowOpenDialog == null
+                && (ready = UnityEngine.Object.FindObjectOfType<Wizard.RoomMatch.OCFastRoomReadyDeckUI>()) != null && ready.IsInitializeDone && ready.IsExistOppo,
+                () => player.Tap(PrefabBuilder.Get<GameObject>(ready, "_deckButton").transform));
+            Wizard.DeckListMenuUI decks = null;
+            Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
+                () => player.Tap(FirstDeck(decks)));
+            UISprite readyButton = null;
+            Add("tap on the battle room's ready button", () => UIManager.GetInstance().NowOpenDialog == null && Wizard.RoomMatch.RoomBase.ConnectController != null
+                && Wizard.RoomMatch.RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null
+                && (readyButton = PrefabBuilder.Get<UISprite>(ready, "m_btnReady")).gameObject.activeInHierarchy && readyButton.GetComponent<UIButton>().isEnabled,
+                () =>
+                {
+                    Console.WriteLine("the battle room's deck: " + Wizard.RoomMatch.RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck.GetDeckName());
+                    player.Tap(readyButton.transform);
+                });
+            Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
+            RoomBattlePlay();
+        }
+
+        /// <summary>
+        /// Back on the draw after the battle, the tournament over: its result shows the players'
+        /// rankings; the draw's back button, back to my page.
+        /// </summary>
+        private void TournamentResult(Player player, bool owner)
+        {
+            OCFastCompetitionManager manager = null;
+            OCFastCompetitionResult result = null;
+            Add("the tournament's result", () => IsAt(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus)
+                && (manager = OCFastCompetitionManager.GetInstance()).RoomState == (int)OCFastCompetitionManager.RoomStateType.ROOM_STATE_FINISH
+                && (result = UnityEngine.Object.FindObjectOfType<OCFastCompetitionResult>()) != null && result.gameObject.activeInHierarchy,
+                () => Console.WriteLine("the result: " + string.Join(", ", manager.OCFastCompetitorFinishDic.Values.OrderBy(c => c.OCRanking)
+                    .Select(c => c.OCRanking + ". " + c.UserName + " (" + c.ViewerId + ")"))));
+            if (owner)
+            {
+                // the server's client stays until the other has left
+                Add("the opponent left the tournament", () => manager.OCFastCompetitorDic.Values.All(c => c.ViewerId == Wizard.PlayerStaticData.UserViewerID || !c.IsOnline));
+            }
+            UIBase draw = null;
+            Add("tap on the draw's back button", () => IsAt(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus) && UIManager.GetInstance().NowOpenDialog == null
+                && (draw = UIManager.GetInstance().GetUIBase(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus)) != null,
+                () => player.Tap(PrefabBuilder.Get<GameObject>(draw, "BtnBack").transform));
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && OCFastCompetitionManager.GetInstance().OCFastRoomId == 0);
         }
 
         /// <summary>The room's (hall's, draw's) back button and its question: out of the tournament, back to my page.</summary>
