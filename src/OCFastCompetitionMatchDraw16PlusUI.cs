@@ -612,6 +612,10 @@ public class OCFastCompetitionMatchDraw16PlusUI : UIBase, OCFastCompetitionMatch
 					&& RoomBase.ConnectController.OwnCtrl.IsConnectingAPI);
 			});
 			RoomBase.DestroyMyRoomInfo();
+			// a battle room whose agent is already gone (destroyed when the table was decided) is dropped too
+			if (RoomBase.IsConnectControllerActive() && RoomBase.ConnectController.NetworkAgent == null) {
+				RoomBase.OnSoftwareReset();
+			}
 		}
 		OCFastCompetitionManager.GetInstance().isClosingRoom = false;
 		yield return null;

@@ -1164,9 +1164,8 @@ namespace Wizard.RoomMatch
             {
                 this.NetworkAgent.DestroyObj(RealTimeNetworkAgent.DESTROY_OBJECT_LOG.Room);
                 this.NetworkAgent = null;
+                this.IsConnect = false;
             }
-            // an agent already destroyed elsewhere (the tournament's table decided) leaves the room disconnected too
-            this.IsConnect = false;
         }
 
         private void ExitRoomTask()
