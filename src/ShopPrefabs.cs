@@ -35,7 +35,6 @@ public static class ShopPrefabs
 		ProvideView<CardAllListUI>(UIManager.ViewScene.CardAllList);
 		ProvideView<DeckCardEditUI>(UIManager.ViewScene.DeckCardEdit);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Gacha, BuildGacha);
-		ProvideView<CardDestructUI>(UIManager.ViewScene.CardDestruct);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtDeckPage, BuildDeckPage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtDeckCreatePage, BuildDeckCreatePage);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.BuildDeckPurchasePage, () => WithPlate<BuildDeckPlate, BuildDeckSelectBuyMeansDialog>(Build(typeof(BuildDeckPurchasePage), UIManager.ViewScene.BuildDeckPurchasePage.ToString(), 0), "_prefabDialogSelectBuyMeans"));
@@ -332,6 +331,10 @@ public static class ShopPrefabs
 		{
 			// the purchased mark is a label
 			purchaseButton._purchasedRoot.AddComponent<UILabel>();
+		}
+		if (component is SelectDestructModeView)
+		{
+			MyScreensPrefabs.FillSelectDestructMode((SelectDestructModeView)component);
 		}
 		Wizard.FilterController filter = component as Wizard.FilterController;
 		if (filter != null)

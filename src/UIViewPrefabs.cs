@@ -492,6 +492,7 @@ public static class UIViewPrefabs
 			PrefabBuilder.Set(item, "_subBannerPrefab", PrefabBuilder.Filled<MyPageSubBanner>("MyPageSubBanner"));
 			NtMyPageBannerListWrap bannerList = PrefabBuilder.Get<NtMyPageBannerListWrap>(item, "_bannerList");
 			bannerList.ntBannerList = BuildBannerList(bannerList.gameObject);
+			MyScreensPrefabs.BuildHomeBackground(item as MyPageItemHome);
 		}
 		if (item is MyPageItemOther)
 		{

@@ -3,6 +3,27 @@
 /// </summary>
 public class ZenvalorCGData
 {
+    public ZenvalorCGData(string[] columns)
+    {
+        int index = 0;
+        this.id = int.Parse(columns[index++]);
+        this.mission_id = int.Parse(columns[index++]);
+        this.name = columns[index++];
+        this.section_id = int.Parse(columns[index++]);
+        this.chara_id = int.Parse(columns[index++]);
+        this.chapter_id = int.Parse(columns[index++]);
+        this.chara_name = columns[index++];
+        this.chara_effect = columns[index++];
+        this.bg_name = columns[index++];
+        this.bg_effect = columns[index++];
+        this.path = columns[index++];
+        this.nt_bg = columns[index++];
+        this.nt_effect = columns[index++];
+        this.nt_notice = columns[index++];
+        this.item_type = int.Parse(columns[index++]);
+        this.item_id = int.Parse(columns[index++]);
+    }
+
     public int id;
 
     public int mission_id;

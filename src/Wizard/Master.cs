@@ -749,6 +749,7 @@ namespace Wizard
 			// 称号
 			StartLoadNtHonour(Toolbox.ResourcesManager.GetAssetTypePath("zenvalor/nt_honour", ResourcesManager.AssetLoadPathType.Master));
 			StartLoadNtBgm(Toolbox.ResourcesManager.GetAssetTypePath("zenvalor/nt_bgm", ResourcesManager.AssetLoadPathType.Master));
+			StartLoadNtCG(Toolbox.ResourcesManager.GetAssetTypePath("zenvalor/nt_cg", ResourcesManager.AssetLoadPathType.Master));
 		}
 		#endregion // バトルテーブルロード
 		#region ロード
@@ -2476,11 +2477,11 @@ namespace Wizard
 		// CG
 		public void StartLoadNtCG(string fileName)
 		{
-			// Always left empty: the loop reads rows but adds nothing.
 			this.ntCGDatas = new List<ZenvalorCGData>();
 
 			var data = ((TextAsset)Toolbox.ResourcesManager.LoadObject(fileName, true)).ToString();
 			foreach (var columns in Utility.ConvertCSV_Array(data.ToString())) {
+				this.ntCGDatas.Add(new ZenvalorCGData(columns));
 			}
 		}
 

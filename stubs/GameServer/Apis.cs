@@ -112,6 +112,7 @@ namespace GameServer
             AddSpotCardApis();
             AddRoomApis();
             AddRoomTwoPickApis();
+            AddMyScreensApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

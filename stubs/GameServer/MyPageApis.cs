@@ -41,6 +41,7 @@ namespace GameServer
             data["guild_notification"] = guild;
 
             data["is_backflow"] = false;
+            data["user_customize_main"] = MainBackground(user);
             data["tutorial_cn_flag"] = false;
             data["feature_maintenance_list"] = new JsonArray();
             data["pre_release_status"] = 0;

@@ -110,6 +110,9 @@ namespace GameServer
         public long PracticeStartedAt { get; set; }
         /// <summary>The user's battle pass of the season.</summary>
         public BattlePassState BattlePass { get; set; } = new BattlePassState();
+        /// <summary>My page's backgrounds, each slot its background and music ({ bg id, bgm id }, 0 when empty), and whether my page picks one at random.</summary>
+        public List<int[]> MainBackgrounds { get; set; } = new List<int[]>();
+        public bool IsMainBackgroundRandom { get; set; }
     }
 
     /// <summary>A sealed arena run: entered, the class, the cards drawn and lent, the deck, the battles and the end.</summary>

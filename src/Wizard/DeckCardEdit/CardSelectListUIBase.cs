@@ -89,6 +89,29 @@ namespace Wizard.DeckCardEdit
 			get { return _cardBundle.SelectionAreaList; }
 		}
 
+		protected override void onOpen()
+		{
+			base.onOpen();
+			if (_cardBundle != null)
+			{
+				_cardBundle.OnCreatePagingCard -= ListenPagingCards;
+				_cardBundle.OnCreatePagingCard += ListenPagingCards;
+			}
+		}
+
+		/// <summary>A tap on a card of the page picks one copy of it.</summary>
+		private void ListenPagingCards()
+		{
+			foreach (CardObject card in _cardBundle.PagingList.CardList)
+			{
+				CardObject tapped = card;
+				if (card.CardObj != null)
+				{
+					UIEventListener.Get(card.CardObj).onClick = g => InsertToSelectionArea(tapped);
+				}
+			}
+		}
+
 		protected void InitializeBase(Format format)
 		{
 			Format = format;
