@@ -543,6 +543,8 @@ public static class UIViewPrefabs
 		topBar.BackButtonLabel = topBar.BackButton.GetComponentInChildren<UILabel>();
 		topBar.TitleObject = PrefabBuilder.Child(root, "Title");
 		topBar.TitleLabel = PrefabBuilder.Label(topBar.TitleObject, "TitleLabel");
+		// the title label as the header's first label (a screen puts its help button beside it)
+		root.AddComponent<NguiObjs>().labels = new[] { topBar.TitleLabel };
 
 		topBar.NameWindowObject = PrefabBuilder.Child(root, "NameWindow");
 		topBar.NameWindowBg = PrefabBuilder.Sprite(topBar.NameWindowObject, "Bg", 300, 60).gameObject;

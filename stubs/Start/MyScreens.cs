@@ -102,7 +102,7 @@ namespace Start
                     player.TapFooter(footer, Footer.Kind.Home);
                 }
             });
-            Add("tap on _bgchangeBtn", () => MyPageMenu.Instance.HomeMenu != null && MyPageMenu.Instance.HomeMenu.gameObject.activeInHierarchy,
+            Add("tap on _bgchangeBtn", () => MyPageMenu.Instance.HomeMenu != null && PrefabBuilder.Get<UIButton>(MyPageMenu.Instance.HomeMenu, "_bgchangeBtn").gameObject.activeInHierarchy,
                 () => { Console.WriteLine("my page's background: " + Data.MyPage.data.customMainBgId); player.Tap(MyPageMenu.Instance.HomeMenu, "_bgchangeBtn"); });
             BgModifyUI screen = null;
             List<NtBgChangeItem> slots = null;
