@@ -227,5 +227,35 @@ namespace Wizard.Tests.Shop
             Assert.Equal(new[] { GOBLIN, FIGHTER }.OrderBy(id => id), edit.GetDeckCardIdList().OrderBy(id => id));
             Assert.Empty(_errors);
         }
+    
+
+        [Fact]
+        public void CardsPickedOnTheDestructScreenAreDestructedForTheirRedEther()
+        {
+            var screen = (CardDestruct.CardDestructUI)Open(UIManager.ViewScene.CardDestruct);
+            var bundle = PrefabBuilder.Get<DeckCardEdit.CardBundleControllerBase>(screen, "_cardBundle");
+            _client.RunUntil(() => bundle.IsReady);
+
+            // a tap on a card of the page picks a copy of it
+            foreach (int id in new[] { GOBLIN, FIGHTER })
+            {
+                Tap(bundle.PagingList.CardList.Single(card => card.CardId == id).CardObj.transform);
+            }
+            Assert.Equal(2, bundle.SelectionAreaList.CountSum);
+
+            // the destruct button's confirmation, then its destruct: the cards go for the master's red ether
+            Tap(PrefabBuilder.Get<UIButton>(screen, "_destructButton"));
+            DialogBase confirm = WaitDialog(null);
+            _client.RunUntil(() => !screen.IsLoading);
+            Tap(confirm.button1);
+            WaitDialog(confirm);
+            int ether = CardMaster.GetInstance().GetCardParameterFromId(GOBLIN).GetRedEther + CardMaster.GetInstance().GetCardParameterFromId(FIGHTER).GetRedEther;
+            Assert.Equal(ether, PlayerStaticData.UserRedEtherCount);
+            Assert.Equal(ether, _client.User.RedEther);
+            Assert.Equal(2, _client.DataMgr.GetPossessionCardNum(GOBLIN));
+            Assert.Equal(2, _client.User.Cards[FIGHTER]);
+            Assert.Equal(0, bundle.SelectionAreaList.CountSum);
+            Assert.Empty(_errors);
+        }
     }
 }
