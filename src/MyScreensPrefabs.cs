@@ -3,15 +3,34 @@ using Wizard;
 using Wizard.CardDestruct;
 
 /// <summary>
-/// The prefabs of the screens my page opens for the player's own things (the card destruct, my
-/// page's background change), built in code in their plainest working form.
+/// The prefabs of the screens my page opens for the player's own things (the card destruct, the
+/// leader skins, my page's background change), built in code in their plainest working form.
 /// </summary>
 public static class MyScreensPrefabs
 {
+	/// <summary>The classes, each with its own skins.</summary>
+	private const int CLASS_NUM = 8;
+
 	public static void Register()
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.CardDestruct, BuildCardDestruct);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.BGModify, BuildBgModify);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.ClassSkinPurchasePage, BuildClassSkinPurchasePage);
+	}
+
+	/// <summary>The shop's leader skin page: a button for each class, and the skin list it copies for the class chosen.</summary>
+	public static GameObject BuildClassSkinPurchasePage()
+	{
+		GameObject view = ShopPrefabs.Build(typeof(ClassSkinPurchasePage), UIManager.ViewScene.ClassSkinPurchasePage.ToString(), 0);
+		ClassSkinPurchasePage page = view.GetComponent<ClassSkinPurchasePage>();
+		Replace(page, "_skinSelectOriginal", ShopPrefabs.BuildSkinSelectList(view).gameObject);
+		UIButton[] classes = new UIButton[CLASS_NUM];
+		for (int i = 0; i < classes.Length; i++)
+		{
+			classes[i] = PrefabBuilder.Button(view, "Class" + (i + 1));
+		}
+		PrefabBuilder.Set(page, "_classButtons", classes);
+		return view;
 	}
 
 	/// <summary>

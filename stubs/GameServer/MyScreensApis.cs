@@ -1,7 +1,9 @@
 // Stand-in for the game server's customization of my page: the user's background slots (a
-// background and its music each), the backgrounds the user has opened, and the one my page shows.
+// background and its music each), the backgrounds the user has opened, and the one my page shows;
+// and each class's leader skin set from the skins the user owns.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -21,6 +23,30 @@ namespace GameServer
         {
             _sessionApis.Add("customize_main/info", CustomizeMainInfo);
             _sessionApis.Add("customize_main/update", CustomizeMainUpdate);
+            _sessionApis.Add("leader_skin/set", LeaderSkinSet);
+        }
+
+        /// <summary>
+        /// leader_skin/set (class_id, leader_skin_id): the class's leader skin, one of the class
+        /// character master's for the class (or for every class) that the user owns (a class's own
+        /// character is owned by all); refused otherwise.
+        /// </summary>
+        private JsonObject LeaderSkinSet(Request request, User user)
+        {
+            int classId = request.Int("class_id");
+            int skinId = request.Int("leader_skin_id");
+            string[] row = File.ReadAllLines(Path.Combine(_server.DataDir, "patch", "AssetBundles", "master", "chara", "class_chara_master"))
+                .Select(line => line.Split(',')).FirstOrDefault(columns => columns.Length > 6 && columns[2] == skinId.ToString());
+            if (row == null || !user.Classes.ContainsKey(classId) || row[1] != classId.ToString() && row[6] != "1")
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            if (row[0] != row[2] && !user.LeaderSkins.Contains(skinId))
+            {
+                return Result(NOT_ENOUGH_GOODS, user, null);
+            }
+            _server.Users.Update(user, u => u.Classes[classId].LeaderSkinId = skinId);
+            return Result(OK, user, new JsonObject());
         }
 
         /// <summary>

@@ -1,8 +1,10 @@
 // The start's way through the screens of the player's own things my page opens: the card destruct
-// from the card list, and my page's background change from the home page.
+// from the card list, the leader skins from the shop, and my page's background change from the
+// home page.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cute;
 using UnityEngine;
 using Wizard;
 using Wizard.CardDestruct;
@@ -17,13 +19,99 @@ namespace Start
 
         /// <summary>
         /// From my page: the deck page and back, the card list, its destruct button and the card select mode; cards of the
-        /// page tapped, destructed through the confirmation; back to my page. Then the home's
-        /// background change: a background added to the first slot, saved, my page showing it.
+        /// page tapped, destructed through the confirmation; back to my page. Then the presents
+        /// (the day's rupies) and the shop's leader skins: a skin paid in crystals refused for
+        /// the shortage, another bought in rupies and set as its class's leader skin. Then the
+        /// home's background change: a background added to the first slot, saved, my page showing it.
         /// </summary>
         private void MyScreens(Player player)
         {
             CardDestruct(player);
+            Presents(player);
+            LeaderSkins(player);
             BackgroundChange(player);
+        }
+
+        /// <summary>The skin of that id among the skin list's page shown.</summary>
+        private static NtSkinSelectListItem SkinItem(NtSkinSelectList list, string skinId)
+        {
+            return list == null ? null : list.gridPage2.GetComponentsInChildren<NtSkinSelectListItem>()
+                .FirstOrDefault(item => item.gameObject.activeInHierarchy && item.Item != null && item.Item.SkinID == skinId);
+        }
+
+        private static ClassSkinPurchasePage SkinPage()
+        {
+            return IsAt(UIManager.ViewScene.ClassSkinPurchasePage) ? (ClassSkinPurchasePage)UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSkinPurchasePage) : null;
+        }
+
+        /// <summary>The skin's detail the list shows: its name, its prices, owned or not.</summary>
+        private static string SkinDetail(NtSkinSelectList list)
+        {
+            return list.TxtCurSkinName.text + ": " + string.Join(", ", new[] { list.TxtDiamond, list.TxtMoney, list.TxtFree }.Where(l => l.gameObject.activeInHierarchy).Select(l => l.name + " " + l.text))
+                + (list.ContainerChange.activeInHierarchy ? ", owned" : ", not owned");
+        }
+
+        /// <summary>
+        /// The shop's leader skin button; the first class's skins, its skin 101 tapped (its
+        /// detail), bought in crystals: the shortage told and closed. The second class's button,
+        /// its skin 201 tapped, bought in rupies through the confirmation, then set as the class's
+        /// leader skin; back to my page.
+        /// </summary>
+        private void LeaderSkins(Player player)
+        {
+            OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_supplyButton/_buyLeaderSkinButton", UIManager.ViewScene.ClassSkinPurchasePage, false);
+            BuySkin(player, 1, "101", "_buttonCrystal");
+            BuySkin(player, 2, "201", "_buttonRupy");
+            Add("tap on the skin's set", () => SkinPage().SkinSelect.ContainerChange.activeInHierarchy && UIManager.GetInstance().NowOpenDialog == null,
+                () => player.Tap(SkinPage().SkinSelect.BtnSwitch.transform));
+            Add(null, () => SkinPage() != null && GameMgr.GetIns().GetDataMgr().GetClassPrm(2).skin_id == 201 && !Toolbox.NetworkManager.isConnect && UIManager.GetInstance().NowOpenDialog == null, () =>
+            {
+                Console.WriteLine("class 2's leader skin: " + GameMgr.GetIns().GetDataMgr().GetClassPrm(2).skin_id);
+                Back(player, UIManager.GetInstance()._Footer);
+            });
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage));
+        }
+
+        /// <summary>
+        /// The class's button, the class's skin tapped and its detail shown, the buy button, the
+        /// means' button (their prices shown), then the game's answer: the purchase's confirmation
+        /// answered buy and the skin owned, or the shortage closed.
+        /// </summary>
+        private void BuySkin(Player player, int classId, string skinId, string means)
+        {
+            Add("tap on class " + classId, () => SkinPage() != null && SkinPage().SkinSelect != null,
+                () => player.Tap(PrefabBuilder.Get<UIButton[]>(SkinPage(), "_classButtons")[classId - 1]));
+            NtSkinSelectListItem item = null;
+            Add("tap on skin " + skinId, () => SkinPage().ClassId == classId && UIManager.GetInstance().NowOpenDialog == null && !UIManager.GetInstance().IsLocked()
+                && (item = SkinItem(SkinPage().SkinSelect, skinId)) != null, () =>
+            {
+                Console.WriteLine("class " + classId + "'s skins: " + string.Join(", ", SkinPage().SkinSelect.gridPage2.GetComponentsInChildren<NtSkinSelectListItem>()
+                    .Where(i => i.gameObject.activeInHierarchy).Select(i => i.Item.SkinID + (i.Item.CharaPrm.IsAcquired ? " (owned)" : ""))));
+                player.Tap(item.transform);
+            });
+            Add("tap on the skin's buy", () => SkinPage().SkinSelect.CurSkinID.ToString() == skinId, () =>
+            {
+                Console.WriteLine("the skin's detail: " + SkinDetail(SkinPage().SkinSelect) + "; " + Goods());
+                player.Tap(SkinPage().SkinSelect.BtnBuy.transform);
+            });
+            BaseSelectBuyMeansDialog dialog = null;
+            Add("tap on " + means, () => Waiting() != null && (dialog = Waiting().GetComponentInChildren<BaseSelectBuyMeansDialog>()) != null,
+                () => { Console.WriteLine("the skin's prices: " + Prices(dialog)); player.Tap(dialog, means); });
+            DialogBase answer = null;
+            Add("the game answers", () => (answer = Waiting()) != null && answer.GetComponentInChildren<BaseSelectBuyMeansDialog>() == null, () =>
+            {
+                Console.WriteLine("dialog \"" + answer.GetTitleLabelStr() + "\": " + Text(answer));
+                Transform cancel = answer.transform.Find("ButtonBase/Button2");
+                bool isShort = answer.GetComponentInChildren<PurchaseConfirm>() == null;
+                player.Tap(isShort && cancel != null && cancel.gameObject.activeInHierarchy ? cancel : answer.transform.Find("ButtonBase/Button1"));
+            });
+            Add(null, () => SkinPage() != null && UIManager.GetInstance().NowOpenDialog == null && !Toolbox.NetworkManager.isConnect,
+                () => Console.WriteLine("skin " + skinId + " " + (GameMgr.GetIns().GetDataMgr().GetCharaPrmBySkinId(int.Parse(skinId)).IsAcquired ? "owned" : "not owned") + "; " + Goods()));
+        }
+
+        private static string Goods()
+        {
+            return "crystals " + PlayerStaticData.UserCrystalCount + ", rupies " + PlayerStaticData.UserRupyCount;
         }
 
         private static CardDestructUI DestructScreen()
