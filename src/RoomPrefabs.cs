@@ -82,6 +82,7 @@ public static class RoomPrefabs
 		RoomRoot room = root.AddComponent<RoomRoot>();
 		PrefabBuilder.Set(room, "_roomSingleDeckPrefab", BuildBo1());
 		PrefabBuilder.Set(room, "_roomMultiDeckPrefab", BuildMultiDeck());
+		PrefabBuilder.Set(room, "_roomMutliDeckBanPrefab", BuildMultiDeckBan());
 		PrefabBuilder.Set(room, "_roomTwoPickPrefab", RoomTwoPickPrefabs.BuildRoom());
 		// the room's backdrop: its picture, blank, and its effect, an object without art
 		Cute.ResourcesManager resources = Cute.Toolbox.ResourcesManager;
@@ -136,6 +137,60 @@ public static class RoomPrefabs
 	}
 
 	/// <summary>
+	/// The room of several decks with a ban: the players' displays (a deck slot a deck the rule asks
+	/// for, the banned one marked), the deck set, ban, rematch, ready and cancel buttons, and the
+	/// ban's confirmation (the banned deck's slot).
+	/// </summary>
+	private static GameObject BuildMultiDeckBan()
+	{
+		GameObject root = new GameObject("RoomMultiDeckBan");
+		RoomMultiDeckBanUI room = root.AddComponent<RoomMultiDeckBanUI>();
+		PrefabBuilder.Set(room, "_roomMultiDeckPlayerPrefab", BuildBanDisplay("PlayerDisplay", false));
+		PrefabBuilder.Set(room, "_roomMultiDeckEnemyPrefab", BuildBanDisplay("EnemyDisplay", true));
+		PrefabBuilder.Set(room, "_roomMultiDeckPlayerWatchPrefab", BuildBanDisplay("WatchPlayerDisplay", false));
+		PrefabBuilder.Set(room, "_roomMultiDeckEnemyWatchPrefab", BuildBanDisplay("WatchEnemyDisplay", true));
+		PrefabBuilder.Set(room, "_CardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>().gameObject);
+		PrefabBuilder.Set(room, "_DeckViewPrefab", ShopPrefabs.BuildPart<UICardList>().gameObject);
+		GameObject readyRoot = PrefabBuilder.Child(root, "ReadyButtons");
+		PrefabBuilder.Set(room, "m_btnReady", PrefabBuilder.Button(readyRoot, "m_btnReady").GetComponent<UISprite>());
+		PrefabBuilder.Set(room, "m_btnCancelReady", PrefabBuilder.Button(readyRoot, "m_btnCancelReady").GetComponent<UISprite>());
+		foreach (string name in new[] { "_deckSetButton", "_banButton", "_reMatchButton" })
+		{
+			PrefabBuilder.Set(room, name, PrefabBuilder.Button(root, name));
+		}
+		GameObject confirm = new GameObject("BanConfirm");
+		RoomMultiDeckBanConfirmDialog dialog = confirm.AddComponent<RoomMultiDeckBanConfirmDialog>();
+		PrefabBuilder.Set(dialog, "_deckDisplay", BuildDeckSlot(confirm));
+		PrefabBuilder.Set(room, "_confirmDialogPrefab", confirm);
+		PrefabBuilder.Fill(room);
+		return root;
+	}
+
+	/// <summary>A player's display in the room of several decks with a ban: its deck slot (copied once a deck the rule asks for) whose mark shows the banned deck.</summary>
+	private static GameObject BuildBanDisplay(string name, bool isEnemy)
+	{
+		GameObject root = new GameObject(name);
+		RoomMultiDeckBanPlayerDisplay display = root.AddComponent<RoomMultiDeckBanPlayerDisplay>();
+		PrefabBuilder.Set(display, "_deckDisplayOriginal", BuildDeckSlot(PrefabBuilder.Child(root, "Decks")));
+		PrefabBuilder.Set(display, "_isEnemy", isEnemy);
+		PrefabBuilder.Fill(display);
+		// no picture of the room's code (the display makes one only where it has its texture)
+		Object.DestroyImmediate(PrefabBuilder.Get<UITexture>(display, "TextureQRCode").gameObject);
+		PrefabBuilder.Set(display, "TextureQRCode", null);
+		return root;
+	}
+
+	/// <summary>A deck slot of a room of several decks: its buttons, labels and collider.</summary>
+	private static RoomDeckDisplay BuildDeckSlot(GameObject parent)
+	{
+		RoomDeckDisplay deck = PrefabBuilder.Child<RoomDeckDisplay>(parent, "Deck");
+		deck.gameObject.AddComponent<BoxCollider>();
+		PrefabBuilder.Set(deck, "_collider", deck.GetComponent<BoxCollider>());
+		PrefabBuilder.Fill(deck);
+		return deck;
+	}
+
+	/// <summary>
 	/// A player's display in the room of several decks: its deck slot (copied once a deck the rule
 	/// asks for), whose buttons open the decks' selection and pick the deck of the next battle.
 	/// </summary>
@@ -143,12 +198,7 @@ public static class RoomPrefabs
 	{
 		GameObject root = new GameObject(name);
 		RoomMultiDeckPlayerDisplay display = root.AddComponent<RoomMultiDeckPlayerDisplay>();
-		GameObject decks = PrefabBuilder.Child(root, "Decks");
-		RoomDeckDisplay deck = PrefabBuilder.Child<RoomDeckDisplay>(decks, "Deck");
-		deck.gameObject.AddComponent<BoxCollider>();
-		PrefabBuilder.Set(deck, "_collider", deck.GetComponent<BoxCollider>());
-		PrefabBuilder.Fill(deck);
-		PrefabBuilder.Set(display, "_deckDisplayOriginal", deck);
+		PrefabBuilder.Set(display, "_deckDisplayOriginal", BuildDeckSlot(PrefabBuilder.Child(root, "Decks")));
 		PrefabBuilder.Set(display, "_isEnemy", isEnemy);
 		PrefabBuilder.Fill(display);
 		return root;

@@ -40,6 +40,8 @@ namespace GameServer
             public bool BattleOver;
             /// <summary>A room's decks of a rule of several (deck/deck_entry), in their order.</summary>
             public List<Deck> RoomDecks;
+            /// <summary>Of a rule of several decks with a ban: the number (from 1, in RoomDecks' order) of the deck the opponent banned, 0 while none is.</summary>
+            public int RoomBannedDeck;
             /// <summary>A room's past battles against each opponent (its viewer id): the class played and whether it won.</summary>
             public readonly Dictionary<int, List<KeyValuePair<int, bool>>> RoomResults = new Dictionary<int, List<KeyValuePair<int, bool>>>();
         }

@@ -21,14 +21,17 @@ namespace GameServer
         private readonly HashSet<Player> _roomReady = new HashSet<Player>();
         /// <summary>The decks a player of a room registered (DeckEntry), held until the other has registered its own.</summary>
         private readonly Dictionary<Player, JsonObject> _roomDeckEntries = new Dictionary<Player, JsonObject>();
+        /// <summary>The ban a player of a room sent (DeckBan), held until the other has sent its own.</summary>
+        private readonly Dictionary<Player, JsonObject> _roomBans = new Dictionary<Player, JsonObject>();
 
         /// <summary>
         /// A room's message (cat 3): RoomCreate opens the room of the battle id for its owner and
         /// RoomEntry puts a guest in it, each answered with its resultCode; the owner is told the
         /// guest's profile; Reenter (back from the room's battle) seats the player's new connection
         /// in its room again. Release (the owner closes) and Leave (the guest goes) are passed on
-        /// and take the player out; DeckEntry (the decks of a rule of several) is held until the
-        /// other player has sent its own, then each goes to the other; anything else goes to the
+        /// and take the player out; DeckEntry (the decks of a rule of several) and DeckBan (the
+        /// opponent's deck a player bans) are each held until the other player has sent its own,
+        /// then each goes to the other; anything else goes to the
         /// other player of the room. SetupComplete and SetupCancel (a player ready or no longer) go
         /// back to the sender too; when both players of the room are ready, both are sent
         /// RoomReady. False for a message of no room.
@@ -76,16 +79,18 @@ namespace GameServer
                     }
                     break;
                 case "DeckEntry":
-                    // neither sees the other's decks before it has registered its own: both are passed on once both are in
-                    Player registered = room != null ? room.FirstOrDefault(p => p != player && _roomDeckEntries.ContainsKey(p)) : null;
+                case "DeckBan":
+                    // neither sees the other's decks (or ban) before it has sent its own: both are passed on once both are in
+                    Dictionary<Player, JsonObject> held = uri == "DeckEntry" ? _roomDeckEntries : _roomBans;
+                    Player registered = room != null ? room.FirstOrDefault(p => p != player && held.ContainsKey(p)) : null;
                     if (registered == null)
                     {
-                        _roomDeckEntries[player] = message;
+                        held[player] = message;
                         break;
                     }
                     Queue(registered, Relayed(message, false), sends);
-                    Queue(player, Relayed(_roomDeckEntries[registered], false), sends);
-                    _roomDeckEntries.Remove(registered);
+                    Queue(player, Relayed(held[registered], false), sends);
+                    held.Remove(registered);
                     break;
                 default:
                     Player other = room != null ? room.FirstOrDefault(p => p != player) : null;
@@ -114,6 +119,7 @@ namespace GameServer
                     {
                         _roomReady.Remove(player);
                         _roomDeckEntries.Remove(player);
+                        _roomBans.Remove(player);
                     }
                     if (room != null && (uri == "Release" || uri == "Leave"))
                     {

@@ -1,6 +1,7 @@
 // Stand-in for the game server's room (private match) APIs beside making and entering a room: the
 // deck chosen in a room, the owner closing its room, a guest leaving it, the room taken up again after its battle;
-// for a rule of several decks, the decks registered and the past battles' results, cleared anew.
+// for a rule of several decks, the decks registered and the past battles' results, cleared anew; of a
+// rule with a ban, the opponent's deck each bans, which it may not play.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -20,6 +21,7 @@ namespace GameServer
             _sessionApis["open_room/initialize_room_battle"] = InitializeRoomBattle;
             _sessionApis["open_room/initialize_room_battle_history"] = ResetRoomHistory;
             _sessionApis["deck/deck_entry"] = RoomDeckEntry;
+            _sessionApis["open_room/ban_deck"] = BanRoomDeck;
         }
 
         /// <summary>
@@ -84,6 +86,7 @@ namespace GameServer
                 if (request.Int("is_deck_reset") == 1)
                 {
                     side.RoomDecks = null;
+                    side.RoomBannedDeck = 0;
                 }
             }
             return Result(OK, user, new JsonObject());
@@ -113,9 +116,29 @@ namespace GameServer
                 decks.Add(deck);
             }
             entry.RoomDecks = decks;
+            entry.RoomBannedDeck = 0;
             JsonObject data = new JsonObject();
             data["result_reason"] = 0;
             return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// Of a rule with a ban: the opponent's registered deck of the number entry_num (from 1, in
+        /// the order it registered them) is banned, kept in the opponent's room state; one ban a
+        /// player, once the opponent has registered its decks.
+        /// </summary>
+        private JsonObject BanRoomDeck(Request request, User user)
+        {
+            Matchmaking.Entry entry = _server.Matching.Find(user.ViewerId);
+            Matchmaking.Entry opponent = _server.Matching.Opponent(user.ViewerId);
+            int number = request.Int("entry_num");
+            if (entry == null || entry.Queue != "room" || opponent == null || opponent.RoomDecks == null || opponent.RoomBannedDeck != 0
+                || number < 1 || number > opponent.RoomDecks.Count)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            opponent.RoomBannedDeck = number;
+            return Result(OK, user, new JsonObject());
         }
 
         /// <summary>The owner closes its room: the room and whoever was in it are gone from the matching.</summary>
@@ -130,14 +153,14 @@ namespace GameServer
             return Result(OK, user, new JsonObject());
         }
 
-        /// <summary>The deck chosen in the room (its number, or a default deck's; of a rule of several decks, one registered) is the one its battle is played with.</summary>
+        /// <summary>The deck chosen in the room (its number, or a default deck's; of a rule of several decks, one registered and not banned) is the one its battle is played with.</summary>
         private JsonObject SetRoomDeck(Request request, User user)
         {
             Matchmaking.Entry entry = _server.Matching.Find(user.ViewerId);
             int deckNo = request.Int("deck_no");
             Deck deck = user.Decks.FirstOrDefault(d => d.DeckNo == deckNo) ?? _server.Matching.DefaultDeck(deckNo);
-            // a rule of several decks plays one of those registered
-            if (entry == null || deck == null || entry.RoomDecks != null && !entry.RoomDecks.Any(d => d.DeckNo == deck.DeckNo && d.ClassId == deck.ClassId))
+            // a rule of several decks plays one of those registered, not the one the opponent banned
+            if (entry == null || deck == null || entry.RoomDecks != null && !entry.RoomDecks.Where((d, i) => i + 1 != entry.RoomBannedDeck).Any(d => d.DeckNo == deck.DeckNo && d.ClassId == deck.ClassId))
             {
                 return Result(INVALID_PARAMETER, user, null);
             }

@@ -103,10 +103,10 @@ namespace Start
             return dialog != null && dialog.GetNowScene() == DialogBase.DialogScene.WAIT ? dialog.GetComponentInChildren<RoomRuleSelectDialog>() : null;
         }
 
-        /// <summary>The deck slots of a side of the room of several decks (the player's, or the opponent's).</summary>
+        /// <summary>The deck slots of a side of the room of several decks, with a ban or not (the player's, or the opponent's).</summary>
         private static List<RoomDeckDisplay> RoomDeckSlots(bool isEnemy)
         {
-            RoomMultiDeckPlayerDisplay display = PrefabBuilder.Get<RoomMultiDeckPlayerDisplay>(RoomBase.GetInstance(), isEnemy ? "_enemyDisplay" : "_playerDisplay");
+            RoomMultiDeckPlayerDisplayBase display = PrefabBuilder.Get<RoomMultiDeckPlayerDisplayBase>(RoomBase.GetInstance(), isEnemy ? "_enemyDisplay" : "_playerDisplay");
             return PrefabBuilder.Get<List<RoomDeckDisplay>>(display, "_deckButtonList");
         }
 
@@ -115,15 +115,20 @@ namespace Start
             return string.Join(", ", decks.Select(d => d == null ? "none" : (string.IsNullOrEmpty(d.GetDeckName()) ? "deck " + d.GetDeckID() : d.GetDeckName()) + " (class " + d.GetDeckClassID() + ")"));
         }
 
+        /// <summary>The rematch button of a room of several decks (with a ban, or not).</summary>
+        private static GameObject RoomRematchButton(RoomBase room)
+        {
+            return room is RoomMultiDeckBanUI ? PrefabBuilder.Get<UIButton>(room, "_reMatchButton").gameObject : PrefabBuilder.Get<GameObject>(room, "_rematchButton");
+        }
+
         /// <summary>
         /// The decks the rule asks for: the first deck slot tapped, which opens the deck list; a
         /// deck that may be played, of a class not yet chosen, tapped once for each (the last
-        /// one's confirmation is answered); once the opponent is in the room, the deck set button;
-        /// then the opponent's decks (once both have registered theirs).
+        /// one's confirmation is answered); then the decks set (RoomDecksSet).
         /// </summary>
         private void RoomDecksRegister(Player player)
         {
-            Add("tap on the room's first deck slot", () => IsAt(UIManager.ViewScene.Room) && RoomBase.GetInstance() is RoomMultiDeckUI && RoomBase.GetInstance().IsInitializeDone
+            Add("tap on the room's first deck slot", () => IsAt(UIManager.ViewScene.Room) && (RoomBase.GetInstance() is RoomMultiDeckUI || RoomBase.GetInstance() is RoomMultiDeckBanUI) && RoomBase.GetInstance().IsInitializeDone
                 && UIManager.GetInstance().NowOpenDialog == null && RoomDeckSlots(false).Count > 0,
                 () => player.Tap(RoomDeckSlots(false)[0], "_deckSelectButton"));
             List<DeckData> chosen = new List<DeckData>();
@@ -161,6 +166,12 @@ namespace Start
             }
             Add("the room's decks chosen", () => IsAt(UIManager.ViewScene.Room) && UIManager.GetInstance().NowOpenDialog == null && RoomBase.ConnectController.OwnCtrl.Target.DeckList != null,
                 () => Console.WriteLine("the room's decks: " + RoomDecksText(RoomBase.ConnectController.OwnCtrl.Target.DeckList)));
+            RoomDecksSet(player);
+        }
+
+        /// <summary>Once the opponent is in the room, the deck set button; then the opponent's decks (once both have set theirs).</summary>
+        private void RoomDecksSet(Player player)
+        {
             UIButton set = null;
             Add("tap on the deck set button", () => RoomBase.GetInstance().IsExistOppo && (set = PrefabBuilder.Get<UIButton>(RoomBase.GetInstance(), "_deckSetButton")).gameObject.activeInHierarchy
                 && set.GetComponent<Collider>().enabled && UIManager.GetInstance().NowOpenDialog == null,
@@ -201,7 +212,7 @@ namespace Start
                     if (over)
                     {
                         Console.WriteLine("the room's rule is decided: " + (own.IsMultiDeckWinner(connect) ? "won" : "lost") + "; the rematch button "
-                            + (PrefabBuilder.Get<GameObject>(room, "_rematchButton").activeInHierarchy ? "shown" : "hidden"));
+                            + (RoomRematchButton(room).activeInHierarchy ? "shown" : "hidden"));
                     }
                     else if (number < most)
                     {

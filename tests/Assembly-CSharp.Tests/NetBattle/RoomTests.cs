@@ -144,18 +144,64 @@ namespace Wizard.Tests.NetBattle
         /// <summary>open_room/initialize_room_battle_history as the room's task sends it.</summary>
         private sealed class ResetHistoryTask : BaseTask
         {
-            public ResetHistoryTask()
+            /// <summary>isDeckReset 1 as a rematch sends it (the registered decks dropped too), else 0.</summary>
+            public ResetHistoryTask(int isDeckReset = 0)
             {
                 type = ApiType.Type.OpenRoomMultiResetHistory;
-                Params = new OpenRoomBattleResetHistoryTask.OpenRoomBattleResetHistoryTaskParam { is_deck_reset = 0 };
+                Params = new OpenRoomBattleResetHistoryTask.OpenRoomBattleResetHistoryTaskParam { is_deck_reset = isDeckReset };
             }
         }
 
+        /// <summary>open_room_battle/set_deck as the room's task sends it (the deck's number).</summary>
+        private sealed class SetDeckTask : BaseTask
+        {
+            public SetDeckTask(int deckNo)
+            {
+                type = ApiType.Type.OpenRoomBattleSetDeck;
+                Params = new OpenRoomBattleSetDeckTask.OpenRoomBattleSetDeckTaskParam { deck_no = deckNo };
+            }
+        }
+
+        /// <summary>The rule of several decks with a ban (best of three), as the room's create task sends it.</summary>
+        private const int RuleBo3Ban = (int)Wizard.RoomMatch.RoomConnectController.BattleRule.Bo3Ban;
+
+        /// <summary>The user's decks 1 to 3 (its first one's class and two more) registered in its room, as the room's deck set sends them.</summary>
+        private void RegisterThreeDecks(GameServer.User user, string roomId)
+        {
+            for (int deckNo = user.Decks.Count + 1; deckNo <= 3; deckNo++)
+            {
+                user.Decks.Add(new Deck { DeckNo = deckNo, ClassId = deckNo - 1, Format = Apis.FORMAT_UNLIMITED });
+            }
+            List<DeckData> decks = new List<DeckData>();
+            for (int deckNo = 1; deckNo <= 3; deckNo++)
+            {
+                DeckData deck = new DeckData(Format.Unlimited);
+                deck.SetDeckID(deckNo);
+                decks.Add(deck);
+            }
+            UseSession(user);
+            OpenRoomBattleChooseDeckTask entry = new OpenRoomBattleChooseDeckTask();
+            entry.SetParameter(roomId, decks, Format.Unlimited);
+            Connect(entry);
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+        }
+
+        /// <summary>The opponent's deck of the number (from 1, in the order of its registered decks, as the room numbers them) banned, as the ban's confirmation sends it.</summary>
+        private void Ban(GameServer.User user, int number)
+        {
+            UseSession(user);
+            DeckData banned = new DeckData(Format.Unlimited, DeckAttributeType.Invalid);
+            banned.SetDeckID(number);
+            OpenRoomMultiDeckBanDecideTask ban = new OpenRoomMultiDeckBanDecideTask();
+            ban.SetParameter(banned);
+            Connect(ban);
+        }
+
         /// <summary>Owner and guest of one room; the device speaks as the guest afterwards.</summary>
-        private string MakeRoomOfTwo(out GameServer.User owner, out GameServer.User guest)
+        private string MakeRoomOfTwo(out GameServer.User owner, out GameServer.User guest, int rule = 1)
         {
             owner = SignUp("room-owner", "Owner");
-            CreateRoomTask create = new CreateRoomTask(2, 1, 1);
+            CreateRoomTask create = new CreateRoomTask(2, rule, 1);
             Connect(create);
             guest = SignUp("room-guest", "Guest");
             Connect(new EnterRoomTask(create.BattleID));
@@ -263,6 +309,60 @@ namespace Wizard.Tests.NetBattle
             Connect(anew);
             Assert.Empty(anew.Results("my_battle_result")[guest.ViewerId]);
             Assert.Empty(anew.Results("opponent_battle_result")[owner.ViewerId]);
+        }
+
+        [Fact]
+        public void ADeckTheOpponentBannedIsNotPlayedButAnotherRegisteredOneIs()
+        {
+            GameServer.User owner, guest;
+            string roomId = MakeRoomOfTwo(out owner, out guest, RuleBo3Ban);
+            RegisterThreeDecks(guest, roomId);
+            RegisterThreeDecks(owner, roomId);
+
+            // The owner bans the guest's second deck; a second ban is refused.
+            Ban(owner, 2);
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+            Ban(owner, 3);
+            Assert.Equal(new[] { Apis.INVALID_PARAMETER }, _errorCodes);
+
+            UseSession(guest);
+            Connect(new SetDeckTask(2));
+            Assert.Equal(new[] { Apis.INVALID_PARAMETER }, _errorCodes);
+            Connect(new SetDeckTask(3));
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+            // the owner's decks are not banned
+            UseSession(owner);
+            Connect(new SetDeckTask(2));
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+        }
+
+        [Fact]
+        public void ARematchBeginsTheRoomAnewWithoutItsResultsOrBans()
+        {
+            GameServer.User owner, guest;
+            string roomId = MakeRoomOfTwo(out owner, out guest, RuleBo3Ban);
+            RegisterThreeDecks(guest, roomId);
+            RegisterThreeDecks(owner, roomId);
+            Ban(owner, 1);
+            UseSession(guest);
+            Connect(new SetDeckTask(1));
+            Assert.Equal(new[] { Apis.INVALID_PARAMETER }, _errorCodes);
+            RoomFinishTask won = new RoomFinishTask();
+            won.SettingFinishBattleParameter(DeckClassId, 9, 0, 0, 1, 0);
+            Connect(won);
+            InitializeRoomBattleTask before = new InitializeRoomBattleTask(roomId);
+            Connect(before);
+            Assert.Single(before.Results("my_battle_result")[owner.ViewerId]);
+
+            // The guest asks for the rematch as its rematch button does: results, decks and bans dropped.
+            Connect(new ResetHistoryTask(1));
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
+            InitializeRoomBattleTask anew = new InitializeRoomBattleTask(roomId);
+            Connect(anew);
+            Assert.Empty(anew.Results("my_battle_result")[owner.ViewerId]);
+            RegisterThreeDecks(guest, roomId);
+            Connect(new SetDeckTask(1));
+            Assert.Equal(new[] { NetworkTask.ResultCode.Success }, _successes);
         }
     }
 }
