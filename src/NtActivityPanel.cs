@@ -37,6 +37,8 @@ public class NtActivityPanel : UIBase
 
 	public override void onFirstStart()
 	{
+		// the footer leads back to my page
+		IsShowFooterMenu = true;
 		base.onFirstStart();
 		UIEventListener.Get(_camp1ExchangeButton.gameObject).onClick = g => OpenExchange(1);
 		UIEventListener.Get(_camp2ExchangeButton.gameObject).onClick = g => OpenExchange(2);

@@ -108,6 +108,7 @@ namespace GameServer
             AddSettingsApis();
             AddGuideApis();
             AddEventApis();
+            AddActivityApis();
             AddBattlePassApis();
             AddSpotCardApis();
             AddRoomApis();

@@ -179,7 +179,7 @@ namespace GameServer
             }
         }
 
-        private JsonObject UserRow(User other, bool isFriend)
+        internal JsonObject UserRow(User other, bool isFriend)
         {
             JsonObject row = new JsonObject();
             row["viewer_id"] = other.ViewerId;

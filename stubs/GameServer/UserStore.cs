@@ -97,6 +97,8 @@ namespace GameServer
         public List<int> StoriesStarted { get; set; } = new List<int>();
         /// <summary>The lottery boxes the user has opened, by their mission.</summary>
         public List<int> LotteryReceived { get; set; } = new List<int>();
+        /// <summary>The beginner and friend missions whose reward the user was sent.</summary>
+        public List<int> BeginnerMissionsRewarded { get; set; } = new List<int>();
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
         /// <summary>The quest stage started last is being fought (started, not finished).</summary>
         public bool QuestUnderWay { get; set; }

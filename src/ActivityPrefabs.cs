@@ -1,0 +1,119 @@
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The prefabs of the activity pages, built in code in their plainest working form: the cheer
+/// activity's screen with its exchange, and the beginner missions' screen with its list's row.
+/// </summary>
+public static class ActivityPrefabs
+{
+	public static void Register()
+	{
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtActivityPanel, BuildActivityPanel);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.BeginnerMission, BuildBeginnerMission);
+	}
+
+	/// <summary>The cheer activity's screen: its labels, each camp's mark and exchange button, and the exchange it opens, kept inactive.</summary>
+	private static GameObject BuildActivityPanel()
+	{
+		GameObject root = new GameObject(UIManager.ViewScene.NtActivityPanel.ToString());
+		root.AddComponent<UIPanel>();
+		NtActivityPanel panel = root.AddComponent<NtActivityPanel>();
+		GameObject prefabs = PrefabBuilder.Child(root, "Prefabs");
+		prefabs.SetActive(false);
+		PrefabBuilder.Set(panel, "_exchangePrefab", BuildExchange(prefabs));
+		PrefabBuilder.Fill(panel);
+		return root;
+	}
+
+	/// <summary>
+	/// A camp's exchange, under parent: the three pages' grids in a panel of their own, the prize
+	/// each copies, the page buttons, the currency held and the exchange button, and the row of
+	/// the rewards received.
+	/// </summary>
+	private static NtActivityExchange BuildExchange(GameObject parent)
+	{
+		GameObject root = PrefabBuilder.Child(parent, "NtActivityExchange");
+		NtActivityExchange exchange = root.AddComponent<NtActivityExchange>();
+		GameObject pages = PrefabBuilder.Child(root, "Pages");
+		pages.AddComponent<UIPanel>();
+		exchange.pageParent = PrefabBuilder.Child(pages, "PageParent");
+		exchange.gridPage1 = PrefabBuilder.Child<UIGrid>(exchange.pageParent, "GridPage1");
+		exchange.gridPage2 = PrefabBuilder.Child<UIGrid>(exchange.pageParent, "GridPage2");
+		exchange.gridPage3 = PrefabBuilder.Child<UIGrid>(exchange.pageParent, "GridPage3");
+		GameObject items = PrefabBuilder.Child(root, "Items");
+		items.SetActive(false);
+		NtActivityExchangeItem item = NtActivityExchangeItem.BuildPrefab().GetComponent<NtActivityExchangeItem>();
+		item.transform.parent = items.transform;
+		exchange.itemPage1 = item;
+		exchange.itemPage2 = item;
+		exchange.itemPage3 = item;
+		exchange.CurPage = PrefabBuilder.Label(root, "CurPage");
+		exchange.BtnPrePage = PrefabBuilder.Button(root, "BtnPrePage").gameObject;
+		exchange.BtnNextPage = PrefabBuilder.Button(root, "BtnNextPage").gameObject;
+		exchange.BtnDragPage = PrefabBuilder.Child(pages, "BtnDragPage");
+		exchange.BtnDragPage.AddComponent<BoxCollider>();
+		exchange.TxtCurrency = PrefabBuilder.Label(root, "TxtCurrency");
+		exchange.TxtCurrencyType = PrefabBuilder.Label(root, "TxtCurrencyType");
+		exchange.TexCurrency = PrefabBuilder.Texture(root, "TexCurrency");
+		exchange.BtnExchange = PrefabBuilder.Button(root, "BtnExchange").gameObject;
+		exchange.ContainerBuy = PrefabBuilder.Child(root, "ContainerBuy");
+		exchange.ContainerAlreadyBuy = PrefabBuilder.Child(root, "ContainerAlreadyBuy");
+		GameObject received = PrefabBuilder.Child(items, "ReceiveObject");
+		NguiObjs row = received.AddComponent<NguiObjs>();
+		row.textures = new[] { PrefabBuilder.Texture(received, "Texture") };
+		row.labels = new[] { PrefabBuilder.Label(received, "Label") };
+		exchange.ReceiveObject = received;
+		return exchange;
+	}
+
+	/// <summary>
+	/// The beginner missions' screen: the list's background and head, the period, description
+	/// and cleared labels, the two tabs, the list's scroll view (its bar's two widgets), the rows'
+	/// wrap content and the row it copies, and the friend's card of the friend request.
+	/// </summary>
+	private static GameObject BuildBeginnerMission()
+	{
+		GameObject root = new GameObject(UIManager.ViewScene.BeginnerMission.ToString());
+		root.AddComponent<UIPanel>();
+		BeginnerMission screen = root.AddComponent<BeginnerMission>();
+		GameObject view = PrefabBuilder.Child(root, "ScrollView");
+		view.AddComponent<UIPanel>();
+		UIScrollView scrollView = view.AddComponent<UIScrollView>();
+		scrollView.movement = UIScrollView.Movement.Vertical;
+		GameObject bar = PrefabBuilder.Child(root, "ScrollBar");
+		UIScrollBar scrollBar = bar.AddComponent<UIScrollBar>();
+		scrollBar.backgroundWidget = PrefabBuilder.Sprite(bar, "Background");
+		scrollBar.foregroundWidget = PrefabBuilder.Sprite(bar, "Foreground");
+		scrollView.verticalScrollBar = scrollBar;
+		PrefabBuilder.Set(screen, "_scrollView", scrollView);
+		UIWrapMuchContent wrap = PrefabBuilder.Child<UIWrapMuchContent>(view, "WrapContent");
+		PrefabBuilder.Set(screen, "_wrapContent", wrap);
+		WrapContentsScrollBarSize size = PrefabBuilder.Child<WrapContentsScrollBarSize>(view, "Contents");
+		size.wrapContent = wrap;
+		PrefabBuilder.Set(screen, "_wrapContentScrollBarSize", size);
+		// the row the list copies, and the friend's card, kept out of sight
+		GameObject prefabs = PrefabBuilder.Child(root, "Prefabs");
+		prefabs.SetActive(false);
+		PrefabBuilder.Set(screen, "_missionObjOriginal", BuildMissionPlate(prefabs));
+		PrefabBuilder.Set(screen, "_dialogFriendData", PrefabBuilder.Child<Wizard.UIFriend.FriendDataDialog>(prefabs, "FriendDataDialog"));
+		PrefabBuilder.Fill(PrefabBuilder.Get<Wizard.UIFriend.FriendDataDialog>(screen, "_dialogFriendData"));
+		PrefabBuilder.Set(screen, "_resourceHandler", root.AddComponent<ResourceHandler>());
+		PrefabBuilder.Fill(screen);
+		return root;
+	}
+
+	/// <summary>A row of the beginner missions: the mission's window it copies, the friend button, its label and the friend's name, and the cleared mark.</summary>
+	private static BeginnerMissionItemPlate BuildMissionPlate(GameObject parent)
+	{
+		GameObject root = PrefabBuilder.Child(parent, "BeginnerMissionItemPlate");
+		BeginnerMissionItemPlate plate = root.AddComponent<BeginnerMissionItemPlate>();
+		GameObject window = PrefabBuilder.Child(root, "MissionWindow");
+		window.SetActive(false);
+		window.AddComponent<UISprite>();
+		PrefabBuilder.Fill(window.AddComponent<AchievementWindowBase>());
+		PrefabBuilder.Set(plate, "_missionObjOriginal", window.GetComponent<AchievementWindowBase>());
+		PrefabBuilder.Fill(plate);
+		return plate;
+	}
+}
