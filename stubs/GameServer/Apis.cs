@@ -109,6 +109,7 @@ namespace GameServer
             AddSettingsApis();
             AddGuideApis();
             AddEventApis();
+            AddActivityApis();
             AddBattlePassApis();
             AddSpotCardApis();
             AddRoomApis();
