@@ -18,8 +18,9 @@ namespace Start
         private const int DESTRUCT_CARDS = 2;
 
         /// <summary>
-        /// From my page: the deck page and back, the card list, its destruct button and the card select mode; cards of the
-        /// page tapped, destructed through the confirmation; back to my page. Then the presents
+        /// From my page: the deck page and back, the card list, its destruct button and the card
+        /// select mode; cards of the page tapped, destructed through the confirmation; back to my
+        /// page. Then the presents
         /// (the day's rupies) and the shop's leader skins: a skin paid in crystals refused for
         /// the shortage, another bought in rupies and set as its class's leader skin. Then the
         /// home's background change: a background added to the first slot, saved, my page showing it.
