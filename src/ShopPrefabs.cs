@@ -40,7 +40,6 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.BuildDeckPurchasePage, () => WithPlate<BuildDeckPlate, BuildDeckSelectBuyMeansDialog>(Build(typeof(BuildDeckPurchasePage), UIManager.ViewScene.BuildDeckPurchasePage.ToString(), 0), "_prefabDialogSelectBuyMeans"));
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.CardSleevePurchasePage, () => WithPlate<CardSleevePlate, CardSleeveSelectBuyMeansDialog>(Build(typeof(CardSleevePurchasePage), UIManager.ViewScene.CardSleevePurchasePage.ToString(), 0), "SleevePurchaseDialog"));
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.TradePage, () => WithPart<TradeScrollItem>(Build(typeof(TradePage), UIManager.ViewScene.TradePage.ToString(), 0), "_productPlateOriginal"));
-		ProvideView<NtActivityPanel>(UIManager.ViewScene.NtActivityPanel);
 	}
 
 	private static void ProvideView<T>(UIManager.ViewScene scene) where T : UIBase
