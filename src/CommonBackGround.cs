@@ -75,10 +75,10 @@ public class CommonBackGround : UIBase
 		return _bgEffects[(int)type];
 	}
 
-	/// <summary>Whether every background's effect has been set up.</summary>
+	/// <summary>Whether every background's effect shown has been set up (one hidden sets itself up once shown).</summary>
 	public bool IsFinishEffectLoading()
 	{
-		return _bgEffects.All(effect => effect.GetComponent<EffectSetUp>().isFinished);
+		return _bgEffects.All(effect => !effect.gameObject.activeSelf || effect.GetComponent<EffectSetUp>().isFinished);
 	}
 
 	public void SetMagicCircle(bool isShow)

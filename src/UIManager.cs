@@ -463,11 +463,18 @@ public partial class UIManager : MonoBehaviour
 			PushBackScene(prevScene, _currentParam);
 			prevView.Close();
 			// The room's view gives up its room when closed (RoomRoot.onClose), and take two's class choice
-			// is set up only once (TwoPickUI.onFirstStart): both are made anew when next opened.
-			if (param.IsDestroy_CurrentView || prevScene == ViewScene.Room || prevScene == ViewScene.TwoPick)
+			// and the gathering's view are set up only once (onFirstStart): all are made anew when next opened.
+			if (param.IsDestroy_CurrentView || prevScene == ViewScene.Room || prevScene == ViewScene.TwoPick || prevScene == ViewScene.Gathering)
 			{
 				DestroyView(prevScene);
 			}
+		}
+		else if (prevView != null && scene == ViewScene.Gathering)
+		{
+			// The gathering's view sets itself up as it first starts (its entry or its joined view):
+			// changed to itself, as a gathering is entered or made, it is made anew.
+			prevView.Close();
+			DestroyView(prevScene);
 		}
 		if (param.IsInactive_AllView)
 		{

@@ -32,6 +32,7 @@ public static class UIPrefabs
 		RoomPrefabs.Register();
 		ColosseumPrefabs.Register();
 		ReplayPrefabs.Register();
+		GatheringPrefabs.Register();
 	}
 
 	/// <summary>

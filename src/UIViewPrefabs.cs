@@ -520,6 +520,7 @@ public static class UIViewPrefabs
 			PrefabBuilder.Fill(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel").gameObject.AddComponent<ColosseumCardPanel>());
 			PrefabBuilder.Fill(PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").AddComponent<ColosseumEntry>());
 			ArenaPrefabs.AddArenaParts(arena);
+			GatheringPrefabs.AddArenaParts(arena);
 		}
 		// each card panel fades by a panel of its own
 		foreach (MyPageCardPanel panel in item.CardPanelList ?? new MyPageCardPanel[0])

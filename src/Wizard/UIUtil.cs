@@ -47,8 +47,8 @@ namespace Wizard
 			trans.localPosition = pos;
 		}
 
-		/// <summary>Whether the text is exactly digits decimal digits.</summary>
-		public static bool IsValidIdDigits(string text, int digits = ID_DIGITS)
+		/// <summary>Whether the text is exactly digits decimal digits (a gathering's id unless told).</summary>
+		public static bool IsValidIdDigits(string text, int digits = GatheringRule.ID_NUMBER_OF_DIGIT)
 		{
 			if (string.IsNullOrEmpty(text) || text.Length != digits)
 			{

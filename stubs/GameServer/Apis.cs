@@ -112,6 +112,7 @@ namespace GameServer
             AddSpotCardApis();
             AddRoomApis();
             AddRoomTwoPickApis();
+            AddGatheringApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

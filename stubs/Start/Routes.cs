@@ -118,6 +118,7 @@ namespace Start
                     route.RoomRules(player);
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
+                case "gathering": route.Gathering(player); break;
                 case "replay":
                     route.Replay(player);
                     break;

@@ -1,0 +1,129 @@
+using UnityEngine;
+using Wizard;
+
+/// <summary>
+/// The gatherings built in code in their plainest working form: the rule dialog of my page's
+/// convention panel, and the gathering screen with its entry view (the id input and the entry's
+/// confirmation) and its joined view (its categories: chat, information with the settings,
+/// members, invitations, ranking and tournament).
+/// </summary>
+public static class GatheringPrefabs
+{
+	/// <summary>The names of the joined view's categories, one label each (GatheringJoiningCategorySelect.Category but the tournament).</summary>
+	private const int CATEGORY_COUNT = 5;
+
+	/// <summary>The entry view's tabs: the id input and the invitations.</summary>
+	private const int ENTRY_TAB_COUNT = 2;
+
+	public static void Register()
+	{
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.Gathering, BuildGathering);
+	}
+
+	/// <summary>The arena page's gathering part: the rule dialog its create button opens.</summary>
+	public static void AddArenaParts(MyPageItemArena arena)
+	{
+		Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(arena, "_gatheringCreateDialogPrefab"));
+		PrefabBuilder.Set(arena, "_gatheringCreateDialogPrefab", Part<GatheringCreateDialog>("GatheringCreateDialog"));
+	}
+
+	/// <summary>The gathering screen: its entry view and its joined view, each with the parts it copies.</summary>
+	private static GameObject BuildGathering()
+	{
+		GameObject root = new GameObject(UIManager.ViewScene.Gathering.ToString());
+		root.SetActive(false);
+		root.AddComponent<UIPanel>();
+		Gathering gathering = root.AddComponent<Gathering>();
+		PrefabBuilder.Set(gathering, "_entryRoot", BuildEntry(root));
+		PrefabBuilder.Set(gathering, "_joiningRoot", BuildJoining(root));
+		return root;
+	}
+
+	/// <summary>The entry view: its tabs, the id input (typed into, then searched) and the entry's confirmation of the gathering found.</summary>
+	private static GatheringEntry BuildEntry(GameObject parent)
+	{
+		GatheringEntry entry = PrefabBuilder.Child<GatheringEntry>(parent, "Entry");
+		GameObject input = Part<GatheringIDInput>("GatheringIDInput");
+		UIInputWizard idInput = PrefabBuilder.Get<UIInputWizard>(input.GetComponent<GatheringIDInput>(), "_idInput");
+		idInput.label = PrefabBuilder.Label(idInput.gameObject, "Label");
+		idInput.gameObject.AddComponent<BoxCollider>();
+		PrefabBuilder.Set(entry, "_idInputPrefab", input);
+		GameObject confirm = Part<GatheringEntryConfirm>("GatheringEntryConfirm", 2);
+		PrefabBuilder.Set(entry, "_entryConfirmPrefab", confirm);
+		PrefabBuilder.Set(entry, "_receiveInviteListPrefab", Part<GatheringReceiveInviteList>("GatheringReceiveInviteList"));
+		PrefabBuilder.Fill(entry, 1, ENTRY_TAB_COUNT);
+		return entry;
+	}
+
+	/// <summary>The joined view: the prefab of each category it copies.</summary>
+	private static GatheringJoining BuildJoining(GameObject parent)
+	{
+		GatheringJoining joining = PrefabBuilder.Child<GatheringJoining>(parent, "Joining");
+		PrefabBuilder.Set(joining, "_categorySelectPrefab", Part<GatheringJoiningCategorySelect>("GatheringJoiningCategorySelect", 1, CATEGORY_COUNT));
+		PrefabBuilder.Set(joining, "_chatPrefab", BuildChat());
+		GameObject info = Part<GatheringJoiningInfo>("GatheringJoiningInfo", 2);
+		GatheringJoiningInfo joiningInfo = info.GetComponent<GatheringJoiningInfo>();
+		Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(joiningInfo, "_gatheringSettingDialogPrefab"));
+		PrefabBuilder.Set(joiningInfo, "_gatheringSettingDialogPrefab", Part<GatheringSettingDialog>("GatheringSettingDialog", 2));
+		PrefabBuilder.Set(joining, "_infoPrefab", info);
+		PrefabBuilder.Set(joining, "_memberListPrefab", BuildMemberList());
+		PrefabBuilder.Set(joining, "_rankingPrefab", Part<GatheringRanking>("GatheringRanking", 2));
+		PrefabBuilder.Set(joining, "_invitePrefab", Part<GatheringInvite>("GatheringInvite", 2));
+		PrefabBuilder.Set(joining, "_tournamentPrefab", Part<GatheringTournament>("GatheringTournament", 2));
+		return joining;
+	}
+
+	/// <summary>
+	/// The chat category: the chat it copies once the gathering is known (as the guild's), its
+	/// settings with the plate of a message, and the action buttons of each of the gathering's phases.
+	/// </summary>
+	private static GameObject BuildChat()
+	{
+		GameObject root = Part<GatheringChat>("GatheringChat", 2);
+		GatheringChat gatheringChat = root.GetComponent<GatheringChat>();
+		GameObject chatRoot = new GameObject("Chat");
+		Chat chat = chatRoot.AddComponent<Chat>();
+		PrefabBuilder.Fill(chat, 3);
+		ScreenPrefabs.InScrollViews(chatRoot);
+		PrefabBuilder.Set(gatheringChat, "_chatPrefab", chat);
+		// the deck confirmation the chat's deck sending copies
+		ChatSendDeckUI sendDeck = PrefabBuilder.Get<ChatSendDeckUI>(gatheringChat, "_sendDeckUI");
+		Object.DestroyImmediate(PrefabBuilder.Get<DeckDecisionUI>(sendDeck, "_prefabDeckDecisionUI").gameObject);
+		PrefabBuilder.Set(sendDeck, "_prefabDeckDecisionUI", PracticePrefabs.BuildDeckDecision().GetComponent<DeckDecisionUI>());
+		// the deck list's detail dialog is a prefab the list copies: kept inactive, not woken with the chat
+		PrefabBuilder.Get<NtDeckDetailDialog>(PrefabBuilder.Get<GatheringChatDeckList>(gatheringChat, "_gatheringDeckListUI"), "_deckDetailDialogPrefab").gameObject.SetActive(false);
+		ChatLogPlate plate = PrefabBuilder.Get<ChatLogPlate>(PrefabBuilder.Get<GatheringChatSettings>(gatheringChat, "_chatSettings"), "_prefabChatLogPlate");
+		ChatLogContentNormalMessage text = PrefabBuilder.Child(plate.gameObject, "NormalMessage").AddComponent<ChatLogContentNormalMessage>();
+		PrefabBuilder.Fill(text, 1);
+		PrefabBuilder.Set(plate, "_contents", new ChatLogContentBase[] { text });
+		return root;
+	}
+
+	/// <summary>The member list: its scroll view of plates (a member each, with the drop out, kick and friend buttons) and its count.</summary>
+	private static GameObject BuildMemberList()
+	{
+		GameObject root = Part<GatheringMemberList>("GatheringMemberList", 2);
+		SimpleScrollViewUI list = PrefabBuilder.Get<SimpleScrollViewUI>(root.GetComponent<GatheringMemberList>(), "_memberListScrollView");
+		UIScrollView scrollView = PrefabBuilder.Get<UIScrollView>(list, "_scrollView");
+		scrollView.gameObject.AddComponent<UIPanel>();
+		UIWrapContent wrap = PrefabBuilder.Get<UIWrapContent>(list, "_wrapContent");
+		wrap.transform.parent = scrollView.transform;
+		// the bar is sized by the list's wrap content, in place of the one it was filled with
+		WrapContentsScrollBarSize size = PrefabBuilder.Get<WrapContentsScrollBarSize>(list, "_scrollBarSize");
+		Object.DestroyImmediate(size.wrapContent.gameObject);
+		size.wrapContent = wrap;
+		Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(list, "_plateOriginal"));
+		GameObject plate = PrefabBuilder.Child(wrap.gameObject, "GatheringMemberPlate");
+		PrefabBuilder.Fill(plate.AddComponent<GatheringMemberPlate>(), 1);
+		PrefabBuilder.Set(list, "_plateOriginal", plate);
+		return root;
+	}
+
+	/// <summary>A part the screen copies: its script with its fields filled (depth levels down, count in each array).</summary>
+	private static GameObject Part<T>(string name, int depth = 1, int count = 1) where T : MonoBehaviour
+	{
+		GameObject root = new GameObject(name);
+		PrefabBuilder.Fill(root.AddComponent<T>(), depth, count);
+		return root;
+	}
+}

@@ -1,0 +1,231 @@
+// The start's way to a gathering (a convention players hold among themselves): two clients of one
+// server, the first making a gathering from my page's convention panel, the second entering it by its
+// id; both see its members, then the member leaves and the owner ends the gathering.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Wizard;
+
+namespace Start
+{
+    public sealed partial class Route
+    {
+        /// <summary>Seconds between two looks at the member list while the way waits for a member to come or go.</summary>
+        private const float GATHERING_LOOK = 3f;
+
+        /// <summary>
+        /// A gathering between two clients of one server: the first (no GATHERING_ID) taps the
+        /// arena page's convention panel and the gathering's create button, creates the gathering
+        /// with the rules its dialog offers and, on the gathering's screen, prints its id; the
+        /// second, given the id in GATHERING_ID, taps the entry button, types the id into the
+        /// gathering's id input, searches and enters the gathering its confirmation shows. Both
+        /// open the member list until it shows the two of them. The member drops out from its
+        /// plate in the list and is back on my page; the owner, the list down to itself again,
+        /// ends the gathering from the information's settings and is back on my page too.
+        /// </summary>
+        private void Gathering(Player player)
+        {
+            // GATHERING_ID: the gathering the second client enters (the first client prints it)
+            string gatheringId = Environment.GetEnvironmentVariable("GATHERING_ID");
+            bool owner = string.IsNullOrEmpty(gatheringId);
+            GatheringPanel(player, owner ? "_gatheringCreateButton" : "_gatheringEntryButton");
+            if (owner)
+            {
+                GatheringCreate(player);
+            }
+            else
+            {
+                GatheringEnter(player, gatheringId);
+            }
+            GatheringMembers(player, count => count == 2, "both in the gathering");
+            if (owner)
+            {
+                GatheringMembers(player, count => count == 1, "the member left");
+                GatheringEnd(player);
+            }
+            else
+            {
+                GatheringDropOut(player);
+            }
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && GatheringScreen() == null,
+                () => Console.WriteLine("my page; in a gathering: " + (Wizard.Data.MyPage.data.GatheringMyPageInfo.IsEntry ? "yes" : "no")));
+        }
+
+        /// <summary>The arena page's convention panel, the gathering's choice where the official conventions are offered too, then the button named.</summary>
+        private void GatheringPanel(Player player, string button)
+        {
+            MyPageItemArena arena = null;
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete, () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Arena));
+            Add("tap on the convention card", () => IsAt(UIManager.ViewScene.MyPage) && (arena = ArenaPage()) != null
+                && Shows(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel")) && !PrefabBuilder.Get<MyPageCardPanelAnimation>(arena, "_cardMove").IsCardMoving,
+                () => player.Tap(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel").transform));
+            Add(null, () => Shows(PrefabBuilder.Get<UIButton>(arena, "_gatheringButton")) || Shows(PrefabBuilder.Get<UIButton>(arena, button)), () =>
+            {
+                if (!Shows(PrefabBuilder.Get<UIButton>(arena, button)))
+                {
+                    Console.WriteLine("tap on the gathering");
+                    player.Tap(arena, "_gatheringButton");
+                }
+            });
+            Add("tap on " + (button == "_gatheringCreateButton" ? "the gathering's create button" : "the gathering's entry button"),
+                () => Shows(PrefabBuilder.Get<UIButton>(arena, button)), () => player.Tap(arena, button));
+        }
+
+        /// <summary>The rule dialog: the rules it offers told and created; the gathering's screen prints the gathering's id.</summary>
+        private void GatheringCreate(Player player)
+        {
+            DialogBase dialog = null;
+            GatheringCreateDialog rules = null;
+            Add("the gathering's rules: create", () => (dialog = WaitingDialog()) != null && (rules = dialog.GetComponentInChildren<GatheringCreateDialog>()) != null, () =>
+            {
+                Console.WriteLine("the gathering's rules: " + string.Join("; ", Array.ConvertAll(new[] { "_typeLabel", "_maxMemberLabel", "_battleStyleLabel", "_formatLabel", "_watchLabel", "_battleHourLabel" },
+                    label => PrefabBuilder.Get<UILabel>(rules, label).text)));
+                player.Tap(dialog.transform.Find("ButtonBase/Button1"));
+            });
+            GatheringInfo info = null;
+            Add("the gathering shows", () => (info = JoinedGathering()) != null,
+                () => Console.WriteLine("gathering id: " + info.Id + "; " + info.Role + ", " + info.State + ", " + info.Rule.GetGatheringTypeString() + ", members up to " + info.Rule.MaxMember));
+        }
+
+        /// <summary>The entry view: the id typed into its input and searched; the gathering found entered by its confirmation's entry button.</summary>
+        private void GatheringEnter(Player player, string gatheringId)
+        {
+            GatheringIDInput input = null;
+            Add("type the gathering id " + gatheringId, () => IsAt(UIManager.ViewScene.Gathering) && (input = UnityEngine.Object.FindObjectOfType<GatheringIDInput>()) != null
+                && Shows(input) && UIManager.GetInstance().NowOpenDialog == null, () =>
+                {
+                    UIInputWizard field = PrefabBuilder.Get<UIInputWizard>(input, "_idInput");
+                    field.isSelected = true;
+                    field.value = "";
+                    field.Insert(gatheringId);
+                    field.isSelected = false;
+                });
+            Add("tap on the search button", () => true, () => player.Tap(input, "_searchButton"));
+            DialogBase dialog = null;
+            GatheringEntryConfirm confirm = null;
+            Add("the gathering found: enter", () => (dialog = WaitingDialog()) != null && (confirm = dialog.GetComponentInChildren<GatheringEntryConfirm>()) != null, () =>
+            {
+                GatheringInfo found = PrefabBuilder.Get<GatheringInfo>(confirm, "_info");
+                Console.WriteLine("the gathering found: " + found.Id + ", held by " + found.OwnerInfo.Name + ", " + found.CurrentMemberCount + " of " + found.Rule.MaxMember + " members");
+                player.Tap(dialog.transform.Find("ButtonBase/Button1"));
+            });
+            GatheringInfo info = null;
+            float dbg = 0f;
+            Add("the gathering shows", () => { if (Time.time - dbg > 5f) { dbg = Time.time; UIManager u = UIManager.GetInstance(); Gathering g = u.GetUIBase(UIManager.ViewScene.Gathering) as Gathering; Console.WriteLine("DEBUG scene " + u.GetCurrentScene() + " locked " + u.IsLocked() + " fading " + u.isFading() + " dialog " + u.NowOpenDialog + " view " + g + (g != null ? " joining " + PrefabBuilder.Get<GatheringJoining>(g, "_joiningRoot").gameObject.activeInHierarchy + " entry " + PrefabBuilder.Get<GatheringEntry>(g, "_entryRoot").gameObject.activeInHierarchy : "")); } return (info = JoinedGathering()) != null; },
+                () => Console.WriteLine("in the gathering " + info.Id + "; " + info.Role + ", " + info.State));
+        }
+
+        /// <summary>
+        /// The member list's category, opened (and, once it shows its members, opened anew every
+        /// few seconds) until the members it shows are as many as wanted; the members told.
+        /// </summary>
+        private void GatheringMembers(Player player, Func<int, bool> wanted, string what)
+        {
+            float lookedAt = -GATHERING_LOOK;
+            List<string> members = null;
+            Add(what, () =>
+            {
+                if (JoinedGathering() == null || UIManager.GetInstance().NowOpenDialog != null)
+                {
+                    return false;
+                }
+                members = ShownMembers();
+                if (members != null && wanted(members.Count))
+                {
+                    return true;
+                }
+                if ((members != null || GatheringPart<GatheringMemberList>() == null) && Time.time - lookedAt >= GATHERING_LOOK)
+                {
+                    lookedAt = Time.time;
+                    player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_memberListButton");
+                }
+                return false;
+            }, () => Console.WriteLine("the member list: " + string.Join(", ", members) + " (" + PrefabBuilder.Get<UILabel>(GatheringPart<GatheringMemberList>(), "_memberCount").text + ")"));
+        }
+
+        /// <summary>The member's drop out button on its own plate, its question and the notice closed; my page.</summary>
+        private void GatheringDropOut(Player player)
+        {
+            Add("tap on the drop out button", () => true, () =>
+            {
+                foreach (GatheringMemberPlate plate in GatheringPart<GatheringMemberList>().GetComponentsInChildren<GatheringMemberPlate>())
+                {
+                    if (Shows(PrefabBuilder.Get<UIButton>(plate, "_dropOutButton")))
+                    {
+                        player.Tap(plate, "_dropOutButton");
+                    }
+                }
+            });
+            AnswerGatheringDialog(player, "drop out", "ButtonBase/Button1");
+            AnswerGatheringDialog(player, "dropped out: close", "ButtonBase/Button1");
+        }
+
+        /// <summary>The information's category, its settings button, the settings' stop button, its question and the notice closed.</summary>
+        private void GatheringEnd(Player player)
+        {
+            Add("tap on the information", () => JoinedGathering() != null && UIManager.GetInstance().NowOpenDialog == null,
+                () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_infoButton"));
+            Add("tap on the settings", () => GatheringPart<GatheringJoiningInfo>() != null && Shows(GatheringPart<GatheringJoiningInfo>()) && !Cute.Toolbox.NetworkManager.isConnect,
+                () => player.Tap(GatheringPart<GatheringJoiningInfo>(), "_settingButton"));
+            GatheringSettingDialog settings = null;
+            Add("tap on the gathering's stop button", () => WaitingDialog() != null && (settings = WaitingDialog().GetComponentInChildren<GatheringSettingDialog>()) != null,
+                () => player.Tap(settings, "_stopButton"));
+            AnswerGatheringDialog(player, "end the gathering", "ButtonBase/Button1");
+            AnswerGatheringDialog(player, "the gathering ended: close", "ButtonBase/Button1");
+        }
+
+        /// <summary>The dialogs the way has answered.</summary>
+        private readonly HashSet<DialogBase> m_GatheringAnswered = new HashSet<DialogBase>();
+
+        /// <summary>The dialog on top, once one the way has not answered waits, answered by the button at path; its text told.</summary>
+        private void AnswerGatheringDialog(Player player, string name, string button)
+        {
+            DialogBase dialog = null;
+            Add(name, () => (dialog = WaitingDialog()) != null && !m_GatheringAnswered.Contains(dialog) && dialog.GetComponentInChildren<GatheringSettingDialog>() == null, () =>
+            {
+                m_GatheringAnswered.Add(dialog);
+                Console.WriteLine("dialog \"" + dialog.GetTitleLabelStr() + "\": " + dialog.transform.Find("ScrollView/DetailMsg").GetComponent<UILabel>().text);
+                player.Tap(dialog.transform.Find(button));
+            });
+        }
+
+        /// <summary>The gathering screen, while it is the one shown.</summary>
+        private static Gathering GatheringScreen()
+        {
+            UIBase view = UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Gathering);
+            return view != null && IsAt(UIManager.ViewScene.Gathering) ? view as Gathering : null;
+        }
+
+        /// <summary>The gathering the screen's joined view shows, once it shows one.</summary>
+        private static GatheringInfo JoinedGathering()
+        {
+            Gathering screen = GatheringScreen();
+            GatheringJoining joining = screen != null ? PrefabBuilder.Get<GatheringJoining>(screen, "_joiningRoot") : null;
+            return joining != null && Shows(joining) ? PrefabBuilder.Get<GatheringInfo>(joining, "_gatheringInfo") : null;
+        }
+
+        /// <summary>A part of the joined view now shown (a category or its choice), or null.</summary>
+        private static T GatheringPart<T>() where T : Component
+        {
+            Gathering screen = GatheringScreen();
+            return screen != null ? screen.GetComponentInChildren<T>() : null;
+        }
+
+        /// <summary>The members' names the member list shows, the owner marked, once its plates show the members it was told of; else null.</summary>
+        private static List<string> ShownMembers()
+        {
+            GatheringMemberList list = GatheringPart<GatheringMemberList>();
+            GatheringGetSelfInfoTask told = list != null ? PrefabBuilder.Get<GatheringGetSelfInfoTask>(list, "_task") : null;
+            if (told == null || Cute.Toolbox.NetworkManager.isConnect)
+            {
+                return null;
+            }
+            List<string> names = new List<string>();
+            foreach (GatheringMemberPlate plate in list.GetComponentsInChildren<GatheringMemberPlate>())
+            {
+                names.Add(PrefabBuilder.Get<UILabel>(plate, "_labelMemberName").text + " (" + PrefabBuilder.Get<UILabel>(plate, "_ownerOrGuestLabel").text + ")");
+            }
+            return names.Count == told.Info.MemberList.Count ? names : null;
+        }
+    }
+}
