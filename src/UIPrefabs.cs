@@ -33,6 +33,7 @@ public static class UIPrefabs
 		ColosseumPrefabs.Register();
 		ReplayPrefabs.Register();
 		GatheringPrefabs.Register();
+		ActivityPrefabs.Register();
 	}
 
 	/// <summary>

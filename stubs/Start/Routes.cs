@@ -119,6 +119,8 @@ namespace Start
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
                 case "gathering": route.Gathering(player); break;
+                case "room-ban": route.RoomBan(player); break;
+                case "activities": route.Activities(player); break;
                 case "replay":
                     route.Replay(player);
                     break;
