@@ -1,6 +1,6 @@
 // The start's way to a gathering (a convention players hold among themselves): two clients of one
 // server, the first making a gathering from my page's convention panel, the second entering it by its
-// id; both see its members, then the member leaves and the owner ends the gathering.
+// id; both see its members and write in its chat, then the member leaves and the owner ends the gathering.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,6 +38,7 @@ namespace Start
                 GatheringEnter(player, gatheringId);
             }
             GatheringMembers(player, count => count == 2, "both in the gathering");
+            GatheringChatMessage(player, owner ? GATHERING_OWNER_MESSAGE : GATHERING_MEMBER_MESSAGE, owner ? GATHERING_MEMBER_MESSAGE : GATHERING_OWNER_MESSAGE);
             if (owner)
             {
                 GatheringMembers(player, count => count == 1, "the member left");
@@ -45,6 +46,7 @@ namespace Start
             }
             else
             {
+                GatheringMembers(player, count => count == 2, "the member list again");
                 GatheringDropOut(player);
             }
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && GatheringScreen() == null,
@@ -141,6 +143,28 @@ namespace Start
                 }
                 return false;
             }, () => Console.WriteLine("the member list: " + string.Join(", ", members) + " (" + PrefabBuilder.Get<UILabel>(GatheringPart<GatheringMemberList>(), "_memberCount").text + ")"));
+        }
+
+        private const string GATHERING_OWNER_MESSAGE = "Welcome to the gathering";
+        private const string GATHERING_MEMBER_MESSAGE = "Glad to be here";
+
+        /// <summary>
+        /// The chat's category: a message typed into the chat's text input and sent, then the
+        /// chat's log (asking the server for new messages every few seconds) until it shows the
+        /// other player's message too.
+        /// </summary>
+        private void GatheringChatMessage(Player player, string message, string awaited)
+        {
+            Add("tap on the chat", () => JoinedGathering() != null && UIManager.GetInstance().NowOpenDialog == null,
+                () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_chatButton"));
+            ChatSendTextUI send = null;
+            Add("tap on the chat's text input", () => GatheringPart<Chat>() != null && (send = PrefabBuilder.Get<ChatSendTextUI>(GatheringPart<Chat>(), "_chatSendTextUI")) != null
+                && GatheringPart<Chat>().transform.localPosition == Vector3.zero && !Cute.Toolbox.NetworkManager.isConnect,
+                () => player.Tap(send, "_buttonStartInput"));
+            Add("type the message \"" + message + "\"", () => send.IsOpen, () => Type(PrefabBuilder.Get<UIInputWizard>(send, "_uiInputPC"), message));
+            Add("tap on send", () => true, () => player.Tap(send, "_buttonSendMessage"));
+            Add("the other's message", () => Array.IndexOf(ChatTexts(), awaited) >= 0 && Array.IndexOf(ChatTexts(), message) >= 0,
+                () => Console.WriteLine("the gathering's chat shows: " + string.Join(" | ", ChatTexts())));
         }
 
         /// <summary>The member's drop out button on its own plate, its question and the notice closed; my page.</summary>
