@@ -19,9 +19,10 @@ namespace Start
         /// with the rules its dialog offers and, on the gathering's screen, prints its id; the
         /// second, given the id in GATHERING_ID, taps the entry button, types the id into the
         /// gathering's id input, searches and enters the gathering its confirmation shows. Both
-        /// open the member list until it shows the two of them. The member drops out from its
-        /// plate in the list and is back on my page; the owner, the list down to itself again,
-        /// ends the gathering from the information's settings and is back on my page too.
+        /// open the member list until it shows the two of them, then the chat, where each sends a
+        /// message and waits for the other's. The member drops out from its plate in the member
+        /// list and is back on my page; the owner, the list down to itself again, ends the
+        /// gathering from the information's settings and is back on my page too.
         /// </summary>
         private void Gathering(Player player)
         {
