@@ -115,6 +115,7 @@ namespace GameServer
             AddRoomApis();
             AddRoomTwoPickApis();
             AddMyScreensApis();
+            AddGatheringApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

@@ -118,6 +118,7 @@ namespace Start
                     route.RoomRules(player);
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
+                case "gathering": route.Gathering(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "activities": route.Activities(player); break;
                 case "my-screens": route.MyScreens(player); break;
