@@ -36,6 +36,8 @@ namespace GameServer
         public int ClassId { get; set; }
         public List<int> CardIds { get; set; } = new List<int>();
         public List<bool> Results { get; set; } = new List<bool>();
+        /// <summary>The round the user's entries are of (the client's ArenaColosseum.eRound): the first, a group of a later one, or out.</summary>
+        public int Round { get; set; } = Apis.COLOSSEUM_ROUND_FIRST;
         /// <summary>The round the user goes on to (the client's ArenaColosseum.eRound), 0 until a run goes through.</summary>
         public int NextRound { get; set; }
         /// <summary>A take-two colosseum's draft: the classes offered, and the pairs of cards offered next.</summary>
@@ -293,6 +295,7 @@ namespace GameServer
                 // a colosseum of another kind is one of its own, its entries apart
                 id = id * 100 + HeldColosseumFormat;
             }
+            HeldRound(now, ref opened, ref round);
         }
 
         /// <summary>The colosseum held now and the round under way, with its start and end.</summary>
@@ -337,7 +340,8 @@ namespace GameServer
                 round["end_time"] = PresentBox.ServerTimeText(start.AddDays(COLOSSEUM_ROUND_DAYS).ToUnixTimeSeconds());
                 round["is_now_round"] = nowRound == stage;
                 JsonArray groups = new JsonArray();
-                foreach (string group in stage == 1 ? new[] { "" } : new[] { "A", "B" })
+                // a later stage's groups in the order of their round ids (B before A)
+                foreach (string group in stage == 1 ? new[] { "" } : new[] { "B", "A" })
                 {
                     JsonObject detail = new JsonObject();
                     detail["group"] = group;
@@ -364,21 +368,24 @@ namespace GameServer
             {
                 _server.Users.Update(user, u => u.Colosseum = new ColosseumRun { ColosseumId = id });
             }
+            ColosseumRoundOn(user, round);
             return user.Colosseum;
         }
 
         /// <summary>
-        /// The user's place in the colosseum: in the first round the entries left; a later round
-        /// is closed to the user, who has gone through none.
+        /// The user's place in the colosseum: in the round under way, when the user's entries are
+        /// of it (the first round's, or the group gone on to), the entries left, the user's round
+        /// and the one its runs went on to; else the user is out of it.
         /// </summary>
         private JsonObject ColosseumStatus(User user)
         {
             HeldColosseum(Now(), out int id, out DateTimeOffset opened, out int round);
-            bool firstRound = round == 1;
+            ColosseumRun run = HeldRun(user);
+            bool entered = ColosseumStage(run.Round) == round;
             JsonObject status = new JsonObject();
-            status["rest_entry_num"] = firstRound ? COLOSSEUM_ENTRY_NUM - HeldRun(user).Entries : 0;
-            status["now_round_id"] = firstRound ? COLOSSEUM_ROUND_FIRST : COLOSSEUM_ROUND_LOSE;
-            status["next_round_id"] = firstRound ? HeldRun(user).NextRound : COLOSSEUM_ROUND_LOSE;
+            status["rest_entry_num"] = entered ? COLOSSEUM_ENTRY_NUM - run.Entries : 0;
+            status["now_round_id"] = entered ? run.Round : COLOSSEUM_ROUND_LOSE;
+            status["next_round_id"] = entered ? run.NextRound : COLOSSEUM_ROUND_LOSE;
             return status;
         }
 
@@ -518,7 +525,7 @@ namespace GameServer
             data["entry_info"] = entry;
             JsonObject info = ColosseumInfo(Now());
             data["colosseum_info"] = info;
-            data["now_round_id"] = COLOSSEUM_ROUND_FIRST;
+            data["now_round_id"] = run.Round;
             JsonObject deck = new JsonObject();
             deck["deck_no"] = run.DeckNo;
             deck["deck_format"] = HeldColosseumFormat;
@@ -544,7 +551,7 @@ namespace GameServer
         /// A colosseum battle's end, reported once by each side of a battle the colosseum's
         /// matching paired: the finish of any battle, and its win or loss added to the run's
         /// battles (no more once the run is over); the run's record after it and the user's place
-        /// (the second round's group A once its wins go through).
+        /// (the next round's group once its wins go through).
         /// </summary>
         private JsonObject ColosseumBattleFinish(Request request, User user)
         {
@@ -560,9 +567,9 @@ namespace GameServer
             _server.Users.Update(user, u =>
             {
                 u.Colosseum.Results.Add(isWin);
-                if (u.Colosseum.Results.Count(r => r) >= COLOSSEUM_BREAKTHROUGH_NUM)
+                if (u.Colosseum.Results.Count(r => r) >= COLOSSEUM_BREAKTHROUGH_NUM && ColosseumRoundAfter(u.Colosseum.Round) != 0)
                 {
-                    u.Colosseum.NextRound = COLOSSEUM_ROUND_SECOND_A;
+                    u.Colosseum.NextRound = ColosseumRoundAfter(u.Colosseum.Round);
                 }
             });
             JsonObject data = answer["data"].AsObject();

@@ -33,6 +33,86 @@ namespace GameServer
         /// </summary>
         public static int HeldColosseumFormat { get; set; } = COLOSSEUM_DECK_FORMAT;
 
+        // The client's ArenaColosseum.eRound of the later stages' groups.
+        public const int COLOSSEUM_ROUND_SECOND_B = 2;
+        public const int COLOSSEUM_ROUND_FINAL_B = 4;
+        public const int COLOSSEUM_ROUND_FINAL_A = 5;
+
+        /// <summary>
+        /// The round the stand-in holds (1 to 3), its period the one about today: 0 keeps the
+        /// calendar's (rounds of COLOSSEUM_ROUND_DAYS from the server's opening day). The
+        /// colosseum stays the calendar's, so the entries and runs of its rounds carry over.
+        /// </summary>
+        public static int HeldColosseumRound { get; set; }
+
+        /// <summary>The round held when it is set (HeldColosseumRound): the colosseum's first day put so that today is of that round.</summary>
+        private static void HeldRound(long now, ref DateTimeOffset opened, ref int round)
+        {
+            if (HeldColosseumRound < 1 || HeldColosseumRound > 3)
+            {
+                return;
+            }
+            round = HeldColosseumRound;
+            opened = DateTimeOffset.FromUnixTimeSeconds(ServerDayStart(now)).ToOffset(PresentBox.ServerZone).AddDays(-(round - 1) * COLOSSEUM_ROUND_DAYS);
+        }
+
+        /// <summary>The stage (1 to 3) of a round id; 0 for out of the colosseum.</summary>
+        private static int ColosseumStage(int roundId)
+        {
+            switch (roundId)
+            {
+                case COLOSSEUM_ROUND_FIRST:
+                    return 1;
+                case COLOSSEUM_ROUND_SECOND_B:
+                case COLOSSEUM_ROUND_SECOND_A:
+                    return 2;
+                case COLOSSEUM_ROUND_FINAL_B:
+                case COLOSSEUM_ROUND_FINAL_A:
+                    return 3;
+                default:
+                    return 0;
+            }
+        }
+
+        /// <summary>The round a run of the round goes on to by its wins: the first's to the second's group A, a group to the final's same group; 0 after the final.</summary>
+        private static int ColosseumRoundAfter(int roundId)
+        {
+            switch (roundId)
+            {
+                case COLOSSEUM_ROUND_FIRST:
+                    return COLOSSEUM_ROUND_SECOND_A;
+                case COLOSSEUM_ROUND_SECOND_B:
+                    return COLOSSEUM_ROUND_FINAL_B;
+                case COLOSSEUM_ROUND_SECOND_A:
+                    return COLOSSEUM_ROUND_FINAL_A;
+                default:
+                    return 0;
+            }
+        }
+
+        /// <summary>
+        /// A later round under way (stage) and the user's entries of an earlier one, no run of them
+        /// under way: the user goes on to the round its runs went on to, with its entries (the
+        /// first free) anew, or is out of the colosseum.
+        /// </summary>
+        private void ColosseumRoundOn(User user, int stage)
+        {
+            ColosseumRun run = user.Colosseum;
+            int from = ColosseumStage(run.Round);
+            if (run.IsJoin || from == 0 || from >= stage)
+            {
+                return;
+            }
+            int next = ColosseumStage(run.NextRound) == stage ? run.NextRound : COLOSSEUM_ROUND_LOSE;
+            _server.Users.Update(user, u =>
+            {
+                u.Colosseum.Round = next;
+                u.Colosseum.NextRound = 0;
+                u.Colosseum.Entries = 0;
+                u.Colosseum.FreeEntryUsed = false;
+            });
+        }
+
         private void AddColosseumApis()
         {
             _sessionApis["arena_colosseum/get_candidate_classes"] = ColosseumCandidateClasses;

@@ -269,6 +269,12 @@ namespace GameServer
                 return;
             }
             battle.Matched = true;
+            Matchmaking.Entry joined = _matching.Find(player.ViewerId);
+            if (joined != null && joined.Queue != "room" && joined.IsOwner)
+            {
+                // the matching's owner (the first of the pair to wait) takes the first seat
+                battle.Players.Reverse();
+            }
             for (int i = 0; i < battle.Players.Count; i++)
             {
                 Queue(battle.Players[i], SeatInfo(battle, i, "Matched"), sends);

@@ -57,6 +57,9 @@ namespace Start
                 case "colosseum":
                     route.Colosseum(player);
                     break;
+                case "colosseum-rounds":
+                    route.ColosseumRounds(player);
+                    break;
                 case "colosseum-kinds":
                     route.ColosseumKinds(player);
                     break;
