@@ -121,6 +121,8 @@ namespace Start
                     route.RoomRules(player);
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
+                case "room-ban": route.RoomBan(player); break;
+                case "activities": route.Activities(player); break;
                 case "replay":
                     route.Replay(player);
                     break;
