@@ -269,10 +269,10 @@ namespace GameServer
                 return;
             }
             battle.Matched = true;
-            Matchmaking.Entry joined = _matching.Find(player.ViewerId);
-            if (joined != null && joined.Queue != "room" && joined.IsOwner)
+            Matchmaking.Entry first = _matching.Find(battle.Players[0].ViewerId);
+            if (first != null && first.Queue != "room" && first.IsOwner)
             {
-                // the matching's owner (the first of the pair to wait) takes the first seat
+                // the matching's owner (the first of the pair to wait) takes the second seat
                 battle.Players.Reverse();
             }
             for (int i = 0; i < battle.Players.Count; i++)

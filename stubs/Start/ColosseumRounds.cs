@@ -11,11 +11,11 @@ namespace Start
     public sealed partial class Route
     {
         /// <summary>
-        /// The seconds the side to win a battle waits on the colosseum's page before its battle:
-        /// the other waits first in the matching, owns the battle and goes first; with both only
+        /// The seconds the side to lose a battle waits on the colosseum's page before its battle:
+        /// the other waits first in the matching, owns the battle and goes second; with both only
         /// ending their turns, the one who went first draws from an empty deck first and loses.
         /// </summary>
-        private const float ROUND_WINNER_WAIT = 15f;
+        private const float ROUND_LOSER_WAIT = 15f;
 
         /// <summary>The seconds the clients wait on my page before they look at the round the server holds next.</summary>
         private const float ROUND_CHANGE_WAIT = 15f;
@@ -120,7 +120,7 @@ namespace Start
         }
 
         /// <summary>
-        /// A battle of the round's run: the side to win lets the other wait first in the matching;
+        /// A battle of the round's run: the side to lose lets the other wait first in the matching;
         /// the battle, its result screen (the banner of the round gone on to) and its retry back
         /// to the colosseum's page with the run's record; the next battle while neither has the
         /// wins that go through, else the run's end and its reward box (the other's wins through:
@@ -129,8 +129,8 @@ namespace Start
         private static void ColosseumRoundBattle(Route way, Route route, Player player, Func<ColosseumUI> page, bool wins)
         {
             float ready = -1f;
-            route.Add(wins ? "tap on the colosseum's battle, the other waiting first" : "tap on the colosseum's battle",
-                () => !wins || Time.time - (ready < 0f ? ready = Time.time : ready) >= ROUND_WINNER_WAIT,
+            route.Add(wins ? "tap on the colosseum's battle" : "tap on the colosseum's battle, the other waiting first",
+                () => wins || Time.time - (ready < 0f ? ready = Time.time : ready) >= ROUND_LOSER_WAIT,
                 () => player.Tap(PrefabBuilder.Get<NguiObjs>(page(), "BattleBtnObj").buttons[0]));
             route.Add("colosseum: matching", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.RankMatch);
             route.Add("colosseum: battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle,

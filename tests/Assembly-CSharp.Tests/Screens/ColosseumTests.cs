@@ -40,7 +40,7 @@ namespace Wizard.Tests.Screens
                 // round's, which the server names not, by the game's own name)
                 session.ConnectOk(new ColosseumDetailTask());
                 Assert.Equal((ArenaColosseum.eStageNo)round, colosseum.FocusStageNo);
-                Assert.Equal(new[] { "Colosseum_0079", "A", "B", "A", "B" }, Array.ConvertAll(colosseum.DetailData, d => d.GroupName));
+                Assert.Equal(new[] { "Colosseum_0079", "B", "A", "B", "A" }, Array.ConvertAll(colosseum.DetailData, d => d.GroupName));
                 Assert.All(colosseum.DetailData, d => Assert.Equal(GameServer.Apis.COLOSSEUM_BATTLE_NUM, d.MaxBattleNum));
                 Assert.Equal(GameServer.Apis.COLOSSEUM_FINAL_ELIMINATE_COUNT, colosseum.FinalRoundEliminateCount);
             }
