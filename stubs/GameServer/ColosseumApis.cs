@@ -2,7 +2,8 @@
 // the colosseum (three classes offered, one chosen, then pairs of the class's and neutral cards
 // picked until the deck is whole, which is the run's deck), the hall of fame (a deck of each class
 // offered, one registered) and the windfall (a deck of each class dealt anew at random, one
-// registered). The kind is the held colosseum's deck format, a setting of the stand-in.
+// registered). The kind is the held colosseum's deck format, a setting of the stand-in; so is the
+// round held (else the calendar's), whose runs' wins go on to the next round's group.
 using System;
 using System.Collections.Generic;
 using System.Linq;
