@@ -3,7 +3,8 @@ using Wizard;
 
 /// <summary>
 /// The prefabs of the activity pages, built in code in their plainest working form: the cheer
-/// activity's screen with its exchange, and the beginner missions' screen with its list's row.
+/// activity's screen with its exchange, the beginner missions' screen with its list's row, and
+/// the returning player's page with its day's row.
 /// </summary>
 public static class ActivityPrefabs
 {
@@ -11,6 +12,42 @@ public static class ActivityPrefabs
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtActivityPanel, BuildActivityPanel);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.BeginnerMission, BuildBeginnerMission);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtBackFlowActivity, BuildBackFlowActivity);
+	}
+
+	/// <summary>The home's back-flow button: a button that opens the returning player's page.</summary>
+	public static void BuildBackFlowButton(MyPageItemHome home)
+	{
+		GameObject holder = PrefabBuilder.Get<GameObject>(home, "_backFlowButton");
+		holder.AddComponent<UISprite>();
+		holder.AddComponent<BoxCollider>();
+		EventDelegate.Add(holder.AddComponent<UIButton>().onClick, new EventDelegate(home, "OnClickBackFlowBtn"));
+	}
+
+	/// <summary>
+	/// The returning player's page: its textures, the days label, the close button, the days'
+	/// grid and the day's row it copies, kept inactive.
+	/// </summary>
+	private static GameObject BuildBackFlowActivity()
+	{
+		GameObject root = new GameObject(UIManager.ViewScene.NtBackFlowActivity.ToString());
+		root.AddComponent<UIPanel>();
+		NtBackFlowActivity page = root.AddComponent<NtBackFlowActivity>();
+		PrefabBuilder.Set(page, "_closeBt", PrefabBuilder.Button(root, "_closeBt").gameObject);
+		GameObject prefabs = PrefabBuilder.Child(root, "Prefabs");
+		prefabs.SetActive(false);
+		NtBackFlowDayItem day = PrefabBuilder.Child<NtBackFlowDayItem>(prefabs, "NtBackFlowDayItem");
+		// the mission's label and the reward the day copies, out of sight
+		GameObject originals = PrefabBuilder.Child(day.gameObject, "Originals");
+		originals.SetActive(false);
+		PrefabBuilder.Set(day, "_missionLabel", PrefabBuilder.Label(originals, "_missionLabel"));
+		NtBackFlowRewardItem reward = PrefabBuilder.Child<NtBackFlowRewardItem>(originals, "_rewardItem");
+		PrefabBuilder.Fill(reward);
+		PrefabBuilder.Set(day, "_rewardItem", reward);
+		PrefabBuilder.Fill(day);
+		PrefabBuilder.Set(page, "_dayItemPrefab", day);
+		PrefabBuilder.Fill(page);
+		return root;
 	}
 
 	/// <summary>The cheer activity's screen: its labels, each camp's mark and exchange button, and the exchange it opens, kept inactive.</summary>

@@ -493,6 +493,7 @@ public static class UIViewPrefabs
 			NtMyPageBannerListWrap bannerList = PrefabBuilder.Get<NtMyPageBannerListWrap>(item, "_bannerList");
 			bannerList.ntBannerList = BuildBannerList(bannerList.gameObject);
 			MyScreensPrefabs.BuildHomeBackground(item as MyPageItemHome);
+			ActivityPrefabs.BuildBackFlowButton(item as MyPageItemHome);
 		}
 		if (item is MyPageItemOther)
 		{

@@ -110,6 +110,7 @@ namespace GameServer
             AddGuideApis();
             AddEventApis();
             AddActivityApis();
+            AddBackFlowApis();
             AddBattlePassApis();
             AddSpotCardApis();
             AddRoomApis();
@@ -338,6 +339,7 @@ namespace GameServer
         private void FirstSetup(User user)
         {
             user.TutorialStep = _server.NewUserTutorialStep;
+            user.CreatedAt = user.LastLoginAt = user.CreatedAt - NewUserDaysAway * BACK_FLOW_DAY_SECONDS;
             user.Crystal = 0;
             user.Rupy = 0;
             for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)

@@ -99,6 +99,11 @@ namespace GameServer
         public List<int> LotteryReceived { get; set; } = new List<int>();
         /// <summary>The beginner and friend missions whose reward the user was sent.</summary>
         public List<int> BeginnerMissionsRewarded { get; set; } = new List<int>();
+        /// <summary>When the user came back after a long time away (0: never), the returning player's event's start.</summary>
+        public long BackFlowAt { get; set; }
+        /// <summary>The returning player's event's days (1 on) the user came to my page, and those whose reward was sent.</summary>
+        public List<int> BackFlowDays { get; set; } = new List<int>();
+        public List<int> BackFlowDaysRewarded { get; set; } = new List<int>();
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
         /// <summary>The quest stage started last is being fought (started, not finished).</summary>
         public bool QuestUnderWay { get; set; }
@@ -233,7 +238,12 @@ namespace GameServer
                     _users.Add(user.ViewerId, user);
                 }
                 user.SessionId = Guid.NewGuid().ToString("N");
-                user.LastLoginAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                if (user.LastLoginAt > 0 && now - user.LastLoginAt >= Apis.BACK_FLOW_AWAY_SECONDS)
+                {
+                    Apis.BackFlowStart(user, now);
+                }
+                user.LastLoginAt = now;
                 Save();
                 return user;
             }

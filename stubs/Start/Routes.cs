@@ -120,6 +120,7 @@ namespace Start
                 case "room-twopick": route.RoomTwoPick(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "activities": route.Activities(player); break;
+                case "back-flow": route.BackFlow(player); break;
                 case "my-screens": route.MyScreens(player); break;
                 case "replay":
                     route.Replay(player);
