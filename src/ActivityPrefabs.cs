@@ -13,6 +13,41 @@ public static class ActivityPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtActivityPanel, BuildActivityPanel);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.BeginnerMission, BuildBeginnerMission);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtBackFlowActivity, BuildBackFlowActivity);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtFriendRecruitActivity, BuildFriendRecruitActivity);
+	}
+
+	/// <summary>
+	/// The friend recruit page: its textures and labels, the close button, the recruit content
+	/// (its tabs, the scrolling grid of the friends to recruit and the row it copies) and the
+	/// missions' content, each knowing the page.
+	/// </summary>
+	private static GameObject BuildFriendRecruitActivity()
+	{
+		GameObject root = new GameObject(UIManager.ViewScene.NtFriendRecruitActivity.ToString());
+		root.AddComponent<UIPanel>();
+		NtFriendRecruitActivity page = root.AddComponent<NtFriendRecruitActivity>();
+		UIButton close = PrefabBuilder.Button(root, "_closeBt");
+		EventDelegate.Add(close.onClick, new EventDelegate(page, "OnCloseBtnClick"));
+		PrefabBuilder.Set(page, "_closeBt", close.gameObject);
+		NtFriendRecruitActivityContentUI content = PrefabBuilder.Child<NtFriendRecruitActivityContentUI>(root, "_activityContent");
+		GameObject grid = PrefabBuilder.Child(content.gameObject, "_inviteGrid");
+		grid.AddComponent<UIPanel>();
+		grid.AddComponent<UIScrollView>();
+		PrefabBuilder.Set(content, "_inviteGrid", grid.AddComponent<UIGrid>());
+		GameObject originals = PrefabBuilder.Child(content.gameObject, "Originals");
+		originals.SetActive(false);
+		NtFriendRecruitItem recruitItem = PrefabBuilder.Child<NtFriendRecruitItem>(originals, "_recruitItem");
+		PrefabBuilder.Fill(recruitItem);
+		PrefabBuilder.Set(content, "_recruitItem", recruitItem.gameObject);
+		PrefabBuilder.Set(content, "_parent", page);
+		PrefabBuilder.Fill(content, 2);
+		PrefabBuilder.Set(page, "_activityContent", content);
+		NtFriendRecruitMissionContentUI missions = PrefabBuilder.Child<NtFriendRecruitMissionContentUI>(root, "_missionContent");
+		PrefabBuilder.Set(missions, "_parent", page);
+		PrefabBuilder.Fill(missions, 2);
+		PrefabBuilder.Set(page, "_missionContent", missions);
+		PrefabBuilder.Fill(page);
+		return root;
 	}
 
 	/// <summary>The home's back-flow button: a button that opens the returning player's page.</summary>

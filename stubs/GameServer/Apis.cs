@@ -111,6 +111,7 @@ namespace GameServer
             AddEventApis();
             AddActivityApis();
             AddBackFlowApis();
+            AddFriendRecruitApis();
             AddBattlePassApis();
             AddSpotCardApis();
             AddRoomApis();

@@ -121,6 +121,7 @@ namespace Start
                 case "room-ban": route.RoomBan(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
+                case "friend-recruit": route.FriendRecruit(player); break;
                 case "my-screens": route.MyScreens(player); break;
                 case "replay":
                     route.Replay(player);
