@@ -117,6 +117,7 @@ namespace GameServer
             AddRoomApis();
             AddRoomTwoPickApis();
             AddMyScreensApis();
+            AddGatheringApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
