@@ -97,14 +97,17 @@ namespace GameServer
         /// <summary>
         /// back_flow_activity: the event's background and character, the days taken part, and each
         /// day's missions and reward; a day whose missions are all done has its reward sent to the
-        /// present box once (is_finish). No event going on: data is empty.
+        /// present box once (is_finish). No event going on: data is an empty list, which the client
+        /// reads as no day.
         /// </summary>
         private JsonObject BackFlowActivity(Request request, User user)
         {
             long now = Now();
             if (BackFlowDay(user, now) == 0)
             {
-                return Result(OK, user, new JsonObject());
+                JsonObject none = Result(OK, user, null);
+                none["data"] = new JsonArray();
+                return none;
             }
             _server.Users.Update(user, u =>
             {
