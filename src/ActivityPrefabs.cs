@@ -3,7 +3,8 @@ using Wizard;
 
 /// <summary>
 /// The prefabs of the activity pages, built in code in their plainest working form: the cheer
-/// activity's screen with its exchange, and the beginner missions' screen with its list's row.
+/// activity's screen with its exchange, the beginner missions' screen with its list's row, and
+/// the returning player's page with its day's row.
 /// </summary>
 public static class ActivityPrefabs
 {
@@ -11,6 +12,77 @@ public static class ActivityPrefabs
 	{
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtActivityPanel, BuildActivityPanel);
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.BeginnerMission, BuildBeginnerMission);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtBackFlowActivity, BuildBackFlowActivity);
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.NtFriendRecruitActivity, BuildFriendRecruitActivity);
+	}
+
+	/// <summary>
+	/// The friend recruit page: its textures and labels, the close button, the recruit content
+	/// (its tabs, the scrolling grid of the friends to recruit and the row it copies) and the
+	/// missions' content, each knowing the page.
+	/// </summary>
+	private static GameObject BuildFriendRecruitActivity()
+	{
+		GameObject root = new GameObject(UIManager.ViewScene.NtFriendRecruitActivity.ToString());
+		root.AddComponent<UIPanel>();
+		NtFriendRecruitActivity page = root.AddComponent<NtFriendRecruitActivity>();
+		UIButton close = PrefabBuilder.Button(root, "_closeBt");
+		EventDelegate.Add(close.onClick, new EventDelegate(page, "OnCloseBtnClick"));
+		PrefabBuilder.Set(page, "_closeBt", close.gameObject);
+		NtFriendRecruitActivityContentUI content = PrefabBuilder.Child<NtFriendRecruitActivityContentUI>(root, "_activityContent");
+		GameObject grid = PrefabBuilder.Child(content.gameObject, "_inviteGrid");
+		grid.AddComponent<UIPanel>();
+		grid.AddComponent<UIScrollView>();
+		PrefabBuilder.Set(content, "_inviteGrid", grid.AddComponent<UIGrid>());
+		GameObject originals = PrefabBuilder.Child(content.gameObject, "Originals");
+		originals.SetActive(false);
+		NtFriendRecruitItem recruitItem = PrefabBuilder.Child<NtFriendRecruitItem>(originals, "_recruitItem");
+		PrefabBuilder.Fill(recruitItem);
+		PrefabBuilder.Set(content, "_recruitItem", recruitItem.gameObject);
+		PrefabBuilder.Set(content, "_parent", page);
+		PrefabBuilder.Fill(content, 2);
+		PrefabBuilder.Set(page, "_activityContent", content);
+		NtFriendRecruitMissionContentUI missions = PrefabBuilder.Child<NtFriendRecruitMissionContentUI>(root, "_missionContent");
+		PrefabBuilder.Set(missions, "_parent", page);
+		PrefabBuilder.Fill(missions, 2);
+		PrefabBuilder.Set(page, "_missionContent", missions);
+		PrefabBuilder.Fill(page);
+		return root;
+	}
+
+	/// <summary>The home's back-flow button: a button that opens the returning player's page.</summary>
+	public static void BuildBackFlowButton(MyPageItemHome home)
+	{
+		GameObject holder = PrefabBuilder.Get<GameObject>(home, "_backFlowButton");
+		holder.AddComponent<UISprite>();
+		holder.AddComponent<BoxCollider>();
+		EventDelegate.Add(holder.AddComponent<UIButton>().onClick, new EventDelegate(home, "OnClickBackFlowBtn"));
+	}
+
+	/// <summary>
+	/// The returning player's page: its textures, the days label, the close button, the days'
+	/// grid and the day's row it copies, kept inactive.
+	/// </summary>
+	private static GameObject BuildBackFlowActivity()
+	{
+		GameObject root = new GameObject(UIManager.ViewScene.NtBackFlowActivity.ToString());
+		root.AddComponent<UIPanel>();
+		NtBackFlowActivity page = root.AddComponent<NtBackFlowActivity>();
+		PrefabBuilder.Set(page, "_closeBt", PrefabBuilder.Button(root, "_closeBt").gameObject);
+		GameObject prefabs = PrefabBuilder.Child(root, "Prefabs");
+		prefabs.SetActive(false);
+		NtBackFlowDayItem day = PrefabBuilder.Child<NtBackFlowDayItem>(prefabs, "NtBackFlowDayItem");
+		// the mission's label and the reward the day copies, out of sight
+		GameObject originals = PrefabBuilder.Child(day.gameObject, "Originals");
+		originals.SetActive(false);
+		PrefabBuilder.Set(day, "_missionLabel", PrefabBuilder.Label(originals, "_missionLabel"));
+		NtBackFlowRewardItem reward = PrefabBuilder.Child<NtBackFlowRewardItem>(originals, "_rewardItem");
+		PrefabBuilder.Fill(reward);
+		PrefabBuilder.Set(day, "_rewardItem", reward);
+		PrefabBuilder.Fill(day);
+		PrefabBuilder.Set(page, "_dayItemPrefab", day);
+		PrefabBuilder.Fill(page);
+		return root;
 	}
 
 	/// <summary>The cheer activity's screen: its labels, each camp's mark and exchange button, and the exchange it opens, kept inactive.</summary>

@@ -110,6 +110,8 @@ namespace GameServer
             AddGuideApis();
             AddEventApis();
             AddActivityApis();
+            AddBackFlowApis();
+            AddFriendRecruitApis();
             AddBattlePassApis();
             AddSpotCardApis();
             AddRoomApis();
@@ -339,6 +341,7 @@ namespace GameServer
         private void FirstSetup(User user)
         {
             user.TutorialStep = _server.NewUserTutorialStep;
+            user.CreatedAt = user.LastLoginAt = user.CreatedAt - NewUserDaysAway * BACK_FLOW_DAY_SECONDS;
             user.Crystal = 0;
             user.Rupy = 0;
             for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
