@@ -23,7 +23,7 @@ public class NtBackFlowActivity : UIBase
 
 	public override void onFirstStart()
 	{
-		// フッターメニュー無効
+		// no footer menu on this page
 		IsShowFooterMenu = false;
 		UIManager.GetInstance().ShowFooterMenu(IsShowFooterMenu);
 		base.onFirstStart();
@@ -33,7 +33,7 @@ public class NtBackFlowActivity : UIBase
 	}
 
 	/// <summary>
-	/// 「閉じる」ボタンが押された
+	/// The close button was tapped.
 	/// </summary>
 	public void OnCloseBtnClick()
 	{
@@ -61,7 +61,7 @@ public class NtBackFlowActivity : UIBase
 			}));
 			UpdateUI();
 		}));
-		// 画面演出待ち
+		// wait for the screen's effects
 		UIManager.GetInstance().OnReadyViewScene();
 	}
 
