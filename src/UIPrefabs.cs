@@ -33,6 +33,9 @@ public static class UIPrefabs
 		ColosseumPrefabs.Register();
 		ReplayPrefabs.Register();
 		OfflineTournamentPrefabs.Register();
+		GatheringPrefabs.Register();
+		ActivityPrefabs.Register();
+		MyScreensPrefabs.Register();
 	}
 
 	/// <summary>

@@ -492,6 +492,8 @@ public static class UIViewPrefabs
 			PrefabBuilder.Set(item, "_subBannerPrefab", PrefabBuilder.Filled<MyPageSubBanner>("MyPageSubBanner"));
 			NtMyPageBannerListWrap bannerList = PrefabBuilder.Get<NtMyPageBannerListWrap>(item, "_bannerList");
 			bannerList.ntBannerList = BuildBannerList(bannerList.gameObject);
+			MyScreensPrefabs.BuildHomeBackground(item as MyPageItemHome);
+			ActivityPrefabs.BuildBackFlowButton(item as MyPageItemHome);
 		}
 		if (item is MyPageItemOther)
 		{
@@ -520,6 +522,7 @@ public static class UIViewPrefabs
 			PrefabBuilder.Fill(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel").gameObject.AddComponent<ColosseumCardPanel>());
 			PrefabBuilder.Fill(PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").AddComponent<ColosseumEntry>());
 			ArenaPrefabs.AddArenaParts(arena);
+			GatheringPrefabs.AddArenaParts(arena);
 		}
 		// each card panel fades by a panel of its own
 		foreach (MyPageCardPanel panel in item.CardPanelList ?? new MyPageCardPanel[0])
@@ -542,6 +545,8 @@ public static class UIViewPrefabs
 		topBar.BackButtonLabel = topBar.BackButton.GetComponentInChildren<UILabel>();
 		topBar.TitleObject = PrefabBuilder.Child(root, "Title");
 		topBar.TitleLabel = PrefabBuilder.Label(topBar.TitleObject, "TitleLabel");
+		// the title label as the header's first label (a screen puts its help button beside it)
+		root.AddComponent<NguiObjs>().labels = new[] { topBar.TitleLabel };
 
 		topBar.NameWindowObject = PrefabBuilder.Child(root, "NameWindow");
 		topBar.NameWindowBg = PrefabBuilder.Sprite(topBar.NameWindowObject, "Bg", 300, 60).gameObject;

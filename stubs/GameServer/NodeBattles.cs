@@ -269,6 +269,12 @@ namespace GameServer
                 return;
             }
             battle.Matched = true;
+            Matchmaking.Entry first = _matching.Find(battle.Players[0].ViewerId);
+            if (first != null && first.Queue != "room" && first.IsOwner)
+            {
+                // the matching's owner (the first of the pair to wait) takes the second seat
+                battle.Players.Reverse();
+            }
             for (int i = 0; i < battle.Players.Count; i++)
             {
                 Queue(battle.Players[i], SeatInfo(battle, i, "Matched"), sends);

@@ -57,6 +57,9 @@ namespace Start
                 case "colosseum":
                     route.Colosseum(player);
                     break;
+                case "colosseum-rounds":
+                    route.ColosseumRounds(player);
+                    break;
                 case "colosseum-kinds":
                     route.ColosseumKinds(player);
                     break;
@@ -119,6 +122,12 @@ namespace Start
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
                 case "offline-tournament": route.OfflineTournament(player); break;
+                case "gathering": route.Gathering(player); break;
+                case "room-ban": route.RoomBan(player); break;
+                case "activities": route.Activities(player); break;
+                case "back-flow": route.BackFlow(player); break;
+                case "friend-recruit": route.FriendRecruit(player); break;
+                case "my-screens": route.MyScreens(player); break;
                 case "replay":
                     route.Replay(player);
                     break;
