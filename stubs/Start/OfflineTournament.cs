@@ -14,12 +14,17 @@ namespace Start
 
         /// <summary>
         /// The offline fast tournament between two clients of one server. The first (the owner,
-        /// given in OPPONENT_ID_FILE the file the second's viewer id is written to) taps the battle page's room match and its offline create button;
-        /// on the creation screen it goes to the friends' step, searches the second's id, checks
-        /// its row and creates: its room shows with it in the first seat and the second invited.
-        /// The second (JOIN set) prints its viewer id, taps the battle page's offline join button
-        /// until the join list has the invitation, and joins: its hall shows both. Then the
-        /// second leaves (the owner sees it go) and the owner leaves, back to my page.
+        /// given in OPPONENT_ID_FILE the file the second's viewer id is written to) taps the
+        /// battle page's room match and its offline create button; on the creation screen it goes
+        /// to the friends' step, searches the second's id, checks its row and creates: its room
+        /// shows it in the first seat and the second invited. The second (JOIN set) prints its
+        /// viewer id, taps the battle page's offline join button until the join list has the
+        /// invitation, and joins: its hall shows both. The owner starts the tournament (with
+        /// seats empty: yes); both see the draw's first table, the two of them. The table's
+        /// battle room opens over the draw; each chooses its deck and is ready; the battle is
+        /// played to its result; back on the draw, the tournament's result shows the rankings.
+        /// The second leaves by the draw's back button, the owner (the server's client) once it
+        /// has gone; both back to my page.
         /// </summary>
         private void OfflineTournament(Player player)
         {
