@@ -193,9 +193,13 @@ public abstract partial class BattleManagerBase
         return created.Value;
     }
 
-    /// <summary>Destroys the scene objects the battle made.</summary>
+    /// <summary>Destroys the scene objects the battle made; the scene's frames no longer reach this manager.</summary>
     public virtual void DisposeBattleGameObj()
     {
+        if (SBattleLoad != null && SBattleLoad.GetComponent<UnityEventAgent>() != null)
+        {
+            Object.Destroy(SBattleLoad.GetComponent<UnityEventAgent>());
+        }
         foreach (var holder in new[] { CardHolder, ECardHolder, ChoiceCardHolder, BtlContainer, BtlUIContainer, Battle3DContainer, CutInContainer })
         {
             if (holder != null)
