@@ -59,6 +59,25 @@ namespace Start
                     + RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck.GetDeckClassID() + "); ready button " + (PrefabBuilder.Get<UISprite>(room, "m_btnReady").GetComponent<UIButton>().isEnabled ? "enabled" : "disabled")));
         }
 
+        /// <summary>
+        /// The room's end: the owner waits to be told the guest left and closes the notice; the guest
+        /// stays a while (the owner sees it back) before it goes. Then each leaves; my page.
+        /// </summary>
+        private void RoomEnd(Player player, bool owner)
+        {
+            if (owner)
+            {
+                OpponentLeftClose(player);
+            }
+            else
+            {
+                float stayFrom = 0f;
+                Add(null, () => true, () => stayFrom = Time.time);
+                Add("a while in the room", () => Time.time - stayFrom > ROOM_STAY);
+            }
+            RoomLeave(player);
+        }
+
         /// <summary>The room left by its header's back button and its question; my page.</summary>
         private void RoomLeave(Player player)
         {

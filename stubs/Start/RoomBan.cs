@@ -48,18 +48,7 @@ namespace Start
             RoomDecksSet(player);
             RoomBanDeck(player, "the rematch: ");
             RoomRulesBattle(this, player, 1, 1);
-            if (owner)
-            {
-                OpponentLeftClose(player);
-            }
-            else
-            {
-                // the owner sees the room a while before the guest goes
-                float endAt = 0f;
-                Add(null, () => true, () => endAt = Time.time);
-                Add("a while in the room", () => Time.time - endAt > ROOM_STAY);
-            }
-            RoomLeave(player);
+            RoomEnd(player, owner);
         }
 
         /// <summary>

@@ -39,18 +39,7 @@ namespace Start
             RoomBase room = null;
             Add("the room again", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("the room again: " + RoomSide(room, "_roomSingleDeckDisplayPlayer") + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "gone")));
-            if (owner)
-            {
-                OpponentLeftClose(player);
-            }
-            else
-            {
-                // the owner sees the guest back a while before it goes
-                float backAt = 0f;
-                Add(null, () => true, () => backAt = Time.time);
-                Add("a while in the room", () => Time.time - backAt > ROOM_STAY);
-            }
-            RoomLeave(player);
+            RoomEnd(player, owner);
         }
 
         /// <summary>

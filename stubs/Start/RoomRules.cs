@@ -49,18 +49,7 @@ namespace Start
             }
             RoomDecksRegister(player);
             RoomRulesBattle(this, player, 1, RoomRulesMostBattles(rule));
-            if (owner)
-            {
-                OpponentLeftClose(player);
-            }
-            else
-            {
-                // the owner sees the room's end a while before the guest goes
-                float endAt = 0f;
-                Add(null, () => true, () => endAt = Time.time);
-                Add("a while in the room", () => Time.time - endAt > ROOM_STAY);
-            }
-            RoomLeave(player);
+            RoomEnd(player, owner);
         }
 
         /// <summary>The battle page's room creation with the rule dialog's rule changed on its drum to the one given; the room shown with its id.</summary>

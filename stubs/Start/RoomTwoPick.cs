@@ -45,18 +45,7 @@ namespace Start
                 () => Console.WriteLine("the room again: " + RoomSide(room, "_roomSingleDeckDisplayPlayer") + ", the drafted deck "
                     + (RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null ? "kept" : "gone") + "; the draft-again button "
                     + (PrefabBuilder.Get<GameObject>(room, "_twoPickDeckReCreate").activeInHierarchy ? "shown" : "hidden")));
-            if (owner)
-            {
-                OpponentLeftClose(player);
-            }
-            else
-            {
-                // the owner sees the guest back a while before it goes
-                float backAt = 0f;
-                Add(null, () => true, () => backAt = Time.time);
-                Add("a while in the room", () => Time.time - backAt > ROOM_STAY);
-            }
-            RoomLeave(player);
+            RoomEnd(player, owner);
         }
 
         /// <summary>The battle page's room creation of take two: its create button, the take-two battle, the rule dialog's create; the room shown with its id.</summary>
