@@ -45,11 +45,15 @@ namespace Start
         /// over (its wins through, or its battles played) takes its reward box by the page's
         /// button, a run still under way is retired for its box; the rewards, the entries left and
         /// my page, and my page's home. (The steps go into route; those decided as the run goes
-        /// into the way under way.)
+        /// into the way under way.) A side not to win (wins false) lets the other wait first in the
+        /// matching; runOver is done as the run is over, before its end.
         /// </summary>
-        private static void ColosseumBattle(Route way, Route route, Player player, Func<ColosseumUI> page)
+        private static void ColosseumBattle(Route way, Route route, Player player, Func<ColosseumUI> page, bool wins = true, Action<ArenaColosseum> runOver = null)
         {
-            route.Add("tap on the colosseum's battle", () => true, () => player.Tap(PrefabBuilder.Get<NguiObjs>(page(), "BattleBtnObj").buttons[0]));
+            float ready = -1f;
+            route.Add(wins ? "tap on the colosseum's battle" : "tap on the colosseum's battle, the other waiting first",
+                () => wins || Time.time - (ready < 0f ? ready = Time.time : ready) >= ROUND_LOSER_WAIT,
+                () => player.Tap(PrefabBuilder.Get<NguiObjs>(page(), "BattleBtnObj").buttons[0]));
             route.Add("colosseum: matching", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.RankMatch);
             route.Add("colosseum: battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle,
                 () => Console.WriteLine("colosseum: matched, battle " + Wizard.Data.DoMatchingDetail.data.battleId));
@@ -64,22 +68,27 @@ namespace Start
             route.Add("the colosseum's page again", () => IsAt(UIManager.ViewScene.Colosseum) && (colosseum = ColosseumUI.GetInstance()) != null
                 && (colosseum.Step == ColosseumUI.STEP.BATTLE || colosseum.Step == ColosseumUI.STEP.RESULT) && !UIManager.GetInstance().isFading()
                 && !Cute.Toolbox.NetworkManager.isConnect,
-                () => Console.WriteLine("colosseum's page: battles " + string.Join(" ", Wizard.Data.ArenaData.ColosseumData.BattleResultList.ConvertAll(won => won ? "won" : "lost"))
+                () => Console.WriteLine("colosseum's page: round " + Wizard.Data.ArenaData.ColosseumData.Round + " (next " + Wizard.Data.ArenaData.ColosseumData.NextRound + "), battles "
+                    + string.Join(" ", Wizard.Data.ArenaData.ColosseumData.BattleResultList.ConvertAll(won => won ? "won" : "lost"))
                     + " (" + Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count + "/" + Wizard.Data.ArenaData.ColosseumData.BattleMax + ", wins "
                     + Wizard.Data.ArenaData.ColosseumData.WinBattleNum + "); " + PrefabBuilder.Get<UILabel>(colosseum, "_colosseumInfoLabel").text
                     + "; " + PrefabBuilder.Get<UILabel>(colosseum, "_colosseumStatusLabel").text + "; its button: " + PrefabBuilder.Get<NguiObjs>(colosseum, "BattleBtnObj").labels[0].text));
             route.Add(null, () => PrefabBuilder.Get<UIPanel>(colosseum, "MainUIRoot").alpha >= 1f, () =>
             {
                 ArenaColosseum run = Wizard.Data.ArenaData.ColosseumData;
-                int wins = run.WinBattleNum;
-                int losses = run.BattleResultList.Count - wins;
+                int won = run.WinBattleNum;
+                int lost = run.BattleResultList.Count - won;
                 Route next = new Route();
-                if (!run.IsFinish && wins < run.ClearWinNum && losses < run.ClearWinNum && run.BattleResultList.Count < run.BattleMax)
+                if (!run.IsFinish && won < run.ClearWinNum && lost < run.ClearWinNum && run.BattleResultList.Count < run.BattleMax)
                 {
-                    ColosseumBattle(way, next, player, () => colosseum);
+                    ColosseumBattle(way, next, player, () => colosseum, wins, runOver);
                 }
                 else
                 {
+                    if (runOver != null)
+                    {
+                        runOver(run);
+                    }
                     ColosseumEnd(next, player, colosseum);
                 }
                 way.m_Steps.InsertRange(way.m_Next, next.m_Steps);

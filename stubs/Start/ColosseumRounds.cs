@@ -116,59 +116,15 @@ namespace Start
                     + "; battles " + Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count + "/" + Wizard.Data.ArenaData.ColosseumData.BattleMax
                     + ", " + Wizard.Data.ArenaData.ColosseumData.ClearWinNum + " wins go through; " + PrefabBuilder.Get<UILabel>(page, "_colosseumInfoLabel").text
                     + "; " + PrefabBuilder.Get<UILabel>(page, "_colosseumStatusLabel").text));
-            ColosseumRoundBattle(this, this, player, () => page, wins);
-        }
-
-        /// <summary>
-        /// A battle of the round's run: the side to lose lets the other wait first in the matching;
-        /// the battle, its result screen (the banner of the round gone on to) and its retry back
-        /// to the colosseum's page with the run's record; the next battle while neither has the
-        /// wins that go through, else the run's end and its reward box (the other's wins through:
-        /// the run retired). (The steps go into route; those decided as the run goes into the way.)
-        /// </summary>
-        private static void ColosseumRoundBattle(Route way, Route route, Player player, Func<ColosseumUI> page, bool wins)
-        {
-            float ready = -1f;
-            route.Add(wins ? "tap on the colosseum's battle" : "tap on the colosseum's battle, the other waiting first",
-                () => wins || Time.time - (ready < 0f ? ready = Time.time : ready) >= ROUND_LOSER_WAIT,
-                () => player.Tap(PrefabBuilder.Get<NguiObjs>(page(), "BattleBtnObj").buttons[0]));
-            route.Add("colosseum: matching", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.RankMatch);
-            route.Add("colosseum: battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle,
-                () => Console.WriteLine("colosseum: matched, battle " + Wizard.Data.DoMatchingDetail.data.battleId));
-            int played = route.m_Steps.Count;
-            route.PlayBattle(player, UIManager.ViewScene.Colosseum, true);
-            int missions = route.m_Steps.FindIndex(played, step => step.Name == "tap on the result's missions button");
-            Route result = new Route();
-            ColosseumResult(result);
-            route.m_Steps.InsertRange(missions, result.m_Steps);
-            ColosseumUI colosseum = null;
-            route.Add("the colosseum's page again", () => IsAt(UIManager.ViewScene.Colosseum) && (colosseum = page()) != null
-                && (colosseum.Step == ColosseumUI.STEP.BATTLE || colosseum.Step == ColosseumUI.STEP.RESULT) && !UIManager.GetInstance().isFading()
-                && !Cute.Toolbox.NetworkManager.isConnect && PrefabBuilder.Get<UIPanel>(colosseum, "MainUIRoot").alpha >= 1f, () =>
+            ColosseumBattle(this, this, player, () => page, wins, run =>
+            {
+                if (Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null && run.Round == ArenaColosseum.eRound.Round1 && !wins)
                 {
-                    ArenaColosseum run = Wizard.Data.ArenaData.ColosseumData;
-                    int won = run.WinBattleNum;
-                    int lost = run.BattleResultList.Count - won;
-                    Console.WriteLine("colosseum's page: round " + run.Round + ", battles " + string.Join(" ", run.BattleResultList.ConvertAll(w => w ? "won" : "lost"))
-                        + " (wins " + won + "), the run " + (run.IsFinish ? "over" : "goes on") + ", next round " + run.NextRound + "; "
-                        + PrefabBuilder.Get<UILabel>(colosseum, "_colosseumStatusLabel").text + "; its button: " + PrefabBuilder.Get<NguiObjs>(colosseum, "BattleBtnObj").labels[0].text);
-                    Route next = new Route();
-                    if (!run.IsFinish && won < run.ClearWinNum && lost < run.ClearWinNum && run.BattleResultList.Count < run.BattleMax)
-                    {
-                        ColosseumRoundBattle(way, next, player, page, wins);
-                    }
-                    else
-                    {
-                        if (Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null && run.Round == ArenaColosseum.eRound.Round1 && !wins)
-                        {
-                            // the server's client ends the first round once both have gone through
-                            GameServer.Apis.HeldColosseumRound = 2;
-                            Console.WriteLine("the server holds the colosseum's second round");
-                        }
-                        ColosseumEnd(next, player, colosseum);
-                    }
-                    way.m_Steps.InsertRange(way.m_Next, next.m_Steps);
-                });
+                    // the server's client ends the first round once both have gone through
+                    GameServer.Apis.HeldColosseumRound = 2;
+                    Console.WriteLine("the server holds the colosseum's second round");
+                }
+            });
         }
     }
 }
