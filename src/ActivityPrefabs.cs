@@ -19,7 +19,7 @@ public static class ActivityPrefabs
 	/// <summary>
 	/// The friend recruit page: its textures and labels, the close button, the recruit content
 	/// (its tabs, the scrolling grid of the friends to recruit and the row it copies) and the
-	/// missions' content, each knowing the page.
+	/// missions' and the new player's contents, each knowing the page.
 	/// </summary>
 	private static GameObject BuildFriendRecruitActivity()
 	{
@@ -46,6 +46,11 @@ public static class ActivityPrefabs
 		PrefabBuilder.Set(missions, "_parent", page);
 		PrefabBuilder.Fill(missions, 2);
 		PrefabBuilder.Set(page, "_missionContent", missions);
+		// the new player's half: the recruiter's id entered, or the recruiter once bound
+		NtFriendRecruitNewContentUI newContent = PrefabBuilder.Child<NtFriendRecruitNewContentUI>(root, "_newContent");
+		PrefabBuilder.Set(newContent, "_parent", page);
+		PrefabBuilder.Fill(newContent, 2);
+		PrefabBuilder.Set(page, "_newContent", newContent);
 		PrefabBuilder.Fill(page);
 		return root;
 	}

@@ -10,6 +10,7 @@ public class NtFriendRecruitActivity : UIBase
 
     [SerializeField] private NtFriendRecruitActivityContentUI _activityContent;
     [SerializeField] private NtFriendRecruitMissionContentUI _missionContent;
+    [SerializeField] private NtFriendRecruitNewContentUI _newContent;
 
     /// <summary>
     /// 前画面に戻るボタンフラグ
@@ -120,6 +121,7 @@ public class NtFriendRecruitActivity : UIBase
         // Deactivate subview
         _activityContent.gameObject.SetActive(false);
         _missionContent.gameObject.SetActive(false);
+        _newContent.gameObject.SetActive(false);
         // Waiting for this connect is what lets the _isBackToMainScene check below see the result
         // of the failure branch.
         yield return StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, _ =>
@@ -148,6 +150,7 @@ public class NtFriendRecruitActivity : UIBase
             // NewSure.
             _currentUIType = info.SelfType == 3 ? EUIType.OldInvite : EUIType.NewSure;
             _activityContent.InitData(_resourceHandler);
+            _newContent.InitData(_resourceHandler);
 
             // Refresh data
             RefreshUIType(_currentUIType);
@@ -210,6 +213,7 @@ public class NtFriendRecruitActivity : UIBase
         _currentUIType = uiType;
         _missionContent.RefreshUIType(uiType);
         _activityContent.RefreshUIType(uiType);
+        _newContent.RefreshUIType(uiType);
         string txt = Wizard.Data.SystemText.Get("Nt_FriendRecruit_0026");
         switch (uiType)
         {

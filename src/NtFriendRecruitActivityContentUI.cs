@@ -80,7 +80,8 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
 
         _resourceHandler = resourceHandler;
 
-        _inviteTg.value = true;
+        // Only an old player (SelfType 3) starts on the invite tab; a new player's page starts on its own half.
+        _inviteTg.value = info.SelfType == 3;
         _missionTg.value = false;
         _sureTg.value = false;
 

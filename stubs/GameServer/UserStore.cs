@@ -104,6 +104,14 @@ namespace GameServer
         /// <summary>The returning player's event's days (1 on) the user came to my page, and those whose reward was sent.</summary>
         public List<int> BackFlowDays { get; set; } = new List<int>();
         public List<int> BackFlowDaysRewarded { get; set; } = new List<int>();
+        /// <summary>The friend recruit event: the new players asking this old player to recruit them, those it invited and those it recruited.</summary>
+        public List<int> RecruitApplies { get; set; } = new List<int>();
+        public List<int> RecruitInvites { get; set; } = new List<int>();
+        public List<int> Recruited { get; set; } = new List<int>();
+        /// <summary>The old player who recruited this new player (0: none), the recruit gifts bought and the recruit missions rewarded.</summary>
+        public int Recruiter { get; set; }
+        public int RecruitGiftsBought { get; set; }
+        public List<int> RecruitMissionsRewarded { get; set; } = new List<int>();
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
         /// <summary>The quest stage started last is being fought (started, not finished).</summary>
         public bool QuestUnderWay { get; set; }
