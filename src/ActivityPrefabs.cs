@@ -44,6 +44,13 @@ public static class ActivityPrefabs
 		PrefabBuilder.Set(page, "_activityContent", content);
 		NtFriendRecruitMissionContentUI missions = PrefabBuilder.Child<NtFriendRecruitMissionContentUI>(root, "_missionContent");
 		PrefabBuilder.Set(missions, "_parent", page);
+		// the mission's row it copies (a UIBase, which Fill leaves), out of sight
+		GameObject missionOriginals = PrefabBuilder.Child(missions.gameObject, "Originals");
+		missionOriginals.SetActive(false);
+		NtFriendRecruitMissionItem missionItem = PrefabBuilder.Child<NtFriendRecruitMissionItem>(missionOriginals, "_missionItemOri");
+		missionItem.goButtonReward = PrefabBuilder.Button(missionItem.gameObject, "goButtonReward").gameObject;
+		PrefabBuilder.Fill(missionItem);
+		PrefabBuilder.Set(missions, "_missionItemOri", missionItem);
 		PrefabBuilder.Fill(missions, 2);
 		PrefabBuilder.Set(page, "_missionContent", missions);
 		// the new player's half: the recruiter's id entered, or the recruiter once bound
