@@ -39,6 +39,8 @@ public static class ActivityPrefabs
 		NtFriendRecruitItem recruitItem = PrefabBuilder.Child<NtFriendRecruitItem>(originals, "_recruitItem");
 		PrefabBuilder.Fill(recruitItem);
 		PrefabBuilder.Set(content, "_recruitItem", recruitItem.gameObject);
+		PrefabBuilder.Set(content, "_surePlayerOri", RecruitPlayerItem(originals, "_surePlayerOri"));
+		PrefabBuilder.Set(content, "_surePlayerItem", RecruitPlayerItem(content.gameObject, "_surePlayerItem"));
 		PrefabBuilder.Set(content, "_parent", page);
 		PrefabBuilder.Fill(content, 2);
 		PrefabBuilder.Set(page, "_activityContent", content);
@@ -56,10 +58,19 @@ public static class ActivityPrefabs
 		// the new player's half: the recruiter's id entered, or the recruiter once bound
 		NtFriendRecruitNewContentUI newContent = PrefabBuilder.Child<NtFriendRecruitNewContentUI>(root, "_newContent");
 		PrefabBuilder.Set(newContent, "_parent", page);
+		PrefabBuilder.Set(newContent, "_surePlayerItem", RecruitPlayerItem(newContent.gameObject, "_surePlayerItem"));
 		PrefabBuilder.Fill(newContent, 2);
 		PrefabBuilder.Set(page, "_newContent", newContent);
 		PrefabBuilder.Fill(page);
 		return root;
+	}
+
+	/// <summary>A player's row of the recruit page (a UIBase, which Fill leaves): its labels, textures and buttons.</summary>
+	private static NtFriendRecruitPlayerItem RecruitPlayerItem(GameObject parent, string name)
+	{
+		NtFriendRecruitPlayerItem item = PrefabBuilder.Child<NtFriendRecruitPlayerItem>(parent, name);
+		PrefabBuilder.Fill(item);
+		return item;
 	}
 
 	/// <summary>The home's back-flow button: a button that opens the returning player's page.</summary>

@@ -69,7 +69,10 @@ public class NtFriendRecruitActivity : UIBase
     /// </summary>
     public void OnCloseBtnClick()
     {
-        UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
+        // The page loads its data as it first starts, so it is made anew when next opened.
+        var param = new UIManager.ChangeViewSceneParam();
+        param.IsDestroy_CurrentView = true;
+        UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, param);
     }
 
     /// <summary>

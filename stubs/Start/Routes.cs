@@ -126,6 +126,7 @@ namespace Start
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
                 case "friend-recruit": route.FriendRecruit(player); break;
+                case "friend-recruit-pair": route.FriendRecruitPair(player); break;
                 case "my-screens": route.MyScreens(player); break;
                 case "replay":
                     route.Replay(player);
