@@ -50,7 +50,7 @@ namespace Start
         /// Two clients of one server. The first (no RECRUITER_ID), counted an old player by the
         /// server stand-in's setting, prints its id; it accepts the friend request that comes,
         /// then opens its recruit page's requests until the new player's request shows and
-        /// accepts it, and sees it recruited and its mission done. The second, a new player given
+        /// accepts it, sees it recruited and claims the mission done. The second, a new player given
         /// the id, asks the first to be friends, then enters the id on its recruit page's new
         /// player half (again while the other has not yet accepted the friend request), and opens
         /// the page until the first is shown as its recruiter. Both end on my page.
@@ -184,6 +184,17 @@ namespace Start
             AnswerDialog(player, "Nt_FriendRecruit_0017", 1);
             Add(null, () => Wizard.Data.NtFriendRecruitActivityInfo.InviteNum == 1 && !Cute.Toolbox.NetworkManager.isConnect && UIManager.GetInstance().NowOpenDialog == null, () =>
             {
+                TellRecruitPage(page);
+                Console.WriteLine("tap on the missions' tab");
+                player.Tap(PrefabBuilder.Get<UIToggle>(PrefabBuilder.Get<NtFriendRecruitActivityContentUI>(page, "_activityContent"), "_missionTg").transform);
+            });
+            NtFriendRecruitMissionContentUI missions = null;
+            Add("tap on claiming every mission done", () => (missions = PrefabBuilder.Get<NtFriendRecruitMissionContentUI>(page, "_missionContent")).gameObject.activeInHierarchy,
+                () => player.Tap(PrefabBuilder.Get<GameObject>(missions, "_oneKeyBt").transform));
+            // the rewards' dialog (Mail_0021) the player closes as it comes
+            Add(null, () => Wizard.Data.NtFriendRecruitActivityInfo.MissionInfoList.First().Status == 2 && UIManager.GetInstance().NowOpenDialog == null && !Cute.Toolbox.NetworkManager.isConnect, () =>
+            {
+                Console.WriteLine("claimed; crystals " + PlayerStaticData.UserCrystalCount);
                 TellRecruitPage(page);
                 player.Tap(PrefabBuilder.Get<GameObject>(page, "_closeBt").transform);
             });
