@@ -43,6 +43,11 @@ public static class ActivityPrefabs
 		PrefabBuilder.Set(content, "_surePlayerItem", RecruitPlayerItem(content.gameObject, "_surePlayerItem"));
 		PrefabBuilder.Set(content, "_parent", page);
 		PrefabBuilder.Fill(content, 2);
+		// the gift's dialog: a reward's row it copies, its name and number and its image
+		GameObject giftItem = PrefabBuilder.Get<GameObject>(PrefabBuilder.Get<DialogSelectBuyRecruitGift>(content, "_diaGift"), "_giftItem");
+		NguiObjs giftObjs = giftItem.AddComponent<NguiObjs>();
+		giftObjs.labels = new[] { PrefabBuilder.Label(giftItem, "Name"), PrefabBuilder.Label(giftItem, "Number") };
+		giftObjs.textures = new[] { PrefabBuilder.Texture(giftItem, "Icon") };
 		PrefabBuilder.Set(page, "_activityContent", content);
 		NtFriendRecruitMissionContentUI missions = PrefabBuilder.Child<NtFriendRecruitMissionContentUI>(root, "_missionContent");
 		PrefabBuilder.Set(missions, "_parent", page);

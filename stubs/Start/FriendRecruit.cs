@@ -268,9 +268,25 @@ namespace Start
                 else
                 {
                     Console.WriteLine("recruited by " + sure.Name + " (" + sure.ViewerId + "); its row shows " + Text(PrefabBuilder.Get<NtFriendRecruitPlayerItem>(PrefabBuilder.Get<NtFriendRecruitNewContentUI>(page, "_newContent"), "_surePlayerItem"), "FriendName"));
+                    Console.WriteLine("tap on the gift");
+                    player.Tap(PrefabBuilder.Get<GameObject>(PrefabBuilder.Get<NtFriendRecruitActivityContentUI>(page, "_activityContent"), "_giftBtn").transform);
+                    return;
                 }
                 player.Tap(PrefabBuilder.Get<GameObject>(page, "_closeBt").transform);
             });
+            // the gift's dialog: without the crystals its purchase is greyed and does nothing; closed
+            DialogSelectBuyRecruitGift gift = null;
+            Add(null, () => DialogTitled("Nt_recall_dec_002") != null && (gift = DialogTitled("Nt_recall_dec_002").GetComponentInChildren<DialogSelectBuyRecruitGift>()) != null, () =>
+            {
+                GameObject purchase = PrefabBuilder.Get<GameObject>(gift, "_purchaseBtn");
+                Console.WriteLine("the gift's dialog: crystals " + Text(gift, "_haveNum") + ", its price " + Text(gift, "_costNum") + ", rewards "
+                    + string.Join(", ", PrefabBuilder.Get<UIGrid>(gift, "_scrollView").GetComponentsInChildren<NguiObjs>().Select(row => row.labels[0].text + " " + row.labels[1].text))
+                    + "; the purchase " + (UIEventListener.Get(purchase).onClick == null ? "refused (greyed)" : "offered") + ": tap on it, then close");
+                player.Tap(purchase.transform);
+                player.Tap(DialogTitled("Nt_recall_dec_002").transform.Find("CloseButton"));
+            });
+            Add(null, () => UIManager.GetInstance().NowOpenDialog == null && IsAt(UIManager.ViewScene.NtFriendRecruitActivity),
+                () => player.Tap(PrefabBuilder.Get<GameObject>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.NtFriendRecruitActivity), "_closeBt").transform));
         }
     }
 }
