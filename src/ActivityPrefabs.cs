@@ -19,7 +19,7 @@ public static class ActivityPrefabs
 	/// <summary>
 	/// The friend recruit page: its textures and labels, the close button, the recruit content
 	/// (its tabs, the scrolling grid of the friends to recruit and the row it copies) and the
-	/// missions' content, each knowing the page.
+	/// missions' and the new player's contents, each knowing the page.
 	/// </summary>
 	private static GameObject BuildFriendRecruitActivity()
 	{
@@ -39,15 +39,43 @@ public static class ActivityPrefabs
 		NtFriendRecruitItem recruitItem = PrefabBuilder.Child<NtFriendRecruitItem>(originals, "_recruitItem");
 		PrefabBuilder.Fill(recruitItem);
 		PrefabBuilder.Set(content, "_recruitItem", recruitItem.gameObject);
+		PrefabBuilder.Set(content, "_surePlayerOri", RecruitPlayerItem(originals, "_surePlayerOri"));
+		PrefabBuilder.Set(content, "_surePlayerItem", RecruitPlayerItem(content.gameObject, "_surePlayerItem"));
 		PrefabBuilder.Set(content, "_parent", page);
 		PrefabBuilder.Fill(content, 2);
+		// the gift's dialog: a reward's row it copies, its name and number and its image
+		GameObject giftItem = PrefabBuilder.Get<GameObject>(PrefabBuilder.Get<DialogSelectBuyRecruitGift>(content, "_diaGift"), "_giftItem");
+		NguiObjs giftObjs = giftItem.AddComponent<NguiObjs>();
+		giftObjs.labels = new[] { PrefabBuilder.Label(giftItem, "Name"), PrefabBuilder.Label(giftItem, "Number") };
+		giftObjs.textures = new[] { PrefabBuilder.Texture(giftItem, "Icon") };
 		PrefabBuilder.Set(page, "_activityContent", content);
 		NtFriendRecruitMissionContentUI missions = PrefabBuilder.Child<NtFriendRecruitMissionContentUI>(root, "_missionContent");
 		PrefabBuilder.Set(missions, "_parent", page);
+		// the mission's row it copies (a UIBase, which Fill leaves), out of sight
+		GameObject missionOriginals = PrefabBuilder.Child(missions.gameObject, "Originals");
+		missionOriginals.SetActive(false);
+		NtFriendRecruitMissionItem missionItem = PrefabBuilder.Child<NtFriendRecruitMissionItem>(missionOriginals, "_missionItemOri");
+		missionItem.goButtonReward = PrefabBuilder.Button(missionItem.gameObject, "goButtonReward").gameObject;
+		PrefabBuilder.Fill(missionItem);
+		PrefabBuilder.Set(missions, "_missionItemOri", missionItem);
 		PrefabBuilder.Fill(missions, 2);
 		PrefabBuilder.Set(page, "_missionContent", missions);
+		// the new player's half: the recruiter's id entered, or the recruiter once bound
+		NtFriendRecruitNewContentUI newContent = PrefabBuilder.Child<NtFriendRecruitNewContentUI>(root, "_newContent");
+		PrefabBuilder.Set(newContent, "_parent", page);
+		PrefabBuilder.Set(newContent, "_surePlayerItem", RecruitPlayerItem(newContent.gameObject, "_surePlayerItem"));
+		PrefabBuilder.Fill(newContent, 2);
+		PrefabBuilder.Set(page, "_newContent", newContent);
 		PrefabBuilder.Fill(page);
 		return root;
+	}
+
+	/// <summary>A player's row of the recruit page (a UIBase, which Fill leaves): its labels, textures and buttons.</summary>
+	private static NtFriendRecruitPlayerItem RecruitPlayerItem(GameObject parent, string name)
+	{
+		NtFriendRecruitPlayerItem item = PrefabBuilder.Child<NtFriendRecruitPlayerItem>(parent, name);
+		PrefabBuilder.Fill(item);
+		return item;
 	}
 
 	/// <summary>The home's back-flow button: a button that opens the returning player's page.</summary>
