@@ -67,7 +67,7 @@ public static class GatheringPrefabs
 		PrefabBuilder.Set(joiningInfo, "_gatheringSettingDialogPrefab", Part<GatheringSettingDialog>("GatheringSettingDialog", 2));
 		PrefabBuilder.Set(joining, "_infoPrefab", info);
 		PrefabBuilder.Set(joining, "_memberListPrefab", BuildMemberList());
-		PrefabBuilder.Set(joining, "_rankingPrefab", Part<GatheringRanking>("GatheringRanking", 2));
+		PrefabBuilder.Set(joining, "_rankingPrefab", BuildRanking());
 		PrefabBuilder.Set(joining, "_invitePrefab", Part<GatheringInvite>("GatheringInvite", 2));
 		PrefabBuilder.Set(joining, "_tournamentPrefab", Part<GatheringTournament>("GatheringTournament", 2));
 		return joining;
@@ -75,7 +75,7 @@ public static class GatheringPrefabs
 
 	/// <summary>
 	/// The chat category: the chat it copies once the gathering is known (as the guild's), its
-	/// settings with the plate of a message, and the action buttons of each of the gathering's phases.
+	/// settings with the plate of a message (a text or a room offered), and the action buttons of each of the gathering's phases.
 	/// </summary>
 	private static GameObject BuildChat()
 	{
@@ -95,7 +95,10 @@ public static class GatheringPrefabs
 		ChatLogPlate plate = PrefabBuilder.Get<ChatLogPlate>(PrefabBuilder.Get<GatheringChatSettings>(gatheringChat, "_chatSettings"), "_prefabChatLogPlate");
 		ChatLogContentNormalMessage text = PrefabBuilder.Child(plate.gameObject, "NormalMessage").AddComponent<ChatLogContentNormalMessage>();
 		PrefabBuilder.Fill(text, 1);
-		PrefabBuilder.Set(plate, "_contents", new ChatLogContentBase[] { text });
+		// a room offered in the battles' phase, with its join button
+		ChatLogContentRoom room = PrefabBuilder.Child(plate.gameObject, "RoomMessage").AddComponent<ChatLogContentRoom>();
+		PrefabBuilder.Fill(room, 2);
+		PrefabBuilder.Set(plate, "_contents", new ChatLogContentBase[] { text, room });
 		return root;
 	}
 
@@ -116,6 +119,18 @@ public static class GatheringPrefabs
 		GameObject plate = PrefabBuilder.Child(wrap.gameObject, "GatheringMemberPlate");
 		PrefabBuilder.Fill(plate.AddComponent<GatheringMemberPlate>(), 1);
 		PrefabBuilder.Set(list, "_plateOriginal", plate);
+		return root;
+	}
+
+	/// <summary>The ranking: its grid of plates (a player each, with its rank and wins), the plate it copies kept in the grid.</summary>
+	private static GameObject BuildRanking()
+	{
+		GameObject root = Part<GatheringRanking>("GatheringRanking", 2);
+		GatheringRanking ranking = root.GetComponent<GatheringRanking>();
+		Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(ranking, "_rankingPlateOriginal"));
+		GameObject plate = PrefabBuilder.Child(PrefabBuilder.Get<UIGrid>(ranking, "_grid").gameObject, "GatheringRankingPlate");
+		PrefabBuilder.Fill(plate.AddComponent<GatheringRankingPlate>(), 1);
+		PrefabBuilder.Set(ranking, "_rankingPlateOriginal", plate);
 		return root;
 	}
 

@@ -10,8 +10,19 @@ namespace GameServer
 {
     public sealed partial class Apis
     {
-        /// <summary>The client's GatheringInfo.eState: before the gathering's battles.</summary>
+        /// <summary>The client's GatheringInfo.eState: before the gathering's battles, during them, after them.</summary>
         public const int GATHERING_BEFORE_BATTLE = 1;
+        public const int GATHERING_ACTIVE_BATTLE = 2;
+        public const int GATHERING_AFTER_BATTLE = 3;
+        /// <summary>The client's ChatMessageInfo.eMessageType of a room offered in the chat, and of the battles' start.</summary>
+        public const int CHAT_MESSAGE_ROOM_MATCH = 10;
+        public const int CHAT_MESSAGE_GATHERING_BATTLE_START = 16;
+
+        /// <summary>
+        /// The seconds of a gathering's deck-entry period (before its battles) when 0 or more, in
+        /// place of the minutes its owner chose (5 at the least); a run sets it to reach the battles soon.
+        /// </summary>
+        public static int GatheringDeckEntrySeconds { get; set; } = -1;
         /// <summary>The client's NetworkDefine.ServerBattleType.Gathering.</summary>
         public const int BATTLE_TYPE_GATHERING = 5;
         /// <summary>The digits of a gathering's id (the client's GatheringRule.ID_NUMBER_OF_DIGIT).</summary>
@@ -31,6 +42,10 @@ namespace GameServer
             public string Description = "";
             public List<int> Members = new List<int>();
             public List<JsonObject> Messages = new List<JsonObject>();
+            /// <summary>Whether the chat was told that the battles began.</summary>
+            public bool BattleStartTold;
+            /// <summary>The wins of each member in the gathering's room battles, by viewer id.</summary>
+            public Dictionary<int, int> Wins = new Dictionary<int, int>();
         }
 
         private readonly List<GatheringState> _gatherings = new List<GatheringState>();
@@ -46,6 +61,7 @@ namespace GameServer
             _sessionApis["gathering/interrupt"] = InterruptGathering;
             _sessionApis["gathering_chat/post"] = PostGatheringChat;
             _sessionApis["gathering_chat/messages"] = GatheringChatMessages;
+            AddGatheringRoomApis();
         }
 
         /// <summary>The gathering the user holds or is a member of, or null.</summary>
@@ -78,6 +94,7 @@ namespace GameServer
                 }
                 while (_gatherings.Any(g => g.Id == id));
                 long now = Now();
+                long entrySeconds = GatheringDeckEntrySeconds >= 0 ? GatheringDeckEntrySeconds : request.Int("deck_entry_hours") * 60L;
                 GatheringState gathering = new GatheringState
                 {
                     Id = id,
@@ -85,8 +102,8 @@ namespace GameServer
                     IsMasterJoined = request.Int("is_master_joined") == 1,
                     IsDeckEntry = request.Int("is_deck_entry") == 1,
                     MemberLimit = limit,
-                    BeginTime = now + request.Int("deck_entry_hours") * 60L,
-                    EndTime = now + request.Int("deck_entry_hours") * 60L + request.Int("battle_hours") * 3600L,
+                    BeginTime = now + entrySeconds,
+                    EndTime = now + entrySeconds + request.Int("battle_hours") * 3600L,
                     Rules = new JsonObject
                     {
                         ["join_member_limit"] = limit,
@@ -120,7 +137,7 @@ namespace GameServer
             detail["battle_end_time"] = CstText(gathering.EndTime);
             detail["is_battle_finished"] = 0;
             detail["description"] = gathering.Description;
-            detail["status"] = GATHERING_BEFORE_BATTLE;
+            detail["status"] = GatheringPhase(gathering);
             JsonArray members = new JsonArray();
             foreach (User member in gathering.Members.Select(id => _server.Users.Find(id)).Where(m => m != null))
             {
@@ -132,6 +149,29 @@ namespace GameServer
                 ["gathering_config"] = new JsonObject { ["is_deck_entry"] = gathering.IsDeckEntry ? 1 : 0 },
                 ["members"] = members,
             };
+        }
+
+        /// <summary>
+        /// The gathering's phase by its times: before its battles until its begin time, then its
+        /// battles until its end time, then after them. The chat is told once the battles began.
+        /// </summary>
+        public int GatheringPhase(GatheringState gathering)
+        {
+            long now = Now();
+            int phase = now < gathering.BeginTime ? GATHERING_BEFORE_BATTLE : now < gathering.EndTime ? GATHERING_ACTIVE_BATTLE : GATHERING_AFTER_BATTLE;
+            if (phase != GATHERING_BEFORE_BATTLE && !gathering.BattleStartTold)
+            {
+                gathering.BattleStartTold = true;
+                gathering.Messages.Add(new JsonObject
+                {
+                    ["message_id"] = _nextChatMessageId++,
+                    ["viewer_id"] = gathering.MasterViewerId,
+                    ["message_type"] = CHAT_MESSAGE_GATHERING_BATTLE_START,
+                    ["message"] = "",
+                    ["create_time"] = gathering.BeginTime,
+                });
+            }
+            return phase;
         }
 
         /// <summary>A time as the client reads it: China Standard Time, "yyyy-MM-dd HH:mm:ss".</summary>
@@ -256,6 +296,7 @@ namespace GameServer
             List<int> writers;
             lock (_gatherings)
             {
+                GatheringPhase(gathering);
                 foreach (JsonObject message in gathering.Messages)
                 {
                     int id = (int)message["message_id"];

@@ -23,12 +23,19 @@ namespace Start
         /// message and waits for the other's. The member drops out from its plate in the member
         /// list and is back on my page; the owner, the list down to itself again, ends the
         /// gathering from the information's settings and is back on my page too.
+        /// With battles, the gathering's deck-entry period is short (the owner's server stand-in
+        /// told so); after the chat both wait for the gathering's battles to begin and play a room
+        /// battle between them (GatheringBattle), then the member drops out and the owner ends it.
         /// </summary>
-        private void Gathering(Player player)
+        private void Gathering(Player player, bool battles = false)
         {
             // GATHERING_ID: the gathering the second client enters (the first client prints it)
             string gatheringId = Environment.GetEnvironmentVariable("GATHERING_ID");
             bool owner = string.IsNullOrEmpty(gatheringId);
+            if (owner && battles)
+            {
+                GameServer.Apis.GatheringDeckEntrySeconds = GATHERING_DECK_ENTRY_SECONDS;
+            }
             GatheringPanel(player, owner ? "_gatheringCreateButton" : "_gatheringEntryButton");
             if (owner)
             {
@@ -40,6 +47,10 @@ namespace Start
             }
             GatheringMembers(player, count => count == 2, "both in the gathering");
             GatheringChatMessage(player, owner ? GATHERING_OWNER_MESSAGE : GATHERING_MEMBER_MESSAGE, owner ? GATHERING_MEMBER_MESSAGE : GATHERING_OWNER_MESSAGE);
+            if (battles)
+            {
+                GatheringBattle(player, owner);
+            }
             if (owner)
             {
                 GatheringMembers(player, count => count == 1, "the member left");
@@ -52,6 +63,74 @@ namespace Start
             }
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && GatheringScreen() == null,
                 () => Console.WriteLine("my page; in a gathering: " + (Wizard.Data.MyPage.data.GatheringMyPageInfo.IsEntry ? "yes" : "no")));
+        }
+
+        /// <summary>The seconds of the gathering's deck-entry period in the way with battles (the shortest its dialog offers is 5 minutes).</summary>
+        private const int GATHERING_DECK_ENTRY_SECONDS = 75;
+
+        /// <summary>
+        /// The gathering's battles: in the chat, the notice that they began closed (back to my
+        /// page), the gathering entered again from the arena page and shown in its battles. The
+        /// owner taps the chat's room match and, in the gathering's room, chooses its deck and waits
+        /// for the member; the member taps the join button of the room the chat offers and chooses
+        /// its deck. Both ready, the room's battle is played to its result; back in the room, both
+        /// leave it (the member first) for the gathering, whose ranking shows the result.
+        /// </summary>
+        private void GatheringBattle(Player player, bool owner)
+        {
+            AnswerGatheringDialog(player, "the gathering's battles began: close", "ButtonBase/Button1");
+            GatheringPanel(player, "_gatheringButton");
+            GatheringInfo info = null;
+            Add("the gathering in its battles", () => (info = JoinedGathering()) != null && info.State == GatheringInfo.eState.ACTIVE_BATTLE && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("the gathering " + info.Id + ": " + info.State + " from " + info.BattleStartTime + " to " + info.FinishTime));
+            Add("tap on the chat", () => true, () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_chatButton"));
+            if (owner)
+            {
+                GatheringChatSendRoomMatchUI roomMatch = null;
+                Add("tap on the chat's room match", () => (roomMatch = GatheringPart<GatheringChatSendRoomMatchUI>()) != null && Shows(PrefabBuilder.Get<UIButton>(roomMatch, "_buttonRoomMatch"))
+                    && GatheringPart<Chat>() != null && GatheringPart<Chat>().transform.localPosition == Vector3.zero && !Cute.Toolbox.NetworkManager.isConnect,
+                    () => player.Tap(roomMatch, "_buttonRoomMatch"));
+            }
+            else
+            {
+                ChatLogContentRoom offered = null;
+                Add("tap on the join button of the room the chat offers", () => (offered = GatheringPart<ChatLogContentRoom>()) != null && Shows(PrefabBuilder.Get<UIButton>(offered, "_btnJoinRoomVisitor"))
+                    && !Cute.Toolbox.NetworkManager.isConnect,
+                    () => player.Tap(offered, "_btnJoinRoomVisitor"));
+            }
+            Wizard.RoomMatch.RoomBase room = null;
+            Add("the gathering's room", () => IsAt(UIManager.ViewScene.Room) && (room = Wizard.RoomMatch.RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("the gathering's room " + Wizard.RoomMatch.RoomBase.ConnectController.RoomID + (room.IsGathering ? " (the gathering's)" : "")));
+            RoomDeck(player);
+            if (owner)
+            {
+                Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && Wizard.RoomMatch.RoomBase.GetInstance().IsExistOppo,
+                    () => Console.WriteLine("the room's opponent: " + RoomSide(Wizard.RoomMatch.RoomBase.GetInstance(), "_roomSingleDeckDisplayEnemy")));
+            }
+            RoomReady(player);
+            Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
+            RoomBattlePlay();
+            Add("the room again", () => IsAt(UIManager.ViewScene.Room) && (room = Wizard.RoomMatch.RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("the room again: " + RoomSide(room, "_roomSingleDeckDisplayPlayer")));
+            if (owner)
+            {
+                OpponentLeftClose(player);
+            }
+            else
+            {
+                float backAt = 0f;
+                Add(null, () => true, () => backAt = Time.time);
+                Add("a while in the room", () => Time.time - backAt > ROOM_STAY);
+            }
+            Add(null, () => IsAt(UIManager.ViewScene.Room) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
+            DialogBase leave = null;
+            Add("leave the room", () => (leave = WaitingDialog()) != null, () => player.Tap(leave.transform.Find("ButtonBase/Button1")));
+            Add("the gathering again", () => JoinedGathering() != null && !Wizard.RoomMatch.RoomBase.IsConnectControllerActive() && UIManager.GetInstance().NowOpenDialog == null);
+            GatheringRanking ranking = null;
+            Add("tap on the ranking", () => true, () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_rankingButton"));
+            Add("the ranking", () => (ranking = GatheringPart<GatheringRanking>()) != null && ranking.GetComponentsInChildren<GatheringRankingPlate>().Length > 0 && !Cute.Toolbox.NetworkManager.isConnect,
+                () => Console.WriteLine("the gathering's ranking: " + string.Join(", ", Array.ConvertAll(ranking.GetComponentsInChildren<GatheringRankingPlate>(),
+                    plate => PrefabBuilder.Get<UILabel>(plate, "_ranking").text + ". " + PrefabBuilder.Get<UILabel>(plate, "_labelMemberName").text + " " + PrefabBuilder.Get<UILabel>(plate, "_winCount").text))));
         }
 
         /// <summary>The arena page's convention panel, the gathering's choice where the official conventions are offered too, then the button named.</summary>

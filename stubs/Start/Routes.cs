@@ -119,6 +119,7 @@ namespace Start
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
                 case "gathering": route.Gathering(player); break;
+                case "gathering-battle": route.Gathering(player, true); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "activities": route.Activities(player); break;
                 case "my-screens": route.MyScreens(player); break;

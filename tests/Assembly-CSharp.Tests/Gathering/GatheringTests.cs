@@ -4,6 +4,7 @@ using Cute;
 using GameServer;
 using UnityEngine;
 using Wizard;
+using Wizard.RoomMatch;
 using Wizard.Tests.Screens;
 using Xunit;
 
@@ -70,6 +71,64 @@ namespace Wizard.Tests.Gathering
             _session.SignInAs(third);
             _session.Connect(entry);
             Assert.NotEmpty(_session.ErrorCodes);
+        }
+
+        [Fact]
+        public void AGatheringPastItsDeckEntryPeriodIsInItsBattlesItsOwnersRoomEnteredByAMemberWhoseWinThereHeadsItsRanking()
+        {
+            GameServer.Apis.GatheringDeckEntrySeconds = 0;
+            SystemText texts = Wizard.Data.SystemText;
+            Format format = Wizard.Data.CurrentFormat;
+            Wizard.Data.SystemText = new SystemText();
+            try
+            {
+                GatheringRule rule = new GatheringRule();
+                rule.LoadFromPlayerPrefs();
+                GatheringCreateTask create = new GatheringCreateTask();
+                create.SetParameter(rule, null);
+                _session.ConnectOk(create);
+                GatheringInfo made = SelfInfo(_session.User);
+                Assert.Equal(GatheringInfo.eState.ACTIVE_BATTLE, made.State);
+                GameServer.User second = _session.Server.Users.SignUp("gathering-second", u => u.Name = "Second");
+                _session.SignInAs(second);
+                GatheringEntryTask entry = new GatheringEntryTask();
+                entry.SetParameter(made.Id);
+                _session.ConnectOk(entry);
+
+                // the owner's room, from the chat's room match, with the gathering's rules
+                SelfInfo(_session.User);
+                RoomConnectController.InitializeParameter param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.OWNER, made.Rule.BattleParameterInstance, "");
+                param.IsGathering = true;
+                RoomConnectController room = new RoomConnectController(param);
+                _session.ConnectOk(new GatheringRoomCreateRoomTask(room));
+
+                // the member enters it by its id
+                SelfInfo(second);
+                GatheringRoomEnterRoomTask enter = new GatheringRoomEnterRoomTask();
+                enter.SetParameter(room.RoomID);
+                _session.ConnectOk(enter);
+                Assert.Equal(room.RoomID, enter.RoomId);
+
+                // the member's win there heads the gathering's ranking
+                RoomBattleFinishTask finish = new RoomBattleFinishTask(false, true);
+                finish.SettingFinishBattleParameter(1, 6, 0, 0, 1, 0);
+                _session.ConnectOk(finish);
+                SelfInfo(_session.User);
+                GatheringRankingTask ranking = new GatheringRankingTask();
+                _session.ConnectOk(ranking);
+                GatheringRankingTask.RankingUserInfo first = Assert.Single(ranking.RankingList);
+                Assert.Equal(second.ViewerId, first.gatheringUserInfo.ViewerId);
+                Assert.Equal(1, first.Order);
+                Assert.Equal(1, first.WinCount);
+            }
+            finally
+            {
+                GameServer.Apis.GatheringDeckEntrySeconds = -1;
+                Wizard.RoomMatch.RoomBase.ConnectController = null;
+                Wizard.Data.RoomMatchFinish.data = null;
+                Wizard.Data.SystemText = texts;
+                Wizard.Data.CurrentFormat = format;
+            }
         }
     }
 }
