@@ -70,7 +70,7 @@ namespace Start
 
         /// <summary>
         /// The gathering's battles: in the chat, the notice that they began closed (back to my
-        /// page), the gathering entered again from the arena page and shown in its battles. The
+        /// page, where the arena page offers the gathering joined), the gathering entered again and shown in its battles. The
         /// owner taps the chat's room match and, in the gathering's room, chooses its deck and waits
         /// for the member; the member taps the join button of the room the chat offers and chooses
         /// its deck. Both ready, the room's battle is played to its result; back in the room, both
@@ -79,7 +79,26 @@ namespace Start
         private void GatheringBattle(Player player, bool owner)
         {
             AnswerGatheringDialog(player, "the gathering's battles began: close", "ButtonBase/Button1");
-            GatheringPanel(player, "_gatheringButton");
+            MyPageItemArena arena = null;
+            // the arena page opens on the menu of the gathering joined
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete, () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Arena));
+            float tappedAt = -GATHERING_LOOK;
+            // the button shows while the menu comes in; tapped again every few seconds until the gathering shows
+            Add("tap on the arena page's button to the gathering", () =>
+            {
+                if (IsAt(UIManager.ViewScene.Gathering))
+                {
+                    return true;
+                }
+                if (IsAt(UIManager.ViewScene.MyPage) && (arena = ArenaPage()) != null && PrefabBuilder.Get<GameObject>(arena, "_gatheringRunnninRoot").activeInHierarchy
+                    && Shows(PrefabBuilder.Get<UIButton>(arena, "_moveGatheringPageButton"))
+                    && !UIManager.GetInstance().IsLocked() && Time.time - tappedAt >= GATHERING_LOOK)
+                {
+                    tappedAt = Time.time;
+                    player.Tap(arena, "_moveGatheringPageButton");
+                }
+                return false;
+            });
             GatheringInfo info = null;
             Add("the gathering in its battles", () => (info = JoinedGathering()) != null && info.State == GatheringInfo.eState.ACTIVE_BATTLE && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("the gathering " + info.Id + ": " + info.State + " from " + info.BattleStartTime + " to " + info.FinishTime));
