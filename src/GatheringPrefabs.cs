@@ -92,7 +92,14 @@ public static class GatheringPrefabs
 		PrefabBuilder.Set(sendDeck, "_prefabDeckDecisionUI", PracticePrefabs.BuildDeckDecision().GetComponent<DeckDecisionUI>());
 		// the deck list's detail dialog is a prefab the list copies: kept inactive, not woken with the chat
 		PrefabBuilder.Get<NtDeckDetailDialog>(PrefabBuilder.Get<GatheringChatDeckList>(gatheringChat, "_gatheringDeckListUI"), "_deckDetailDialogPrefab").gameObject.SetActive(false);
-		ChatLogPlate plate = PrefabBuilder.Get<ChatLogPlate>(PrefabBuilder.Get<GatheringChatSettings>(gatheringChat, "_chatSettings"), "_prefabChatLogPlate");
+		GatheringChatSettings settings = PrefabBuilder.Get<GatheringChatSettings>(gatheringChat, "_chatSettings");
+		// the settings name the chat's own room match buttons
+		foreach (string field in new[] { "_sendRoomMatchUI", "_autoJoinRoomMatchUI" })
+		{
+			Object.DestroyImmediate(PrefabBuilder.Get<MonoBehaviour>(settings, field).gameObject);
+			PrefabBuilder.Set(settings, field, PrefabBuilder.Get<MonoBehaviour>(gatheringChat, field));
+		}
+		ChatLogPlate plate = PrefabBuilder.Get<ChatLogPlate>(settings, "_prefabChatLogPlate");
 		ChatLogContentNormalMessage text = PrefabBuilder.Child(plate.gameObject, "NormalMessage").AddComponent<ChatLogContentNormalMessage>();
 		PrefabBuilder.Fill(text, 1);
 		// a room offered in the battles' phase, with its join button

@@ -101,6 +101,10 @@ public static class RoomPrefabs
 		GameObject enemy = PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("EnemyDisplay");
 		PrefabBuilder.Set(enemy.GetComponent<RoomSingleDeckPlayerDisplay>(), "_isEnemy", true);
 		PrefabBuilder.Set(room, "_enemyDisplayPrefab", enemy);
+		// a convention's or gathering's room shows the opponent on a display of its own, built alike
+		GameObject conventionEnemy = PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("ConventionEnemyDisplay");
+		PrefabBuilder.Set(conventionEnemy.GetComponent<RoomSingleDeckPlayerDisplay>(), "_isEnemy", true);
+		PrefabBuilder.Set(room, "_conventionEnemyDisplayPrefab", conventionEnemy);
 		PrefabBuilder.Set(room, "_CardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>().gameObject);
 		PrefabBuilder.Set(room, "_DeckViewPrefab", ShopPrefabs.BuildPart<UICardList>().gameObject);
 		// the ready and cancel buttons, and the deck button, are buttons with their labels

@@ -174,6 +174,22 @@ namespace GameServer
             return phase;
         }
 
+        /// <summary>My page's word of the user's gathering: whether the user is in one, and its times and deck entry.</summary>
+        private JsonObject GatheringMyPageInfo(User user)
+        {
+            GatheringState gathering = GatheringOf(user);
+            JsonObject info = new JsonObject { ["is_entry"] = gathering != null ? 1 : 0, ["has_invite"] = 0 };
+            if (gathering != null)
+            {
+                info["is_deck_entry"] = gathering.IsDeckEntry ? 1 : 0;
+                info["deck_entry_end_time"] = CstText(gathering.BeginTime);
+                info["begin_time"] = CstText(gathering.BeginTime);
+                info["end_time"] = CstText(gathering.EndTime);
+                info["is_battle_finished"] = 0;
+            }
+            return info;
+        }
+
         /// <summary>A time as the client reads it: China Standard Time, "yyyy-MM-dd HH:mm:ss".</summary>
         private static string CstText(long unixSeconds)
         {

@@ -111,6 +111,7 @@ namespace GameServer
             JsonObject gathering = new JsonObject();
             gathering["matching_established_message"] = "";
             data["gathering_notification"] = gathering;
+            data["gathering_info"] = GatheringMyPageInfo(user);
             return Result(OK, user, data);
         }
 

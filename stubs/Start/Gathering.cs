@@ -80,22 +80,31 @@ namespace Start
         {
             AnswerGatheringDialog(player, "the gathering's battles began: close", "ButtonBase/Button1");
             MyPageItemArena arena = null;
-            // the arena page opens on the menu of the gathering joined
-            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete, () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Arena));
+            // my page's arena page opens on the menu of the gathering joined (else its convention
+            // card and gathering button lead there); its button to the gathering, tapped every few seconds until it shows
             float tappedAt = -GATHERING_LOOK;
-            // the button shows while the menu comes in; tapped again every few seconds until the gathering shows
             Add("tap on the arena page's button to the gathering", () =>
             {
                 if (IsAt(UIManager.ViewScene.Gathering))
                 {
                     return true;
                 }
-                if (IsAt(UIManager.ViewScene.MyPage) && (arena = ArenaPage()) != null && PrefabBuilder.Get<GameObject>(arena, "_gatheringRunnninRoot").activeInHierarchy
-                    && Shows(PrefabBuilder.Get<UIButton>(arena, "_moveGatheringPageButton"))
-                    && !UIManager.GetInstance().IsLocked() && Time.time - tappedAt >= GATHERING_LOOK)
+                if (!IsAt(UIManager.ViewScene.MyPage) || (arena = ArenaPage()) == null || Time.time - tappedAt < GATHERING_LOOK)
                 {
-                    tappedAt = Time.time;
+                    return false;
+                }
+                tappedAt = Time.time;
+                if (PrefabBuilder.Get<GameObject>(arena, "_gatheringRunnninRoot").activeInHierarchy)
+                {
                     player.Tap(arena, "_moveGatheringPageButton");
+                }
+                else if (Shows(PrefabBuilder.Get<UIButton>(arena, "_gatheringButton")) && PrefabBuilder.Get<GameObject>(arena, "_conventionModeSelectRoot").activeInHierarchy)
+                {
+                    player.Tap(arena, "_gatheringButton");
+                }
+                else if (Shows(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel")) && !PrefabBuilder.Get<MyPageCardPanelAnimation>(arena, "_cardMove").IsCardMoving)
+                {
+                    player.Tap(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel").transform);
                 }
                 return false;
             });
@@ -106,14 +115,15 @@ namespace Start
             if (owner)
             {
                 GatheringChatSendRoomMatchUI roomMatch = null;
-                Add("tap on the chat's room match", () => (roomMatch = GatheringPart<GatheringChatSendRoomMatchUI>()) != null && Shows(PrefabBuilder.Get<UIButton>(roomMatch, "_buttonRoomMatch"))
+                Add("tap on the chat's room match", () => GatheringPart<GatheringChat>() != null && (roomMatch = PrefabBuilder.Get<GatheringChatSendRoomMatchUI>(GatheringPart<GatheringChat>(), "_sendRoomMatchUI")) != null && Shows(PrefabBuilder.Get<UIButton>(roomMatch, "_buttonRoomMatch"))
                     && GatheringPart<Chat>() != null && GatheringPart<Chat>().transform.localPosition == Vector3.zero && !Cute.Toolbox.NetworkManager.isConnect,
                     () => player.Tap(roomMatch, "_buttonRoomMatch"));
             }
             else
             {
                 ChatLogContentRoom offered = null;
-                Add("tap on the join button of the room the chat offers", () => (offered = GatheringPart<ChatLogContentRoom>()) != null && Shows(PrefabBuilder.Get<UIButton>(offered, "_btnJoinRoomVisitor"))
+                Add("tap on the join button of the room the chat offers", () => UnityEngine.Object.FindObjectOfType<ChatLogUI>() != null
+                    && (offered = Array.Find(UnityEngine.Object.FindObjectOfType<ChatLogUI>().GetComponentsInChildren<ChatLogContentRoom>(), c => Shows(PrefabBuilder.Get<UIButton>(c, "_btnJoinRoomVisitor")))) != null
                     && !Cute.Toolbox.NetworkManager.isConnect,
                     () => player.Tap(offered, "_btnJoinRoomVisitor"));
             }
