@@ -22,6 +22,26 @@ namespace GameServer
             _sessionApis["gathering_room_battle/do_matching"] = (request, user) => DoMatching(request, user, "open_room_battle");
             _sessionApis["gathering_room_battle/finish"] = FinishGatheringBattle;
             _sessionApis["gathering/ranking"] = GatheringRanking;
+            _sessionApis["gathering/deck_list"] = GatheringDeckList;
+        }
+
+        /// <summary>gathering/deck_list: the decks the user may play in its gathering's rooms: its own of the gathering's format, and the default decks.</summary>
+        private JsonObject GatheringDeckList(Request request, User user)
+        {
+            GatheringState gathering = GatheringOf(user);
+            if (gathering == null)
+            {
+                return Result(INVALID_PARAMETER, user, null);
+            }
+            int format = (int)gathering.Rules["deck_format"];
+            JsonObject data = new JsonObject
+            {
+                ["deck_format"] = format,
+                ["deck_list"] = DeckRows(user, format),
+                ["trial_deck_list"] = new JsonArray(),
+                ["default_deck_list"] = DefaultDecks(),
+            };
+            return Result(OK, user, data);
         }
 
         /// <summary>

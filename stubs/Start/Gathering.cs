@@ -71,10 +71,9 @@ namespace Start
         /// <summary>
         /// The gathering's battles: in the chat, the notice that they began closed (back to my
         /// page, where the arena page offers the gathering joined), the gathering entered again and shown in its battles. The
-        /// owner taps the chat's room match and, in the gathering's room, chooses its deck and waits
-        /// for the member; the member taps the join button of the room the chat offers and chooses
-        /// its deck. Both ready, the room's battle is played to its result; back in the room, both
-        /// leave it (the member first) for the gathering, whose ranking shows the result.
+        /// owner taps the chat's room match and, in the gathering's room, waits for the member; the
+        /// member taps the join button of the room the chat offers. Both leave the room (the member
+        /// first) for the gathering, whose ranking is shown (of no battle yet: see below).
         /// </summary>
         private void GatheringBattle(Player player, bool owner)
         {
@@ -130,26 +129,20 @@ namespace Start
             Wizard.RoomMatch.RoomBase room = null;
             Add("the gathering's room", () => IsAt(UIManager.ViewScene.Room) && (room = Wizard.RoomMatch.RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("the gathering's room " + Wizard.RoomMatch.RoomBase.ConnectController.RoomID + (room.IsGathering ? " (the gathering's)" : "")));
-            RoomDeck(player);
+            // A gathering's room plays its members' own decks only (RoomBo1UI: an empty list of
+            // them ends the room), and the new players of this way own none: the room's battle is
+            // not played here (the server stand-in serves its deck, matching, finish and ranking).
             if (owner)
             {
                 Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && Wizard.RoomMatch.RoomBase.GetInstance().IsExistOppo,
                     () => Console.WriteLine("the room's opponent: " + RoomSide(Wizard.RoomMatch.RoomBase.GetInstance(), "_roomSingleDeckDisplayEnemy")));
-            }
-            RoomReady(player);
-            Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
-            RoomBattlePlay();
-            Add("the room again", () => IsAt(UIManager.ViewScene.Room) && (room = Wizard.RoomMatch.RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
-                () => Console.WriteLine("the room again: " + RoomSide(room, "_roomSingleDeckDisplayPlayer")));
-            if (owner)
-            {
                 OpponentLeftClose(player);
             }
             else
             {
-                float backAt = 0f;
-                Add(null, () => true, () => backAt = Time.time);
-                Add("a while in the room", () => Time.time - backAt > ROOM_STAY);
+                float enteredAt = 0f;
+                Add(null, () => true, () => enteredAt = Time.time);
+                Add("a while in the room", () => Time.time - enteredAt > ROOM_STAY);
             }
             Add(null, () => IsAt(UIManager.ViewScene.Room) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
             DialogBase leave = null;
@@ -157,8 +150,8 @@ namespace Start
             Add("the gathering again", () => JoinedGathering() != null && !Wizard.RoomMatch.RoomBase.IsConnectControllerActive() && UIManager.GetInstance().NowOpenDialog == null);
             GatheringRanking ranking = null;
             Add("tap on the ranking", () => true, () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_rankingButton"));
-            Add("the ranking", () => (ranking = GatheringPart<GatheringRanking>()) != null && ranking.GetComponentsInChildren<GatheringRankingPlate>().Length > 0 && !Cute.Toolbox.NetworkManager.isConnect,
-                () => Console.WriteLine("the gathering's ranking: " + string.Join(", ", Array.ConvertAll(ranking.GetComponentsInChildren<GatheringRankingPlate>(),
+            Add("the ranking", () => (ranking = GatheringPart<GatheringRanking>()) != null && PrefabBuilder.Get<GameObject>(ranking, "_rootObject").activeInHierarchy && !Cute.Toolbox.NetworkManager.isConnect,
+                () => Console.WriteLine("the gathering's ranking: " + ranking.GetComponentsInChildren<GatheringRankingPlate>().Length + " players; " + string.Join(", ", Array.ConvertAll(ranking.GetComponentsInChildren<GatheringRankingPlate>(),
                     plate => PrefabBuilder.Get<UILabel>(plate, "_ranking").text + ". " + PrefabBuilder.Get<UILabel>(plate, "_labelMemberName").text + " " + PrefabBuilder.Get<UILabel>(plate, "_winCount").text))));
         }
 
@@ -221,8 +214,7 @@ namespace Start
                 player.Tap(dialog.transform.Find("ButtonBase/Button1"));
             });
             GatheringInfo info = null;
-            float dbg = 0f;
-            Add("the gathering shows", () => { if (Time.time - dbg > 5f) { dbg = Time.time; UIManager u = UIManager.GetInstance(); Gathering g = u.GetUIBase(UIManager.ViewScene.Gathering) as Gathering; Console.WriteLine("DEBUG scene " + u.GetCurrentScene() + " locked " + u.IsLocked() + " fading " + u.isFading() + " dialog " + u.NowOpenDialog + " view " + g + (g != null ? " joining " + PrefabBuilder.Get<GatheringJoining>(g, "_joiningRoot").gameObject.activeInHierarchy + " entry " + PrefabBuilder.Get<GatheringEntry>(g, "_entryRoot").gameObject.activeInHierarchy : "")); } return (info = JoinedGathering()) != null; },
+            Add("the gathering shows", () => (info = JoinedGathering()) != null,
                 () => Console.WriteLine("in the gathering " + info.Id + "; " + info.Role + ", " + info.State));
         }
 
