@@ -321,7 +321,8 @@ namespace GameServer
                         messages.Add(message.DeepClone());
                     }
                 }
-                writers = gathering.Members.Append(gathering.MasterViewerId).Distinct().ToList();
+                // the members, and whoever wrote the messages (a member who left since too)
+                writers = gathering.Members.Append(gathering.MasterViewerId).Concat(gathering.Messages.Select(m => (int)m["viewer_id"])).Distinct().ToList();
             }
             JsonArray users = new JsonArray();
             foreach (User member in writers.Select(id => _server.Users.Find(id)).Where(m => m != null))
