@@ -134,7 +134,8 @@ namespace Start
             // not played here (the server stand-in serves its deck, matching, finish and ranking).
             if (owner)
             {
-                Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && Wizard.RoomMatch.RoomBase.GetInstance().IsExistOppo,
+                // the member came (or, come and gone already, the notice that it left waits)
+                Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && (Wizard.RoomMatch.RoomBase.GetInstance().IsExistOppo || WaitingDialog() != null),
                     () => Console.WriteLine("the room's opponent: " + RoomSide(Wizard.RoomMatch.RoomBase.GetInstance(), "_roomSingleDeckDisplayEnemy")));
                 OpponentLeftClose(player);
             }
