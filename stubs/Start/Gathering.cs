@@ -23,12 +23,19 @@ namespace Start
         /// message and waits for the other's. The member drops out from its plate in the member
         /// list and is back on my page; the owner, the list down to itself again, ends the
         /// gathering from the information's settings and is back on my page too.
+        /// With battles, the gathering's deck-entry period is short (the owner's server stand-in
+        /// told so); after the chat both wait for the gathering's battles to begin and play a room
+        /// battle between them (GatheringBattle), then the member drops out and the owner ends it.
         /// </summary>
-        private void Gathering(Player player)
+        private void Gathering(Player player, bool battles = false)
         {
             // GATHERING_ID: the gathering the second client enters (the first client prints it)
             string gatheringId = Environment.GetEnvironmentVariable("GATHERING_ID");
             bool owner = string.IsNullOrEmpty(gatheringId);
+            if (owner && battles)
+            {
+                GameServer.Apis.GatheringDeckEntrySeconds = GATHERING_DECK_ENTRY_SECONDS;
+            }
             GatheringPanel(player, owner ? "_gatheringCreateButton" : "_gatheringEntryButton");
             if (owner)
             {
@@ -40,6 +47,10 @@ namespace Start
             }
             GatheringMembers(player, count => count == 2, "both in the gathering");
             GatheringChatMessage(player, owner ? GATHERING_OWNER_MESSAGE : GATHERING_MEMBER_MESSAGE, owner ? GATHERING_MEMBER_MESSAGE : GATHERING_OWNER_MESSAGE);
+            if (battles)
+            {
+                GatheringBattle(player, owner);
+            }
             if (owner)
             {
                 GatheringMembers(player, count => count == 1, "the member left");
@@ -52,6 +63,97 @@ namespace Start
             }
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && GatheringScreen() == null,
                 () => Console.WriteLine("my page; in a gathering: " + (Wizard.Data.MyPage.data.GatheringMyPageInfo.IsEntry ? "yes" : "no")));
+        }
+
+        /// <summary>The seconds of the gathering's deck-entry period in the way with battles (the shortest its dialog offers is 5 minutes).</summary>
+        private const int GATHERING_DECK_ENTRY_SECONDS = 75;
+
+        /// <summary>
+        /// The gathering's battles: in the chat, the notice that they began closed (back to my
+        /// page, where the arena page offers the gathering joined), the gathering entered again and shown in its battles. The
+        /// owner taps the chat's room match and, in the gathering's room, waits for the member; the
+        /// member taps the join button of the room the chat offers. Both leave the room (the member
+        /// first) for the gathering, whose ranking is shown (of no battle yet: see below).
+        /// </summary>
+        private void GatheringBattle(Player player, bool owner)
+        {
+            AnswerGatheringDialog(player, "the gathering's battles began: close", "ButtonBase/Button1");
+            MyPageItemArena arena = null;
+            // my page's arena page opens on the menu of the gathering joined (else its convention
+            // card and gathering button lead there); its button to the gathering, tapped every few seconds until it shows
+            float tappedAt = -GATHERING_LOOK;
+            Add("tap on the arena page's button to the gathering", () =>
+            {
+                if (IsAt(UIManager.ViewScene.Gathering))
+                {
+                    return true;
+                }
+                if (!IsAt(UIManager.ViewScene.MyPage) || (arena = ArenaPage()) == null || Time.time - tappedAt < GATHERING_LOOK)
+                {
+                    return false;
+                }
+                tappedAt = Time.time;
+                if (PrefabBuilder.Get<GameObject>(arena, "_gatheringRunnninRoot").activeInHierarchy)
+                {
+                    player.Tap(arena, "_moveGatheringPageButton");
+                }
+                else if (Shows(PrefabBuilder.Get<UIButton>(arena, "_gatheringButton")) && PrefabBuilder.Get<GameObject>(arena, "_conventionModeSelectRoot").activeInHierarchy)
+                {
+                    player.Tap(arena, "_gatheringButton");
+                }
+                else if (Shows(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel")) && !PrefabBuilder.Get<MyPageCardPanelAnimation>(arena, "_cardMove").IsCardMoving)
+                {
+                    player.Tap(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel").transform);
+                }
+                return false;
+            });
+            GatheringInfo info = null;
+            Add("the gathering in its battles", () => (info = JoinedGathering()) != null && info.State == GatheringInfo.eState.ACTIVE_BATTLE && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("the gathering " + info.Id + ": " + info.State + " from " + info.BattleStartTime + " to " + info.FinishTime));
+            Add("tap on the chat", () => true, () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_chatButton"));
+            if (owner)
+            {
+                GatheringChatSendRoomMatchUI roomMatch = null;
+                Add("tap on the chat's room match", () => GatheringPart<GatheringChat>() != null && (roomMatch = PrefabBuilder.Get<GatheringChatSendRoomMatchUI>(GatheringPart<GatheringChat>(), "_sendRoomMatchUI")) != null && Shows(PrefabBuilder.Get<UIButton>(roomMatch, "_buttonRoomMatch"))
+                    && GatheringPart<Chat>() != null && GatheringPart<Chat>().transform.localPosition == Vector3.zero && !Cute.Toolbox.NetworkManager.isConnect,
+                    () => player.Tap(roomMatch, "_buttonRoomMatch"));
+            }
+            else
+            {
+                ChatLogContentRoom offered = null;
+                Add("tap on the join button of the room the chat offers", () => UnityEngine.Object.FindObjectOfType<ChatLogUI>() != null
+                    && (offered = Array.Find(UnityEngine.Object.FindObjectOfType<ChatLogUI>().GetComponentsInChildren<ChatLogContentRoom>(), c => Shows(PrefabBuilder.Get<UIButton>(c, "_btnJoinRoomVisitor")))) != null
+                    && !Cute.Toolbox.NetworkManager.isConnect,
+                    () => player.Tap(offered, "_btnJoinRoomVisitor"));
+            }
+            Wizard.RoomMatch.RoomBase room = null;
+            Add("the gathering's room", () => IsAt(UIManager.ViewScene.Room) && (room = Wizard.RoomMatch.RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("the gathering's room " + Wizard.RoomMatch.RoomBase.ConnectController.RoomID + (room.IsGathering ? " (the gathering's)" : "")));
+            // A gathering's room plays its members' own decks only (RoomBo1UI: an empty list of
+            // them ends the room), and the new players of this way own none: the room's battle is
+            // not played here (the server stand-in serves its deck, matching, finish and ranking).
+            if (owner)
+            {
+                // the member came (or, come and gone already, the notice that it left waits)
+                Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && (Wizard.RoomMatch.RoomBase.GetInstance().IsExistOppo || WaitingDialog() != null),
+                    () => Console.WriteLine("the room's opponent: " + RoomSide(Wizard.RoomMatch.RoomBase.GetInstance(), "_roomSingleDeckDisplayEnemy")));
+                OpponentLeftClose(player);
+            }
+            else
+            {
+                float enteredAt = 0f;
+                Add(null, () => true, () => enteredAt = Time.time);
+                Add("a while in the room", () => Time.time - enteredAt > ROOM_STAY);
+            }
+            Add(null, () => IsAt(UIManager.ViewScene.Room) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
+            DialogBase leave = null;
+            Add("leave the room", () => (leave = WaitingDialog()) != null, () => player.Tap(leave.transform.Find("ButtonBase/Button1")));
+            Add("the gathering again", () => JoinedGathering() != null && !Wizard.RoomMatch.RoomBase.IsConnectControllerActive() && UIManager.GetInstance().NowOpenDialog == null);
+            GatheringRanking ranking = null;
+            Add("tap on the ranking", () => true, () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_rankingButton"));
+            Add("the ranking", () => (ranking = GatheringPart<GatheringRanking>()) != null && PrefabBuilder.Get<GameObject>(ranking, "_rootObject").activeInHierarchy && !Cute.Toolbox.NetworkManager.isConnect,
+                () => Console.WriteLine("the gathering's ranking: " + ranking.GetComponentsInChildren<GatheringRankingPlate>().Length + " players; " + string.Join(", ", Array.ConvertAll(ranking.GetComponentsInChildren<GatheringRankingPlate>(),
+                    plate => PrefabBuilder.Get<UILabel>(plate, "_ranking").text + ". " + PrefabBuilder.Get<UILabel>(plate, "_labelMemberName").text + " " + PrefabBuilder.Get<UILabel>(plate, "_winCount").text))));
         }
 
         /// <summary>The arena page's convention panel, the gathering's choice where the official conventions are offered too, then the button named.</summary>
@@ -113,8 +215,7 @@ namespace Start
                 player.Tap(dialog.transform.Find("ButtonBase/Button1"));
             });
             GatheringInfo info = null;
-            float dbg = 0f;
-            Add("the gathering shows", () => { if (Time.time - dbg > 5f) { dbg = Time.time; UIManager u = UIManager.GetInstance(); Gathering g = u.GetUIBase(UIManager.ViewScene.Gathering) as Gathering; Console.WriteLine("DEBUG scene " + u.GetCurrentScene() + " locked " + u.IsLocked() + " fading " + u.isFading() + " dialog " + u.NowOpenDialog + " view " + g + (g != null ? " joining " + PrefabBuilder.Get<GatheringJoining>(g, "_joiningRoot").gameObject.activeInHierarchy + " entry " + PrefabBuilder.Get<GatheringEntry>(g, "_entryRoot").gameObject.activeInHierarchy : "")); } return (info = JoinedGathering()) != null; },
+            Add("the gathering shows", () => (info = JoinedGathering()) != null,
                 () => Console.WriteLine("in the gathering " + info.Id + "; " + info.Role + ", " + info.State));
         }
 

@@ -123,6 +123,7 @@ namespace Start
                 case "room-twopick": route.RoomTwoPick(player); break;
                 case "offline-tournament": route.OfflineTournament(player); break;
                 case "gathering": route.Gathering(player); break;
+                case "gathering-battle": route.Gathering(player, true); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
