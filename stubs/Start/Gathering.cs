@@ -24,8 +24,9 @@ namespace Start
         /// list and is back on my page; the owner, the list down to itself again, ends the
         /// gathering from the information's settings and is back on my page too.
         /// With battles, the gathering's deck-entry period is short (the owner's server stand-in
-        /// told so); after the chat both wait for the gathering's battles to begin and play a room
-        /// battle between them (GatheringBattle), then the member drops out and the owner ends it.
+        /// told so), each with a deck of its own built first; after the chat both wait for the
+        /// gathering's battles to begin and play a room battle between them (GatheringBattle), then
+        /// the member drops out and the owner ends it.
         /// </summary>
         private void Gathering(Player player, bool battles = false)
         {
@@ -35,6 +36,10 @@ namespace Start
             if (owner && battles)
             {
                 GameServer.Apis.GatheringDeckEntrySeconds = GATHERING_DECK_ENTRY_SECONDS;
+            }
+            if (battles)
+            {
+                GatheringOwnDeck(player);
             }
             GatheringPanel(player, owner ? "_gatheringCreateButton" : "_gatheringEntryButton");
             if (owner)
@@ -72,8 +77,9 @@ namespace Start
         /// The gathering's battles: in the chat, the notice that they began closed (back to my
         /// page, where the arena page offers the gathering joined), the gathering entered again and shown in its battles. The
         /// owner taps the chat's room match and, in the gathering's room, waits for the member; the
-        /// member taps the join button of the room the chat offers. Both leave the room (the member
-        /// first) for the gathering, whose ranking is shown (of no battle yet: see below).
+        /// member taps the join button of the room the chat offers. Both pick their own deck, get
+        /// ready and play the room's battle to its result; back in the room, both leave it (the
+        /// member first) for the gathering, whose ranking shows the battle's result.
         /// </summary>
         private void GatheringBattle(Player player, bool owner)
         {
@@ -129,14 +135,14 @@ namespace Start
             Wizard.RoomMatch.RoomBase room = null;
             Add("the gathering's room", () => IsAt(UIManager.ViewScene.Room) && (room = Wizard.RoomMatch.RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("the gathering's room " + Wizard.RoomMatch.RoomBase.ConnectController.RoomID + (room.IsGathering ? " (the gathering's)" : "")));
-            // A gathering's room plays its members' own decks only (RoomBo1UI: an empty list of
-            // them ends the room), and the new players of this way own none: the room's battle is
-            // not played here (the server stand-in serves its deck, matching, finish and ranking).
+            // a gathering's room plays its members' own decks (each built one first)
+            RoomDeck(player);
+            RoomReady(player);
+            Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
+            RoomBattlePlay();
+            Add("the room again", () => IsAt(UIManager.ViewScene.Room) && (room = Wizard.RoomMatch.RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null);
             if (owner)
             {
-                // the member came (or, come and gone already, the notice that it left waits)
-                Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && (Wizard.RoomMatch.RoomBase.GetInstance().IsExistOppo || WaitingDialog() != null),
-                    () => Console.WriteLine("the room's opponent: " + RoomSide(Wizard.RoomMatch.RoomBase.GetInstance(), "_roomSingleDeckDisplayEnemy")));
                 OpponentLeftClose(player);
             }
             else
@@ -154,6 +160,17 @@ namespace Start
             Add("the ranking", () => (ranking = GatheringPart<GatheringRanking>()) != null && PrefabBuilder.Get<GameObject>(ranking, "_rootObject").activeInHierarchy && !Cute.Toolbox.NetworkManager.isConnect,
                 () => Console.WriteLine("the gathering's ranking: " + ranking.GetComponentsInChildren<GatheringRankingPlate>().Length + " players; " + string.Join(", ", Array.ConvertAll(ranking.GetComponentsInChildren<GatheringRankingPlate>(),
                     plate => PrefabBuilder.Get<UILabel>(plate, "_ranking").text + ". " + PrefabBuilder.Get<UILabel>(plate, "_labelMemberName").text + " " + PrefabBuilder.Get<UILabel>(plate, "_winCount").text))));
+        }
+
+        /// <summary>A deck of the player's own built in the deck editor and saved, as the decks way does; back to my page.</summary>
+        private void GatheringOwnDeck(Player player)
+        {
+            OpenScreen(player, Footer.Kind.Card, () => UnityEngine.Object.FindObjectOfType<NtMyPageItemCard>(), "_deckButton", UIManager.ViewScene.NtDeckPage, false);
+            NewDeckFromClass(player);
+            BuildDeck(player);
+            SaveDeck(player, null);
+            Add(null, () => IsAt(UIManager.ViewScene.NtDeckPage) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage));
         }
 
         /// <summary>The arena page's convention panel, the gathering's choice where the official conventions are offered too, then the button named.</summary>
