@@ -275,24 +275,10 @@ namespace GameServer
         private JsonObject PostGatheringChat(Request request, User user)
         {
             GatheringState gathering = GatheringOf(user);
-            int type = request.Int("type");
-            string message = request.Text("message");
-            if (gathering == null || type != CHAT_MESSAGE_NORMAL && type != CHAT_MESSAGE_STAMP || string.IsNullOrEmpty(message))
-            {
-                return Result(INVALID_PARAMETER, user, null);
-            }
             lock (_gatherings)
             {
-                gathering.Messages.Add(new JsonObject
-                {
-                    ["message_id"] = _nextChatMessageId++,
-                    ["viewer_id"] = user.ViewerId,
-                    ["message_type"] = type,
-                    ["message"] = message,
-                    ["create_time"] = Now(),
-                });
+                return Result(gathering != null && AddChatMessage(gathering.Messages, request, user) ? OK : INVALID_PARAMETER, user, null);
             }
-            return Result(OK, user, null);
         }
 
         /// <summary>
@@ -306,30 +292,13 @@ namespace GameServer
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
-            int start = request.Int("start_message_id");
-            bool newer = (request.Int("direction") & CHAT_DIRECTION_NEW) != 0;
-            JsonArray messages = new JsonArray();
-            List<int> writers;
             lock (_gatherings)
             {
                 GatheringPhase(gathering);
-                foreach (JsonObject message in gathering.Messages)
-                {
-                    int id = (int)message["message_id"];
-                    if (start == 0 || (newer ? id > start : id < start))
-                    {
-                        messages.Add(message.DeepClone());
-                    }
-                }
                 // the members, and whoever wrote the messages (a member who left since too)
-                writers = gathering.Members.Append(gathering.MasterViewerId).Concat(gathering.Messages.Select(m => (int)m["viewer_id"])).Distinct().ToList();
+                return ChatAnswer(request, user, gathering.Messages,
+                    gathering.Members.Append(gathering.MasterViewerId).Concat(gathering.Messages.Select(m => (int)m["viewer_id"])).Distinct().ToList());
             }
-            JsonArray users = new JsonArray();
-            foreach (User member in writers.Select(id => _server.Users.Find(id)).Where(m => m != null))
-            {
-                users.Add(GuildUserRow(member, user));
-            }
-            return Result(OK, user, new JsonObject { ["users"] = users, ["chat_message"] = messages, ["wait_interval"] = CHAT_WAIT_INTERVAL, ["maintenance_card_list"] = new JsonArray() });
         }
     }
 }

@@ -171,24 +171,30 @@ namespace GameServer
         private JsonObject PostGuildChat(Request request, User user)
         {
             GuildState guild = GuildOf(user);
-            int type = request.Int("type");
-            string message = request.Text("message");
-            if (guild == null || type != CHAT_MESSAGE_NORMAL && type != CHAT_MESSAGE_STAMP || string.IsNullOrEmpty(message))
-            {
-                return Result(INVALID_PARAMETER, user, null);
-            }
             lock (_guilds)
             {
-                guild.Messages.Add(new JsonObject
-                {
-                    ["message_id"] = _nextChatMessageId++,
-                    ["viewer_id"] = user.ViewerId,
-                    ["message_type"] = type,
-                    ["message"] = message,
-                    ["create_time"] = Now(),
-                });
+                return Result(guild != null && AddChatMessage(guild.Messages, request, user) ? OK : INVALID_PARAMETER, user, null);
             }
-            return Result(OK, user, null);
+        }
+
+        /// <summary>A chat's post (type: text or stamp, and its message) kept in messages; false for one that is neither or empty.</summary>
+        private bool AddChatMessage(List<JsonObject> messages, Request request, User user)
+        {
+            int type = request.Int("type");
+            string message = request.Text("message");
+            if (type != CHAT_MESSAGE_NORMAL && type != CHAT_MESSAGE_STAMP || string.IsNullOrEmpty(message))
+            {
+                return false;
+            }
+            messages.Add(new JsonObject
+            {
+                ["message_id"] = _nextChatMessageId++,
+                ["viewer_id"] = user.ViewerId,
+                ["message_type"] = type,
+                ["message"] = message,
+                ["create_time"] = Now(),
+            });
+            return true;
         }
 
         /// <summary>
@@ -202,22 +208,31 @@ namespace GameServer
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
+            lock (_guilds)
+            {
+                return ChatAnswer(request, user, guild.Messages, guild.Members);
+            }
+        }
+
+        /// <summary>
+        /// A chat's answer: of its messages those after start_message_id (direction NEW) or before
+        /// it (OLD; all for 0), and the rows of the users named (the writers).
+        /// </summary>
+        private JsonObject ChatAnswer(Request request, User user, List<JsonObject> chat, IEnumerable<int> writers)
+        {
             int start = request.Int("start_message_id");
             bool newer = (request.Int("direction") & CHAT_DIRECTION_NEW) != 0;
             JsonArray messages = new JsonArray();
-            lock (_guilds)
+            foreach (JsonObject message in chat)
             {
-                foreach (JsonObject message in guild.Messages)
+                int id = (int)message["message_id"];
+                if (start == 0 || (newer ? id > start : id < start))
                 {
-                    int id = (int)message["message_id"];
-                    if (start == 0 || (newer ? id > start : id < start))
-                    {
-                        messages.Add(message.DeepClone());
-                    }
+                    messages.Add(message.DeepClone());
                 }
             }
             JsonArray users = new JsonArray();
-            foreach (User member in guild.Members.Select(id => _server.Users.Find(id)).Where(m => m != null))
+            foreach (User member in writers.Select(id => _server.Users.Find(id)).Where(m => m != null))
             {
                 users.Add(GuildUserRow(member, user));
             }
