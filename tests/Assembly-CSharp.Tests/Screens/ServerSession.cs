@@ -49,6 +49,10 @@ namespace Wizard.Tests.Screens
             Certification.SessionId = user.SessionId;
         }
 
+        /// <summary>The real seconds a request's answer is waited for.</summary>
+        private const double ANSWER_SECONDS = 20;
+        private const int ANSWER_FRAME_MILLISECONDS = 5;
+
         /// <summary>Sends the task and waits for its answer (a success or an error code).</summary>
         public void Connect(NetworkTask task)
         {
@@ -56,7 +60,20 @@ namespace Wizard.Tests.Screens
             ErrorCodes.Clear();
             _networkManager.StartCoroutine(_networkManager.Connect(task,
                 r => Successes.Add(r), r => { }, c => ErrorCodes.Add(c), true, false, false, true));
-            Assert.True(PlayerLoop.RunUntil(() => !_networkManager.isConnect && Successes.Count + ErrorCodes.Count > 0, 20f));
+            // the server answers in real time, however fast the loop steps its clock: the wait is
+            // of real seconds, a frame a few milliseconds apart
+            System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+            Func<bool> answered = () => !_networkManager.isConnect && Successes.Count + ErrorCodes.Count > 0;
+            PlayerLoop.RunUntil(() =>
+            {
+                if (answered())
+                {
+                    return true;
+                }
+                System.Threading.Thread.Sleep(ANSWER_FRAME_MILLISECONDS);
+                return real.Elapsed.TotalSeconds > ANSWER_SECONDS;
+            }, float.MaxValue);
+            Assert.True(answered());
         }
 
         public void ConnectOk(NetworkTask task)
