@@ -198,12 +198,6 @@ public static class OfflineTournamentPrefabs
 		return root;
 	}
 
-	/// <summary>The battle room's backdrop (the room's: its picture's size and its effect).</summary>
-	private const string BG_IMAGE = "bg_mausoleum_1_1";
-	private const int BG_WIDTH = 2048;
-	private const int BG_HEIGHT = 1024;
-	private const string BG_EFFECT = "scn_bg_mausoleum_1";
-
 	/// <summary>
 	/// A table's battle room of one deck over the draw: its ready and cancel buttons, its deck
 	/// button, the players' displays (the opponent's marked as the enemy's), the card detail and
@@ -227,9 +221,8 @@ public static class OfflineTournamentPrefabs
 		PrefabBuilder.Set(room, "m_btnCancelReady", PrefabBuilder.Button(readyRoot, "m_btnCancelReady").GetComponent<UISprite>());
 		PrefabBuilder.Set(room, "_deckButton", PrefabBuilder.Button(root, "_deckButton").gameObject);
 		PrefabBuilder.Fill(room);
-		Cute.ResourcesManager resources = Cute.Toolbox.ResourcesManager;
-		Resources.Provide(resources.GetAssetTypePath(BG_IMAGE, Cute.ResourcesManager.AssetLoadPathType.StoryBackground, false), () => new Texture2D(BG_WIDTH, BG_HEIGHT));
-		PrefabBuilder.Provide(resources.GetAssetTypePath(BG_EFFECT, Cute.ResourcesManager.AssetLoadPathType.Effect2D, false), () => new GameObject(BG_EFFECT));
+		// the battle room's backdrop is the room's
+		RoomPrefabs.ProvideBackdrop();
 		return root;
 	}
 

@@ -85,11 +85,16 @@ public static class RoomPrefabs
 		PrefabBuilder.Set(room, "_roomMultiDeckPrefab", BuildMultiDeck());
 		PrefabBuilder.Set(room, "_roomMutliDeckBanPrefab", BuildMultiDeckBan());
 		PrefabBuilder.Set(room, "_roomTwoPickPrefab", RoomTwoPickPrefabs.BuildRoom());
-		// the room's backdrop: its picture, blank, and its effect, an object without art
+		ProvideBackdrop();
+		return root;
+	}
+
+	/// <summary>The room's backdrop: its picture, blank, and its effect, an object without art.</summary>
+	public static void ProvideBackdrop()
+	{
 		Cute.ResourcesManager resources = Cute.Toolbox.ResourcesManager;
 		Resources.Provide(resources.GetAssetTypePath(BG_IMAGE, Cute.ResourcesManager.AssetLoadPathType.StoryBackground, false), () => new Texture2D(BG_WIDTH, BG_HEIGHT));
 		PrefabBuilder.Provide(resources.GetAssetTypePath(BG_EFFECT, Cute.ResourcesManager.AssetLoadPathType.Effect2D, false), () => new GameObject(BG_EFFECT));
-		return root;
 	}
 
 	/// <summary>The room of one deck: its ready buttons, room id, deck button and the players' displays.</summary>
