@@ -36,6 +36,7 @@ public static class UIPrefabs
 		GatheringPrefabs.Register();
 		ActivityPrefabs.Register();
 		MyScreensPrefabs.Register();
+		ShareEventPrefabs.Register();
 	}
 
 	/// <summary>

@@ -112,6 +112,7 @@ namespace GameServer
             AddActivityApis();
             AddBackFlowApis();
             AddFriendRecruitApis();
+            AddShareEventApis();
             AddBattlePassApis();
             AddSpotCardApis();
             AddRoomApis();
@@ -426,7 +427,7 @@ namespace GameServer
             data["dabaike_url"] = "";
             data["announcement_url"] = "";
             data["live_video_url"] = "";
-            data["channel_switch"] = CHANNEL_SWITCH;
+            data["channel_switch"] = ChannelSwitch;
             data["fake_pay"] = 0;
             data["realname_status"] = 1;
             data["access_token"] = user.SessionId;
@@ -449,7 +450,7 @@ namespace GameServer
                 return Result(INVALID_PARAMETER, null, null);
             }
             JsonObject data = new JsonObject();
-            data["channel_switch"] = CHANNEL_SWITCH;
+            data["channel_switch"] = ChannelSwitch;
             data["information_web"] = "http://" + _server.HostAndPort + Server.AppPath + "information";
             data["login_limited"] = 0;
             return Result(OK, null, data);

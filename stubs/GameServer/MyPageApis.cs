@@ -45,7 +45,7 @@ namespace GameServer
             data["tutorial_cn_flag"] = false;
             data["feature_maintenance_list"] = new JsonArray();
             data["pre_release_status"] = 0;
-            data["channel_switch"] = CHANNEL_SWITCH;
+            data["channel_switch"] = ChannelSwitch;
             data["is_battle_pass_period"] = IsBattlePassPeriod() ? 1 : 0;
 
             // The arenas: take two and the sealed arena, with the user's runs.

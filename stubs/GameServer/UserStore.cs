@@ -112,6 +112,9 @@ namespace GameServer
         public int Recruiter { get; set; }
         public int RecruitGiftsBought { get; set; }
         public List<int> RecruitMissionsRewarded { get; set; } = new List<int>();
+        // The shares the player made, and the share event's levels whose rewards it took.
+        public int ShareCount { get; set; }
+        public List<int> ShareRewardsReceived { get; set; } = new List<int>();
         public Dictionary<int, int> QuestMissionCounts { get; set; } = new Dictionary<int, int>();
         /// <summary>The quest stage started last is being fought (started, not finished).</summary>
         public bool QuestUnderWay { get; set; }

@@ -129,6 +129,7 @@ namespace Start
                 case "back-flow": route.BackFlow(player); break;
                 case "friend-recruit": route.FriendRecruit(player); break;
                 case "friend-recruit-pair": route.FriendRecruitPair(player); break;
+                case "share-event": route.ShareEventPage(player); break;
                 case "my-screens": route.MyScreens(player); break;
                 case "replay":
                     route.Replay(player);
