@@ -224,37 +224,7 @@ namespace Start
         /// </summary>
         private void AskRecruiter(Player player, string recruiter)
         {
-            int again = m_Steps.Count;
-            NtFriendRecruitNewContentUI half = null;
-            OpenRecruitPage(player, page =>
-            {
-                TellRecruitPage(page);
-                half = PrefabBuilder.Get<NtFriendRecruitNewContentUI>(page, "_newContent");
-                Console.WriteLine("type the recruiter's id " + recruiter);
-                Type(PrefabBuilder.Get<UIInput>(half, "_submitCodeInput"), recruiter);
-            });
-            Add("tap on submit", () => half.gameObject.activeInHierarchy && PrefabBuilder.Get<GameObject>(half, "_submitContent").activeInHierarchy,
-                () => player.Tap(PrefabBuilder.Get<GameObject>(half, "_submitBt").transform));
-            DialogBase confirm = null;
-            Add("dialog \"Nt_FriendRecruit_0009\": button 1", () => (confirm = DialogTitled("Nt_FriendRecruit_0009")) != null,
-                () => player.Tap(confirm.transform.Find("ButtonBase/Button1")));
-            DialogBase answer = null;
-            bool sent = false;
-            Add(null, () => (answer = UIManager.GetInstance().NowOpenDialog) != null && answer != confirm && answer.GetNowScene() == DialogBase.DialogScene.WAIT, () =>
-            {
-                sent = answer.GetTitleLabelStr() == "Nt_FriendRecruit_0012";
-                Console.WriteLine("dialog \"" + answer.GetTitleLabelStr() + "\": " + (sent ? "the request is sent" : "refused (not friends yet): close, and again"));
-                player.Tap(answer.transform.Find("ButtonBase/Button1"));
-            });
-            Add(null, () => UIManager.GetInstance().NowOpenDialog == null && IsAt(UIManager.ViewScene.NtFriendRecruitActivity),
-                () => player.Tap(PrefabBuilder.Get<GameObject>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.NtFriendRecruitActivity), "_closeBt").transform));
-            Add(null, () => IsAt(UIManager.ViewScene.MyPage), () =>
-            {
-                if (!sent)
-                {
-                    m_Next = again;
-                }
-            });
+            SendRecruitRequest(player, recruiter);
             int wait = m_Steps.Count;
             OpenRecruitPage(player, page =>
             {
@@ -287,6 +257,47 @@ namespace Start
             });
             Add(null, () => UIManager.GetInstance().NowOpenDialog == null && IsAt(UIManager.ViewScene.NtFriendRecruitActivity),
                 () => player.Tap(PrefabBuilder.Get<GameObject>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.NtFriendRecruitActivity), "_closeBt").transform));
+        }
+
+        /// <summary>
+        /// The new player's recruit page: the recruiter's id typed on its half and submitted, the
+        /// player found confirmed; refused while the two are not friends yet (closed, and again
+        /// from my page) until the request is sent; closed.
+        /// </summary>
+        private void SendRecruitRequest(Player player, string recruiter)
+        {
+            int again = m_Steps.Count;
+            NtFriendRecruitNewContentUI half = null;
+            OpenRecruitPage(player, page =>
+            {
+                TellRecruitPage(page);
+                half = PrefabBuilder.Get<NtFriendRecruitNewContentUI>(page, "_newContent");
+                Console.WriteLine("type the recruiter's id " + recruiter);
+                Type(PrefabBuilder.Get<UIInput>(half, "_submitCodeInput"), recruiter);
+            });
+            Add("tap on submit", () => half.gameObject.activeInHierarchy && PrefabBuilder.Get<GameObject>(half, "_submitContent").activeInHierarchy,
+                () => player.Tap(PrefabBuilder.Get<GameObject>(half, "_submitBt").transform));
+            DialogBase confirm = null;
+            Add("dialog \"Nt_FriendRecruit_0009\": button 1", () => (confirm = DialogTitled("Nt_FriendRecruit_0009")) != null,
+                () => player.Tap(confirm.transform.Find("ButtonBase/Button1")));
+            DialogBase answer = null;
+            bool sent = false;
+            Add(null, () => (answer = UIManager.GetInstance().NowOpenDialog) != null && answer != confirm && answer.GetNowScene() == DialogBase.DialogScene.WAIT, () =>
+            {
+                sent = answer.GetTitleLabelStr() == "Nt_FriendRecruit_0012";
+                Console.WriteLine("dialog \"" + answer.GetTitleLabelStr() + "\": " + (sent ? "the request is sent" : "refused (not friends yet): close, and again"));
+                player.Tap(answer.transform.Find("ButtonBase/Button1"));
+            });
+            Add(null, () => UIManager.GetInstance().NowOpenDialog == null && IsAt(UIManager.ViewScene.NtFriendRecruitActivity),
+                () => player.Tap(PrefabBuilder.Get<GameObject>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.NtFriendRecruitActivity), "_closeBt").transform));
+            Add(null, () => IsAt(UIManager.ViewScene.MyPage), () =>
+            {
+                if (!sent)
+                {
+                    m_Next = again;
+                }
+            });
+
         }
     }
 }

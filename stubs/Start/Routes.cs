@@ -130,6 +130,7 @@ namespace Start
                 case "friend-recruit": route.FriendRecruit(player); break;
                 case "friend-recruit-pair": route.FriendRecruitPair(player); break;
                 case "share-event": route.ShareEventPage(player); break;
+                case "friend-recruit-refuse": route.FriendRecruitRefuse(player); break;
                 case "my-screens": route.MyScreens(player); break;
                 case "replay":
                     route.Replay(player);

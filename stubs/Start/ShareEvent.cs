@@ -45,7 +45,7 @@ namespace Start
             {
                 NtShareEventReward reward = Wizard.Data.NtShareEventInfo.data.rewardList[int.Parse(claim.name)];
                 level = reward.level_id;
-                Console.WriteLine("tap on the reward of level " + level + " (" + reward.progress + " shares): " + Text(claim, "txtShareTimes"));
+                Console.WriteLine("tap on the reward of level " + level + " (" + reward.progress + " shares): " + RowText(claim, "txtShareTimes"));
                 player.Tap(claim.Find("img"));
             });
             DialogBase confirm = null;
@@ -100,7 +100,7 @@ namespace Start
             foreach (Transform row in RewardRows(page))
             {
                 NtShareEventReward reward = data.rewardList[int.Parse(row.name)];
-                Console.WriteLine("    level " + reward.level_id + ": " + Text(row, "txtShareTimes") + ", " + (UserGoods.Type)reward.reward_type + " " + reward.RewardUserGoodsId
+                Console.WriteLine("    level " + reward.level_id + ": " + RowText(row, "txtShareTimes") + ", " + (UserGoods.Type)reward.reward_type + " " + reward.RewardUserGoodsId
                     + (row.Find("txtGet").gameObject.activeSelf ? " (taken)" : row.Find("selectEffect") != null ? " (to claim)" : ""));
             }
         }
@@ -117,7 +117,7 @@ namespace Start
             return RewardRows(page).Where(row => row.Find("selectEffect") != null).OrderBy(row => Wizard.Data.NtShareEventInfo.data.rewardList[int.Parse(row.name)].progress).FirstOrDefault();
         }
 
-        private static string Text(Transform row, string label)
+        private static string RowText(Transform row, string label)
         {
             return row.Find(label).GetComponent<UILabel>().text;
         }
