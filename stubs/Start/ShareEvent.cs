@@ -96,7 +96,8 @@ namespace Start
         {
             NtShareEventInfoDetail data = Wizard.Data.NtShareEventInfo.data;
             Console.WriteLine("  " + Text(page, "_infoText1") + "; " + Text(page, "_infoTextTime") + "; " + Text(page, "_infoTextCondition") + "; " + Text(page, "_infoTextShareTimes")
-                + "; the player's shares " + data.my_share_time + ", " + PrefabBuilder.Get<UISprite>(page, "_infoSpriteFinish").spriteName);
+                + "; the player's shares " + data.my_share_time + ", " + PrefabBuilder.Get<UISprite>(page, "_infoSpriteFinish").spriteName
+                + "; the character says " + Text(page, "_chatText"));
             foreach (Transform row in RewardRows(page))
             {
                 NtShareEventReward reward = data.rewardList[int.Parse(row.name)];
