@@ -5,7 +5,7 @@ using Wizard;
 /// The gatherings built in code in their plainest working form: the rule dialog of my page's
 /// convention panel, and the gathering screen with its entry view (the id input and the entry's
 /// confirmation) and its joined view (its categories: chat, information with the settings,
-/// members, invitations, ranking and tournament).
+/// members, invitations, ranking and a tournament's bracket).
 /// </summary>
 public static class GatheringPrefabs
 {
@@ -69,7 +69,7 @@ public static class GatheringPrefabs
 		PrefabBuilder.Set(joining, "_memberListPrefab", BuildMemberList());
 		PrefabBuilder.Set(joining, "_rankingPrefab", BuildRanking());
 		PrefabBuilder.Set(joining, "_invitePrefab", Part<GatheringInvite>("GatheringInvite", 2));
-		PrefabBuilder.Set(joining, "_tournamentPrefab", Part<GatheringTournament>("GatheringTournament", 2));
+		PrefabBuilder.Set(joining, "_tournamentPrefab", BuildTournament());
 		return joining;
 	}
 
@@ -105,7 +105,10 @@ public static class GatheringPrefabs
 		// a room offered in the battles' phase, with its join button
 		ChatLogContentRoom room = PrefabBuilder.Child(plate.gameObject, "RoomMessage").AddComponent<ChatLogContentRoom>();
 		PrefabBuilder.Fill(room, 2);
-		PrefabBuilder.Set(plate, "_contents", new ChatLogContentBase[] { text, room });
+		// a tournament's match room, shown to its two players, with its join button
+		ChatLogContentInfoGatheringTournamentRoom tournamentRoom = PrefabBuilder.Child(plate.gameObject, "TournamentRoomMessage").AddComponent<ChatLogContentInfoGatheringTournamentRoom>();
+		PrefabBuilder.Fill(tournamentRoom, 2);
+		PrefabBuilder.Set(plate, "_contents", new ChatLogContentBase[] { text, room, tournamentRoom });
 		return root;
 	}
 
@@ -138,6 +141,40 @@ public static class GatheringPrefabs
 		GameObject plate = PrefabBuilder.Child(PrefabBuilder.Get<UIGrid>(ranking, "_grid").gameObject, "GatheringRankingPlate");
 		PrefabBuilder.Fill(plate.AddComponent<GatheringRankingPlate>(), 1);
 		PrefabBuilder.Set(ranking, "_rankingPlateOriginal", plate);
+		return root;
+	}
+
+	/// <summary>
+	/// The tournament: the bracket it copies (a controller of rounds side by side, each round a
+	/// scroll view of the cells it copies, with their plates and lines, and of the watch buttons of
+	/// its rooms; a scroll bar and a marker each), its rule and its message.
+	/// </summary>
+	private static GameObject BuildTournament()
+	{
+		GameObject root = Part<GatheringTournament>("GatheringTournament", 2);
+		GameObject original = PrefabBuilder.Get<GameObject>(root.GetComponent<GatheringTournament>(), "_originalTournament");
+		TournamentController controller = original.AddComponent<TournamentController>();
+		GameObject shown = PrefabBuilder.Child(original, "_tournamentRoot");
+		PrefabBuilder.Set(controller, "_tournamentRoot", shown);
+		PrefabBuilder.Set(controller, "_roundsRoot", PrefabBuilder.Child(shown, "_roundsRoot").transform);
+		PrefabBuilder.Fill(controller, 1);
+		GameObject round = PrefabBuilder.Get<GameObject>(controller, "_originalRound");
+		TournamentRound roundScript = round.AddComponent<TournamentRound>();
+		GameObject scrollView = PrefabBuilder.Child(round, "_scrollView");
+		scrollView.AddComponent<UIPanel>();
+		PrefabBuilder.Set(roundScript, "_scrollView", scrollView.AddComponent<UIScrollView>());
+		PrefabBuilder.Fill(roundScript, 1);
+		TournamentCell cell = PrefabBuilder.Get<GameObject>(roundScript, "_originalCell").AddComponent<TournamentCell>();
+		PrefabBuilder.Fill(cell, 1);
+		PrefabBuilder.Get<GameObject>(cell, "_youMark").AddComponent<UILabel>();
+		PrefabBuilder.Fill(PrefabBuilder.Get<GameObject>(roundScript, "_originalWatch").AddComponent<TournamentWatch>(), 1);
+		// the scroll bar a round is given: its own panel, and a background taking touches
+		GameObject bar = PrefabBuilder.Get<GameObject>(controller, "_originalScrollBarObj");
+		bar.AddComponent<UIPanel>();
+		UISprite background = PrefabBuilder.Sprite(bar, "Background");
+		background.gameObject.AddComponent<BoxCollider>();
+		bar.AddComponent<UIScrollBar>().backgroundWidget = background;
+		PrefabBuilder.Get<GameObject>(controller, "_originalRadioIconObj").AddComponent<UISprite>();
 		return root;
 	}
 

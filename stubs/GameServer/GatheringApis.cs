@@ -46,6 +46,9 @@ namespace GameServer
             public bool BattleStartTold;
             /// <summary>The wins of each member in the gathering's room battles, by viewer id.</summary>
             public Dictionary<int, int> Wins = new Dictionary<int, int>();
+            /// <summary>A tournament's kind (the client's eTournamentType, 0 for none) and, its battles begun, its bracket.</summary>
+            public int TournamentFormat;
+            public List<TournamentMatch> Matches;
         }
 
         private readonly List<GatheringState> _gatherings = new List<GatheringState>();
@@ -62,6 +65,7 @@ namespace GameServer
             _sessionApis["gathering_chat/post"] = PostGatheringChat;
             _sessionApis["gathering_chat/messages"] = GatheringChatMessages;
             AddGatheringRoomApis();
+            AddGatheringTournamentApis();
         }
 
         /// <summary>The gathering the user holds or is a member of, or null.</summary>
@@ -81,7 +85,9 @@ namespace GameServer
         private JsonObject CreateGathering(Request request, User user)
         {
             int limit = request.Int("join_member_limit");
-            if (GatheringOf(user) != null || limit < 2 || request.Int("gathering_type") < 1)
+            // a tournament is served as single elimination only
+            bool tournament = request.Int("gathering_type") == GATHERING_TYPE_TOURNAMENT;
+            if (GatheringOf(user) != null || limit < 2 || request.Int("gathering_type") < 1 || tournament && request.Int("tournament_format") != TOURNAMENT_SINGLE_ELIMINATION)
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
@@ -95,15 +101,18 @@ namespace GameServer
                 while (_gatherings.Any(g => g.Id == id));
                 long now = Now();
                 long entrySeconds = GatheringDeckEntrySeconds >= 0 ? GatheringDeckEntrySeconds : request.Int("deck_entry_hours") * 60L;
+                // a tournament lasts until its final is decided; the end shown is a day after its start
+                long battleSeconds = tournament ? 24 * 3600L : request.Int("battle_hours") * 3600L;
                 GatheringState gathering = new GatheringState
                 {
                     Id = id,
                     MasterViewerId = user.ViewerId,
                     IsMasterJoined = request.Int("is_master_joined") == 1,
-                    IsDeckEntry = request.Int("is_deck_entry") == 1,
+                    IsDeckEntry = tournament || request.Int("is_deck_entry") == 1,
+                    TournamentFormat = tournament ? request.Int("tournament_format") : 0,
                     MemberLimit = limit,
                     BeginTime = now + entrySeconds,
-                    EndTime = now + entrySeconds + request.Int("battle_hours") * 3600L,
+                    EndTime = now + entrySeconds + battleSeconds,
                     Rules = new JsonObject
                     {
                         ["join_member_limit"] = limit,
@@ -134,8 +143,11 @@ namespace GameServer
             detail["master_viewer_id"] = gathering.MasterViewerId;
             detail["master_user"] = GuildUserRow(master, viewer);
             detail["battle_begin_time"] = CstText(gathering.BeginTime);
-            detail["battle_end_time"] = CstText(gathering.EndTime);
-            detail["is_battle_finished"] = 0;
+            if (!IsTournament(gathering))
+            {
+                detail["battle_end_time"] = CstText(gathering.EndTime);
+            }
+            detail["is_battle_finished"] = IsTournamentOver(gathering) ? 1 : 0;
             detail["description"] = gathering.Description;
             detail["status"] = GatheringPhase(gathering);
             JsonArray members = new JsonArray();
@@ -146,7 +158,9 @@ namespace GameServer
             return new JsonObject
             {
                 ["gathering"] = detail,
-                ["gathering_config"] = new JsonObject { ["is_deck_entry"] = gathering.IsDeckEntry ? 1 : 0 },
+                ["gathering_config"] = IsTournament(gathering)
+                    ? new JsonObject { ["is_deck_entry"] = 1, ["format"] = gathering.TournamentFormat, ["is_reset"] = 0 }
+                    : new JsonObject { ["is_deck_entry"] = gathering.IsDeckEntry ? 1 : 0 },
                 ["members"] = members,
             };
         }
@@ -158,7 +172,9 @@ namespace GameServer
         public int GatheringPhase(GatheringState gathering)
         {
             long now = Now();
-            int phase = now < gathering.BeginTime ? GATHERING_BEFORE_BATTLE : now < gathering.EndTime ? GATHERING_ACTIVE_BATTLE : GATHERING_AFTER_BATTLE;
+            int phase = now < gathering.BeginTime ? GATHERING_BEFORE_BATTLE
+                : IsTournament(gathering) ? (IsTournamentOver(gathering) ? GATHERING_AFTER_BATTLE : GATHERING_ACTIVE_BATTLE)
+                : now < gathering.EndTime ? GATHERING_ACTIVE_BATTLE : GATHERING_AFTER_BATTLE;
             if (phase != GATHERING_BEFORE_BATTLE && !gathering.BattleStartTold)
             {
                 gathering.BattleStartTold = true;
@@ -170,6 +186,10 @@ namespace GameServer
                     ["message"] = "",
                     ["create_time"] = gathering.BeginTime,
                 });
+                if (IsTournament(gathering))
+                {
+                    BeginTournament(gathering);
+                }
             }
             return phase;
         }
@@ -231,7 +251,8 @@ namespace GameServer
             lock (_gatherings)
             {
                 GatheringState gathering = _gatherings.FirstOrDefault(g => g.Id == id);
-                if (gathering == null || GatheringOf(user) != null || gathering.Members.Count >= gathering.MemberLimit
+                // a tournament's bracket is drawn when its battles begin: none enters after that
+                if (gathering == null || GatheringOf(user) != null || gathering.Members.Count >= gathering.MemberLimit || gathering.Matches != null
                     || gathering.IsDeckEntry && !(request.Params["deck_list"] is JsonObject decks && decks.Count > 0))
                 {
                     return Result(INVALID_PARAMETER, user, null);
@@ -296,8 +317,10 @@ namespace GameServer
             {
                 GatheringPhase(gathering);
                 // the members, and whoever wrote the messages (a member who left since too)
-                return ChatAnswer(request, user, gathering.Messages,
+                JsonObject answer = ChatAnswer(request, user, gathering.Messages,
                     gathering.Members.Append(gathering.MasterViewerId).Concat(gathering.Messages.Select(m => (int)m["viewer_id"])).Distinct().ToList());
+                AddMatchedRoom(answer, gathering, user);
+                return answer;
             }
         }
     }

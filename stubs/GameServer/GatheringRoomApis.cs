@@ -124,6 +124,10 @@ namespace GameServer
                     int wins;
                     gathering.Wins.TryGetValue(user.ViewerId, out wins);
                     gathering.Wins[user.ViewerId] = wins + (request.Int("battle_result") == 1 && request.Int("is_retire") == 0 ? 1 : 0);
+                    if (IsTournament(gathering))
+                    {
+                        CountTournamentBattle(gathering, user, request.Int("battle_result") == 1 && request.Int("is_retire") == 0);
+                    }
                 }
             }
             return answer;

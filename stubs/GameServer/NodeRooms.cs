@@ -72,6 +72,27 @@ namespace GameServer
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
                     Queue(entered[0], Profile(player, message), sends);
                     break;
+                case "GatheringEntry":
+                    // a gathering tournament's player: its match's room opened by the first of the two, entered by the second (the first told of it)
+                    List<Player> seated;
+                    if (!_rooms.TryGetValue(roomId, out seated))
+                    {
+                        _rooms[roomId] = new List<Player> { player };
+                        Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
+                        break;
+                    }
+                    if (seated.Count >= 2 && !seated.Contains(player))
+                    {
+                        Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_NOT_FOUND }, sends);
+                        break;
+                    }
+                    if (!seated.Contains(player))
+                    {
+                        seated.Add(player);
+                    }
+                    Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
+                    Queue(seated[0], Profile(player, message), sends);
+                    break;
                 case "Reenter":
                     // back from the room's battle on a connection of its own: it takes its place in the room again
                     List<Player> back;

@@ -83,39 +83,7 @@ namespace Start
         /// </summary>
         private void GatheringBattle(Player player, bool owner)
         {
-            AnswerGatheringDialog(player, "the gathering's battles began: close", "ButtonBase/Button1");
-            MyPageItemArena arena = null;
-            // my page's arena page opens on the menu of the gathering joined (else its convention
-            // card and gathering button lead there); its button to the gathering, tapped every few seconds until it shows
-            float tappedAt = -GATHERING_LOOK;
-            Add("tap on the arena page's button to the gathering", () =>
-            {
-                if (IsAt(UIManager.ViewScene.Gathering))
-                {
-                    return true;
-                }
-                if (!IsAt(UIManager.ViewScene.MyPage) || (arena = ArenaPage()) == null || Time.time - tappedAt < GATHERING_LOOK)
-                {
-                    return false;
-                }
-                tappedAt = Time.time;
-                if (PrefabBuilder.Get<GameObject>(arena, "_gatheringRunnninRoot").activeInHierarchy)
-                {
-                    player.Tap(arena, "_moveGatheringPageButton");
-                }
-                else if (Shows(PrefabBuilder.Get<UIButton>(arena, "_gatheringButton")) && PrefabBuilder.Get<GameObject>(arena, "_conventionModeSelectRoot").activeInHierarchy)
-                {
-                    player.Tap(arena, "_gatheringButton");
-                }
-                else if (Shows(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel")) && !PrefabBuilder.Get<MyPageCardPanelAnimation>(arena, "_cardMove").IsCardMoving)
-                {
-                    player.Tap(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel").transform);
-                }
-                return false;
-            });
-            GatheringInfo info = null;
-            Add("the gathering in its battles", () => (info = JoinedGathering()) != null && info.State == GatheringInfo.eState.ACTIVE_BATTLE && UIManager.GetInstance().NowOpenDialog == null,
-                () => Console.WriteLine("the gathering " + info.Id + ": " + info.State + " from " + info.BattleStartTime + " to " + info.FinishTime));
+            GatheringBattlesBegan(player);
             Add("tap on the chat", () => true, () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_chatButton"));
             if (owner)
             {
@@ -160,6 +128,48 @@ namespace Start
             Add("the ranking", () => (ranking = GatheringPart<GatheringRanking>()) != null && PrefabBuilder.Get<GameObject>(ranking, "_rootObject").activeInHierarchy && !Cute.Toolbox.NetworkManager.isConnect,
                 () => Console.WriteLine("the gathering's ranking: " + ranking.GetComponentsInChildren<GatheringRankingPlate>().Length + " players; " + string.Join(", ", Array.ConvertAll(ranking.GetComponentsInChildren<GatheringRankingPlate>(),
                     plate => PrefabBuilder.Get<UILabel>(plate, "_ranking").text + ". " + PrefabBuilder.Get<UILabel>(plate, "_labelMemberName").text + " " + PrefabBuilder.Get<UILabel>(plate, "_winCount").text))));
+        }
+
+        /// <summary>
+        /// The gathering's battles began: the chat's notice of it closed (back to my page), the
+        /// arena page's button to the gathering joined tapped until the gathering shows again, in
+        /// its battles.
+        /// </summary>
+        private void GatheringBattlesBegan(Player player)
+        {
+            AnswerGatheringDialog(player, "the gathering's battles began: close", "ButtonBase/Button1");
+            MyPageItemArena arena = null;
+            // my page's arena page opens on the menu of the gathering joined (else its convention
+            // card and gathering button lead there); its button to the gathering, tapped every few seconds until it shows
+            float tappedAt = -GATHERING_LOOK;
+            Add("tap on the arena page's button to the gathering", () =>
+            {
+                if (IsAt(UIManager.ViewScene.Gathering))
+                {
+                    return true;
+                }
+                if (!IsAt(UIManager.ViewScene.MyPage) || (arena = ArenaPage()) == null || Time.time - tappedAt < GATHERING_LOOK)
+                {
+                    return false;
+                }
+                tappedAt = Time.time;
+                if (PrefabBuilder.Get<GameObject>(arena, "_gatheringRunnninRoot").activeInHierarchy)
+                {
+                    player.Tap(arena, "_moveGatheringPageButton");
+                }
+                else if (Shows(PrefabBuilder.Get<UIButton>(arena, "_gatheringButton")) && PrefabBuilder.Get<GameObject>(arena, "_conventionModeSelectRoot").activeInHierarchy)
+                {
+                    player.Tap(arena, "_gatheringButton");
+                }
+                else if (Shows(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel")) && !PrefabBuilder.Get<MyPageCardPanelAnimation>(arena, "_cardMove").IsCardMoving)
+                {
+                    player.Tap(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel").transform);
+                }
+                return false;
+            });
+            GatheringInfo info = null;
+            Add("the gathering in its battles", () => (info = JoinedGathering()) != null && info.State == GatheringInfo.eState.ACTIVE_BATTLE && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("the gathering " + info.Id + ": " + info.State + " from " + info.BattleStartTime + " to " + info.FinishTime));
         }
 
         /// <summary>A deck of the player's own built in the deck editor and saved, as the decks way does; back to my page.</summary>
@@ -209,8 +219,11 @@ namespace Start
                 () => Console.WriteLine("gathering id: " + info.Id + "; " + info.Role + ", " + info.State + ", " + info.Rule.GetGatheringTypeString() + ", members up to " + info.Rule.MaxMember));
         }
 
-        /// <summary>The entry view: the id typed into its input and searched; the gathering found entered by its confirmation's entry button.</summary>
-        private void GatheringEnter(Player player, string gatheringId)
+        /// <summary>
+        /// The entry view: the id typed into its input and searched; the gathering found entered by
+        /// its confirmation's entry button (then, for a gathering entered with decks, the steps of entryDecks).
+        /// </summary>
+        private void GatheringEnter(Player player, string gatheringId, Action entryDecks = null)
         {
             GatheringIDInput input = null;
             Add("type the gathering id " + gatheringId, () => IsAt(UIManager.ViewScene.Gathering) && (input = UnityEngine.Object.FindObjectOfType<GatheringIDInput>()) != null
@@ -231,6 +244,10 @@ namespace Start
                 Console.WriteLine("the gathering found: " + found.Id + ", held by " + found.OwnerInfo.Name + ", " + found.CurrentMemberCount + " of " + found.Rule.MaxMember + " members");
                 player.Tap(dialog.transform.Find("ButtonBase/Button1"));
             });
+            if (entryDecks != null)
+            {
+                entryDecks();
+            }
             GatheringInfo info = null;
             Add("the gathering shows", () => (info = JoinedGathering()) != null,
                 () => Console.WriteLine("in the gathering " + info.Id + "; " + info.Role + ", " + info.State));

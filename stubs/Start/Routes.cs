@@ -124,6 +124,7 @@ namespace Start
                 case "offline-tournament": route.OfflineTournament(player); break;
                 case "gathering": route.Gathering(player); break;
                 case "gathering-battle": route.Gathering(player, true); break;
+                case "gathering-tournament": route.GatheringTournamentRun(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Cute;
+using Wizard;
+using Wizard.RoomMatch;
+using Wizard.Tests.Screens;
+using Xunit;
+
+namespace Wizard.Tests.Gathering
+{
+    /// <summary>
+    /// A gathering's tournament through the game's own tasks, sent by NetworkManager.Connect to the
+    /// game server stand-in: made by its owner with the single elimination kind and a deck, entered
+    /// by a member with a deck; once its deck-entry period is over, its bracket and its match's room.
+    /// </summary>
+    public sealed class GatheringTournamentTests : IDisposable
+    {
+        /// <summary>The deck-entry period of the tests' tournaments: long enough for the member to enter first.</summary>
+        private const int DECK_ENTRY_SECONDS = 2;
+
+        private readonly ServerSession _session = new ServerSession();
+
+        public GatheringTournamentTests()
+        {
+            GameServer.Apis.GatheringDeckEntrySeconds = DECK_ENTRY_SECONDS;
+        }
+
+        public void Dispose()
+        {
+            GameServer.Apis.GatheringDeckEntrySeconds = -1;
+            Wizard.RoomMatch.RoomBase.ConnectController = null;
+            Wizard.Data.RoomMatchFinish.data = null;
+            _session.Dispose();
+            Certification.InitializeFileds();
+        }
+
+        /// <summary>The player's own gathering as its screen asks for it, read as the signed-in player's.</summary>
+        private GatheringInfo SelfInfo(GameServer.User user)
+        {
+            _session.SignInAs(user);
+            Wizard.Data.Load.data._userInfo.viewer_id = user.ViewerId;
+            GatheringGetSelfInfoTask self = new GatheringGetSelfInfoTask(true);
+            _session.ConnectOk(self);
+            return self.Info;
+        }
+
+        /// <summary>A deck of the player's, as the deck list's choice hands it to the entry.</summary>
+        private static List<DeckData> Decks()
+        {
+            DeckData deck = new DeckData(Format.Rotation);
+            deck.SetDeckID(1);
+            deck.SetDeckName("Entry deck");
+            return new List<DeckData> { deck };
+        }
+
+        /// <summary>
+        /// The owner's single elimination tournament, created with its deck, and a second player
+        /// who entered it with a deck; returned once its deck-entry period is over (its battles begun).
+        /// </summary>
+        private GameServer.User TournamentOfTwo(out GatheringInfo made)
+        {
+            GatheringRule rule = new GatheringRule();
+            rule.LoadFromPlayerPrefs();
+            rule.Type = GatheringRule.eType.TOURNAMENT;
+            rule.TournamentType = GatheringRule.eTournamentType.SINGLE_ELIMINATION;
+            GatheringTornamentCreateTask create = new GatheringTornamentCreateTask();
+            create.SetParameter(rule, Decks());
+            _session.ConnectOk(create);
+            made = SelfInfo(_session.User);
+            GameServer.User second = _session.Server.Users.SignUp("tournament-second", u => u.Name = "Second");
+            _session.SignInAs(second);
+            GatheringEntryTask entry = new GatheringEntryTask();
+            entry.SetParameter(made.Id, Decks());
+            _session.ConnectOk(entry);
+            Stopwatch waited = Stopwatch.StartNew();
+            while (SelfInfo(second).State == GatheringInfo.eState.BEFORE_BATTLE && waited.Elapsed.TotalSeconds < DECK_ENTRY_SECONDS + 2)
+            {
+                Thread.Sleep(200);
+            }
+            return second;
+        }
+
+        /// <summary>The tournament's bracket as its view asks for it: its winners' bracket.</summary>
+        private TournamentData Bracket()
+        {
+            GatheringTournamentInfoTask bracket = new GatheringTournamentInfoTask();
+            _session.ConnectOk(bracket);
+            return Assert.Single(bracket.TournamentDataList);
+        }
+
+        /// <summary>The player's match room as the chat's join button enters it.</summary>
+        private GatheringRoomEnterTournamentRoomTask EnterMatchRoom(GameServer.User user)
+        {
+            GatheringRoomEnterTournamentRoomTask enter = new GatheringRoomEnterTournamentRoomTask(SelfInfo(user));
+            _session.ConnectOk(enter);
+            return enter;
+        }
+
+        /// <summary>The chat's latest messages as the chat asks for them (its task's request), read as the chat reads them.</summary>
+        private sealed class ChatMessagesTask : BaseTask
+        {
+            public ChatMessagesTask()
+            {
+                type = ApiType.Type.GatheringChatMessages;
+                Params = new ChatGetMessagesTask.ChatGetMessagesTaskParam { start_message_id = 0, direction = (int)Chat.eRequestDirection.OLD, wait_interval = 0 };
+            }
+
+            public ChatInfo Info()
+            {
+                return new ChatInfo(ResponseData["data"]);
+            }
+        }
+
+        [Fact]
+        public void ATournamentEnteredWithDecksDrawsItsTwoMembersIntoOneMatchWhoseRoomTheChatOffersBothTheOwnerOwningIt()
+        {
+            GameServer.User second = TournamentOfTwo(out GatheringInfo made);
+            Assert.True(made.Rule.IsTournament);
+            Assert.True(made.Rule.IsEntryDeckOnly);
+            Assert.Equal(GatheringInfo.eState.BEFORE_BATTLE, made.State);
+            Assert.Equal(GatheringInfo.eState.ACTIVE_BATTLE, SelfInfo(second).State);
+
+            // the bracket: the owner against the member, its final's winner yet to come
+            TournamentData bracket = Bracket();
+            Assert.Equal(2, bracket.Rounds.Count);
+            Assert.Equal(new[] { _session.User.ViewerId, second.ViewerId }, bracket.Rounds[0].Cells.Select(c => c.ViewerId));
+            Assert.All(bracket.Rounds[0].Cells, c => Assert.Equal(TournamentCellData.CellState.Active, c.State));
+            Assert.Equal(TournamentCellData.CellState.Blank, Assert.Single(bracket.Rounds[1].Cells).State);
+
+            // the member's chat offers the match's room, the room its join button enters
+            ChatMessagesTask chat = new ChatMessagesTask();
+            _session.ConnectOk(chat);
+            ChatInfo log = chat.Info();
+            Assert.True(log.GatheringMatchedRoom.IsMatched);
+            ChatMessageInfo offer = Assert.Single(log.VisibleMessageList, m => m.MessageType == ChatMessageInfo.eMessageType.GATHERING_TOURNAMENT_ROOM);
+            Assert.True(offer.GatheringTournamentRoom.IsMyselfMathcedRoom);
+            string roomId = log.GatheringMatchedRoom.RoomId;
+            Assert.Equal(roomId, offer.GatheringTournamentRoom.RoomData.RoomId);
+
+            // the owner, first in, owns the room with no opponent yet; the member enters it against the owner
+            GatheringRoomEnterTournamentRoomTask owner = EnterMatchRoom(_session.User);
+            Assert.True(owner.GatheringAutoJoinTaskInfo.IsOwner);
+            Assert.False(owner.GatheringAutoJoinTaskInfo.IsEntryRoom);
+            Assert.Equal(roomId, owner.GatheringAutoJoinTaskInfo.RoomId);
+            GatheringRoomEnterTournamentRoomTask member = EnterMatchRoom(second);
+            Assert.False(member.GatheringAutoJoinTaskInfo.IsOwner);
+            Assert.True(member.GatheringAutoJoinTaskInfo.IsEntryRoom);
+            Assert.Equal(roomId, member.GatheringAutoJoinTaskInfo.RoomId);
+            Assert.Equal(_session.User.ViewerId, member.viewerId);
+        }
+
+        [Fact]
+        public void TheMembersWinInTheOnlyMatchMakesItTheChampionSettlesTheRoomAndEndsTheTournamentsBattles()
+        {
+            SystemText texts = Wizard.Data.SystemText;
+            Format format = Wizard.Data.CurrentFormat;
+            Wizard.Data.SystemText = new SystemText();
+            try
+            {
+                MatchWonByTheMember();
+            }
+            finally
+            {
+                Wizard.Data.SystemText = texts;
+                Wizard.Data.CurrentFormat = format;
+            }
+        }
+
+        private void MatchWonByTheMember()
+        {
+            GameServer.User second = TournamentOfTwo(out GatheringInfo made);
+            GatheringRoomEnterTournamentRoomTask owner = EnterMatchRoom(_session.User);
+            GatheringRoomEnterTournamentRoomTask member = EnterMatchRoom(second);
+
+            RoomBattleFinishTask finish = new RoomBattleFinishTask(false, true);
+            finish.SettingFinishBattleParameter(1, 6, 0, 0, 1, 0);
+            _session.ConnectOk(finish);
+
+            TournamentData bracket = Bracket();
+            Assert.Equal(new[] { TournamentCellData.CellState.Lose, TournamentCellData.CellState.Win }, bracket.Rounds[0].Cells.Select(c => c.State));
+            TournamentCellData champion = Assert.Single(bracket.Rounds[1].Cells);
+            Assert.Equal(second.ViewerId, champion.ViewerId);
+            Assert.True(champion.IsChampion);
+
+            // back in the room, its match settled: it plays no more
+            RoomConnectController.InitializeParameter param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.VISITOR, made.Rule.BattleParameterInstance, owner.GatheringAutoJoinTaskInfo.RoomId);
+            param.IsGathering = true;
+            param.GatheringAutoJoinTaskInfo = member.GatheringAutoJoinTaskInfo;
+            OpenRoomInitilizeRoomBattle initialize = new OpenRoomInitilizeRoomBattle(new RoomConnectController(param));
+            initialize.SetParameter(member.GatheringAutoJoinTaskInfo.RoomId);
+            _session.ConnectOk(initialize);
+            Assert.True(initialize.IsTournamentSettled);
+
+            GatheringInfo over = SelfInfo(_session.User);
+            Assert.Equal(GatheringInfo.eState.AFTER_BATTLE, over.State);
+            Assert.True(over.IsGatheringFinish);
+        }
+    }
+}
