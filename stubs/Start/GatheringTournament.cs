@@ -140,6 +140,17 @@ namespace Start
             RoomBattlePlay();
             Add("the room again", () => IsAt(UIManager.ViewScene.Room) && (room = Wizard.RoomMatch.RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("the room again: the match " + (room.IsTournamentRoomEnd() ? "settled" : "not settled") + "; ready button " + (PrefabBuilder.Get<GameObject>(room, "_readyButtonRoot").activeInHierarchy ? "shown" : "hidden")));
+            // the member leaves first (a while after it is back), the owner once told so
+            if (owner)
+            {
+                OpponentLeftClose(player);
+            }
+            else
+            {
+                float backAt = 0f;
+                Add(null, () => true, () => backAt = Time.time);
+                Add("a while in the room", () => Time.time - backAt > ROOM_STAY);
+            }
             Add(null, () => IsAt(UIManager.ViewScene.Room) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
             DialogBase leave = null;
             Add("leave the room", () => (leave = WaitingDialog()) != null, () =>
@@ -166,8 +177,9 @@ namespace Start
                 () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_rankingButton"));
             Wizard.GatheringTournament bracket = null;
             TournamentCell[] cells = null;
-            Add("the tournament's bracket", () => (bracket = GatheringPart<Wizard.GatheringTournament>()) != null && !Cute.Toolbox.NetworkManager.isConnect
-                && (cells = bracket.GetComponentsInChildren<TournamentCell>()).Length > 0 && cells.All(c => c.Data != null),
+            // the cells the bracket shows (its copies' templates have no data)
+            Func<TournamentCell[]> shown = () => bracket.GetComponentsInChildren<TournamentCell>().Where(c => c.Data != null && c.gameObject.activeInHierarchy).ToArray();
+            Add("the tournament's bracket", () => (bracket = GatheringPart<Wizard.GatheringTournament>()) != null && !Cute.Toolbox.NetworkManager.isConnect && (cells = shown()).Length > 0,
                 () => Console.WriteLine("the tournament's bracket (" + PrefabBuilder.Get<UILabel>(bracket, "_ruleLabel").text + "): " + string.Join("; ", cells.Select(c => "round " + c.Data.Round.RoundNo + " "
                     + (c.Data.Name == "" ? "(empty)" : c.Data.Name + " (" + c.Data.ViewerId + ")") + " " + c.Data.State + (c.Data.IsChampion ? " champion" : "")))));
         }
