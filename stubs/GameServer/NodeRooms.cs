@@ -27,7 +27,8 @@ namespace GameServer
         /// <summary>
         /// A room's message (cat 3): RoomCreate opens the room of the battle id for its owner and
         /// RoomEntry puts a guest in it, each answered with its resultCode; the owner is told the
-        /// guest's profile; Reenter (back from the room's battle) seats the player's new connection
+        /// guest's profile (GatheringEntry, a gathering tournament's player, does the one or the other:
+        /// the first of the match's two opens its room); Reenter (back from the room's battle) seats the player's new connection
         /// in its room again. Release (the owner closes) and Leave (the guest goes) are passed on
         /// and take the player out; DeckEntry (the decks of a rule of several) and DeckBan (the
         /// opponent's deck a player bans) are each held until the other player has sent its own,
@@ -91,7 +92,10 @@ namespace GameServer
                         seated.Add(player);
                     }
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
-                    Queue(seated[0], Profile(player, message), sends);
+                    if (seated[0] != player)
+                    {
+                        Queue(seated[0], Profile(player, message), sends);
+                    }
                     break;
                 case "Reenter":
                     // back from the room's battle on a connection of its own: it takes its place in the room again

@@ -23,8 +23,9 @@ namespace Start
         /// server stand-in shortens the deck-entry period), then enter the gathering again in its
         /// battles; in the chat each taps the join button of its match's room (the owner first),
         /// picks its deck, gets ready and plays the battle to its result. Back in the room, whose
-        /// match is settled, both leave it for the gathering, whose ranking button shows the
-        /// tournament's bracket with the winner; then both go back to my page.
+        /// match is settled, the member leaves it first, the owner once told; the gathering, its
+        /// battles over, shows the tournament's bracket with its champion on its ranking button;
+        /// then both go back to my page.
         /// </summary>
         private void GatheringTournamentRun(Player player)
         {
