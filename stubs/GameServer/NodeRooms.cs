@@ -80,6 +80,11 @@ namespace GameServer
                     {
                         _roomReady.Remove(back[seat]);
                         back[seat] = player;
+                        // it is told the room's wins so far, the owner's and the guest's, before its Reenter is answered
+                        if (player.Session != null)
+                        {
+                            player.Session.Emit("synchronize", NodeCodec.Pack(RoomWins(back)));
+                        }
                     }
                     break;
                 case "DeckEntry":
@@ -170,6 +175,19 @@ namespace GameServer
             relayed["resultCode"] = ROOM_SUCCESS;
             relayed["isSelf"] = isSelf ? 1 : 0;
             return relayed;
+        }
+
+        /// <summary>The room's wins (Reenter's ownerWin and guestWin): the owner's battles against the guest the room keeps, won and lost.</summary>
+        private JsonObject RoomWins(List<Player> room)
+        {
+            Matchmaking.Entry owner = _matching.Find(room[0].ViewerId);
+            List<KeyValuePair<int, bool>> results = null;
+            if (owner != null && room.Count > 1)
+            {
+                owner.RoomResults.TryGetValue(room[1].ViewerId, out results);
+            }
+            results = results ?? new List<KeyValuePair<int, bool>>();
+            return new JsonObject { ["uri"] = "Reenter", ["cat"] = ROOM_CATEGORY, ["ownerWin"] = results.Count(r => r.Value), ["guestWin"] = results.Count(r => !r.Value) };
         }
 
         private List<Player> RoomOf(Player player)
