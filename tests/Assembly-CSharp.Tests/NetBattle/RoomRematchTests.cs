@@ -89,5 +89,94 @@ namespace Wizard.Tests.NetBattle
                 }
             }
         }
+
+        [Fact]
+        public void TheGuestsRematchOfARoomWithoutABanBeginsItsResultsAnewWithBothSeated()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                RealTimeNetworkAgent ownerAgent = null;
+                try
+                {
+                    var myPage = new MyPageTask();
+                    myPage.SetParameter();
+                    game.Session.ConnectOk(myPage);
+                    UIManager ui = UIManager.GetInstance();
+
+                    // another player's room of best of five without a ban
+                    GameServer.User owner = game.Session.Server.Users.SignUp("room-owner", u => u.Name = "Owner");
+                    game.Session.SignInAs(owner);
+                    var rules = new RoomRuleSetting();
+                    rules.BattleParameterInstance.Rule = RoomConnectController.BattleRule.Bo5;
+                    var ownersRoom = new RoomConnectController(new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.OWNER, rules.BattleParameterInstance));
+                    var create = new OpenRoomBattleCreateRoomTask(ownersRoom);
+                    create.SetParameter(rules.BattleParameterInstance, 0, 0);
+                    game.Session.ConnectOk(create);
+                    string roomId = ownersRoom.RoomID;
+                    // the room's node connections answer in real time: frames run at their pace
+                    PlayerLoop.FixedStep = 0f;
+                    ownerAgent = NodeAgent(owner, roomId, "RoomCreate");
+
+                    // the game enters it by its id
+                    game.Session.SignInAs(game.User);
+                    var param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.VISITOR, rules.BattleParameterInstance, roomId);
+                    ui.StartCoroutine(MyPageItemBattle.JoinRoomSub(param, false));
+                    game.Settle(() => ui.GetCurrentScene() == UIManager.ViewScene.Room && RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone);
+                    RoomBase room = RoomBase.GetInstance();
+                    Assert.IsType<RoomMultiDeckUI>(room);
+
+                    // the room played to its end: each registered three decks, the owner won with all of its
+                    Player own = RoomBase.ConnectController.OwnCtrl.Target;
+                    Player opponent = RoomBase.ConnectController.OppoCtrl.Target;
+                    own.DeckList = Decks();
+                    own.IsDeckListSendFinish = true;
+                    opponent.DeckList = Decks();
+                    opponent.MultiDeckWinClassList = new List<int> { 1, 2, 3 };
+                    GameServer.Matchmaking.Entry ownerEntry = game.Session.Server.Matching.Find(owner.ViewerId);
+                    GameServer.Matchmaking.Entry guestEntry = game.Session.Server.Matching.Find(game.User.ViewerId);
+                    foreach (GameServer.Matchmaking.Entry entry in new[] { ownerEntry, guestEntry })
+                    {
+                        entry.RoomDecks = new List<GameServer.Deck> { new GameServer.Deck { DeckNo = 1, ClassId = 1 } };
+                        entry.RoomResults[entry == ownerEntry ? game.User.ViewerId : owner.ViewerId] = new List<KeyValuePair<int, bool>> { new KeyValuePair<int, bool>(1, entry == ownerEntry) };
+                    }
+
+                    // the owner asks for the rematch: the game's rematch button may be tapped
+                    GameObject rematch = PrefabBuilder.Get<GameObject>(room, "_rematchButton");
+                    ownerAgent.EmitMsgPack("Rematch", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
+                    Assert.True(PlayerLoop.RunUntil(() => own.IsOwnerRematchSelected && rematch.activeInHierarchy && rematch.GetComponent<Collider>().enabled, 20f));
+
+                    // tapped: the room's results and registered decks are gone on the server and in the room; both stay seated
+                    UIEventListener.Get(rematch).onClick(rematch);
+                    Assert.True(PlayerLoop.RunUntil(() => ownerEntry.RoomResults.Count == 0, 20f));
+                    Assert.Empty(guestEntry.RoomResults);
+                    Assert.Null(ownerEntry.RoomDecks);
+                    Assert.Null(guestEntry.RoomDecks);
+                    Assert.Equal(0, opponent.MultiDeckWinClassCount);
+                    Assert.Null(opponent.DeckList);
+                    Assert.False(own.IsDeckListSendFinish);
+                    Assert.Equal(3, own.DeckList.Count);
+                    Assert.True(room.IsExistOppo);
+                    Assert.True(PlayerLoop.RunUntil(() => PrefabBuilder.Get<UIButton>(room, "_deckSetButton").gameObject.activeInHierarchy && !rematch.activeInHierarchy, 20f));
+                }
+                finally
+                {
+                    CleanUp(ownerAgent);
+                }
+            }
+        }
+
+        /// <summary>Three decks of classes 1 to 3, as a player of a room of best of five registers them.</summary>
+        private static List<DeckData> Decks()
+        {
+            List<DeckData> decks = new List<DeckData>();
+            for (int classId = 1; classId <= 3; classId++)
+            {
+                DeckData deck = new DeckData(Format.Unlimited);
+                deck.SetDeckID(classId);
+                deck.SetDeckClassID(classId);
+                decks.Add(deck);
+            }
+            return decks;
+        }
     }
 }
