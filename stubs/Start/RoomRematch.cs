@@ -19,12 +19,13 @@ namespace Start
         /// the room (its seats and wins shown) each is ready again and the second battle is played.
         /// The guest leaves, the owner is told and leaves too. Then the first makes a room of best of
         /// five without a ban as room-rules does and writes its id to the file NEXT_ROOM_FILE names
-        /// (by default room-rematch-ID in the temporary folder, ID the first room's); the second,
-        /// back on my page, reads it there and enters. Each registers three decks and sets them, the
-        /// battles are played until one side has won with three; the owner taps the rematch button,
-        /// the guest, told, taps its own; the room's results begin anew, each sets its decks again and
-        /// the rematch's first battle is played, after which the room's past battles are that one
-        /// alone. Then the guest leaves, the owner is told and leaves too; both back to my page.
+        /// (by default room-rematch-PORT-ID in the temporary folder, PORT the server's, ID the first
+        /// room's); the second, back on my page, reads it there and enters. Each registers three
+        /// decks and sets them, the battles are played until one side has won with three; the owner
+        /// taps the rematch button, the guest, told, taps its own; the room's results begin anew,
+        /// each sets its decks again and the rematch's first battle is played, after which the
+        /// room's past battles are that one alone. Then the guest leaves, the owner is told and
+        /// leaves too; both back to my page.
         /// </summary>
         private void RoomRematchWay(Player player)
         {
@@ -48,7 +49,7 @@ namespace Start
             }
             else
             {
-                nextRoomFile = NextRoomFile(roomId);
+                Add(null, () => true, () => nextRoomFile = NextRoomFile(roomId));
                 RoomJoin(player, roomId);
                 RoomDeck(player);
             }
@@ -73,6 +74,7 @@ namespace Start
                 Add("the next room's id", () => IsAt(UIManager.ViewScene.MyPage) && File.Exists(nextRoomFile) && (nextRoomId = File.ReadAllText(nextRoomFile).Trim()).Length > 0,
                     () =>
                     {
+                        File.Delete(nextRoomFile);
                         // the room's entry, its id known only now, comes next
                         Route join = new Route();
                         join.RoomJoin(player, nextRoomId);
@@ -87,11 +89,12 @@ namespace Start
             RoomEnd(player, owner);
         }
 
-        /// <summary>The file the next room's id is passed in: NEXT_ROOM_FILE, or one of the temporary folder named after the first room.</summary>
+        /// <summary>The file the next room's id is passed in: NEXT_ROOM_FILE, or one of the temporary folder named after the server's port and the first room.</summary>
         private static string NextRoomFile(string firstRoomId)
         {
             string file = Environment.GetEnvironmentVariable("NEXT_ROOM_FILE");
-            return string.IsNullOrEmpty(file) ? Path.Combine(Path.GetTempPath(), "room-rematch-" + firstRoomId) : file;
+            int port = new Uri(Cute.CustomPreference.GetApplicationServerURL()).Port;
+            return string.IsNullOrEmpty(file) ? Path.Combine(Path.GetTempPath(), "room-rematch-" + port + "-" + firstRoomId) : file;
         }
 
         /// <summary>
