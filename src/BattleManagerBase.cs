@@ -111,6 +111,11 @@ public abstract partial class BattleManagerBase
             {
                 return new NetworkReplayBattleMgr(new NetworkBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager()));
             }
+            // a watched battle is played from what the node relays; its watcher keeps no record to resume
+            if (GameMgr.GetIns().IsWatchBattle)
+            {
+                return new NetworkWatchBattleMgr(new NetworkBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager()));
+            }
             bool isAI = GameMgr.GetIns().IsAINetwork;
             var networkCreator = new NetworkBattleMgrContentsCreator(isAI
                 ? new Wizard.Battle.Recovery.AINetworkBattleRecoveryRecordManager(Wizard.Battle.Recovery.RecoveryRecordManagerBase.DEFAULT_RECOVERY_AI_NETWORK_FILE_NAME)

@@ -111,6 +111,11 @@ public static class RoomPrefabs
 		GameObject conventionEnemy = PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("ConventionEnemyDisplay");
 		PrefabBuilder.Set(conventionEnemy.GetComponent<RoomSingleDeckPlayerDisplay>(), "_isEnemy", true);
 		PrefabBuilder.Set(room, "_conventionEnemyDisplayPrefab", conventionEnemy);
+		// a watcher sees the owner and the guest on displays of their own, the guest's as the opponent's
+		PrefabBuilder.Set(room, "_watchPlayerDisplayPrefab", PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("WatchOwnerDisplay"));
+		GameObject watchGuest = PrefabBuilder.Filled<RoomSingleDeckPlayerDisplay>("WatchGuestDisplay");
+		PrefabBuilder.Set(watchGuest.GetComponent<RoomSingleDeckPlayerDisplay>(), "_isEnemy", true);
+		PrefabBuilder.Set(room, "_watchEnemyDisplayPrefab", watchGuest);
 		PrefabBuilder.Set(room, "_CardDetailPrefab", ShopPrefabs.BuildPart<CardDetailUI>().gameObject);
 		PrefabBuilder.Set(room, "_DeckViewPrefab", ShopPrefabs.BuildPart<UICardList>().gameObject);
 		// the ready and cancel buttons, and the deck button, are buttons with their labels

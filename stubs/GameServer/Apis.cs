@@ -116,6 +116,7 @@ namespace GameServer
             AddSpotCardApis();
             AddRoomApis();
             AddRoomTwoPickApis();
+            AddRoomWatchApis();
             AddMyScreensApis();
             AddGatheringApis();
             Missions.AddApis(_sessionApis);
@@ -165,6 +166,7 @@ namespace GameServer
             entry.DeckFormat = request.Int("deck_format");
             entry.Rule = request.Int("battle_rule");
             entry.TwoPickType = request.Int("two_pick_type");
+            entry.CanWatch = request.Int("can_friend_watch") == 1 || request.Int("can_guild_watch") == 1;
             JsonObject data = new JsonObject();
             // The room is known by its battle id: the client enters it by that id (room_id).
             data["battle_id"] = entry.BattleId;

@@ -36,6 +36,8 @@ namespace GameServer
             public int DeckFormat;
             public int Rule;
             public int TwoPickType;
+            /// <summary>A room's owner let others watch its battles (open_room/create_room's can_friend_watch or can_guild_watch).</summary>
+            public bool CanWatch;
             /// <summary>A room's battle is over and its next not begun: its players stay in the room.</summary>
             public bool BattleOver;
             /// <summary>A room's decks of a rule of several (deck/deck_entry), in their order.</summary>
@@ -109,6 +111,15 @@ namespace GameServer
                 Entry entry = new Entry { ViewerId = user.ViewerId, Queue = "room", Deck = FindDeck(user, deckNo), BattleId = battleId, Seed = owner.Seed };
                 _entries[user.ViewerId] = entry;
                 return entry;
+            }
+        }
+
+        /// <summary>The owner of the open room of the battle id, or null.</summary>
+        public Entry RoomOwner(string battleId)
+        {
+            lock (_lock)
+            {
+                return _entries.Values.FirstOrDefault(e => e.Queue == "room" && e.BattleId == battleId && e.IsOwner);
             }
         }
 

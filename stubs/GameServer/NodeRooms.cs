@@ -38,6 +38,10 @@ namespace GameServer
         /// </summary>
         private bool HandleRoom(Player player, string uri, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
+            if (HandleWatch(player, uri, message, sends))
+            {
+                return true;
+            }
             if (Text(message, "cat") != ROOM_CATEGORY)
             {
                 return false;
@@ -115,6 +119,7 @@ namespace GameServer
                             foreach (Player ready in room)
                             {
                                 _roomReady.Remove(ready);
+                                _roomLoading.Add(ready.ViewerId);
                                 Queue(ready, new JsonObject { ["uri"] = "RoomReady", ["cat"] = ROOM_CATEGORY, ["resultCode"] = ROOM_SUCCESS }, sends);
                             }
                         }

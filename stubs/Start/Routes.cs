@@ -125,6 +125,7 @@ namespace Start
                 case "gathering": route.Gathering(player); break;
                 case "gathering-battle": route.Gathering(player, true); break;
                 case "room-ban": route.RoomBan(player); break;
+                case "room-watch": route.RoomWatch(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
                 case "friend-recruit": route.FriendRecruit(player); break;

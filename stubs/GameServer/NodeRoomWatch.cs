@@ -1,0 +1,249 @@
+// Stand-in for the game's node (realtime) server, the watchers of its rooms: a watcher connects
+// under the room's id and asks for the room (InitWatch), then, every while, for what is new
+// (Watch): each player's state in the room and, once the room's battle is on, both players as the
+// battle has them and the battle's messages (as the replays keep them) from the watcher's last on.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class NodeBattles
+    {
+        /// <summary>The category of a watcher's messages (the client's RealTimeNetworkAgent.EmitCategory.watch).</summary>
+        private const string WATCH_CATEGORY = "11";
+
+        // A player's state as a watcher is told it (the client's PlayerControllerForWatching.STATE):
+        // in the room, ready, its battle loading, loaded, and the battle on.
+        private const int WATCH_PREPARATION = 200;
+        private const int WATCH_READY = 201;
+        private const int WATCH_LOAD = 202;
+        private const int WATCH_LOADEND = 310;
+        private const int WATCH_BATTLE = 400;
+
+        /// <summary>A watcher of a room: what it was told of the room's players, and the battle it watches once it began.</summary>
+        private sealed class Watcher
+        {
+            public string RoomId;
+            public readonly HashSet<int> Known = new HashSet<int>();
+            public Battle Battle;
+        }
+
+        private readonly Dictionary<Player, Watcher> _watchers = new Dictionary<Player, Watcher>();
+        /// <summary>The players of a room told it is ready (RoomReady), until they are in its battle or back in the room.</summary>
+        private readonly HashSet<int> _roomLoading = new HashSet<int>();
+        /// <summary>How often a room's owner and its guest left it (the watchers' leaveCount), by the room's id.</summary>
+        private readonly Dictionary<string, int[]> _roomLeaves = new Dictionary<string, int[]>();
+
+        /// <summary>
+        /// A watcher's message (cat 11): InitWatch makes the connection a watcher of the room of its
+        /// battle id and is answered with the room's players (userInfoList), how often each side
+        /// left it and how many battles it played; Watch is answered with the room as it is now
+        /// (WatchAnswer); anything else (the decks of a rule of several) with nothing. A player's
+        /// room message is only looked at: one back in the room, or gone, is no longer loading
+        /// its battle, and a guest who leaves counts. False for a message of no watcher.
+        /// </summary>
+        private bool HandleWatch(Player player, string uri, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
+        {
+            if (Text(message, "cat") != WATCH_CATEGORY)
+            {
+                if (uri == "Reenter" || uri == "Leave" || uri == "Release" || uri == "SetupCancel")
+                {
+                    _roomLoading.Remove(player.ViewerId);
+                }
+                List<Player> left = RoomOf(player);
+                if (uri == "Leave" && left != null && left.IndexOf(player) > 0)
+                {
+                    RoomLeaves(RoomIdOf(left))[1]++;
+                }
+                return false;
+            }
+            Watcher watcher;
+            if (!_watchers.TryGetValue(player, out watcher))
+            {
+                watcher = new Watcher { RoomId = player.BattleId };
+                _watchers[player] = watcher;
+            }
+            List<Player> room;
+            _rooms.TryGetValue(watcher.RoomId, out room);
+            switch (uri)
+            {
+                case "InitWatch":
+                    JsonObject init = new JsonObject { ["uri"] = uri, ["cat"] = WATCH_CATEGORY, ["resultCode"] = ROOM_SUCCESS };
+                    JsonArray users = new JsonArray();
+                    if (room != null)
+                    {
+                        for (int i = 0; i < room.Count; i++)
+                        {
+                            users.Add(WatchUserInfo(room[i], i == 0));
+                            watcher.Known.Add(room[i].ViewerId);
+                        }
+                    }
+                    init["userInfoList"] = users;
+                    init["leaveCount"] = new JsonArray(RoomLeaves(watcher.RoomId).Select(n => (JsonNode)n).ToArray());
+                    init["battleNum"] = RoomBattles(watcher.RoomId).Count(b => b.Started);
+                    Queue(player, init, sends);
+                    break;
+                case "Watch":
+                    Queue(player, WatchAnswer(watcher, room, message), sends);
+                    break;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// What a watcher is told of its room: each player's state (roomInfo), a guest it was not
+        /// yet told of (userInfo), how often each side left, and "release" once the room is gone.
+        /// Once the room's battle is loading, who goes first, both players as the battle has them
+        /// (uinfoList), the seed and field. A watch of the battle itself (no users named) is
+        /// given the battle's messages after its wSeq (playlist): the battle's start at seq 1,
+        /// then each side's messages as the node had them, each card of a side's deal marked
+        /// with its player (vid).
+        /// </summary>
+        private JsonObject WatchAnswer(Watcher watcher, List<Player> room, JsonObject message)
+        {
+            JsonObject answer = new JsonObject { ["uri"] = "Watch", ["cat"] = WATCH_CATEGORY, ["resultCode"] = ROOM_SUCCESS };
+            bool battleWatch = message["users"] == null;
+            if (room == null && !battleWatch)
+            {
+                answer["release"] = 1;
+                return answer;
+            }
+            Battle battle = watcher.Battle;
+            if (battle == null)
+            {
+                battle = RoomBattles(watcher.RoomId).LastOrDefault(b => b.Matched && !WatchedBattleOver(b));
+            }
+            if (room != null)
+            {
+                JsonObject states = new JsonObject();
+                foreach (Player player in room)
+                {
+                    states[player.ViewerId.ToString()] = WatchState(player.ViewerId, battle);
+                }
+                answer["roomInfo"] = states;
+                Player guest = room.Skip(1).FirstOrDefault(p => !watcher.Known.Contains(p.ViewerId));
+                if (guest != null)
+                {
+                    answer["userInfo"] = WatchUserInfo(guest, false);
+                    watcher.Known.Add(guest.ViewerId);
+                }
+            }
+            answer["leaveCount"] = new JsonArray(RoomLeaves(watcher.RoomId).Select(n => (JsonNode)n).ToArray());
+            answer["battleNum"] = RoomBattles(watcher.RoomId).Count(b => b.Started);
+            if (battle == null || battle.Players.Count < 2)
+            {
+                return answer;
+            }
+            JsonObject first = PlayerInfo(battle.Players[0]);
+            answer["firstTurn"] = battle.Players[0].ViewerId;
+            answer["uinfoList"] = new JsonArray(battle.Players.Select(p => (JsonNode)PlayerInfo(p)).ToArray());
+            answer["fieldId"] = first["fieldId"]?.DeepClone();
+            answer["seed"] = first["seed"]?.DeepClone();
+            ReplayRecord record = battle.Started ? WatchedRecord(battle) : null;
+            if (!battleWatch || record == null)
+            {
+                return answer;
+            }
+            watcher.Battle = battle;
+            int after;
+            int.TryParse(Text(message, "wSeq"), out after);
+            JsonArray playlist = new JsonArray();
+            if (after < 1)
+            {
+                playlist.Add(new JsonObject { ["uri"] = "BattleStart", ["seq"] = 1, ["vid"] = battle.Players[0].ViewerId });
+            }
+            List<JsonObject> plays = record.Plays.Skip(System.Math.Max(0, after - 1)).ToList();
+            for (int i = 0; i < plays.Count; i++)
+            {
+                JsonObject play = (JsonObject)plays[i].DeepClone();
+                play["seq"] = System.Math.Max(0, after - 1) + i + 2;
+                JsonArray cards = play["cards"] as JsonArray;
+                if (Text(play, "uri") == "Deal" && cards != null)
+                {
+                    foreach (JsonObject card in cards.OfType<JsonObject>())
+                    {
+                        card["vid"] = play["vid"]?.DeepClone();
+                    }
+                }
+                playlist.Add(play);
+            }
+            answer["playlist"] = playlist;
+            return answer;
+        }
+
+        /// <summary>A player's state in its room: in the battle, loaded, loading it, ready, or in the room.</summary>
+        private int WatchState(int viewerId, Battle battle)
+        {
+            Player inBattle = battle != null ? battle.Players.FirstOrDefault(p => p.ViewerId == viewerId) : null;
+            if (inBattle != null && !WatchedBattleOver(battle))
+            {
+                return battle.Started ? WATCH_BATTLE : inBattle.Loaded ? WATCH_LOADEND : WATCH_LOAD;
+            }
+            // told the room is ready, it loads its battle until it is in it
+            if (_roomLoading.Contains(viewerId) && inBattle == null)
+            {
+                return WATCH_LOAD;
+            }
+            return _roomReady.Any(p => p.ViewerId == viewerId) ? WATCH_READY : WATCH_PREPARATION;
+        }
+
+        /// <summary>A room's battles, in the order they began.</summary>
+        private List<Battle> RoomBattles(string roomId)
+        {
+            return _battles.Values.Where(b => b.RoomId == roomId).OrderBy(b => int.TryParse(b.Id, out int id) ? id : 0).ToList();
+        }
+
+        /// <summary>A battle of the room is over once one of its players reported its result.</summary>
+        private bool WatchedBattleOver(Battle battle)
+        {
+            ReplayRecord record = WatchedRecord(battle);
+            return battle.Started && (record == null || record.WinnerViewerId != 0);
+        }
+
+        /// <summary>The record of a battle begun: kept while it is played, then among the replays.</summary>
+        private ReplayRecord WatchedRecord(Battle battle)
+        {
+            ReplayRecord record;
+            if (_recording.TryGetValue(battle, out record))
+            {
+                return record;
+            }
+            return _replays.FirstOrDefault(r => r.BattleId.ToString() == battle.Id);
+        }
+
+        private int[] RoomLeaves(string roomId)
+        {
+            int[] leaves;
+            if (!_roomLeaves.TryGetValue(roomId, out leaves))
+            {
+                leaves = new int[2];
+                _roomLeaves[roomId] = leaves;
+            }
+            return leaves;
+        }
+
+        private string RoomIdOf(List<Player> room)
+        {
+            return _rooms.Where(r => r.Value == room).Select(r => r.Key).FirstOrDefault() ?? "";
+        }
+
+        /// <summary>A player of the room as its watchers are told it (the owner first).</summary>
+        private JsonObject WatchUserInfo(Player player, bool isOwner)
+        {
+            User user = _users.Find(player.ViewerId);
+            JsonObject info = new JsonObject();
+            info["viewerId"] = player.ViewerId;
+            info["userName"] = user != null ? user.Name : "";
+            info["country_code"] = "";
+            info["rank"] = 1;
+            info["battlePoint"] = 0;
+            info["emblemId"] = user != null ? user.EmblemId : 0;
+            info["degreeId"] = user != null ? user.DegreeId : 0;
+            info["honourId"] = 0;
+            info["isOfficial"] = 0;
+            info["isOwner"] = isOwner ? 1 : 0;
+            return info;
+        }
+    }
+}

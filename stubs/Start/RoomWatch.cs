@@ -1,0 +1,141 @@
+// The start's way to a room's battle watched: two clients of one server play their room's battle
+// (as room-battle does) while a third enters the room as its watcher and watches the battle to its
+// end as the node relays it; all three go back to my page.
+using System;
+using System.Linq;
+using UnityEngine;
+using Wizard;
+using Wizard.RoomMatch;
+
+namespace Start
+{
+    public sealed partial class Route
+    {
+        /// <summary>Seconds the guest stays in the room with its deck before it gets ready, so that the watcher is in before the battle begins.</summary>
+        private const float ROOM_WATCH_WAIT = 10f;
+
+        /// <summary>
+        /// A room's battle watched, between three clients of one server: the first (no ROOM_ID)
+        /// makes a room whose rules let friends watch it (the rule dialog's watch toggle) and
+        /// chooses its deck; the second, given the id in ROOM_ID, enters it and chooses its deck,
+        /// and gets ready a while later; both play the room's battle as room-battle does and
+        /// leave the room. The third (ROOM_ID and WATCH=1) taps the battle page's watch button,
+        /// types the id and enters the room as its watcher: the room shows its players; once both
+        /// are in the battle, the watched battle shows the turns and the cards played as the node
+        /// relays them, to its result, and leads back to my page.
+        /// </summary>
+        private void RoomWatch(Player player)
+        {
+            // ROOM_ID: the room the second and the third client enter (the first client prints it); WATCH=1: the third, its watcher
+            string roomId = Environment.GetEnvironmentVariable("ROOM_ID");
+            if (Environment.GetEnvironmentVariable("WATCH") == "1")
+            {
+                RoomWatcher(player, roomId);
+                return;
+            }
+            bool owner = string.IsNullOrEmpty(roomId);
+            if (owner)
+            {
+                RoomCreateWatched(player);
+                RoomDeck(player);
+                Add("the room's opponent", () => IsAt(UIManager.ViewScene.Room) && RoomBase.GetInstance().IsExistOppo,
+                    () => Console.WriteLine("the room's opponent: " + RoomSide(RoomBase.GetInstance(), "_roomSingleDeckDisplayEnemy")));
+            }
+            else
+            {
+                RoomJoin(player, roomId);
+                RoomDeck(player);
+                float decidedAt = 0f;
+                Add(null, () => true, () => decidedAt = Time.time);
+                Add("a while in the room", () => Time.time - decidedAt > ROOM_WATCH_WAIT);
+            }
+            RoomReady(player);
+            Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
+            RoomBattlePlay();
+            RoomBase room = null;
+            Add("the room again", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("the room again: " + RoomSide(room, "_roomSingleDeckDisplayPlayer") + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "gone")));
+            RoomEnd(player, owner);
+        }
+
+        /// <summary>The battle page's room creation as RoomCreate's, its rule dialog's friends' watch toggle switched on before create.</summary>
+        private void RoomCreateWatched(Player player)
+        {
+            MyPageItemBattle page = null;
+            Add("tap on the room match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null && IsAt(UIManager.ViewScene.MyPage)
+                && !PrefabBuilder.Get<MyPageCardPanelAnimation>(page, "_cardMove").IsCardMoving,
+                () => player.Tap(page, "_roomMatchButton"));
+            Add("tap on the room's create button", () => Shows(PrefabBuilder.Get<UIButton>(page, "_roomCreateButton")) && PrefabBuilder.Get<UIButton>(page, "_roomCreateButton").isEnabled,
+                () => player.Tap(page, "_roomCreateButton"));
+            Add("tap on the room's normal battle", () => Shows(PrefabBuilder.Get<UIButton>(page, "_roomCreateNormalBattleButton")),
+                () => player.Tap(page, "_roomCreateNormalBattleButton"));
+            DialogBase rules = null;
+            RoomRuleSelectDialog select = null;
+            Add("the room's rules: let friends watch", () => (rules = UIManager.GetInstance().NowOpenDialog) != null && rules.GetNowScene() == DialogBase.DialogScene.WAIT
+                && (select = rules.GetComponentInChildren<RoomRuleSelectDialog>()) != null,
+                () =>
+                {
+                    if (!PrefabBuilder.Get<UIToggle>(select, "_friendWatchToggle").value)
+                    {
+                        player.Tap(select, "_friendWatchToggle");
+                    }
+                });
+            Add("the room's rules: create", () => PrefabBuilder.Get<UIToggle>(select, "_friendWatchToggle").value,
+                () => player.Tap(rules.transform.Find("ButtonBase/Button1")));
+            RoomBase room = null;
+            Add("the room shows", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("room id: " + room.m_labelRoomID.text + "; " + RoomSide(room, "_roomSingleDeckDisplayPlayer")
+                    + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "awaited") + "; friends may watch: " + RoomBase.ConnectController.IsPermitFriendWatch));
+        }
+
+        /// <summary>
+        /// The watcher: the battle page's room match and its watch button, the id typed into the
+        /// game's id input and decided; the room shows its players as the watch tells them. Then
+        /// the watched battle: each turn as it is relayed (the leaders' life, the cards on each
+        /// side's field), to its result, and back to my page.
+        /// </summary>
+        private void RoomWatcher(Player player, string roomId)
+        {
+            MyPageItemBattle page = null;
+            Add("tap on the room match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null && IsAt(UIManager.ViewScene.MyPage)
+                && !PrefabBuilder.Get<MyPageCardPanelAnimation>(page, "_cardMove").IsCardMoving,
+                () => player.Tap(page, "_roomMatchButton"));
+            Add("tap on the room's watch button", () => Shows(PrefabBuilder.Get<UIButton>(page, "_roomWatchButton")) && PrefabBuilder.Get<UIButton>(page, "_roomWatchButton").isEnabled,
+                () => player.Tap(page, "_roomWatchButton"));
+            IDInput input = null;
+            Add("type the room id " + roomId, () => (input = UnityEngine.Object.FindObjectOfType<IDInput>()) != null && UIManager.GetInstance().NowOpenDialog != null
+                && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () =>
+                {
+                    foreach (char digit in roomId)
+                    {
+                        player.Tap(Array.Find(PrefabBuilder.Get<UIButton[]>(input, "m_InputBtns"), b => b.name == digit.ToString()));
+                    }
+                });
+            Add("tap on the id's decide button", () => input.InputID == roomId,
+                () => player.Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1")));
+            RoomBase room = null;
+            Add("the room watched", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && RoomBase.ConnectController != null && RoomBase.ConnectController.IsWatch,
+                () => Console.WriteLine("watching room " + room.m_labelRoomID.text + ": owner " + RoomBase.ConnectController.OwnCtrl.Target.Name
+                    + ", guest " + (RoomBase.ConnectController.OppoCtrl.Target.IsValid ? RoomBase.ConnectController.OppoCtrl.Target.Name : "awaited")));
+            Add("the watched battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle && Battle is NetworkWatchBattleMgr,
+                () => Console.WriteLine("the watched battle: leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life));
+            string shown = null;
+            Add("the watched turns until the battle has a result", () =>
+            {
+                if (Battle is NetworkWatchBattleMgr && Battle.BattlePlayer != null && Battle.BattleEnemy != null)
+                {
+                    string now = "turn " + Battle.BattlePlayer.Turn + " : " + Battle.BattleEnemy.Turn + " (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life
+                        + "; on the field " + string.Join(",", Battle.BattlePlayer.InPlayCards.Select(c => c.CardId)) + " : " + string.Join(",", Battle.BattleEnemy.InPlayCards.Select(c => c.CardId)) + ")";
+                    if (now != shown)
+                    {
+                        Console.WriteLine("watched " + now);
+                        shown = now;
+                    }
+                }
+                return Battle is NetworkWatchBattleMgr && Battle.IsBattleEnd;
+            }, () => Console.WriteLine("the watched battle is over: " + (Battle.IsPlayerWin ? "the owner" : "the guest") + " won"));
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && !RoomBase.IsConnectControllerActive());
+        }
+    }
+}
