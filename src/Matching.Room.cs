@@ -444,6 +444,13 @@ public class Matching_RoomWatch : Matching
         DestroyCoroutineObject();
     }
 
+    /// <summary>The loaded battle started a frame on (this matching's own coroutines end with it).</summary>
+    private static IEnumerator StartBattleNextFrame()
+    {
+        yield return null;
+        BattleManagerBase.GetIns().SBattleLoad.StartBattleScene();
+    }
+
     /// <summary>
     /// 戦闘データをロード完了後
     /// </summary>
@@ -462,6 +469,9 @@ public class Matching_RoomWatch : Matching
         {
             ToolboxGame.RealTimeNetworkAgent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.Prepared);
         }
+
+        // the battle starts a frame later, once its watcher follows the opening (PlayerControllerForWatching)
+        BattleManagerBase.GetIns().SBattleLoad.StartCoroutine(StartBattleNextFrame());
 
         //TOPページ剥がして戦闘開始演出
         UIManager.GetInstance().OffViewAllOutside(UIManager.ViewScene.Battle);

@@ -159,6 +159,11 @@ public class SBattleLoad : MonoBehaviour
             {
                 yield return null;
             }
+            // a room's watched battle is started by its watch once the server let it in (Matching_RoomWatch.GotoBattle)
+            if (gameMgr.IsWatchBattle && !gameMgr.IsReplayBattle)
+            {
+                yield break;
+            }
             StartBattleScene();
         }
     }

@@ -67,7 +67,10 @@ namespace GameServer
             return info;
         }
 
-        /// <summary>The watched room's battle entered by its watcher: no hands shown (neither player opened its hand), no admin.</summary>
+        /// <summary>The card master a watched room's battle is played with (the client's CardMaster.CardMasterId.Default).</summary>
+        private const int ROOM_WATCH_CARD_MASTER = 0;
+
+        /// <summary>The watched room's battle entered by its watcher: no hands shown (neither player opened its hand), no admin, the default cards.</summary>
         private JsonObject DoWatchRoom(Request request, User user)
         {
             if (_server.Matching.RoomOwner(request.Text("room_id")) == null)
@@ -78,6 +81,7 @@ namespace GameServer
             data["is_admin"] = 0;
             data["is_open_hand_owner"] = 0;
             data["is_open_hand_guest"] = 0;
+            data["card_master_id"] = ROOM_WATCH_CARD_MASTER;
             return Result(OK, user, data);
         }
     }

@@ -118,15 +118,22 @@ namespace Start
             Add("the room watched", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && RoomBase.ConnectController != null && RoomBase.ConnectController.IsWatch,
                 () => Console.WriteLine("watching room " + room.m_labelRoomID.text + ": owner " + RoomBase.ConnectController.OwnCtrl.Target.Name
                     + ", guest " + (RoomBase.ConnectController.OppoCtrl.Target.IsValid ? RoomBase.ConnectController.OppoCtrl.Target.Name : "awaited")));
-            Add("the watched battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle && Battle is NetworkWatchBattleMgr,
+            Add("the watched battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle && Battle is NetworkWatchBattleMgr
+                && Battle.SBattleLoad != null && Battle.SBattleLoad.isLoadEnd && Battle.BattlePlayer != null && Battle.BattlePlayer.Class != null,
                 () => Console.WriteLine("the watched battle: leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life));
             string shown = null;
             Add("the watched turns until the battle has a result", () =>
             {
-                if (Battle is NetworkWatchBattleMgr && Battle.BattlePlayer != null && Battle.BattleEnemy != null)
+                if (Battle is NetworkWatchBattleMgr && Battle.BattlePlayer != null && Battle.BattleEnemy != null && Battle.BattlePlayer.Class != null && Battle.BattleEnemy.Class != null)
                 {
                     string now = "turn " + Battle.BattlePlayer.Turn + " : " + Battle.BattleEnemy.Turn + " (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life
                         + "; on the field " + string.Join(",", Battle.BattlePlayer.InPlayCards.Select(c => c.CardId)) + " : " + string.Join(",", Battle.BattleEnemy.InPlayCards.Select(c => c.CardId)) + ")";
+                    if (Time.frameCount % 300 == 0)
+                    {
+                        var w = RoomBase.ConnectController != null ? RoomBase.ConnectController.OwnCtrl as PlayerControllerForWatching : null;
+                        Console.WriteLine("DBG phase " + Battle.GetCurrentPhase() + " receiver " + (w != null && w.IsExistBattleReceiver) + " state " + (w != null ? w.GetCurrentState() : -9)
+                            + " agent " + (ToolboxGame.RealTimeNetworkAgent != null));
+                    }
                     if (now != shown)
                     {
                         Console.WriteLine("watched " + now);
@@ -135,6 +142,17 @@ namespace Start
                 }
                 return Battle is NetworkWatchBattleMgr && Battle.IsBattleEnd;
             }, () => Console.WriteLine("the watched battle is over: " + (Battle.IsPlayerWin ? "the owner" : "the guest") + " won"));
+            Add("DBG", () =>
+            {
+                if (Time.frameCount % 120 == 0)
+                {
+                    var c = RoomBase.ConnectController;
+                    var r = Battle != null ? Battle.BattleResultControl : null;
+                    Console.WriteLine("DBG scene " + UIManager.GetInstance().GetCurrentScene() + " battles " + (c != null ? c.TotalBattleNum + "/" + c.TotalWatchBattleNum + " release " + c.IsRelease : "no room")
+                        + " result " + (r != null ? r.MainPanel.alpha + " reward " + r.IsRewardWait : "none") + " dialog " + (UIManager.GetInstance().NowOpenDialog != null));
+                }
+                return IsAt(UIManager.ViewScene.Room) || IsAt(UIManager.ViewScene.MyPage);
+            });
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && !RoomBase.IsConnectControllerActive());
         }
     }
