@@ -768,6 +768,31 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
         VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => InitiateGameEndSequence(isPlayer)));
     }
 
+    /// <summary>The watched battle's end judged from the board: the result screen shows whether the watched side won.</summary>
+    public override void FinishBattle()
+    {
+        base.FinishBattle();
+        ShowWatchResult(IsPlayerWin);
+    }
+
+    public override void InitiateGameEndSequence(bool hasWon)
+    {
+        base.InitiateGameEndSequence(hasWon);
+        ShowWatchResult(hasWon);
+    }
+
+    /// <summary>
+    /// The result screen of a watched room's battle, made once and started once the end's effects
+    /// have played; it leads the watcher back to the room. (A replay shows the recorded result.)
+    /// </summary>
+    private void ShowWatchResult(bool isWin)
+    {
+        if (!GameMgr.GetIns().IsReplayBattle && CreateBattleResultControl(BattleResultUIController.BattleResultObjectPass))
+        {
+            VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => BattleResultControl.StartUI(isWin, Camera)));
+        }
+    }
+
     protected virtual OperateReceive CreateOperateReceive()
     {
 		return new WatchOperateReceive(this, RegisterActionManager, OperateMgr, (NetworkWatchBattleData)networkBattleData);

@@ -11,7 +11,7 @@ namespace Start
 {
     public sealed partial class Route
     {
-        /// <summary>Seconds the guest stays in the room with its deck before it gets ready, so that the watcher is in before the battle begins.</summary>
+        /// <summary>Seconds the guest stays in the room before it gets ready, and after the battle before it goes, so that the watcher keeps up.</summary>
         private const float ROOM_WATCH_WAIT = 10f;
 
         /// <summary>
@@ -45,9 +45,7 @@ namespace Start
             {
                 RoomJoin(player, roomId);
                 RoomDeck(player);
-                float decidedAt = 0f;
-                Add(null, () => true, () => decidedAt = Time.time);
-                Add("a while in the room", () => Time.time - decidedAt > ROOM_WATCH_WAIT);
+                RoomWatchWait();
             }
             RoomReady(player);
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
@@ -55,7 +53,20 @@ namespace Start
             RoomBase room = null;
             Add("the room again", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("the room again: " + RoomSide(room, "_roomSingleDeckDisplayPlayer") + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "gone")));
+            // the guest stays a while (the watcher is back from the battle too) before it goes; the owner is told and closes the room
+            if (!owner)
+            {
+                RoomWatchWait();
+            }
             RoomEnd(player, owner);
+        }
+
+        /// <summary>A while in the room, for the watcher to keep up.</summary>
+        private void RoomWatchWait()
+        {
+            float from = 0f;
+            Add(null, () => true, () => from = Time.time);
+            Add("a while in the room", () => Time.time - from > ROOM_WATCH_WAIT);
         }
 
         /// <summary>The battle page's room creation as RoomCreate's, its rule dialog's friends' watch toggle switched on before create.</summary>
@@ -128,12 +139,6 @@ namespace Start
                 {
                     string now = "turn " + Battle.BattlePlayer.Turn + " : " + Battle.BattleEnemy.Turn + " (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life
                         + "; on the field " + string.Join(",", Battle.BattlePlayer.InPlayCards.Select(c => c.CardId)) + " : " + string.Join(",", Battle.BattleEnemy.InPlayCards.Select(c => c.CardId)) + ")";
-                    if (Time.frameCount % 300 == 0)
-                    {
-                        var w = RoomBase.ConnectController != null ? RoomBase.ConnectController.OwnCtrl as PlayerControllerForWatching : null;
-                        Console.WriteLine("DBG phase " + Battle.GetCurrentPhase() + " receiver " + (w != null && w.IsExistBattleReceiver) + " state " + (w != null ? w.GetCurrentState() : -9)
-                            + " agent " + (ToolboxGame.RealTimeNetworkAgent != null));
-                    }
                     if (now != shown)
                     {
                         Console.WriteLine("watched " + now);
@@ -142,16 +147,25 @@ namespace Start
                 }
                 return Battle is NetworkWatchBattleMgr && Battle.IsBattleEnd;
             }, () => Console.WriteLine("the watched battle is over: " + (Battle.IsPlayerWin ? "the owner" : "the guest") + " won"));
-            Add("DBG", () =>
+            RoomBase room2 = null;
+            Add("the room watched again", () => IsAt(UIManager.ViewScene.Room) && (room2 = RoomBase.GetInstance()) != null && room2.IsInitializeDone && RoomBase.ConnectController != null,
+                () => Console.WriteLine("the room watched again after " + RoomBase.ConnectController.TotalBattleNum + " battle(s)"));
+            // the players leave the room (the guest, then the owner closes it): each notice of it closed, until my page
+            DialogBase told = null;
+            float tappedAt = 0f;
+            Add("the players left the room: each notice closed", () =>
             {
-                if (Time.frameCount % 120 == 0)
+                DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+                if (dialog != null && dialog != told && dialog.GetNowScene() == DialogBase.DialogScene.WAIT && Time.time - tappedAt > PACE)
                 {
-                    var c = RoomBase.ConnectController;
-                    var r = Battle != null ? Battle.BattleResultControl : null;
-                    Console.WriteLine("DBG scene " + UIManager.GetInstance().GetCurrentScene() + " battles " + (c != null ? c.TotalBattleNum + "/" + c.TotalWatchBattleNum + " release " + c.IsRelease : "no room")
-                        + " result " + (r != null ? r.MainPanel.alpha + " reward " + r.IsRewardWait : "none") + " dialog " + (UIManager.GetInstance().NowOpenDialog != null));
+                    told = dialog;
+                    tappedAt = Time.time;
+                    Transform text = dialog.transform.Find("ScrollView/DetailMsg");
+                    Console.WriteLine("the room's notice: " + (text != null ? text.GetComponent<UILabel>().text : dialog.GetTitleLabelStr()) + ": close");
+                    Transform button = dialog.transform.Find("ButtonBase/Button1");
+                    player.Tap(button != null && button.gameObject.activeInHierarchy ? button : dialog.transform.Find("CloseButton"));
                 }
-                return IsAt(UIManager.ViewScene.Room) || IsAt(UIManager.ViewScene.MyPage);
+                return IsAt(UIManager.ViewScene.MyPage) && !RoomBase.IsConnectControllerActive();
             });
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && !RoomBase.IsConnectControllerActive());
         }
