@@ -11,7 +11,7 @@ namespace Start
 {
     public sealed partial class Route
     {
-        /// <summary>Seconds the guest stays in the room before it gets ready, and after the battle before it goes, so that the watcher keeps up.</summary>
+        /// <summary>Seconds the guest stays in the room before it gets ready and after the battle before it goes, and the owner on my page at the end, so that the watcher keeps up.</summary>
         private const float ROOM_WATCH_WAIT = 10f;
 
         /// <summary>
@@ -21,8 +21,10 @@ namespace Start
         /// and gets ready a while later; both play the room's battle as room-battle does and
         /// leave the room. The third (ROOM_ID and WATCH=1) taps the battle page's watch button,
         /// types the id and enters the room as its watcher: the room shows its players; once both
-        /// are in the battle, the watched battle shows the turns and the cards played as the node
-        /// relays them, to its result, and leads back to my page.
+        /// are in the battle, the watched battle shows each turn (the leaders' life, the cards on
+        /// each side's field) as the node relays it, to its result, which leads back to the room;
+        /// there each notice of the players leaving (the guest, then the owner closing the room)
+        /// is closed, and my page.
         /// </summary>
         private void RoomWatch(Player player)
         {
@@ -59,14 +61,19 @@ namespace Start
                 RoomWatchWait();
             }
             RoomEnd(player, owner);
+            // the owner's client runs the server: it stays on my page a while, for the watcher to be told the room is closed
+            if (owner)
+            {
+                RoomWatchWait();
+            }
         }
 
-        /// <summary>A while in the room, for the watcher to keep up.</summary>
+        /// <summary>A while (in the room, or on my page), for the watcher to keep up.</summary>
         private void RoomWatchWait()
         {
             float from = 0f;
             Add(null, () => true, () => from = Time.time);
-            Add("a while in the room", () => Time.time - from > ROOM_WATCH_WAIT);
+            Add("a while for the watcher", () => Time.time - from > ROOM_WATCH_WAIT);
         }
 
         /// <summary>The battle page's room creation as RoomCreate's, its rule dialog's friends' watch toggle switched on before create.</summary>
@@ -103,7 +110,7 @@ namespace Start
         /// The watcher: the battle page's room match and its watch button, the id typed into the
         /// game's id input and decided; the room shows its players as the watch tells them. Then
         /// the watched battle: each turn as it is relayed (the leaders' life, the cards on each
-        /// side's field), to its result, and back to my page.
+        /// side's field), to its result and back to the room, whose players leave it; my page.
         /// </summary>
         private void RoomWatcher(Player player, string roomId)
         {

@@ -92,7 +92,7 @@ namespace Wizard.Tests.NetBattle
                     {
                         { "cards", new List<object> { new Dictionary<string, object> { { "idx", 1 }, { "cardId", 100 } } } },
                     }, null, false);
-                    // the watcher's connection asks for the battle's watch (its last seq had, none yet) as the
+                    // the watcher's connection asks for the battle's watch (from the last seq it had) as the
                     // watcher's loop does once its battle is open; what the node relays, by its seq
                     RealTimeNetworkAgent watcher = RoomBase.ConnectController.NetworkAgent;
                     var relayed = new SortedDictionary<int, Dictionary<string, object>>();
@@ -107,8 +107,16 @@ namespace Wizard.Tests.NetBattle
                             }
                         }
                     };
-                    watcher.EmitMsgPack("Watch", RealTimeNetworkAgent.EmitCategory.watch, new Dictionary<string, object> { { "wSeq", 0 } }, null, false);
-                    Assert.True(PlayerLoop.RunUntil(() => relayed.Count >= 2, 20f));
+                    // (asked again every while, from the last seq had, until the deal is relayed)
+                    int frames = 0;
+                    Assert.True(PlayerLoop.RunUntil(() =>
+                    {
+                        if (relayed.Count < 2 && frames++ % 30 == 0)
+                        {
+                            watcher.EmitMsgPack("Watch", RealTimeNetworkAgent.EmitCategory.watch, new Dictionary<string, object> { { "wSeq", relayed.Count } }, null, false);
+                        }
+                        return relayed.Count >= 2;
+                    }, 20f));
                     List<Dictionary<string, object>> playlist = relayed.Values.ToList();
                     Assert.Equal(new[] { "1 BattleStart", "2 Deal" }, playlist.Take(2).Select(p => p["seq"] + " " + p["uri"]));
                     var dealt = (Dictionary<string, object>)((List<object>)playlist[1]["cards"])[0];
