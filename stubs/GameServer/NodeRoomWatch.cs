@@ -51,8 +51,8 @@ namespace GameServer
                 {
                     _roomLoading.Remove(player.ViewerId);
                 }
-                List<Player> left = RoomOf(player);
-                if (uri == "Leave" && left != null && left.IndexOf(player) > 0)
+                List<Player> left = uri == "Leave" ? RoomOf(player) : null;
+                if (left != null && left.IndexOf(player) > 0)
                 {
                     RoomLeaves(RoomIdOf(left))[1]++;
                 }
