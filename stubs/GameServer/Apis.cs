@@ -120,6 +120,7 @@ namespace GameServer
             AddRoomWatchApis();
             AddMyScreensApis();
             AddGatheringApis();
+            AddGatheringWatchApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

@@ -62,13 +62,14 @@ namespace GameServer
                 entry.BattleType = BATTLE_TYPE_GATHERING;
                 entry.DeckFormat = (int)gathering.Rules["deck_format"];
                 entry.Rule = (int)gathering.Rules["rule"];
+                entry.CanWatch = GatheringWatchEnabled(gathering);
                 room = new JsonObject
                 {
                     ["room_id"] = entry.BattleId,
                     ["battle_type"] = entry.BattleType,
                     ["deck_format"] = entry.DeckFormat,
                     ["rule"] = entry.Rule,
-                    ["is_watch_enabled"] = 0,
+                    ["is_watch_enabled"] = entry.CanWatch ? 1 : 0,
                 };
                 gathering.Messages.Add(new JsonObject
                 {

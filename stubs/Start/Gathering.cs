@@ -81,7 +81,7 @@ namespace Start
         /// ready and play the room's battle to its result; back in the room, both leave it (the
         /// member first) for the gathering, whose ranking shows the battle's result.
         /// </summary>
-        private void GatheringBattle(Player player, bool owner)
+        private void GatheringBattle(Player player, bool owner, bool watched = false)
         {
             GatheringBattlesBegan(player);
             Add("tap on the chat", () => true, () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_chatButton"));
@@ -105,6 +105,11 @@ namespace Start
                 () => Console.WriteLine("the gathering's room " + Wizard.RoomMatch.RoomBase.ConnectController.RoomID + (room.IsGathering ? " (the gathering's)" : "")));
             // a gathering's room plays its members' own decks (each built one first)
             RoomDeck(player);
+            // a battle watched: the member gets ready a while later, so that the watcher is in the room
+            if (watched && !owner)
+            {
+                RoomWatchWait();
+            }
             RoomReady(player);
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
             RoomBattlePlay();
@@ -117,7 +122,7 @@ namespace Start
             {
                 float enteredAt = 0f;
                 Add(null, () => true, () => enteredAt = Time.time);
-                Add("a while in the room", () => Time.time - enteredAt > ROOM_STAY);
+                Add("a while in the room", () => Time.time - enteredAt > (watched ? ROOM_WATCH_WAIT : ROOM_STAY));
             }
             Add(null, () => IsAt(UIManager.ViewScene.Room) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
             DialogBase leave = null;

@@ -132,6 +132,17 @@ namespace Start
                 });
             Add("tap on the id's decide button", () => input.InputID == roomId,
                 () => player.Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1")));
+            RoomWatched(player, UIManager.ViewScene.MyPage);
+        }
+
+        /// <summary>
+        /// The room entered as its watcher: its players as the watch tells them, then the watched
+        /// battle, each turn as it is relayed, to its result and back to the room; each notice of
+        /// its players leaving closed until the scene the room goes back to (my page, or a
+        /// gathering's screen) shows.
+        /// </summary>
+        private void RoomWatched(Player player, UIManager.ViewScene back)
+        {
             RoomBase room = null;
             Add("the room watched", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && RoomBase.ConnectController != null && RoomBase.ConnectController.IsWatch,
                 () => Console.WriteLine("watching room " + room.m_labelRoomID.text + ": owner " + RoomBase.ConnectController.OwnCtrl.Target.Name
@@ -172,9 +183,9 @@ namespace Start
                     Transform button = dialog.transform.Find("ButtonBase/Button1");
                     player.Tap(button != null && button.gameObject.activeInHierarchy ? button : dialog.transform.Find("CloseButton"));
                 }
-                return IsAt(UIManager.ViewScene.MyPage) && !RoomBase.IsConnectControllerActive();
+                return IsAt(back) && !RoomBase.IsConnectControllerActive();
             });
-            Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && !RoomBase.IsConnectControllerActive());
+            Add(back == UIManager.ViewScene.MyPage ? "my page" : "back to " + back, () => IsAt(back) && !RoomBase.IsConnectControllerActive());
         }
     }
 }
