@@ -79,7 +79,8 @@ namespace Start
         /// owner taps the chat's room match and, in the gathering's room, waits for the member; the
         /// member taps the join button of the room the chat offers. Both pick their own deck, get
         /// ready and play the room's battle to its result; back in the room, both leave it (the
-        /// member first) for the gathering, whose ranking shows the battle's result.
+        /// member first) for the gathering, whose ranking shows the battle's result. A battle
+        /// watched (gathering-watch): the member gets ready, and leaves the room, a while later.
         /// </summary>
         private void GatheringBattle(Player player, bool owner, bool watched = false)
         {
