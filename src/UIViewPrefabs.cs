@@ -513,6 +513,7 @@ public static class UIViewPrefabs
 			}
 			PrefabBuilder.Set(item, "_otherButtons", buttons);
 			SettingsPrefabs.AddOtherButtonParts(buttons);
+			PhoneBindPrefabs.AddOtherButtonParts(buttons);
 			PrefabBuilder.Set(PrefabBuilder.Get<MyPageOtherButtonMove>(item, "_otherButtonMove"), "_myPageOtherBtns", buttons);
 		}
 		MyPageItemArena arena = item as MyPageItemArena;

@@ -123,6 +123,7 @@ namespace GameServer
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
             AddOfflineTournamentApis();
+            AddPhoneBindApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
@@ -352,7 +353,7 @@ namespace GameServer
             }
             foreach (int format in RANKED_FORMATS)
             {
-                user.Ranks[format] = new RankState();
+                user.Ranks[format] = NewUserRankState();
             }
             JsonArray cards = ReadCardMaster()["card_list"] as JsonArray;
             if (cards == null)

@@ -25,6 +25,7 @@ namespace GameServer
             JsonObject userInfo = new JsonObject();
             userInfo["viewer_id"] = user.ViewerId;
             userInfo["name"] = user.Name;
+            userInfo["last_bind_mobile_time"] = LastBindMobileTime(user);
             data["user_info"] = userInfo;
 
             data["unread_present_count"] = user.Presents.Count;

@@ -37,7 +37,7 @@ namespace GameServer
         /// <summary>The channel's optional functions, the share buttons with them when open.</summary>
         public static long ChannelSwitch
         {
-            get { return ShareOpen ? CHANNEL_SWITCH | SHARE_SWITCH : CHANNEL_SWITCH; }
+            get { return (ShareOpen ? CHANNEL_SWITCH | SHARE_SWITCH : CHANNEL_SWITCH) | PhoneBindSwitch; }
         }
 
         private void AddShareEventApis()

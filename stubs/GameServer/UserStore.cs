@@ -131,6 +131,8 @@ namespace GameServer
         /// <summary>My page's backgrounds, each slot its background and music ({ bg id, bgm id }, 0 when empty), and whether my page picks one at random.</summary>
         public List<int[]> MainBackgrounds { get; set; } = new List<int[]>();
         public bool IsMainBackgroundRandom { get; set; }
+        /// <summary>The user's phone binding: the code sent last and the number bound.</summary>
+        public PhoneBindState PhoneBind { get; set; } = new PhoneBindState();
     }
 
     /// <summary>A sealed arena run: entered, the class, the cards drawn and lent, the deck, the battles and the end.</summary>

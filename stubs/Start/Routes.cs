@@ -134,6 +134,7 @@ namespace Start
                 case "share-event": route.ShareEventPage(player); break;
                 case "friend-recruit-refuse": route.FriendRecruitRefuse(player); break;
                 case "my-screens": route.MyScreens(player); break;
+                case "phone-bind": route.PhoneBind(player); break;
                 case "replay":
                     route.Replay(player);
                     break;
