@@ -339,7 +339,7 @@ namespace GameServer
 
         /// <summary>
         /// A new user starts with the starter cards of the card master, every class at level 1
-        /// and the lowest rank of each ranked format.
+        /// and the lowest rank of each ranked format (or the rank NewUserRank sets).
         /// </summary>
         private void FirstSetup(User user)
         {
