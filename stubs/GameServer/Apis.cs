@@ -125,6 +125,7 @@ namespace GameServer
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
             AddOfflineTournamentApis();
+            AddPhoneBindApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
@@ -341,7 +342,7 @@ namespace GameServer
 
         /// <summary>
         /// A new user starts with the starter cards of the card master, every class at level 1
-        /// and the lowest rank of each ranked format.
+        /// and the lowest rank of each ranked format (or the rank NewUserRank sets).
         /// </summary>
         private void FirstSetup(User user)
         {
@@ -355,7 +356,7 @@ namespace GameServer
             }
             foreach (int format in RANKED_FORMATS)
             {
-                user.Ranks[format] = new RankState();
+                user.Ranks[format] = NewUserRankState();
             }
             JsonArray cards = ReadCardMaster()["card_list"] as JsonArray;
             if (cards == null)
