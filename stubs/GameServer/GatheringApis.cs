@@ -320,6 +320,7 @@ namespace GameServer
                 JsonObject answer = ChatAnswer(request, user, gathering.Messages,
                     gathering.Members.Append(gathering.MasterViewerId).Concat(gathering.Messages.Select(m => (int)m["viewer_id"])).Distinct().ToList());
                 AddMatchedRoom(answer, gathering, user);
+                GatheringWatchButtons(answer, user);
                 return answer;
             }
         }

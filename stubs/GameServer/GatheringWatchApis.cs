@@ -1,5 +1,6 @@
 // Stand-in for the game server's watching of a gathering's rooms: a member of the gathering watches
 // a room of it (offered in its chat) as the gathering's watch setting allows, then enters its battle's view.
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -23,8 +24,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Whether the user may watch the room: a room of the user's gathering, which lets its
-        /// rooms be watched by every member, or by the owner alone and the user is its owner.
+        /// Whether the user may watch the room: a room of the user's gathering (not one the user
+        /// plays in), which lets its rooms be watched by every member, or by the owner alone and
+        /// the user is its owner.
         /// </summary>
         private bool MayWatchGatheringRoom(User user, string roomId)
         {
@@ -35,7 +37,29 @@ namespace GameServer
             {
                 return false;
             }
+            Matchmaking.Entry guest = _server.Matching.Opponent(owner.ViewerId);
+            if (owner.ViewerId == user.ViewerId || guest != null && guest.ViewerId == user.ViewerId)
+            {
+                return false;
+            }
             return (int)gathering.Rules["watch_type"] != GATHERING_WATCH_OWNER_ONLY || gathering.MasterViewerId == user.ViewerId;
+        }
+
+        /// <summary>
+        /// The chat's room messages as the user is told them (gathering_chat/messages): the watch
+        /// button of a room shown only to a member who may watch it (not one of its players).
+        /// </summary>
+        private void GatheringWatchButtons(JsonObject answer, User user)
+        {
+            JsonArray messages = answer["data"]?["chat_message"] as JsonArray;
+            foreach (JsonObject message in messages != null ? messages.OfType<JsonObject>() : Enumerable.Empty<JsonObject>())
+            {
+                JsonObject room = message["room"] as JsonObject;
+                if ((int)message["message_type"] == CHAT_MESSAGE_ROOM_MATCH && room != null)
+                {
+                    room["is_watch_enabled"] = MayWatchGatheringRoom(user, room["room_id"]?.ToString()) ? 1 : 0;
+                }
+            }
         }
 
         /// <summary>
