@@ -32,7 +32,18 @@ public static class OfflineTournamentPrefabs
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionMatchTableInfoPopup", () => PrefabBuilder.Filled<OCFastCompetitionMatchTableInfoPopup>("OCFastCompetitionMatchTableInfoPopup"));
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastRoomReadyDeckUI", BuildReadyDeck);
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastRoomReadyMultiDeckUI", () => PrefabBuilder.Filled<Wizard.RoomMatch.OCFastRoomReadyMultiDeckUI>("OCFastRoomReadyMultiDeckUI", 2));
-		PrefabBuilder.Provide(OC_PREFAB_ROOT + "OCFastTreeUI", () => PrefabBuilder.Filled<OCFastTreeUI>("OCFastTreeUI"));
+		PrefabBuilder.Provide(OC_PREFAB_ROOT + "OCFastTreeUI", BuildTree);
+		PrefabBuilder.Provide(OC_PREFAB_ROOT + "OCFastCompetitionMatchTableInfoPopup", () => PrefabBuilder.Filled<OCFastCompetitionMatchTableInfoPopup>("OCFastCompetitionMatchTableInfoPopup"));
+		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + UIManager.ViewScene.OCFastCompetitionWatch, BuildWatch);
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionWatchItem", () =>
+		{
+			GameObject row = new GameObject("OCFastCompetitionWatchItem");
+			OCFastCompetitionWatchItem item = row.AddComponent<OCFastCompetitionWatchItem>();
+			item.Btn = PrefabBuilder.Button(row, "Btn").gameObject;
+			PrefabBuilder.Fill(item);
+			return row;
+		});
+		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionWatchPopup", () => PrefabBuilder.Filled<OCFastCompetitionWatchPopup>("OCFastCompetitionWatchPopup"));
 		PrefabBuilder.Provide(OC_PREFAB_ROOT + "OCFastCompetitionResult", BuildResult);
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionResultItem", () => PrefabBuilder.Filled<OCFastCompetitionResultItem>("OCFastCompetitionResultItem"));
 		PrefabBuilder.Provide(PREFAB_ROOT + "OCFastCompetitionResultWinners", BuildResultWinners);
@@ -237,9 +248,20 @@ public static class OfflineTournamentPrefabs
 		PrefabBuilder.Set(result, "Item", Load<OCFastCompetitionResultItem>("OCFastCompetitionResultItem"));
 		PrefabBuilder.Set(result, "leftObjType1", Resources.Load<GameObject>(PREFAB_ROOT + "OCFastCompetitionResultWinners"));
 		PrefabBuilder.Set(result, "leftObjType2", Resources.Load<GameObject>(PREFAB_ROOT + "OCFastCompetitionResultOthers"));
-		PrefabBuilder.Set(result, "m_itemLabelList", new[] { PrefabBuilder.Child(root, "LabelType1"), PrefabBuilder.Child(root, "LabelType2") });
+		PrefabBuilder.Set(result, "m_itemLabelList", new[] { BuildResultLabel(root, "LabelType1"), BuildResultLabel(root, "LabelType2") });
 		PrefabBuilder.Fill(result);
 		return root;
+	}
+
+	/// <summary>A title row of the result's table: its label and its separator line.</summary>
+	private static GameObject BuildResultLabel(GameObject parent, string name)
+	{
+		GameObject row = PrefabBuilder.Child(parent, name);
+		Wizard.Dialog.Setting.ItemLabel label = row.AddComponent<Wizard.Dialog.Setting.ItemLabel>();
+		PrefabBuilder.Set(label, "_label", PrefabBuilder.Label(row, "Label"));
+		PrefabBuilder.Set(label, "_separatorLineObj", PrefabBuilder.Child(row, "SeparatorLine"));
+		row.SetActive(false);
+		return row;
 	}
 
 	/// <summary>The result's panel of the winner and the runner-up: their places itemleft and itemright.</summary>
@@ -250,6 +272,67 @@ public static class OfflineTournamentPrefabs
 		{
 			PrefabBuilder.Fill(PrefabBuilder.Child<OCFastCompetitionResultItem>(root, place));
 		}
+		return root;
+	}
+
+	/// <summary>
+	/// The draw's bracket: a slot for each table of the rounds of eight, four and two places
+	/// (the round of eight's slots and its lines shown only when the tournament has one), each
+	/// slot its two players' parts, its versus label and what is tapped for the table's info.
+	/// </summary>
+	private static GameObject BuildTree()
+	{
+		GameObject root = new GameObject("OCFastTreeUI");
+		OCFastTreeUI tree = root.AddComponent<OCFastTreeUI>();
+		foreach (OCFastTreeItem.RoundType round in new[] { OCFastTreeItem.RoundType.ROUND_8, OCFastTreeItem.RoundType.ROUND_4, OCFastTreeItem.RoundType.ROUND_2 })
+		{
+			for (int table = 1; table <= (int)round / 2; table++)
+			{
+				GameObject slot = PrefabBuilder.Child(root, "Round" + (int)round + "_" + table);
+				OCFastTreeItem item = slot.AddComponent<OCFastTreeItem>();
+				item.roundType = round;
+				item.tableId = table;
+				item.player1 = BuildTreePlayer(slot, "Player1");
+				item.player2 = BuildTreePlayer(slot, "Player2");
+				PrefabBuilder.Set(item, "vsLable", PrefabBuilder.Label(slot, "vsLable"));
+				item.ClickObj = PrefabBuilder.Button(slot, "ClickObj").gameObject;
+				tree.itemList.Add(item);
+			}
+		}
+		tree.lineObjList.Add(PrefabBuilder.Child(root, "Round8Lines"));
+		return root;
+	}
+
+	private static OCFastTreeItem.OCFastTreePlayerItem BuildTreePlayer(GameObject slot, string name)
+	{
+		GameObject root = PrefabBuilder.Child(slot, name);
+		OCFastTreeItem.OCFastTreePlayerItem player = new OCFastTreeItem.OCFastTreePlayerItem();
+		player.TexHead = PrefabBuilder.Texture(root, "TexHead");
+		player.TxtName = PrefabBuilder.Label(root, "TxtName");
+		player.SpOCRank = PrefabBuilder.Sprite(root, "SpOCRank");
+		player.MyselfObj = PrefabBuilder.Child(root, "MyselfObj");
+		player.OfflineIcon = PrefabBuilder.Sprite(root, "OfflineIcon");
+		player.TxtLose = PrefabBuilder.Label(root, "TxtLose");
+		return player;
+	}
+
+	/// <summary>
+	/// The watch page: its list of the tournaments (a row a prefab: the owner, the state's marks
+	/// and its button), the detail popup a row opens (a prefab), the tabs, the sort, join and
+	/// next buttons, the view buttons of the list and of the schedule (a button with its
+	/// sprite), the schedule's parts, and the no-data notice.
+	/// </summary>
+	private static GameObject BuildWatch()
+	{
+		GameObject root = new GameObject("OCFastCompetitionWatch");
+		root.AddComponent<UIPanel>();
+		OCFastCompetitionWatchUI watch = root.AddComponent<OCFastCompetitionWatchUI>();
+		watch.TabGroup = new[] { PrefabBuilder.Button(root, "TabWatch").gameObject, PrefabBuilder.Button(root, "TabOther").gameObject };
+		watch.BtnWatch = PrefabBuilder.Button(root, "BtnWatch").gameObject;
+		watch.BtnSchedule = PrefabBuilder.Button(root, "BtnSchedule").gameObject;
+		watch.Item = Load<OCFastCompetitionWatchItem>("OCFastCompetitionWatchItem");
+		watch.PrefabDetail = Load<OCFastCompetitionWatchPopup>("OCFastCompetitionWatchPopup");
+		PrefabBuilder.Fill(watch, 2);
 		return root;
 	}
 

@@ -463,8 +463,10 @@ public partial class UIManager : MonoBehaviour
 			PushBackScene(prevScene, _currentParam);
 			prevView.Close();
 			// The room's view gives up its room when closed (RoomRoot.onClose), and take two's class choice
-			// and the gathering's view are set up only once (onFirstStart): all are made anew when next opened.
-			if (param.IsDestroy_CurrentView || prevScene == ViewScene.Room || prevScene == ViewScene.TwoPick || prevScene == ViewScene.Gathering)
+			// the gathering's view and the offline tournaments' watch page are set up only once (onFirstStart):
+			// all are made anew when next opened.
+			if (param.IsDestroy_CurrentView || prevScene == ViewScene.Room || prevScene == ViewScene.TwoPick || prevScene == ViewScene.Gathering
+				|| prevScene == ViewScene.OCFastCompetitionWatch)
 			{
 				DestroyView(prevScene);
 			}

@@ -39,6 +39,11 @@ namespace GameServer
         public readonly Dictionary<int, bool> Reports = new Dictionary<int, bool>();
         /// <summary>The players out of the tournament, in the order they lost.</summary>
         public readonly List<int> Losers = new List<int>();
+        /// <summary>The round being played (from 1), and its tables once it began: each table's left and right player (0 for none).</summary>
+        public int Round;
+        public readonly Dictionary<int, int[]> Pairs = new Dictionary<int, int[]>();
+        /// <summary>The rounds decided, each under its number of places (the client's RoundType: 4 for two tables, 2 for the final): its tables' players and winners.</summary>
+        public readonly Dictionary<int, Dictionary<int, int[]>> Rounds = new Dictionary<int, Dictionary<int, int[]>>();
     }
 
     /// <summary>The tournaments of one server (of its user store), the API and the node sharing them.</summary>
@@ -47,9 +52,13 @@ namespace GameServer
         /// <summary>The seconds a tournament waits for its players before it closes (the client's OCFastRoomStateSettingTime).</summary>
         public const int WAIT_SECONDS = 1800;
         /// <summary>The seconds after a table's battle is decided that its players are told.</summary>
-        public const int RESULT_TOLD_AFTER = 5;
+        public static int ResultToldAfter = 5;
         /// <summary>The seconds a round's battles have.</summary>
         public const int ROUND_SECONDS = 1800;
+        /// <summary>The seconds between a round's end (its players told) and the next round's start.</summary>
+        public static int RoundBreak = 10;
+        /// <summary>The seconds after a later round began that its tables' battle rooms are made.</summary>
+        public const int ROOM_MADE_AFTER = 3;
 
         private static readonly ConditionalWeakTable<UserStore, Tournaments> _byStore = new ConditionalWeakTable<UserStore, Tournaments>();
 
@@ -84,6 +93,137 @@ namespace GameServer
             return SideOf(seat) == 1 ? 2 * table - 2 + table % 2 : 2 * table + table % 2;
         }
 
+        /// <summary>The player of a table's side (1 left, 2 right) in the round being played: once it began, as paired; before, as seated (or invited).</summary>
+        public static int PlayerAt(Tournament room, int table, int side)
+        {
+            int[] pair;
+            if (room.Pairs.Count > 0)
+            {
+                return room.Pairs.TryGetValue(table, out pair) ? pair[side - 1] : 0;
+            }
+            int seat = SeatOf(table, side);
+            foreach (KeyValuePair<int, int> held in room.Seats.Concat(room.Reserved))
+            {
+                if (held.Value == seat)
+                {
+                    return held.Key;
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>The tables of the round being played (or of the seats before it began).</summary>
+        public static List<int> TablesOf(Tournament room)
+        {
+            if (room.Pairs.Count > 0)
+            {
+                return room.Pairs.Keys.OrderBy(t => t).ToList();
+            }
+            return room.Seats.Values.Concat(room.Reserved.Values).Select(TableOf).Distinct().OrderBy(t => t).ToList();
+        }
+
+        /// <summary>The player's table in the round being played, or 0.</summary>
+        public static int TableOfPlayer(Tournament room, int viewerId)
+        {
+            foreach (int table in TablesOf(room))
+            {
+                if (PlayerAt(room, table, 1) == viewerId || PlayerAt(room, table, 2) == viewerId)
+                {
+                    return table;
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>The client's RoundType of a round of that many tables: the places of its bracket's column (2, 4, 8).</summary>
+        public static int RoundPlaces(int tables)
+        {
+            int places = 2;
+            while (places / 2 < tables)
+            {
+                places *= 2;
+            }
+            return places;
+        }
+
+        /// <summary>
+        /// A round begins: its tables paired (the first from the seats; a later one from the last
+        /// round's winners, as the client's bracket joins them: the final the winners of tables 1
+        /// and 2, an earlier round table i the winners of the tables numbered as the players i-1
+        /// and i-2 of the bracket), a table of one player won by it at once; the last round's
+        /// reports cleared.
+        /// </summary>
+        public static void BeginRound(Tournament room)
+        {
+            Dictionary<int, int[]> next = new Dictionary<int, int[]>();
+            if (room.Round == 0)
+            {
+                foreach (int table in TablesOf(room))
+                {
+                    next[table] = new[] { PlayerAt(room, table, 1), PlayerAt(room, table, 2) };
+                }
+            }
+            else
+            {
+                int count = (room.Pairs.Count + 1) / 2;
+                for (int table = 1; table <= count; table++)
+                {
+                    int left = count == 1 ? 1 : TreeNo(SeatOf(table, 1));
+                    int right = count == 1 ? 2 : TreeNo(SeatOf(table, 2));
+                    int winner;
+                    next[table] = new[] { room.Winners.TryGetValue(left, out winner) ? winner : 0, room.Winners.TryGetValue(right, out winner) ? winner : 0 };
+                }
+            }
+            room.Round++;
+            room.Pairs.Clear();
+            room.Winners.Clear();
+            room.Reports.Clear();
+            foreach (KeyValuePair<int, int[]> table in next.Where(t => t.Value[0] != 0 || t.Value[1] != 0))
+            {
+                room.Pairs[table.Key] = table.Value;
+                if (table.Value[0] == 0 || table.Value[1] == 0)
+                {
+                    room.Winners[table.Key] = table.Value[0] + table.Value[1];
+                }
+            }
+        }
+
+        /// <summary>
+        /// The rounds decided as the client's bracket reads them (roundResult): under each round's
+        /// places, each table under its players' bracket numbers ("left-right") with its winner.
+        /// </summary>
+        public static JsonObject RoundResults(Tournament room)
+        {
+            JsonObject rounds = new JsonObject();
+            foreach (KeyValuePair<int, Dictionary<int, int[]>> round in room.Rounds)
+            {
+                JsonObject tables = new JsonObject();
+                foreach (KeyValuePair<int, int[]> table in round.Value)
+                {
+                    tables[TreeNo(SeatOf(table.Key, 1)) + "-" + TreeNo(SeatOf(table.Key, 2))] = new JsonObject { ["winner"] = table.Value[2] };
+                }
+                rounds[round.Key.ToString()] = tables;
+            }
+            return rounds;
+        }
+
+        /// <summary>The players of the rounds decided by their bracket numbers (playerNOs): under each round's places, each number's player.</summary>
+        public static JsonObject RoundPlayerNos(Tournament room)
+        {
+            JsonObject rounds = new JsonObject();
+            foreach (KeyValuePair<int, Dictionary<int, int[]>> round in room.Rounds)
+            {
+                JsonObject numbers = new JsonObject();
+                foreach (KeyValuePair<int, int[]> table in round.Value)
+                {
+                    numbers[TreeNo(SeatOf(table.Key, 1)).ToString()] = table.Value[0];
+                    numbers[TreeNo(SeatOf(table.Key, 2)).ToString()] = table.Value[1];
+                }
+                rounds[round.Key.ToString()] = numbers;
+            }
+            return rounds;
+        }
+
         /// <summary>The first seat no one holds or is invited to, or 0 when the room is full.</summary>
         public static int FreeSeat(Tournament room)
         {
@@ -111,6 +251,8 @@ namespace GameServer
             _sessionApis["oc_fast_competition_invite"] = InviteToTournament;
             _sessionApis["oc_fast_competition_invite_list"] = TournamentInvites;
             _sessionApis["oc_fast_competition_enter_room"] = EnterTournament;
+            _sessionApis["oc_fast_competition_room_list"] = TournamentList;
+            _sessionApis["oc_fast_competition_room_info"] = TournamentDetail;
             // a table's battle is a room's battle: its finish decides the table
             Func<Request, User, JsonObject> roomFinish;
             if (_sessionApis.TryGetValue(ROOM_BATTLE_FINISH, out roomFinish))
@@ -265,6 +407,131 @@ namespace GameServer
         }
     }
 
+    public sealed partial class Apis
+    {
+        /// <summary>
+        /// The tournaments not yet over, waiting for their players or fighting (the public list the
+        /// watch page shows), under their ids: each one's settings, state, players and the user's
+        /// friends among them, and its owner; the page asked for (last_page) given back.
+        /// </summary>
+        private JsonObject TournamentList(Request request, User user)
+        {
+            Tournaments all = Tournaments.Of(_server.Users);
+            JsonObject list = new JsonObject();
+            lock (all.Lock)
+            {
+                foreach (Tournament room in all.Rooms.Values.Where(r => r.State != 4).OrderBy(r => r.StateTime))
+                {
+                    JsonObject item = TournamentSettings(room);
+                    item["click_time"] = room.Seats.Count;
+                    item["friend_num"] = room.Seats.Keys.Count(id => user.Friends.Contains(id));
+                    item["is_offcial"] = false;
+                    item["can_popular"] = false;
+                    item["owner_info"] = TournamentPlayer(room, room.Id);
+                    list[room.Id.ToString()] = item;
+                }
+            }
+            JsonObject data = new JsonObject();
+            data["room_list"] = list;
+            data["page"] = request.Int("last_page");
+            return Result(OK, user, data);
+        }
+
+        /// <summary>
+        /// One tournament (room_id) as its detail reads it: its settings and state, its players and
+        /// those invited, the round's tables and the rounds decided. A tournament no longer kept
+        /// is not found.
+        /// </summary>
+        private JsonObject TournamentDetail(Request request, User user)
+        {
+            Tournaments all = Tournaments.Of(_server.Users);
+            JsonObject info;
+            lock (all.Lock)
+            {
+                Tournament room;
+                if (!all.Rooms.TryGetValue(request.Int("room_id"), out room))
+                {
+                    return Result(TOURNAMENT_NOT_FOUND, user, null);
+                }
+                info = TournamentSettings(room);
+                info["owner_id"] = room.Id;
+                info["state_time"] = room.StateTime;
+                info["state_end_time"] = room.StateEndTime;
+                info["skin_id"] = 1;
+                JsonObject players = new JsonObject();
+                foreach (int id in room.Seats.Keys)
+                {
+                    players[id.ToString()] = TournamentPlayer(room, id);
+                }
+                info["players"] = players;
+                JsonObject reserved = new JsonObject();
+                foreach (int id in room.Reserved.Keys)
+                {
+                    reserved[id.ToString()] = TournamentPlayer(room, id);
+                }
+                info["reserve_players"] = reserved;
+                JsonObject tables = new JsonObject();
+                foreach (int table in Tournaments.TablesOf(room))
+                {
+                    int winner;
+                    tables[table.ToString()] = new JsonObject
+                    {
+                        ["player1"] = Tournaments.PlayerAt(room, table, 1),
+                        ["player2"] = Tournaments.PlayerAt(room, table, 2),
+                        ["winner"] = room.Winners.TryGetValue(table, out winner) ? winner : 0,
+                        ["battle_room_id"] = 0,
+                    };
+                }
+                info["current_encounter"] = tables;
+                info["round_result"] = Tournaments.RoundResults(room);
+                info["player_nos"] = Tournaments.RoundPlayerNos(room);
+            }
+            return Result(OK, user, new JsonObject { ["room_info"] = info });
+        }
+
+        /// <summary>A tournament's settings and state as its list and detail read them.</summary>
+        private static JsonObject TournamentSettings(Tournament room)
+        {
+            JsonObject info = new JsonObject();
+            info["id"] = room.Id;
+            info["name"] = room.Name;
+            info["room_type"] = room.RoomType;
+            info["watch_type"] = room.WatchType;
+            info["deck_format"] = room.DeckFormat;
+            info["can_comment"] = room.CanComment;
+            info["max_player_num"] = room.MaxPlayers;
+            info["state"] = room.State;
+            info["has_passwd"] = room.Passwd.Length > 0 ? 1 : 0;
+            return info;
+        }
+
+        /// <summary>A player of a tournament (seated or invited) as the list's owner and the detail's players read it.</summary>
+        private JsonObject TournamentPlayer(Tournament room, int viewerId)
+        {
+            User player = _server.Users.Find(viewerId);
+            int seat;
+            if (!room.Seats.TryGetValue(viewerId, out seat))
+            {
+                room.Reserved.TryGetValue(viewerId, out seat);
+            }
+            JsonObject info = new JsonObject();
+            info["viewer_id"] = viewerId;
+            info["name"] = player != null ? player.Name : "";
+            info["emblem_id"] = player != null ? player.EmblemId : 1;
+            info["degree_id"] = player != null ? player.DegreeId : 1;
+            info["battle_point"] = 0;
+            info["rank"] = 1;
+            // the owner's state as the list reads it (1 a player of the room), a player's as the detail's
+            info["state"] = 1;
+            info["is_online"] = room.Sessions.ContainsKey(viewerId) ? 1 : 0;
+            info["ranking"] = 0;
+            info["master_point"] = 0;
+            info["skin_id"] = 1;
+            info["no"] = seat > 0 ? Tournaments.TreeNo(seat) : 0;
+            return info;
+        }
+    }
+
     public sealed partial class NodeBattles
     {
         /// <summary>The tournament socket's messages (the client's OCFastCompetitionManager NOTIFY_TO_URI).</summary>
@@ -341,30 +608,7 @@ namespace GameServer
                             break;
                         }
                         room.Reserved.Clear();
-                        room.State = 2;
-                        room.StateTime = Apis.Now();
-                        room.StateEndTime = room.StateTime + Tournaments.ROUND_SECONDS;
-                        TellOthers(room, 0, new JsonObject { ["uri"] = "stateChage", ["state"] = room.State, ["stateTime"] = room.StateTime, ["stateEndTime"] = room.StateEndTime }, sends);
-                        JsonObject players = new JsonObject();
-                        foreach (int id in room.Seats.Keys)
-                        {
-                            players[id.ToString()] = PlayerInfo(room, id);
-                        }
-                        JsonObject tables = new JsonObject();
-                        foreach (int table in room.Seats.Values.Select(Tournaments.TableOf).Distinct().OrderBy(t => t))
-                        {
-                            tables[table.ToString()] = TableInfo(room, table);
-                        }
-                        TellOthers(room, 0, new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players, ["deckInfos"] = tables }, sends);
-                        foreach (int table in room.Seats.Values.Select(Tournaments.TableOf).Distinct())
-                        {
-                            int leftPlayer = Holder(room, Tournaments.SeatOf(table, 1));
-                            NodeSession maker;
-                            if (leftPlayer != 0 && Holder(room, Tournaments.SeatOf(table, 2)) != 0 && room.Sessions.TryGetValue(leftPlayer, out maker))
-                            {
-                                sends.Add(new KeyValuePair<NodeSession, JsonObject>(maker, new JsonObject { ["uri"] = "createBattleRoom" }));
-                            }
-                        }
+                        StartRound(room, sends);
                         break;
                     case "enterBattleRoom":
                         // the table's battle made (its room, as the room's maker has it) or entered: the other player of the table is told to enter it
@@ -374,11 +618,12 @@ namespace GameServer
                         {
                             break;
                         }
-                        int other = Holder(room, Tournaments.SeatOf(Tournaments.TableOf(mySeat), Tournaments.SideOf(mySeat) == 1 ? 2 : 1));
+                        int myTable = Tournaments.TableOfPlayer(room, viewerId);
+                        int other = Tournaments.PlayerAt(room, myTable, 1) == viewerId ? Tournaments.PlayerAt(room, myTable, 2) : Tournaments.PlayerAt(room, myTable, 1);
                         NodeSession otherSession;
                         if (other != 0 && room.Sessions.TryGetValue(other, out otherSession))
                         {
-                            sends.Add(new KeyValuePair<NodeSession, JsonObject>(otherSession, new JsonObject { ["uri"] = "enterBattleRoom", ["battleRoomID"] = int.Parse(made.BattleId) }));
+                            TellToEnter(otherSession, made.BattleId, sends);
                         }
                         break;
                     case "retire":
@@ -415,6 +660,98 @@ namespace GameServer
             return true;
         }
 
+        /// <summary>
+        /// The tournament's next round begins (the first at its start): its tables paired, all told
+        /// (stateChage to fighting, the tables: deckChange), each table of two its battle made by
+        /// its left player (createBattleRoom).
+        /// </summary>
+        private void StartRound(Tournament room, List<KeyValuePair<NodeSession, JsonObject>> sends)
+        {
+            Tournaments.BeginRound(room);
+            room.State = 2;
+            room.StateTime = Apis.Now();
+            room.StateEndTime = room.StateTime + Tournaments.ROUND_SECONDS;
+            TellOthers(room, 0, new JsonObject { ["uri"] = "stateChage", ["state"] = room.State, ["stateTime"] = room.StateTime, ["stateEndTime"] = room.StateEndTime }, sends);
+            JsonObject players = new JsonObject();
+            foreach (int id in room.Seats.Keys)
+            {
+                players[id.ToString()] = PlayerInfo(room, id);
+            }
+            JsonObject tables = new JsonObject();
+            foreach (int table in Tournaments.TablesOf(room))
+            {
+                tables[table.ToString()] = TableInfo(room, table);
+            }
+            TellOthers(room, 0, new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players, ["deckInfos"] = tables }, sends);
+            List<KeyValuePair<NodeSession, JsonObject>> makers = new List<KeyValuePair<NodeSession, JsonObject>>();
+            foreach (int table in Tournaments.TablesOf(room).Where(t => !room.Winners.ContainsKey(t)))
+            {
+                NodeSession maker;
+                if (room.Sessions.TryGetValue(Tournaments.PlayerAt(room, table, 1), out maker))
+                {
+                    makers.Add(new KeyValuePair<NodeSession, JsonObject>(maker, new JsonObject { ["uri"] = "createBattleRoom" }));
+                }
+            }
+            if (room.Round == 1)
+            {
+                sends.AddRange(makers);
+                return;
+            }
+            // after the first round, a while later: each player gives up its last battle room as the round begins
+            int round = room.Round;
+            System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.ROOM_MADE_AFTER)).ContinueWith(_ =>
+            {
+                lock (Tournaments.Of(_users).Lock)
+                {
+                    if (room.State != 2 || room.Round != round)
+                    {
+                        return;
+                    }
+                }
+                foreach (KeyValuePair<NodeSession, JsonObject> send in makers)
+                {
+                    send.Key.Emit("msg", NodeCodec.Pack(send.Value));
+                }
+            });
+        }
+
+        /// <summary>
+        /// The milliseconds between two looks whether a table's battle room is open yet, the looks
+        /// it is waited for at the least (its maker set up in it) and at the most (told all the same).
+        /// </summary>
+        private const int ROOM_OPEN_LOOK_MS = 250;
+        private const int ROOM_SETTLE_LOOKS = 8;
+        private const int ROOM_OPEN_LOOKS = 40;
+
+        /// <summary>
+        /// A table's other player told to enter its battle room (enterBattleRoom), once the room is
+        /// open on this node (its maker's RoomCreate comes by the battle's socket, which may be
+        /// later than its enterBattleRoom by the tournament's) and its maker has had a moment to
+        /// set up in it, as the tournament's server hears of it from the battle's; called under
+        /// the node's lock.
+        /// </summary>
+        private void TellToEnter(NodeSession other, string battleId, List<KeyValuePair<NodeSession, JsonObject>> sends, int looks = 0)
+        {
+            JsonObject enter = new JsonObject { ["uri"] = "enterBattleRoom", ["battleRoomID"] = int.Parse(battleId) };
+            if (_rooms.ContainsKey(battleId) && looks >= ROOM_SETTLE_LOOKS || looks >= ROOM_OPEN_LOOKS)
+            {
+                sends.Add(new KeyValuePair<NodeSession, JsonObject>(other, enter));
+                return;
+            }
+            System.Threading.Tasks.Task.Delay(ROOM_OPEN_LOOK_MS).ContinueWith(_ =>
+            {
+                List<KeyValuePair<NodeSession, JsonObject>> later = new List<KeyValuePair<NodeSession, JsonObject>>();
+                lock (_lock)
+                {
+                    TellToEnter(other, battleId, later, looks + 1);
+                }
+                foreach (KeyValuePair<NodeSession, JsonObject> send in later)
+                {
+                    send.Key.Emit("msg", NodeCodec.Pack(send.Value));
+                }
+            });
+        }
+
         private static void TellOthers(Tournament room, int viewerId, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
             foreach (KeyValuePair<int, NodeSession> other in room.Sessions.Where(s => s.Key != viewerId))
@@ -435,14 +772,13 @@ namespace GameServer
             List<KeyValuePair<NodeSession, JsonObject>> sends = new List<KeyValuePair<NodeSession, JsonObject>>();
             lock (all.Lock)
             {
-                int seat = 0;
-                Tournament room = all.Rooms.Values.FirstOrDefault(r => r.State == 2 && r.Seats.TryGetValue(viewerId, out seat));
-                if (room == null || room.Winners.ContainsKey(Tournaments.TableOf(seat)))
+                Tournament room = all.Rooms.Values.FirstOrDefault(r => r.State == 2 && Tournaments.TableOfPlayer(r, viewerId) != 0);
+                int table = room != null ? Tournaments.TableOfPlayer(room, viewerId) : 0;
+                if (room == null || room.Winners.ContainsKey(table))
                 {
                     return;
                 }
-                int table = Tournaments.TableOf(seat);
-                int other = Holder(room, Tournaments.SeatOf(table, Tournaments.SideOf(seat) == 1 ? 2 : 1));
+                int other = Tournaments.PlayerAt(room, table, 1) == viewerId ? Tournaments.PlayerAt(room, table, 2) : Tournaments.PlayerAt(room, table, 1);
                 // the table is decided once both its players reported (each still sees its battle's result until then)
                 bool won;
                 if (other != 0 && !room.Reports.TryGetValue(other, out won))
@@ -461,12 +797,14 @@ namespace GameServer
                 JsonObject tables = new JsonObject();
                 tables[table.ToString()] = TableInfo(room, table);
                 TellOthers(room, 0, new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players, ["deckInfos"] = tables }, sends);
-                List<int> playing = room.Seats.Values.Select(Tournaments.TableOf).Distinct().ToList();
-                if (playing.All(t => room.Winners.ContainsKey(t) || Holder(room, Tournaments.SeatOf(t, 1)) == 0 || Holder(room, Tournaments.SeatOf(t, 2)) == 0))
+                List<int> playing = Tournaments.TablesOf(room);
+                if (playing.All(t => room.Winners.ContainsKey(t)))
                 {
+                    // the round kept under its places, its tables' players and winners
+                    room.Rounds[Tournaments.RoundPlaces(playing.Count)] = playing.ToDictionary(t => t, t => new[] { Tournaments.PlayerAt(room, t, 1), Tournaments.PlayerAt(room, t, 2), room.Winners[t] });
                     room.State = room.Seats.Count - room.Losers.Count <= 1 ? 4 : 3;
                     room.StateTime = Apis.Now();
-                    room.StateEndTime = room.StateTime;
+                    room.StateEndTime = room.State == 3 ? room.StateTime + Tournaments.ResultToldAfter + Tournaments.RoundBreak : room.StateTime;
                     TellOthers(room, 0, new JsonObject { ["uri"] = "stateChage", ["state"] = room.State, ["stateTime"] = room.StateTime, ["stateEndTime"] = room.StateEndTime }, sends);
                     if (room.State == 4)
                     {
@@ -477,16 +815,41 @@ namespace GameServer
                         }
                         TellOthers(room, 0, new JsonObject { ["uri"] = "finish", ["playerInfos"] = ranked }, sends);
                     }
+                    else
+                    {
+                        // the next round once the break after this one's end is over
+                        Tournament next = room;
+                        System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.ResultToldAfter + Tournaments.RoundBreak)).ContinueWith(_ => NextRound(next));
+                    }
                 }
             }
             // told a while later, as the tournament's server hears it from the battle's: each player is back from its battle's result by then
-            System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.RESULT_TOLD_AFTER)).ContinueWith(_ =>
+            System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.ResultToldAfter)).ContinueWith(_ =>
             {
                 foreach (KeyValuePair<NodeSession, JsonObject> send in sends)
                 {
                     send.Key.Emit("msg", NodeCodec.Pack(send.Value));
                 }
             });
+        }
+
+        /// <summary>The next round of a tournament whose round is over (still kept, not yet begun again).</summary>
+        private void NextRound(Tournament room)
+        {
+            Tournaments all = Tournaments.Of(_users);
+            List<KeyValuePair<NodeSession, JsonObject>> sends = new List<KeyValuePair<NodeSession, JsonObject>>();
+            lock (all.Lock)
+            {
+                if (room.State != 3 || !all.Rooms.ContainsKey(room.Id))
+                {
+                    return;
+                }
+                StartRound(room, sends);
+            }
+            foreach (KeyValuePair<NodeSession, JsonObject> send in sends)
+            {
+                send.Key.Emit("msg", NodeCodec.Pack(send.Value));
+            }
         }
 
         /// <summary>The room as the client's setRoomInfo reads it, with its players, those invited and its tables.</summary>
@@ -519,11 +882,13 @@ namespace GameServer
             }
             info["reservePlayers"] = reserved;
             JsonObject tables = new JsonObject();
-            foreach (int table in room.Seats.Values.Concat(room.Reserved.Values).Select(Tournaments.TableOf).Distinct().OrderBy(t => t))
+            foreach (int table in Tournaments.TablesOf(room))
             {
                 tables[table.ToString()] = TableInfo(room, table);
             }
             info["currentEncounter"] = tables;
+            info["roundResult"] = Tournaments.RoundResults(room);
+            info["playerNOs"] = Tournaments.RoundPlayerNos(room);
             return info;
         }
 
@@ -558,24 +923,12 @@ namespace GameServer
         {
             JsonObject info = new JsonObject();
             info["NO"] = table;
-            info["player1"] = Holder(room, Tournaments.SeatOf(table, 1));
-            info["player2"] = Holder(room, Tournaments.SeatOf(table, 2));
+            info["player1"] = Tournaments.PlayerAt(room, table, 1);
+            info["player2"] = Tournaments.PlayerAt(room, table, 2);
             int winner;
             info["winner"] = room.Winners.TryGetValue(table, out winner) ? winner : 0;
             info["battleRoomID"] = 0;
             return info;
-        }
-
-        private static int Holder(Tournament room, int seat)
-        {
-            foreach (KeyValuePair<int, int> held in room.Seats.Concat(room.Reserved))
-            {
-                if (held.Value == seat)
-                {
-                    return held.Key;
-                }
-            }
-            return 0;
         }
     }
 }

@@ -122,6 +122,7 @@ namespace Start
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
                 case "offline-tournament": route.OfflineTournament(player); break;
+                case "offline-tournament-rounds": route.OfflineTournamentRounds(player); break;
                 case "gathering": route.Gathering(player); break;
                 case "gathering-battle": route.Gathering(player, true); break;
                 case "room-ban": route.RoomBan(player); break;

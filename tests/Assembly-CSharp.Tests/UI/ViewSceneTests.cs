@@ -259,8 +259,8 @@ namespace Wizard.Tests.UI
         public void AChangeToASceneWithoutAViewEndsWithoutWaiting()
         {
             Change(SCENE_A, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
-            Change(UIManager.ViewScene.OCFastCompetitionWatch);
-            Assert.Equal(UIManager.ViewScene.OCFastCompetitionWatch, _ui.GetCurrentScene());
+            Change(UIManager.ViewScene.Ending);
+            Assert.Equal(UIManager.ViewScene.Ending, _ui.GetCurrentScene());
             Assert.Null(_ui.GetUiBaseOfCurrentScene());
             Assert.False(_ui.GetUIBase(SCENE_A).IsOpened);
             Assert.False(_ui.isFading());
