@@ -57,8 +57,6 @@ namespace GameServer
         public const int ROUND_SECONDS = 1800;
         /// <summary>The seconds between a round's end (its players told) and the next round's start.</summary>
         public static int RoundBreak = 10;
-        /// <summary>The seconds after a later round began that its tables' battle rooms are made.</summary>
-        public const int ROOM_MADE_AFTER = 3;
 
         private static readonly ConditionalWeakTable<UserStore, Tournaments> _byStore = new ConditionalWeakTable<UserStore, Tournaments>();
 
@@ -683,57 +681,29 @@ namespace GameServer
                 tables[table.ToString()] = TableInfo(room, table);
             }
             TellOthers(room, 0, new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players, ["deckInfos"] = tables }, sends);
-            List<KeyValuePair<NodeSession, JsonObject>> makers = new List<KeyValuePair<NodeSession, JsonObject>>();
             foreach (int table in Tournaments.TablesOf(room).Where(t => !room.Winners.ContainsKey(t)))
             {
                 NodeSession maker;
                 if (room.Sessions.TryGetValue(Tournaments.PlayerAt(room, table, 1), out maker))
                 {
-                    makers.Add(new KeyValuePair<NodeSession, JsonObject>(maker, new JsonObject { ["uri"] = "createBattleRoom" }));
+                    sends.Add(new KeyValuePair<NodeSession, JsonObject>(maker, new JsonObject { ["uri"] = "createBattleRoom" }));
                 }
             }
-            if (room.Round == 1)
-            {
-                sends.AddRange(makers);
-                return;
-            }
-            // after the first round, a while later: each player gives up its last battle room as the round begins
-            int round = room.Round;
-            System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.ROOM_MADE_AFTER)).ContinueWith(_ =>
-            {
-                lock (Tournaments.Of(_users).Lock)
-                {
-                    if (room.State != 2 || room.Round != round)
-                    {
-                        return;
-                    }
-                }
-                foreach (KeyValuePair<NodeSession, JsonObject> send in makers)
-                {
-                    send.Key.Emit("msg", NodeCodec.Pack(send.Value));
-                }
-            });
         }
 
-        /// <summary>
-        /// The milliseconds between two looks whether a table's battle room is open yet, the looks
-        /// it is waited for at the least (its maker set up in it) and at the most (told all the same).
-        /// </summary>
+        /// <summary>The milliseconds between two looks whether a table's battle room is open yet, and the looks before it is told all the same.</summary>
         private const int ROOM_OPEN_LOOK_MS = 250;
-        private const int ROOM_SETTLE_LOOKS = 8;
         private const int ROOM_OPEN_LOOKS = 40;
 
         /// <summary>
         /// A table's other player told to enter its battle room (enterBattleRoom), once the room is
-        /// open on this node (its maker's RoomCreate comes by the battle's socket, which may be
-        /// later than its enterBattleRoom by the tournament's) and its maker has had a moment to
-        /// set up in it, as the tournament's server hears of it from the battle's; called under
-        /// the node's lock.
+        /// open on this node: its maker's RoomCreate comes by the battle's socket, which may be
+        /// later than its enterBattleRoom by the tournament's; called under the node's lock.
         /// </summary>
         private void TellToEnter(NodeSession other, string battleId, List<KeyValuePair<NodeSession, JsonObject>> sends, int looks = 0)
         {
             JsonObject enter = new JsonObject { ["uri"] = "enterBattleRoom", ["battleRoomID"] = int.Parse(battleId) };
-            if (_rooms.ContainsKey(battleId) && looks >= ROOM_SETTLE_LOOKS || looks >= ROOM_OPEN_LOOKS)
+            if (_rooms.ContainsKey(battleId) || looks >= ROOM_OPEN_LOOKS)
             {
                 sends.Add(new KeyValuePair<NodeSession, JsonObject>(other, enter));
                 return;

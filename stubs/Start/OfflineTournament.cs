@@ -166,7 +166,7 @@ namespace Start
         {
             Wizard.RoomMatch.OCFastRoomReadyDeckUI ready = null;
             Add("tap on the battle room's deck button", () => IsAt(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus) && UIManager.GetInstance().NowOpenDialog == null
-                && (ready = UnityEngine.Object.FindObjectOfType<Wizard.RoomMatch.OCFastRoomReadyDeckUI>()) != null && ready.IsInitializeDone && ready.IsExistOppo,
+                && (ready = TournamentReadyRoom()) != null && ready.IsInitializeDone && ready.IsExistOppo,
                 () => player.Tap(PrefabBuilder.Get<GameObject>(ready, "_deckButton").transform));
             Wizard.DeckListMenuUI decks = null;
             Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
@@ -182,6 +182,13 @@ namespace Start
                 });
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
             RoomBattlePlay();
+        }
+
+        /// <summary>The draw's battle room of one deck as the draw holds it now (not one of an earlier round's, still going).</summary>
+        private static Wizard.RoomMatch.OCFastRoomReadyDeckUI TournamentReadyRoom()
+        {
+            UIBase draw = UIManager.GetInstance().GetUIBase(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus);
+            return draw != null ? PrefabBuilder.Get<Wizard.RoomMatch.OCFastRoomReadyDeckUI>(draw, "_readySingleDeckUI") : null;
         }
 
         /// <summary>
