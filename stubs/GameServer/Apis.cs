@@ -117,6 +117,7 @@ namespace GameServer
             AddSpotCardApis();
             AddRoomApis();
             AddRoomTwoPickApis();
+            AddRoomDisconnectApis();
             AddMyScreensApis();
             AddGatheringApis();
             Missions.AddApis(_sessionApis);

@@ -54,6 +54,8 @@ namespace GameServer
         private readonly Matchmaking _matching;
         private readonly Dictionary<string, Battle> _battles = new Dictionary<string, Battle>();
         private readonly Dictionary<NodeSession, Player> _players = new Dictionary<NodeSession, Player>();
+        /// <summary>When each viewer's last connection went, for a room's opponent's state.</summary>
+        private readonly Dictionary<int, DateTime> _lostAt = new Dictionary<int, DateTime>();
         private int _nextBattleId = 1;
 
         public NodeBattles(UserStore users, Matchmaking matching = null)
@@ -106,6 +108,7 @@ namespace GameServer
                     return;
                 }
                 _players.Remove(session);
+                _lostAt[player.ViewerId] = DateTime.UtcNow;
                 if (player.Session != session)
                 {
                     return;
@@ -366,7 +369,8 @@ namespace GameServer
                 }
                 answer["uri"] = "Gungnir";
                 answer["scs"] = "ONLINE";
-                answer["ocs"] = State(Opponent(player));
+                // in a battle its opponent's state, else (in a room) the room's other player's
+                answer["ocs"] = player.Battle != null ? State(Opponent(player)) : RoomOpponentState(player);
                 answer["clientPubSeq"] = player.LastPubSeq;
                 answer["reqResend"] = 0;
                 int currentSeq;
@@ -452,6 +456,23 @@ namespace GameServer
                 return "ONLINE";
             }
             return DateTime.UtcNow - opponent.LostAt < OfflineAfter ? "WAITING" : "OFFLINE";
+        }
+
+        /// <summary>
+        /// The state of the other player of the player's room: online while it has a connection
+        /// (its room's or another, e.g. its battle's), waiting for OfflineAfter once it has none,
+        /// then timed out, which ends its part in the room.
+        /// </summary>
+        private string RoomOpponentState(Player player)
+        {
+            List<Player> room = RoomOf(player);
+            Player other = room != null ? room.FirstOrDefault(p => p != player) : null;
+            DateTime lostAt;
+            if (other == null || other.Session != null || _players.Values.Any(p => p.ViewerId == other.ViewerId) || !_lostAt.TryGetValue(other.ViewerId, out lostAt))
+            {
+                return "ONLINE";
+            }
+            return DateTime.UtcNow - lostAt < OfflineAfter ? "WAITING" : "TIMEOUT";
         }
 
         private static Player Opponent(Player player)

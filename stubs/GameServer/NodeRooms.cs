@@ -30,7 +30,8 @@ namespace GameServer
         /// guest's profile (GatheringEntry, a gathering tournament's player, does the one or the other:
         /// the first of the match's two opens its room); Reenter (back from the room's battle) seats the player's new connection
         /// in its room again. Release (the owner closes) and Leave (the guest goes) are passed on
-        /// and take the player out; DeckEntry (the decks of a rule of several) and DeckBan (the
+        /// and take the player out (Kick, the owner's, takes the guest out; ForceRelease, a guest's
+        /// whose owner is gone, closes the room; each told back to its sender too); DeckEntry (the decks of a rule of several) and DeckBan (the
         /// opponent's deck a player bans) are each held until the other player has sent its own,
         /// then each goes to the other; anything else goes to the
         /// other player of the room. SetupComplete and SetupCancel (a player ready or no longer) go
@@ -133,7 +134,7 @@ namespace GameServer
                         Queue(other, Relayed(message, false), sends);
                     }
                     // the one who closes, leaves, gets ready or cancels it is told it is done
-                    if (uri == "Release" || uri == "Leave" || uri == "SetupComplete" || uri == "SetupCancel")
+                    if (uri == "Release" || uri == "Leave" || uri == "SetupComplete" || uri == "SetupCancel" || uri == "Kick" || uri == "ForceRelease")
                     {
                         Queue(player, Relayed(message, true), sends);
                     }
@@ -155,10 +156,15 @@ namespace GameServer
                         _roomDeckEntries.Remove(player);
                         _roomBans.Remove(player);
                     }
-                    if (room != null && (uri == "Release" || uri == "Leave"))
+                    // the owner's kick takes the guest out (it is gone, or told and goes); a force release (its owner gone) closes the room
+                    Player leaving = uri == "Kick" ? other : player;
+                    if (room != null && leaving != null && (uri == "Release" || uri == "Leave" || uri == "Kick" || uri == "ForceRelease"))
                     {
-                        room.Remove(player);
-                        if (uri == "Release" || room.Count == 0)
+                        _roomReady.Remove(leaving);
+                        _roomDeckEntries.Remove(leaving);
+                        _roomBans.Remove(leaving);
+                        room.Remove(leaving);
+                        if (uri == "Release" || uri == "ForceRelease" || room.Count == 0)
                         {
                             foreach (string id in _rooms.Where(r => r.Value == room).Select(r => r.Key).ToList())
                             {

@@ -127,6 +127,7 @@ namespace Start
                 case "gathering-tournament": route.GatheringTournamentRun(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "room-rematch": route.RoomRematchWay(player); break;
+                case "room-disconnect": route.RoomDisconnect(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
                 case "friend-recruit": route.FriendRecruit(player); break;
