@@ -23,6 +23,8 @@ namespace GameServer
     {
         /// <summary>How long an opponent who lost its connection counts as waiting before offline.</summary>
         public static readonly TimeSpan OfflineAfter = TimeSpan.FromSeconds(30);
+        /// <summary>How long a room's player who lost its connection counts as waiting before timed out (gone from its room).</summary>
+        public static TimeSpan RoomTimeOutAfter = OfflineAfter;
 
         private sealed class Player
         {
@@ -460,7 +462,7 @@ namespace GameServer
 
         /// <summary>
         /// The state of the other player of the player's room: online while it has a connection
-        /// (its room's or another, e.g. its battle's), waiting for OfflineAfter once it has none,
+        /// (its room's or another, e.g. its battle's), waiting for RoomTimeOutAfter once it has none,
         /// then timed out, which ends its part in the room.
         /// </summary>
         private string RoomOpponentState(Player player)
@@ -472,7 +474,7 @@ namespace GameServer
             {
                 return "ONLINE";
             }
-            return DateTime.UtcNow - lostAt < OfflineAfter ? "WAITING" : "TIMEOUT";
+            return DateTime.UtcNow - lostAt < RoomTimeOutAfter ? "WAITING" : "TIMEOUT";
         }
 
         private static Player Opponent(Player player)
