@@ -128,6 +128,7 @@ namespace Start
                 case "room-ban": route.RoomBan(player); break;
                 case "room-rematch": route.RoomRematchWay(player); break;
                 case "room-disconnect": route.RoomDisconnect(player); break;
+                case "room-watch": route.RoomWatch(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
                 case "friend-recruit": route.FriendRecruit(player); break;
@@ -135,6 +136,7 @@ namespace Start
                 case "share-event": route.ShareEventPage(player); break;
                 case "friend-recruit-refuse": route.FriendRecruitRefuse(player); break;
                 case "my-screens": route.MyScreens(player); break;
+                case "phone-bind": route.PhoneBind(player); break;
                 case "replay":
                     route.Replay(player);
                     break;
