@@ -122,12 +122,14 @@ namespace Start
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
                 case "offline-tournament": route.OfflineTournament(player); break;
+                case "offline-tournament-rounds": route.OfflineTournamentRounds(player); break;
                 case "gathering": route.Gathering(player); break;
                 case "gathering-battle": route.Gathering(player, true); break;
                 case "gathering-tournament": route.GatheringTournamentRun(player); break;
                 case "gathering-watch": route.GatheringWatchRun(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "room-rematch": route.RoomRematchWay(player); break;
+                case "room-disconnect": route.RoomDisconnect(player); break;
                 case "room-watch": route.RoomWatch(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
