@@ -48,6 +48,8 @@ namespace GameServer
             public Dictionary<int, int> Wins = new Dictionary<int, int>();
             /// <summary>A tournament's kind (the client's eTournamentType, 0 for none) and, its battles begun, its bracket.</summary>
             public int TournamentFormat;
+            /// <summary>Whether a double elimination's grand final won by the losers' side is played again (its reset).</summary>
+            public bool IsReset;
             public List<TournamentMatch> Matches;
         }
 
@@ -85,9 +87,10 @@ namespace GameServer
         private JsonObject CreateGathering(Request request, User user)
         {
             int limit = request.Int("join_member_limit");
-            // a tournament is served as single elimination only
+            // a tournament is served as single or double elimination
             bool tournament = request.Int("gathering_type") == GATHERING_TYPE_TOURNAMENT;
-            if (GatheringOf(user) != null || limit < 2 || request.Int("gathering_type") < 1 || tournament && request.Int("tournament_format") != TOURNAMENT_SINGLE_ELIMINATION)
+            if (GatheringOf(user) != null || limit < 2 || request.Int("gathering_type") < 1
+                || tournament && request.Int("tournament_format") != TOURNAMENT_SINGLE_ELIMINATION && request.Int("tournament_format") != TOURNAMENT_DOUBLE_ELIMINATION)
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
@@ -110,6 +113,7 @@ namespace GameServer
                     IsMasterJoined = request.Int("is_master_joined") == 1,
                     IsDeckEntry = tournament || request.Int("is_deck_entry") == 1,
                     TournamentFormat = tournament ? request.Int("tournament_format") : 0,
+                    IsReset = tournament && request.Int("tournament_format") == TOURNAMENT_DOUBLE_ELIMINATION && request.Int("is_reset") == 1,
                     MemberLimit = limit,
                     BeginTime = now + entrySeconds,
                     EndTime = now + entrySeconds + battleSeconds,
@@ -159,7 +163,7 @@ namespace GameServer
             {
                 ["gathering"] = detail,
                 ["gathering_config"] = IsTournament(gathering)
-                    ? new JsonObject { ["is_deck_entry"] = 1, ["format"] = gathering.TournamentFormat, ["is_reset"] = 0 }
+                    ? new JsonObject { ["is_deck_entry"] = 1, ["format"] = gathering.TournamentFormat, ["is_reset"] = gathering.IsReset ? 1 : 0 }
                     : new JsonObject { ["is_deck_entry"] = gathering.IsDeckEntry ? 1 : 0 },
                 ["members"] = members,
             };

@@ -1,7 +1,8 @@
-// Stand-in for the game server's tournament of a gathering (single elimination): once its battles
-// begin its members are drawn into a bracket; each match whose two seats are filled gets a room,
+// Stand-in for the game server's tournament of a gathering (single or double elimination): once its
+// battles begin its members are drawn into a bracket; each match whose two seats are filled gets a room,
 // offered to its two players in the gathering's chat; the first result reported for the room decides
-// the match, its winner moves on, and the final's winner ends the tournament.
+// the match, its winner moves on (a double elimination's loser to its losers' bracket), and the final's
+// winner ends the tournament.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -13,6 +14,7 @@ namespace GameServer
         /// <summary>The client's GatheringRule.eType.TOURNAMENT and eTournamentType.SINGLE_ELIMINATION.</summary>
         public const int GATHERING_TYPE_TOURNAMENT = 2;
         public const int TOURNAMENT_SINGLE_ELIMINATION = 1;
+        public const int TOURNAMENT_DOUBLE_ELIMINATION = 2;
         /// <summary>The client's ChatMessageInfo.eMessageType of a tournament's match room.</summary>
         public const int CHAT_MESSAGE_TOURNAMENT_ROOM = 18;
         /// <summary>A match's status: waiting for its seats, its two players to play, decided (the client reads 5 as decided).</summary>
@@ -24,11 +26,18 @@ namespace GameServer
         public sealed class TournamentMatch
         {
             public int MatchId;
+            /// <summary>Its bracket's side: the winners' (with a double elimination's grand final), the losers', or the grand final's reset.</summary>
+            public int Side = SIDE_WINNERS;
             public int Round;
             public int Index;
             public int ParentMatchId;
             /// <summary>The seat of the parent match the winner takes (1 or 2).</summary>
             public int ParentSeat;
+            /// <summary>The match (and its seat) a double elimination's loser of this match goes on to, 0 for none (the loser is out).</summary>
+            public int LoserParentMatchId;
+            public int LoserParentSeat;
+            /// <summary>Whether its room waits for its first seat's player to leave the room of the match before.</summary>
+            public bool RoomPending;
             public int ViewerId1;
             public int ViewerId2;
             public int WinnerViewerId;
@@ -90,40 +99,52 @@ namespace GameServer
 
         /// <summary>
         /// The match decided for the winner (0 for none): its winner takes its seat in the parent
-        /// match; a parent whose other seat can be filled no more is decided too. The matches
-        /// whose two seats are filled are returned, to be played.
+        /// match, its loser (in a double elimination) its seat in the losers' bracket; a match
+        /// whose other seat can be filled no more is decided too. The matches whose two seats
+        /// are filled are returned, to be played.
         /// </summary>
         public static List<TournamentMatch> DecideMatch(List<TournamentMatch> matches, TournamentMatch match, int winner)
         {
             List<TournamentMatch> ready = new List<TournamentMatch>();
+            int loser = winner == match.ViewerId1 ? match.ViewerId2 : winner == match.ViewerId2 ? match.ViewerId1 : 0;
             match.WinnerViewerId = winner;
             match.Status = MATCH_DECIDED;
-            TournamentMatch parent = matches.FirstOrDefault(m => m.MatchId == match.ParentMatchId);
-            if (parent == null)
+            TakeSeat(matches, match.ParentMatchId, match.ParentSeat, winner, ready);
+            TakeSeat(matches, match.LoserParentMatchId, match.LoserParentSeat, loser, ready);
+            return ready;
+        }
+
+        /// <summary>
+        /// A player (0 for none) seated in a seat of the match of the id (none for 0); the match,
+        /// once every match feeding it is decided, added to the ready ones when both its seats are
+        /// filled, else decided for the one seated.
+        /// </summary>
+        private static void TakeSeat(List<TournamentMatch> matches, int matchId, int seat, int viewerId, List<TournamentMatch> ready)
+        {
+            TournamentMatch target = matches.FirstOrDefault(m => m.MatchId == matchId);
+            if (target == null)
             {
-                return ready;
+                return;
             }
-            if (match.ParentSeat == 1)
+            if (seat == 1)
             {
-                parent.ViewerId1 = winner;
+                target.ViewerId1 = viewerId;
             }
             else
             {
-                parent.ViewerId2 = winner;
+                target.ViewerId2 = viewerId;
             }
-            List<TournamentMatch> feeding = matches.Where(m => m.ParentMatchId == parent.MatchId).ToList();
-            if (feeding.All(m => m.Status == MATCH_DECIDED))
+            if (matches.Where(m => m.ParentMatchId == target.MatchId || m.LoserParentMatchId == target.MatchId).All(m => m.Status == MATCH_DECIDED))
             {
-                if (parent.ViewerId1 != 0 && parent.ViewerId2 != 0)
+                if (target.ViewerId1 != 0 && target.ViewerId2 != 0)
                 {
-                    ready.Add(parent);
+                    ready.Add(target);
                 }
                 else
                 {
-                    ready.AddRange(DecideMatch(matches, parent, parent.ViewerId1 != 0 ? parent.ViewerId1 : parent.ViewerId2));
+                    ready.AddRange(DecideMatch(matches, target, target.ViewerId1 != 0 ? target.ViewerId1 : target.ViewerId2));
                 }
             }
-            return ready;
         }
 
         /// <summary>
@@ -132,9 +153,9 @@ namespace GameServer
         /// </summary>
         private void BeginTournament(GatheringState gathering)
         {
-            gathering.Matches = DrawBracket(gathering.Members);
+            gathering.Matches = gathering.TournamentFormat == TOURNAMENT_DOUBLE_ELIMINATION ? DrawDoubleBracket(gathering.Members) : DrawBracket(gathering.Members);
             List<TournamentMatch> ready = new List<TournamentMatch>();
-            foreach (TournamentMatch match in gathering.Matches.Where(m => m.Round == 1).ToList())
+            foreach (TournamentMatch match in gathering.Matches.Where(m => m.Side == SIDE_WINNERS && m.Round == 1).ToList())
             {
                 if (match.ViewerId1 != 0 && match.ViewerId2 != 0)
                 {
@@ -150,12 +171,18 @@ namespace GameServer
 
         /// <summary>
         /// A match of two players played: its room made under its first seat's player (who owns
-        /// it) with the gathering's rules, and offered in the chat to the two of them.
+        /// it) with the gathering's rules, and offered in the chat to the two of them; while that
+        /// player is still in a room (of the match before), the room waits until it left.
         /// </summary>
         private void OpenTournamentRoom(GatheringState gathering, TournamentMatch match)
         {
             User owner = _server.Users.Find(match.ViewerId1);
             if (owner == null)
+            {
+                return;
+            }
+            match.RoomPending = _server.Matching.Find(owner.ViewerId) != null;
+            if (match.RoomPending)
             {
                 return;
             }
@@ -289,6 +316,14 @@ namespace GameServer
         private JsonObject LeaveTournamentRoom(Request request, User user)
         {
             _server.Matching.Finish(user.ViewerId);
+            GatheringState gathering = GatheringOf(user);
+            if (gathering != null && gathering.Matches != null)
+            {
+                lock (_gatherings)
+                {
+                    gathering.Matches.Where(m => m.RoomPending && m.ViewerId1 == user.ViewerId).ToList().ForEach(match => OpenTournamentRoom(gathering, match));
+                }
+            }
             return Result(OK, user, new JsonObject());
         }
 
@@ -313,13 +348,16 @@ namespace GameServer
 
         /// <summary>
         /// A tournament's battle reported (battle_result 1 for the sender's win): the first report
-        /// of the user's match decides it, its room taken from the chat's offer; the winner moves
-        /// on and the next matches of two players get their rooms.
+        /// of the user's match (of the room the user is in) decides it, its room taken from the
+        /// chat's offer; the winner moves on (and the loser to the losers' bracket), the next
+        /// matches of two players get their rooms; a grand final won by the losers' side is
+        /// played again when the tournament resets it.
         /// </summary>
         private void CountTournamentBattle(GatheringState gathering, User user, bool isWin)
         {
             TournamentMatch match = ActiveMatchOf(gathering, user.ViewerId);
-            if (match == null)
+            Matchmaking.Entry room = _server.Matching.Find(user.ViewerId);
+            if (match == null || room == null || room.BattleId != match.RoomId)
             {
                 return;
             }
@@ -328,16 +366,24 @@ namespace GameServer
             {
                 match.Message["room"] = null;
             }
-            foreach (TournamentMatch ready in DecideMatch(gathering.Matches, match, isWin ? user.ViewerId : opponent))
+            List<TournamentMatch> next = DecideMatch(gathering.Matches, match, isWin ? user.ViewerId : opponent);
+            TournamentMatch reset = ResetOf(gathering, match);
+            if (reset != null)
+            {
+                next.Add(reset);
+            }
+            foreach (TournamentMatch ready in next)
             {
                 OpenTournamentRoom(gathering, ready);
             }
         }
 
         /// <summary>
-        /// gathering/tournament_info: the bracket of the user's gathering (key "1", the winners'),
-        /// its rounds by number, each a list of matches with their seats, winner, room and players;
-        /// nothing before the tournament's battles began.
+        /// gathering/tournament_info: the brackets of the user's gathering (key "1", the winners',
+        /// with a double elimination's grand final and its reset; key "2", its losers'), their
+        /// rounds by number, each a list of matches with their seats, winner, room, players and
+        /// side (3 for the reset, which shows its one more win); nothing before the tournament's
+        /// battles began.
         /// </summary>
         private JsonObject GatheringTournamentInfo(Request request, User user)
         {
@@ -354,32 +400,36 @@ namespace GameServer
                 {
                     return Result(OK, user, null);
                 }
-                JsonObject rounds = new JsonObject();
-                foreach (IGrouping<int, TournamentMatch> round in gathering.Matches.GroupBy(m => m.Round))
+                foreach (IGrouping<bool, TournamentMatch> side in gathering.Matches.GroupBy(m => m.Side == SIDE_LOSERS))
                 {
-                    JsonArray list = new JsonArray();
-                    foreach (TournamentMatch match in round)
+                    JsonObject rounds = new JsonObject();
+                    foreach (IGrouping<int, TournamentMatch> round in side.GroupBy(m => m.Round).OrderBy(r => r.Key))
                     {
-                        list.Add(new JsonObject
+                        JsonArray list = new JsonArray();
+                        foreach (TournamentMatch match in round)
                         {
-                            ["matching_id"] = match.MatchId,
-                            ["winner_parent_matching_id"] = match.ParentMatchId,
-                            ["winner_parent_matching_viewer_id_suffix"] = match.ParentSeat,
-                            ["status"] = match.Status,
-                            ["viewer_id1"] = match.ViewerId1,
-                            ["viewer_id2"] = match.ViewerId2,
-                            ["winner_viewer_id"] = match.WinnerViewerId,
-                            ["display_room_id"] = match.Status == MATCH_ACTIVE ? int.Parse(match.RoomId) : 0,
-                            ["is_force_lose1"] = 0,
-                            ["is_force_lose2"] = 0,
-                            ["side_type"] = 1,
-                            ["user1"] = TournamentUser(match.ViewerId1),
-                            ["user2"] = TournamentUser(match.ViewerId2),
-                        });
+                            list.Add(new JsonObject
+                            {
+                                ["matching_id"] = match.MatchId,
+                                ["winner_parent_matching_id"] = match.ParentMatchId,
+                                ["winner_parent_matching_viewer_id_suffix"] = match.ParentSeat,
+                                ["status"] = match.Status,
+                                ["viewer_id1"] = match.ViewerId1,
+                                ["viewer_id2"] = match.ViewerId2,
+                                ["winner_viewer_id"] = match.WinnerViewerId,
+                                ["display_room_id"] = match.Status == MATCH_ACTIVE ? int.Parse(match.RoomId) : 0,
+                                ["is_force_lose1"] = 0,
+                                ["is_force_lose2"] = 0,
+                                ["side_type"] = match.Side,
+                                ["is_show_one_more_win"] = match.Side == SIDE_RESET ? 1 : 0,
+                                ["user1"] = TournamentUser(match.ViewerId1),
+                                ["user2"] = TournamentUser(match.ViewerId2),
+                            });
+                        }
+                        rounds[round.Key.ToString()] = list;
                     }
-                    rounds[round.Key.ToString()] = list;
+                    data[side.Key ? "2" : "1"] = rounds;
                 }
-                data["1"] = rounds;
             }
             return Result(OK, user, data);
         }

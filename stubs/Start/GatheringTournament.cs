@@ -57,11 +57,12 @@ namespace Start
         }
 
         /// <summary>
-        /// The rule dialog: its kind's button, the drum turned to the single elimination
-        /// tournament and decided; the rules told and created; the decks asked for entered; the
-        /// gathering's screen prints the gathering's id.
+        /// The rule dialog: its kind's button, the drum turned to the tournament of the kind (the
+        /// single elimination unless told; a double elimination with its final's reset or not) and
+        /// decided; the rules told and created; the decks asked for entered; the gathering's
+        /// screen prints the gathering's id.
         /// </summary>
-        private void TournamentCreate(Player player)
+        private void TournamentCreate(Player player, GatheringRule.eTournamentType kind = GatheringRule.eTournamentType.SINGLE_ELIMINATION, bool reset = false)
         {
             GatheringCreateDialog rules = null;
             Add("the gathering's rules: tap on its kind", () => WaitingDialog() != null && (rules = WaitingDialog().GetComponentInChildren<GatheringCreateDialog>()) != null,
@@ -70,7 +71,8 @@ namespace Start
             string wanted = null;
             DialogBase drum = null;
             Transform row = null;
-            Add("the kind's drum: tap on the single elimination tournament", () => (wanted = GatheringUtility.GetGatheringTypeString(GatheringRule.eType.TOURNAMENT, GatheringRule.eTournamentType.SINGLE_ELIMINATION)) != null
+            Add("the kind's drum: tap on the " + (kind == GatheringRule.eTournamentType.SINGLE_ELIMINATION ? "single" : "double") + " elimination tournament" + (reset ? " with its final's reset" : ""),
+                () => (wanted = GatheringUtility.GetGatheringTypeString(GatheringRule.eType.TOURNAMENT, kind, reset)) != null
                 && (drum = WaitingDialog()) != null && drum.GetComponentInChildren<DrumrollDialog>() != null
                 && (row = drum.GetComponentInChildren<DrumrollDialog>().GetComponentsInChildren<UILabel>().Where(l => l.text == wanted).Select(l => l.transform).FirstOrDefault()) != null,
                 () => player.Tap(row));

@@ -125,6 +125,7 @@ namespace Start
                 case "gathering": route.Gathering(player); break;
                 case "gathering-battle": route.Gathering(player, true); break;
                 case "gathering-tournament": route.GatheringTournamentRun(player); break;
+                case "gathering-double": route.GatheringDoubleRun(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "room-rematch": route.RoomRematchWay(player); break;
                 case "activities": route.Activities(player); break;
