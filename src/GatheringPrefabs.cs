@@ -108,6 +108,8 @@ public static class GatheringPrefabs
 		// a tournament's match room, shown to its two players, with its join button
 		ChatLogContentInfoGatheringTournamentRoom tournamentRoom = PrefabBuilder.Child(plate.gameObject, "TournamentRoomMessage").AddComponent<ChatLogContentInfoGatheringTournamentRoom>();
 		PrefabBuilder.Fill(tournamentRoom, 2);
+		// its join button is on its room's panel, hidden with it once the match is over
+		PrefabBuilder.Get<UIButton>(tournamentRoom, "_btnJoinRoomVisitor").transform.SetParent(PrefabBuilder.Get<GameObject>(tournamentRoom, "_rootRoomUI").transform, false);
 		PrefabBuilder.Set(plate, "_contents", new ChatLogContentBase[] { text, room, tournamentRoom });
 		return root;
 	}

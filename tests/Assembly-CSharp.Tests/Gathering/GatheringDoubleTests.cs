@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using Cute;
 using Wizard;
+using Wizard.RoomMatch;
 using Wizard.Tests.Screens;
 using Xunit;
 
@@ -31,6 +32,7 @@ namespace Wizard.Tests.Gathering
         public void Dispose()
         {
             GameServer.Apis.GatheringDeckEntrySeconds = -1;
+            Wizard.RoomMatch.RoomBase.ConnectController = null;
             Wizard.Data.RoomMatchFinish.data = null;
             _session.Dispose();
             Certification.InitializeFileds();
@@ -54,8 +56,12 @@ namespace Wizard.Tests.Gathering
             return new List<DeckData> { deck };
         }
 
-        [Fact]
-        public void TheLoserOfTheFirstMatchIsSeatedInTheLosersBracketAndMeetsItsWinnerInTheGrandFinal()
+        /// <summary>
+        /// The owner's double elimination tournament with its final's reset, created with its
+        /// deck, and a second player who entered it with a deck; returned once its deck-entry
+        /// period is over (its battles begun).
+        /// </summary>
+        private GameServer.User DoubleOfTwo(out GatheringInfo made)
         {
             GatheringRule rule = new GatheringRule();
             rule.LoadFromPlayerPrefs();
@@ -65,9 +71,7 @@ namespace Wizard.Tests.Gathering
             GatheringTornamentCreateTask create = new GatheringTornamentCreateTask();
             create.SetParameter(rule, Decks());
             _session.ConnectOk(create);
-            GatheringInfo made = SelfInfo(_session.User);
-            Assert.Equal(GatheringRule.eTournamentType.DOUBLE_ELIMINATION, made.Rule.TournamentType);
-            Assert.True(made.Rule.IsReset);
+            made = SelfInfo(_session.User);
             GameServer.User second = _session.Server.Users.SignUp("double-second", u => u.Name = "Second");
             _session.SignInAs(second);
             GatheringEntryTask entry = new GatheringEntryTask();
@@ -78,19 +82,59 @@ namespace Wizard.Tests.Gathering
             {
                 Thread.Sleep(200);
             }
+            return second;
+        }
 
-            // both in the first match's room; the member reports its win
-            _session.ConnectOk(new GatheringRoomEnterTournamentRoomTask(SelfInfo(_session.User)));
-            _session.ConnectOk(new GatheringRoomEnterTournamentRoomTask(SelfInfo(second)));
+        /// <summary>The player's match room as the chat's join button enters it.</summary>
+        private GatheringRoomEnterTournamentRoomTask EnterMatchRoom(GameServer.User user)
+        {
+            GatheringRoomEnterTournamentRoomTask enter = new GatheringRoomEnterTournamentRoomTask(SelfInfo(user));
+            _session.ConnectOk(enter);
+            return enter;
+        }
+
+        /// <summary>The signed-in player's win in its match room reported, as the room's battle reports it.</summary>
+        private void ReportWin()
+        {
             RoomBattleFinishTask finish = new RoomBattleFinishTask(false, true);
             finish.SettingFinishBattleParameter(1, 6, 0, 0, 1, 0);
             _session.ConnectOk(finish);
+        }
 
+        /// <summary>The player leaves its match room, as the room's back button does.</summary>
+        private void LeaveMatchRoom(GameServer.User user, GatheringInfo made, GatheringRoomEnterTournamentRoomTask entered)
+        {
+            _session.SignInAs(user);
+            RoomConnectController.InitializeParameter param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.VISITOR, made.Rule.BattleParameterInstance, entered.GatheringAutoJoinTaskInfo.RoomId);
+            param.IsGathering = true;
+            param.GatheringAutoJoinTaskInfo = entered.GatheringAutoJoinTaskInfo;
+            OpenRoomBattleLeaveRoomTask leave = new OpenRoomBattleLeaveRoomTask(new RoomConnectController(param));
+            leave.SetParameter(entered.GatheringAutoJoinTaskInfo.RoomId);
+            _session.ConnectOk(leave);
+        }
+
+        /// <summary>The tournament's brackets as its view asks for them: the winners' and the losers'.</summary>
+        private List<TournamentData> Brackets()
+        {
             GatheringTournamentInfoTask info = new GatheringTournamentInfoTask();
             _session.ConnectOk(info);
             Assert.Equal(2, info.TournamentDataList.Count);
-            TournamentData winners = info.TournamentDataList[0];
-            TournamentData losers = info.TournamentDataList[1];
+            return info.TournamentDataList;
+        }
+
+        [Fact]
+        public void TheLoserOfTheFirstMatchIsSeatedInTheLosersBracketAndMeetsItsWinnerInTheGrandFinal()
+        {
+            GameServer.User second = DoubleOfTwo(out GatheringInfo made);
+            Assert.Equal(GatheringRule.eTournamentType.DOUBLE_ELIMINATION, made.Rule.TournamentType);
+            Assert.True(made.Rule.IsReset);
+            EnterMatchRoom(_session.User);
+            EnterMatchRoom(second);
+            ReportWin();
+
+            List<TournamentData> brackets = Brackets();
+            TournamentData winners = brackets[0];
+            TournamentData losers = brackets[1];
             // the owner lost the winners' match but is not out: it goes through the losers' bracket
             Assert.Equal(new[] { TournamentCellData.CellState.Lose, TournamentCellData.CellState.Win }, winners.Rounds[0].Cells.Select(c => c.State));
             TournamentCellData seated = losers.Rounds[0].Cells.First(c => c.ViewerId != 0);
@@ -100,6 +144,51 @@ namespace Wizard.Tests.Gathering
             Assert.Equal(new[] { second.ViewerId, _session.User.ViewerId }, winners.Rounds[1].Cells.Select(c => c.ViewerId));
             Assert.All(winners.Rounds[1].Cells, c => Assert.Equal(TournamentCellData.CellState.Active, c.State));
             Assert.Equal(TournamentCellData.CellState.Blank, Assert.Single(winners.Rounds[2].Cells).State);
+            Assert.Equal(GatheringInfo.eState.ACTIVE_BATTLE, SelfInfo(second).State);
+        }
+
+        [Fact]
+        public void AGrandFinalWonByTheLosersSideIsPlayedAgainInItsReset()
+        {
+            // the rooms left need the game's text
+            SystemText texts = Wizard.Data.SystemText;
+            Format format = Wizard.Data.CurrentFormat;
+            Wizard.Data.SystemText = new SystemText();
+            try
+            {
+                GrandFinalWonByTheLosersSide();
+            }
+            finally
+            {
+                Wizard.Data.SystemText = texts;
+                Wizard.Data.CurrentFormat = format;
+            }
+        }
+
+        private void GrandFinalWonByTheLosersSide()
+        {
+            GameServer.User second = DoubleOfTwo(out GatheringInfo made);
+            GatheringRoomEnterTournamentRoomTask ownerIn = EnterMatchRoom(_session.User);
+            GatheringRoomEnterTournamentRoomTask secondIn = EnterMatchRoom(second);
+            ReportWin();
+            LeaveMatchRoom(second, made, secondIn);
+            LeaveMatchRoom(_session.User, made, ownerIn);
+
+            // the grand final's room, owned by the winners' side; the losers' side wins it
+            GatheringRoomEnterTournamentRoomTask finalOwner = EnterMatchRoom(second);
+            Assert.True(finalOwner.GatheringAutoJoinTaskInfo.IsOwner);
+            Assert.NotEqual(secondIn.GatheringAutoJoinTaskInfo.RoomId, finalOwner.GatheringAutoJoinTaskInfo.RoomId);
+            EnterMatchRoom(_session.User);
+            ReportWin();
+
+            TournamentData winners = Brackets()[0];
+            Assert.Equal(4, winners.Rounds.Count);
+            Assert.All(winners.Rounds[1].Cells, c => Assert.True(c.IsPreExtra));
+            Assert.Equal(new[] { TournamentCellData.CellState.Lose, TournamentCellData.CellState.Win }, winners.Rounds[1].Cells.Select(c => c.State));
+            Assert.True(winners.Rounds[2].IsExtraRound);
+            Assert.Equal(new[] { second.ViewerId, _session.User.ViewerId }, winners.Rounds[2].Cells.Select(c => c.ViewerId));
+            Assert.All(winners.Rounds[2].Cells, c => Assert.Equal(TournamentCellData.CellState.Active, c.State));
+            Assert.True(winners.Rounds[2].Cells[1].IsFinalMatchReset);
             Assert.Equal(GatheringInfo.eState.ACTIVE_BATTLE, SelfInfo(second).State);
         }
     }
