@@ -12,6 +12,13 @@ namespace Start
     public sealed partial class Route
     {
         /// <summary>
+        /// The seconds the second seat waits, once its next match's room is offered, before it
+        /// enters: the room is offered as its owner leaves the match before, and the owner comes
+        /// to it by the gathering, its bracket and its chat.
+        /// </summary>
+        private const float DOUBLE_OWNER_WAIT = 20f;
+
+        /// <summary>
         /// A gathering's double elimination tournament between two clients of one server: each
         /// first builds a deck of its own; the first (no GATHERING_ID) turns the rule dialog's
         /// drum to the double elimination with its final's reset, creates it and enters a deck;
@@ -89,7 +96,7 @@ namespace Start
                         + (next.Round.IsExtraRound ? " (the final's reset)" : "") + ", in its " + (roomOwner ? "first seat (owning its room)" : "second seat"));
                     Later(() =>
                     {
-                        TournamentMatch(player, roomOwner);
+                        TournamentMatch(player, roomOwner, DOUBLE_OWNER_WAIT);
                         DoubleBracketNext(player);
                     });
                 });

@@ -114,9 +114,10 @@ namespace Start
         /// The player's match: in the chat, the join button of the match's room the chat offers
         /// (the member a while after the owner, so the owner opens the room); the room shown, the
         /// player's deck picked, ready, the battle played to its result; back in the room (its
-        /// match settled), the room left for the gathering.
+        /// match settled), the room left for the gathering. The member's while is ownerWait
+        /// seconds (longer where the owner comes to the room from another match's).
         /// </summary>
-        private void TournamentMatch(Player player, bool owner)
+        private void TournamentMatch(Player player, bool owner, float ownerWait = ROOM_STAY)
         {
             Add("tap on the chat", () => true, () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_chatButton"));
             ChatLogContentInfoGatheringTournamentRoom offered = null;
@@ -129,7 +130,7 @@ namespace Start
             {
                 float seenAt = 0f;
                 Add(null, () => true, () => seenAt = Time.time);
-                Add("a while for the owner to open the room", () => Time.time - seenAt > ROOM_STAY);
+                Add("a while for the owner to open the room", () => Time.time - seenAt > ownerWait);
             }
             Add("tap on the join button of the match's room", () => (offered = TournamentRoomOffered()) != null && !Cute.Toolbox.NetworkManager.isConnect && UIManager.GetInstance().NowOpenDialog == null,
                 () => player.Tap(offered, "_btnJoinRoomVisitor"));
