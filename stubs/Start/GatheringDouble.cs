@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Wizard;
 
 namespace Start
@@ -18,6 +19,11 @@ namespace Start
         /// </summary>
         private const float DOUBLE_OWNER_WAIT = 20f;
 
+        /// <summary>The words in the chat once the tournament is over, and the seconds the owner stays after them.</summary>
+        private const string DOUBLE_OWNER_WORD = "Well played, both of us";
+        private const string DOUBLE_MEMBER_WORD = "Thanks for the tournament";
+        private const float DOUBLE_OWNER_STAY = 20f;
+
         /// <summary>
         /// A gathering's double elimination tournament between two clients of one server: each
         /// first builds a deck of its own; the first (no GATHERING_ID) turns the rule dialog's
@@ -28,8 +34,8 @@ namespace Start
         /// (on the ranking button) is read, both its brackets told; while it shows the player in a
         /// match still to play (the loser of the first in the grand final, by the losers'
         /// bracket; the grand final's reset when the losers' side won it), the player plays it,
-        /// its first seat owning its room. The bracket at last names its champion; both back to
-        /// my page.
+        /// its first seat owning its room. The bracket at last names its champion; both write a
+        /// word in the chat and go back to my page (the owner a while after the member).
         /// </summary>
         private void GatheringDoubleRun(Player player)
         {
@@ -56,6 +62,15 @@ namespace Start
             // the winners' bracket's first match: its first seat, the gathering's owner, owns its room
             TournamentMatch(player, owner);
             DoubleBracketNext(player);
+            // the tournament over, a word each in the chat; the owner (whose server the member's
+            // client uses) stays a while longer, for the member to be back on my page first
+            GatheringChatMessage(player, owner ? DOUBLE_OWNER_WORD : DOUBLE_MEMBER_WORD, owner ? DOUBLE_MEMBER_WORD : DOUBLE_OWNER_WORD);
+            if (owner)
+            {
+                float toldAt = 0f;
+                Add(null, () => true, () => toldAt = Time.time);
+                Add("a while for the member to go back", () => Time.time - toldAt > DOUBLE_OWNER_STAY);
+            }
             Add(null, () => GatheringScreen() != null && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && GatheringScreen() == null,
                 () => Console.WriteLine("my page; in a gathering: " + (Wizard.Data.MyPage.data.GatheringMyPageInfo.IsEntry ? "yes" : "no")));
