@@ -117,12 +117,14 @@ namespace GameServer
             AddSpotCardApis();
             AddRoomApis();
             AddRoomTwoPickApis();
+            AddRoomWatchApis();
             AddMyScreensApis();
             AddGatheringApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
             AddOfflineTournamentApis();
+            AddPhoneBindApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
@@ -166,6 +168,7 @@ namespace GameServer
             entry.DeckFormat = request.Int("deck_format");
             entry.Rule = request.Int("battle_rule");
             entry.TwoPickType = request.Int("two_pick_type");
+            entry.CanWatch = request.Int("can_friend_watch") == 1 || request.Int("can_guild_watch") == 1;
             JsonObject data = new JsonObject();
             // The room is known by its battle id: the client enters it by that id (room_id).
             data["battle_id"] = entry.BattleId;
@@ -338,7 +341,7 @@ namespace GameServer
 
         /// <summary>
         /// A new user starts with the starter cards of the card master, every class at level 1
-        /// and the lowest rank of each ranked format.
+        /// and the lowest rank of each ranked format (or the rank NewUserRank sets).
         /// </summary>
         private void FirstSetup(User user)
         {
@@ -352,7 +355,7 @@ namespace GameServer
             }
             foreach (int format in RANKED_FORMATS)
             {
-                user.Ranks[format] = new RankState();
+                user.Ranks[format] = NewUserRankState();
             }
             JsonArray cards = ReadCardMaster()["card_list"] as JsonArray;
             if (cards == null)

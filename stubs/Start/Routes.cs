@@ -122,12 +122,14 @@ namespace Start
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
                 case "offline-tournament": route.OfflineTournament(player); break;
+                case "offline-tournament-rounds": route.OfflineTournamentRounds(player); break;
                 case "gathering": route.Gathering(player); break;
                 case "gathering-battle": route.Gathering(player, true); break;
                 case "gathering-tournament": route.GatheringTournamentRun(player); break;
                 case "gathering-double": route.GatheringDoubleRun(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "room-rematch": route.RoomRematchWay(player); break;
+                case "room-watch": route.RoomWatch(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
                 case "friend-recruit": route.FriendRecruit(player); break;
@@ -135,6 +137,7 @@ namespace Start
                 case "share-event": route.ShareEventPage(player); break;
                 case "friend-recruit-refuse": route.FriendRecruitRefuse(player); break;
                 case "my-screens": route.MyScreens(player); break;
+                case "phone-bind": route.PhoneBind(player); break;
                 case "replay":
                     route.Replay(player);
                     break;
