@@ -57,11 +57,12 @@ namespace Start
         }
 
         /// <summary>
-        /// The rule dialog: its kind's button, the drum turned to the single elimination
-        /// tournament and decided; the rules told and created; the decks asked for entered; the
-        /// gathering's screen prints the gathering's id.
+        /// The rule dialog: its kind's button, the drum turned to the tournament of the kind (the
+        /// single elimination unless told; a double elimination with its final's reset or not) and
+        /// decided; the rules told and created; the decks asked for entered; the gathering's
+        /// screen prints the gathering's id.
         /// </summary>
-        private void TournamentCreate(Player player)
+        private void TournamentCreate(Player player, GatheringRule.eTournamentType kind = GatheringRule.eTournamentType.SINGLE_ELIMINATION, bool reset = false)
         {
             GatheringCreateDialog rules = null;
             Add("the gathering's rules: tap on its kind", () => WaitingDialog() != null && (rules = WaitingDialog().GetComponentInChildren<GatheringCreateDialog>()) != null,
@@ -70,7 +71,8 @@ namespace Start
             string wanted = null;
             DialogBase drum = null;
             Transform row = null;
-            Add("the kind's drum: tap on the single elimination tournament", () => (wanted = GatheringUtility.GetGatheringTypeString(GatheringRule.eType.TOURNAMENT, GatheringRule.eTournamentType.SINGLE_ELIMINATION)) != null
+            Add("the kind's drum: tap on the " + (kind == GatheringRule.eTournamentType.SINGLE_ELIMINATION ? "single" : "double") + " elimination tournament" + (reset ? " with its final's reset" : ""),
+                () => (wanted = GatheringUtility.GetGatheringTypeString(GatheringRule.eType.TOURNAMENT, kind, reset)) != null
                 && (drum = WaitingDialog()) != null && drum.GetComponentInChildren<DrumrollDialog>() != null
                 && (row = drum.GetComponentInChildren<DrumrollDialog>().GetComponentsInChildren<UILabel>().Where(l => l.text == wanted).Select(l => l.transform).FirstOrDefault()) != null,
                 () => player.Tap(row));
@@ -112,9 +114,10 @@ namespace Start
         /// The player's match: in the chat, the join button of the match's room the chat offers
         /// (the member a while after the owner, so the owner opens the room); the room shown, the
         /// player's deck picked, ready, the battle played to its result; back in the room (its
-        /// match settled), the room left for the gathering.
+        /// match settled), the room left for the gathering. The member's while is ownerWait
+        /// seconds (longer where the owner comes to the room from another match's).
         /// </summary>
-        private void TournamentMatch(Player player, bool owner)
+        private void TournamentMatch(Player player, bool owner, float ownerWait = ROOM_STAY)
         {
             Add("tap on the chat", () => true, () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_chatButton"));
             ChatLogContentInfoGatheringTournamentRoom offered = null;
@@ -127,7 +130,7 @@ namespace Start
             {
                 float seenAt = 0f;
                 Add(null, () => true, () => seenAt = Time.time);
-                Add("a while for the owner to open the room", () => Time.time - seenAt > ROOM_STAY);
+                Add("a while for the owner to open the room", () => Time.time - seenAt > ownerWait);
             }
             Add("tap on the join button of the match's room", () => (offered = TournamentRoomOffered()) != null && !Cute.Toolbox.NetworkManager.isConnect && UIManager.GetInstance().NowOpenDialog == null,
                 () => player.Tap(offered, "_btnJoinRoomVisitor"));

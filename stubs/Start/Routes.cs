@@ -127,6 +127,7 @@ namespace Start
                 case "gathering-battle": route.Gathering(player, true); break;
                 case "gathering-tournament": route.GatheringTournamentRun(player); break;
                 case "gathering-watch": route.GatheringWatchRun(player); break;
+                case "gathering-double": route.GatheringDoubleRun(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "room-rematch": route.RoomRematchWay(player); break;
                 case "room-disconnect": route.RoomDisconnect(player); break;
