@@ -44,6 +44,12 @@ namespace GameServer
         public readonly Dictionary<int, int[]> Pairs = new Dictionary<int, int[]>();
         /// <summary>The rounds decided, each under its number of places (the client's RoundType: 4 for two tables, 2 for the final): its tables' players and winners.</summary>
         public readonly Dictionary<int, Dictionary<int, int[]>> Rounds = new Dictionary<int, Dictionary<int, int[]>>();
+        /// <summary>The players of the round being played back on the draw from their table's battle.</summary>
+        public readonly HashSet<int> Back = new HashSet<int>();
+        /// <summary>What each player still in its table's battle is to be told of the round once it is back.</summary>
+        public readonly Dictionary<int, List<JsonObject>> Held = new Dictionary<int, List<JsonObject>>();
+        /// <summary>The round over, the next one to begin once all are told its end.</summary>
+        public bool NextRoundDue;
     }
 
     /// <summary>The tournaments of one server (of its user store), the API and the node sharing them.</summary>
@@ -51,8 +57,8 @@ namespace GameServer
     {
         /// <summary>The seconds a tournament waits for its players before it closes (the client's OCFastRoomStateSettingTime).</summary>
         public const int WAIT_SECONDS = 1800;
-        /// <summary>The seconds after a table's battle is decided that its players are told.</summary>
-        public static int ResultToldAfter = 5;
+        /// <summary>The most seconds what a table's players are to be told waits for them back from its battle.</summary>
+        public static int ResultToldAfter = 30;
         /// <summary>The seconds a round's battles have.</summary>
         public const int ROUND_SECONDS = 1800;
         /// <summary>The seconds between a round's end (its players told) and the next round's start.</summary>
@@ -176,6 +182,9 @@ namespace GameServer
             room.Pairs.Clear();
             room.Winners.Clear();
             room.Reports.Clear();
+            room.Back.Clear();
+            room.Held.Clear();
+            room.NextRoundDue = false;
             foreach (KeyValuePair<int, int[]> table in next.Where(t => t.Value[0] != 0 || t.Value[1] != 0))
             {
                 room.Pairs[table.Key] = table.Value;
@@ -251,6 +260,16 @@ namespace GameServer
             _sessionApis["oc_fast_competition_enter_room"] = EnterTournament;
             _sessionApis["oc_fast_competition_room_list"] = TournamentList;
             _sessionApis["oc_fast_competition_room_info"] = TournamentDetail;
+            // the draw asks the friend info as it opens: a player back from its table's battle
+            Func<Request, User, JsonObject> friendInfo;
+            if (_sessionApis.TryGetValue(FRIEND_INFO, out friendInfo))
+            {
+                _sessionApis[FRIEND_INFO] = (request, user) =>
+                {
+                    _server.Battles.TournamentPlayerBack(user.ViewerId);
+                    return friendInfo(request, user);
+                };
+            }
             // a table's battle is a room's battle: its finish decides the table
             Func<Request, User, JsonObject> roomFinish;
             if (_sessionApis.TryGetValue(ROOM_BATTLE_FINISH, out roomFinish))
@@ -263,6 +282,9 @@ namespace GameServer
                 };
             }
         }
+
+        /// <summary>The friend info (the draw's, as it opens).</summary>
+        private const string FRIEND_INFO = "friend/info";
 
         /// <summary>The finish of a room's battle (BattleFinish's).</summary>
         private const string ROOM_BATTLE_FINISH = "open_room_battle/finish";
@@ -643,7 +665,9 @@ namespace GameServer
                         {
                             room.Seats.Remove(viewerId);
                         }
-                        TellOthers(room, viewerId, new JsonObject { ["uri"] = "playerLeave", ["playerInfo"] = leaver, ["deckInfo"] = TableInfo(room, Tournaments.TableOf(left)) }, sends);
+                        TellRound(room, new JsonObject { ["uri"] = "playerLeave", ["playerInfo"] = leaver, ["deckInfo"] = TableInfo(room, Tournaments.TableOf(left)) }, sends);
+                        room.Held.Remove(viewerId);
+                        NextRoundWhenTold(room);
                         if (room.State != 0 && room.Sessions.Count == 0)
                         {
                             all.Rooms.Remove(room.Id);
@@ -732,9 +756,12 @@ namespace GameServer
 
         /// <summary>
         /// A table's battle finished (reported by each of its players, won or not): once both
-        /// reported, the last report decides its winner, told to all (deckChange). When the round's tables are all decided
-        /// and one player is left, the tournament is over (stateChage to its end, and finish with
-        /// the players' rankings); with more left, the round is over.
+        /// reported, the last report decides its winner, told to all (deckChange). When the
+        /// round's tables are all decided and one player is left, the tournament is over
+        /// (stateChage to its end, and finish with the players' rankings); with more left, the
+        /// round is over, the next one begins once all are told. A player still in its table's
+        /// battle is told once it is back on the draw (TournamentPlayerBack), or at the latest
+        /// ResultToldAfter seconds after its table is decided.
         /// </summary>
         public void TournamentBattleFinished(int viewerId, bool isWin)
         {
@@ -766,7 +793,7 @@ namespace GameServer
                 }
                 JsonObject tables = new JsonObject();
                 tables[table.ToString()] = TableInfo(room, table);
-                TellOthers(room, 0, new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players, ["deckInfos"] = tables }, sends);
+                TellRound(room, new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players, ["deckInfos"] = tables }, sends);
                 List<int> playing = Tournaments.TablesOf(room);
                 if (playing.All(t => room.Winners.ContainsKey(t)))
                 {
@@ -774,8 +801,8 @@ namespace GameServer
                     room.Rounds[Tournaments.RoundPlaces(playing.Count)] = playing.ToDictionary(t => t, t => new[] { Tournaments.PlayerAt(room, t, 1), Tournaments.PlayerAt(room, t, 2), room.Winners[t] });
                     room.State = room.Seats.Count - room.Losers.Count <= 1 ? 4 : 3;
                     room.StateTime = Apis.Now();
-                    room.StateEndTime = room.State == 3 ? room.StateTime + Tournaments.ResultToldAfter + Tournaments.RoundBreak : room.StateTime;
-                    TellOthers(room, 0, new JsonObject { ["uri"] = "stateChage", ["state"] = room.State, ["stateTime"] = room.StateTime, ["stateEndTime"] = room.StateEndTime }, sends);
+                    room.StateEndTime = room.State == 3 ? room.StateTime + Tournaments.RoundBreak : room.StateTime;
+                    TellRound(room, new JsonObject { ["uri"] = "stateChage", ["state"] = room.State, ["stateTime"] = room.StateTime, ["stateEndTime"] = room.StateEndTime }, sends);
                     if (room.State == 4)
                     {
                         JsonObject ranked = new JsonObject();
@@ -783,24 +810,119 @@ namespace GameServer
                         {
                             ranked[id.ToString()] = PlayerInfo(room, id);
                         }
-                        TellOthers(room, 0, new JsonObject { ["uri"] = "finish", ["playerInfos"] = ranked }, sends);
+                        TellRound(room, new JsonObject { ["uri"] = "finish", ["playerInfos"] = ranked }, sends);
                     }
-                    else
+                    room.NextRoundDue = room.State == 3;
+                }
+                // the table's players told all the same once the wait for them is over
+                Tournament decided = room;
+                int round = room.Round;
+                int[] pair = { viewerId, other };
+                System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.ResultToldAfter)).ContinueWith(_ =>
+                {
+                    List<KeyValuePair<NodeSession, JsonObject>> late = new List<KeyValuePair<NodeSession, JsonObject>>();
+                    lock (all.Lock)
                     {
-                        // the next round once the break after this one's end is over
-                        Tournament next = room;
-                        System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.ResultToldAfter + Tournaments.RoundBreak)).ContinueWith(_ => NextRound(next));
+                        if (decided.Round == round)
+                        {
+                            foreach (int id in pair.Where(p => p != 0))
+                            {
+                                PlayerBack(decided, id, late);
+                            }
+                        }
                     }
+                    Emit(late);
+                });
+                foreach (int id in pair.Where(p => p != 0 && !room.Sessions.ContainsKey(p)))
+                {
+                    PlayerBack(room, id, sends);
+                }
+                NextRoundWhenTold(room);
+            }
+            Emit(sends);
+        }
+
+        /// <summary>
+        /// A player who asked the friend info (as the draw does when it opens): once its table's
+        /// battle is reported, it is back on the draw, told what was held for it.
+        /// </summary>
+        public void TournamentPlayerBack(int viewerId)
+        {
+            Tournaments all = Tournaments.Of(_users);
+            List<KeyValuePair<NodeSession, JsonObject>> sends = new List<KeyValuePair<NodeSession, JsonObject>>();
+            lock (all.Lock)
+            {
+                Tournament room = all.Rooms.Values.FirstOrDefault(r => r.State >= 2 && r.Seats.ContainsKey(viewerId) && Tournaments.TableOfPlayer(r, viewerId) != 0);
+                int table = room != null ? Tournaments.TableOfPlayer(room, viewerId) : 0;
+                if (room == null || !room.Reports.ContainsKey(viewerId) && !room.Winners.ContainsKey(table))
+                {
+                    return;
+                }
+                PlayerBack(room, viewerId, sends);
+            }
+            Emit(sends);
+        }
+
+        /// <summary>A player back on the draw: told what was held for it; the next round begun once all are told. Called under the tournaments' lock.</summary>
+        private void PlayerBack(Tournament room, int viewerId, List<KeyValuePair<NodeSession, JsonObject>> sends)
+        {
+            room.Back.Add(viewerId);
+            List<JsonObject> held;
+            NodeSession session;
+            if (room.Held.TryGetValue(viewerId, out held))
+            {
+                room.Held.Remove(viewerId);
+                if (room.Sessions.TryGetValue(viewerId, out session))
+                {
+                    sends.AddRange(held.Select(m => new KeyValuePair<NodeSession, JsonObject>(session, m)));
                 }
             }
-            // told a while later, as the tournament's server hears it from the battle's: each player is back from its battle's result by then
-            System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.ResultToldAfter)).ContinueWith(_ =>
+            NextRoundWhenTold(room);
+        }
+
+        /// <summary>
+        /// A message of the round to all in the room: held for each player still in its
+        /// table's battle (of two players, not yet back on the draw, whose draw is hidden by the
+        /// battle until then).
+        /// </summary>
+        private static void TellRound(Tournament room, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
+        {
+            foreach (KeyValuePair<int, NodeSession> player in room.Sessions)
             {
-                foreach (KeyValuePair<NodeSession, JsonObject> send in sends)
+                int table = Tournaments.TableOfPlayer(room, player.Key);
+                int[] pair;
+                if (table != 0 && room.Pairs.TryGetValue(table, out pair) && pair[0] != 0 && pair[1] != 0 && !room.Back.Contains(player.Key))
                 {
-                    send.Key.Emit("msg", NodeCodec.Pack(send.Value));
+                    List<JsonObject> held;
+                    if (!room.Held.TryGetValue(player.Key, out held))
+                    {
+                        room.Held[player.Key] = held = new List<JsonObject>();
+                    }
+                    held.Add(message);
+                    continue;
                 }
-            });
+                sends.Add(new KeyValuePair<NodeSession, JsonObject>(player.Value, message));
+            }
+        }
+
+        /// <summary>The round over and all told its end: the next round once the break is over. Called under the tournaments' lock.</summary>
+        private void NextRoundWhenTold(Tournament room)
+        {
+            if (!room.NextRoundDue || room.Held.Count > 0)
+            {
+                return;
+            }
+            room.NextRoundDue = false;
+            Tournament next = room;
+            System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Tournaments.RoundBreak)).ContinueWith(_ => NextRound(next));
+        }
+
+        private static void Emit(List<KeyValuePair<NodeSession, JsonObject>> sends)
+        {
+            foreach (KeyValuePair<NodeSession, JsonObject> send in sends)
+            {
+                send.Key.Emit("msg", NodeCodec.Pack(send.Value));
+            }
         }
 
         /// <summary>The next round of a tournament whose round is over (still kept, not yet begun again).</summary>

@@ -19,7 +19,7 @@ namespace Wizard.Tests.OfflineTournament
 
         public void Dispose()
         {
-            GameServer.Tournaments.ResultToldAfter = 5;
+            GameServer.Tournaments.ResultToldAfter = 30;
             GameServer.Tournaments.RoundBreak = 10;
             OCFastCompetitionRoomDetail.CurRoomDetail = null;
             typeof(OCFastCompetitionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
