@@ -14,7 +14,8 @@ namespace Wizard.Tests.Gathering
     /// <summary>
     /// A gathering's tournament through the game's own tasks, sent by NetworkManager.Connect to the
     /// game server stand-in: made by its owner with the single elimination kind and a deck, entered
-    /// by a member with a deck; once its deck-entry period is over, its bracket and its match's room.
+    /// by a member with a deck; once its deck-entry period is over, its bracket and its match's room;
+    /// of the double elimination kind, its losers' bracket and its final's reset.
     /// </summary>
     public sealed class GatheringTournamentTests : IDisposable
     {
@@ -57,15 +58,17 @@ namespace Wizard.Tests.Gathering
         }
 
         /// <summary>
-        /// The owner's single elimination tournament, created with its deck, and a second player
-        /// who entered it with a deck; returned once its deck-entry period is over (its battles begun).
+        /// The owner's tournament of the kind (single elimination unless told; double with its
+        /// final's reset), created with its deck, and a second player who entered it with a deck;
+        /// returned once its deck-entry period is over (its battles begun).
         /// </summary>
-        private GameServer.User TournamentOfTwo(out GatheringInfo made)
+        private GameServer.User TournamentOfTwo(out GatheringInfo made, GatheringRule.eTournamentType kind = GatheringRule.eTournamentType.SINGLE_ELIMINATION)
         {
             GatheringRule rule = new GatheringRule();
             rule.LoadFromPlayerPrefs();
             rule.Type = GatheringRule.eType.TOURNAMENT;
-            rule.TournamentType = GatheringRule.eTournamentType.SINGLE_ELIMINATION;
+            rule.TournamentType = kind;
+            rule.IsReset = kind == GatheringRule.eTournamentType.DOUBLE_ELIMINATION;
             GatheringTornamentCreateTask create = new GatheringTornamentCreateTask();
             create.SetParameter(rule, Decks());
             _session.ConnectOk(create);
@@ -97,6 +100,35 @@ namespace Wizard.Tests.Gathering
             GatheringRoomEnterTournamentRoomTask enter = new GatheringRoomEnterTournamentRoomTask(SelfInfo(user));
             _session.ConnectOk(enter);
             return enter;
+        }
+
+        /// <summary>The signed-in player's win in its match room reported, as the room's battle reports it.</summary>
+        private void ReportWin()
+        {
+            RoomBattleFinishTask finish = new RoomBattleFinishTask(false, true);
+            finish.SettingFinishBattleParameter(1, 6, 0, 0, 1, 0);
+            _session.ConnectOk(finish);
+        }
+
+        /// <summary>The player leaves its match room, as the room's back button does.</summary>
+        private void LeaveMatchRoom(GameServer.User user, GatheringInfo made, GatheringRoomEnterTournamentRoomTask entered)
+        {
+            _session.SignInAs(user);
+            RoomConnectController.InitializeParameter param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.VISITOR, made.Rule.BattleParameterInstance, entered.GatheringAutoJoinTaskInfo.RoomId);
+            param.IsGathering = true;
+            param.GatheringAutoJoinTaskInfo = entered.GatheringAutoJoinTaskInfo;
+            OpenRoomBattleLeaveRoomTask leave = new OpenRoomBattleLeaveRoomTask(new RoomConnectController(param));
+            leave.SetParameter(entered.GatheringAutoJoinTaskInfo.RoomId);
+            _session.ConnectOk(leave);
+        }
+
+        /// <summary>The tournament's brackets as its view asks for them: the winners' and the losers'.</summary>
+        private List<TournamentData> Brackets()
+        {
+            GatheringTournamentInfoTask info = new GatheringTournamentInfoTask();
+            _session.ConnectOk(info);
+            Assert.Equal(2, info.TournamentDataList.Count);
+            return info.TournamentDataList;
         }
 
         /// <summary>The chat's latest messages as the chat asks for them (its task's request), read as the chat reads them.</summary>
@@ -175,9 +207,7 @@ namespace Wizard.Tests.Gathering
             GatheringRoomEnterTournamentRoomTask owner = EnterMatchRoom(_session.User);
             GatheringRoomEnterTournamentRoomTask member = EnterMatchRoom(second);
 
-            RoomBattleFinishTask finish = new RoomBattleFinishTask(false, true);
-            finish.SettingFinishBattleParameter(1, 6, 0, 0, 1, 0);
-            _session.ConnectOk(finish);
+            ReportWin();
 
             TournamentData bracket = Bracket();
             Assert.Equal(new[] { TournamentCellData.CellState.Lose, TournamentCellData.CellState.Win }, bracket.Rounds[0].Cells.Select(c => c.State));
@@ -197,6 +227,76 @@ namespace Wizard.Tests.Gathering
             GatheringInfo over = SelfInfo(_session.User);
             Assert.Equal(GatheringInfo.eState.AFTER_BATTLE, over.State);
             Assert.True(over.IsGatheringFinish);
+        }
+
+        [Fact]
+        public void TheLoserOfTheFirstMatchIsSeatedInTheLosersBracketAndMeetsItsWinnerInTheGrandFinal()
+        {
+            GameServer.User second = TournamentOfTwo(out GatheringInfo made, GatheringRule.eTournamentType.DOUBLE_ELIMINATION);
+            Assert.Equal(GatheringRule.eTournamentType.DOUBLE_ELIMINATION, made.Rule.TournamentType);
+            Assert.True(made.Rule.IsReset);
+            EnterMatchRoom(_session.User);
+            EnterMatchRoom(second);
+            ReportWin();
+
+            List<TournamentData> brackets = Brackets();
+            TournamentData winners = brackets[0];
+            TournamentData losers = brackets[1];
+            // the owner lost the winners' match but is not out: it goes through the losers' bracket
+            Assert.Equal(new[] { TournamentCellData.CellState.Lose, TournamentCellData.CellState.Win }, winners.Rounds[0].Cells.Select(c => c.State));
+            TournamentCellData seated = losers.Rounds[0].Cells.First(c => c.ViewerId != 0);
+            Assert.Equal(_session.User.ViewerId, seated.ViewerId);
+            Assert.Equal(TournamentCellData.CellState.Win, seated.State);
+            // the grand final: the winners' side first, the losers' side second, yet to be played; no champion yet
+            Assert.Equal(new[] { second.ViewerId, _session.User.ViewerId }, winners.Rounds[1].Cells.Select(c => c.ViewerId));
+            Assert.All(winners.Rounds[1].Cells, c => Assert.Equal(TournamentCellData.CellState.Active, c.State));
+            Assert.Equal(TournamentCellData.CellState.Blank, Assert.Single(winners.Rounds[2].Cells).State);
+            Assert.Equal(GatheringInfo.eState.ACTIVE_BATTLE, SelfInfo(second).State);
+        }
+
+        [Fact]
+        public void AGrandFinalWonByTheLosersSideIsPlayedAgainInItsReset()
+        {
+            // the rooms left need the game's text
+            SystemText texts = Wizard.Data.SystemText;
+            Format format = Wizard.Data.CurrentFormat;
+            Wizard.Data.SystemText = new SystemText();
+            try
+            {
+                GrandFinalWonByTheLosersSide();
+            }
+            finally
+            {
+                Wizard.Data.SystemText = texts;
+                Wizard.Data.CurrentFormat = format;
+            }
+        }
+
+        private void GrandFinalWonByTheLosersSide()
+        {
+            GameServer.User second = TournamentOfTwo(out GatheringInfo made, GatheringRule.eTournamentType.DOUBLE_ELIMINATION);
+            GatheringRoomEnterTournamentRoomTask ownerIn = EnterMatchRoom(_session.User);
+            GatheringRoomEnterTournamentRoomTask secondIn = EnterMatchRoom(second);
+            ReportWin();
+            LeaveMatchRoom(second, made, secondIn);
+            LeaveMatchRoom(_session.User, made, ownerIn);
+
+            // the grand final's room, owned by the winners' side; the losers' side wins it
+            GatheringRoomEnterTournamentRoomTask finalOwner = EnterMatchRoom(second);
+            Assert.True(finalOwner.GatheringAutoJoinTaskInfo.IsOwner);
+            Assert.NotEqual(secondIn.GatheringAutoJoinTaskInfo.RoomId, finalOwner.GatheringAutoJoinTaskInfo.RoomId);
+            EnterMatchRoom(_session.User);
+            ReportWin();
+
+            TournamentData winners = Brackets()[0];
+            Assert.Equal(4, winners.Rounds.Count);
+            Assert.All(winners.Rounds[1].Cells, c => Assert.True(c.IsPreExtra));
+            Assert.Equal(new[] { TournamentCellData.CellState.Lose, TournamentCellData.CellState.Win }, winners.Rounds[1].Cells.Select(c => c.State));
+            Assert.True(winners.Rounds[2].IsExtraRound);
+            Assert.Equal(new[] { second.ViewerId, _session.User.ViewerId }, winners.Rounds[2].Cells.Select(c => c.ViewerId));
+            Assert.All(winners.Rounds[2].Cells, c => Assert.Equal(TournamentCellData.CellState.Active, c.State));
+            Assert.True(winners.Rounds[2].Cells[1].IsFinalMatchReset);
+            Assert.Equal(GatheringInfo.eState.ACTIVE_BATTLE, SelfInfo(second).State);
         }
     }
 }
