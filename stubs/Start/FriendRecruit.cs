@@ -157,6 +157,32 @@ namespace Start
         /// </summary>
         private void AcceptRecruitRequest(Player player)
         {
+            Func<NtFriendRecruitActivity> shown = AnswerRecruitRequest(player, "AcceptBt", "accept");
+            AnswerDialog(player, "Nt_FriendRecruit_0017", 1);
+            Add(null, () => Wizard.Data.NtFriendRecruitActivityInfo.InviteNum == 1 && !Cute.Toolbox.NetworkManager.isConnect && UIManager.GetInstance().NowOpenDialog == null, () =>
+            {
+                TellRecruitPage(shown());
+                Console.WriteLine("tap on the missions' tab");
+                player.Tap(PrefabBuilder.Get<UIToggle>(PrefabBuilder.Get<NtFriendRecruitActivityContentUI>(shown(), "_activityContent"), "_missionTg").transform);
+            });
+            NtFriendRecruitMissionContentUI missions = null;
+            Add("tap on claiming every mission done", () => (missions = PrefabBuilder.Get<NtFriendRecruitMissionContentUI>(shown(), "_missionContent")).gameObject.activeInHierarchy,
+                () => player.Tap(PrefabBuilder.Get<GameObject>(missions, "_oneKeyBt").transform));
+            // the rewards' dialog (Mail_0021) the player closes as it comes
+            Add(null, () => Wizard.Data.NtFriendRecruitActivityInfo.MissionInfoList.First().Status == 2 && UIManager.GetInstance().NowOpenDialog == null && !Cute.Toolbox.NetworkManager.isConnect, () =>
+            {
+                Console.WriteLine("claimed; crystals " + PlayerStaticData.UserCrystalCount);
+                TellRecruitPage(shown());
+                player.Tap(PrefabBuilder.Get<GameObject>(shown(), "_closeBt").transform);
+            });
+        }
+
+        /// <summary>
+        /// The old player's recruit page, its requests' tab, again until a new player's request
+        /// shows; the request's button (accept or refuse) tapped; the page as it is shown.
+        /// </summary>
+        private Func<NtFriendRecruitActivity> AnswerRecruitRequest(Player player, string button, string answer)
+        {
             int again = m_Steps.Count;
             NtFriendRecruitActivity page = null;
             OpenRecruitPage(player, shown =>
@@ -170,7 +196,7 @@ namespace Start
             Add(null, () => UIManager.GetInstance().NowOpenDialog == null, () =>
             {
                 row = PrefabBuilder.Get<UITable>(PrefabBuilder.Get<NtFriendRecruitActivityContentUI>(page, "_activityContent"), "_sureWrapContent")
-                    .GetComponentsInChildren<NtFriendRecruitPlayerItem>().FirstOrDefault(item => PrefabBuilder.Get<GameObject>(item, "AcceptBt").activeInHierarchy);
+                    .GetComponentsInChildren<NtFriendRecruitPlayerItem>().FirstOrDefault(item => PrefabBuilder.Get<GameObject>(item, button).activeInHierarchy);
                 if (row == null)
                 {
                     Console.WriteLine("no recruit request yet: close, and again");
@@ -178,26 +204,10 @@ namespace Start
                     m_Next = again;
                     return;
                 }
-                Console.WriteLine("the recruit request of " + Text(row, "FriendName") + ": accept");
-                player.Tap(PrefabBuilder.Get<GameObject>(row, "AcceptBt").transform);
+                Console.WriteLine("the recruit request of " + Text(row, "FriendName") + ": " + answer);
+                player.Tap(PrefabBuilder.Get<GameObject>(row, button).transform);
             });
-            AnswerDialog(player, "Nt_FriendRecruit_0017", 1);
-            Add(null, () => Wizard.Data.NtFriendRecruitActivityInfo.InviteNum == 1 && !Cute.Toolbox.NetworkManager.isConnect && UIManager.GetInstance().NowOpenDialog == null, () =>
-            {
-                TellRecruitPage(page);
-                Console.WriteLine("tap on the missions' tab");
-                player.Tap(PrefabBuilder.Get<UIToggle>(PrefabBuilder.Get<NtFriendRecruitActivityContentUI>(page, "_activityContent"), "_missionTg").transform);
-            });
-            NtFriendRecruitMissionContentUI missions = null;
-            Add("tap on claiming every mission done", () => (missions = PrefabBuilder.Get<NtFriendRecruitMissionContentUI>(page, "_missionContent")).gameObject.activeInHierarchy,
-                () => player.Tap(PrefabBuilder.Get<GameObject>(missions, "_oneKeyBt").transform));
-            // the rewards' dialog (Mail_0021) the player closes as it comes
-            Add(null, () => Wizard.Data.NtFriendRecruitActivityInfo.MissionInfoList.First().Status == 2 && UIManager.GetInstance().NowOpenDialog == null && !Cute.Toolbox.NetworkManager.isConnect, () =>
-            {
-                Console.WriteLine("claimed; crystals " + PlayerStaticData.UserCrystalCount);
-                TellRecruitPage(page);
-                player.Tap(PrefabBuilder.Get<GameObject>(page, "_closeBt").transform);
-            });
+            return () => page;
         }
 
         /// <summary>The friends' page: the recruiter found by its id and asked to be friends; back.</summary>

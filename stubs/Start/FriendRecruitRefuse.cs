@@ -67,38 +67,15 @@ namespace Start
         /// </summary>
         private void RefuseRecruitRequest(Player player)
         {
-            int again = m_Steps.Count;
-            NtFriendRecruitActivity page = null;
-            OpenRecruitPage(player, shown =>
-            {
-                page = shown;
-                TellRecruitPage(page);
-                Console.WriteLine("tap on the requests' tab");
-                player.Tap(PrefabBuilder.Get<UIToggle>(PrefabBuilder.Get<NtFriendRecruitActivityContentUI>(page, "_activityContent"), "_sureTg").transform);
-            });
-            NtFriendRecruitPlayerItem row = null;
-            Add(null, () => UIManager.GetInstance().NowOpenDialog == null, () =>
-            {
-                row = PrefabBuilder.Get<UITable>(PrefabBuilder.Get<NtFriendRecruitActivityContentUI>(page, "_activityContent"), "_sureWrapContent")
-                    .GetComponentsInChildren<NtFriendRecruitPlayerItem>().FirstOrDefault(item => PrefabBuilder.Get<GameObject>(item, "RefuseBt").activeInHierarchy);
-                if (row == null)
-                {
-                    Console.WriteLine("no recruit request yet: close, and again");
-                    player.Tap(PrefabBuilder.Get<GameObject>(page, "_closeBt").transform);
-                    m_Next = again;
-                    return;
-                }
-                Console.WriteLine("the recruit request of " + Text(row, "FriendName") + ": refuse");
-                player.Tap(PrefabBuilder.Get<GameObject>(row, "RefuseBt").transform);
-            });
+            Func<NtFriendRecruitActivity> shown = AnswerRecruitRequest(player, "RefuseBt", "refuse");
             AnswerDialog(player, "Nt_FriendRecruit_0022", 1);
             Add(null, () => !Cute.Toolbox.NetworkManager.isConnect && UIManager.GetInstance().NowOpenDialog == null
                 && Wizard.Data.NtFriendRecruitActivityInfo.SurePlayerDataInfoListForActiver.Count == 0, () =>
             {
-                Console.WriteLine("refused; the requests' rows shown: " + PrefabBuilder.Get<UITable>(PrefabBuilder.Get<NtFriendRecruitActivityContentUI>(page, "_activityContent"), "_sureWrapContent")
+                Console.WriteLine("refused; the requests' rows shown: " + PrefabBuilder.Get<UITable>(PrefabBuilder.Get<NtFriendRecruitActivityContentUI>(shown(), "_activityContent"), "_sureWrapContent")
                     .GetComponentsInChildren<NtFriendRecruitPlayerItem>().Count(item => item.gameObject.activeInHierarchy));
-                TellRecruitPage(page);
-                player.Tap(PrefabBuilder.Get<GameObject>(page, "_closeBt").transform);
+                TellRecruitPage(shown());
+                player.Tap(PrefabBuilder.Get<GameObject>(shown(), "_closeBt").transform);
             });
         }
 

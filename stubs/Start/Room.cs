@@ -122,12 +122,22 @@ namespace Start
         /// <summary>The battle page's room join button, the id typed digit by digit into the game's id input, and its decide button.</summary>
         private void RoomJoin(Player player, string roomId)
         {
+            RoomIdEntered(player, roomId, "join", "_roomJoinButton");
+            RoomBase room = null;
+            Add("the room shows", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("room id: " + room.m_labelRoomID.text + "; " + RoomSide(room, "_roomSingleDeckDisplayPlayer")
+                    + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "awaited")));
+        }
+
+        /// <summary>The battle page's room match and its room button (join or watch), the id typed digit by digit into the game's id input, and its decide button.</summary>
+        private void RoomIdEntered(Player player, string roomId, string what, string button)
+        {
             MyPageItemBattle page = null;
             Add("tap on the room match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null && IsAt(UIManager.ViewScene.MyPage)
                 && !PrefabBuilder.Get<MyPageCardPanelAnimation>(page, "_cardMove").IsCardMoving,
                 () => player.Tap(page, "_roomMatchButton"));
-            Add("tap on the room's join button", () => Shows(PrefabBuilder.Get<UIButton>(page, "_roomJoinButton")) && PrefabBuilder.Get<UIButton>(page, "_roomJoinButton").isEnabled,
-                () => player.Tap(page, "_roomJoinButton"));
+            Add("tap on the room's " + what + " button", () => Shows(PrefabBuilder.Get<UIButton>(page, button)) && PrefabBuilder.Get<UIButton>(page, button).isEnabled,
+                () => player.Tap(page, button));
             IDInput input = null;
             Add("type the room id " + roomId, () => (input = UnityEngine.Object.FindObjectOfType<IDInput>()) != null && UIManager.GetInstance().NowOpenDialog != null
                 && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT,
@@ -140,10 +150,6 @@ namespace Start
                 });
             Add("tap on the id's decide button", () => input.InputID == roomId,
                 () => player.Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1")));
-            RoomBase room = null;
-            Add("the room shows", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
-                () => Console.WriteLine("room id: " + room.m_labelRoomID.text + "; " + RoomSide(room, "_roomSingleDeckDisplayPlayer")
-                    + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "awaited")));
         }
 
         /// <summary>A side of the room as its display shows it: the player's name and whether owner or guest.</summary>

@@ -114,24 +114,7 @@ namespace Start
         /// </summary>
         private void RoomWatcher(Player player, string roomId)
         {
-            MyPageItemBattle page = null;
-            Add("tap on the room match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null && IsAt(UIManager.ViewScene.MyPage)
-                && !PrefabBuilder.Get<MyPageCardPanelAnimation>(page, "_cardMove").IsCardMoving,
-                () => player.Tap(page, "_roomMatchButton"));
-            Add("tap on the room's watch button", () => Shows(PrefabBuilder.Get<UIButton>(page, "_roomWatchButton")) && PrefabBuilder.Get<UIButton>(page, "_roomWatchButton").isEnabled,
-                () => player.Tap(page, "_roomWatchButton"));
-            IDInput input = null;
-            Add("type the room id " + roomId, () => (input = UnityEngine.Object.FindObjectOfType<IDInput>()) != null && UIManager.GetInstance().NowOpenDialog != null
-                && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT,
-                () =>
-                {
-                    foreach (char digit in roomId)
-                    {
-                        player.Tap(Array.Find(PrefabBuilder.Get<UIButton[]>(input, "m_InputBtns"), b => b.name == digit.ToString()));
-                    }
-                });
-            Add("tap on the id's decide button", () => input.InputID == roomId,
-                () => player.Tap(UIManager.GetInstance().NowOpenDialog.transform.Find("ButtonBase/Button1")));
+            RoomIdEntered(player, roomId, "watch", "_roomWatchButton");
             RoomWatched(player, UIManager.ViewScene.MyPage);
         }
 
