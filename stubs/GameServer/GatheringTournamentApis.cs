@@ -190,6 +190,7 @@ namespace GameServer
             entry.BattleType = BATTLE_TYPE_GATHERING;
             entry.DeckFormat = (int)gathering.Rules["deck_format"];
             entry.Rule = (int)gathering.Rules["rule"];
+            entry.CanWatch = GatheringWatchEnabled(gathering);
             match.RoomId = entry.BattleId;
             match.Status = MATCH_ACTIVE;
             match.Message = new JsonObject
@@ -204,6 +205,7 @@ namespace GameServer
                     ["battle_type"] = entry.BattleType,
                     ["deck_format"] = entry.DeckFormat,
                     ["rule"] = entry.Rule,
+                    // told each member as it may watch (GatheringWatchButtons)
                     ["is_watch_enabled"] = 0,
                 },
                 ["viewer_id1"] = match.ViewerId1,

@@ -38,7 +38,9 @@ namespace GameServer
                 return false;
             }
             Matchmaking.Entry guest = _server.Matching.Opponent(owner.ViewerId);
-            if (owner.ViewerId == user.ViewerId || guest != null && guest.ViewerId == user.ViewerId)
+            // a tournament match's room: its two seats play it (the second one before it came in too)
+            TournamentMatch match = gathering.Matches?.FirstOrDefault(m => m.RoomId == roomId);
+            if (owner.ViewerId == user.ViewerId || guest != null && guest.ViewerId == user.ViewerId || match != null && (match.ViewerId1 == user.ViewerId || match.ViewerId2 == user.ViewerId))
             {
                 return false;
             }
@@ -46,8 +48,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The chat's room messages as the user is told them (gathering_chat/messages): the watch
-        /// button of a room shown only to a member who may watch it (not one of its players).
+        /// The chat's room messages (a room's, a tournament match's) as the user is told them
+        /// (gathering_chat/messages): the watch button of a room shown only to a member who may
+        /// watch it (not one of its players).
         /// </summary>
         private void GatheringWatchButtons(JsonObject answer, User user)
         {
@@ -55,7 +58,8 @@ namespace GameServer
             foreach (JsonObject message in messages != null ? messages.OfType<JsonObject>() : Enumerable.Empty<JsonObject>())
             {
                 JsonObject room = message["room"] as JsonObject;
-                if ((int)message["message_type"] == CHAT_MESSAGE_ROOM_MATCH && room != null)
+                int type = (int)message["message_type"];
+                if ((type == CHAT_MESSAGE_ROOM_MATCH || type == CHAT_MESSAGE_TOURNAMENT_ROOM) && room != null)
                 {
                     room["is_watch_enabled"] = MayWatchGatheringRoom(user, room["room_id"]?.ToString()) ? 1 : 0;
                 }
