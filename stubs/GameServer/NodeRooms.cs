@@ -17,6 +17,8 @@ namespace GameServer
 
         /// <summary>Each open room's players by its battle id, the owner first.</summary>
         private readonly Dictionary<string, List<Player>> _rooms = new Dictionary<string, List<Player>>();
+        /// <summary>A guest who entered a room (made, by its battle id) before its owner's RoomCreate, with its RoomEntry, by the battle id.</summary>
+        private readonly Dictionary<string, KeyValuePair<Player, JsonObject>> _roomEarlyGuests = new Dictionary<string, KeyValuePair<Player, JsonObject>>();
         /// <summary>The players of a room who said they are ready (SetupComplete) and have not cancelled it.</summary>
         private readonly HashSet<Player> _roomReady = new HashSet<Player>();
         /// <summary>The decks a player of a room registered (DeckEntry), held until the other has registered its own.</summary>
@@ -26,7 +28,8 @@ namespace GameServer
 
         /// <summary>
         /// A room's message (cat 3): RoomCreate opens the room of the battle id for its owner and
-        /// RoomEntry puts a guest in it, each answered with its resultCode; the owner is told the
+        /// RoomEntry puts a guest in it (one who comes before
+        /// the owner is held until the owner's RoomCreate, which seats it and tells the owner), each answered with its resultCode; the owner is told the
         /// guest's profile (GatheringEntry, a gathering tournament's player, does the one or the other:
         /// the first of the match's two opens its room); Reenter (back from the room's battle) seats the player's new connection
         /// in its room again. Release (the owner closes) and Leave (the guest goes) are passed on
@@ -63,9 +66,26 @@ namespace GameServer
                 case "RoomCreate":
                     _rooms[roomId] = new List<Player> { player };
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
+                    // a guest who entered before its owner came takes its seat, and the owner is told of it
+                    KeyValuePair<Player, JsonObject> early;
+                    if (_roomEarlyGuests.TryGetValue(roomId, out early))
+                    {
+                        _roomEarlyGuests.Remove(roomId);
+                        _rooms[roomId].Add(early.Key);
+                        Queue(player, Profile(early.Key, early.Value), sends);
+                    }
                     break;
                 case "RoomEntry":
                     List<Player> entered;
+                    Matchmaking.Entry roomOwner = _matching.RoomOwner(roomId);
+                    if (!_rooms.ContainsKey(roomId) && roomOwner != null && roomOwner.ViewerId != player.ViewerId
+                        && (!_roomEarlyGuests.ContainsKey(roomId) || _roomEarlyGuests[roomId].Key.ViewerId == player.ViewerId))
+                    {
+                        // the room is made but its owner is not on the node yet: the guest waits in it for the owner's RoomCreate
+                        _roomEarlyGuests[roomId] = new KeyValuePair<Player, JsonObject>(player, message);
+                        Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
+                        break;
+                    }
                     if (!_rooms.TryGetValue(roomId, out entered) || entered.Count >= 2 && !entered.Contains(player))
                     {
                         Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_NOT_FOUND }, sends);
@@ -132,6 +152,14 @@ namespace GameServer
                     held.Remove(registered);
                     break;
                 default:
+                    if (uri == "Leave")
+                    {
+                        // a guest who goes before its owner came is no longer waited for
+                        foreach (string id in _roomEarlyGuests.Where(g => g.Value.Key == player).Select(g => g.Key).ToList())
+                        {
+                            _roomEarlyGuests.Remove(id);
+                        }
+                    }
                     Player other = room != null ? room.FirstOrDefault(p => p != player) : null;
                     if (other != null)
                     {

@@ -77,7 +77,7 @@ namespace Start
         /// The gathering's battles: in the chat, the notice that they began closed (back to my
         /// page, where the arena page offers the gathering joined), the gathering entered again and shown in its battles. The
         /// owner taps the chat's room match and, in the gathering's room, waits for the member; the
-        /// member taps the join button of the room the chat offers (a while after it is offered). Both pick their own deck, get
+        /// member taps the join button of the room the chat offers (as soon as it is offered). Both pick their own deck, get
         /// ready and play the room's battle to its result; back in the room, both leave it (the
         /// member first) for the gathering, whose ranking shows the battle's result. A battle
         /// watched (gathering-watch): the member gets ready, and leaves the room, a while later.
@@ -95,10 +95,6 @@ namespace Start
             }
             else
             {
-                // the member a while after the room is offered, so that the owner is in it first (and told of the member's entry)
-                float offeredAt = 0f;
-                Add(null, () => UnityEngine.Object.FindObjectOfType<ChatLogUI>() != null && UnityEngine.Object.FindObjectOfType<ChatLogUI>().GetComponentsInChildren<ChatLogContentRoom>().Length > 0, () => offeredAt = Time.time);
-                Add("a while for the owner to open the room", () => Time.time - offeredAt > ROOM_STAY);
                 ChatLogContentRoom offered = null;
                 Add("tap on the join button of the room the chat offers", () => UnityEngine.Object.FindObjectOfType<ChatLogUI>() != null
                     && (offered = Array.Find(UnityEngine.Object.FindObjectOfType<ChatLogUI>().GetComponentsInChildren<ChatLogContentRoom>(), c => Shows(PrefabBuilder.Get<UIButton>(c, "_btnJoinRoomVisitor")))) != null
