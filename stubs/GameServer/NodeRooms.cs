@@ -29,7 +29,7 @@ namespace GameServer
         /// <summary>
         /// A room's message (cat 3): RoomCreate opens the room of the battle id for its owner and
         /// RoomEntry puts a guest in it (one who comes before
-        /// the owner is held until the owner's RoomCreate, which seats it and tells the owner), each answered with its resultCode; the owner is told the
+        /// the owner is held until the owner's RoomCreate, which seats it and tells the owner a while later), each answered with its resultCode; the owner is told the
         /// guest's profile (GatheringEntry, a gathering tournament's player, does the one or the other:
         /// the first of the match's two opens its room); Reenter (back from the room's battle) seats the player's new connection
         /// in its room again. Release (the owner closes) and Leave (the guest goes) are passed on
@@ -72,7 +72,7 @@ namespace GameServer
                     {
                         _roomEarlyGuests.Remove(roomId);
                         _rooms[roomId].Add(early.Key);
-                        Queue(player, Profile(early.Key, early.Value), sends);
+                        TellEarlyGuest(player, early.Key, Profile(early.Key, early.Value));
                     }
                     break;
                 case "RoomEntry":
@@ -228,6 +228,30 @@ namespace GameServer
                 _battles[battle.Id] = battle;
             }
             return battle;
+        }
+
+        /// <summary>The milliseconds after its RoomCreate an owner is told of a guest who came first: its room reads the node only once it is set up.</summary>
+        private const int EARLY_GUEST_TOLD_MS = 3000;
+
+        /// <summary>The owner told, a while after its RoomCreate, of the guest who entered first, if both are still in the room.</summary>
+        private void TellEarlyGuest(Player owner, Player guest, JsonObject profile)
+        {
+            System.Threading.Tasks.Task.Delay(EARLY_GUEST_TOLD_MS).ContinueWith(_ =>
+            {
+                List<KeyValuePair<NodeSession, JsonObject>> later = new List<KeyValuePair<NodeSession, JsonObject>>();
+                lock (_lock)
+                {
+                    List<Player> room = RoomOf(owner);
+                    if (room != null && room.Contains(guest))
+                    {
+                        Queue(owner, profile, later);
+                    }
+                }
+                foreach (KeyValuePair<NodeSession, JsonObject> send in later)
+                {
+                    send.Key.Emit("synchronize", NodeCodec.Pack(send.Value));
+                }
+            });
         }
 
         /// <summary>A room's message as the other player (or, isSelf, the sender) is sent it, done (resultCode).</summary>
