@@ -18,6 +18,8 @@ namespace GameServer
         /// <summary>Each open room's players by its battle id, the owner first.</summary>
         private readonly Dictionary<string, List<Player>> _rooms = new Dictionary<string, List<Player>>();
         /// <summary>A guest who entered a room (made, by its battle id) before its owner's RoomCreate, with its RoomEntry, by the battle id.</summary>
+        /// <summary>When each room's owner sent its RoomCreate, by the battle id.</summary>
+        private readonly Dictionary<string, System.DateTime> _roomCreatedAt = new Dictionary<string, System.DateTime>();
         private readonly Dictionary<string, KeyValuePair<Player, JsonObject>> _roomEarlyGuests = new Dictionary<string, KeyValuePair<Player, JsonObject>>();
         /// <summary>The players of a room who said they are ready (SetupComplete) and have not cancelled it.</summary>
         private readonly HashSet<Player> _roomReady = new HashSet<Player>();
@@ -65,6 +67,7 @@ namespace GameServer
             {
                 case "RoomCreate":
                     _rooms[roomId] = new List<Player> { player };
+                    _roomCreatedAt[roomId] = System.DateTime.UtcNow;
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
                     // a guest who entered before its owner came takes its seat, and the owner is told of it
                     KeyValuePair<Player, JsonObject> early;
@@ -96,6 +99,13 @@ namespace GameServer
                         entered.Add(player);
                     }
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
+                    System.DateTime createdAt;
+                    if (_roomCreatedAt.TryGetValue(roomId, out createdAt) && (System.DateTime.UtcNow - createdAt).TotalMilliseconds < EARLY_GUEST_TOLD_MS)
+                    {
+                        // the owner's room is not yet reading the node: it is told once it is
+                        TellEarlyGuest(entered[0], player, Profile(player, message));
+                        break;
+                    }
                     Queue(entered[0], Profile(player, message), sends);
                     break;
                 case "GatheringEntry":
