@@ -114,6 +114,7 @@ namespace GameServer
                     if (!_rooms.TryGetValue(roomId, out seated))
                     {
                         _rooms[roomId] = new List<Player> { player };
+                        _roomCreatedAt[roomId] = System.DateTime.UtcNow;
                         Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
                         break;
                     }
@@ -127,7 +128,13 @@ namespace GameServer
                         seated.Add(player);
                     }
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
-                    if (seated[0] != player)
+                    System.DateTime openedAt;
+                    if (seated[0] != player && _roomCreatedAt.TryGetValue(roomId, out openedAt) && (System.DateTime.UtcNow - openedAt).TotalMilliseconds < EARLY_GUEST_TOLD_MS)
+                    {
+                        // as a room's owner, the first is told once its room reads the node
+                        TellEarlyGuest(seated[0], player, Profile(player, message));
+                    }
+                    else if (seated[0] != player)
                     {
                         Queue(seated[0], Profile(player, message), sends);
                     }

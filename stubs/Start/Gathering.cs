@@ -293,9 +293,9 @@ namespace Start
         /// <summary>
         /// The chat's category: a message typed into the chat's text input and sent, then the
         /// chat's log (asking the server for new messages every few seconds) until it shows the
-        /// other player's message too.
+        /// other player's message too (as many times as awaitedCount, one from each other player who writes it).
         /// </summary>
-        private void GatheringChatMessage(Player player, string message, string awaited)
+        private void GatheringChatMessage(Player player, string message, string awaited, int awaitedCount = 1)
         {
             Add("tap on the chat", () => JoinedGathering() != null && UIManager.GetInstance().NowOpenDialog == null,
                 () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_chatButton"));
@@ -305,7 +305,7 @@ namespace Start
                 () => player.Tap(send, "_buttonStartInput"));
             Add("type the message \"" + message + "\"", () => send.IsOpen, () => Type(PrefabBuilder.Get<UIInputWizard>(send, "_uiInputPC"), message));
             Add("tap on send", () => true, () => player.Tap(send, "_buttonSendMessage"));
-            Add("the other's message", () => Array.IndexOf(ChatTexts(), awaited) >= 0 && Array.IndexOf(ChatTexts(), message) >= 0,
+            Add("the other's message", () => Array.FindAll(ChatTexts(), text => text == awaited).Length >= awaitedCount && Array.IndexOf(ChatTexts(), message) >= 0,
                 () => Console.WriteLine("the gathering's chat shows: " + string.Join(" | ", ChatTexts())));
         }
 

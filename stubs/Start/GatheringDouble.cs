@@ -79,31 +79,51 @@ namespace Start
         /// <summary>
         /// The bracket read after a match: both its brackets told (each round's cells: player,
         /// state, the champion, the final's reset); when it shows the player in a match to play,
-        /// that match's steps (its first seat owning its room) and this reading again come next.
+        /// that match's steps (its first seat owning its room) and this reading again come next;
+        /// while others' matches are still to be played (no champion yet), it is read again a
+        /// while later (a bracket other than the one before).
         /// </summary>
-        private void DoubleBracketNext(Player player)
+        private void DoubleBracketNext(Player player, Wizard.GatheringTournament before = null)
         {
             Add("tap on the tournament's bracket", () => JoinedGathering() != null && UIManager.GetInstance().NowOpenDialog == null && !Cute.Toolbox.NetworkManager.isConnect,
                 () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_rankingButton"));
             Wizard.GatheringTournament bracket = null;
             List<TournamentData> brackets = null;
-            Add("the tournament's brackets", () => (bracket = GatheringPart<Wizard.GatheringTournament>()) != null && !Cute.Toolbox.NetworkManager.isConnect
+            Add("the tournament's brackets", () => (bracket = GatheringPart<Wizard.GatheringTournament>()) != null && bracket != before && !Cute.Toolbox.NetworkManager.isConnect
                 && (brackets = PrefabBuilder.Get<List<TournamentData>>(bracket, "_tournamentDataList")) != null
                 && bracket.GetComponentsInChildren<TournamentCell>().Any(c => c.Data != null && c.gameObject.activeInHierarchy), () =>
                 {
-                    Console.WriteLine("the tournament's brackets (" + PrefabBuilder.Get<UILabel>(bracket, "_ruleLabel").text + "; "
-                        + (PrefabBuilder.Get<UnityEngine.GameObject>(bracket, "_doubleRoot").activeSelf ? "winners' and losers' tabs" : "one bracket") + ")");
+                    string told = "the tournament's brackets (" + PrefabBuilder.Get<UILabel>(bracket, "_ruleLabel").text + "; "
+                        + (PrefabBuilder.Get<UnityEngine.GameObject>(bracket, "_doubleRoot").activeSelf ? "winners' and losers' tabs" : "one bracket") + ")";
                     for (int i = 0; i < brackets.Count; i++)
                     {
-                        Console.WriteLine("  " + (i == 0 ? "winners'" : "losers'") + ": " + string.Join("; ", brackets[i].Rounds.SelectMany(r => r.Cells.Where(c => c != null)).Select(c => "round " + c.Round.RoundNo
+                        told += "\n  " + (i == 0 ? "winners'" : "losers'") + ": " + string.Join("; ", brackets[i].Rounds.SelectMany(r => r.Cells.Where(c => c != null)).Select(c => "round " + c.Round.RoundNo
                             + (c.Round.IsExtraRound ? " (the final's reset)" : "") + " " + (c.Name == "" ? "(empty)" : c.Name + " (" + c.ViewerId + ")") + " " + c.State
-                            + (c.IsPreExtra ? " grand final" : "") + (c.IsFinalMatchReset ? " one more win" : "") + (c.IsChampion ? " champion" : ""))));
+                            + (c.IsPreExtra ? " grand final" : "") + (c.IsFinalMatchReset ? " one more win" : "") + (c.IsChampion ? " champion" : "")));
+                    }
+                    // told again only when it changed
+                    if (told != m_DoubleBracketTold)
+                    {
+                        m_DoubleBracketTold = told;
+                        Console.WriteLine(told);
                     }
                     TournamentCellData next = DoubleMatchToPlay(brackets);
                     if (next == null)
                     {
                         TournamentCellData champion = brackets[0].Rounds.Last().Cells.FirstOrDefault(c => c != null && c.IsChampion && c.State == TournamentCellData.CellState.Win);
-                        Console.WriteLine("no match left to play; the champion: " + (champion != null ? champion.Name + " (" + champion.ViewerId + ")" : "none yet"));
+                        if (champion != null)
+                        {
+                            Console.WriteLine("no match left to play; the champion: " + champion.Name + " (" + champion.ViewerId + ")");
+                            return;
+                        }
+                        // matches of others still to be played (the player waits for its seat's opponent, or is out): the bracket read again a while later
+                        Later(() =>
+                        {
+                            float readAt = 0f;
+                            Add(null, () => true, () => readAt = Time.time);
+                            Add(null, () => Time.time - readAt > DOUBLE_LOOK);
+                            DoubleBracketNext(player, bracket);
+                        });
                         return;
                     }
                     bool roomOwner = next.Line == TournamentCellData.LineType.Down;
@@ -116,6 +136,12 @@ namespace Start
                     });
                 });
         }
+
+        /// <summary>The seconds between two readings of the bracket while no match is the player's to play and the tournament is not over.</summary>
+        private const float DOUBLE_LOOK = 10f;
+
+        /// <summary>The brackets as last told.</summary>
+        private string m_DoubleBracketTold;
 
         /// <summary>The player's cell of a match to play (both seats filled, no winner yet) in the brackets, or null.</summary>
         private static TournamentCellData DoubleMatchToPlay(List<TournamentData> brackets)

@@ -1,6 +1,7 @@
 // The start's way to a gathering's tournament match watched: three clients of one server, the first
 // making a tournament of four seats whose matches every member may watch, the others entering it; the
-// first match is played by two while the third, given the bye, watches it from the bracket's watch button.
+// first match is played by two while the third, given the bye, watches it from the bracket's watch button,
+// then plays the final against its winner.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -19,17 +20,21 @@ namespace Start
         /// its watch drum to every member, turns its kind to the single elimination tournament,
         /// creates it and enters its deck; the second and the third (GATHERING_ID, the third with
         /// WATCH=1) enter it with a deck. All three see the three of them in the member list and
-        /// write in the chat until the battles began: the owner and the second are drawn into the
-        /// first match and play it as gathering-tournament does; the third, its bye taken, opens
+        /// write in the chat until the battles began: the owner and the member who entered first
+        /// (as the bracket shows) are drawn into the first match and play it as
+        /// gathering-tournament does; the other member, its bye taken, opens
         /// the tournament's bracket, turns to the first round and taps the watch button between the
         /// two players' cells, enters the match's room as its watcher and watches its battle, each
         /// turn as the node relays it, to its result; the players leave the room and the watcher,
-        /// each notice closed, is back in the gathering. The final (the winner against the third) is
-        /// left unplayed: all go back to my page.
+        /// each notice closed, is back in the gathering. Then each reads the bracket as the double
+        /// elimination's way does: the final (the winner against the third, the winner owning its
+        /// room) is played by its two, the first match's loser reading the bracket until it names
+        /// the champion. Each writes a word in the chat and goes back to my page, the owner (whose
+        /// server the others use) once both members wrote theirs, and a while after.
         /// </summary>
         private void GatheringTournamentWatchRun(Player player)
         {
-            // GATHERING_ID: the gathering the second and the third client enter; WATCH=1: the third, its watcher
+            // GATHERING_ID: the gathering the second and the third client enter; WATCH=1: the third (its word in the chat a watcher's)
             string gatheringId = Environment.GetEnvironmentVariable("GATHERING_ID");
             bool owner = string.IsNullOrEmpty(gatheringId);
             bool watcher = !owner && Environment.GetEnvironmentVariable("WATCH") == "1";
@@ -53,17 +58,57 @@ namespace Start
             GatheringMembers(player, count => count == 3, "all three in the gathering");
             GatheringChatMessage(player, owner ? GATHERING_OWNER_MESSAGE : watcher ? GATHERING_WATCHER_MESSAGE : GATHERING_MEMBER_MESSAGE, owner ? GATHERING_MEMBER_MESSAGE : GATHERING_OWNER_MESSAGE);
             GatheringBattlesBegan(player);
-            if (watcher)
+            if (owner)
             {
-                TournamentWatcher(player);
+                TournamentMatch(player, true);
             }
             else
             {
-                TournamentMatch(player, owner);
+                TournamentMatchOrBye(player);
+            }
+            // the final (the first match's winner against the member given the bye) played off the bracket; the
+            // first match's loser reads it until it names the champion
+            DoubleBracketNext(player);
+            GatheringChatMessage(player, owner ? DOUBLE_OWNER_WORD : DOUBLE_MEMBER_WORD, owner ? DOUBLE_MEMBER_WORD : DOUBLE_OWNER_WORD, owner ? 2 : 1);
+            if (owner)
+            {
+                float toldAt = 0f;
+                Add(null, () => true, () => toldAt = Time.time);
+                Add("a while for the members to go back", () => Time.time - toldAt > DOUBLE_OWNER_STAY);
             }
             Add(null, () => GatheringScreen() != null && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && GatheringScreen() == null,
                 () => Console.WriteLine("my page; in a gathering: " + (Wizard.Data.MyPage.data.GatheringMyPageInfo.IsEntry ? "yes" : "no")));
+        }
+
+        /// <summary>
+        /// The bracket read: the member of the two who entered first is drawn against the owner
+        /// and plays the first match in its second seat; the other, given the bye, watches it.
+        /// </summary>
+        private void TournamentMatchOrBye(Player player)
+        {
+            Add("tap on the tournament's bracket", () => JoinedGathering() != null && UIManager.GetInstance().NowOpenDialog == null && !Cute.Toolbox.NetworkManager.isConnect,
+                () => player.Tap(GatheringPart<GatheringJoiningCategorySelect>(), "_rankingButton"));
+            Wizard.GatheringTournament bracket = null;
+            System.Collections.Generic.List<TournamentData> brackets = null;
+            Add("the bracket: the first match or the bye", () => (bracket = GatheringPart<Wizard.GatheringTournament>()) != null && !Cute.Toolbox.NetworkManager.isConnect
+                && (brackets = PrefabBuilder.Get<System.Collections.Generic.List<TournamentData>>(bracket, "_tournamentDataList")) != null
+                && bracket.GetComponentsInChildren<TournamentCell>().Any(c => c.Data != null && c.gameObject.activeInHierarchy), () =>
+                {
+                    bool drawn = DoubleMatchToPlay(brackets) != null;
+                    Console.WriteLine(drawn ? "drawn into the first match against the owner" : "given the bye: the first match to watch");
+                    Later(() =>
+                    {
+                        if (drawn)
+                        {
+                            TournamentMatch(player, false);
+                        }
+                        else
+                        {
+                            TournamentWatcher(player);
+                        }
+                    });
+                });
         }
 
         /// <summary>

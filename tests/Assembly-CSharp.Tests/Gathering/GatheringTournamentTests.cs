@@ -64,26 +64,46 @@ namespace Wizard.Tests.Gathering
         /// </summary>
         private GameServer.User TournamentOfTwo(out GatheringInfo made, GatheringRule.eTournamentType kind = GatheringRule.eTournamentType.SINGLE_ELIMINATION)
         {
+            return TournamentOf(2, out made, kind)[0];
+        }
+
+        /// <summary>
+        /// The owner's tournament of the kind for as many members, created with its deck, and the
+        /// other members (returned in the order they entered) who entered it with decks; returned
+        /// once its deck-entry period is over (its battles begun).
+        /// </summary>
+        private List<GameServer.User> TournamentOf(int members, out GatheringInfo made, GatheringRule.eTournamentType kind)
+        {
             GatheringRule rule = new GatheringRule();
             rule.LoadFromPlayerPrefs();
             rule.Type = GatheringRule.eType.TOURNAMENT;
             rule.TournamentType = kind;
             rule.IsReset = kind == GatheringRule.eTournamentType.DOUBLE_ELIMINATION;
+            if (members > rule.MaxMember)
+            {
+                rule.MaxMember = members;
+            }
             GatheringTornamentCreateTask create = new GatheringTornamentCreateTask();
             create.SetParameter(rule, Decks());
             _session.ConnectOk(create);
             made = SelfInfo(_session.User);
-            GameServer.User second = _session.Server.Users.SignUp("tournament-second", u => u.Name = "Second");
-            _session.SignInAs(second);
-            GatheringEntryTask entry = new GatheringEntryTask();
-            entry.SetParameter(made.Id, Decks());
-            _session.ConnectOk(entry);
+            List<GameServer.User> others = new List<GameServer.User>();
+            string[] names = { "Second", "Third", "Fourth" };
+            for (int i = 0; i < members - 1; i++)
+            {
+                GameServer.User member = _session.Server.Users.SignUp("tournament-" + names[i].ToLowerInvariant(), u => u.Name = names[i]);
+                _session.SignInAs(member);
+                GatheringEntryTask entry = new GatheringEntryTask();
+                entry.SetParameter(made.Id, Decks());
+                _session.ConnectOk(entry);
+                others.Add(member);
+            }
             Stopwatch waited = Stopwatch.StartNew();
-            while (SelfInfo(second).State == GatheringInfo.eState.BEFORE_BATTLE && waited.Elapsed.TotalSeconds < DECK_ENTRY_SECONDS + 2)
+            while (SelfInfo(others[0]).State == GatheringInfo.eState.BEFORE_BATTLE && waited.Elapsed.TotalSeconds < DECK_ENTRY_SECONDS + 2)
             {
                 Thread.Sleep(200);
             }
-            return second;
+            return others;
         }
 
         /// <summary>The tournament's bracket as its view asks for it: its winners' bracket.</summary>
@@ -297,6 +317,61 @@ namespace Wizard.Tests.Gathering
             Assert.All(winners.Rounds[2].Cells, c => Assert.Equal(TournamentCellData.CellState.Active, c.State));
             Assert.True(winners.Rounds[2].Cells[1].IsFinalMatchReset);
             Assert.Equal(GatheringInfo.eState.ACTIVE_BATTLE, SelfInfo(second).State);
+        }
+
+        [Fact]
+        public void OfFourTheWinnersFirstRoundsLosersMeetInTheLosersBracketWhoseWinnerMeetsTheWinnersFinalsLoser()
+        {
+            // the rooms left need the game's text
+            SystemText texts = Wizard.Data.SystemText;
+            Format format = Wizard.Data.CurrentFormat;
+            Wizard.Data.SystemText = new SystemText();
+            try
+            {
+                LosersBracketOfFour();
+            }
+            finally
+            {
+                Wizard.Data.SystemText = texts;
+                Wizard.Data.CurrentFormat = format;
+            }
+        }
+
+        /// <summary>The match between the two players played, the second's win reported; both leave its room.</summary>
+        private void WonBySecondSeat(GameServer.User first, GameServer.User second, GatheringInfo made)
+        {
+            GatheringRoomEnterTournamentRoomTask firstIn = EnterMatchRoom(first);
+            GatheringRoomEnterTournamentRoomTask secondIn = EnterMatchRoom(second);
+            ReportWin();
+            LeaveMatchRoom(second, made, secondIn);
+            LeaveMatchRoom(first, made, firstIn);
+        }
+
+        private void LosersBracketOfFour()
+        {
+            List<GameServer.User> others = TournamentOf(4, out GatheringInfo made, GatheringRule.eTournamentType.DOUBLE_ELIMINATION);
+            int owner = _session.User.ViewerId;
+            int second = others[0].ViewerId, third = others[1].ViewerId, fourth = others[2].ViewerId;
+            Assert.Equal(new[] { owner, second, third, fourth }, Brackets()[0].Rounds[0].Cells.Select(c => c.ViewerId));
+            WonBySecondSeat(_session.User, others[0], made);
+            WonBySecondSeat(others[1], others[2], made);
+
+            // the winners' final between the two winners, and the losers' first round between the two losers, both to be played
+            List<TournamentData> brackets = Brackets();
+            Assert.Equal(new[] { second, fourth }, brackets[0].Rounds[1].Cells.Select(c => c.ViewerId));
+            Assert.Equal(new[] { owner, third }, brackets[1].Rounds[0].Cells.Select(c => c.ViewerId));
+            Assert.All(brackets[0].Rounds[1].Cells.Concat(brackets[1].Rounds[0].Cells), c => Assert.Equal(TournamentCellData.CellState.Active, c.State));
+            Assert.All(brackets[1].Rounds[1].Cells, c => Assert.Equal(TournamentCellData.CellState.Blank, c.State));
+
+            WonBySecondSeat(others[0], others[2], made);
+            WonBySecondSeat(_session.User, others[1], made);
+
+            // the losers' second round: the losers' first round's winner against the winners' final's loser; the grand final waits for its winner
+            brackets = Brackets();
+            Assert.Equal(new[] { third, second }, brackets[1].Rounds[1].Cells.Select(c => c.ViewerId));
+            Assert.All(brackets[1].Rounds[1].Cells, c => Assert.Equal(TournamentCellData.CellState.Active, c.State));
+            Assert.Equal(new[] { fourth, 0 }, brackets[0].Rounds[2].Cells.Select(c => c.ViewerId));
+            Assert.Equal(TournamentCellData.CellState.Unresolved, brackets[0].Rounds[2].Cells[0].State);
         }
     }
 }
