@@ -33,7 +33,7 @@ namespace GameServer
         /// RoomEntry puts a guest in it (one who comes before
         /// the owner is held until the owner's RoomCreate, which seats it and tells the owner a while later), each answered with its resultCode; the owner is told the
         /// guest's profile (GatheringEntry, a gathering tournament's player, does the one or the other:
-        /// the first of the match's two opens its room); Reenter (back from the room's battle) seats the player's new connection
+        /// the first of the match's two opens its room, told of the second as an owner is); Reenter (back from the room's battle) seats the player's new connection
         /// in its room again. Release (the owner closes) and Leave (the guest goes) are passed on
         /// and take the player out (Kick, the owner's, takes the guest out; ForceRelease, a guest's
         /// whose owner is gone, closes the room; each told back to its sender too); DeckEntry (the decks of a rule of several) and DeckBan (the
