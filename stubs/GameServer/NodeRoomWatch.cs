@@ -1,7 +1,8 @@
 // Stand-in for the game's node (realtime) server, the watchers of its rooms: a watcher connects
 // under the room's id and asks for the room (InitWatch), then, every while, for what is new
-// (Watch): each player's state in the room and, once the room's battle is on, both players as the
-// battle has them and the battle's messages (as the replays keep them) from the watcher's last on.
+// (Watch): each player's state in the room, what its players said in it since its last battle began
+// (the decks each registered, of a rule of several), and, once the room's battle is on, both players
+// as the battle has them and the battle's messages (as the replays keep them) from the watcher's last on.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -34,14 +35,28 @@ namespace GameServer
         private readonly HashSet<int> _roomLoading = new HashSet<int>();
         /// <summary>How often a room's owner and its guest left it (the watchers' leaveCount), by the room's id.</summary>
         private readonly Dictionary<string, int[]> _roomLeaves = new Dictionary<string, int[]>();
+        /// <summary>The decks each player of a room registered (its DeckEntry's deckList), by the room's id, then the player's viewer id.</summary>
+        private readonly Dictionary<string, Dictionary<int, JsonArray>> _roomWatchDecks = new Dictionary<string, Dictionary<int, JsonArray>>();
+
+        /// <summary>What a room's players said since its last battle began (a watcher's playlist_room), each numbered (seq) from 1.</summary>
+        private sealed class RoomPlays
+        {
+            /// <summary>The room's battles begun when these were said.</summary>
+            public int Battles;
+            public readonly List<JsonObject> Plays = new List<JsonObject>();
+        }
+
+        private readonly Dictionary<string, RoomPlays> _roomPlays = new Dictionary<string, RoomPlays>();
 
         /// <summary>
         /// A watcher's message (cat 11): InitWatch makes the connection a watcher of the room of its
         /// battle id and is answered with the room's players (userInfoList), how often each side
-        /// left it and how many battles it played; Watch is answered with the room as it is now
-        /// (WatchAnswer); anything else (the decks of a rule of several) with nothing. A player's
-        /// room message is only looked at: one back in the room, or gone, is no longer loading
-        /// its battle, and a guest who leaves counts. False for a message of no watcher.
+        /// left it, how many battles it played and each side's wins, and, once the owner
+        /// registered its decks (a rule of several), the decks each player registered (deckList);
+        /// Watch is answered with the room as it is now (WatchAnswer); anything else with nothing.
+        /// A player's room message is only looked at: one back in the room, or gone, is no longer
+        /// loading its battle, and a guest who leaves counts; the decks a player registers are
+        /// kept for the room's watchers (RoomDecksEntered). False for a message of no watcher.
         /// </summary>
         private bool HandleWatch(Player player, string uri, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
@@ -55,6 +70,10 @@ namespace GameServer
                 if (left != null && left.IndexOf(player) > 0)
                 {
                     RoomLeaves(RoomIdOf(left))[1]++;
+                }
+                if (Text(message, "cat") == ROOM_CATEGORY)
+                {
+                    RoomDecksEntered(player, uri, message);
                 }
                 return false;
             }
@@ -82,6 +101,17 @@ namespace GameServer
                     init["userInfoList"] = users;
                     init["leaveCount"] = new JsonArray(RoomLeaves(watcher.RoomId).Select(n => (JsonNode)n).ToArray());
                     init["battleNum"] = RoomBattles(watcher.RoomId).Count(b => b.Started);
+                    if (room != null && room.Count > 0)
+                    {
+                        JsonObject wins = RoomWins(room);
+                        init["ownerWin"] = wins["ownerWin"]?.DeepClone();
+                        init["guestWin"] = wins["guestWin"]?.DeepClone();
+                        JsonObject decks = WatchDeckList(watcher.RoomId, room);
+                        if (decks != null)
+                        {
+                            init["deckList"] = decks;
+                        }
+                    }
                     Queue(player, init, sends);
                     break;
                 case "Watch":
@@ -93,7 +123,9 @@ namespace GameServer
 
         /// <summary>
         /// What a watcher is told of its room: each player's state (roomInfo), a guest it was not
-        /// yet told of (userInfo), how often each side left, and "release" once the room is gone.
+        /// yet told of (userInfo), how often each side left, what its players said since the
+        /// watcher's last (wSeq) of the plays since the room's last battle began (playlist_room),
+        /// and "release" once the room is gone.
         /// Once the room's battle is loading, who goes first, both players as the battle has them
         /// (uinfoList), the seed and field. A watch of the battle itself (no users named) is
         /// given the battle's messages after its wSeq (playlist): the battle's start at seq 1,
@@ -127,6 +159,11 @@ namespace GameServer
                 {
                     answer["userInfo"] = WatchUserInfo(guest, false);
                     watcher.Known.Add(guest.ViewerId);
+                }
+                int seen;
+                if (!battleWatch && message["wSeq"] != null && int.TryParse(Text(message, "wSeq"), out seen))
+                {
+                    answer["playlist_room"] = new JsonArray(RoomPlaysOf(watcher.RoomId).Plays.Where(p => (int)p["seq"] > seen).Select(p => p.DeepClone()).ToArray());
                 }
             }
             answer["leaveCount"] = new JsonArray(RoomLeaves(watcher.RoomId).Select(n => (JsonNode)n).ToArray());
@@ -170,6 +207,98 @@ namespace GameServer
             }
             answer["playlist"] = playlist;
             return answer;
+        }
+
+        /// <summary>
+        /// A room's player registers its decks (DeckEntry, of a rule of several): they are kept
+        /// for the room's watchers and, once the owner's are in, its watchers are told both
+        /// players' as the room has them (a DeckEntry play). The guest's rematch (Rematch, after
+        /// the owner's) drops the decks both registered and a guest who leaves its own (and the
+        /// plays of the room, which begins anew); the owner closing the room drops them all.
+        /// </summary>
+        private void RoomDecksEntered(Player player, string uri, JsonObject message)
+        {
+            List<Player> room = RoomOf(player);
+            if (room == null || room.Count == 0)
+            {
+                return;
+            }
+            string roomId = RoomIdOf(room);
+            Dictionary<int, JsonArray> decks;
+            if (!_roomWatchDecks.TryGetValue(roomId, out decks))
+            {
+                decks = new Dictionary<int, JsonArray>();
+                _roomWatchDecks[roomId] = decks;
+            }
+            switch (uri)
+            {
+                case "DeckEntry":
+                    JsonArray entered = message["deckList"] as JsonArray;
+                    if (entered == null)
+                    {
+                        return;
+                    }
+                    decks[player.ViewerId] = (JsonArray)entered.DeepClone();
+                    JsonObject both = WatchDeckList(roomId, room);
+                    if (both != null)
+                    {
+                        RoomPlay(roomId, new JsonObject { ["uri"] = uri, ["vid"] = player.ViewerId, ["deckList"] = both });
+                    }
+                    break;
+                case "Rematch":
+                    RoomPlay(roomId, new JsonObject { ["uri"] = uri, ["vid"] = player.ViewerId });
+                    if (room.IndexOf(player) > 0)
+                    {
+                        decks.Clear();
+                    }
+                    break;
+                case "Leave":
+                    decks.Remove(player.ViewerId);
+                    _roomPlays.Remove(roomId);
+                    break;
+                case "Release":
+                case "ForceRelease":
+                    _roomWatchDecks.Remove(roomId);
+                    _roomPlays.Remove(roomId);
+                    break;
+            }
+        }
+
+        /// <summary>The decks the room's players registered, under each one's viewer id (the owner's first), as a watcher reads them; null until the owner's are in.</summary>
+        private JsonObject WatchDeckList(string roomId, List<Player> room)
+        {
+            Dictionary<int, JsonArray> decks;
+            if (!_roomWatchDecks.TryGetValue(roomId, out decks) || !decks.ContainsKey(room[0].ViewerId))
+            {
+                return null;
+            }
+            JsonObject list = new JsonObject();
+            foreach (Player player in room.Where(p => decks.ContainsKey(p.ViewerId)))
+            {
+                list[player.ViewerId.ToString()] = decks[player.ViewerId].DeepClone();
+            }
+            return list;
+        }
+
+        /// <summary>The plays of a room since its last battle began (those of an earlier battle dropped).</summary>
+        private RoomPlays RoomPlaysOf(string roomId)
+        {
+            int battles = RoomBattles(roomId).Count(b => b.Started);
+            RoomPlays plays;
+            if (!_roomPlays.TryGetValue(roomId, out plays) || plays.Battles != battles)
+            {
+                plays = new RoomPlays { Battles = battles };
+                _roomPlays[roomId] = plays;
+            }
+            return plays;
+        }
+
+        /// <summary>A play of the room for its watchers, numbered after the last.</summary>
+        private void RoomPlay(string roomId, JsonObject play)
+        {
+            RoomPlays plays = RoomPlaysOf(roomId);
+            play["seq"] = plays.Plays.Count + 1;
+            plays.Plays.Add(play);
         }
 
         /// <summary>A player's state in its room: in the battle, loaded, loading it, ready, or in the room.</summary>

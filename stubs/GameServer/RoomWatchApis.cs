@@ -1,5 +1,6 @@
 // Stand-in for the game server's room (private match) APIs of its watchers: a room entered to be
-// watched by its id (its players and the node to watch it on), and its battle's view entered.
+// watched by its id (its players and the node to watch it on), its battle's view entered, and, of a
+// rule of several decks, the past results of its battles.
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -13,6 +14,30 @@ namespace GameServer
         {
             _sessionApis["open_room/watch_room"] = WatchRoom;
             _sessionApis["open_room/do_watch"] = DoWatchRoom;
+            _sessionApis["open_room/get_score"] = WatchedRoomScore;
+        }
+
+        /// <summary>
+        /// A watched room's past battles (of a rule of several decks), room_id's: the owner's
+        /// results against its guest (my_battle_result) and the guest's against the owner
+        /// (opponent_battle_result), as initialize_room_battle tells each player its own; none
+        /// while no guest is in. A room that is none is not found.
+        /// </summary>
+        private JsonObject WatchedRoomScore(Request request, User user)
+        {
+            Matchmaking.Entry owner = _server.Matching.RoomOwner(request.Text("room_id"));
+            if (owner == null)
+            {
+                return Result(ROOM_NOT_FOUND, user, null);
+            }
+            JsonObject data = new JsonObject();
+            Matchmaking.Entry guest = _server.Matching.Opponent(owner.ViewerId);
+            if (guest != null)
+            {
+                data["my_battle_result"] = RoomResults(owner, guest.ViewerId);
+                data["opponent_battle_result"] = RoomResults(guest, owner.ViewerId);
+            }
+            return Result(OK, user, data);
         }
 
         /// <summary>

@@ -76,8 +76,12 @@ namespace Start
             Add("a while for the watcher", () => Time.time - from > ROOM_WATCH_WAIT);
         }
 
-        /// <summary>The battle page's room creation as RoomCreate's, its rule dialog's friends' watch toggle switched on before create.</summary>
-        private void RoomCreateWatched(Player player)
+        /// <summary>
+        /// The battle page's room creation as RoomCreate's, its rule dialog's friends' watch toggle
+        /// switched on before create; given a rule, the rule changed on its drum first (as
+        /// RoomCreateOfRule does).
+        /// </summary>
+        private void RoomCreateWatched(Player player, Wizard.RoomMatch.RoomConnectController.BattleRule? rule = null)
         {
             MyPageItemBattle page = null;
             Add("tap on the room match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null && IsAt(UIManager.ViewScene.MyPage)
@@ -89,8 +93,22 @@ namespace Start
                 () => player.Tap(page, "_roomCreateNormalBattleButton"));
             DialogBase rules = null;
             RoomRuleSelectDialog select = null;
+            string wanted = null;
+            if (rule != null)
+            {
+                DialogBase drum = null;
+                Transform row = null;
+                Add("the room's rules: tap on the rule's button", () => (select = RoomRulesDialog()) != null,
+                    () => player.Tap(select, "_normalRuleChangeButton"));
+                Add("the rule's drum: tap on " + rule, () => (wanted = RoomRuleSetting.GetWinTypeString(rule.Value)) != null && (drum = UIManager.GetInstance().NowOpenDialog) != null
+                    && drum.GetNowScene() == DialogBase.DialogScene.WAIT && drum.GetComponentInChildren<DrumrollDialog>() != null
+                    && (row = drum.GetComponentInChildren<DrumrollDialog>().GetComponentsInChildren<UILabel>().Where(l => l.text == wanted).Select(l => l.transform).FirstOrDefault()) != null,
+                    () => player.Tap(row));
+                Add("the rule's drum: decide", () => drum.GetComponentInChildren<DrumrollDialog>().CurrentIndex == row.GetSiblingIndex(),
+                    () => player.Tap(drum.transform.Find("ButtonBase/Button1")));
+            }
             Add("the room's rules: let friends watch", () => (rules = UIManager.GetInstance().NowOpenDialog) != null && rules.GetNowScene() == DialogBase.DialogScene.WAIT
-                && (select = rules.GetComponentInChildren<RoomRuleSelectDialog>()) != null,
+                && (select = rules.GetComponentInChildren<RoomRuleSelectDialog>()) != null && (wanted == null || PrefabBuilder.Get<UILabel>(select, "_normalRuleLabel").text == wanted),
                 () =>
                 {
                     if (!PrefabBuilder.Get<UIToggle>(select, "_friendWatchToggle").value)
@@ -103,7 +121,8 @@ namespace Start
             RoomBase room = null;
             Add("the room shows", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("room id: " + room.m_labelRoomID.text + "; " + RoomSide(room, "_roomSingleDeckDisplayPlayer")
-                    + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "awaited") + "; friends may watch: " + RoomBase.ConnectController.IsPermitFriendWatch));
+                    + "; opponent: " + (room.IsExistOppo ? RoomSide(room, "_roomSingleDeckDisplayEnemy") : "awaited") + "; friends may watch: " + RoomBase.ConnectController.IsPermitFriendWatch
+                    + (rule != null ? "; rule " + RoomBase.ConnectController.BattleParameterInstance.Rule + " (" + RoomBase.ConnectController.SelectDeckCount + " decks a player)" : "")));
         }
 
         /// <summary>
@@ -124,12 +143,14 @@ namespace Start
         /// its players leaving closed until the scene the room goes back to (my page, or a
         /// gathering's screen) shows.
         /// </summary>
-        private void RoomWatched(Player player, UIManager.ViewScene back)
+        private void RoomWatched(Player player, UIManager.ViewScene back, Action<Route> beforeBattle = null, Action<Route> afterBattle = null)
         {
             RoomBase room = null;
             Add("the room watched", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && RoomBase.ConnectController != null && RoomBase.ConnectController.IsWatch,
                 () => Console.WriteLine("watching room " + room.m_labelRoomID.text + ": owner " + RoomBase.ConnectController.OwnCtrl.Target.Name
                     + ", guest " + (RoomBase.ConnectController.OppoCtrl.Target.IsValid ? RoomBase.ConnectController.OppoCtrl.Target.Name : "awaited")));
+            // what the room's rule shows before its battle (the players' decks), and after it
+            beforeBattle?.Invoke(this);
             Add("the watched battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle && Battle is NetworkWatchBattleMgr
                 && Battle.SBattleLoad != null && Battle.SBattleLoad.isLoadEnd && Battle.BattlePlayer != null && Battle.BattlePlayer.Class != null,
                 () => Console.WriteLine("the watched battle: leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life));
@@ -151,6 +172,7 @@ namespace Start
             RoomBase room2 = null;
             Add("the room watched again", () => IsAt(UIManager.ViewScene.Room) && (room2 = RoomBase.GetInstance()) != null && room2.IsInitializeDone && RoomBase.ConnectController != null,
                 () => Console.WriteLine("the room watched again after " + RoomBase.ConnectController.TotalBattleNum + " battle(s)"));
+            afterBattle?.Invoke(this);
             // the players leave the room (the guest, then the owner closes it): each notice of it closed, until my page
             DialogBase told = null;
             float tappedAt = 0f;

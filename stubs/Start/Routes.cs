@@ -133,6 +133,7 @@ namespace Start
                 case "room-rematch": route.RoomRematchWay(player); break;
                 case "room-disconnect": route.RoomDisconnect(player); break;
                 case "room-watch": route.RoomWatch(player); break;
+                case "room-watch-decks": route.RoomWatchDecks(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
                 case "friend-recruit": route.FriendRecruit(player); break;
