@@ -26,6 +26,10 @@ public static class RoomTwoPickPrefabs
 		PrefabBuilder.Set(room, "m_btnCancelReady", PrefabBuilder.Button(readyRoot, "m_btnCancelReady").GetComponent<UISprite>());
 		PrefabBuilder.Set(room, "_twoPickDeckReCreate", PrefabBuilder.Button(root, "_twoPickDeckReCreate").gameObject);
 		PrefabBuilder.Set(room, "_roomTwoPickUI", BuildDraft(room));
+		// a watcher's view of the owner's draft, shown in the room's draft
+		TwoPickWatch watch = PrefabBuilder.Child<TwoPickWatch>(root, "TwoPickWatch");
+		PrefabBuilder.Set(watch, "_roomTwoPickUI", PrefabBuilder.Get<RoomTwoPickDeckSelect>(room, "_roomTwoPickUI"));
+		PrefabBuilder.Set(room, "_twoPickWatchUI", watch);
 		// the draft's button starts the draft (its prefab's click names the draft's handler)
 		UIButton create = PrefabBuilder.Button(root, "_twoPickDeckCreate");
 		create.onClick.Add(new EventDelegate(PrefabBuilder.Get<RoomTwoPickDeckSelect>(room, "_roomTwoPickUI"), "OnClickTwoPickDeckButton"));

@@ -1,7 +1,7 @@
 // Stand-in for the game's node (realtime) server, the watchers of its rooms: a watcher connects
 // under the room's id and asks for the room (InitWatch), then, every while, for what is new
 // (Watch): each player's state in the room, what its players said in it since its last battle began
-// (the decks each registered, of a rule of several), and, once the room's battle is on, both players
+// (a take-two draft, the decks each registered of a rule of several), and, once the room's battle is on, both players
 // as the battle has them and the battle's messages (as the replays keep them) from the watcher's last on.
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +37,8 @@ namespace GameServer
         private readonly Dictionary<string, int[]> _roomLeaves = new Dictionary<string, int[]>();
         /// <summary>The decks each player of a room registered (its DeckEntry's deckList), by the room's id, then the player's viewer id.</summary>
         private readonly Dictionary<string, Dictionary<int, JsonArray>> _roomWatchDecks = new Dictionary<string, Dictionary<int, JsonArray>>();
+        /// <summary>The ban each player of a room sent (its DeckBan's banDeckIdxList), by the room's id, then the player's viewer id.</summary>
+        private readonly Dictionary<string, Dictionary<int, JsonArray>> _roomWatchBans = new Dictionary<string, Dictionary<int, JsonArray>>();
 
         /// <summary>What a room's players said since its last battle began (a watcher's playlist_room), each numbered (seq) from 1.</summary>
         private sealed class RoomPlays
@@ -52,11 +54,12 @@ namespace GameServer
         /// A watcher's message (cat 11): InitWatch makes the connection a watcher of the room of its
         /// battle id and is answered with the room's players (userInfoList), how often each side
         /// left it, how many battles it played and each side's wins, and, once the owner
-        /// registered its decks (a rule of several), the decks each player registered (deckList);
-        /// Watch is answered with the room as it is now (WatchAnswer); anything else with nothing.
-        /// A player's room message is only looked at: one back in the room, or gone, is no longer
-        /// loading its battle, and a guest who leaves counts; the decks a player registers are
-        /// kept for the room's watchers (RoomDecksEntered). False for a message of no watcher.
+        /// registered its decks (a rule of several), the decks each player registered (deckList)
+        /// and, both in, the bans each sent (banDeckIdxList); Watch is answered with the room as it
+        /// is now (WatchAnswer); anything else with nothing. A player's room message is only
+        /// looked at: one back in the room, or gone, is no longer loading its battle, and a guest
+        /// who leaves counts; what a player says in the room is kept for the room's watchers
+        /// (RoomPlayed). False for a message of no watcher.
         /// </summary>
         private bool HandleWatch(Player player, string uri, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
@@ -73,7 +76,7 @@ namespace GameServer
                 }
                 if (Text(message, "cat") == ROOM_CATEGORY)
                 {
-                    RoomDecksEntered(player, uri, message);
+                    RoomPlayed(player, uri, message);
                 }
                 return false;
             }
@@ -110,6 +113,11 @@ namespace GameServer
                         if (decks != null)
                         {
                             init["deckList"] = decks;
+                            JsonObject bans = WatchBans(watcher.RoomId, room);
+                            if (bans != null)
+                            {
+                                init["banDeckIdxList"] = bans;
+                            }
                         }
                     }
                     Queue(player, init, sends);
@@ -210,13 +218,17 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A room's player registers its decks (DeckEntry, of a rule of several): they are kept
-        /// for the room's watchers and, once the owner's are in, its watchers are told both
-        /// players' as the room has them (a DeckEntry play). The guest's rematch (Rematch, after
-        /// the owner's) drops the decks both registered and a guest who leaves its own (and the
-        /// plays of the room, which begins anew); the owner closing the room drops them all.
+        /// What a room's player says in it, as its watchers are told it (a play of playlist_room,
+        /// under the player's vid): its take-two draft (the owner's candidates, class, picks and
+        /// deck; the guest's progress), the deck it chooses, the first turn, a chat stamp, a
+        /// notice of the draft, a rematch. The decks a player registers (DeckEntry, of a rule of
+        /// several) are kept, and once the owner's are in, its watchers are told both players'
+        /// as the room has them; the ban each sends (DeckBan) is kept, and once both are in, its
+        /// watchers are told both. The guest's rematch (after the owner's) drops the decks and
+        /// bans both registered; a guest who leaves drops its own and the room's plays (the room
+        /// begins anew); the owner closing the room drops them all.
         /// </summary>
-        private void RoomDecksEntered(Player player, string uri, JsonObject message)
+        private void RoomPlayed(Player player, string uri, JsonObject message)
         {
             List<Player> room = RoomOf(player);
             if (room == null || room.Count == 0)
@@ -224,44 +236,113 @@ namespace GameServer
                 return;
             }
             string roomId = RoomIdOf(room);
-            Dictionary<int, JsonArray> decks;
-            if (!_roomWatchDecks.TryGetValue(roomId, out decks))
-            {
-                decks = new Dictionary<int, JsonArray>();
-                _roomWatchDecks[roomId] = decks;
-            }
+            Dictionary<int, JsonArray> decks = RoomWatchKept(_roomWatchDecks, roomId);
+            Dictionary<int, JsonArray> bans = RoomWatchKept(_roomWatchBans, roomId);
             switch (uri)
             {
                 case "DeckEntry":
-                    JsonArray entered = message["deckList"] as JsonArray;
-                    if (entered == null)
+                case "DeckBan":
+                    bool isEntry = uri == "DeckEntry";
+                    JsonArray sent = message[isEntry ? "deckList" : "banDeckIdxList"] as JsonArray;
+                    if (sent == null)
                     {
                         return;
                     }
-                    decks[player.ViewerId] = (JsonArray)entered.DeepClone();
-                    JsonObject both = WatchDeckList(roomId, room);
+                    (isEntry ? decks : bans)[player.ViewerId] = (JsonArray)sent.DeepClone();
+                    JsonObject both = isEntry ? WatchDeckList(roomId, room) : WatchBans(roomId, room);
                     if (both != null)
                     {
-                        RoomPlay(roomId, new JsonObject { ["uri"] = uri, ["vid"] = player.ViewerId, ["deckList"] = both });
-                    }
-                    break;
-                case "Rematch":
-                    RoomPlay(roomId, new JsonObject { ["uri"] = uri, ["vid"] = player.ViewerId });
-                    if (room.IndexOf(player) > 0)
-                    {
-                        decks.Clear();
+                        RoomPlay(roomId, new JsonObject { ["uri"] = uri, ["vid"] = player.ViewerId, [isEntry ? "deckList" : "banDeckIdxList"] = both });
                     }
                     break;
                 case "Leave":
                     decks.Remove(player.ViewerId);
+                    bans.Clear();
                     _roomPlays.Remove(roomId);
                     break;
                 case "Release":
                 case "ForceRelease":
                     _roomWatchDecks.Remove(roomId);
+                    _roomWatchBans.Remove(roomId);
                     _roomPlays.Remove(roomId);
                     break;
+                default:
+                    if (!WATCHED_ROOM_PLAYS.Contains(uri))
+                    {
+                        return;
+                    }
+                    JsonObject play = (JsonObject)message.DeepClone();
+                    foreach (string key in new[] { "cat", "battleId", "pubSeq", "try" })
+                    {
+                        play.Remove(key);
+                    }
+                    play["vid"] = player.ViewerId;
+                    WatchPickTurn(play);
+                    RoomPlay(roomId, play);
+                    if (uri == "Rematch" && room.IndexOf(player) > 0)
+                    {
+                        decks.Clear();
+                        bans.Clear();
+                    }
+                    break;
             }
+        }
+
+        /// <summary>The picks of a take-two draft.</summary>
+        private const int TWO_PICK_PICKS = 15;
+
+        /// <summary>
+        /// The pick of the draft each pair of candidates a take-two play names is offered for
+        /// (its turn, from 1): the one after the pairs already in its deck (none at its class's
+        /// choice), the last pick's once the deck is whole (the last candidates stay).
+        /// </summary>
+        private static void WatchPickTurn(JsonObject play)
+        {
+            JsonArray candidates = play["candidate_card_list"] as JsonArray;
+            if (candidates == null)
+            {
+                return;
+            }
+            JsonArray cards = play["deck_info"]?["cardIds"] as JsonArray;
+            int turn = System.Math.Min((cards != null ? cards.Count : 0) / 2 + 1, TWO_PICK_PICKS);
+            foreach (JsonObject candidate in candidates.OfType<JsonObject>())
+            {
+                candidate["turn"] = turn;
+            }
+        }
+
+        /// <summary>The room messages of its players a watcher is told as they are said (the client's ROOM_URI its watch handles).</summary>
+        private static readonly HashSet<string> WATCHED_ROOM_PLAYS = new HashSet<string>
+        {
+            "BeginCreateDeck", "SelectClass", "SelectCardSet", "DeckNotify", "DeckSelect", "DeckConfirm", "TurnSelect", "ChatStamp", "RoomNotify", "Rematch",
+        };
+
+        /// <summary>What the players of a room sent that its watchers are told, by the player's viewer id.</summary>
+        private static Dictionary<int, JsonArray> RoomWatchKept(Dictionary<string, Dictionary<int, JsonArray>> kept, string roomId)
+        {
+            Dictionary<int, JsonArray> byPlayer;
+            if (!kept.TryGetValue(roomId, out byPlayer))
+            {
+                byPlayer = new Dictionary<int, JsonArray>();
+                kept[roomId] = byPlayer;
+            }
+            return byPlayer;
+        }
+
+        /// <summary>The ban each player of the room sent (the number of the other's deck), under its viewer id, as a watcher reads them; null until both are in.</summary>
+        private JsonObject WatchBans(string roomId, List<Player> room)
+        {
+            Dictionary<int, JsonArray> bans;
+            if (room.Count < 2 || !_roomWatchBans.TryGetValue(roomId, out bans) || !room.All(p => bans.ContainsKey(p.ViewerId)))
+            {
+                return null;
+            }
+            JsonObject list = new JsonObject();
+            foreach (Player player in room)
+            {
+                list[player.ViewerId.ToString()] = bans[player.ViewerId].DeepClone();
+            }
+            return list;
         }
 
         /// <summary>The decks the room's players registered, under each one's viewer id (the owner's first), as a watcher reads them; null until the owner's are in.</summary>

@@ -79,9 +79,9 @@ namespace Start
         /// <summary>
         /// The battle page's room creation as RoomCreate's, its rule dialog's friends' watch toggle
         /// switched on before create; given a rule, the rule changed on its drum first (as
-        /// RoomCreateOfRule does).
+        /// RoomCreateOfRule does); the battle's button the normal battle's, or the one given (take two's).
         /// </summary>
-        private void RoomCreateWatched(Player player, Wizard.RoomMatch.RoomConnectController.BattleRule? rule = null)
+        private void RoomCreateWatched(Player player, Wizard.RoomMatch.RoomConnectController.BattleRule? rule = null, string battleButton = "_roomCreateNormalBattleButton")
         {
             MyPageItemBattle page = null;
             Add("tap on the room match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null && IsAt(UIManager.ViewScene.MyPage)
@@ -89,8 +89,8 @@ namespace Start
                 () => player.Tap(page, "_roomMatchButton"));
             Add("tap on the room's create button", () => Shows(PrefabBuilder.Get<UIButton>(page, "_roomCreateButton")) && PrefabBuilder.Get<UIButton>(page, "_roomCreateButton").isEnabled,
                 () => player.Tap(page, "_roomCreateButton"));
-            Add("tap on the room's normal battle", () => Shows(PrefabBuilder.Get<UIButton>(page, "_roomCreateNormalBattleButton")),
-                () => player.Tap(page, "_roomCreateNormalBattleButton"));
+            Add("tap on the room's " + (battleButton == "_roomCreateNormalBattleButton" ? "normal" : "take-two") + " battle", () => Shows(PrefabBuilder.Get<UIButton>(page, battleButton)),
+                () => player.Tap(page, battleButton));
             DialogBase rules = null;
             RoomRuleSelectDialog select = null;
             string wanted = null;

@@ -134,6 +134,7 @@ namespace Start
                 case "room-disconnect": route.RoomDisconnect(player); break;
                 case "room-watch": route.RoomWatch(player); break;
                 case "room-watch-decks": route.RoomWatchDecks(player); break;
+                case "room-watch-twopick": route.RoomWatchTwoPick(player); break;
                 case "activities": route.Activities(player); break;
                 case "back-flow": route.BackFlow(player); break;
                 case "friend-recruit": route.FriendRecruit(player); break;
