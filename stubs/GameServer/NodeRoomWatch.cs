@@ -1,8 +1,9 @@
 // Stand-in for the game's node (realtime) server, the watchers of its rooms: a watcher connects
 // under the room's id and asks for the room (InitWatch), then, every while, for what is new
-// (Watch): each player's state in the room, what its players said in it since its last battle began
-// (a take-two draft, the decks each registered of a rule of several), and, once the room's battle is on, both players
-// as the battle has them and the battle's messages (as the replays keep them) from the watcher's last on.
+// (Watch): each player's state in the room, what its players said in it since its last battle
+// began (a take-two draft, the decks each registered of a rule of several), and, once the room's
+// battle is on, both players as the battle has them and the battle's messages (as the replays keep
+// them) from the watcher's last on.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;

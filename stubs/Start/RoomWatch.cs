@@ -141,7 +141,8 @@ namespace Start
         /// The room entered as its watcher: its players as the watch tells them, then the watched
         /// battle, each turn as it is relayed, to its result and back to the room; each notice of
         /// its players leaving closed until the scene the room goes back to (my page, or a
-        /// gathering's screen) shows.
+        /// gathering's screen) shows. The steps a room's rule adds (its decks, its draft) come
+        /// after the room is first shown (beforeBattle) and once it shows again (afterBattle).
         /// </summary>
         private void RoomWatched(Player player, UIManager.ViewScene back, Action<Route> beforeBattle = null, Action<Route> afterBattle = null)
         {
@@ -149,7 +150,6 @@ namespace Start
             Add("the room watched", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && RoomBase.ConnectController != null && RoomBase.ConnectController.IsWatch,
                 () => Console.WriteLine("watching room " + room.m_labelRoomID.text + ": owner " + RoomBase.ConnectController.OwnCtrl.Target.Name
                     + ", guest " + (RoomBase.ConnectController.OppoCtrl.Target.IsValid ? RoomBase.ConnectController.OppoCtrl.Target.Name : "awaited")));
-            // what the room's rule shows before its battle (the players' decks), and after it
             beforeBattle?.Invoke(this);
             Add("the watched battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle && Battle is NetworkWatchBattleMgr
                 && Battle.SBattleLoad != null && Battle.SBattleLoad.isLoadEnd && Battle.BattlePlayer != null && Battle.BattlePlayer.Class != null,
