@@ -75,6 +75,11 @@ namespace Wizard.RoomMatch
             }
             _roomTwoPickUI.Set2PickWatchDeckButton(false);
             Data.RoomTwoPickInfo = new RoomTwoPickInfo();
+            // a watcher who has not been to take two has no take-two info yet
+            if (Data.TwoPickInfo == null)
+            {
+                Data.TwoPickInfo = new Wizard.Scripts.Network.Data.TaskData.Arena.TwoPickInfo();
+            }
             StepSet();
             while(true)
             {
@@ -213,11 +218,6 @@ namespace Wizard.RoomMatch
         protected void SetCandidateClassData()
         {
             Data.RoomTwoPickInfo.candidateClassIds = new int[_watchPlayer.TwoPickData.CandidateClassIds.Length];
-            // a watcher who has not been to take two has no take-two info yet
-            if (Data.TwoPickInfo == null)
-            {
-                Data.TwoPickInfo = new Wizard.Scripts.Network.Data.TaskData.Arena.TwoPickInfo();
-            }
             Data.TwoPickInfo.classInfo = new Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.CandidateClass();
             _watchPlayer.TwoPickData.CandidateClassIds.CopyTo(Data.RoomTwoPickInfo.candidateClassIds, 0);
             Data.TwoPickInfo.classInfo.charaId1 = _watchPlayer.TwoPickData.CandidateCharacterIds[0];
