@@ -75,6 +75,11 @@ namespace Wizard.RoomMatch
             }
             _roomTwoPickUI.Set2PickWatchDeckButton(false);
             Data.RoomTwoPickInfo = new RoomTwoPickInfo();
+            // a watcher who has not been to take two has no take-two info yet
+            if (Data.TwoPickInfo == null)
+            {
+                Data.TwoPickInfo = new Wizard.Scripts.Network.Data.TaskData.Arena.TwoPickInfo();
+            }
             StepSet();
             while(true)
             {
