@@ -655,7 +655,8 @@ public partial class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Makes the view at a prefab path under the view layer, outside the ViewScene list.
+	/// Makes the view at a prefab path under the view layer, outside the ViewScene list; its
+	/// screen script, if it has one, is started as a screen's is.
 	/// </summary>
 	public GameObject ViewOpen(string path)
 	{
@@ -664,7 +665,13 @@ public partial class UIManager : MonoBehaviour
 		{
 			return null;
 		}
-		return NGUITools.AddChild(_viewLayerObject, prefab);
+		GameObject view = NGUITools.AddChild(_viewLayerObject, prefab);
+		UIBase ui = view.GetComponent<UIBase>();
+		if (ui != null && !ui.IsFirstStarted)
+		{
+			ui.FirstStart(ViewScene.None);
+		}
+		return view;
 	}
 
 	public void DestroyView(ViewScene scene)

@@ -33,6 +33,7 @@ public static class UIPrefabs
 		ColosseumPrefabs.Register();
 		ReplayPrefabs.Register();
 		OfflineTournamentPrefabs.Register();
+		OcWatchPrefabs.Register();
 		GatheringPrefabs.Register();
 		ActivityPrefabs.Register();
 		MyScreensPrefabs.Register();

@@ -126,6 +126,7 @@ namespace GameServer
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);
             AddOfflineTournamentApis();
+            AddOcWatchApis();
             AddPhoneBindApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {

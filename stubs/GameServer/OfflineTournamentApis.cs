@@ -50,6 +50,12 @@ namespace GameServer
         public readonly Dictionary<int, List<JsonObject>> Held = new Dictionary<int, List<JsonObject>>();
         /// <summary>The round over, the next one to begin once all are told its end.</summary>
         public bool NextRoundDue;
+        /// <summary>The battle room (its battle id) of each table of the round being played, once its left player made it.</summary>
+        public readonly Dictionary<int, int> BattleRooms = new Dictionary<int, int>();
+        /// <summary>The comment (danmaku) connection of each watcher of the tournament's battles.</summary>
+        public readonly Dictionary<int, NodeSession> Danmaku = new Dictionary<int, NodeSession>();
+        /// <summary>The number of the last comment told (a comment of 0 is the game's own).</summary>
+        public int Comments;
     }
 
     /// <summary>The tournaments of one server (of its user store), the API and the node sharing them.</summary>
@@ -184,6 +190,7 @@ namespace GameServer
             room.Reports.Clear();
             room.Back.Clear();
             room.Held.Clear();
+            room.BattleRooms.Clear();
             room.NextRoundDue = false;
             foreach (KeyValuePair<int, int[]> table in next.Where(t => t.Value[0] != 0 || t.Value[1] != 0))
             {
@@ -499,7 +506,7 @@ namespace GameServer
                         ["player1"] = Tournaments.PlayerAt(room, table, 1),
                         ["player2"] = Tournaments.PlayerAt(room, table, 2),
                         ["winner"] = room.Winners.TryGetValue(table, out winner) ? winner : 0,
-                        ["battle_room_id"] = 0,
+                        ["battle_room_id"] = room.BattleRooms.TryGetValue(table, out int battleRoom) ? battleRoom : 0,
                     };
                 }
                 info["current_encounter"] = tables;
@@ -586,11 +593,17 @@ namespace GameServer
             lock (all.Lock)
             {
                 Tournament room;
-                if (!all.Rooms.TryGetValue(roomId, out room) || Text(message, "token") != room.Token)
+                // the comment (danmaku) connection of a watcher has no token
+                bool danmaku = Text(message, "token").Length == 0 && session != null;
+                if (!all.Rooms.TryGetValue(roomId, out room) || !danmaku && Text(message, "token") != room.Token)
                 {
                     return true;
                 }
-                switch (uri)
+                if (danmaku)
+                {
+                    TournamentDanmaku(room, viewerId, session, uri, message, sends);
+                }
+                switch (danmaku ? "" : uri)
                 {
                     case "createRoom":
                     case "comeback":
@@ -645,6 +658,10 @@ namespace GameServer
                         {
                             TellToEnter(otherSession, made.BattleId, sends);
                         }
+                        TableBattleMade(room, myTable, made.BattleId, sends);
+                        break;
+                    case "comment":
+                        TournamentComment(room, viewerId, message, sends);
                         break;
                     case "retire":
                         int left;
@@ -1019,7 +1036,8 @@ namespace GameServer
             info["player2"] = Tournaments.PlayerAt(room, table, 2);
             int winner;
             info["winner"] = room.Winners.TryGetValue(table, out winner) ? winner : 0;
-            info["battleRoomID"] = 0;
+            int battleRoomId;
+            info["battleRoomID"] = room.BattleRooms.TryGetValue(table, out battleRoomId) ? battleRoomId : 0;
             return info;
         }
     }

@@ -159,18 +159,28 @@ namespace Start
 
         /// <summary>
         /// The table's battle: its battle room (made by the left player, entered by the right one)
-        /// shown over the draw; its deck button, the first deck that may be played, the ready
-        /// button; the battle played to its result.
+        /// shown over the draw; its deck button, the first deck that may be played (then, given
+        /// readyAfter, that many seconds in the room, for its watchers to come), the ready button;
+        /// the battle played to its result.
         /// </summary>
-        private void TournamentBattle(Player player)
+        private void TournamentBattle(Player player, float readyAfter = 0f)
         {
             Wizard.RoomMatch.OCFastRoomReadyDeckUI ready = null;
             Add("tap on the battle room's deck button", () => IsAt(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus) && UIManager.GetInstance().NowOpenDialog == null
                 && (ready = TournamentReadyRoom()) != null && ready.IsInitializeDone && ready.IsExistOppo,
                 () => player.Tap(PrefabBuilder.Get<GameObject>(ready, "_deckButton").transform));
             Wizard.DeckListMenuUI decks = null;
+            float chosenAt = 0f;
             Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
-                () => player.Tap(FirstDeck(decks)));
+                () =>
+                {
+                    player.Tap(FirstDeck(decks));
+                    chosenAt = Time.time;
+                });
+            if (readyAfter > 0f)
+            {
+                Add("a while in the battle room", () => Time.time - chosenAt > readyAfter);
+            }
             UISprite readyButton = null;
             Add("tap on the battle room's ready button", () => UIManager.GetInstance().NowOpenDialog == null && Wizard.RoomMatch.RoomBase.ConnectController != null
                 && Wizard.RoomMatch.RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null

@@ -30,6 +30,17 @@ namespace Start
         /// </summary>
         private void OfflineTournamentRounds(Player player)
         {
+            bool owner = TournamentGathered(player);
+            TournamentDraw();
+            TournamentRound(player, owner, 1);
+        }
+
+        /// <summary>
+        /// The tournament of CLIENTS players made by the first (CLIENT 1) and joined by the others
+        /// from the watch page's list, then started by the first. True for the first.
+        /// </summary>
+        private bool TournamentGathered(Player player)
+        {
             int client = int.Parse(Environment.GetEnvironmentVariable("CLIENT") ?? "1");
             int clients = int.Parse(Environment.GetEnvironmentVariable("CLIENTS") ?? "4");
             bool owner = client == 1;
@@ -63,8 +74,7 @@ namespace Start
             {
                 TournamentFromList(player);
             }
-            TournamentDraw();
-            TournamentRound(player, owner, 1);
+            return owner;
         }
 
         /// <summary>

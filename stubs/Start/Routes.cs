@@ -123,6 +123,7 @@ namespace Start
                 case "room-twopick": route.RoomTwoPick(player); break;
                 case "offline-tournament": route.OfflineTournament(player); break;
                 case "offline-tournament-rounds": route.OfflineTournamentRounds(player); break;
+                case "offline-tournament-watch": route.OfflineTournamentWatch(player); break;
                 case "gathering": route.Gathering(player); break;
                 case "gathering-battle": route.Gathering(player, true); break;
                 case "gathering-tournament": route.GatheringTournamentRun(player); break;
