@@ -62,7 +62,7 @@ public static class OcWatchPrefabs
 	/// The comment box: its show-input and block buttons, its input area (anchored) with the input
 	/// and its label, the send and close buttons and the grid of colours, a colour's item (its
 	/// button, selection mark and colour sprite) the grid is made from, and the panel the
-	/// comments run across.
+	/// comments run across (its comment label with the mark of the game's own).
 	/// </summary>
 	private static GameObject BuildDanmaku()
 	{
@@ -84,6 +84,8 @@ public static class OcWatchPrefabs
 		item.SpColor = PrefabBuilder.Sprite(color, "SpColor");
 		box.ItemColor = item;
 		PrefabBuilder.Fill(box);
+		// a running comment's label: its first child the mark shown on the game's own comments
+		PrefabBuilder.Child(box.DanmakuPanel.TxtItem.gameObject, "GMMark");
 		return root;
 	}
 }

@@ -16,7 +16,8 @@ namespace GameServer
         /// <summary>
         /// A room watched that is a tournament's table battle: its answer also names the
         /// tournament's comment room (watch_room_info: the tournament's id and node; skip true
-        /// keeps the watcher's choice to catch up with the battle).
+        /// keeps the watcher's choice to catch up with the battle); a player of the tournament
+        /// watching has what the round tells held until it is back on the draw.
         /// </summary>
         private void AddOcWatchApis()
         {
@@ -40,6 +41,11 @@ namespace GameServer
                     Tournament room = all.Rooms.Values.FirstOrDefault(r => r.State == 2 && r.BattleRooms.ContainsValue(battleRoom));
                     if (room != null)
                     {
+                        // a player of it watching: what the round tells is held for it until it is back on the draw
+                        if (room.Seats.ContainsKey(user.ViewerId))
+                        {
+                            room.Watching.Add(user.ViewerId);
+                        }
                         data["watch_room_info"] = new JsonObject { ["id"] = room.Id, ["address"] = TournamentAddress(), ["skip"] = true };
                         data["deck_format"] = room.DeckFormat;
                     }

@@ -56,6 +56,8 @@ namespace GameServer
         public readonly Dictionary<int, NodeSession> Danmaku = new Dictionary<int, NodeSession>();
         /// <summary>The number of the last comment told (a comment of 0 is the game's own).</summary>
         public int Comments;
+        /// <summary>The players out watching a table's battle: what the round tells is held for each until it is back on the draw.</summary>
+        public readonly HashSet<int> Watching = new HashSet<int>();
     }
 
     /// <summary>The tournaments of one server (of its user store), the API and the node sharing them.</summary>
@@ -778,7 +780,8 @@ namespace GameServer
         /// (stateChage to its end, and finish with the players' rankings); with more left, the
         /// round is over, the next one begins once all are told. A player still in its table's
         /// battle is told once it is back on the draw (TournamentPlayerBack), or at the latest
-        /// ResultToldAfter seconds after its table is decided.
+        /// ResultToldAfter seconds after its table is decided; a player out watching a battle,
+        /// then (back on the draw by then, the watched battle over).
         /// </summary>
         public void TournamentBattleFinished(int viewerId, bool isWin)
         {
@@ -842,8 +845,9 @@ namespace GameServer
                     {
                         if (decided.Round == round)
                         {
-                            foreach (int id in pair.Where(p => p != 0))
+                            foreach (int id in pair.Where(p => p != 0).Concat(decided.Watching.ToList()))
                             {
+                                decided.Watching.Remove(id);
                                 PlayerBack(decided, id, late);
                             }
                         }
@@ -900,7 +904,7 @@ namespace GameServer
         /// <summary>
         /// A message of the round to all in the room: held for each player still in its
         /// table's battle (of two players, not yet back on the draw, whose draw is hidden by the
-        /// battle until then).
+        /// battle until then), and for each player out watching a table's battle.
         /// </summary>
         private static void TellRound(Tournament room, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
@@ -908,7 +912,7 @@ namespace GameServer
             {
                 int table = Tournaments.TableOfPlayer(room, player.Key);
                 int[] pair;
-                if (table != 0 && room.Pairs.TryGetValue(table, out pair) && pair[0] != 0 && pair[1] != 0 && !room.Back.Contains(player.Key))
+                if (table != 0 && room.Pairs.TryGetValue(table, out pair) && pair[0] != 0 && pair[1] != 0 && !room.Back.Contains(player.Key) || room.Watching.Contains(player.Key))
                 {
                     List<JsonObject> held;
                     if (!room.Held.TryGetValue(player.Key, out held))

@@ -161,9 +161,10 @@ namespace Start
         /// The table's battle: its battle room (made by the left player, entered by the right one)
         /// shown over the draw; its deck button, the first deck that may be played (then, given
         /// readyAfter, that many seconds in the room, for its watchers to come), the ready button;
-        /// the battle played to its result.
+        /// the battle played to its result (given turnPace, a turn ended no sooner than that many
+        /// seconds after the last, for its watchers to keep up).
         /// </summary>
-        private void TournamentBattle(Player player, float readyAfter = 0f)
+        private void TournamentBattle(Player player, float readyAfter = 0f, float turnPace = 0f)
         {
             Wizard.RoomMatch.OCFastRoomReadyDeckUI ready = null;
             Add("tap on the battle room's deck button", () => IsAt(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus) && UIManager.GetInstance().NowOpenDialog == null
@@ -191,7 +192,14 @@ namespace Start
                     player.Tap(readyButton.transform);
                 });
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
-            RoomBattlePlay();
+            if (turnPace > 0f)
+            {
+                TournamentPacedBattlePlay(turnPace);
+            }
+            else
+            {
+                RoomBattlePlay();
+            }
         }
 
         /// <summary>The draw's battle room of one deck as the draw holds it now (not one of an earlier round's, still going).</summary>

@@ -12,6 +12,8 @@ namespace Start
     {
         /// <summary>Seconds a table's players stay in its battle room before they are ready, for the players out to come and watch.</summary>
         private const float TOURNAMENT_WATCH_READY_AFTER = 15f;
+        /// <summary>The least seconds between two turns a table's player ends, so that its watchers, shown each turn as it is played, keep up.</summary>
+        private const float TOURNAMENT_WATCH_TURN_PACE = 1f;
         /// <summary>The comment a watcher writes in the battle it watches (its client's number after it).</summary>
         private const string TOURNAMENT_COMMENT = "good game";
 
@@ -38,7 +40,7 @@ namespace Start
         /// <summary>A round's battle (its players a while in its room), then its table decided: the winner on, the player out to watch.</summary>
         private void TournamentWatchRound(Player player, bool owner, int round)
         {
-            TournamentBattle(player, TOURNAMENT_WATCH_READY_AFTER);
+            TournamentBattle(player, TOURNAMENT_WATCH_READY_AFTER, TOURNAMENT_WATCH_TURN_PACE);
             OCFastCompetitionManager manager = null;
             OCFastCompetitionTable table = null;
             Add("round " + round + "'s table decided", () => IsAt(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus)
@@ -119,6 +121,32 @@ namespace Start
                 return false;
             });
             TournamentWatched(player);
+        }
+
+        /// <summary>
+        /// A table's battle as the room's battle is played (RoomBattlePlay), each turn ended no
+        /// sooner than pace seconds after the last one, to its result.
+        /// </summary>
+        private void TournamentPacedBattlePlay(float pace)
+        {
+            Add("mulligan: keep the hand", () => IsIdle() && Battle.GetCurrentPhase() is Wizard.Battle.Phase.NetworkMulliganPhase,
+                () => Battle.MulliganSubmit());
+            float endedAt = 0f;
+            Add("turns played until the battle has a result", () =>
+            {
+                if (!Battle.IsBattleEnd && IsIdle() && Battle.BattlePlayer.IsSelfTurn && !Battle.TouchControl.HasTouchProcessor && !Battle.IsStopOperate && Time.time - endedAt > pace)
+                {
+                    endedAt = Time.time;
+                    Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life + ")");
+                    Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
+                }
+                return Battle.IsBattleEnd;
+            });
+            Add("battle result", () => true, () => Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
+            BattleResultUIController result = null;
+            Add("the room's result shows", () => Battle != null && (result = Battle.BattleResultControl) != null && result.MainPanel.alpha == 1f
+                && (result.TitleWin.gameObject.activeInHierarchy || result.TitleLose.gameObject.activeInHierarchy || result.TitleDraw.gameObject.activeInHierarchy),
+                () => Console.WriteLine("the result: " + (result.TitleWin.gameObject.activeInHierarchy ? "win" : result.TitleLose.gameObject.activeInHierarchy ? "lose" : "draw")));
         }
 
         /// <summary>The draw's table of that number, shown.</summary>
