@@ -58,9 +58,10 @@ namespace GameServer
     public sealed partial class NodeBattles
     {
         /// <summary>
-        /// A table's battle room made by its left player: kept for the table, and told to all but
-        /// the table's own two (deckChange of the table), so that those watching may watch it.
-        /// Called under the tournaments' lock.
+        /// A table's battle room made by its left player: kept for the table, and told (deckChange
+        /// of the table) to those who may watch it: the players out or waiting (held for one still
+        /// in its decided table's battle, or watching one, until it is back on the draw), not those
+        /// of a table still to be played. Called under the tournaments' lock.
         /// </summary>
         private void TableBattleMade(Tournament room, int table, string battleId, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
@@ -76,10 +77,27 @@ namespace GameServer
                 players[viewerId.ToString()] = PlayerInfo(room, viewerId);
             }
             JsonObject tables = new JsonObject { [table.ToString()] = TableInfo(room, table) };
-            int[] pair = { Tournaments.PlayerAt(room, table, 1), Tournaments.PlayerAt(room, table, 2) };
-            foreach (KeyValuePair<int, NodeSession> other in room.Sessions.Where(s => !pair.Contains(s.Key)))
+            foreach (KeyValuePair<int, NodeSession> other in room.Sessions)
             {
-                sends.Add(new KeyValuePair<NodeSession, JsonObject>(other.Value, new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players.DeepClone(), ["deckInfos"] = tables.DeepClone() }));
+                int playing = Tournaments.TableOfPlayer(room, other.Key);
+                int[] pair;
+                bool ofTwo = playing != 0 && room.Pairs.TryGetValue(playing, out pair) && pair[0] != 0 && pair[1] != 0;
+                JsonObject told = new JsonObject { ["uri"] = "deckChange", ["playerInfos"] = players.DeepClone(), ["deckInfos"] = tables.DeepClone() };
+                if (ofTwo && !room.Winners.ContainsKey(playing))
+                {
+                    continue;
+                }
+                if (ofTwo && !room.Back.Contains(other.Key) || room.Watching.Contains(other.Key))
+                {
+                    List<JsonObject> held;
+                    if (!room.Held.TryGetValue(other.Key, out held))
+                    {
+                        room.Held[other.Key] = held = new List<JsonObject>();
+                    }
+                    held.Add(told);
+                    continue;
+                }
+                sends.Add(new KeyValuePair<NodeSession, JsonObject>(other.Value, told));
             }
         }
 
