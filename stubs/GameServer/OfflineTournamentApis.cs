@@ -50,6 +50,14 @@ namespace GameServer
         public readonly Dictionary<int, List<JsonObject>> Held = new Dictionary<int, List<JsonObject>>();
         /// <summary>The round over, the next one to begin once all are told its end.</summary>
         public bool NextRoundDue;
+        /// <summary>The battle room (its battle id) of each table of the round being played, once its left player made it.</summary>
+        public readonly Dictionary<int, int> BattleRooms = new Dictionary<int, int>();
+        /// <summary>The comment (danmaku) connection of each watcher of the tournament's battles.</summary>
+        public readonly Dictionary<int, NodeSession> Danmaku = new Dictionary<int, NodeSession>();
+        /// <summary>The number of the last comment told (a comment of 0 is the game's own).</summary>
+        public int Comments;
+        /// <summary>The players out watching a table's battle: what the round tells is held for each until it is back on the draw.</summary>
+        public readonly HashSet<int> Watching = new HashSet<int>();
     }
 
     /// <summary>The tournaments of one server (of its user store), the API and the node sharing them.</summary>
@@ -184,6 +192,7 @@ namespace GameServer
             room.Reports.Clear();
             room.Back.Clear();
             room.Held.Clear();
+            room.BattleRooms.Clear();
             room.NextRoundDue = false;
             foreach (KeyValuePair<int, int[]> table in next.Where(t => t.Value[0] != 0 || t.Value[1] != 0))
             {
@@ -499,7 +508,7 @@ namespace GameServer
                         ["player1"] = Tournaments.PlayerAt(room, table, 1),
                         ["player2"] = Tournaments.PlayerAt(room, table, 2),
                         ["winner"] = room.Winners.TryGetValue(table, out winner) ? winner : 0,
-                        ["battle_room_id"] = 0,
+                        ["battle_room_id"] = room.BattleRooms.TryGetValue(table, out int battleRoom) ? battleRoom : 0,
                     };
                 }
                 info["current_encounter"] = tables;
@@ -586,11 +595,17 @@ namespace GameServer
             lock (all.Lock)
             {
                 Tournament room;
-                if (!all.Rooms.TryGetValue(roomId, out room) || Text(message, "token") != room.Token)
+                // the comment (danmaku) connection of a watcher has no token
+                bool danmaku = Text(message, "token").Length == 0 && session != null;
+                if (!all.Rooms.TryGetValue(roomId, out room) || !danmaku && Text(message, "token") != room.Token)
                 {
                     return true;
                 }
-                switch (uri)
+                if (danmaku)
+                {
+                    TournamentDanmaku(room, viewerId, session, uri, message, sends);
+                }
+                switch (danmaku ? "" : uri)
                 {
                     case "createRoom":
                     case "comeback":
@@ -645,6 +660,10 @@ namespace GameServer
                         {
                             TellToEnter(otherSession, made.BattleId, sends);
                         }
+                        TableBattleMade(room, myTable, made.BattleId, sends);
+                        break;
+                    case "comment":
+                        TournamentComment(room, viewerId, message, sends);
                         break;
                     case "retire":
                         int left;
@@ -761,7 +780,8 @@ namespace GameServer
         /// (stateChage to its end, and finish with the players' rankings); with more left, the
         /// round is over, the next one begins once all are told. A player still in its table's
         /// battle is told once it is back on the draw (TournamentPlayerBack), or at the latest
-        /// ResultToldAfter seconds after its table is decided.
+        /// ResultToldAfter seconds after its table is decided; a player out watching a battle,
+        /// then (back on the draw by then, the watched battle over).
         /// </summary>
         public void TournamentBattleFinished(int viewerId, bool isWin)
         {
@@ -825,8 +845,9 @@ namespace GameServer
                     {
                         if (decided.Round == round)
                         {
-                            foreach (int id in pair.Where(p => p != 0))
+                            foreach (int id in pair.Where(p => p != 0).Concat(decided.Watching.ToList()))
                             {
+                                decided.Watching.Remove(id);
                                 PlayerBack(decided, id, late);
                             }
                         }
@@ -883,7 +904,7 @@ namespace GameServer
         /// <summary>
         /// A message of the round to all in the room: held for each player still in its
         /// table's battle (of two players, not yet back on the draw, whose draw is hidden by the
-        /// battle until then).
+        /// battle until then), and for each player out watching a table's battle.
         /// </summary>
         private static void TellRound(Tournament room, JsonObject message, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
@@ -891,7 +912,7 @@ namespace GameServer
             {
                 int table = Tournaments.TableOfPlayer(room, player.Key);
                 int[] pair;
-                if (table != 0 && room.Pairs.TryGetValue(table, out pair) && pair[0] != 0 && pair[1] != 0 && !room.Back.Contains(player.Key))
+                if (table != 0 && room.Pairs.TryGetValue(table, out pair) && pair[0] != 0 && pair[1] != 0 && !room.Back.Contains(player.Key) || room.Watching.Contains(player.Key))
                 {
                     List<JsonObject> held;
                     if (!room.Held.TryGetValue(player.Key, out held))
@@ -1019,7 +1040,8 @@ namespace GameServer
             info["player2"] = Tournaments.PlayerAt(room, table, 2);
             int winner;
             info["winner"] = room.Winners.TryGetValue(table, out winner) ? winner : 0;
-            info["battleRoomID"] = 0;
+            int battleRoomId;
+            info["battleRoomID"] = room.BattleRooms.TryGetValue(table, out battleRoomId) ? battleRoomId : 0;
             return info;
         }
     }

@@ -159,18 +159,29 @@ namespace Start
 
         /// <summary>
         /// The table's battle: its battle room (made by the left player, entered by the right one)
-        /// shown over the draw; its deck button, the first deck that may be played, the ready
-        /// button; the battle played to its result.
+        /// shown over the draw; its deck button, the first deck that may be played (then, given
+        /// readyAfter, that many seconds in the room, for its watchers to come), the ready button;
+        /// the battle played to its result (given turnPace, a turn ended no sooner than that many
+        /// seconds after the last, for its watchers to keep up).
         /// </summary>
-        private void TournamentBattle(Player player)
+        private void TournamentBattle(Player player, float readyAfter = 0f, float turnPace = 0f)
         {
             Wizard.RoomMatch.OCFastRoomReadyDeckUI ready = null;
             Add("tap on the battle room's deck button", () => IsAt(UIManager.ViewScene.OCFastCompetitionMatchDraw16Plus) && UIManager.GetInstance().NowOpenDialog == null
                 && (ready = TournamentReadyRoom()) != null && ready.IsInitializeDone && ready.IsExistOppo,
                 () => player.Tap(PrefabBuilder.Get<GameObject>(ready, "_deckButton").transform));
             Wizard.DeckListMenuUI decks = null;
+            float chosenAt = 0f;
             Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
-                () => player.Tap(FirstDeck(decks)));
+                () =>
+                {
+                    player.Tap(FirstDeck(decks));
+                    chosenAt = Time.time;
+                });
+            if (readyAfter > 0f)
+            {
+                Add("a while in the battle room", () => Time.time - chosenAt > readyAfter);
+            }
             UISprite readyButton = null;
             Add("tap on the battle room's ready button", () => UIManager.GetInstance().NowOpenDialog == null && Wizard.RoomMatch.RoomBase.ConnectController != null
                 && Wizard.RoomMatch.RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck != null
@@ -181,7 +192,14 @@ namespace Start
                     player.Tap(readyButton.transform);
                 });
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
-            RoomBattlePlay();
+            if (turnPace > 0f)
+            {
+                TournamentPacedBattlePlay(turnPace);
+            }
+            else
+            {
+                RoomBattlePlay();
+            }
         }
 
         /// <summary>The draw's battle room of one deck as the draw holds it now (not one of an earlier round's, still going).</summary>
