@@ -306,7 +306,7 @@ namespace GameServer
             JsonObject info = new JsonObject();
             info["is_colosseum_period"] = true;
             info["colosseum_id"] = id;
-            info["colosseum_name"] = "Colosseum " + opened.ToString("yyyy-MM-dd");
+            info["colosseum_name"] = ColosseumName(opened);
             info["deck_format"] = HeldColosseumFormat;
             info["is_round_period"] = true;
             info["is_special_mode"] = 0;
@@ -345,9 +345,9 @@ namespace GameServer
                 {
                     JsonObject detail = new JsonObject();
                     detail["group"] = group;
-                    detail["max_battle_count"] = COLOSSEUM_BATTLE_NUM;
+                    detail["max_battle_count"] = stage == 3 ? COLOSSEUM_FINAL_BATTLE_NUM : COLOSSEUM_BATTLE_NUM;
                     detail["breakthrough_number"] = COLOSSEUM_BREAKTHROUGH_NUM;
-                    detail["entry_number"] = COLOSSEUM_ENTRY_NUM;
+                    detail["entry_number"] = stage == 3 ? COLOSSEUM_FINAL_ENTRY_NUM : COLOSSEUM_ENTRY_NUM;
                     groups.Add(detail);
                 }
                 round["round_detail"] = groups;
@@ -383,9 +383,10 @@ namespace GameServer
             ColosseumRun run = HeldRun(user);
             bool entered = ColosseumStage(run.Round) == round;
             JsonObject status = new JsonObject();
-            status["rest_entry_num"] = entered ? COLOSSEUM_ENTRY_NUM - run.Entries : 0;
+            status["rest_entry_num"] = entered ? (round == 3 ? COLOSSEUM_FINAL_ENTRY_NUM : COLOSSEUM_ENTRY_NUM) - run.Entries : 0;
             status["now_round_id"] = entered ? run.Round : COLOSSEUM_ROUND_LOSE;
             status["next_round_id"] = entered ? run.NextRound : COLOSSEUM_ROUND_LOSE;
+            AddColosseumChampion(status, run, round, opened);
             return status;
         }
 
@@ -422,6 +423,7 @@ namespace GameServer
             data["fee_list"] = fees;
             data["colosseum_info"] = ColosseumInfo(Now());
             data["colosseum_status"] = ColosseumStatus(user);
+            AddColosseumFinalEntry(data, user);
             return Result(OK, user, data);
         }
 
@@ -536,13 +538,13 @@ namespace GameServer
             deck["card_id_array"] = new JsonArray(run.CardIds.Select(id => (JsonNode)id).ToArray());
             deck["is_complete_deck"] = true;
             data["user_deck"] = new JsonArray(deck);
-            data["max_battle_count"] = COLOSSEUM_BATTLE_NUM;
+            data["max_battle_count"] = ColosseumBattleNum(run);
             AddColosseumResults(data, run);
             data["final_round_eliminate_count"] = COLOSSEUM_FINAL_ELIMINATE_COUNT;
             data["end_time"] = info["end_time"].DeepClone();
             data["breakthrough_number"] = COLOSSEUM_BREAKTHROUGH_NUM;
             // the reward box's grade by the wins: one grade more a win
-            data["box_grade_list"] = new JsonArray(Enumerable.Range(1, COLOSSEUM_BATTLE_NUM + 1).Select(grade => (JsonNode)grade).ToArray());
+            data["box_grade_list"] = new JsonArray(Enumerable.Range(1, ColosseumBattleNum(run) + 1).Select(grade => (JsonNode)grade).ToArray());
             data["colosseum_status"] = ColosseumStatus(user);
             return Result(OK, user, data);
         }
@@ -578,9 +580,13 @@ namespace GameServer
             return answer;
         }
 
-        /// <summary>A run is over once its battles are played or its wins go through.</summary>
+        /// <summary>A run is over once its battles are played or its wins go through (the final's: or its losses put it out).</summary>
         private static bool ColosseumRunOver(ColosseumRun run)
         {
+            if (ColosseumStage(run.Round) == 3)
+            {
+                return run.Results.Count >= COLOSSEUM_FINAL_BATTLE_NUM || run.Results.Count(r => !r) >= COLOSSEUM_FINAL_ELIMINATE_COUNT;
+            }
             return run.Results.Count >= COLOSSEUM_BATTLE_NUM || run.Results.Count(r => r) >= COLOSSEUM_BREAKTHROUGH_NUM;
         }
 

@@ -46,6 +46,63 @@ namespace GameServer
         /// </summary>
         public static int HeldColosseumRound { get; set; }
 
+        // The final (the third round): its one entry, free, and its battles; a run of it is out
+        // at COLOSSEUM_FINAL_ELIMINATE_COUNT losses, and one that plays all its battles without
+        // being put out is the colosseum's champion.
+        public const int COLOSSEUM_FINAL_ENTRY_NUM = 1;
+        public const int COLOSSEUM_FINAL_BATTLE_NUM = 2;
+
+        /// <summary>The colosseum's name, by its first day.</summary>
+        private static string ColosseumName(DateTimeOffset opened)
+        {
+            return "Colosseum " + opened.ToString("yyyy-MM-dd");
+        }
+
+        /// <summary>The battles of a run of the round: the final's, or an earlier round's.</summary>
+        private static int ColosseumBattleNum(ColosseumRun run)
+        {
+            return ColosseumStage(run.Round) == 3 ? COLOSSEUM_FINAL_BATTLE_NUM : COLOSSEUM_BATTLE_NUM;
+        }
+
+        /// <summary>A run of the final that played all its battles without being put out.</summary>
+        private static bool ColosseumChampion(ColosseumRun run)
+        {
+            return ColosseumStage(run.Round) == 3 && run.Results.Count >= COLOSSEUM_FINAL_BATTLE_NUM
+                && run.Results.Count(r => !r) < COLOSSEUM_FINAL_ELIMINATE_COUNT;
+        }
+
+        /// <summary>The user's place in the final (round held 3): whether it is the champion, and then of which colosseum.</summary>
+        private static void AddColosseumChampion(JsonObject status, ColosseumRun run, int round, DateTimeOffset opened)
+        {
+            if (round != 3)
+            {
+                return;
+            }
+            bool champion = ColosseumChampion(run);
+            status["is_champion"] = champion;
+            if (champion)
+            {
+                status["colosseum_name"] = ColosseumName(opened);
+            }
+        }
+
+        /// <summary>
+        /// The final's entry as the entry info tells it (the final held): whether the user may
+        /// join it (it went through the second round), and whether its one entry is made.
+        /// </summary>
+        private void AddColosseumFinalEntry(JsonObject data, User user)
+        {
+            HeldColosseum(Now(), out int id, out DateTimeOffset opened, out int round);
+            if (round != 3)
+            {
+                return;
+            }
+            ColosseumRun run = HeldRun(user);
+            bool entered = ColosseumStage(run.Round) == 3;
+            data["is_able_to_join_round_3"] = entered;
+            data["is_already_entry_final_round"] = entered && run.Entries >= COLOSSEUM_FINAL_ENTRY_NUM;
+        }
+
         /// <summary>The round held when it is set (HeldColosseumRound): the colosseum's first day put so that today is of that round.</summary>
         private static void HeldRound(long now, ref DateTimeOffset opened, ref int round)
         {

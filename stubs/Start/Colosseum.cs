@@ -123,7 +123,8 @@ namespace Start
         /// <summary>
         /// The run's end on the colosseum's page: a run over takes its reward box by the page's
         /// button, one under way is retired (and confirmed) for its box; the box opened, the
-        /// rewards received, the entries left, and my page with its home.
+        /// rewards received, the entries left, and my page with its home (the final's box goes
+        /// straight to my page).
         /// </summary>
         private static void ColosseumEnd(Route route, Player player, ColosseumUI colosseum)
         {
@@ -139,16 +140,28 @@ namespace Start
                 DialogBase retire = null;
                 route.Add("colosseum: retire", () => (retire = WaitingDialog()) != null, () => player.Tap(retire.transform.Find("ButtonBase/Button1")));
             }
-            DialogBase status = null;
-            route.Add(null, () => (status = WaitingDialog()) != null && status.GetTitleLabelStr() == "Colosseum_0001", () =>
+            if (Wizard.Data.ArenaData.ColosseumData.IsFinalRound())
             {
-                // (the received rewards' dialog before it is closed as the start closes it)
-                Console.WriteLine("colosseum: the reward box of " + Wizard.Data.ArenaData.ColosseumData.WinBattleNum + " wins: "
-                    + string.Join(", ", Wizard.Data.ArenaData.ColosseumData.RewardList.ConvertAll(r => r.reward_type + "x" + r.reward_count)) + "; rupies " + PlayerStaticData.UserRupyCount
-                    + "; " + Wizard.Data.ArenaData.ColosseumData.RetryRemainingNum + " entries left, next round " + Wizard.Data.ArenaData.ColosseumData.NextRound
-                    + "; " + status.transform.Find("ScrollView/DetailMsg").GetComponent<UILabel>().text.Replace("\n", " "));
-                player.Tap(status.transform.Find("ButtonBase/Button1"));
-            });
+                // the final's box: its rewards (their dialog closed) and straight to my page
+                route.Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete,
+                    () => Console.WriteLine("colosseum's final: the reward box of " + Wizard.Data.ArenaData.ColosseumData.WinBattleNum + " wins, "
+                        + (Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count - Wizard.Data.ArenaData.ColosseumData.WinBattleNum) + " losses: "
+                        + string.Join(", ", Wizard.Data.ArenaData.ColosseumData.RewardList.ConvertAll(r => r.reward_type + "x" + r.reward_count)) + "; rupies " + PlayerStaticData.UserRupyCount
+                        + (Wizard.Data.ArenaData.ColosseumData.IsClear ? "; the champion of " + Wizard.Data.ArenaData.ColosseumData.Name : "; out of the final")));
+            }
+            else
+            {
+                DialogBase status = null;
+                route.Add(null, () => (status = WaitingDialog()) != null && status.GetTitleLabelStr() == "Colosseum_0001", () =>
+                {
+                    // (the received rewards' dialog before it is closed as the start closes it)
+                    Console.WriteLine("colosseum: the reward box of " + Wizard.Data.ArenaData.ColosseumData.WinBattleNum + " wins: "
+                        + string.Join(", ", Wizard.Data.ArenaData.ColosseumData.RewardList.ConvertAll(r => r.reward_type + "x" + r.reward_count)) + "; rupies " + PlayerStaticData.UserRupyCount
+                        + "; " + Wizard.Data.ArenaData.ColosseumData.RetryRemainingNum + " entries left, next round " + Wizard.Data.ArenaData.ColosseumData.NextRound
+                        + "; " + status.transform.Find("ScrollView/DetailMsg").GetComponent<UILabel>().text.Replace("\n", " "));
+                    player.Tap(status.transform.Find("ButtonBase/Button1"));
+                });
+            }
             route.Add("colosseum: back to my page", () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete
                 && UIManager.GetInstance().NowOpenDialog == null,
                 () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Home));

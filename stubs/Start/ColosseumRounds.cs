@@ -39,7 +39,7 @@ namespace Start
                 GameServer.Apis.HeldColosseumRound = 1;
             }
             ColosseumRound(player, 1, host, false);
-            ColosseumRound(player, 1, !host, false);
+            ColosseumRound(player, 1, !host, false, 2);
             // (both wait, so that they come to the second round's battles together)
             float since = -1f;
             Add(null, () => Time.time - (since < 0f ? since = Time.time : since) >= ROUND_CHANGE_WAIT);
@@ -51,8 +51,9 @@ namespace Start
         /// From my page to the colosseum card, its round, period and the player's place (and the
         /// round's details when asked), its entry and deck, and the run's battles, the player
         /// winning them or not (wins), to the run's end and its reward box, and my page's home.
+        /// The server's client, losing its run, then has the server hold the round heldNext (0: the same).
         /// </summary>
-        private void ColosseumRound(Player player, int stage, bool wins, bool details)
+        private void ColosseumRound(Player player, int stage, bool wins, bool details, int heldNext = 0)
         {
             MyPageItemArena arena = null;
             Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete
@@ -118,11 +119,11 @@ namespace Start
                     + "; " + PrefabBuilder.Get<UILabel>(page, "_colosseumStatusLabel").text));
             ColosseumBattle(this, this, player, () => page, wins, run =>
             {
-                if (Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null && run.Round == ArenaColosseum.eRound.Round1 && !wins)
+                if (Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null && heldNext != 0 && !wins)
                 {
-                    // the server's client ends the first round once both have gone through
-                    GameServer.Apis.HeldColosseumRound = 2;
-                    Console.WriteLine("the server holds the colosseum's second round");
+                    // the server's client ends the round once both have gone through
+                    GameServer.Apis.HeldColosseumRound = heldNext;
+                    Console.WriteLine("the server holds the colosseum's round " + heldNext);
                 }
             });
         }

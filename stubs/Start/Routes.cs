@@ -60,6 +60,9 @@ namespace Start
                 case "colosseum-rounds":
                     route.ColosseumRounds(player);
                     break;
+                case "colosseum-final":
+                    route.ColosseumFinal(player);
+                    break;
                 case "colosseum-kinds":
                     route.ColosseumKinds(player);
                     break;

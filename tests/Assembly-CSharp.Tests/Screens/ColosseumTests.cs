@@ -41,7 +41,9 @@ namespace Wizard.Tests.Screens
                 session.ConnectOk(new ColosseumDetailTask());
                 Assert.Equal((ArenaColosseum.eStageNo)round, colosseum.FocusStageNo);
                 Assert.Equal(new[] { "Colosseum_0079", "B", "A", "B", "A" }, Array.ConvertAll(colosseum.DetailData, d => d.GroupName));
-                Assert.All(colosseum.DetailData, d => Assert.Equal(GameServer.Apis.COLOSSEUM_BATTLE_NUM, d.MaxBattleNum));
+                // (the final's groups have battles of their own)
+                Assert.Equal(new[] { GameServer.Apis.COLOSSEUM_BATTLE_NUM, GameServer.Apis.COLOSSEUM_BATTLE_NUM, GameServer.Apis.COLOSSEUM_BATTLE_NUM,
+                    GameServer.Apis.COLOSSEUM_FINAL_BATTLE_NUM, GameServer.Apis.COLOSSEUM_FINAL_BATTLE_NUM }, Array.ConvertAll(colosseum.DetailData, d => d.MaxBattleNum));
                 Assert.Equal(GameServer.Apis.COLOSSEUM_FINAL_ELIMINATE_COUNT, colosseum.FinalRoundEliminateCount);
             }
         }
