@@ -43,6 +43,9 @@ namespace GameServer
         /// <summary>A take-two colosseum's draft: the classes offered, and the pairs of cards offered next.</summary>
         public List<int> CandidateClassIds { get; set; } = new List<int>();
         public List<List<int>> Candidates { get; set; } = new List<List<int>>();
+        /// <summary>A chaos take-two colosseum's draft: the chaos leaders offered, and the one chosen (0 before one is).</summary>
+        public List<ChaosLeader> CandidateChaos { get; set; } = new List<ChaosLeader>();
+        public int ChaosId { get; set; }
         /// <summary>The decks a hall of fame or windfall colosseum offers the run to choose from.</summary>
         public List<Deck> OfferedDecks { get; set; } = new List<Deck>();
     }
@@ -219,10 +222,10 @@ namespace GameServer
             return Result(OK, user, data);
         }
 
-        /// <summary>Two pairs of cards of the class or neutral, drawn at random.</summary>
-        private List<List<int>> TwoPickCandidates(int classId)
+        /// <summary>Two pairs of cards of the class or neutral (or of the pool given), drawn at random.</summary>
+        private List<List<int>> TwoPickCandidates(int classId, List<int> pool = null)
         {
-            List<int> pool = ClassCardPool(classId);
+            pool = pool ?? ClassCardPool(classId);
             List<List<int>> pairs = new List<List<int>>();
             if (pool.Count == 0)
             {
@@ -411,7 +414,7 @@ namespace GameServer
             if (run.IsJoin && run.DeckNo == 0)
             {
                 data["deck_format"] = HeldColosseumFormat;
-                if (HeldColosseumFormat == COLOSSEUM_FORMAT_TWO_PICK)
+                if (HeldTakeTwo())
                 {
                     data["two_pick_status"] = run.ClassId == 0 ? COLOSSEUM_TWO_PICK_CLASS_SELECT : COLOSSEUM_TWO_PICK_CARD_SELECT;
                 }
@@ -474,6 +477,8 @@ namespace GameServer
                 u.Colosseum.Results = new List<bool>();
                 u.Colosseum.CandidateClassIds = new List<int>();
                 u.Colosseum.Candidates = new List<List<int>>();
+                u.Colosseum.CandidateChaos = new List<ChaosLeader>();
+                u.Colosseum.ChaosId = 0;
             });
             JsonObject data = new JsonObject();
             data["reward_list"] = paid;
@@ -546,6 +551,7 @@ namespace GameServer
             // the reward box's grade by the wins: one grade more a win
             data["box_grade_list"] = new JsonArray(Enumerable.Range(1, ColosseumBattleNum(run) + 1).Select(grade => (JsonNode)grade).ToArray());
             data["colosseum_status"] = ColosseumStatus(user);
+            AddColosseumChaos(data, run);
             return Result(OK, user, data);
         }
 

@@ -6,15 +6,28 @@
 // round held (else the calendar's), whose runs' wins go on to the next round's group.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
 {
+    /// <summary>A chaos leader of a chaos take-two colosseum: its id, class, leader (a character) and the classes its deck's cards come from.</summary>
+    public sealed class ChaosLeader
+    {
+        public int ChaosId { get; set; }
+        public int ClassId { get; set; }
+        public int CharaId { get; set; }
+        public List<int> SourceClassIds { get; set; } = new List<int>();
+    }
+
     public sealed partial class Apis
     {
         // The colosseum's deck formats (the client's ArenaColosseum.API_FORMAT_*: its Format + 1).
         public const int COLOSSEUM_FORMAT_TWO_PICK = 11;
+        public const int COLOSSEUM_FORMAT_TWO_PICK_CHAOS = 12;
+        /// <summary>The classes a chaos leader's cards come from: its own and others drawn.</summary>
+        public const int CHAOS_SOURCE_CLASS_NUM = 2;
         public const int COLOSSEUM_FORMAT_HOF = 32;
         public const int COLOSSEUM_FORMAT_WINDFALL = 34;
         // Where a take-two colosseum's draft stands (the client's ArenaColosseum.eEntryStatus).
@@ -194,10 +207,16 @@ namespace GameServer
             return new Deck { DeckNo = run.DeckNo, ClassId = run.ClassId, Format = HeldColosseumFormat, CardIds = new List<int>(run.CardIds) };
         }
 
+        /// <summary>The colosseum held is of take two (chaos's too), whose deck is drafted.</summary>
+        private static bool HeldTakeTwo()
+        {
+            return HeldColosseumFormat == COLOSSEUM_FORMAT_TWO_PICK || HeldColosseumFormat == COLOSSEUM_FORMAT_TWO_PICK_CHAOS;
+        }
+
         /// <summary>A take-two run entered and its deck not yet drafted.</summary>
         private bool Drafting(ColosseumRun run)
         {
-            return HeldColosseumFormat == COLOSSEUM_FORMAT_TWO_PICK && run.IsJoin && run.DeckNo == 0;
+            return HeldTakeTwo() && run.IsJoin && run.DeckNo == 0;
         }
 
         /// <summary>The three classes offered to the run's draft (drawn once, when it starts).</summary>
@@ -207,6 +226,15 @@ namespace GameServer
             if (!Drafting(run) || run.ClassId != 0)
             {
                 return Result(INVALID_PARAMETER, user, null);
+            }
+            if (HeldColosseumFormat == COLOSSEUM_FORMAT_TWO_PICK_CHAOS)
+            {
+                if (run.CandidateChaos.Count == 0)
+                {
+                    List<ChaosLeader> leaders = ChaosLeaders();
+                    _server.Users.Update(user, u => u.Colosseum.CandidateChaos = leaders);
+                }
+                return Result(OK, user, ColosseumClassInfo(user.Colosseum));
             }
             if (run.CandidateClassIds.Count == 0)
             {
@@ -226,19 +254,30 @@ namespace GameServer
             return Result(OK, user, ColosseumClassInfo(user.Colosseum));
         }
 
-        /// <summary>class_id: one of the classes offered; the first pairs of cards are offered.</summary>
+        /// <summary>
+        /// class_id: one of the classes offered (chaos's: chaos_id, one of the chaos leaders
+        /// offered, whose class it is); the first pairs of cards are offered.
+        /// </summary>
         private JsonObject ColosseumClassChoose(Request request, User user)
         {
             int classId = request.Int("class_id");
             ColosseumRun run = HeldRun(user);
-            if (!Drafting(run) || run.ClassId != 0 || !run.CandidateClassIds.Contains(classId))
+            ChaosLeader leader = null;
+            if (HeldColosseumFormat == COLOSSEUM_FORMAT_TWO_PICK_CHAOS)
+            {
+                int chaosId = request.Int("chaos_id");
+                leader = run.CandidateChaos.FirstOrDefault(l => l.ChaosId == chaosId);
+                classId = leader != null ? leader.ClassId : 0;
+            }
+            if (!Drafting(run) || run.ClassId != 0 || leader == null && !run.CandidateClassIds.Contains(classId))
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
-            List<List<int>> candidates = TwoPickCandidates(classId);
+            List<List<int>> candidates = TwoPickCandidates(classId, leader != null ? ChaosCardPool(leader) : null);
             _server.Users.Update(user, u =>
             {
                 u.Colosseum.ClassId = classId;
+                u.Colosseum.ChaosId = leader != null ? leader.ChaosId : 0;
                 u.Colosseum.Candidates = candidates;
             });
             JsonObject data = new JsonObject();
@@ -276,7 +315,8 @@ namespace GameServer
             }
             List<int> pair = run.Candidates[selected - 1];
             bool complete = run.CardIds.Count + pair.Count >= TWO_PICK_DECK_CARD_NUM;
-            List<List<int>> next = complete ? new List<List<int>>() : TwoPickCandidates(run.ClassId);
+            ChaosLeader chosen = run.CandidateChaos.FirstOrDefault(l => l.ChaosId == run.ChaosId);
+            List<List<int>> next = complete ? new List<List<int>>() : TwoPickCandidates(run.ClassId, chosen != null ? ChaosCardPool(chosen) : null);
             _server.Users.Update(user, u =>
             {
                 u.Colosseum.CardIds.AddRange(pair);
@@ -292,10 +332,30 @@ namespace GameServer
             return Result(OK, user, data);
         }
 
-        /// <summary>The classes offered and the one chosen (0 before one is).</summary>
+        /// <summary>
+        /// The classes offered and the one chosen (0 before one is); chaos's: the chaos leaders
+        /// offered (each one's id, class, leader and source classes) and the one chosen.
+        /// </summary>
         private static JsonObject ColosseumClassInfo(ColosseumRun run)
         {
             JsonObject info = new JsonObject();
+            if (run.CandidateChaos.Count > 0)
+            {
+                for (int i = 0; i < run.CandidateChaos.Count; i++)
+                {
+                    ChaosLeader leader = run.CandidateChaos[i];
+                    string n = (i + 1).ToString();
+                    info["chaos_id_" + n] = leader.ChaosId;
+                    info["class_id_" + n] = leader.ClassId;
+                    info["leader_skin_id_" + n] = leader.CharaId;
+                    info["source_class_ids_" + n] = new JsonArray(leader.SourceClassIds.Select(id => (JsonNode)id).ToArray());
+                }
+                ChaosLeader chosen = run.CandidateChaos.FirstOrDefault(l => l.ChaosId == run.ChaosId);
+                info["selected_chaos_id"] = run.ChaosId;
+                info["selected_leader_skin_id"] = chosen != null ? chosen.CharaId : 0;
+                info["selected_class_id"] = run.ClassId;
+                return info;
+            }
             for (int i = 0; i < TWO_PICK_CLASS_CANDIDATE_NUM; i++)
             {
                 info["class_id_" + (i + 1)] = i < run.CandidateClassIds.Count ? run.CandidateClassIds[i] : 0;
@@ -327,6 +387,65 @@ namespace GameServer
                 rows.Add(pair);
             }
             return rows;
+        }
+
+        /// <summary>
+        /// Three chaos leaders of classes drawn at random: each one's leader the class's own
+        /// character (of the class character master), its cards of its class and of another drawn
+        /// (CHAOS_SOURCE_CLASS_NUM in all), its id the class's and the other's (class * 100 + other).
+        /// </summary>
+        private List<ChaosLeader> ChaosLeaders()
+        {
+            List<int> classes = Enumerable.Range(CLASS_ID_MIN, CLASS_ID_MAX - CLASS_ID_MIN + 1).ToList();
+            List<ChaosLeader> leaders = new List<ChaosLeader>();
+            lock (s_Random)
+            {
+                while (leaders.Count < TWO_PICK_CLASS_CANDIDATE_NUM)
+                {
+                    int classId = classes[s_Random.Next(classes.Count)];
+                    classes.Remove(classId);
+                    List<int> others = Enumerable.Range(CLASS_ID_MIN, CLASS_ID_MAX - CLASS_ID_MIN + 1).Where(c => c != classId).ToList();
+                    List<int> sources = new List<int> { classId };
+                    while (sources.Count < CHAOS_SOURCE_CLASS_NUM)
+                    {
+                        int other = others[s_Random.Next(others.Count)];
+                        others.Remove(other);
+                        sources.Add(other);
+                    }
+                    leaders.Add(new ChaosLeader { ChaosId = classId * 100 + sources[1], ClassId = classId, CharaId = ClassLeader(classId), SourceClassIds = sources });
+                }
+            }
+            return leaders;
+        }
+
+        /// <summary>The class's own character (the class character master's row of the class whose character is its own skin); the class's id when there is none.</summary>
+        private int ClassLeader(int classId)
+        {
+            string[] row = File.ReadAllLines(Path.Combine(_server.DataDir, "patch", "AssetBundles", "master", "chara", "class_chara_master"))
+                .Select(line => line.Split(',')).FirstOrDefault(columns => columns.Length > 2 && columns[1] == classId.ToString() && columns[0] == columns[2]);
+            return row != null ? int.Parse(row[0]) : classId;
+        }
+
+        /// <summary>The card master's cards of the chaos leader's source classes and the neutral ones, by id.</summary>
+        private List<int> ChaosCardPool(ChaosLeader leader)
+        {
+            return CardRows().Values
+                .Where(card => (int)card["clan"] == 0 || leader.SourceClassIds.Contains((int)card["clan"]))
+                .Select(card => (int)card["card_id"])
+                .OrderBy(id => id)
+                .ToList();
+        }
+
+        /// <summary>The run's chaos leader (chaos's take two), as the colosseum's page reads it: its id and its leader.</summary>
+        private static void AddColosseumChaos(JsonObject data, ColosseumRun run)
+        {
+            ChaosLeader chosen = run.CandidateChaos.FirstOrDefault(l => l.ChaosId == run.ChaosId);
+            if (chosen == null)
+            {
+                return;
+            }
+            data["selected_chaos_id"] = chosen.ChaosId;
+            data["leader_skin_id"] = chosen.CharaId;
         }
 
         /// <summary>The card master's cards of the class and the neutral ones, by id.</summary>
