@@ -64,6 +64,8 @@ public static class ArenaPrefabs
 		{
 			classObj.gameObject.AddComponent<BoxCollider>();
 			classObj.gameObject.AddComponent<UIButton>();
+			// a chaos leader's panel: its leader, class, deck name and source classes
+			PrefabBuilder.Fill(classObj.gameObject.AddComponent<Wizard.TwoPickClassSelectCharaPanel>());
 		}
 		// the chosen class's description fades in by a panel of its own
 		classSelect.ChoiceBaseObject.AddComponent<UIPanel>();

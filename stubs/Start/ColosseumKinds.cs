@@ -90,7 +90,7 @@ namespace Start
                 && Shows(colosseum) && !Cute.Toolbox.NetworkManager.isConnect,
                 () => Console.WriteLine("colosseum: " + PrefabBuilder.Get<UILabel>(colosseum, "_formatLabel").text + " (rule " + Wizard.Data.ArenaData.ColosseumData.Rule
                     + ", colosseum " + Wizard.Data.ArenaData.ColosseumData.ColosseumId + ")"));
-            if (format == GameServer.Apis.COLOSSEUM_FORMAT_TWO_PICK)
+            if (format == GameServer.Apis.COLOSSEUM_FORMAT_TWO_PICK || format == GameServer.Apis.COLOSSEUM_FORMAT_TWO_PICK_CHAOS)
             {
                 ColosseumDraft(this, player, () => colosseum, then);
             }
@@ -115,9 +115,16 @@ namespace Start
                 && ClassView(colosseum).ClassObjs[0].GetComponent<UIPanel>().alpha >= 1f,
                 () =>
                 {
-                    Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.CandidateClass offered = Wizard.Data.ArenaData.ColosseumData.TwoPickData.CandidateClass;
-                    Console.WriteLine("take two's classes: " + offered.classId1 + ", " + offered.classId2 + ", " + offered.classId3 + " ("
-                        + string.Join(", ", Array.ConvertAll(ClassView(colosseum).ClassObjs, c => c.labels[0].text)) + "); tap on the first");
+                    if (Wizard.Data.ArenaData.ColosseumData.Rule == ArenaColosseum.eRule.TwoPickChaos)
+                    {
+                        ColosseumChaosOffered(colosseum);
+                    }
+                    else
+                    {
+                        Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.CandidateClass offered = Wizard.Data.ArenaData.ColosseumData.TwoPickData.CandidateClass;
+                        Console.WriteLine("take two's classes: " + offered.classId1 + ", " + offered.classId2 + ", " + offered.classId3 + " ("
+                            + string.Join(", ", Array.ConvertAll(ClassView(colosseum).ClassObjs, c => c.labels[0].text)) + "); tap on the first");
+                    }
                     player.Tap(ClassView(colosseum).ClassObjs[0].transform);
                 });
             route.Add("tap on the class's decide", () => Shows(ClassView(colosseum).ChoiceBaseObject) && !UIManager.GetInstance().IsLocked(),

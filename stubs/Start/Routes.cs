@@ -63,6 +63,9 @@ namespace Start
                 case "colosseum-final":
                     route.ColosseumFinal(player);
                     break;
+                case "colosseum-chaos":
+                    route.ColosseumChaos(player);
+                    break;
                 case "colosseum-kinds":
                     route.ColosseumKinds(player);
                     break;
