@@ -2,8 +2,12 @@
 // the colosseum (three classes offered, one chosen, then pairs of the class's and neutral cards
 // picked until the deck is whole, which is the run's deck), the hall of fame (a deck of each class
 // offered, one registered) and the windfall (a deck of each class dealt anew at random, one
-// registered). The kind is the held colosseum's deck format, a setting of the stand-in; so is the
-// round held (else the calendar's), whose runs' wins go on to the next round's group.
+// registered); take two's chaos (three chaos leaders offered, each with its class, leader and
+// the classes its cards come from, one chosen, then pairs of those classes' and neutral cards).
+// The kind is the held colosseum's deck format, a setting of the stand-in; so is the round held
+// (else the calendar's), whose runs' wins go on to the next round's group, and the second round's
+// to the final, of one free entry, where a run is out at its losses and the champion plays all
+// its battles.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -17,6 +17,9 @@ namespace Start
         /// </summary>
         private const float ROUND_LOSER_WAIT = 15f;
 
+        /// <summary>The seconds the server's client waits on my page after its run before the server holds the next round.</summary>
+        private const float ROUND_END_WAIT = 5f;
+
         /// <summary>The seconds the clients wait on my page before they look at the round the server holds next.</summary>
         private const float ROUND_CHANGE_WAIT = 15f;
 
@@ -117,15 +120,18 @@ namespace Start
                     + "; battles " + Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count + "/" + Wizard.Data.ArenaData.ColosseumData.BattleMax
                     + ", " + Wizard.Data.ArenaData.ColosseumData.ClearWinNum + " wins go through; " + PrefabBuilder.Get<UILabel>(page, "_colosseumInfoLabel").text
                     + "; " + PrefabBuilder.Get<UILabel>(page, "_colosseumStatusLabel").text));
-            ColosseumBattle(this, this, player, () => page, wins, run =>
+            ColosseumBattle(this, this, player, () => page, wins);
+            if (Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null && heldNext != 0 && !wins)
             {
-                if (Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null && heldNext != 0 && !wins)
+                // the server's client ends the round once both have gone through and taken their
+                // boxes (the end of a run tells the round it was of)
+                float home = -1f;
+                Add(null, () => Time.time - (home < 0f ? home = Time.time : home) >= ROUND_END_WAIT, () =>
                 {
-                    // the server's client ends the round once both have gone through
                     GameServer.Apis.HeldColosseumRound = heldNext;
                     Console.WriteLine("the server holds the colosseum's round " + heldNext);
-                }
-            });
+                });
+            }
         }
     }
 }
