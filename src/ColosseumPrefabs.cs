@@ -3,7 +3,7 @@ using Wizard;
 
 /// <summary>
 /// The prefabs a colosseum battle needs, built in code in their plainest working form: the result
-/// screen of a colosseum battle.
+/// screen of a colosseum battle, and the final's deck confirmation.
 /// UIPrefabs registers them.
 /// </summary>
 public static class ColosseumPrefabs
@@ -14,6 +14,20 @@ public static class ColosseumPrefabs
 	public static void Register()
 	{
 		PrefabBuilder.Provide(BattleResultUIController.ColosseumBattleResultObjectPass, BuildColosseumBattleResultUI);
+		PrefabBuilder.Provide("UI/DeckList/DeckDecisionColosseumFinal", BuildDeckDecisionFinal);
+	}
+
+	/// <summary>The final's deck confirmation: its text, and the toggle that publishes the deck, under a widget.</summary>
+	public static GameObject BuildDeckDecisionFinal()
+	{
+		GameObject root = new GameObject("DeckDecisionColosseumFinal");
+		root.AddComponent<UIWidget>();
+		DeckDecisionColosseum decision = root.AddComponent<DeckDecisionColosseum>();
+		Wizard.Dialog.Setting.ItemToggle toggle = PrefabBuilder.Child<Wizard.Dialog.Setting.ItemToggle>(root, "Published");
+		PrefabBuilder.Fill(toggle, 1);
+		PrefabBuilder.Set(decision, "_toggle", toggle);
+		PrefabBuilder.Fill(decision, 1);
+		return root;
 	}
 
 	/// <summary>

@@ -168,7 +168,7 @@ namespace GameServer
         /// <summary>
         /// A later round under way (stage) and the user's entries of an earlier one, no run of them
         /// under way: the user goes on to the round its runs went on to, with its entries (the
-        /// first free) anew, or is out of the colosseum.
+        /// first free) and its record anew, or is out of the colosseum.
         /// </summary>
         private void ColosseumRoundOn(User user, int stage)
         {
@@ -185,6 +185,7 @@ namespace GameServer
                 u.Colosseum.NextRound = 0;
                 u.Colosseum.Entries = 0;
                 u.Colosseum.FreeEntryUsed = false;
+                u.Colosseum.Results = new List<bool>();
             });
         }
 

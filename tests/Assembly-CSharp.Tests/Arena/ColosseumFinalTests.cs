@@ -27,7 +27,7 @@ namespace Wizard.Tests.Arena
                     Wizard.Data.ArenaData = new ArenaData(LitJson.JsonMapper.ToObject(
                         "{\"two_pick\":{\"is_join\":false,\"cost\":150,\"rupy_cost\":150,\"ticket_cost\":1}}"));
                     ArenaColosseum colosseum = Wizard.Data.ArenaData.ColosseumData;
-                    // the second round's group A: the first's and the third's runs went through to the final's, the second's did not
+                    // the second round's group A: the first's and the third's runs went through (all won) to the final's, the second's did not
                     foreach (GameServer.User user in new[] { first, second, third })
                     {
                         session.SignInAs(user);
@@ -36,6 +36,7 @@ namespace Wizard.Tests.Arena
                         {
                             u.Colosseum.Round = GameServer.Apis.COLOSSEUM_ROUND_SECOND_A;
                             u.Colosseum.NextRound = user == second ? 0 : GameServer.Apis.COLOSSEUM_ROUND_FINAL_A;
+                            u.Colosseum.Results = Enumerable.Repeat(user != second, GameServer.Apis.COLOSSEUM_BREAKTHROUGH_NUM).ToList();
                         });
                     }
 
@@ -58,6 +59,7 @@ namespace Wizard.Tests.Arena
                         Assert.True(colosseum.IsFreeEntry);
                         Assert.Equal(GameServer.Apis.COLOSSEUM_FINAL_ENTRY_NUM, colosseum.RetryRemainingNum);
                         Assert.False(colosseum.IsFinalRoundTry);
+                        Assert.False(colosseum.IsClear);
                         var entry = new ColosseumEntryTask();
                         entry.SetParameter(ArenaData.eARENA_PAY.Free);
                         session.ConnectOk(entry);
