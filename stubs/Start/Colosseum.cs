@@ -142,12 +142,14 @@ namespace Start
             }
             if (Wizard.Data.ArenaData.ColosseumData.IsFinalRound())
             {
-                // the final's box: its rewards (their dialog closed) and straight to my page
-                route.Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete,
+                // the final's box: its rewards (their dialog closed as the start closes it), then straight to my page
+                route.Add(null, () => !PrefabBuilder.Get<NguiObjs>(colosseum, "BattleBtnObj").buttons[0].isEnabled && !Cute.Toolbox.NetworkManager.isConnect
+                    && Wizard.Data.ArenaData.ColosseumData.RewardList.Count > 0,
                     () => Console.WriteLine("colosseum's final: the reward box of " + Wizard.Data.ArenaData.ColosseumData.WinBattleNum + " wins, "
                         + (Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count - Wizard.Data.ArenaData.ColosseumData.WinBattleNum) + " losses: "
                         + string.Join(", ", Wizard.Data.ArenaData.ColosseumData.RewardList.ConvertAll(r => r.reward_type + "x" + r.reward_count)) + "; rupies " + PlayerStaticData.UserRupyCount
                         + (Wizard.Data.ArenaData.ColosseumData.IsClear ? "; the champion of " + Wizard.Data.ArenaData.ColosseumData.Name : "; out of the final")));
+                route.Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete);
             }
             else
             {
