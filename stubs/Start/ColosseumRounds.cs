@@ -17,6 +17,9 @@ namespace Start
         /// </summary>
         private const float ROUND_LOSER_WAIT = 15f;
 
+        /// <summary>The seconds the server's client waits on my page after its run before the server holds the next round.</summary>
+        private const float ROUND_END_WAIT = 5f;
+
         /// <summary>The seconds the clients wait on my page before they look at the round the server holds next.</summary>
         private const float ROUND_CHANGE_WAIT = 15f;
 
@@ -39,7 +42,7 @@ namespace Start
                 GameServer.Apis.HeldColosseumRound = 1;
             }
             ColosseumRound(player, 1, host, false);
-            ColosseumRound(player, 1, !host, false);
+            ColosseumRound(player, 1, !host, false, 2);
             // (both wait, so that they come to the second round's battles together)
             float since = -1f;
             Add(null, () => Time.time - (since < 0f ? since = Time.time : since) >= ROUND_CHANGE_WAIT);
@@ -51,8 +54,9 @@ namespace Start
         /// From my page to the colosseum card, its round, period and the player's place (and the
         /// round's details when asked), its entry and deck, and the run's battles, the player
         /// winning them or not (wins), to the run's end and its reward box, and my page's home.
+        /// The server's client, losing its run, then has the server hold the round heldNext (0: the same).
         /// </summary>
-        private void ColosseumRound(Player player, int stage, bool wins, bool details)
+        private void ColosseumRound(Player player, int stage, bool wins, bool details, int heldNext = 0)
         {
             MyPageItemArena arena = null;
             Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete
@@ -116,15 +120,18 @@ namespace Start
                     + "; battles " + Wizard.Data.ArenaData.ColosseumData.BattleResultList.Count + "/" + Wizard.Data.ArenaData.ColosseumData.BattleMax
                     + ", " + Wizard.Data.ArenaData.ColosseumData.ClearWinNum + " wins go through; " + PrefabBuilder.Get<UILabel>(page, "_colosseumInfoLabel").text
                     + "; " + PrefabBuilder.Get<UILabel>(page, "_colosseumStatusLabel").text));
-            ColosseumBattle(this, this, player, () => page, wins, run =>
+            ColosseumBattle(this, this, player, () => page, wins);
+            if (Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null && heldNext != 0 && !wins)
             {
-                if (Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null && run.Round == ArenaColosseum.eRound.Round1 && !wins)
+                // the server's client ends the round once both have gone through and taken their
+                // boxes (the end of a run tells the round it was of)
+                float home = -1f;
+                Add(null, () => Time.time - (home < 0f ? home = Time.time : home) >= ROUND_END_WAIT, () =>
                 {
-                    // the server's client ends the first round once both have gone through
-                    GameServer.Apis.HeldColosseumRound = 2;
-                    Console.WriteLine("the server holds the colosseum's second round");
-                }
-            });
+                    GameServer.Apis.HeldColosseumRound = heldNext;
+                    Console.WriteLine("the server holds the colosseum's round " + heldNext);
+                });
+            }
         }
     }
 }

@@ -60,6 +60,12 @@ namespace Start
                 case "colosseum-rounds":
                     route.ColosseumRounds(player);
                     break;
+                case "colosseum-final":
+                    route.ColosseumFinal(player);
+                    break;
+                case "colosseum-chaos":
+                    route.ColosseumChaos(player);
+                    break;
                 case "colosseum-kinds":
                     route.ColosseumKinds(player);
                     break;
