@@ -624,7 +624,7 @@ namespace Wizard
 			ArenaColosseum colosseum = Data.ArenaData.ColosseumData;
 
 			//クラス候補
-			if (data.Keys.Contains("class_id_1") && !data.Keys.Contains("chaos_id_1") )
+			if (data.Keys.Contains("class_id_1") )
 			{
 				colosseum.TwoPickData.CandidateClass.classId1 = data["class_id_1"].ToInt();
 				colosseum.TwoPickData.CandidateClass.classId2 = data["class_id_2"].ToInt();

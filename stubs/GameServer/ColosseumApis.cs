@@ -351,7 +351,7 @@ namespace GameServer
                     ChaosLeader leader = run.CandidateChaos[i];
                     string n = (i + 1).ToString();
                     info["chaos_id_" + n] = leader.ChaosId;
-                    info["class_id_" + n] = leader.ClassId;
+                    info["chaos_class_id_" + n] = leader.ClassId;
                     info["leader_skin_id_" + n] = leader.CharaId;
                     info["source_class_ids_" + n] = new JsonArray(leader.SourceClassIds.Select(id => (JsonNode)id).ToArray());
                 }

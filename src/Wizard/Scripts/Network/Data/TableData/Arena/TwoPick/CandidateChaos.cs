@@ -47,7 +47,7 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
         }
 
         /// <summary>
-        /// From chaos_id_N, class_id_N, leader_skin_id_N and source_class_ids_N (N = 1..3) and
+        /// From chaos_id_N, chaos_class_id_N, leader_skin_id_N and source_class_ids_N (N = 1..3) and
         /// the optional choice (selected_chaos_id, selected_leader_skin_id).
         /// </summary>
         public CandidateChaos(JsonData data)
@@ -58,7 +58,7 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
                 string n = (i + 1).ToString();
                 ChaosCharaData chara = new ChaosCharaData();
                 chara.ChaosId = data["chaos_id_" + n].ToInt();
-                chara.ClassId = data.Keys.Contains("class_id_" + n) ? data["class_id_" + n].ToInt() : 0;
+                chara.ClassId = data.Keys.Contains("chaos_class_id_" + n) ? data["chaos_class_id_" + n].ToInt() : 0;
                 chara.CharaId = data.Keys.Contains("leader_skin_id_" + n) ? data["leader_skin_id_" + n].ToInt() : 0;
                 if (data.Keys.Contains("source_class_ids_" + n))
                 {
