@@ -343,24 +343,11 @@ namespace GameServer
         /// </summary>
         private static JsonObject ColosseumClassInfo(ColosseumRun run)
         {
-            JsonObject info = new JsonObject();
             if (run.CandidateChaos.Count > 0)
             {
-                for (int i = 0; i < run.CandidateChaos.Count; i++)
-                {
-                    ChaosLeader leader = run.CandidateChaos[i];
-                    string n = (i + 1).ToString();
-                    info["chaos_id_" + n] = leader.ChaosId;
-                    info["chaos_class_id_" + n] = leader.ClassId;
-                    info["leader_skin_id_" + n] = leader.CharaId;
-                    info["source_class_ids_" + n] = new JsonArray(leader.SourceClassIds.Select(id => (JsonNode)id).ToArray());
-                }
-                ChaosLeader chosen = run.CandidateChaos.FirstOrDefault(l => l.ChaosId == run.ChaosId);
-                info["selected_chaos_id"] = run.ChaosId;
-                info["selected_leader_skin_id"] = chosen != null ? chosen.CharaId : 0;
-                info["selected_class_id"] = run.ClassId;
-                return info;
+                return ChaosClassInfo(run.CandidateChaos, run.ChaosId, run.ClassId);
             }
+            JsonObject info = new JsonObject();
             for (int i = 0; i < TWO_PICK_CLASS_CANDIDATE_NUM; i++)
             {
                 info["class_id_" + (i + 1)] = i < run.CandidateClassIds.Count ? run.CandidateClassIds[i] : 0;
@@ -392,6 +379,26 @@ namespace GameServer
                 rows.Add(pair);
             }
             return rows;
+        }
+
+        /// <summary>The chaos leaders offered (each one's id, class, leader and source classes) and the one chosen (0 before one is), as the client's CandidateChaos reads them.</summary>
+        private static JsonObject ChaosClassInfo(List<ChaosLeader> leaders, int chaosId, int classId)
+        {
+            JsonObject info = new JsonObject();
+            for (int i = 0; i < leaders.Count; i++)
+            {
+                ChaosLeader leader = leaders[i];
+                string n = (i + 1).ToString();
+                info["chaos_id_" + n] = leader.ChaosId;
+                info["chaos_class_id_" + n] = leader.ClassId;
+                info["leader_skin_id_" + n] = leader.CharaId;
+                info["source_class_ids_" + n] = new JsonArray(leader.SourceClassIds.Select(id => (JsonNode)id).ToArray());
+            }
+            ChaosLeader chosen = leaders.FirstOrDefault(l => l.ChaosId == chaosId);
+            info["selected_chaos_id"] = chaosId;
+            info["selected_leader_skin_id"] = chosen != null ? chosen.CharaId : 0;
+            info["selected_class_id"] = classId;
+            return info;
         }
 
         /// <summary>

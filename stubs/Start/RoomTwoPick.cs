@@ -21,20 +21,21 @@ namespace Start
         /// ready button, the room's battle is played to its result and leads back to the room.
         /// Then the guest leaves, the owner is told and leaves too; both back to my page.
         /// </summary>
-        private void RoomTwoPick(Player player)
+        private void RoomTwoPick(Player player, TwoPickFormat format = TwoPickFormat.Normal, Action drafted = null)
         {
             // ROOM_ID: the room the second client enters (the first client prints it)
             string roomId = Environment.GetEnvironmentVariable("ROOM_ID");
             bool owner = string.IsNullOrEmpty(roomId);
             if (owner)
             {
-                RoomCreateTwoPick(player);
+                RoomCreateTwoPick(player, format);
             }
             else
             {
                 RoomJoin(player, roomId);
             }
             RoomTwoPickDraft(player);
+            drafted?.Invoke();
             RoomReady(player);
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle,
                 () => Console.WriteLine("the battle's deck: class " + GameMgr.GetIns().GetDataMgr()._roomTwoPickDeckData.GetDeckClassID() + ", "
@@ -49,7 +50,7 @@ namespace Start
         }
 
         /// <summary>The battle page's room creation of take two: its create button, the take-two battle, the rule dialog's create; the room shown with its id.</summary>
-        private void RoomCreateTwoPick(Player player)
+        private void RoomCreateTwoPick(Player player, TwoPickFormat format = TwoPickFormat.Normal)
         {
             MyPageItemBattle page = null;
             Add("tap on the room match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null && IsAt(UIManager.ViewScene.MyPage)
@@ -59,6 +60,10 @@ namespace Start
                 () => player.Tap(page, "_roomCreateButton"));
             Add("tap on the room's take-two battle", () => Shows(PrefabBuilder.Get<UIButton>(page, "_roomCreate2PickBattleButton")),
                 () => player.Tap(page, "_roomCreate2PickBattleButton"));
+            if (format == TwoPickFormat.Chaos)
+            {
+                RoomRulesChaos(player);
+            }
             RoomRuleSelectDialog rules = null;
             Add("the room's rules: create", () => (rules = RoomRulesDialog()) != null,
                 () =>

@@ -127,6 +127,7 @@ namespace Start
                     route.RoomRules(player);
                     break;
                 case "room-twopick": route.RoomTwoPick(player); break;
+                case "room-twopick-chaos": route.RoomTwoPickChaos(player); break;
                 case "offline-tournament": route.OfflineTournament(player); break;
                 case "offline-tournament-rounds": route.OfflineTournamentRounds(player); break;
                 case "offline-tournament-watch": route.OfflineTournamentWatch(player); break;

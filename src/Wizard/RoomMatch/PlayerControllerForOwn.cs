@@ -1024,7 +1024,6 @@ namespace Wizard.RoomMatch
             
             Target.SelectedClassId = inClassId;
             Dictionary<string, object> arg = new Dictionary<string, object>();
-            int charaId = GameMgr.GetIns().GetDataMgr().GetCharaPrmByClassId(Target.SelectedClassId, true).chara_id;
             if (this._roomConnectController.IsChaosFormat)
             {
                 var chaosData = Data.RoomTwoPickInfo.CandidateChaos;
@@ -1040,7 +1039,7 @@ namespace Wizard.RoomMatch
                 arg.Add("class_info", new Dictionary<string, object>()
                 {
                     {"selected_class_id", Target.SelectedClassId},
-                    {"selected_chara_id", charaId}
+                    {"selected_chara_id", GameMgr.GetIns().GetDataMgr().GetCharaPrmByClassId(Target.SelectedClassId, true).chara_id}
                 });
             }
             arg.Add("deck_info", new Dictionary<string, object>(){{"selected_card_ids", Target.SelectedCardIds}});
