@@ -332,6 +332,7 @@ public static class OfflineTournamentPrefabs
 		watch.BtnSchedule = PrefabBuilder.Button(root, "BtnSchedule").gameObject;
 		watch.Item = Load<OCFastCompetitionWatchItem>("OCFastCompetitionWatchItem");
 		watch.PrefabDetail = Load<OCFastCompetitionWatchPopup>("OCFastCompetitionWatchPopup");
+		OcSchedulePrefabs.FillSchedule(watch);
 		PrefabBuilder.Fill(watch, 2);
 		return root;
 	}

@@ -34,6 +34,7 @@ public static class UIPrefabs
 		ReplayPrefabs.Register();
 		OfflineTournamentPrefabs.Register();
 		OcWatchPrefabs.Register();
+		OcSchedulePrefabs.Register();
 		GatheringPrefabs.Register();
 		ActivityPrefabs.Register();
 		MyScreensPrefabs.Register();

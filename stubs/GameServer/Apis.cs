@@ -48,9 +48,10 @@ namespace GameServer
         // The channel's optional functions (the client's OpenFlagType, one bit each): here the
         // crystal shop (RECHARGE_FLAG, bit 3), the customer service page (GAME_WIZARD_FLAG, bit 11),
         // the offline fast tournaments (OC_FLAG, bit 24), the exchanges of the shop (EXCHANGE_FLAG, bit 25),
-        // the login on PC (PC_PLATFORM_LOGIN_FLAG, bit 34), the anti-addiction checks (ANTI_ADDICTION_FLAG,
-        // bit 43) and my page's customization (CUSTOMIZE_MAIN_FLAG, bit 47).
-        public const long CHANNEL_SWITCH = 1L << 3 | 1L << 11 | 1L << 24 | 1L << 25 | 1L << 34 | 1L << 43 | 1L << 47;
+        // the login on PC (PC_PLATFORM_LOGIN_FLAG, bit 34), the offline tournaments' schedule
+        // (COMPETITION_SCHEDULE_FLAG, bit 41), the anti-addiction checks (ANTI_ADDICTION_FLAG, bit 43)
+        // and my page's customization (CUSTOMIZE_MAIN_FLAG, bit 47).
+        public const long CHANNEL_SWITCH = 1L << 3 | 1L << 11 | 1L << 24 | 1L << 25 | 1L << 34 | 1L << 41 | 1L << 43 | 1L << 47;
 
         // The id of this game server (a number, as the client reads it).
         public const string GAME_ID = "1";
@@ -127,6 +128,7 @@ namespace GameServer
             Finishes.AddApis(_sessionApis);
             AddOfflineTournamentApis();
             AddOcWatchApis();
+            AddOcScheduleApis();
             AddPhoneBindApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {

@@ -130,6 +130,7 @@ namespace Start
                 case "offline-tournament": route.OfflineTournament(player); break;
                 case "offline-tournament-rounds": route.OfflineTournamentRounds(player); break;
                 case "offline-tournament-watch": route.OfflineTournamentWatch(player); break;
+                case "offline-tournament-schedule": route.OfflineTournamentSchedule(player); break;
                 case "gathering": route.Gathering(player); break;
                 case "gathering-battle": route.Gathering(player, true); break;
                 case "gathering-tournament": route.GatheringTournamentRun(player); break;
