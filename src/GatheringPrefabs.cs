@@ -65,6 +65,8 @@ public static class GatheringPrefabs
 		GatheringJoiningInfo joiningInfo = info.GetComponent<GatheringJoiningInfo>();
 		Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(joiningInfo, "_gatheringSettingDialogPrefab"));
 		PrefabBuilder.Set(joiningInfo, "_gatheringSettingDialogPrefab", Part<GatheringSettingDialog>("GatheringSettingDialog", 2));
+		Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(joiningInfo, "_editBoardInputDialogPrefab"));
+		PrefabBuilder.Set(joiningInfo, "_editBoardInputDialogPrefab", Part<GuildInputDescriptionDialog>("GuildInputDescriptionDialog", 2));
 		PrefabBuilder.Set(joining, "_infoPrefab", info);
 		PrefabBuilder.Set(joining, "_memberListPrefab", BuildMemberList());
 		PrefabBuilder.Set(joining, "_rankingPrefab", BuildRanking());
@@ -131,6 +133,8 @@ public static class GatheringPrefabs
 		GameObject plate = PrefabBuilder.Child(wrap.gameObject, "GatheringMemberPlate");
 		PrefabBuilder.Fill(plate.AddComponent<GatheringMemberPlate>(), 1);
 		PrefabBuilder.Set(list, "_plateOriginal", plate);
+		Object.DestroyImmediate(PrefabBuilder.Get<GameObject>(root.GetComponent<GatheringMemberList>(), "_kickConfirmPrefab"));
+		PrefabBuilder.Set(root.GetComponent<GatheringMemberList>(), "_kickConfirmPrefab", Part<GatheringKickConfirm>("GatheringKickConfirm", 2));
 		return root;
 	}
 

@@ -256,7 +256,8 @@ namespace GameServer
             {
                 GatheringState gathering = _gatherings.FirstOrDefault(g => g.Id == id);
                 // a tournament's bracket is drawn when its battles begin: none enters after that
-                if (gathering == null || GatheringOf(user) != null || gathering.Members.Count >= gathering.MemberLimit || gathering.Matches != null
+                // a player its owner removed for good enters it no more
+                if (gathering == null || GatheringOf(user) != null || gathering.Members.Count >= gathering.MemberLimit || gathering.Matches != null || IsGatheringRestricted(gathering, user)
                     || gathering.IsDeckEntry && !(request.Params["deck_list"] is JsonObject decks && decks.Count > 0))
                 {
                     return Result(INVALID_PARAMETER, user, null);
