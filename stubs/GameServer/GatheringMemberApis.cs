@@ -1,7 +1,7 @@
 // Stand-in for the game server's keeping of a gathering's members by its owner: a member removed
 // (told so by the result code 5304 on its next gathering call; kept out for good when the owner
 // asked so) and the gathering's description the owner writes; and a member's entry decks, kept by
-// the gathering as entered, confirmed and renamed (or given another sleeve or leader skin) there.
+// the gathering as entered and confirmed there.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -29,9 +29,6 @@ namespace GameServer
             _sessionApis["gathering/kick_member"] = KickGatheringMember;
             _sessionApis["gathering/update_description"] = UpdateGatheringDescription;
             _sessionApis["gathering/confirm_deck_list"] = ConfirmGatheringDecks;
-            _sessionApis["gathering/update_deck_name"] = (request, user) => UpdateGatheringDeck(request, user, "deck_name", request.Text("deck_name"));
-            _sessionApis["gathering/update_deck_sleeve"] = (request, user) => UpdateGatheringDeck(request, user, "sleeve_id", long.Parse("0" + request.Text("sleeve_id")));
-            _sessionApis["gathering/update_deck_leader_skin"] = (request, user) => UpdateGatheringDeck(request, user, "leader_skin_id", request.Int("leader_skin_id"));
             // the decks a gathering is made or entered with, kept once the user is in it
             foreach (string name in new[] { "gathering/create", "gathering/join" })
             {
@@ -156,22 +153,6 @@ namespace GameServer
                 decks = gathering.IsDeckEntry ? new JsonArray(EntryDecksOf(gathering, user).Select(d => d.DeepClone()).ToArray()) : DeckRows(user, format);
             }
             return Result(OK, user, new JsonObject { ["deck_format"] = format, ["deck_list"] = decks });
-        }
-
-        /// <summary>gathering/update_deck_name, _sleeve, _leader_skin: deck_no and the value, set on the deck the user entered its gathering with.</summary>
-        private JsonObject UpdateGatheringDeck(Request request, User user, string key, JsonNode value)
-        {
-            GatheringState gathering = GatheringOf(user);
-            lock (_gatherings)
-            {
-                JsonObject deck = gathering != null ? EntryDecksOf(gathering, user).FirstOrDefault(d => (int)d["deck_no"] == request.Int("deck_no")) : null;
-                if (deck == null)
-                {
-                    return Result(INVALID_PARAMETER, user, null);
-                }
-                deck[key] = value;
-            }
-            return Result(OK, user, null);
         }
     }
 }

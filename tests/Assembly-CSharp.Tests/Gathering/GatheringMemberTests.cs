@@ -10,7 +10,7 @@ namespace Wizard.Tests.Gathering
     /// <summary>
     /// A gathering kept by its owner, through the game's own tasks against the game server
     /// stand-in: its description written by the owner and read by a member, a member removed
-    /// (told so once and kept out), and a member's entry decks confirmed and renamed.
+    /// (told so once and kept out), and a member's entry decks confirmed.
     /// </summary>
     public sealed class GatheringMemberTests : IDisposable
     {
@@ -109,20 +109,14 @@ namespace Wizard.Tests.Gathering
         }
 
         [Fact]
-        public void TheDeckAMemberEnteredWithIsConfirmedUnderItsNameAndRenamedThere()
+        public void TheDeckAMemberEnteredWithIsConfirmedUnderItsName()
         {
             MakeAndEnter(true, "Entry deck");
             GatheringConfirmDeckListTask confirm = new GatheringConfirmDeckListTask();
             _session.ConnectOk(confirm);
             DeckData entered = Assert.Single(confirm.DisplayDeckListParamData.DeckList.Values.SelectMany(groups => groups).SelectMany(decks => decks));
             Assert.Equal("Entry deck", entered.GetDeckName());
-
-            GatheringUpdateDeckName rename = new GatheringUpdateDeckName();
-            rename.SetParameter(1, "Renamed");
-            _session.ConnectOk(rename);
-            _session.ConnectOk(confirm);
-            Assert.Equal("Renamed", Assert.Single(confirm.DisplayDeckListParamData.DeckList.Values.SelectMany(groups => groups).SelectMany(decks => decks)).GetDeckName());
-            // the player's own deck keeps its name
+            // the name it was entered under, not its own deck's
             Assert.Equal("Mine", _member.Decks[0].Name);
         }
     }
