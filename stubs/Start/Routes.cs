@@ -131,6 +131,7 @@ namespace Start
                 case "offline-tournament": route.OfflineTournament(player); break;
                 case "offline-tournament-rounds": route.OfflineTournamentRounds(player); break;
                 case "offline-tournament-watch": route.OfflineTournamentWatch(player); break;
+                case "offline-tournament-schedule": route.OfflineTournamentSchedule(player); break;
                 case "gathering": route.Gathering(player); break;
                 case "gathering-battle": route.Gathering(player, true); break;
                 case "gathering-tournament": route.GatheringTournamentRun(player); break;
@@ -138,6 +139,7 @@ namespace Start
                 case "gathering-double": route.GatheringDoubleRun(player); break;
                 case "gathering-tournament-watch": route.GatheringTournamentWatchRun(player); break;
                 case "gathering-double-four": route.GatheringDoubleFourRun(player); break;
+                case "gathering-manage": route.GatheringManageRun(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "room-rematch": route.RoomRematchWay(player); break;
                 case "room-disconnect": route.RoomDisconnect(player); break;
