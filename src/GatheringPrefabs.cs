@@ -50,7 +50,7 @@ public static class GatheringPrefabs
 		PrefabBuilder.Set(entry, "_idInputPrefab", input);
 		GameObject confirm = Part<GatheringEntryConfirm>("GatheringEntryConfirm", 2);
 		PrefabBuilder.Set(entry, "_entryConfirmPrefab", confirm);
-		PrefabBuilder.Set(entry, "_receiveInviteListPrefab", Part<GatheringReceiveInviteList>("GatheringReceiveInviteList"));
+		PrefabBuilder.Set(entry, "_receiveInviteListPrefab", GatheringInvitePrefabs.BuildReceiveInviteList());
 		PrefabBuilder.Fill(entry, 1, ENTRY_TAB_COUNT);
 		return entry;
 	}
@@ -68,7 +68,7 @@ public static class GatheringPrefabs
 		PrefabBuilder.Set(joining, "_infoPrefab", info);
 		PrefabBuilder.Set(joining, "_memberListPrefab", BuildMemberList());
 		PrefabBuilder.Set(joining, "_rankingPrefab", BuildRanking());
-		PrefabBuilder.Set(joining, "_invitePrefab", Part<GatheringInvite>("GatheringInvite", 2));
+		PrefabBuilder.Set(joining, "_invitePrefab", GatheringInvitePrefabs.BuildInvite());
 		PrefabBuilder.Set(joining, "_tournamentPrefab", BuildTournament());
 		return joining;
 	}

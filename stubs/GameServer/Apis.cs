@@ -122,6 +122,7 @@ namespace GameServer
             AddMyScreensApis();
             AddGatheringApis();
             AddGatheringWatchApis();
+            AddGatheringInviteApis();
             Missions.AddApis(_sessionApis);
             Friends.AddApis(_sessionApis);
             Finishes.AddApis(_sessionApis);

@@ -202,7 +202,7 @@ namespace GameServer
         private JsonObject GatheringMyPageInfo(User user)
         {
             GatheringState gathering = GatheringOf(user);
-            JsonObject info = new JsonObject { ["is_entry"] = gathering != null ? 1 : 0, ["has_invite"] = 0 };
+            JsonObject info = new JsonObject { ["is_entry"] = gathering != null ? 1 : 0, ["has_invite"] = HasGatheringInvite(user) ? 1 : 0 };
             if (gathering != null)
             {
                 info["is_deck_entry"] = gathering.IsDeckEntry ? 1 : 0;
@@ -224,14 +224,14 @@ namespace GameServer
         private JsonObject GatheringSelfInfo(Request request, User user)
         {
             GatheringState gathering = GatheringOf(user);
-            JsonObject data = new JsonObject { ["has_invite"] = 0 };
+            JsonObject data = new JsonObject { ["has_invite"] = HasGatheringInvite(user) ? 1 : 0 };
             if (gathering != null)
             {
                 lock (_gatherings)
                 {
                     data = GatheringDetail(gathering, user);
                 }
-                data["has_invite"] = 0;
+                data["has_invite"] = HasGatheringInvite(user) ? 1 : 0;
                 data["usable_stamp_list"] = new JsonArray();
             }
             return Result(OK, user, data);
