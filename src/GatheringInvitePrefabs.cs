@@ -67,6 +67,8 @@ public static class GatheringInvitePrefabs
 		UserListViewPlate user = plate.AddComponent<UserListViewPlate>();
 		PrefabBuilder.Fill(user, 1);
 		customize(user);
+		// the original is copied into the plates the list shows, itself hidden
+		plate.SetActive(false);
 		PrefabBuilder.Set(list, "_plateOriginal", plate);
 	}
 

@@ -137,6 +137,7 @@ namespace Start
                 case "gathering-double": route.GatheringDoubleRun(player); break;
                 case "gathering-tournament-watch": route.GatheringTournamentWatchRun(player); break;
                 case "gathering-double-four": route.GatheringDoubleFourRun(player); break;
+                case "gathering-invite": route.GatheringInviteRun(player); break;
                 case "room-ban": route.RoomBan(player); break;
                 case "room-rematch": route.RoomRematchWay(player); break;
                 case "room-disconnect": route.RoomDisconnect(player); break;
