@@ -56,6 +56,8 @@ public static class GatheringInvitePrefabs
 		scrollView.gameObject.AddComponent<UIPanel>();
 		UIWrapContent wrap = PrefabBuilder.Get<UIWrapContent>(list, "_wrapContent");
 		wrap.transform.parent = scrollView.transform;
+		// the plates it lines up are the copies shown, not their hidden original
+		wrap.hideInactive = true;
 		WrapContentsScrollBarSize size = PrefabBuilder.Get<WrapContentsScrollBarSize>(list, "_scrollBarSize");
 		if (size.wrapContent != null)
 		{

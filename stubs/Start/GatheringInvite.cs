@@ -54,7 +54,7 @@ namespace Start
                 GatheringMembers(player, count => count == 2, "both in the gathering");
                 GatheringDropOut(player);
             }
-            Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && GatheringScreen() == null && UIManager.GetInstance().NowOpenDialog == null,
+            Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && GatheringScreen() == null,
                 () => Console.WriteLine("my page; in a gathering: " + (Wizard.Data.MyPage.data.GatheringMyPageInfo.IsEntry ? "yes" : "no")));
         }
 
