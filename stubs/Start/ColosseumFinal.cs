@@ -44,16 +44,9 @@ namespace Start
         /// <summary>From my page to the colosseum card after the final: the player's place in it (the champion, or its entry made), its entry closed.</summary>
         private void ColosseumAfterFinal(Player player)
         {
-            MyPageItemArena arena = null;
-            Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete
-                && UIManager.GetInstance().NowOpenDialog == null,
-                () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Arena));
-            Add("tap on the colosseum card", () => IsAt(UIManager.ViewScene.MyPage) && (arena = ArenaPage()) != null
-                && Shows(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel"))
-                && !PrefabBuilder.Get<MyPageCardPanelAnimation>(arena, "_cardMove").IsCardMoving,
-                () => player.Tap(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel").transform));
+            Func<MyPageItemArena> arena = ColosseumCard(player);
             ColosseumEntry entry = null;
-            Add("the colosseum shows", () => (entry = PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").GetComponent<ColosseumEntry>()) != null
+            Add("the colosseum shows", () => (entry = PrefabBuilder.Get<GameObject>(arena(), "_colosseumEntryRoot").GetComponent<ColosseumEntry>()) != null
                 && Shows(entry) && !Cute.Toolbox.NetworkManager.isConnect,
                 () =>
                 {

@@ -50,13 +50,8 @@ namespace Start
             OtherClientsEnd();
         }
 
-        /// <summary>
-        /// From my page to the colosseum card, its round, period and the player's place (and the
-        /// round's details when asked), its entry and deck, and the run's battles, the player
-        /// winning them or not (wins), to the run's end and its reward box, and my page's home.
-        /// The server's client, losing its run, then has the server hold the round heldNext (0: the same).
-        /// </summary>
-        private void ColosseumRound(Player player, int stage, bool wins, bool details, int heldNext = 0)
+        /// <summary>From my page, the arena page's colosseum card tapped; the arena page it was found on.</summary>
+        private Func<MyPageItemArena> ColosseumCard(Player player)
         {
             MyPageItemArena arena = null;
             Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance != null && MyPageMenu.Instance.IsSetupComplete
@@ -66,8 +61,20 @@ namespace Start
                 && Shows(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel"))
                 && !PrefabBuilder.Get<MyPageCardPanelAnimation>(arena, "_cardMove").IsCardMoving,
                 () => player.Tap(PrefabBuilder.Get<MyPageCardPanel>(arena, "_colosseumCardPanel").transform));
+            return () => arena;
+        }
+
+        /// <summary>
+        /// From my page to the colosseum card, its round, period and the player's place (and the
+        /// round's details when asked), its entry and deck, and the run's battles, the player
+        /// winning them or not (wins), to the run's end and its reward box, and my page's home.
+        /// The server's client, losing its run, then has the server hold the round heldNext (0: the same).
+        /// </summary>
+        private void ColosseumRound(Player player, int stage, bool wins, bool details, int heldNext = 0)
+        {
+            Func<MyPageItemArena> arena = ColosseumCard(player);
             ColosseumEntry entry = null;
-            Add("the colosseum shows", () => (entry = PrefabBuilder.Get<GameObject>(arena, "_colosseumEntryRoot").GetComponent<ColosseumEntry>()) != null
+            Add("the colosseum shows", () => (entry = PrefabBuilder.Get<GameObject>(arena(), "_colosseumEntryRoot").GetComponent<ColosseumEntry>()) != null
                 && Shows(entry) && !Cute.Toolbox.NetworkManager.isConnect,
                 () =>
                 {

@@ -137,16 +137,13 @@ namespace Start
         }
 
         /// <summary>
-        /// The gathering's battles began: the chat's notice of it closed (back to my page), the
-        /// arena page's button to the gathering joined tapped until the gathering shows again, in
-        /// its battles.
+        /// My page's arena page opens on the menu of the gathering joined (else its convention card
+        /// and gathering button lead there): its button to the gathering, tapped every few seconds
+        /// until the gathering shows.
         /// </summary>
-        private void GatheringBattlesBegan(Player player)
+        private void TapToGathering(Player player)
         {
-            AnswerGatheringDialog(player, "the gathering's battles began: close", "ButtonBase/Button1");
             MyPageItemArena arena = null;
-            // my page's arena page opens on the menu of the gathering joined (else its convention
-            // card and gathering button lead there); its button to the gathering, tapped every few seconds until it shows
             float tappedAt = -GATHERING_LOOK;
             Add("tap on the arena page's button to the gathering", () =>
             {
@@ -173,6 +170,17 @@ namespace Start
                 }
                 return false;
             });
+        }
+
+        /// <summary>
+        /// The gathering's battles began: the chat's notice of it closed (back to my page), the
+        /// arena page's button to the gathering joined tapped until the gathering shows again, in
+        /// its battles.
+        /// </summary>
+        private void GatheringBattlesBegan(Player player)
+        {
+            AnswerGatheringDialog(player, "the gathering's battles began: close", "ButtonBase/Button1");
+            TapToGathering(player);
             GatheringInfo info = null;
             Add("the gathering in its battles", () => (info = JoinedGathering()) != null && info.State == GatheringInfo.eState.ACTIVE_BATTLE && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("the gathering " + info.Id + ": " + info.State + " from " + info.BattleStartTime + " to " + info.FinishTime));

@@ -100,33 +100,7 @@ namespace Start
         {
             Add(null, () => IsAt(UIManager.ViewScene.MyPage) && MyPageMenu.Instance.IsSetupComplete && UIManager.GetInstance().NowOpenDialog == null,
                 () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Arena));
-            MyPageItemArena arena = null;
-            float tappedAt = -GATHERING_LOOK;
-            Add("tap on the arena page's way to the gathering", () =>
-            {
-                if (IsAt(UIManager.ViewScene.Gathering))
-                {
-                    return true;
-                }
-                if (!IsAt(UIManager.ViewScene.MyPage) || (arena = ArenaPage()) == null || Time.time - tappedAt < GATHERING_LOOK)
-                {
-                    return false;
-                }
-                tappedAt = Time.time;
-                if (PrefabBuilder.Get<GameObject>(arena, "_gatheringRunnninRoot").activeInHierarchy)
-                {
-                    player.Tap(arena, "_moveGatheringPageButton");
-                }
-                else if (Shows(PrefabBuilder.Get<UIButton>(arena, "_gatheringButton")) && PrefabBuilder.Get<GameObject>(arena, "_conventionModeSelectRoot").activeInHierarchy)
-                {
-                    player.Tap(arena, "_gatheringButton");
-                }
-                else if (Shows(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel")) && !PrefabBuilder.Get<MyPageCardPanelAnimation>(arena, "_cardMove").IsCardMoving)
-                {
-                    player.Tap(PrefabBuilder.Get<MyPageCardPanel>(arena, "_conventionCardPanel").transform);
-                }
-                return false;
-            });
+            TapToGathering(player);
             GatheringInfo info = null;
             Add("the gathering again", () => (info = JoinedGathering()) != null && UIManager.GetInstance().NowOpenDialog == null,
                 () => Console.WriteLine("the gathering " + info.Id + ": " + info.State));
