@@ -30,10 +30,10 @@ namespace Start
             m_Route = Route.Make(route, m_Player);
         }
 
-        /// <summary>True once my page and the footer's answer are reached, and the way on from there is gone.</summary>
+        /// <summary>True once my page and the footer's answer are reached (for a way from the title, at once), and the way on from there is gone.</summary>
         public bool Done
         {
-            get { return m_FooterAnswered && m_Route.Done; }
+            get { return (m_FooterAnswered || m_Route.FromTitle) && m_Route.Done; }
         }
 
         /// <summary>Prints each step as it is reached and plays the player; true when the run is over.</summary>
@@ -55,7 +55,7 @@ namespace Start
             {
                 m_Player.Play(ui);
                 CheckMyPage(ui);
-                string step = m_FooterAnswered && !ui.IsLocked() && !ui.isFading() ? m_Route.Run() : null;
+                string step = (m_FooterAnswered || m_Route.FromTitle) && !ui.IsLocked() && !ui.isFading() ? m_Route.Run() : null;
                 if (step != null)
                 {
                     Print(step);

@@ -22,6 +22,9 @@ namespace Start
         private int m_Next;
         private float m_LastAt = -1f;
 
+        /// <summary>True for a way whose steps start at the title, before my page is reached (else they start once my page's footer has answered).</summary>
+        public bool FromTitle { get; private set; }
+
         /// <summary>The ways the start knows: my page alone, or on to a free match, a practice, my page's screens, the decks, the arena, the social screens, the packs, the story, the purchases or the settings.</summary>
         public static Route Make(string name, Player player)
         {
