@@ -973,10 +973,13 @@ public abstract partial class NetworkBattleManagerBase : BattleManagerBase
         ShowResultUI(isWin);
     }
 
-    /// <summary>The battle view shows the result screen (as a single battle does), started after the leader falls.</summary>
+    /// <summary>The battle view shows the result screen of the battle's type (as a single battle does), started after the leader falls.</summary>
     private void ShowResultUI(bool isWin)
     {
-        if (!CreateBattleResultControl(GameMgr.GetIns().GetDataMgr().IsColosseumBattleType() ? BattleResultUIController.ColosseumBattleResultObjectPass : BattleResultUIController.BattleResultObjectPass))
+        DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+        string path = dataMgr.IsColosseumBattleType() ? BattleResultUIController.ColosseumBattleResultObjectPass
+            : dataMgr.m_BattleType == DataMgr.BattleType.RankBattle ? BattleResultUIController.RankMatchBattleResultObjectPass : BattleResultUIController.BattleResultObjectPass;
+        if (!CreateBattleResultControl(path))
         {
             return;
         }

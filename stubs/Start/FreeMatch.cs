@@ -1,5 +1,5 @@
-// The start's way to a free match: from the battle page to the matching against another client of the
-// same server, and the battle.
+// The start's way to a free or ranked match: from the battle page to the matching against another
+// client of the same server, and the battle.
 using UnityEngine;
 
 namespace Start
@@ -7,16 +7,17 @@ namespace Start
     public sealed partial class Route
     {
         /// <summary>
-        /// A free match from the battle page: its panel, the unlimited format, a deck; then the
-        /// matching against another player of the same server, and the battle.
+        /// A free (or ranked) match from the battle page: its panel, the unlimited format, a deck;
+        /// then the matching against another player of the same server, and the battle.
         /// </summary>
-        private void FreeMatch(Player player)
+        private void FreeMatch(Player player, bool ranked = false)
         {
+            string match = ranked ? "RankMatch" : "FreeMatch";
             MyPageItemBattle page = null;
-            Add("tap on the free match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null,
-                () => player.Tap(page, "_freeMatchButton"));
-            Add("tap on the unlimited format", () => PrefabBuilder.Get<GameObject>(page, "_formatSelectRootFreeMatch").activeInHierarchy,
-                () => player.Tap(page, "_unlimitedButtonFreeMatch"));
+            Add(ranked ? "tap on the rank match" : "tap on the free match", () => (page = MyPageMenu.Instance.BattleMenu as MyPageItemBattle) != null,
+                () => player.Tap(page, ranked ? "_rankMatchButton" : "_freeMatchButton"));
+            Add("tap on the unlimited format", () => PrefabBuilder.Get<GameObject>(page, "_formatSelectRoot" + match).activeInHierarchy,
+                () => player.Tap(page, "_unlimitedButton" + match));
             Wizard.DeckListMenuUI decks = null;
             Add("tap on the first deck that may be played", () => (decks = UnityEngine.Object.FindObjectOfType<Wizard.DeckListMenuUI>()) != null && FirstDeck(decks) != null,
                 () => player.Tap(FirstDeck(decks)));

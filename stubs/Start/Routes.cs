@@ -36,6 +36,9 @@ namespace Start
                 case "free-match":
                     route.FreeMatch(player);
                     break;
+                case "rank-match":
+                    route.RankMatch(player);
+                    break;
                 case "practice":
                     route.Practice(player);
                     break;
