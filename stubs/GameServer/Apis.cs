@@ -581,17 +581,7 @@ namespace GameServer
             }
             data["user_rank"] = ranks;
 
-            // The rank table: each rank takes BATTLE_POINT_PER_RANK points, as the battle finish counts them.
-            JsonArray rankInfo = new JsonArray();
-            for (int rank = 1; rank <= BattleFinish.RANK_MAX; rank++)
-            {
-                JsonObject row = new JsonObject();
-                row["rank_id"] = rank;
-                row["necessary_point"] = BattleFinish.BATTLE_POINT_PER_RANK;
-                row["accumulate_point"] = rank * BattleFinish.BATTLE_POINT_PER_RANK;
-                rankInfo.Add(row);
-            }
-            data["rank_info"] = rankInfo;
+            data["rank_info"] = BattleFinish.RankMaster();
             data["battle_pass_level_info"] = BattlePassLevelInfo();
 
             JsonArray fields = new JsonArray();

@@ -1,8 +1,10 @@
 // Stand-in for the game server's end of a network battle: each side reports its result
-// ("<battle kind>/finish"); the leader's class gains experience, a ranked battle moves the rank
-// points, and the player leaves the matchmaking (a room's players stay in their room).
+// ("<battle kind>/finish"); the leader's class gains experience, a ranked battle counts the win or
+// loss and moves the rank points as the rank master says, and the player leaves the matchmaking
+// (a room's players stay in their room).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -39,6 +41,28 @@ namespace GameServer
         };
 
         private readonly Server _server;
+
+        /// <summary>
+        /// The rank master, as the load serves it (the client's RankInfoList): each rank's points
+        /// to the next (necessary_point) and the points at its top (accumulate_point), and the
+        /// points a win there adds (win_point) and a loss takes (lose_point); a win at the first rank
+        /// goes up a rank, a loss there takes nothing.
+        /// </summary>
+        public static JsonArray RankMaster()
+        {
+            JsonArray rows = new JsonArray();
+            for (int rank = 1; rank <= RANK_MAX; rank++)
+            {
+                JsonObject row = new JsonObject();
+                row["rank_id"] = rank;
+                row["necessary_point"] = BATTLE_POINT_PER_RANK;
+                row["accumulate_point"] = rank * BATTLE_POINT_PER_RANK;
+                row["win_point"] = rank == 1 ? BATTLE_POINT_PER_RANK : BATTLE_POINT_WIN;
+                row["lose_point"] = rank == 1 ? 0 : BATTLE_POINT_LOSE;
+                rows.Add(row);
+            }
+            return rows;
+        }
 
         public BattleFinish(Server server)
         {
@@ -91,11 +115,14 @@ namespace GameServer
                         rank = new RankState();
                         u.Ranks[format] = rank;
                     }
-                    rank.BattlePoint = Math.Max(0, rank.BattlePoint + (isWin ? BATTLE_POINT_WIN : -BATTLE_POINT_LOSE));
-                    rank.Rank = Math.Min(RANK_MAX, 1 + rank.BattlePoint / BATTLE_POINT_PER_RANK);
+                    JsonArray master = RankMaster();
+                    JsonNode row = master[rank.Rank - 1];
+                    rank.BattlePoint = Math.Max(0, rank.BattlePoint + (isWin ? (int)row["win_point"] : -(int)row["lose_point"]));
+                    rank.Rank = Math.Min(RANK_MAX, 1 + master.Count(r => rank.BattlePoint >= (int)r["accumulate_point"]));
                     rank.SuccessiveWin = isWin ? rank.SuccessiveWin + 1 : 0;
                     rank.MaxSuccessiveWin = Math.Max(rank.MaxSuccessiveWin, rank.SuccessiveWin);
                     rank.Wins += isWin ? 1 : 0;
+                    rank.Losses += isWin ? 0 : 1;
                     data["user_rank"] = rank.Rank;
                     data["after_battle_point"] = rank.BattlePoint;
                     data["after_master_point"] = rank.MasterPoint;

@@ -199,6 +199,7 @@ namespace GameServer
         public int MaxSuccessiveWin { get; set; }
         public int SuccessiveWin { get; set; }
         public int Wins { get; set; }
+        public int Losses { get; set; }
     }
 
     public sealed class Deck

@@ -19,7 +19,7 @@ namespace Start
         /// page again (or the view the battle goes back to; with retry, by the result's retry
         /// button, which leads an arena's battle back to its run).
         /// </summary>
-        private void PlayBattle(Player player, UIManager.ViewScene back = UIManager.ViewScene.MyPage, bool retry = false)
+        private void PlayBattle(Player player, UIManager.ViewScene back = UIManager.ViewScene.MyPage, bool retry = false, System.Action<Player> result = null)
         {
             Add("mulligan", () => IsIdle() && (Battle.GetCurrentPhase() is MulliganPhase || Battle.GetCurrentPhase() is NetworkMulliganPhase), () =>
             {
@@ -57,6 +57,7 @@ namespace Start
                 return Battle.IsBattleEnd;
             });
             Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
+            result?.Invoke(player);
             // the result's animations played: its buttons have risen to their place; its missions
             // button opens the list of missions (the player closes it), then its home button leaves
             // (where the result hides it, as a story's won battle does, its next button)

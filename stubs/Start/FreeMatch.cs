@@ -23,7 +23,7 @@ namespace Start
                 () => player.Tap(FirstDeck(decks)));
             Add("matching", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.RankMatch);
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
-            PlayBattle(player);
+            PlayBattle(player, result: ranked ? RankResult : (System.Action<Player>)null);
         }
     }
 }

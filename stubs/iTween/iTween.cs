@@ -54,6 +54,8 @@ public partial class iTween : MonoBehaviour
     private Vector3[] _path;
     private object _valueFrom;
     private object _valueTo;
+    /// <summary>A value tween from a whole number to a whole number: its updates count in whole numbers (the game's counters take an int).</summary>
+    private bool _wholeNumbers;
     private Vector3 _shakeOrigin;
 
     // Arguments
@@ -117,6 +119,7 @@ public partial class iTween : MonoBehaviour
         {
             return;
         }
+        bool wholeNumbers = args["from"] is int && args["to"] is int;
         args = CleanArgs(args);
         args["type"] = type;
         args["method"] = method;
@@ -124,6 +127,7 @@ public partial class iTween : MonoBehaviour
         args["id"] = Guid.NewGuid().ToString();
         tweens.Insert(0, args);
         iTween tween = target.AddComponent<iTween>();
+        tween._wholeNumbers = wholeNumbers;
         tween.Setup(args);
     }
 
@@ -509,7 +513,8 @@ public partial class iTween : MonoBehaviour
         float eased = Ease(easeType, _reverse ? 1f - t : t);
         if (_valueFrom is float && _valueTo is float)
         {
-            return Mathf.LerpUnclamped((float)_valueFrom, (float)_valueTo, eased);
+            float value = Mathf.LerpUnclamped((float)_valueFrom, (float)_valueTo, eased);
+            return _wholeNumbers ? (object)Mathf.RoundToInt(value) : value;
         }
         if (_valueFrom is Vector3 && _valueTo is Vector3)
         {
