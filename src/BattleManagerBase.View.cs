@@ -137,7 +137,8 @@ public abstract partial class BattleManagerBase
     /// <summary>
     /// Takes the battle scene's objects from its loader as the loading starts: the camera with the
     /// cut-in camera over it, the battle's own UI root, its menu button and its card detail panels
-    /// (drawn by the UI's camera); a tutorial's result screen.
+    /// (drawn by the UI's camera), and the log's window made under the UI root; a tutorial's result
+    /// screen.
     /// </summary>
     public void SetSceneObjects(SBattleLoad battleLoad)
     {
@@ -145,6 +146,9 @@ public abstract partial class BattleManagerBase
         _battleCamera = new BattleCamera(battleLoad.m_BattleCamera) { m_CutInCamera = battleLoad.m_CutInCamera };
         BattleUIContainer = battleLoad.m_BattleUIContainer;
         MenuButtonObject = battleLoad.m_MenuButton;
+        // the battle's log is kept in a window of this battle's own, under its UI root
+        PrefabMgr prefabMgr = GameMgr.GetIns().GetPrefabMgr();
+        BattleLogManager.GetInstance()._logWindow = prefabMgr.CloneObjectToParent(prefabMgr.Get(BattlePrefabs.BATTLE_LOG_WINDOW_PATH), BattleUIContainer.gameObject).GetComponent<BattleLogWindow>();
         DetailMgr = new DetailMgr(UIManager.GetInstance().getCamera(), battleLoad.m_DetailPanel, battleLoad.m_SubDetailPanel, null, null, null);
         if (this is Wizard.Battle.Tutorial.TutorialBattleMgrBase)
         {

@@ -9,7 +9,7 @@ public partial class GameMgr
 {
 	private BattleManagerBase m_BattleMgr = null;
 	private BattleControl m_BattleControl = null;
-	private NetworkUserInfoData m_NetworkUserInfoData = null;
+	private NetworkUserInfoData m_NetworkUserInfoData = new NetworkUserInfoData();
 
 	// Set by the matching and watch steps before the battle manager is made; until then (and
 	// after the battle) the kind of the battle manager says.

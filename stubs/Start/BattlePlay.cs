@@ -3,23 +3,26 @@
 // most of its play points (as a card dragged past the play line is played, by the battle's touch
 // processors; a skill's target chosen), evolves a follower when it may, and attacks with its
 // followers (trading with the enemy's where that pays), then ends the turn, until the battle has a
-// result; then from the result to my page.
+// result; then from the result to my page. On a turn a way names, the battle's own screens: the log
+// and the menu's settings, or the menu's retire.
 using System.Linq;
 using Wizard.Battle.Phase;
 using Wizard.Battle.Touch;
 using Wizard.Battle.Tutorial;
+using Wizard.Battle.UI;
 
 namespace Start
 {
     public sealed partial class Route
     {
         /// <summary>
-        /// The battle shown: the mulligan submitted, each of the player's turns played and ended, then the
-        /// result played to its end, its missions opened and closed, and from its home button my
-        /// page again (or the view the battle goes back to; with retry, by the result's retry
-        /// button, which leads an arena's battle back to its run).
+        /// The battle shown: the mulligan submitted, each of the player's turns played and ended (on
+        /// the turn of the number given, first what onTurn adds), then the result played to its
+        /// end, its missions opened and closed, and from its home button my page again (or the
+        /// view the battle goes back to; with retry, by the result's retry button, which leads an
+        /// arena's battle back to its run).
         /// </summary>
-        private void PlayBattle(Player player, UIManager.ViewScene back = UIManager.ViewScene.MyPage, bool retry = false)
+        private void PlayBattle(Player player, UIManager.ViewScene back = UIManager.ViewScene.MyPage, bool retry = false, int turn = 0, System.Action<Player> onTurn = null)
         {
             Add("mulligan", () => IsIdle() && (Battle.GetCurrentPhase() is MulliganPhase || Battle.GetCurrentPhase() is NetworkMulliganPhase), () =>
             {
@@ -35,27 +38,12 @@ namespace Start
                 }
                 Battle.MulliganSubmit();
             });
-            // Each of the player's turns: against the computer its cards played and its followers'
-            // attacks made, one at a time, then the turn ended; until the battle has a result.
-            Add("turns played until the battle has a result", () =>
+            if (onTurn != null)
             {
-                if (!Battle.IsBattleEnd && Battle.BattlePlayer.IsSelfTurn && ChooseTarget())
-                {
-                    return false;
-                }
-                if (!Battle.IsBattleEnd && IsIdle() && Battle.BattlePlayer.IsSelfTurn && !Battle.TouchControl.HasTouchProcessor && !Battle.IsStopOperate)
-                {
-                    if (!(Battle is NetworkBattleManagerBase) && (PlayCard() || Evolve() || Attack()))
-                    {
-                        return false;
-                    }
-                    System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life
-                        + ", followers " + Battle.BattlePlayer.InPlayCards.Count(c => c.IsUnit) + " : " + Battle.BattleEnemy.InPlayCards.Count(c => c.IsUnit)
-                        + ", hand " + string.Join(",", Battle.BattlePlayer.HandCardList.Select(c => c.Cost)) + ")");
-                    Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
-                }
-                return Battle.IsBattleEnd;
-            });
+                Add("turns played until the player's turn " + turn, () => PlayTurns(() => Battle.BattlePlayer.Turn >= turn));
+                onTurn(player);
+            }
+            Add("turns played until the battle has a result", () => PlayTurns(() => false));
             Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
             // the result's animations played: its buttons have risen to their place; its missions
             // button opens the list of missions (the player closes it), then its home button leaves
@@ -80,6 +68,90 @@ namespace Start
             Add(retry ? "tap on the result's retry button" : "tap on the result's home button", () => IsResultShown() && Battle.BattleResultControl._missionDialog == null
                 && (home = (retry || !Battle.BattleResultControl.HomeBtnObj.gameObject.activeSelf ? Battle.BattleResultControl.RetryBtnObj : Battle.BattleResultControl.HomeBtnObj).buttons[0]) != null && home.gameObject.activeInHierarchy && home.onClick.Count > 0, () => player.Tap(home));
             Add(back == UIManager.ViewScene.MyPage ? "my page" : back + " again", () => UIManager.GetInstance().GetCurrentScene() == back);
+        }
+
+        /// <summary>
+        /// Each of the player's turns: against the computer its cards played and its followers'
+        /// attacks made, one at a time, then the turn ended; true once the battle has a result, or
+        /// once stop holds as the player may act.
+        /// </summary>
+        private static bool PlayTurns(System.Func<bool> stop)
+        {
+            if (!Battle.IsBattleEnd && Battle.BattlePlayer.IsSelfTurn && ChooseTarget())
+            {
+                return false;
+            }
+            if (!Battle.IsBattleEnd && IsIdle() && Battle.BattlePlayer.IsSelfTurn && !Battle.TouchControl.HasTouchProcessor && !Battle.IsStopOperate)
+            {
+                if (stop())
+                {
+                    return true;
+                }
+                if (!(Battle is NetworkBattleManagerBase) && (PlayCard() || Evolve() || Attack()))
+                {
+                    return false;
+                }
+                System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life
+                    + ", followers " + Battle.BattlePlayer.InPlayCards.Count(c => c.IsUnit) + " : " + Battle.BattleEnemy.InPlayCards.Count(c => c.IsUnit)
+                    + ", hand " + string.Join(",", Battle.BattlePlayer.HandCardList.Select(c => c.Cost)) + ")");
+                Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
+            }
+            return Battle.IsBattleEnd;
+        }
+
+        /// <summary>
+        /// The battle's log from its button: its play tab (the arrow's next page) and its
+        /// destruction tab, each side's cards printed, the opponent's by the tab's button; the
+        /// log closed. Then the menu from its button: its settings, closed (the menu again), and
+        /// its back button; the battle goes on.
+        /// </summary>
+        private void LogAndSettings(Player player)
+        {
+            BattleLogWindow window = null;
+            Add("tap on the log button", () => IsIdle(), () => player.Tap(Battle.BattleUIContainer.GetComponentInChildren<BattleLogButton>(), "_button"));
+            foreach (BattleLogWindow.BattleLogType tab in new[] { BattleLogWindow.BattleLogType.PlayCardLog, BattleLogWindow.BattleLogType.Destruction })
+            {
+                Add("the log: tap on the right arrow", () => BattleLogManager.GetInstance().IsOpen && (window = BattleLogManager.GetInstance()._logWindow) != null,
+                    () => player.Tap(window._rightArrow));
+                Add("the log's " + tab + " tab: tap on the opponent's button", () => true, () =>
+                {
+                    System.Console.WriteLine("the log's " + tab + " tab, yours: " + LogCards(tab, true));
+                    player.Tap((tab == BattleLogWindow.BattleLogType.PlayCardLog ? window.PlayCardLog : window.LogDestruction), "_enemyButton");
+                    System.Console.WriteLine("the log's " + tab + " tab, the opponent's: " + LogCards(tab, false));
+                });
+            }
+            Add("the log: close", () => true, () => player.Tap(window._closeButton));
+            Add("tap on the menu button", () => !BattleLogManager.GetInstance().IsOpen && IsIdle(), () => player.Tap(Battle.MenuButtonObject.transform));
+            BattleMenuMgr menu = null;
+            Add("the menu: tap on the settings", () => (menu = UnityEngine.Object.FindObjectOfType<BattleMenuMgr>()) != null, () => player.Tap(menu, "_settingButton"));
+            DialogBase settings = null;
+            Add("the settings: OK", () => (settings = Battle.BattleUIContainer.ButtonControl.SettingMenu) != null && settings.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () => player.Tap(settings.transform.Find("ButtonBase/Button1")));
+            Add("the menu again: tap on back", () => !Battle.BattleUIContainer.ButtonControl.IsSettingMenuOpen && (menu = UnityEngine.Object.FindObjectOfType<BattleMenuMgr>()) != null,
+                () => player.Tap(menu, "_backButton"));
+            Add("the battle goes on", () => !Battle.BattlePlayer.PlayerBattleView.IsMenuOpen);
+        }
+
+        /// <summary>A side's cards the log's tab shows, in their order.</summary>
+        private static string LogCards(BattleLogWindow.BattleLogType tab, bool isPlayer)
+        {
+            return string.Join(",", BattleLogManager.GetInstance().GetLogObject(tab, isPlayer).GetComponent<BattleLogTabCardLog>().LogGrid.GetChildList()
+                .Select(t => t.GetComponent<BattleLogItem>()).Where(item => item != null).Select(item => item.GetCard().CardId));
+        }
+
+        /// <summary>
+        /// The battle given up from its menu: the menu button, the menu's retire and its
+        /// confirmation; the battle ends lost.
+        /// </summary>
+        private void RetireFromMenu(Player player)
+        {
+            Add("tap on the menu button", () => IsIdle(), () => player.Tap(Battle.MenuButtonObject.transform));
+            BattleMenuMgr menu = null;
+            Add("the menu: tap on retire", () => (menu = UnityEngine.Object.FindObjectOfType<BattleMenuMgr>()) != null, () => player.Tap(menu, "_retireButton"));
+            DialogBase confirm = null;
+            Add("the retire's confirmation: retire", () => (confirm = Battle.BattleUIContainer.ButtonControl.RetireMenu) != null && confirm.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () => player.Tap(confirm.transform.Find("ButtonBase/Button1")));
+            Add("retired", () => Battle.IsBattleEnd, () => System.Console.WriteLine("retired: " + (Battle.IsPlayerWin ? "won" : "lost")));
         }
 
         /// <summary>

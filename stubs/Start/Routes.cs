@@ -37,8 +37,9 @@ namespace Start
                     route.FreeMatch(player);
                     break;
                 case "practice":
-                    route.Practice(player);
+                    route.Practice(player, 5, route.LogAndSettings);
                     break;
+                case "practice-retire": route.Practice(player, 2, route.RetireFromMenu); break;
                 case "story":
                     route.Story(player);
                     break;
@@ -209,9 +210,10 @@ namespace Start
         /// <summary>
         /// A practice against the computer from the solo play page: its practice panel, the
         /// first deck that may be played and its confirmation, the opponent's class and its
-        /// difficulty; then the battle against the computer, to its result and back to my page.
+        /// difficulty; then the battle against the computer (on the player's turn of that number,
+        /// first what onTurn adds), to its result and back to my page.
         /// </summary>
-        private void Practice(Player player)
+        private void Practice(Player player, int turn = 0, Action<Player> onTurn = null)
         {
             MyPageItem page = null;
             Add(null, () => true,
@@ -224,7 +226,7 @@ namespace Start
             Add("tap on the opponent's class", () => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage) != null,
                 () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class2")));
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
-            PlayBattle(player);
+            PlayBattle(player, turn: turn, onTurn: onTurn);
         }
 
         private void Add(string name, Func<bool> ready, Action action = null)

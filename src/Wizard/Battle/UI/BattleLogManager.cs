@@ -512,7 +512,7 @@ namespace Wizard.Battle.UI
             _destroyedCardIds[isPlayer].Clear();
         }
 
-        /// <summary>Forgets the whole log, as the battle ends.</summary>
+        /// <summary>Forgets the whole log and its window, as the battle ends.</summary>
         public void Clear()
         {
             foreach (var item in _logItems)
@@ -536,6 +536,9 @@ namespace Wizard.Battle.UI
             if (_logWindow != null)
             {
                 _logWindow.Clear();
+                // the window was the battle's own: it goes with it
+                Object.Destroy(_logWindow.gameObject);
+                _logWindow = null;
             }
         }
 

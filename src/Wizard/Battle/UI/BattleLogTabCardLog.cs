@@ -37,6 +37,14 @@ namespace Wizard.Battle.UI
 
         public virtual void OnAddItem(BattleCardBase card)
         {
+            // The card's entry joins the grid, named by its place in the order.
+            BattleLogItem item = BattleLogManager.CreateLogItem();
+            BattleManagerBase battleMgr = BattleManagerBase.GetIns();
+            item.Setup(card, battleMgr.BattlePlayer, battleMgr, BattleLogManager.GetInstance(), card.IsPlayer);
+            item.name = (this.LogGrid.transform.childCount + 1).ToString();
+            this.LogGrid.AddChild(item.transform);
+            item.gameObject.SetActive(true);
+
             // Only the first added item resets the scroll position; later items leave the user's
             // scroll where it is.
             if (this._firstAddItem)

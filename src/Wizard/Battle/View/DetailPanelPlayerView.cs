@@ -1,11 +1,13 @@
 using Wizard.Battle.UI;
+using Wizard.Dialog.Setting;
 
 namespace Wizard.Battle.View
 {
     /// <summary>
     /// The player's view where the battle field is not drawn: a card asked about still shows on the
     /// battle's detail panel, and the panel's opening and its evolve dialogue's are told to the
-    /// listeners (a tutorial's steps wait for them). The rest is the null view's.
+    /// listeners (a tutorial's steps wait for them); the battle menu's retire confirmation and
+    /// settings are dialogs as on the field. The rest is the null view's.
     /// </summary>
     public class DetailPanelPlayerView : NullPlayerView, IPlayerView
     {
@@ -22,6 +24,23 @@ namespace Wizard.Battle.View
         {
             OnOpenDetailPanel?.Invoke();
             battleMgrBase.DetailMgr.DetailPanelControl.Show(battleMgrBase, operateMgr, card, showRequest);
+        }
+
+        /// <summary>Asks whether to give the battle up; the dialog's first button does.</summary>
+        public new DialogBase ShowRetireConfirmPanel()
+        {
+            var dialog = UIManager.GetInstance().CreateDialogClose(false);
+            dialog.SetTitleLabel(Data.SystemText.Get("Battle_0099"));
+            dialog.SetText(Data.SystemText.Get("Battle_0100"), false);
+            dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn);
+            dialog.SetButtonText(Data.SystemText.Get("Dia_Battle_003_Button"), null, null, null);
+            return dialog;
+        }
+
+        public new DialogBase CreateBattleSetting()
+        {
+            UIManager.GetInstance().dialogAllClear();
+            return SettingBase.CreateDialog(SettingBase.Type.NORMAL, "OtherTop_0003");
         }
     }
 }
