@@ -350,12 +350,16 @@ public abstract partial class BattleManagerBase
     /// <summary>Whether the player's deck is made (indexed and shuffled) before the enemy's.</summary>
     protected virtual bool IsPlayerDeckMadeFirst { get { return true; } }
 
-    /// <summary>Makes both leaders and both decks from what the data manager holds.</summary>
+    /// <summary>Makes both leaders with their emotes and both decks from what the data manager holds.</summary>
     public virtual VfxBase SetupBattlePlayers()
     {
         var dataMgr = GameMgr.GetIns().GetDataMgr();
         BattlePlayer.SetupClass(dataMgr.GetPlayerCharaId());
         BattleEnemy.SetupClass(dataMgr.GetEnemyCharaId());
+        // the leaders' emotes, the user's with its icons
+        IInnerOptionsBuilder options = CreateEnemyInnerOptionsBuilder();
+        BattlePlayer.SetView(BattlePlayer.PlayerBattleView, options.CreatePlayerEmotion(BattlePlayer.Class.ClassBattleCardView));
+        BattleEnemy.SetView(BattleEnemy.BattleView, options.CreateEnemyEmotion(BattleEnemy.Class.ClassBattleCardView));
         var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
         foreach (var side in IsPlayerDeckMadeFirst ? new BattlePlayerBase[] { BattlePlayer, BattleEnemy } : new BattlePlayerBase[] { BattleEnemy, BattlePlayer })
         {

@@ -42,8 +42,8 @@ public static class BattlePrefabs
 	/// names, the turn end button (its button, label, countdown and pulse), the life pool icon, the
 	/// deck card template, the battle's camera with the cut-in camera under it, and the battle's
 	/// own UI root with its battery mark, its buttons' control, the menu button (which opens the
-	/// battle's menu), the log button and the card detail panels (the main one and the sub panel,
-	/// their keyword buttons' control the UI root's).
+	/// battle's menu), the log button, the emote panel and the card detail panels (the main one and
+	/// the sub panel, their keyword buttons' control the UI root's).
 	/// </summary>
 	public static GameObject BuildBattleView()
 	{
@@ -78,6 +78,7 @@ public static class BattlePrefabs
 		EventDelegate.Add(menuButton.onClick, loader.m_BattleUIContainer.ButtonControl.OnPressMenuBtn);
 		loader.m_MenuButton = menuButton.gameObject;
 		PrefabBuilder.Fill(PrefabBuilder.Child<BattleLogButton>(loader.m_BattleUIContainer.gameObject, "BattleLogButton"));
+		EmotePanel(loader.m_BattleUIContainer.gameObject);
 		loader.m_DetailPanel = DetailPanel(loader.m_BattleUIContainer, "DetailPanel");
 		loader.m_SubDetailPanel = DetailPanel(loader.m_BattleUIContainer, "SubDetailPanel");
 		return root;
@@ -103,6 +104,34 @@ public static class BattlePrefabs
 		}
 		PrefabBuilder.Fill(control);
 		return root;
+	}
+
+	/// <summary>
+	/// The battle's emote panel (EmoteUI), where the leaders' lines show without the field: the
+	/// player's emote buttons under "EmotionIcons", one a kind of emote from the greeting on (hidden
+	/// until the player's leader opens them), and the player's and the opponent's texts (hidden
+	/// until a line shows).
+	/// </summary>
+	private static void EmotePanel(GameObject parent)
+	{
+		Wizard.EmoteUI emote = PrefabBuilder.Child<Wizard.EmoteUI>(parent, "EmoteUI");
+		GameObject icons = PrefabBuilder.Child(emote.gameObject, "EmotionIcons");
+		List<NguiObjs> buttons = new List<NguiObjs>();
+		for (ClassCharaPrm.EmotionType kind = ClassCharaPrm.EmotionType.GREET; kind <= ClassCharaPrm.EmotionType.PROVOCATION; kind++)
+		{
+			UIButton button = PrefabBuilder.Button(icons, kind.ToString());
+			button.gameObject.SetActive(false);
+			buttons.Add(button.gameObject.AddComponent<NguiObjs>());
+			buttons[buttons.Count - 1].buttons = new UIButton[] { button };
+		}
+		emote.EmoteBtnList = buttons.ToArray();
+		foreach (string textName in new[] { "EmoteTextP", "EmoteTextE", "ThinkTextE" })
+		{
+			NguiObjs text = PrefabBuilder.Child<NguiObjs>(emote.gameObject, textName);
+			text.labels = new UILabel[] { PrefabBuilder.Label(text.gameObject, "Label") };
+			text.gameObject.SetActive(false);
+			PrefabBuilder.Set(emote, textName, text);
+		}
 	}
 
 	/// <summary>

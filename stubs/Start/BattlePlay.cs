@@ -4,7 +4,7 @@
 // processors; a skill's target chosen), evolves a follower when it may, and attacks with its
 // followers (trading with the enemy's where that pays), then ends the turn, until the battle has a
 // result; then from the result to my page. On a turn a way names, the battle's own screens: the log
-// and the menu's settings, or the menu's retire.
+// and the menu's settings, the menu's retire, or an emote.
 using System.Linq;
 using Wizard.Battle.Phase;
 using Wizard.Battle.Touch;
@@ -152,6 +152,46 @@ namespace Start
             Add("the retire's confirmation: retire", () => (confirm = Battle.BattleUIContainer.ButtonControl.RetireMenu) != null && confirm.GetNowScene() == DialogBase.DialogScene.WAIT,
                 () => player.Tap(confirm.transform.Find("ButtonBase/Button1")));
             Add("retired", () => Battle.IsBattleEnd, () => System.Console.WriteLine("retired: " + (Battle.IsPlayerWin ? "won" : "lost")));
+        }
+
+        /// <summary>
+        /// An emote: the player's leader held until its emote icons open (the touch on it hands on
+        /// to the emotes'), let go, the greeting chosen and shown (against another player, sent to
+        /// it); then the turns played until the opponent's emote has shown too.
+        /// </summary>
+        private void SendEmote(Player player)
+        {
+            Add("press on your leader", () => IsIdle() && !Battle.TouchControl.HasTouchProcessor, () =>
+            {
+                UnityEngine.Input.SetMouseButton(0, true);
+                Battle.TouchControl.RegisterTouchProcessor(TouchProcessorFor(Battle.BattlePlayer.Class));
+            });
+            Wizard.Battle.Player.Emotion.IPlayerEmotion emotion = null;
+            Add("the emotes open: let go", () => (emotion = Battle.BattlePlayer.PlayerEmotion).IsShowing(), () => UnityEngine.Input.SetMouseButton(0, false));
+            Add("tap on the greeting", () => !Battle.TouchControl.HasTouchProcessor, () =>
+            {
+                // what the emotes' touch does as it lets go over an icon (the icons have no place on
+                // a drawn field here to hit-test): the icon's emote played, the icons hidden
+                UnityEngine.GameObject icon = emotion.IconObjects[0];
+                emotion.CancelShowButtons();
+                Battle.VfxMgr.RegisterImmediateVfx(Wizard.Battle.View.Vfx.ParallelVfxPlayer.Create(emotion.PlayEmotionFromIconObject(icon), emotion.HideButtons(icon)));
+            });
+            Add("your emote shown", () => EmoteText(true).gameObject.activeSelf, () => System.Console.WriteLine("emote shown: " + EmoteText(true).labels[0].text));
+            Add("turns played until the opponent's emote", () => PlayTurns(() => EmoteText(false).labels[0].text != ""));
+            Add("the opponent's emote", () => true, () => System.Console.WriteLine("emote received: " + EmoteText(false).labels[0].text));
+        }
+
+        /// <summary>A side's text on the battle's emote panel.</summary>
+        private static NguiObjs EmoteText(bool isPlayer)
+        {
+            Wizard.EmoteUI panel = Battle.BattleUIContainer.GetComponentInChildren<Wizard.EmoteUI>();
+            return isPlayer ? panel.EmoteTextP : panel.EmoteTextE;
+        }
+
+        /// <summary>The processor the touch control starts for a touch on the card.</summary>
+        private static ITouchProcessor TouchProcessorFor(BattleCardBase card)
+        {
+            return (ITouchProcessor)typeof(TouchControl).GetMethod("CreateTouchProcessor", FIELDS).Invoke(Battle.TouchControl, new object[] { card, GameMgr.GetIns().GetInputMgr() });
         }
 
         /// <summary>
@@ -337,8 +377,7 @@ namespace Start
                     if (shown != null)
                     {
                         System.Console.WriteLine("turn " + player.Turn + ": tap on " + shown.CardId + " for its detail");
-                        Battle.TouchControl.RegisterTouchProcessor((ITouchProcessor)typeof(TouchControl).GetMethod("CreateTouchProcessor", FIELDS)
-                            .Invoke(Battle.TouchControl, new object[] { shown, GameMgr.GetIns().GetInputMgr() }));
+                        Battle.TouchControl.RegisterTouchProcessor(TouchProcessorFor(shown));
                     }
                     break;
             }

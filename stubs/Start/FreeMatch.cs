@@ -22,7 +22,7 @@ namespace Start
                 () => player.Tap(FirstDeck(decks)));
             Add("matching", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.RankMatch);
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
-            PlayBattle(player);
+            PlayBattle(player, turn: 1, onTurn: SendEmote);
         }
     }
 }

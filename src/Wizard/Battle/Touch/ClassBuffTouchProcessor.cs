@@ -57,7 +57,9 @@ namespace Wizard.Battle.Touch
 
                 return new VfxWith<ITouchProcessor>(NullVfx.GetInstance());
             }
-            return new VfxWith<ITouchProcessor>(NullVfx.GetInstance());
+            // the player's own leader held: its emotes open
+            return new VfxWith<ITouchProcessor>(NullVfx.GetInstance(), _touchClassCard.IsPlayer
+                ? new EmotionTouchProcessor(_battlePlayer.PlayerEmotion, _battleMgr.BattleResourceMgr, _battleMgr.TouchControl, _inputMgr, _battleMgr.VfxMgr) : null);
         }
 
         public virtual bool CheckIsEnd()

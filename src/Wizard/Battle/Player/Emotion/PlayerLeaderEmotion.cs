@@ -8,8 +8,9 @@ namespace Wizard.Battle.Player.Emotion
 {
     /// <summary>
     /// The user's leader's emotes: the icon buttons around the leader (the children of its
-    /// "EmotionIcons" object, in the order of the kinds of emotion from a greeting on), and how many
-    /// emotes were sent this turn; past the limit an emote is not sent.
+    /// "EmotionIcons" object, or of its figure's, in the order of the kinds of emotion from a
+    /// greeting on), and how many emotes were sent this turn; past the limit an emote is not sent.
+    /// In a battle against another player each emote is sent to it as a chat stamp.
     /// </summary>
     public class PlayerLeaderEmotion : LeaderEmotion, IPlayerEmotion
     {
@@ -26,6 +27,11 @@ namespace Wizard.Battle.Player.Emotion
         {
             IconObjects = new List<GameObject>();
             var root = classCardView.GameObject != null ? classCardView.GameObject.transform.Find(ICON_ROOT_NAME) : null;
+            var figure = classCardView.ClassCharacter != null ? classCardView.ClassCharacter.GameObject : null;
+            if (root == null && figure != null)
+            {
+                root = figure.transform.Find(ICON_ROOT_NAME);
+            }
             if (root != null)
             {
                 for (int i = 0; i < root.childCount; i++)
@@ -83,7 +89,13 @@ namespace Wizard.Battle.Player.Emotion
                 return NullVfx.GetInstance();
             }
             AddPlayCount();
-            return PlayEmotion(ClassCharaPrm.EmotionType.GREET + index, EMOTE_SHOW_TIME);
+            var emotionType = ClassCharaPrm.EmotionType.GREET + index;
+            var networkBattleMgr = BattleManagerBase.GetIns() as NetworkBattleManagerBase;
+            if (networkBattleMgr != null && !GameMgr.GetIns().IsWatchBattle)
+            {
+                networkBattleMgr.NetworkSender.SendChatStamp((int)emotionType);
+            }
+            return PlayEmotion(emotionType, EMOTE_SHOW_TIME);
         }
 
         public void AddPlayCount()
