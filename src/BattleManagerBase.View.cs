@@ -146,6 +146,8 @@ public abstract partial class BattleManagerBase
         _battleCamera = new BattleCamera(battleLoad.m_BattleCamera) { m_CutInCamera = battleLoad.m_CutInCamera };
         BattleUIContainer = battleLoad.m_BattleUIContainer;
         MenuButtonObject = battleLoad.m_MenuButton;
+        // the view is kept from battle to battle: its buttons' control takes this one
+        BattleUIContainer.ButtonControl.Start();
         // the battle's log is kept in a window of this battle's own, under its UI root
         PrefabMgr prefabMgr = GameMgr.GetIns().GetPrefabMgr();
         BattleLogManager.GetInstance()._logWindow = prefabMgr.CloneObjectToParent(prefabMgr.Get(BattlePrefabs.BATTLE_LOG_WINDOW_PATH), BattleUIContainer.gameObject).GetComponent<BattleLogWindow>();

@@ -47,5 +47,32 @@ namespace Wizard.Tests.NetBattle
             Assert.Equal(playerExp + GameServer.BattleFinish.CLASS_EXP_LOSE, _session.Server.Users.Find(_session.Player.ViewerId).Classes[NetBattleSession.CLASS_ID].Exp);
             Assert.Equal(opponentExp + GameServer.BattleFinish.CLASS_EXP_WIN, _session.Server.Users.Find(_session.Opponent.ViewerId).Classes[NetBattleSession.CLASS_ID].Exp);
         }
+
+        /// <summary>
+        /// In the battle view the player taps the menu button, the menu's retire and its
+        /// confirmation: its battle ends lost, the opponent's won.
+        /// </summary>
+        [Fact]
+        public void ARetireFromTheBattleMenuIsTheOpponentsWin()
+        {
+            _screens.MatchInTheBattleView();
+            _screens.Opening();
+            NetworkBattleManagerBase player = _screens.Player.Mgr;
+            NetworkBattleManagerBase opponent = _screens.Opponent.Mgr;
+
+            Tap(player.MenuButtonObject);
+            Tap(PrefabBuilder.Get<UIButton>(UnityEngine.Object.FindObjectOfType<BattleMenuMgr>(), "_retireButton").gameObject);
+            BattleButtonControl control = player.BattleUIContainer.ButtonControl;
+            Assert.True(_screens.RunUntil(() => control.RetireMenu != null && control.RetireMenu.GetNowScene() == DialogBase.DialogScene.WAIT));
+            Tap(control.RetireMenu.transform.Find("ButtonBase/Button1").gameObject);
+            Assert.True(_screens.RunUntil(() => player.GetCurrentPhase() is ResultPhase && opponent.GetCurrentPhase() is ResultPhase));
+            Assert.False(player.IsPlayerWin);
+            Assert.True(opponent.IsPlayerWin);
+        }
+
+        private static void Tap(UnityEngine.GameObject target)
+        {
+            UICamera.Notify(target, "OnClick", null);
+        }
     }
 }
