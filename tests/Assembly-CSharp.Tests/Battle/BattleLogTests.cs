@@ -18,7 +18,7 @@ namespace Wizard.Tests.Battle
         private static BattleManagerBase AtPlayersTurn()
         {
             var t = new BattleTestHelper().Card(70, "fighter", 1, 1, 1, 2);
-            t.Prepare(Enumerable.Repeat(70, 30), Enumerable.Repeat(70, 30));
+            t.Prepare(Enumerable.Repeat(70, 30), Enumerable.Repeat(70, 30)).Leaders();
             Wizard.Data.SystemText = new SystemText();
             Global.IS_LOAD_ALLDONE = true;
             GameMgr.GetIns().DestroyBattleManagements();

@@ -100,6 +100,21 @@ namespace Wizard.Tests.Battle
             return this;
         }
 
+        /// <summary>Both leaders of a character the master names, as a battle in the battle view shows them (its log, their pictures).</summary>
+        public BattleTestHelper Leaders()
+        {
+            var dataMgr = GameMgr.GetIns().GetDataMgr();
+            if (dataMgr.GetCharaPrmByCharaId(1) == null)
+            {
+                Wizard.Data.SystemText = Wizard.Data.SystemText ?? new SystemText();
+                Wizard.Data.Master.StartLoadClassCharaText("class_chara_text");
+                Wizard.Data.Master.ClassCharacterList.Add(new ClassCharacterMasterData(new[] { "1", "1", "1", "Leader", "1", "1", "0", "0", "1", "0" }));
+            }
+            dataMgr.SetPlayerCharaId(1);
+            dataMgr.SetEnemyCharaId(1);
+            return this;
+        }
+
         /// <summary>Makes the battle: both decks of the cards given (filler when none), the player first.</summary>
         public BattleTestHelper Start(IEnumerable<int> playerDeck = null, IEnumerable<int> enemyDeck = null, bool isPlayerFirst = true)
         {

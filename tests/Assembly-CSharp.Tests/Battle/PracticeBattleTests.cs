@@ -26,7 +26,7 @@ namespace Wizard.Tests.Battle
         {
             var t = new BattleTestHelper().Card(70, "fighter", 1, 2, 2, 2).Card(71, "brute", 1, 3, 3, 3);
             var deck = Enumerable.Range(0, 30).Select(i => i % 2 == 0 ? 70 : 71).ToList();
-            t.Prepare(deck, deck);
+            t.Prepare(deck, deck).Leaders();
             Global.IS_LOAD_ALLDONE = true;
             GameMgr.GetIns().DestroyBattleManagements();
             var before = BattleManagerBase.GetIns();
