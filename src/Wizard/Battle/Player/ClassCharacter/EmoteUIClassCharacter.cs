@@ -30,7 +30,11 @@ namespace Wizard.Battle.Player.ClassCharacter
         /// <summary>The side's text on the panel.</summary>
         private NguiObjs Message
         {
-            get { return Panel == null ? null : _isPlayer ? Panel.EmoteTextP : Panel.EmoteTextE; }
+            get
+            {
+                EmoteUI panel = Panel;
+                return panel == null ? null : _isPlayer ? panel.EmoteTextP : panel.EmoteTextE;
+            }
         }
 
         public new GameObject GameObject
@@ -42,10 +46,11 @@ namespace Wizard.Battle.Player.ClassCharacter
         {
             return InstantVfx.Create(() =>
             {
-                if (Message != null)
+                NguiObjs message = Message;
+                if (message != null)
                 {
-                    Message.labels[0].text = text;
-                    Message.gameObject.SetActive(true);
+                    message.labels[0].text = text;
+                    message.gameObject.SetActive(true);
                 }
             });
         }
@@ -54,9 +59,10 @@ namespace Wizard.Battle.Player.ClassCharacter
         {
             return InstantVfx.Create(() =>
             {
-                if (Message != null)
+                NguiObjs message = Message;
+                if (message != null)
                 {
-                    Message.gameObject.SetActive(false);
+                    message.gameObject.SetActive(false);
                 }
             });
         }
