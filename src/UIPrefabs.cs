@@ -20,6 +20,7 @@ public static class UIPrefabs
 		ScreenPrefabs.Register();
 		SocialPrefabs.Register();
 		BattlePrefabs.Register();
+		BattlePanelPrefabs.Register();
 		TutorialPrefabs.Register();
 		PracticePrefabs.Register();
 		ArenaPrefabs.Register();
@@ -53,6 +54,8 @@ public static class UIPrefabs
 		DialogBase dialog = root.AddComponent<DialogBase>();
 
 		UISprite window = PrefabBuilder.Sprite(root, "WindowSprite", 624, 360);
+		// a list shown in the dialog drags its scroll view from the window
+		window.gameObject.AddComponent<UIDragScrollView>();
 		PrefabBuilder.Set(dialog, "WindowSprite", window);
 
 		GameObject titleObjs = PrefabBuilder.Child(root, "TitleObjs");
