@@ -35,6 +35,7 @@ namespace Start
                 PuzzleBattleManager puzzle = (PuzzleBattleManager)Battle;
                 Console.WriteLine("the puzzle " + puzzle.PuzzleQuestData.Id + "'s board: " + Side(Battle.BattlePlayer) + " against " + Side(Battle.BattleEnemy) + "; the phase " + Battle.GetCurrentPhase().GetType().Name);
             });
+            CardPanels(player);
             Add("the puzzle's turn played until the battle has a result", () =>
             {
                 if (!Battle.IsBattleEnd && IsIdle() && Battle.BattlePlayer.IsSelfTurn && !Battle.TouchControl.HasTouchProcessor && !Battle.IsStopOperate)
