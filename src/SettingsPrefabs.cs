@@ -19,14 +19,15 @@ public static class SettingsPrefabs
 	}
 
 	/// <summary>
-	/// The data link's page: its containers (the top one with its line), the ID and password
-	/// input, the password setting, and a button of each way of transfer.
+	/// The data link's page (its panel): its containers (the top one with its line), the ID and
+	/// password input, the password setting, and a button of each way of transfer.
 	/// </summary>
 	private static GameObject BuildAccountBase()
 	{
 		// built inactive, the page waking once its parts are there
 		GameObject root = new GameObject("AccountBase");
 		root.SetActive(false);
+		root.AddComponent<UIPanel>();
 		Wizard.AccountBase account = root.AddComponent<Wizard.AccountBase>();
 		PrefabBuilder.Fill(account, 2);
 		PrefabBuilder.Child(PrefabBuilder.Get<GameObject>(account, "TopContainer"), "line");

@@ -132,6 +132,7 @@ namespace GameServer
             AddOcScheduleApis();
             AddPhoneBindApis();
             AddGatheringMemberApis();
+            AddScreenDialogApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
@@ -354,7 +355,7 @@ namespace GameServer
         {
             user.TutorialStep = _server.NewUserTutorialStep;
             user.CreatedAt = user.LastLoginAt = user.CreatedAt - NewUserDaysAway * BACK_FLOW_DAY_SECONDS;
-            user.Crystal = 0;
+            user.Crystal = NewUserCrystals;
             user.Rupy = 0;
             for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
             {

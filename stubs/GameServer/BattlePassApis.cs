@@ -4,6 +4,7 @@
 // brings.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -36,6 +37,8 @@ namespace GameServer
         /// <summary>Each level's reward: rupies on the free track, red ether on the premium one.</summary>
         public const int BATTLE_PASS_NORMAL_RUPY = 100;
         public const int BATTLE_PASS_PREMIUM_RED_ETHER = 50;
+        /// <summary>The levels at which the client urges the premium pass on a player who has not bought it.</summary>
+        public static readonly int[] BATTLE_PASS_APPEAL_LEVELS = { 2, 5, 10 };
 
         private void AddBattlePassApis()
         {
@@ -230,7 +233,7 @@ namespace GameServer
                 }
                 data["reward_info"] = rewards;
                 data["gauge_info"] = BattlePassGauge(pass);
-                data["premium_appeal_level"] = new JsonArray();
+                data["premium_appeal_level"] = new JsonArray(BATTLE_PASS_APPEAL_LEVELS.Select(l => (JsonNode)l).ToArray());
             });
             return Result(OK, user, data);
         }

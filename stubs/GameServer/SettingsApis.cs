@@ -15,12 +15,17 @@ namespace GameServer
         public const int CONTEST_QUIZ_ANSWERED = 99202;
 
         /// <summary>
-        /// The quizzes: today's (held the whole server day), answered free of items, and
-        /// tomorrow's, to come. Their candidates are the classes.
+        /// The quizzes: today's two (held the whole server day), one answered free of items, the
+        /// other with vote items staked, and tomorrow's, to come. Their candidates are the classes.
         /// </summary>
         public const int CONTEST_QUIZ_TODAY = 1;
         public const int CONTEST_QUIZ_TOMORROW = 2;
+        public const int CONTEST_QUIZ_ITEM = 3;
+        private const int CONTEST_USE_ITEM = 0;
         private const int CONTEST_NO_ITEM = 1;
+        /// <summary>The vote items a player stakes on the item quiz's answer, at least and at most.</summary>
+        public const int CONTEST_ITEM_MIN = 1;
+        public const int CONTEST_ITEM_MAX = 10;
         private const int CONTEST_ICON_SKIN = 0;
         private const int CONTEST_ITEM_TYPE = 254;
         private const int CONTEST_ITEM_ID = 91;
@@ -91,48 +96,19 @@ namespace GameServer
         }
     
         /// <summary>
-        /// contest_quizzes/info: the screen's pictures, today's quiz (its candidates, the one the
-        /// user chose, and each candidate's share of the users' answers) and tomorrow's.
+        /// contest_quizzes/info: the screen's pictures, today's quizzes and tomorrow's.
         /// </summary>
         private JsonObject ContestQuizzesInfo(Request request, User user)
         {
             long dayStart = ServerDayStart();
-            JsonObject today = new JsonObject();
-            today["vote_id"] = CONTEST_QUIZ_TODAY;
-            int chosen;
-            today["vote_player_id"] = user.ContestVotes.TryGetValue(CONTEST_QUIZ_TODAY, out chosen) ? chosen : 0;
-            today["vote_type"] = CONTEST_NO_ITEM;
+            JsonObject today = TodaysQuiz(user, CONTEST_QUIZ_TODAY, CONTEST_NO_ITEM, 0, 0, dayStart);
             today["title"] = "Which class wins the most battles today?";
             today["desc"] = "Choose the class you think wins the most battles today.";
-            today["start_time"] = PresentBox.ServerTimeText(dayStart);
-            today["end_time"] = PresentBox.ServerTimeText(dayStart + 86400);
             today["logo_icon"] = "contest_quiz_1";
-            today["min_vote_num"] = 0;
-            today["max_vote_num"] = 0;
-            JsonArray candidates = new JsonArray();
-            int answers = 0;
-            foreach (User other in _server.Users.All())
-            {
-                answers += other.ContestVotes.ContainsKey(CONTEST_QUIZ_TODAY) ? 1 : 0;
-            }
-            for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
-            {
-                int votes = 0;
-                foreach (User other in _server.Users.All())
-                {
-                    votes += other.ContestVotes.TryGetValue(CONTEST_QUIZ_TODAY, out chosen) && chosen == classId ? 1 : 0;
-                }
-                JsonObject candidate = new JsonObject();
-                candidate["id"] = classId;
-                candidate["player_id"] = classId;
-                candidate["player_name"] = "Class " + classId;
-                candidate["player_desc"] = "The class of id " + classId + ".";
-                candidate["rate"] = (answers == 0 ? 0.0 : (double)votes / answers).ToString(System.Globalization.CultureInfo.InvariantCulture);
-                candidate["player_icon_type"] = CONTEST_ICON_SKIN;
-                candidate["player_icon_pic"] = "";
-                candidates.Add(candidate);
-            }
-            today["vote_list"] = candidates;
+            JsonObject staked = TodaysQuiz(user, CONTEST_QUIZ_ITEM, CONTEST_USE_ITEM, CONTEST_ITEM_MIN, CONTEST_ITEM_MAX, dayStart);
+            staked["title"] = "Which class wins the most ranked battles today?";
+            staked["desc"] = "Stake vote items on the class you think wins the most ranked battles today.";
+            staked["logo_icon"] = "contest_quiz_3";
             JsonObject tomorrow = new JsonObject();
             tomorrow["vote_id"] = CONTEST_QUIZ_TOMORROW;
             tomorrow["title"] = "Which class wins the most battles tomorrow?";
@@ -145,25 +121,69 @@ namespace GameServer
             data["bg_image2"] = "bg_contest_quizzes_2";
             data["vote_item_type"] = CONTEST_ITEM_TYPE;
             data["vote_item_id"] = CONTEST_ITEM_ID;
-            data["current_items"] = new JsonArray(today);
+            data["current_items"] = new JsonArray(today, staked);
             data["next_items"] = new JsonArray(tomorrow);
             return Result(OK, user, data);
         }
 
         /// <summary>
+        /// A quiz held today: its kind and the items staked on an answer, its candidates, the one
+        /// the user chose, and each candidate's share of the users' answers.
+        /// </summary>
+        private JsonObject TodaysQuiz(User user, int quiz, int voteType, int minItems, int maxItems, long dayStart)
+        {
+            JsonObject today = new JsonObject();
+            today["vote_id"] = quiz;
+            int chosen;
+            today["vote_player_id"] = user.ContestVotes.TryGetValue(quiz, out chosen) ? chosen : 0;
+            today["vote_type"] = voteType;
+            today["start_time"] = PresentBox.ServerTimeText(dayStart);
+            today["end_time"] = PresentBox.ServerTimeText(dayStart + 86400);
+            today["min_vote_num"] = minItems;
+            today["max_vote_num"] = maxItems;
+            JsonArray candidates = new JsonArray();
+            int answers = 0;
+            foreach (User other in _server.Users.All())
+            {
+                answers += other.ContestVotes.ContainsKey(quiz) ? 1 : 0;
+            }
+            for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
+            {
+                int votes = 0;
+                foreach (User other in _server.Users.All())
+                {
+                    votes += other.ContestVotes.TryGetValue(quiz, out chosen) && chosen == classId ? 1 : 0;
+                }
+                JsonObject candidate = new JsonObject();
+                candidate["id"] = classId;
+                candidate["player_id"] = classId;
+                candidate["player_name"] = "Class " + classId;
+                candidate["player_desc"] = "The class of id " + classId + ".";
+                candidate["rate"] = (answers == 0 ? 0.0 : (double)votes / answers).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                candidate["player_icon_type"] = CONTEST_ICON_SKIN;
+                candidate["player_icon_pic"] = "";
+                candidates.Add(candidate);
+            }
+            today["vote_list"] = candidates;
+            return today;
+        }
+
+        /// <summary>
         /// contest_quizzes/vote: the user's answer to a quiz, judged from the user's state: only
-        /// today's quiz is held, a candidate of it must be chosen, and a quiz is answered once
-        /// (items are not asked for: the quiz is free).
+        /// today's quizzes are held, a candidate must be chosen, and a quiz is answered once; the
+        /// free quiz asks no items, the item quiz as many as it allows, held by the user and taken.
         /// </summary>
         private JsonObject ContestQuizzesVote(Request request, User user)
         {
             int quiz = request.Int("vote_id");
             int candidate = request.Int("player_id");
-            if (quiz != CONTEST_QUIZ_TODAY)
+            int items = request.Int("vote_num");
+            if (quiz != CONTEST_QUIZ_TODAY && quiz != CONTEST_QUIZ_ITEM)
             {
                 return Result(CONTEST_QUIZ_CLOSED, user, null);
             }
-            if (candidate < CLASS_ID_MIN || candidate > CLASS_ID_MAX || request.Int("vote_num") != 0)
+            if (candidate < CLASS_ID_MIN || candidate > CLASS_ID_MAX
+                || (quiz == CONTEST_QUIZ_TODAY ? items != 0 : items < CONTEST_ITEM_MIN || items > CONTEST_ITEM_MAX || Holding(user, CONTEST_ITEM_TYPE, CONTEST_ITEM_ID) < items))
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
@@ -171,7 +191,7 @@ namespace GameServer
             {
                 return Result(CONTEST_QUIZ_ANSWERED, user, null);
             }
-            _server.Users.Update(user, u => u.ContestVotes[quiz] = candidate);
+            _server.Users.Update(user, u => { Pay(u, CONTEST_ITEM_TYPE, CONTEST_ITEM_ID, items); u.ContestVotes[quiz] = candidate; });
             return Result(OK, user, null);
         }
 

@@ -34,10 +34,10 @@ namespace GameServer
         /// <summary>A setting: the shares the event counted of players elsewhere, before this server's users' own.</summary>
         public static long ShareEventShares;
 
-        /// <summary>The channel's optional functions, the share buttons with them when open, and the phone binding when open.</summary>
+        /// <summary>The channel's optional functions, the share buttons with them when open, and the phone binding and the card share to friends when open.</summary>
         public static long ChannelSwitch
         {
-            get { return (ShareOpen ? CHANNEL_SWITCH | SHARE_SWITCH : CHANNEL_SWITCH) | PhoneBindSwitch; }
+            get { return (ShareOpen ? CHANNEL_SWITCH | SHARE_SWITCH : CHANNEL_SWITCH) | PhoneBindSwitch | FriendCardShareSwitch; }
         }
 
         private void AddShareEventApis()

@@ -133,6 +133,10 @@ namespace GameServer
         public bool IsMainBackgroundRandom { get; set; }
         /// <summary>The user's phone binding: the code sent last and the number bound.</summary>
         public PhoneBindState PhoneBind { get; set; } = new PhoneBindState();
+        /// <summary>The data link's password (its digest, empty until set), the votes the user cast (the vote's id, the player voted for) and the messages between the user and friends.</summary>
+        public string TransitionPassword { get; set; } = "";
+        public Dictionary<int, int> Votes { get; set; } = new Dictionary<int, int>();
+        public List<FriendMessage> FriendMessages { get; set; } = new List<FriendMessage>();
     }
 
     /// <summary>A sealed arena run: entered, the class, the cards drawn and lent, the deck, the battles and the end.</summary>

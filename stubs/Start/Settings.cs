@@ -1,7 +1,8 @@
 // The start's way through the other page's remaining buttons: the settings (the sound turned off,
 // kept when they open again), the replays, the item history, a serial code, the real name's
-// registration, the data link, the game guide (its series and the beginner's picks), the
-// graphics quality, the push notifications, the language and the contest quizzes.
+// registration, the data link (its transfer code issued), the game guide (its series and the
+// beginner's picks), the graphics quality, the push notifications, the language and the contest
+// quizzes (the free one answered, the items asked for by the other).
 using System;
 using UnityEngine;
 using Wizard;
@@ -51,8 +52,14 @@ namespace Start
             OtherButton(player, "_btnData", "Account_0001");
             DialogBase notice = null;
             Add("data link: go on", () => (notice = OpenDialog()) != null, () => { Console.WriteLine("data link: " + DialogText(notice)); TapDialogButton(player, 1); });
-            Add("data link: its page, closed", () => OpenDialog() != null && OpenDialog() != notice && OpenDialog().GetComponentInChildren<AccountBase>() != null,
-                () => { Console.WriteLine("data link page: " + OpenDialog().GetComponentInChildren<AccountBase>().BtnTransferCode.labels[0].text); TapDialogButton(player, 1); });
+            Add("data link: its page, tap on the transfer code's issue", () => OpenDialog() != null && OpenDialog() != notice && OpenDialog().GetComponentInChildren<AccountBase>() != null,
+                () =>
+                {
+                    AccountBase page = OpenDialog().GetComponentInChildren<AccountBase>();
+                    Console.WriteLine("data link page: " + page.BtnTransferCode.labels[0].text + ", " + page.ButtonGetCode.labels[0].text);
+                    player.Tap(page.ButtonGetCode.buttons[0]);
+                });
+            TransferPassword(player);
 
             // the game guide: the deck introduction, the first class with decks chosen and its decks listed, closed
             OtherButton(player, "_btnGameGuide", null);
@@ -197,12 +204,71 @@ namespace Start
                     Console.WriteLine("the quiz's answer: " + ContestQuizzesManager.GetInstance().contestQuizzesCurrentItemList[0].getVotePlayerName());
                     Back(player, UIManager.GetInstance()._Footer);
                 });
+            // the quiz of staked vote items: a candidate's vote asks how many, of the items held
+            Add("the item quiz: go", () => QuizRows<ContestQuizzesVoteItem>(quizzes).Length == 0 && QuizRows<ContestQuizzesCurrentItem>(quizzes).Length > 1 && !UIManager.GetInstance().IsLocked(),
+                () =>
+                {
+                    Console.WriteLine("the item quiz: " + QuizText(QuizRows<ContestQuizzesCurrentItem>(quizzes)[1], "_lableTitle"));
+                    player.Tap(QuizRows<ContestQuizzesCurrentItem>(quizzes)[1], "_btnGo");
+                });
+            Add("stake items on the first class", () => QuizRows<ContestQuizzesVoteItem>(quizzes).Length > 0 && OpenDialog() == null && !UIManager.GetInstance().IsLocked(),
+                () => player.Tap(QuizRows<ContestQuizzesVoteItem>(quizzes)[0], "_btnVote"));
+            ContestQuizzesVoteByItem stake = null;
+            Add("the items to stake: cancel", () => OpenDialog() != null && (stake = OpenDialog().GetComponentInChildren<ContestQuizzesVoteByItem>()) != null,
+                () =>
+                {
+                    Console.WriteLine("stake on " + QuizText(stake, "_labelPlayerName") + ": " + QuizText(stake, "_labelTradeProgress") + " of " + QuizText(stake, "_labelTradeNumTotalProgress")
+                        + ", vote items held " + ContestQuizzesManager.GetInstance().getVoteItemNum() + "; the vote " + (OpenDialog().transform.Find("ButtonBase/Button1").GetComponent<UIButton>().isEnabled ? "open" : "greyed"));
+                    TapDialogButton(player, 2);
+                });
+            Add(null, () => OpenDialog() == null && QuizRows<ContestQuizzesVoteItem>(quizzes).Length > 0, () => Back(player, UIManager.GetInstance()._Footer));
             Add("back from the quizzes", () => QuizRows<ContestQuizzesVoteItem>(quizzes).Length == 0 && QuizRows<ContestQuizzesCurrentItem>(quizzes).Length > 0 && !UIManager.GetInstance().IsLocked(),
                 () => Back(player, UIManager.GetInstance()._Footer));
             Add("my page", () => OpenDialog() == null && IsAt(UIManager.ViewScene.MyPage));
             Add(null, () => true,
                 () => { Footer footer = UIManager.GetInstance()._Footer; if (footer.CurrentIndex != (int)Footer.Kind.Other) { player.TapFooter(footer, Footer.Kind.Other); } });
             Add("the push is kept on", () => OtherButtons() != null && OtherButtons().gameObject.activeInHierarchy && PushLabel().text.Contains(Data.SystemText.Get("Nt_Setting_019")), () => Console.WriteLine("push again: " + PushLabel().text));
+        }
+
+        /// <summary>
+        /// The transfer code's issue: its notice, then the password typed twice and the terms
+        /// accepted; a password of lower case letters alone refused by the game, then one of
+        /// letters of both cases and digits sent; the code issued, its confirmation with the
+        /// player's id shown and closed.
+        /// </summary>
+        private void TransferPassword(Player player)
+        {
+            DialogBase notice = null;
+            Add("the transfer code's notice: go on", () => (notice = OpenDialog()) != null && notice.GetTitleLabelStr() == Data.SystemText.Get("Account_0101") && notice.GetComponentInChildren<AccountBase>() == null,
+                () => { Console.WriteLine("transfer code: " + DialogText(notice)); TapDialogButton(player, 1); });
+            SendTransferPassword(player, "abcdefgh");
+            Add("the password refused: OK", () => OpenDialog() != null && OpenDialog().GetComponentInChildren<AccountBase>() == null,
+                () => { Console.WriteLine("password refused: " + DialogText(OpenDialog())); TapDialogButton(player, 1); });
+            SendTransferPassword(player, "Abcd1234");
+            NguiObjs confirm = null;
+            Add("the transfer code issued: its confirmation", () => OpenDialog() != null && (confirm = Array.Find(OpenDialog().GetComponentsInChildren<NguiObjs>(), o => o.name.StartsWith("PasswordConfirm"))) != null,
+                () =>
+                {
+                    Console.WriteLine("transfer code issued: " + string.Join("; ", Array.ConvertAll(confirm.labels, label => label.text)));
+                    TapDialogButton(player, 1);
+                });
+        }
+
+        /// <summary>The transfer password typed twice, the terms accepted, and sent.</summary>
+        private void SendTransferPassword(Player player, string password)
+        {
+            Wizard.Dialog.DataLink.PasswordSetting setting = null;
+            Add("type the password " + password + " twice, accept the terms and send", () => OpenDialog() != null && (setting = OpenDialog().GetComponentInChildren<Wizard.Dialog.DataLink.PasswordSetting>()) != null,
+                () =>
+                {
+                    Type(setting._firstInput, password);
+                    Type(setting._secondInput, password);
+                    if (!setting._acceptToggle.GetValue())
+                    {
+                        player.Tap(setting._acceptToggle, "_toggle");
+                    }
+                    TapDialogButton(player, 1);
+                });
         }
 
         /// <summary>The contest quizzes' rows of that kind shown.</summary>
