@@ -52,7 +52,7 @@ public static class ScreenDialogPrefabs
 		scrollView.gameObject.AddComponent<UIPanel>();
 		UIWrapContent wrap = PrefabBuilder.Get<UIWrapContent>(list, "_wrapContent");
 		wrap.transform.parent = scrollView.transform;
-		PrefabBuilder.Get<WrapContentsScrollBarSize>(list, "_scrollBarSize").wrapContent = wrap;
+		WrapTo(PrefabBuilder.Get<WrapContentsScrollBarSize>(list, "_scrollBarSize"), wrap);
 		BattlePassAppealItemPlate plate = PrefabBuilder.Get<GameObject>(list, "_plateOriginal").AddComponent<BattlePassAppealItemPlate>();
 		PrefabBuilder.Fill(plate, 1);
 		PrefabBuilder.Get<BattlePassAppealRewardItem>(plate, "_itemOrigin").transform.parent = PrefabBuilder.Get<UIGrid>(plate, "_gridRoot").transform;
@@ -87,7 +87,7 @@ public static class ScreenDialogPrefabs
 		scrollView.AddComponent<UIScrollView>();
 		UIWrapContent wrap = PrefabBuilder.Get<UIWrapContent>(handle, "WrapContents");
 		wrap.transform.parent = scrollView.transform;
-		PrefabBuilder.Get<WrapContentsScrollBarSize>(handle, "WrapScrollbarSize").wrapContent = wrap;
+		WrapTo(PrefabBuilder.Get<WrapContentsScrollBarSize>(handle, "WrapScrollbarSize"), wrap);
 		GameObject bar = PrefabBuilder.Get<GameObject>(handle, "ScrollBarObject");
 		bar.AddComponent<UIScrollBar>();
 		bar.AddComponent<UIScrollBarWrapContent>();
@@ -103,6 +103,16 @@ public static class ScreenDialogPrefabs
 		NoLabels(share.GetComponent<Wizard.UIFriend.NtShareCardToFriendDialog>());
 		PrefabBuilder.Set(handle, "_shareDialogPrefab", share);
 		return root;
+	}
+
+	/// <summary>The scroll bar sized by the list's wrap content, in place of the one its filling made.</summary>
+	private static void WrapTo(WrapContentsScrollBarSize size, UIWrapContent wrap)
+	{
+		if (size.wrapContent != null)
+		{
+			Object.DestroyImmediate(size.wrapContent.gameObject);
+		}
+		size.wrapContent = wrap;
 	}
 
 	/// <summary>A friend's row's fixed texts: none besides those the row sets itself.</summary>

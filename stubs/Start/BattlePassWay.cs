@@ -1,5 +1,5 @@
 // The start's way through the battle pass: opened by my page's banner, its season, gauge and each
-// level's rewards shown, the premium pass's purchase tried with the crystals the player has (the
+// level's rewards shown, the premium pass's appeal, the premium pass's purchase tried with the crystals the player has (the
 // shortage told, its way to the crystal shop), and the crystal shop from my page's header: its
 // list, one product tapped and its payment left unpaid by the billing service.
 using System;
@@ -33,6 +33,7 @@ namespace Start
             Add("the battle pass shows its rewards", () => IsAt(UIManager.ViewScene.BattlePass) && (pass = UnityEngine.Object.FindObjectOfType<Wizard.BattlePass>()) != null
                 && pass.GetComponentsInChildren<BattlePassRewardItem>().Length > 0,
                 () => Console.WriteLine(BattlePassShown(pass)));
+            PremiumAppeal(player);
             PremiumPurchase(player, () => pass);
             Add(null, () => IsAt(UIManager.ViewScene.BattlePass) && UIManager.GetInstance().NowOpenDialog == null, () => Back(player, UIManager.GetInstance()._Footer));
             Add("my page: tap on the header's crystals", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null && Shows(MyPageMenu.Instance.TopBar.BuyCrystalButton),
@@ -70,6 +71,22 @@ namespace Start
             {
                 Console.WriteLine("the crystal shop from the shortage: " + Listed(shop) + " products listed");
                 player.Tap(shop.transform.Find("CloseButton"));
+            });
+        }
+
+        /// <summary>
+        /// The premium pass's appeal the pass opens with at a level it urges the pass at: its text,
+        /// poster and the premium rewards of the levels reached; closed.
+        /// </summary>
+        private void PremiumAppeal(Player player)
+        {
+            BattlePassAppealDialog appeal = null;
+            Add("the premium pass's appeal, closed", () => Waiting() != null && (appeal = Waiting().GetComponentInChildren<BattlePassAppealDialog>()) != null
+                && PrefabBuilder.Get<UILabel>(appeal, "_labelDescription").gameObject.activeSelf && !UIManager.GetInstance().IsLocked(), () =>
+            {
+                Console.WriteLine("dialog \"" + Waiting().GetTitleLabelStr() + "\": " + PrefabBuilder.Get<UILabel>(appeal, "_labelDescription").text + "; the premium rewards reached: "
+                    + string.Join(", ", appeal.GetComponentsInChildren<BattlePassAppealRewardItem>().Select(item => PrefabBuilder.Get<UILabel>(item, "_labelCount").text)));
+                player.Tap(Waiting().transform.Find("CloseButton"));
             });
         }
 

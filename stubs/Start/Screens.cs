@@ -1,6 +1,8 @@
 // The start's way through the screens my page opens: for each, the footer's page that holds its
-// button, the button, the screen shown, then back to my page.
+// button, the button, the screen shown, then back to my page; last the story's sections, and a
+// section's summary.
 using System;
+using System.Linq;
 using UnityEngine;
 using Wizard;
 
@@ -24,6 +26,26 @@ namespace Start
             OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_supplyButton/_buyCardSleeveButton", UIManager.ViewScene.CardSleevePurchasePage);
             // last: a new player's first story shows only its first section's way on
             OpenScreen(player, Footer.Kind.Story, () => UnityEngine.Object.FindObjectOfType<MyPageItemSoroPlay>(), "_storyButton", UIManager.ViewScene.StorySelectPage, false);
+            SectionSummary(player);
+        }
+
+        /// <summary>The first story section's summary button, its dialog (the section's title, text and its lines) shown and closed.</summary>
+        private void SectionSummary(Player player)
+        {
+            UIButton button = null;
+            Add("tap on a section's summary", () => IsAt(UIManager.ViewScene.StorySelectPage) && (button = Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<StorySectionBtn>(), b => PrefabBuilder.Get<UIButton>(b, "_btnSectionSummary"))
+                    .FirstOrDefault(b => b.gameObject.activeInHierarchy)) != null,
+                () => player.Tap(button));
+            StorySectionSummaryDialog summary = null;
+            Add("the section's summary shows", () => OpenDialog() != null && (summary = OpenDialog().GetComponentInChildren<StorySectionSummaryDialog>()) != null && !UIManager.GetInstance().IsLocked()
+                && !UIManager.GetInstance().LoadingViewManager.IsEnableInSceneCenterObj(),
+                () =>
+                {
+                    Console.WriteLine("summary \"" + OpenDialog().GetTitleLabelStr() + "\": " + PrefabBuilder.Get<UILabel>(summary, "_labelSectionSummary").text.Replace("\n", "") + " ("
+                        + PrefabBuilder.Get<UIGrid>(summary, "_gridSummaryDetailLines").transform.childCount + " line(s))");
+                    player.Tap(OpenDialog().transform.Find("CloseButton"));
+                });
+            Add(null, () => UIManager.GetInstance().NowOpenDialog == null);
         }
 
         /// <summary>The card list's first card tapped, its detail shown and closed by its return button, then back.</summary>
