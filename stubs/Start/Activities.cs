@@ -1,7 +1,7 @@
 // The start's way through the activity pages my page's banners open: the cheer activity (its
 // camps, its own camp's exchange, a prize exchanged for the camp's currency), the beginner
-// missions (both tabs, the cleared missions' rewards then received in the present box) and the
-// share event (told closed where the channel offers no sharing).
+// missions (both tabs, the cleared missions' rewards then received in the present box), the
+// share event (told closed where the channel offers no sharing) and the month's vote.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,7 @@ namespace Start
         /// player's camp's exchange, its prizes, the first one exchanged and confirmed, the rewards
         /// received told; the exchange closed and back. The beginner missions' banner; the missions
         /// of each tab; back, and the present box's presents received. The share event's banner,
-        /// its notice closed.
+        /// its notice closed. The vote's banner, a vote cast.
         /// </summary>
         private void Activities(Player player)
         {
@@ -27,6 +27,7 @@ namespace Start
             CheerActivity(player);
             BeginnerMissions(player);
             ShareEvent(player);
+            Vote(player);
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null);
         }
 
