@@ -37,8 +37,9 @@ namespace Start
         /// game asks which of its skin cards' skins the player owns and shows its choice of cards,
         /// its class tabs (those without a card greyed) and the cards of the first class with one;
         /// the next class with cards, then back; the choice confirmed, and the game's own check of the
-        /// crystals ten packs cost refuses it, showing the ways to get crystals; closed, back to
-        /// my page.
+        /// crystals ten packs cost refuses it, showing the ways to get crystals, or (the crystals
+        /// held) the purchase's confirmation shows the price and the cards chosen, cancelled;
+        /// closed, back to my page.
         /// </summary>
         private void SelectSkinPack(Player player)
         {
@@ -82,15 +83,25 @@ namespace Start
             });
             Add("confirm the choice", () => PrefabBuilder.Get<CardBasePrm.ClanType>(choice, "_displayClassType") == first && SkinPlates(choice).Any() && !UIManager.GetInstance().IsLocked(),
                 () => { SkinChoice(choice, "class " + first); player.Tap(choiceDialog.transform.Find("ButtonBase/Button1")); });
+            // the game's answer: refused for the crystals lacked, else the purchase to confirm
             Zenvalor.NtJumpDialogTips tips = null;
-            Add("the game refuses: the ways to get crystals", () => (tips = JumpTips()) != null, () =>
+            SelectCardPurchaseConfirmDialog confirm = null;
+            Add(null, () => (tips = JumpTips()) != null || Waiting() != null && Waiting() != choiceDialog && (confirm = Waiting().GetComponentInChildren<SelectCardPurchaseConfirmDialog>()) != null);
+            When(() => tips != null, () => Add("the game refuses: the ways to get crystals", () => true, () =>
             {
                 Console.WriteLine("  " + string.Join(", ", JumpItems(tips).Select(item => PrefabBuilder.Get<UILabel>(item, "_titleLabel").text)));
                 player.Tap(PrefabBuilder.Get<UIButton>(Waiting(), "CloseButton"));
-            });
+            }));
+            When(() => confirm != null, () => Add("the purchase to confirm: cancel", () => true, () =>
+            {
+                Console.WriteLine("dialog \"" + Waiting().GetTitleLabelStr() + "\": " + Text(PrefabBuilder.Get<PurchaseConfirm>(confirm, "_objPurchaseConfirm"), "_labelMessage")
+                    + "; crystals " + Text(PrefabBuilder.Get<PurchaseConfirm>(confirm, "_objPurchaseConfirm"), "_labelUseNum") + " of " + Text(PrefabBuilder.Get<PurchaseConfirm>(confirm, "_objPurchaseConfirm"), "_labelHaveNum")
+                    + "; the cards to exchange: " + Text(confirm, "_labelSelectCardList").Replace("\n", ", "));
+                player.Tap(Waiting().transform.Find("ButtonBase/Button2"));
+            }));
             Add(null, () => IsAt(UIManager.ViewScene.Gacha) && Waiting() == choiceDialog, () => player.Tap(PrefabBuilder.Get<UIButton>(choiceDialog, "CloseButton")));
             Add(null, () => IsAt(UIManager.ViewScene.Gacha) && UIManager.GetInstance().NowOpenDialog == null,
-                () => { Goods("select-skin pack refused"); Back(player, UIManager.GetInstance()._Footer); });
+                () => { Goods(tips != null ? "select-skin pack refused" : "select-skin pack not bought"); Back(player, UIManager.GetInstance()._Footer); });
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null);
         }
 

@@ -1,5 +1,6 @@
 // The start's way through a new player's goods: the presents received, a card pack bought with
-// rupies and opened, a spare card destructed for red ether and a card crafted with it.
+// rupies and opened, a spare card destructed for red ether and a card crafted with it, and the
+// select-skin pack's purchase to confirm.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,16 +17,22 @@ namespace Start
         /// <summary>The most packs bought at once (the number's choice goes up to ten).</summary>
         private const int PACKS_MAX = 10;
 
+        /// <summary>The crystals the new player starts with (a server stand-in setting): the ten packs of the select-skin pack.</summary>
+        private const int SELECT_SKIN_PACK_CRYSTALS = 3000;
+
         /// <summary>
         /// From my page: the present box, its presents received (the day's login bonus); the card
         /// packs, a pack bought with rupies through the game's confirmation and opened to its
-        /// cards; the card list, spare cards destructed until the red ether pays for a card crafted; back to my page.
+        /// cards; the card list, spare cards destructed until the red ether pays for a card crafted; back to my page;
+        /// the select-skin pack's choice of cards and its purchase's confirmation (the player starting with the crystals it costs).
         /// </summary>
         private void Packs(Player player)
         {
+            GameServer.Apis.NewUserCrystals = SELECT_SKIN_PACK_CRYSTALS;
             Presents(player);
             OpenPack(player);
             MakeCards(player);
+            SelectSkinPack(player);
         }
 
         /// <summary>The present box opened by my page's present button, every present received, and back.</summary>
