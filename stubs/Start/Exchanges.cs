@@ -86,13 +86,15 @@ namespace Start
             // the game's answer: refused for the crystals lacked, else the purchase to confirm
             Zenvalor.NtJumpDialogTips tips = null;
             SelectCardPurchaseConfirmDialog confirm = null;
-            Add(null, () => (tips = JumpTips()) != null || Waiting() != null && Waiting() != choiceDialog && (confirm = Waiting().GetComponentInChildren<SelectCardPurchaseConfirmDialog>()) != null);
-            When(() => tips != null, () => Add("the game refuses: the ways to get crystals", () => true, () =>
+            bool refused = false;
+            Add(null, () => (tips = JumpTips()) != null || Waiting() != null && Waiting() != choiceDialog && (confirm = Waiting().GetComponentInChildren<SelectCardPurchaseConfirmDialog>()) != null,
+                () => refused = tips != null);
+            When(() => refused, () => Add("the game refuses: the ways to get crystals", () => true, () =>
             {
                 Console.WriteLine("  " + string.Join(", ", JumpItems(tips).Select(item => PrefabBuilder.Get<UILabel>(item, "_titleLabel").text)));
                 player.Tap(PrefabBuilder.Get<UIButton>(Waiting(), "CloseButton"));
             }));
-            When(() => confirm != null, () => Add("the purchase to confirm: cancel", () => true, () =>
+            When(() => !refused, () => Add("the purchase to confirm: cancel", () => true, () =>
             {
                 Console.WriteLine("dialog \"" + Waiting().GetTitleLabelStr() + "\": " + Text(PrefabBuilder.Get<PurchaseConfirm>(confirm, "_objPurchaseConfirm"), "_labelMessage")
                     + "; crystals " + Text(PrefabBuilder.Get<PurchaseConfirm>(confirm, "_objPurchaseConfirm"), "_labelUseNum") + " of " + Text(PrefabBuilder.Get<PurchaseConfirm>(confirm, "_objPurchaseConfirm"), "_labelHaveNum")
@@ -101,7 +103,7 @@ namespace Start
             }));
             Add(null, () => IsAt(UIManager.ViewScene.Gacha) && Waiting() == choiceDialog, () => player.Tap(PrefabBuilder.Get<UIButton>(choiceDialog, "CloseButton")));
             Add(null, () => IsAt(UIManager.ViewScene.Gacha) && UIManager.GetInstance().NowOpenDialog == null,
-                () => { Goods(tips != null ? "select-skin pack refused" : "select-skin pack not bought"); Back(player, UIManager.GetInstance()._Footer); });
+                () => { Goods(refused ? "select-skin pack refused" : "select-skin pack not bought"); Back(player, UIManager.GetInstance()._Footer); });
             Add("my page", () => IsAt(UIManager.ViewScene.MyPage) && UIManager.GetInstance().NowOpenDialog == null);
         }
 

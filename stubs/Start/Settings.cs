@@ -179,40 +179,24 @@ namespace Start
 
             // the contest quizzes: today's quiz answered (a class chosen), the server takes the answer,
             // the candidate chosen marked
-            ContestQuizzesUI quizzes = null;
-            OtherButton(player, "_btnContestQuizzes", null);
-            Add("today's quiz: go", () => IsAt(UIManager.ViewScene.ContestQuizzes) && (quizzes = UnityEngine.Object.FindObjectOfType<ContestQuizzesUI>()) != null && QuizRows<ContestQuizzesCurrentItem>(quizzes).Length > 0,
-                () =>
-                {
-                    Console.WriteLine("contest quizzes: " + QuizText(QuizRows<ContestQuizzesCurrentItem>(quizzes)[0], "_lableTitle") + "; to come: "
-                        + QuizText(QuizRows<ContestQuizzesNextItem>(quizzes)[0], "_lableTitle"));
-                    player.Tap(QuizRows<ContestQuizzesCurrentItem>(quizzes)[0], "_btnGo");
-                });
-            Add("answer with the first class", () => QuizRows<ContestQuizzesVoteItem>(quizzes).Length > 0 && OpenDialog() == null && !UIManager.GetInstance().IsLocked(),
-                () =>
-                {
-                    Console.WriteLine("candidates: " + string.Join(", ", Array.ConvertAll(QuizRows<ContestQuizzesVoteItem>(quizzes), row => QuizText(row, "_lblPlayerName"))));
-                    player.Tap(QuizRows<ContestQuizzesVoteItem>(quizzes)[0], "_btnVote");
-                });
-            Add("the candidate: answer", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Nt_ContestQuizzes_028"), () => TapDialogButton(player, 1));
-            Add("the answer: confirm", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Nt_ContestQuizzes_018"), () => TapDialogButton(player, 1));
+            AnswerContestQuiz(player);
             Add("the answer taken", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Nt_ContestQuizzes_019"),
                 () => { Console.WriteLine("answered: " + DialogText(OpenDialog())); TapDialogButton(player, 1); });
-            Add("the answer marked", () => OpenDialog() == null && Array.Exists(QuizRows<ContestQuizzesVoteItem>(quizzes), row => PrefabBuilder.Get<UITexture>(row, "_votedSign").gameObject.activeSelf),
+            Add("the answer marked", () => OpenDialog() == null && Array.Exists(QuizRows<ContestQuizzesVoteItem>(Quizzes()), row => PrefabBuilder.Get<UITexture>(row, "_votedSign").gameObject.activeSelf),
                 () =>
                 {
                     Console.WriteLine("the quiz's answer: " + ContestQuizzesManager.GetInstance().contestQuizzesCurrentItemList[0].getVotePlayerName());
                     Back(player, UIManager.GetInstance()._Footer);
                 });
             // the quiz of staked vote items: a candidate's vote asks how many, of the items held
-            Add("the item quiz: go", () => QuizRows<ContestQuizzesVoteItem>(quizzes).Length == 0 && QuizRows<ContestQuizzesCurrentItem>(quizzes).Length > 1 && !UIManager.GetInstance().IsLocked(),
+            Add("the item quiz: go", () => QuizRows<ContestQuizzesVoteItem>(Quizzes()).Length == 0 && QuizRows<ContestQuizzesCurrentItem>(Quizzes()).Length > 1 && !UIManager.GetInstance().IsLocked(),
                 () =>
                 {
-                    Console.WriteLine("the item quiz: " + QuizText(QuizRows<ContestQuizzesCurrentItem>(quizzes)[1], "_lableTitle"));
-                    player.Tap(QuizRows<ContestQuizzesCurrentItem>(quizzes)[1], "_btnGo");
+                    Console.WriteLine("the item quiz: " + QuizText(QuizRows<ContestQuizzesCurrentItem>(Quizzes())[1], "_lableTitle"));
+                    player.Tap(QuizRows<ContestQuizzesCurrentItem>(Quizzes())[1], "_btnGo");
                 });
-            Add("stake items on the first class", () => QuizRows<ContestQuizzesVoteItem>(quizzes).Length > 0 && OpenDialog() == null && !UIManager.GetInstance().IsLocked(),
-                () => player.Tap(QuizRows<ContestQuizzesVoteItem>(quizzes)[0], "_btnVote"));
+            Add("stake items on the first class", () => QuizRows<ContestQuizzesVoteItem>(Quizzes()).Length > 0 && OpenDialog() == null && !UIManager.GetInstance().IsLocked(),
+                () => player.Tap(QuizRows<ContestQuizzesVoteItem>(Quizzes())[0], "_btnVote"));
             ContestQuizzesVoteByItem stake = null;
             Add("the items to stake: cancel", () => OpenDialog() != null && (stake = OpenDialog().GetComponentInChildren<ContestQuizzesVoteByItem>()) != null,
                 () =>
@@ -221,8 +205,8 @@ namespace Start
                         + ", vote items held " + ContestQuizzesManager.GetInstance().getVoteItemNum() + "; the vote " + (OpenDialog().transform.Find("ButtonBase/Button1").GetComponent<UIButton>().isEnabled ? "open" : "greyed"));
                     TapDialogButton(player, 2);
                 });
-            Add(null, () => OpenDialog() == null && QuizRows<ContestQuizzesVoteItem>(quizzes).Length > 0, () => Back(player, UIManager.GetInstance()._Footer));
-            Add("back from the quizzes", () => QuizRows<ContestQuizzesVoteItem>(quizzes).Length == 0 && QuizRows<ContestQuizzesCurrentItem>(quizzes).Length > 0 && !UIManager.GetInstance().IsLocked(),
+            Add(null, () => OpenDialog() == null && QuizRows<ContestQuizzesVoteItem>(Quizzes()).Length > 0, () => Back(player, UIManager.GetInstance()._Footer));
+            Add("back from the quizzes", () => QuizRows<ContestQuizzesVoteItem>(Quizzes()).Length == 0 && QuizRows<ContestQuizzesCurrentItem>(Quizzes()).Length > 0 && !UIManager.GetInstance().IsLocked(),
                 () => Back(player, UIManager.GetInstance()._Footer));
             Add("my page", () => OpenDialog() == null && IsAt(UIManager.ViewScene.MyPage));
             Add(null, () => true,
@@ -271,10 +255,37 @@ namespace Start
                 });
         }
 
-        /// <summary>The contest quizzes' rows of that kind shown.</summary>
+        /// <summary>The contest quizzes from the other page: today's free quiz, its candidates, the first one answered and confirmed.</summary>
+        private void AnswerContestQuiz(Player player)
+        {
+            OtherButton(player, "_btnContestQuizzes", null);
+            Add("today's quiz: go", () => IsAt(UIManager.ViewScene.ContestQuizzes) && Quizzes() != null && QuizRows<ContestQuizzesCurrentItem>(Quizzes()).Length > 0,
+                () =>
+                {
+                    Console.WriteLine("contest quizzes: " + QuizText(QuizRows<ContestQuizzesCurrentItem>(Quizzes())[0], "_lableTitle") + "; to come: "
+                        + QuizText(QuizRows<ContestQuizzesNextItem>(Quizzes())[0], "_lableTitle"));
+                    player.Tap(QuizRows<ContestQuizzesCurrentItem>(Quizzes())[0], "_btnGo");
+                });
+            Add("answer with the first class", () => QuizRows<ContestQuizzesVoteItem>(Quizzes()).Length > 0 && OpenDialog() == null && !UIManager.GetInstance().IsLocked(),
+                () =>
+                {
+                    Console.WriteLine("candidates: " + string.Join(", ", Array.ConvertAll(QuizRows<ContestQuizzesVoteItem>(Quizzes()), row => QuizText(row, "_lblPlayerName"))));
+                    player.Tap(QuizRows<ContestQuizzesVoteItem>(Quizzes())[0], "_btnVote");
+                });
+            Add("the candidate: answer", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Nt_ContestQuizzes_028"), () => TapDialogButton(player, 1));
+            Add("the answer: confirm", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Nt_ContestQuizzes_018"), () => TapDialogButton(player, 1));
+        }
+
+        /// <summary>The contest quizzes' screen shown, or null.</summary>
+        private static ContestQuizzesUI Quizzes()
+        {
+            return UnityEngine.Object.FindObjectOfType<ContestQuizzesUI>();
+        }
+
+        /// <summary>The contest quizzes' rows of that kind shown (none without the screen).</summary>
         private static T[] QuizRows<T>(ContestQuizzesUI quizzes) where T : Component
         {
-            return Array.FindAll(quizzes.GetComponentsInChildren<T>(), row => row.gameObject.activeInHierarchy);
+            return quizzes == null ? new T[0] : Array.FindAll(quizzes.GetComponentsInChildren<T>(), row => row.gameObject.activeInHierarchy);
         }
 
         private static string QuizText(Component row, string label)

@@ -1,7 +1,7 @@
 // The start's way through the share event page: the channel's share buttons open (a server
 // stand-in setting), my page's channel banner opens the page with its event; a reward the shares
-// of all players have reached is claimed; the profile's share button hands a share to the share
-// SDK as far as the game's own code goes; the page again.
+// of all players have reached is claimed; the profile's share button and a contest quiz's answer
+// hand a share to the share SDK as far as the game's own code goes; the page again.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -19,7 +19,8 @@ namespace Start
         /// asks, the shares made and each level's reward; the info button's dialog; the reward of
         /// the lowest level that may be claimed, its dialog's OK, the level taken; closed. The
         /// profile's share button, its channels' dialog, the first channel: the share's result
-        /// told; back. The page again, the level still taken; closed, back to my page.
+        /// told; back. A contest quiz answered and its answer shared so. The page again, the level
+        /// still taken; closed, back to my page.
         /// </summary>
         private void ShareEventPage(Player player)
         {
@@ -64,6 +65,7 @@ namespace Start
                 player.Tap(page, "_closeButton");
             });
             ShareFromProfile(player);
+            ShareContestQuiz(player);
             OpenShareEventPage(player, shown =>
             {
                 TellShareEventPage(shown);
@@ -134,6 +136,14 @@ namespace Start
             Wizard.UI.Profile.NtProfileUI profile = null;
             Add("tap on the profile's share button", () => IsAt(UIManager.ViewScene.Profile) && (profile = UnityEngine.Object.FindObjectOfType<Wizard.UI.Profile.NtProfileUI>()) != null
                 && profile.BtnShare.activeInHierarchy, () => player.Tap(profile.BtnShare.transform));
+            ShareOnFirstChannel(player);
+            // the footer's home, so that my page opens on its home (its banners are laid out as it opens)
+            Add(null, () => IsAt(UIManager.ViewScene.Profile) && UIManager.GetInstance().NowOpenDialog == null, () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Home));
+        }
+
+        /// <summary>The share's channels' dialog, its first channel: the game hands the share on, and tells its result; closed.</summary>
+        private void ShareOnFirstChannel(Player player)
+        {
             Zenvalor.NtRankingShareDialog channels = null;
             Add(null, () => DialogTitled("NtShare_001") != null && (channels = DialogTitled("NtShare_001").GetComponentInChildren<Zenvalor.NtRankingShareDialog>()) != null, () =>
             {
@@ -148,8 +158,35 @@ namespace Start
                 Console.WriteLine("the share's result: \"" + result.GetTitleLabelStr() + "\" " + result.transform.Find("ScrollView/DetailMsg").GetComponent<UILabel>().text + "; close");
                 player.Tap(result.transform.Find("ButtonBase/Button1"));
             });
-            // the footer's home, so that my page opens on its home (its banners are laid out as it opens)
-            Add(null, () => IsAt(UIManager.ViewScene.Profile) && UIManager.GetInstance().NowOpenDialog == null, () => player.TapFooter(UIManager.GetInstance()._Footer, Footer.Kind.Home));
+        }
+
+        /// <summary>
+        /// The contest quizzes from the other page: today's quiz answered, the answer's share button,
+        /// its channels, the first one: the share's picture made (the quiz and the player's answer)
+        /// and the share's result told; back to my page.
+        /// </summary>
+        private void ShareContestQuiz(Player player)
+        {
+            AnswerContestQuiz(player);
+            Add("the answer taken: tap on its share", () => OpenDialog() != null && OpenDialog().GetTitleLabelStr() == Data.SystemText.Get("Nt_ContestQuizzes_019"),
+                () => { Console.WriteLine("answered: " + DialogText(OpenDialog())); TapDialogButton(player, 1); });
+            ShareOnFirstChannel(player);
+            Add("the share's picture", () => OpenDialog() == null && SharePicture() != null, () =>
+            {
+                ContestQuizzesShareUI picture = SharePicture();
+                Console.WriteLine("the share's picture: " + Text(picture, "_titleName") + ", " + Text(picture, "_playerName"));
+            });
+            Add(null, () => OpenDialog() == null && QuizRows<ContestQuizzesVoteItem>(Quizzes()).Length > 0 && !UIManager.GetInstance().IsLocked(), () => Back(player, UIManager.GetInstance()._Footer));
+            Add("back from the quizzes", () => QuizRows<ContestQuizzesVoteItem>(Quizzes()).Length == 0 && QuizRows<ContestQuizzesCurrentItem>(Quizzes()).Length > 0 && !UIManager.GetInstance().IsLocked(),
+                () => Back(player, UIManager.GetInstance()._Footer));
+            Add("my page", () => OpenDialog() == null && IsAt(UIManager.ViewScene.MyPage));
+        }
+
+        /// <summary>The contest quiz's share picture (made off the screen, inactive), once its texts are set; null before.</summary>
+        private static ContestQuizzesShareUI SharePicture()
+        {
+            return UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(root => root.GetComponent<ContestQuizzesShareUI>())
+                .FirstOrDefault(picture => picture != null && Text(picture, "_titleName") != "");
         }
     }
 }
