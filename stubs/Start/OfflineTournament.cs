@@ -22,7 +22,8 @@ namespace Start
         /// invitation, and joins: its hall shows both. The owner starts the tournament (with
         /// seats empty: yes); both see the draw's first table, the two of them. The table's
         /// battle room opens over the draw; each chooses its deck and is ready; the battle is
-        /// played to its result; back on the draw, the tournament's result shows the rankings.
+        /// played to its result; back on the draw, the tournament's result shows the rankings, and
+        /// the other player's place its info.
         /// The second leaves by the draw's back button, the owner (the server's client) once it
         /// has gone; both back to my page.
         /// </summary>
@@ -42,7 +43,7 @@ namespace Start
                     () => player.Tap(start.transform.Find("ButtonBase/Button1")));
                 TournamentDraw();
                 TournamentBattle(player);
-                TournamentResult(player, owner);
+                TournamentResult(player, owner, true);
             }
             else
             {
@@ -50,7 +51,7 @@ namespace Start
                 TournamentJoin(player);
                 TournamentDraw();
                 TournamentBattle(player);
-                TournamentResult(player, owner);
+                TournamentResult(player, owner, true);
             }
         }
 
@@ -211,9 +212,10 @@ namespace Start
 
         /// <summary>
         /// Back on the draw after the battle, the tournament over: its result shows the players'
-        /// rankings; the draw's back button, back to my page.
+        /// rankings (and, when asked, the other player's info from its place); the draw's back
+        /// button, back to my page.
         /// </summary>
-        private void TournamentResult(Player player, bool owner)
+        private void TournamentResult(Player player, bool owner, bool competitorInfo = false)
         {
             OCFastCompetitionManager manager = null;
             OCFastCompetitionResult result = null;
@@ -222,6 +224,10 @@ namespace Start
                 && (result = UnityEngine.Object.FindObjectOfType<OCFastCompetitionResult>()) != null && result.gameObject.activeInHierarchy,
                 () => Console.WriteLine("the result: " + string.Join(", ", manager.OCFastCompetitorFinishDic.Values.OrderBy(c => c.OCRanking)
                     .Select(c => c.OCRanking + ". " + c.UserName + " (" + c.ViewerId + ")"))));
+            if (competitorInfo)
+            {
+                CompetitorInfo(player, () => result);
+            }
             if (owner)
             {
                 // the server's client stays until the other has left
