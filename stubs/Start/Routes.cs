@@ -156,6 +156,7 @@ namespace Start
                 case "friend-recruit-pair": route.FriendRecruitPair(player); break;
                 case "share-event": route.ShareEventPage(player); break;
                 case "friend-recruit-refuse": route.FriendRecruitRefuse(player); break;
+                case "deck-share": route.DeckShare(player); break;
                 case "my-screens": route.MyScreens(player); break;
                 case "phone-bind": route.PhoneBind(player); break;
                 case "replay":
