@@ -89,7 +89,7 @@ namespace Wizard
 			var rewardList = premiumRewards.Where(x => x.RewardLevel <= currentLevel && !x.IsAppealExclusion).ToList();
 			_appealRewardsList = new List<ReceivedReward>();
 			_cardIdList = new List<int>();
-			var receiveRewardDictionary = new Dictionary<Tuple<int, long>, int>();
+			var receiveRewardDictionary = new Dictionary<System.Tuple<int, long>, int>();
 
 			for (int i = 0; i < rewardList.Count(); i++)
 			{
@@ -106,7 +106,7 @@ namespace Wizard
 					_appealRewardsList.Add(new ReceivedReward(reward.RewardType, reward.RewardDetailId, reward.RewardNumber));
 					break;
 				default:
-					var rewardKey = new Tuple<int, long>(reward.RewardType, reward.RewardDetailId);
+					var rewardKey = System.Tuple.Create(reward.RewardType, reward.RewardDetailId);
 					if (receiveRewardDictionary.ContainsKey(rewardKey))
 					{
 						receiveRewardDictionary[rewardKey] += reward.RewardNumber;
@@ -119,7 +119,7 @@ namespace Wizard
 				}
 			}
 
-			_appealRewardsList.AddRange(receiveRewardDictionary.Select(x => new ReceivedReward(x.Key.first, x.Key.second, x.Value)).ToList());
+			_appealRewardsList.AddRange(receiveRewardDictionary.Select(x => new ReceivedReward(x.Key.Item1, x.Key.Item2, x.Value)).ToList());
 		}
 
 		/// <summary>

@@ -284,5 +284,43 @@ namespace Wizard.Tests.Settings
                 Assert.False(game.User.ContestVotes.ContainsKey(GameServer.Apis.CONTEST_QUIZ_TOMORROW));
             }
         }
+
+        [Fact]
+        public void TheItemQuizsVoteWantsTheItemsStaked()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                try
+                {
+                    GameObject.Find("GameMgr").AddComponent<Cute.QualityManager>();
+                    ContestQuizzesUI quizzes = game.Open<ContestQuizzesUI>(UIManager.ViewScene.ContestQuizzes);
+                    ContestQuizzesCurrentItem[] held = null;
+                    game.Settle(() => (held = quizzes.GetComponentsInChildren<ContestQuizzesCurrentItem>()).Length == 2);
+                    UICamera.Notify(Button(held[1], "_btnGo"), "OnClick", null);
+                    ContestQuizzesVoteItem[] candidates = null;
+                    game.Settle(() => (candidates = quizzes.GetComponentsInChildren<ContestQuizzesVoteItem>()).Length == GameServer.Apis.CLASS_ID_MAX);
+
+                    // a player holding fewer vote items than the least stake cannot vote
+                    DialogBase stake = TapForDialog(game, Button(candidates[0], "_btnVote"));
+                    Assert.NotNull(stake.GetComponentInChildren<ContestQuizzesVoteByItem>());
+                    Assert.False(stake.Btn1GameObject.GetComponent<UIButton>().isEnabled);
+                    UIManager.GetInstance().dialogAllClear();
+
+                    // nor does the server take a stake of items not held, nor a free answer
+                    foreach (int items in new[] { GameServer.Apis.CONTEST_ITEM_MIN, 0 })
+                    {
+                        ContestQuizzesVoteTask vote = new ContestQuizzesVoteTask();
+                        vote.SetParameter(GameServer.Apis.CONTEST_QUIZ_ITEM, 1, items);
+                        game.Session.Connect(vote);
+                        Assert.Equal(new[] { GameServer.Apis.INVALID_PARAMETER }, game.Session.ErrorCodes);
+                    }
+                    Assert.False(game.User.ContestVotes.ContainsKey(GameServer.Apis.CONTEST_QUIZ_ITEM));
+                }
+                finally
+                {
+                    Cute.Toolbox.QualityManager = null;
+                }
+            }
+        }
     }
 }

@@ -1,0 +1,63 @@
+using System.Linq;
+using UnityEngine;
+using Wizard.UIFriend;
+using Xunit;
+
+namespace Wizard.Tests.Screens
+{
+    /// <summary>
+    /// A deck shared to a friend from the friends' dialog the deck's share opens: the friends
+    /// listed, a friend's row, the deck's code and the message typed both sent and kept by the
+    /// server, the dialog closed; another share before the interval asks to wait.
+    /// </summary>
+    public sealed class DeckShareTests
+    {
+        private const string DECK = "2#code#My deck";
+
+        [Fact]
+        public void TheDeckAndTheMessageGoToTheFriendChosen()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                GameServer.User friend = game.Session.Server.Users.SignUp("friend", u => u.Name = "Friend");
+                game.Session.Server.Users.Update(friend, f => f.Friends.Add(game.User.ViewerId));
+                game.Session.Server.Users.Update(game.User, u => u.Friends.Add(friend.ViewerId));
+                UIManager ui = UIManager.GetInstance();
+                // a while into the game: a share's interval since none was sent has passed
+                game.Settle(() => Time.realtimeSinceStartup > 5f);
+
+                // as the deck's detail opens it for the friend's channel
+                NtHandleFriendDialog handle = Object.Instantiate(Cute.Toolbox.ResourcesManager.LoadObject<NtHandleFriendDialog>(Friend.HANDLEFRIEND_PREFAB_PATH));
+                DialogBase friends = ui.CreateDialogClose();
+                friends.SetObj(handle.gameObject);
+                handle.Init();
+                handle.SetShareCardInfoString(DECK);
+                NtHandleFriendColum row = null;
+                game.Settle(() => (row = handle.GetComponentsInChildren<NtHandleFriendColum>().FirstOrDefault(r => PrefabBuilder.Get<UILabel>(r, "FriendName").text == "Friend")) != null);
+
+                UICamera.Notify(row.ButtonObject.gameObject, "OnClick", null);
+                DialogBase share = null;
+                game.Settle(() => (share = ui.NowOpenDialog) != null && share.GetComponentInChildren<NtShareCardToFriendDialog>() != null);
+                PrefabBuilder.Get<UIInput>(share.GetComponentInChildren<NtShareCardToFriendDialog>(), "inpInput").value = "Try it";
+                UICamera.Notify(share.Btn1GameObject, "OnClick", null);
+                game.Settle(() => !friends);
+
+                Assert.Equal(new[] { "3 " + DECK, "1 Try it" }, friend.FriendMessages.OrderByDescending(m => m.Type).Select(m => m.Type + " " + m.Text));
+                Assert.All(friend.FriendMessages, m => Assert.Equal(game.User.ViewerId, m.From));
+                ui.dialogAllClear();
+
+                // at once again: the player is asked to wait
+                NtHandleFriendDialog next = Object.Instantiate(Cute.Toolbox.ResourcesManager.LoadObject<NtHandleFriendDialog>(Friend.HANDLEFRIEND_PREFAB_PATH));
+                DialogBase again = ui.CreateDialogClose();
+                again.SetObj(next.gameObject);
+                next.Init();
+                game.Settle(() => (row = next.GetComponentsInChildren<NtHandleFriendColum>().FirstOrDefault(r => PrefabBuilder.Get<UILabel>(r, "FriendName").text == "Friend")) != null);
+                UICamera.Notify(row.ButtonObject.gameObject, "OnClick", null);
+                game.Settle(() => ui.NowOpenDialog != again);
+                Assert.Equal("Nt_Friend_059", ui.NowOpenDialog.GetTitleLabelStr());
+                Assert.Equal(2, friend.FriendMessages.Count);
+                ui.dialogAllClear();
+            }
+        }
+    }
+}
