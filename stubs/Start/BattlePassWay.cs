@@ -1,7 +1,8 @@
 // The start's way through the battle pass: opened by my page's banner, its season, gauge and each
-// level's rewards shown, the premium pass's appeal, the premium pass's purchase tried with the crystals the player has (the
-// shortage told, its way to the crystal shop), and the crystal shop from my page's header: its
-// list, one product tapped and its payment left unpaid by the billing service.
+// level's rewards shown, the premium pass's appeal, the premium pass's purchase tried with the
+// crystals the player has (the shortage told, its way to the crystal shop), and the crystal shop
+// from my page's header: its list, one product tapped and its payment left unpaid by the billing
+// service.
 using System;
 using System.Linq;
 using UnityEngine;
