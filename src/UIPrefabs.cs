@@ -41,6 +41,7 @@ public static class UIPrefabs
 		MyScreensPrefabs.Register();
 		ShareEventPrefabs.Register();
 		RankMatchPrefabs.Register();
+		ScreenDialogPrefabs.Register();
 	}
 
 	/// <summary>
