@@ -350,7 +350,7 @@ public abstract partial class BattleManagerBase
     /// <summary>Whether the player's deck is made (indexed and shuffled) before the enemy's.</summary>
     protected virtual bool IsPlayerDeckMadeFirst { get { return true; } }
 
-    /// <summary>Makes both leaders with their emotes and both decks from what the data manager holds.</summary>
+    /// <summary>Makes both leaders with their emotes, both decks from what the data manager holds, and each side's class information UI.</summary>
     public virtual VfxBase SetupBattlePlayers()
     {
         var dataMgr = GameMgr.GetIns().GetDataMgr();
@@ -364,6 +364,7 @@ public abstract partial class BattleManagerBase
         foreach (var side in IsPlayerDeckMadeFirst ? new BattlePlayerBase[] { BattlePlayer, BattleEnemy } : new BattlePlayerBase[] { BattleEnemy, BattlePlayer })
         {
             parallel.Register(BuildDeck(side, (side.IsPlayer ? dataMgr.GetCurrentDeckData() : dataMgr.GetCurrentEnemyDeckData()) ?? new List<int>()));
+            parallel.Register(Wizard.Battle.UI.ClassInfomationUICreator.Create(side, BattleUIContainer != null ? BattleUIContainer.transform : null));
         }
         SetupEvent();
         SetupBattlePlayersEvent();

@@ -42,6 +42,7 @@ public static class UIPrefabs
 		ShareEventPrefabs.Register();
 		RankMatchPrefabs.Register();
 		ScreenDialogPrefabs.Register();
+		ClassInfomationPrefabs.Register();
 	}
 
 	/// <summary>

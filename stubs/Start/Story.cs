@@ -100,7 +100,7 @@ namespace Start
             TapUntil(player, "the second chapter's scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.Battle, ScenarioMessage);
             Add("the chapter's story battle", () => Battle != null && IsAt(UIManager.ViewScene.Battle),
                 () => System.Console.WriteLine("story battle: " + Battle.GetType().Name + ", enemy class " + GameMgr.GetIns().GetDataMgr().GetEnemyClassId()));
-            PlayBattle(player, UIManager.ViewScene.Scenario);
+            PlayBattle(player, UIManager.ViewScene.Scenario, false, 3, ClassInfomation);
             // the result's home button leads a won battle on to the scenario after it, a lost one
             // back to the chapters
             bool won = false;
