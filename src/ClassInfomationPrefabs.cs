@@ -3,14 +3,17 @@ using UnityEngine;
 /// <summary>
 /// The battle's class information panels, built in code in their plainest working form: each
 /// class's panel (ClassInfomationUIBase's kinds), a badge that takes presses with the labels and
-/// marks its script sets, and the hand count each side's first panel makes. UIPrefabs registers
-/// them.
+/// marks its script sets, the hand count each side's first panel makes, and the alert,
+/// spellboost count and royal icon they load. UIPrefabs registers them.
 /// </summary>
 public static class ClassInfomationPrefabs
 {
 	/// <summary>A class's panel: the path ends in its class id.</summary>
 	public const string PANEL_PATH = "UI/Battle/ClassInfomation_";
 	public const string HAND_COUNT_PATH = "UI/Battle/HandCount";
+	public const string ALERT_PATH = "UI/Battle/ClassInfomationAlert";
+	public const string SPELL_BOOST_COUNT_PATH = "UI/Battle/SpellBoostCount";
+	public const string ROYAL_ICON_PATH = "UI/Battle/RoyalIcon";
 
 	public static void Register()
 	{
@@ -32,6 +35,28 @@ public static class ClassInfomationPrefabs
 			return root;
 		});
 		PrefabBuilder.Provide(HAND_COUNT_PATH, BuildHandCount);
+		// loaded with the panels: the alert a press shows (its sprite, collider and text), the witch's count
+		// and the royal's tribe icon on a card
+		PrefabBuilder.Provide(ALERT_PATH, () =>
+		{
+			GameObject root = new GameObject("ClassInfomationAlert");
+			root.AddComponent<UISprite>();
+			root.AddComponent<BoxCollider>();
+			PrefabBuilder.Label(root, "Label");
+			return root;
+		});
+		PrefabBuilder.Provide(SPELL_BOOST_COUNT_PATH, () =>
+		{
+			GameObject root = new GameObject("SpellBoostCount");
+			PrefabBuilder.Label(root, "Label");
+			return root;
+		});
+		PrefabBuilder.Provide(ROYAL_ICON_PATH, () =>
+		{
+			GameObject root = new GameObject("RoyalIcon");
+			PrefabBuilder.Sprite(root, "Icon");
+			return root;
+		});
 	}
 
 	/// <summary>A class's panel: the badge's sprite, collider and button, with the parts named (a sprite for a name ending in Sprite, else a label).</summary>
