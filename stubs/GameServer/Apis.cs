@@ -413,6 +413,7 @@ namespace GameServer
                 failed["sauth_code"] = SAUTH_CODE_AUTH_FAIL;
                 return Result(OK, null, failed);
             }
+            SignInAccount(request, udid, isDebugLogin);
             User user = _server.Users.SignUp(udid, FirstSetup);
             _server.Users.Update(user, u =>
             {

@@ -1,5 +1,6 @@
 // Stand-in for the game's servers, run on its own: GameServer [port] [state file].
-// The port also comes from GAME_SERVER_PORT (default 8410), the state file from GAME_SERVER_STATE.
+// The port also comes from GAME_SERVER_PORT (default 8410), the state file from GAME_SERVER_STATE; the
+// tutorial step a new account starts at from GAME_SERVER_TUTORIAL_STEP (100: the tutorial done, as the start's own).
 using System;
 using System.Threading;
 
@@ -22,6 +23,8 @@ namespace GameServer
 
             using (Server server = new Server(port, null, stateFile))
             {
+                int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_TUTORIAL_STEP"), out int tutorialStep);
+                server.NewUserTutorialStep = tutorialStep;
                 server.Start();
                 Console.WriteLine("game server on http://" + server.HostAndPort + "/");
                 ManualResetEvent stop = new ManualResetEvent(false);

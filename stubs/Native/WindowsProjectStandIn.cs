@@ -1,4 +1,4 @@
-// Stand-in for the sign-in SDK's native library "windowsProject" (the imports of BrivoRix.Unity3d.SdkU3d): the same calls in managed code, reached through stubs/Native/native.c; Login signs in a local account.
+// Stand-in for the sign-in SDK's native library "windowsProject" (the imports of BrivoRix.Unity3d.SdkU3d): the same calls in managed code, reached through stubs/Native/native.c; Login signs in the install's local account.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -7,7 +7,7 @@ namespace NativeStandIns
 {
     /// <summary>
     /// The SDK's calls, one for each import. Init answers "OnFinishInit" through the SDK callback on the next
-    /// RunLoop, as the library does; Login signs in this machine's local account (UID, SESSION) and answers
+    /// RunLoop, as the library does; Login signs in the install's local account (UID, SESSION) and answers
     /// "OnLoginDone".
     /// </summary>
     public static class WindowsProject
@@ -71,7 +71,7 @@ namespace NativeStandIns
         public static void Login()
         {
             s_LoggedIn = true;
-            s_StringProps["UID"] = "local-" + Environment.UserName.ToLowerInvariant();
+            s_StringProps["UID"] = LocalAccount();
             s_StringProps["SESSION"] = Guid.NewGuid().ToString("N");
             // The account service's sign-in data, which the game sends on to its server.
             Dictionary<string, string> sauth = new Dictionary<string, string>()
@@ -85,6 +85,17 @@ namespace NativeStandIns
             };
             s_StringProps["SAUTH_JSON"] = System.Text.Json.JsonSerializer.Serialize(sauth);
             s_Pending.Enqueue(new KeyValuePair<string, string>("OnLoginDone", ""));
+        }
+
+        /// <summary>The install's local account: made on its first sign-in and kept in its data folder.</summary>
+        private static string LocalAccount()
+        {
+            string kept = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "local_account");
+            if (!System.IO.File.Exists(kept))
+            {
+                System.IO.File.WriteAllText(kept, "local-" + Guid.NewGuid().ToString("N"));
+            }
+            return System.IO.File.ReadAllText(kept);
         }
 
         public static bool HasLogin()

@@ -10,6 +10,9 @@ namespace Start
 {
     public static class Program
     {
+        /// <summary>Set, the run goes on from the data folder as the last run left it (no fresh install).</summary>
+        public const string KEEP_DATA = "KEEP_DATA";
+
         /// <summary>
         /// Start [seconds [way]]: runs the game for at most that many seconds of game time (60), along
         /// the way named (mypage, practice, screens, free-match); exit code 0 when the way was gone in time, else 1.
@@ -17,7 +20,10 @@ namespace Start
         public static int Main(string[] args)
         {
             float seconds = args.Length > 0 ? float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : 60f;
-            FreshInstall();
+            if (Environment.GetEnvironmentVariable(KEEP_DATA) == null)
+            {
+                FreshInstall();
+            }
             // With GAME_SERVER set, the game talks to that server (another client's); else to its own.
             using (GameServer.Server server = Environment.GetEnvironmentVariable(Wizard.LocalServerSetting.ENV_NAME) == null ? new GameServer.Server(0) : null)
             {

@@ -1,0 +1,23 @@
+// Stand-in for the game server's part in going back to what the program's end cut off: the account
+// signed in again on a kept install is the same user.
+using System.Linq;
+
+namespace GameServer
+{
+    public sealed partial class Apis
+    {
+        /// <summary>
+        /// A sign-in of an account the server knows (not a debug login): its user takes the login's new udid, so
+        /// that the sign-up finds it.
+        /// </summary>
+        private void SignInAccount(Request request, string udid, bool isDebugLogin)
+        {
+            string uid = request.Text("uid");
+            User user = isDebugLogin || uid == "" ? null : _server.Users.All().FirstOrDefault(u => u.Uid == uid);
+            if (user != null)
+            {
+                _server.Users.Update(user, u => u.Udid = udid);
+            }
+        }
+    }
+}
