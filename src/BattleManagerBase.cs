@@ -126,7 +126,7 @@ public abstract partial class BattleManagerBase
         {
             return null;
         }
-        var contentsCreator = new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager());
+        var contentsCreator = new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.SingleBattleRecoveryRecordManager());
         if (battleType == DataMgr.BattleType.Quest && GameMgr.GetIns().GetDataMgr().PuzzleQuestId != 0)
         {
             return new PuzzleBattleManager(contentsCreator);

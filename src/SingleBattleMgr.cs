@@ -23,6 +23,13 @@ public class SingleBattleMgr : BattleManagerBase
         BattleEnemy.OnTurnEndFinish += ControlTurnStartPlayer;
     }
 
+    /// <summary>The battle is recorded from its opening on, so that it can be resumed (a resumed one to a temporary record).</summary>
+    public override void StartOpening(int FirstAttack)
+    {
+        StartRecoveryRecording();
+        base.StartOpening(FirstAttack);
+    }
+
     /// <summary>The computer plays the enemy's side, with the deck, style and level set for the battle.</summary>
     public override void SetupEnemyAI()
     {

@@ -39,6 +39,7 @@ public static class UIPrefabs
 		ActivityPrefabs.Register();
 		MyScreensPrefabs.Register();
 		ShareEventPrefabs.Register();
+		RecoveryPrefabs.Register();
 	}
 
 	/// <summary>

@@ -246,6 +246,8 @@ namespace Wizard
 					Certification.ViewerId = viewerId;
 					Certification.ShortUdid = shortUdid;
 					PlayerSaveDataBindViewID_NT.SaveViewId_CN = Certification.ViewerId;
+					// kept, as a sign-up keeps it: the title's next start knows the player (and keeps its battle's record)
+					Certification.SetKeyChainViewerId(Certification.ViewerId.ToString());
 					UnisdkMgr.GetInstance().Aid = data["aid"].ToString();
 					Log("aid" + UnisdkMgr.GetInstance().Aid);
 					SdkU3d.setPropInt("USERINFO_AID", (int)data["aid"]);

@@ -132,6 +132,7 @@ namespace GameServer
             AddOcScheduleApis();
             AddPhoneBindApis();
             AddGatheringMemberApis();
+            AddRecoveryApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;

@@ -31,7 +31,7 @@ namespace Start
         private readonly Action<string> m_Print;
         private DialogBase m_Dialog;
         private Transform m_Skipped;
-        private bool m_TitleTapped;
+        private TitleUI m_TitleTapped;
         private CreateNameDynamicView m_NameView;
         private float m_NameViewSeenAt;
         private float m_TipsTappedAt;
@@ -97,15 +97,15 @@ namespace Start
             Tap(PrefabBuilder.Get<Component>(screen, button).gameObject);
         }
 
-        /// <summary>The title's touch-start area, once the title is shown.</summary>
+        /// <summary>The title's touch-start area, once the title is shown (again after the game restarted).</summary>
         private void TapTitle(UIManager ui)
         {
             TitleUI title = Toolbox.TitleUI;
-            if (m_TitleTapped || title == null || ui.GetCurrentScene() != UIManager.ViewScene.Title || title.m_gameSetup == null || IsBusy())
+            if (m_TitleTapped == title || title == null || ui.GetCurrentScene() != UIManager.ViewScene.Title || title.m_gameSetup == null || IsBusy())
             {
                 return;
             }
-            m_TitleTapped = true;
+            m_TitleTapped = title;
             m_Print("tap on the title");
             Tap(title.transform.Find("BtnTouchStart").gameObject);
         }

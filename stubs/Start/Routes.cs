@@ -158,6 +158,10 @@ namespace Start
                 case "friend-recruit-refuse": route.FriendRecruitRefuse(player); break;
                 case "my-screens": route.MyScreens(player); break;
                 case "phone-bind": route.PhoneBind(player); break;
+                case "practice-cut": route.Practice(player); route.CutOff(); break;
+                case "free-match-cut": route.FreeMatch(player); route.CutOff(); break;
+                case "battle-resume": route.BattleRecovery(player, true); break;
+                case "battle-retire": route.BattleRecovery(player, false); break;
                 case "replay":
                     route.Replay(player);
                     break;

@@ -73,6 +73,10 @@ namespace Start
                     Make("GameSeed", typeof(Cute.GameSeed));
                     Make("NetworkSeed", typeof(Cute.NetworkSeed));
                     break;
+                case "_SoftwareReset":
+                    // the game restarted without ending the process: it boots again
+                    Boot();
+                    break;
                 case "_Network":
                     Make("_Network", typeof(Cute.NetworkManager), typeof(Cute.BootNetwork), typeof(TaskManager));
                     break;

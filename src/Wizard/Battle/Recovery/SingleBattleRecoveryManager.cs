@@ -46,8 +46,8 @@ namespace Wizard.Battle.Recovery
 			// in the final instant effect built by UpdateRecovery().
 			_battleEnemy.EnableEnemyAI = false;
 
-			_battlePlayer.Emotion.Enable = false;
-			_battleEnemy.Emotion.Enable = false;
+			_battlePlayer.Emotion?.Enable = false;
+			_battleEnemy.Emotion?.Enable = false;
 
 			BattleManagerBase.GetIns().SetupEvolCount(_operationInfo.SetupInfo.DidPlayerGoFirst);
 
@@ -82,6 +82,8 @@ namespace Wizard.Battle.Recovery
 
 			mulliganMgr.Submit(BattleManagerBase.GetIns());
 			mulliganMgr.GetMulliganInfo().SetPlayerReady();
+			// the first turn starts as after a mulligan; the record goes on from there
+			BattleManagerBase.GetIns().VfxMgr.RegisterSequentialVfx(BattleManagerBase.GetIns().StartBattle());
 			_commands = _operationInfo.ActionCommands;
 			_needUpdate = true;
 
@@ -144,7 +146,7 @@ namespace Wizard.Battle.Recovery
 				_battlePlayer.TurnStartEffectEnd();
 			}
 
-			_battleEnemy.BattleEnemyView.ClearPlayQueue();
+			_battleEnemy.BattleView.ClearPlayQueue();
 
 			var backgroundVfx = ParallelVfxPlayer.Create(
 				InstantVfx.Create(() =>
@@ -178,8 +180,8 @@ namespace Wizard.Battle.Recovery
 			{
 				_battleEnemy.EnableEnemyAI = true;
 
-				_battlePlayer.Emotion.Enable = true;
-				_battleEnemy.Emotion.Enable = true;
+				_battlePlayer.Emotion?.Enable = true;
+				_battleEnemy.Emotion?.Enable = true;
 
 				ResetLeaderAnimation(_battlePlayer, _battleEnemy);
 
