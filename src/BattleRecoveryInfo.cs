@@ -17,6 +17,8 @@ public class BattleRecoveryInfo
     /// <summary>The viewer id of the player who went first.</summary>
     public int first_turn;
     public List<object> deck;
+    /// <summary>The opponent's deck, as the battle's start told it (each side makes both decks).</summary>
+    public List<object> opponent_deck;
     public Format deck_format;
     /// <summary>The battle's messages so far, to play again.</summary>
     public Dictionary<string, object> play_list;
@@ -79,6 +81,7 @@ public class BattleRecoveryInfo
         {
             deck = MiniJSON.Json.Deserialize(data["deck"].ToJson()) as List<object> ?? new List<object>();
         }
+        opponent_deck = Has(data, "opponent_deck") ? MiniJSON.Json.Deserialize(data["opponent_deck"].ToJson()) as List<object> : null;
         deck_format = (Format)ReadInt(data, "deck_format");
         play_list = Has(data, "play_list") ? MiniJSON.Json.Deserialize(data["play_list"].ToJson()) as Dictionary<string, object> : null;
 

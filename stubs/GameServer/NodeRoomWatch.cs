@@ -194,6 +194,17 @@ namespace GameServer
             watcher.Battle = battle;
             int after;
             int.TryParse(Text(message, "wSeq"), out after);
+            answer["playlist"] = Playlist(battle, record, after);
+            return answer;
+        }
+
+        /// <summary>
+        /// The battle's messages after the seq (after), as a watch's playlist carries them: the
+        /// battle's start at seq 1, then each side's messages as the node had them, each card of a
+        /// side's deal marked with its player (vid).
+        /// </summary>
+        private JsonArray Playlist(Battle battle, ReplayRecord record, int after)
+        {
             JsonArray playlist = new JsonArray();
             if (after < 1)
             {
@@ -214,8 +225,7 @@ namespace GameServer
                 }
                 playlist.Add(play);
             }
-            answer["playlist"] = playlist;
-            return answer;
+            return playlist;
         }
 
         /// <summary>

@@ -44,16 +44,15 @@ namespace Wizard.Battle.Phase
         }
     }
 
-    /// <summary>A realtime battle rebuilt after its mulligan: the opening waits for the rebuild, then the turns go on.</summary>
+    /// <summary>
+    /// A realtime battle rebuilt after its mulligan: each side makes its opening hand again (both
+    /// decks are made from the seed) and the record's swaps and turns are played on it, as the
+    /// battle's start played them.
+    /// </summary>
     public class RecoveryNetworkBattleMainPhaseCreator : NetworkBattlePhaseCreator
     {
         public RecoveryNetworkBattleMainPhaseCreator(NetworkBattleManagerBase battleMgr) : base(battleMgr)
         {
-        }
-
-        public override IPhase CreateOpeningPhase()
-        {
-            return new RecoveryAfterMulliganPhase(_battleMgr, CreateMainPhase);
         }
     }
 

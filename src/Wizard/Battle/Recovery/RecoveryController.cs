@@ -436,6 +436,7 @@ namespace Wizard.Battle.Recovery
         dictionary.Add("isOfficial", (object) Data.BattleRecoveryInfo.IsOpponentOfficialUser);
         dictionary.Add("chaosId", (object) Data.BattleRecoveryInfo.OpponentChaosId);
         dictionary.Add("honourId", (object) Data.BattleRecoveryInfo.opponent_ntHonour_id);
+        dictionary.Add("deck", (object) Data.BattleRecoveryInfo.opponent_deck);
       }
       dictionary.Add("isChaosSkinOverride", (object) Data.BattleRecoveryInfo.IsChaosSkinOverride);
       return dictionary;

@@ -178,6 +178,8 @@ namespace Wizard.Battle.Recovery
 
         protected IEnumerator StockDataPlayer(Action onFinishRecoveringData)
         {
+            // the battle's messages are handed on once the handler is made (OnBattleReceived): they are waited for a frame
+            yield return null;
             while (true)
             {
                 if (ToolboxGame.RealTimeNetworkAgent)
@@ -297,7 +299,7 @@ namespace Wizard.Battle.Recovery
                         // starts.
                         if (uri == NetworkBattleDefine.NetworkBattleURI.TurnStart && isPlayer)
                         {
-                            _networkBattleMgr.BattlePlayer.PlayerEmotion.ResetPlayCount();
+                            _networkBattleMgr.BattlePlayer.PlayerEmotion?.ResetPlayCount();
                         }
 
                         _networkBattleMgr.GetNetworkBattleReceiver().ReceivedMessage(uri, true, frontData, isPlayer);
@@ -316,7 +318,7 @@ namespace Wizard.Battle.Recovery
                     // stamp count stays in step with what was actually sent.
                     if (uri == NetworkBattleDefine.NetworkBattleURI.ChatStamp && isPlayer)
                     {
-                        _networkBattleMgr.BattlePlayer.PlayerEmotion.AddPlayCount();
+                        _networkBattleMgr.BattlePlayer.PlayerEmotion?.AddPlayCount();
                     }
 
                     // 実施した結果をシーケンス番号の履歴に残すため最後に記録しておく

@@ -135,8 +135,8 @@ namespace Wizard.Battle.Recovery
 
         /// <summary>
         /// The kind of the battle left unfinished: a single or AI battle's record says it; a
-        /// network battle's is a room's when the server's recovery names a room, a rank battle's
-        /// otherwise.
+        /// network battle's is a room's when the server's recovery names a room, a free battle's
+        /// when it names that kind, a rank battle's otherwise.
         /// </summary>
         public static DataMgr.BattleType GetRecoveryBattleType()
         {
@@ -150,6 +150,10 @@ namespace Wizard.Battle.Recovery
             }
             if (IsExistsNetworkRecoveryFile())
             {
+                if (Data.BattleRecoveryInfo != null && Data.BattleRecoveryInfo.BattleParameterInstance.BattleType == NetworkDefine.ServerBattleType.Free)
+                {
+                    return DataMgr.BattleType.FreeBattle;
+                }
                 return Data.BattleRecoveryInfo != null && !string.IsNullOrEmpty(Data.BattleRecoveryInfo.roomId) ? DataMgr.BattleType.RoomBattle : DataMgr.BattleType.RankBattle;
             }
             return DataMgr.BattleType.None;
