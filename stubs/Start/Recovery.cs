@@ -3,6 +3,8 @@
 // and played on, or retired.
 using System;
 using System.Linq;
+using Wizard;
+using Wizard.RoomMatch;
 
 namespace Start
 {
@@ -50,6 +52,30 @@ namespace Start
             PlayBattle(player);
             // a resumed battle is past its mulligan
             m_Steps.RemoveAt(mulligan);
+        }
+
+        /// <summary>
+        /// From the title: its question of the room the program's end left answered, back to it (its
+        /// first button: the room shown with its id, then left by its header's back button, to my page)
+        /// or given up (its second: the game starts again, to my page).
+        /// </summary>
+        private void RoomRecovery(Player player, bool back)
+        {
+            FromTitle = true;
+            DialogBase question = null;
+            Add("the title asks of the room left: " + (back ? "back to it" : "give it up"), () => Cute.Toolbox.TitleUI != null
+                && Cute.Toolbox.TitleUI.m_gameSetup != null && Cute.Toolbox.TitleUI.m_gameSetup.CurrentProc is Wizard.Title.RoomRecovery
+                && (question = UIManager.GetInstance().NowOpenDialog) != null && question.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () => player.Tap(question.transform.Find("ButtonBase/Button" + (back ? 1 : 2))));
+            if (!back)
+            {
+                Add("my page", () => IsAt(UIManager.ViewScene.MyPage));
+                return;
+            }
+            RoomBase room = null;
+            Add("the room shows again", () => IsAt(UIManager.ViewScene.Room) && (room = RoomBase.GetInstance()) != null && room.IsInitializeDone && UIManager.GetInstance().NowOpenDialog == null,
+                () => Console.WriteLine("back in room id: " + room.m_labelRoomID.text + "; " + RoomSide(room, "_roomSingleDeckDisplayPlayer")));
+            RoomLeave(player);
         }
     }
 }

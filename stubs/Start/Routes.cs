@@ -162,6 +162,9 @@ namespace Start
                 case "free-match-cut": route.FreeMatch(player); route.CutOff(); break;
                 case "battle-resume": route.BattleRecovery(player, true); break;
                 case "battle-retire": route.BattleRecovery(player, false); break;
+                case "room-cut": route.RoomCreate(player); route.RoomDeck(player); break;
+                case "room-back": route.RoomRecovery(player, true); break;
+                case "room-give-up": route.RoomRecovery(player, false); break;
                 case "replay":
                     route.Replay(player);
                     break;
