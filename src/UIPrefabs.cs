@@ -43,6 +43,7 @@ public static class UIPrefabs
 		RankMatchPrefabs.Register();
 		ScreenDialogPrefabs.Register();
 		ClassInfomationPrefabs.Register();
+		RecoveryPrefabs.Register();
 	}
 
 	/// <summary>

@@ -133,6 +133,7 @@ namespace GameServer
             AddPhoneBindApis();
             AddGatheringMemberApis();
             AddScreenDialogApis();
+            AddRecoveryApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
@@ -414,6 +415,7 @@ namespace GameServer
                 failed["sauth_code"] = SAUTH_CODE_AUTH_FAIL;
                 return Result(OK, null, failed);
             }
+            SignInAccount(request, udid, isDebugLogin);
             User user = _server.Users.SignUp(udid, FirstSetup);
             _server.Users.Update(user, u =>
             {

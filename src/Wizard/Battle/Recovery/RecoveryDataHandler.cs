@@ -178,6 +178,8 @@ namespace Wizard.Battle.Recovery
 
         protected IEnumerator StockDataPlayer(Action onFinishRecoveringData)
         {
+            // the battle's messages are handed on once the handler is made (OnBattleReceived): they are waited for a frame
+            yield return null;
             while (true)
             {
                 if (ToolboxGame.RealTimeNetworkAgent)
