@@ -21,7 +21,7 @@ namespace Wizard.Tests.Battle
         {
             var t = new BattleTestHelper().Card(70, "fighter", 1, 2, 2, 2);
             var deck = Enumerable.Repeat(70, 30).ToList();
-            t.Prepare(deck, deck);
+            t.Prepare(deck, deck).Leaders();
             Global.IS_LOAD_ALLDONE = true;
             GameMgr.GetIns().DestroyBattleManagements();
             RecoveryRecordManagerBase.DeleteRecoveryFile();
