@@ -1,14 +1,22 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Wizard.Battle.Phase;
+using Wizard.Battle.Recovery;
 using Wizard.Battle.UI;
 using Xunit;
 
 namespace Wizard.Tests.Battle
 {
     /// <summary>The battle's log in the battle view, opened by its button.</summary>
-    public sealed class BattleLogTests
+    public sealed class BattleLogTests : IDisposable
     {
+        public void Dispose()
+        {
+            // the battle left unfinished leaves its record, which a later recovery would take up
+            RecoveryRecordManagerBase.DeleteRecoveryFile();
+        }
+
         private static void Tap(GameObject target)
         {
             UICamera.Notify(target, "OnClick", null);

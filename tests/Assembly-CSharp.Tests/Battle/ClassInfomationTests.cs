@@ -1,14 +1,22 @@
+using System;
 using System.Reflection;
 using UnityEngine;
 using Wizard.Battle.Phase;
+using Wizard.Battle.Recovery;
 using Wizard.Battle.UI;
 using Xunit;
 
 namespace Wizard.Tests.Battle
 {
     /// <summary>The battle's class information panels.</summary>
-    public sealed class ClassInfomationTests
+    public sealed class ClassInfomationTests : IDisposable
     {
+        public void Dispose()
+        {
+            // the battle left unfinished leaves its record, which a later recovery would take up
+            RecoveryRecordManagerBase.DeleteRecoveryFile();
+        }
+
         /// <summary>
         /// A battle in the battle view makes the player's panel of its leader's class, whose hand
         /// count follows the hand and warns as it nears its limit: white to six cards, yellow from

@@ -1,14 +1,22 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle.Phase;
+using Wizard.Battle.Recovery;
 using Wizard.Tests.Screens;
 using Xunit;
 
 namespace Wizard.Tests.Missions
 {
     /// <summary>A quest battle from the quest page: its opponent, its deck, its start against the computer and its finish.</summary>
-    public sealed class QuestBattleTests
+    public sealed class QuestBattleTests : IDisposable
     {
+        public void Dispose()
+        {
+            // the battle left unfinished leaves its record, which a later recovery would take up
+            RecoveryRecordManagerBase.DeleteRecoveryFile();
+        }
+
         private static void Tap(UnityEngine.Component target)
         {
             UICamera.Notify(target.gameObject, "OnClick", null);

@@ -1,13 +1,21 @@
+using System;
 using System.Linq;
 using Wizard.Battle.Phase;
+using Wizard.Battle.Recovery;
 using Wizard.Tests.Battle;
 using Xunit;
 
 namespace Wizard.Tests.Story
 {
     /// <summary>A battle's cards played as the player's touches play them.</summary>
-    public sealed class BattleTouchPlayTests
+    public sealed class BattleTouchPlayTests : IDisposable
     {
+        public void Dispose()
+        {
+            // the battle left unfinished leaves its record, which a later recovery would take up
+            RecoveryRecordManagerBase.DeleteRecoveryFile();
+        }
+
         /// <summary>
         /// In the battle view, a card of the hand let go past the play line: the set card's
         /// processor, then the play's, put it on the field, pay its cost once and run its fanfare once.
@@ -17,7 +25,9 @@ namespace Wizard.Tests.Story
         {
             var t = new BattleTestHelper().Card(20, "knight", 1, 1, 1, 1, "damage", "timing=when_play", "character=op&target=inplay&card_type=class", "damage=2");
             var deck = Enumerable.Repeat(20, 30).ToList();
-            t.Prepare(deck, Enumerable.Repeat(BattleTestHelper.FILLER_ID, 30).ToList());
+            // the leaders and the system texts the battle log's lines of the play read
+            t.Prepare(deck, Enumerable.Repeat(BattleTestHelper.FILLER_ID, 30).ToList()).Leaders();
+            Wizard.Data.SystemText = new SystemText();
             Global.IS_LOAD_ALLDONE = true;
             GameMgr.GetIns().DestroyBattleManagements();
             var before = BattleManagerBase.GetIns();
