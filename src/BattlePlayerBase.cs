@@ -96,7 +96,9 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     public ObscuredInt EpTotal { get; private set; }
     public ObscuredInt CurrentEpCount { get; private set; }
     public int UsedEpCount { get; private set; }
-    public int EvolveWaitTurnCount { get; private set; }
+    /// <summary>The turns of its own the side still waits before it may evolve (none from its evolve turn on), as the detail panel and the status panel count them down.</summary>
+    public int EvolveWaitTurnCount { get { return System.Math.Max(0, _evolveTurn - Turn); } }
+    private int _evolveTurn;
     /// <summary>Evolution is open to the side this turn (as the detail panel's evolve button and the EP icon show it).</summary>
     public bool NowTurnEvol { get { return CanEvolveThisTurn; } }
     /// <summary>The side has used an evolution point this turn.</summary>
@@ -338,14 +340,14 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     /// <summary>Evolution is open from the waiting turn on, while points are left, once a turn.</summary>
     public bool CanEvolveThisTurn
     {
-        get { return IsSelfTurn && Turn >= EvolveWaitTurnCount && CurrentEpCount > 0 && !IsTurnEvolved; }
+        get { return IsSelfTurn && EvolveWaitTurnCount == 0 && CurrentEpCount > 0 && !IsTurnEvolved; }
     }
 
     public void SetupEp(bool isGameFirst)
     {
         EpTotal = isGameFirst ? FIRST_PLAYER_EP : SECOND_PLAYER_EP;
         CurrentEpCount = EpTotal;
-        EvolveWaitTurnCount = isGameFirst ? FIRST_PLAYER_EVOLVE_WAIT_TURN : SECOND_PLAYER_EVOLVE_WAIT_TURN;
+        _evolveTurn = isGameFirst ? FIRST_PLAYER_EVOLVE_WAIT_TURN : SECOND_PLAYER_EVOLVE_WAIT_TURN;
     }
 
     public void UseEp()
@@ -358,7 +360,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
     /// <summary>The turn of its own from which the side may evolve, as a scripted battle sets it.</summary>
     public void SetEvolveWaitTurnCount(int turn)
     {
-        EvolveWaitTurnCount = turn;
+        _evolveTurn = turn;
     }
 
     /// <summary>Gives (or, with a negative number, takes) evolution points; never below none.</summary>

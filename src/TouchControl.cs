@@ -36,7 +36,7 @@ public class TouchControl
 
     public event Action OnEvolveFocus;
     public event Action OnEvolveUnfocus;
-    public event Action OnAfterEvolveDragSelect;
+    public event Func<VfxBase> OnAfterEvolveDragSelect;
     public event Action OnStartEvolveSkillTargetSelect;
 
     public TouchControl(BattleManagerBase battleMgr, BattleCamera battleCamera, BackGroundBase backGround)
@@ -238,9 +238,10 @@ public class TouchControl
         OnEvolveUnfocus?.Invoke();
     }
 
-    public void AfterEvolveDragSelect()
+    /// <summary>An evolve drag has chosen its card: its listeners' effects (a tutorial's next step).</summary>
+    public VfxBase AfterEvolveDragSelect()
     {
-        OnAfterEvolveDragSelect?.Invoke();
+        return OnAfterEvolveDragSelect.GetAllFuncVfxResults();
     }
 
     /// <summary>Puts a card dragged from hand back in its place.</summary>

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial battles' prefabs, built in code in their plainest working form: the skip button,
-/// the drag and drop hint, the pop-ups' bodies and the praise effect. UIPrefabs registers them.
+/// the drag and drop hint, the pop-ups' bodies, the praise effect, the player's status panel and the
+/// mulligan's screen. UIPrefabs registers them.
 /// </summary>
 public static class TutorialPrefabs
 {
@@ -10,6 +11,8 @@ public static class TutorialPrefabs
 	{
 		PrefabBuilder.Provide("Prefab/UI/Tutorial/BtnSkipTutorial", BuildTutorialSkipButton);
 		PrefabBuilder.Provide("Prefab/UI/Tutorial/DragAndDropText", BuildDragAndDropText);
+		PrefabBuilder.Provide("Prefab/UI/StatusPanelP", BuildPlayerStatusPanel);
+		PrefabBuilder.Provide("Prefab/UI/MulliganInfo", BuildMulliganInfo);
 		// the tutorial's praise when an action is done (its effect listed with the guides' effects)
 		PrefabBuilder.Provide("effect2d/cmn_tutorial_nice_1", BuildTutorialNice);
 		// the eighth class's first section map changes its look at a later chapter (particles without art)
@@ -65,6 +68,29 @@ public static class TutorialPrefabs
 		ParticleSystem.MainModule main = root.AddComponent<ParticleSystem>().main;
 		main.loop = false;
 		main.duration = 1f;
+		return root;
+	}
+
+	/// <summary>
+	/// The player's status panel with its PP panel (its icon under it) alone, which the first tutorial
+	/// raises above its pop-ups. Its script's start lays out the drawn parts, left out here: the
+	/// panel stays hidden.
+	/// </summary>
+	public static GameObject BuildPlayerStatusPanel()
+	{
+		GameObject root = new GameObject("StatusPanelP");
+		GameObject pp = PrefabBuilder.Child(root, "PPPanel");
+		PrefabBuilder.Child(pp, "PPIcon");
+		PrefabBuilder.Set(root.AddComponent<PlayerStatusPanelControl>(), "PPPanel", pp);
+		root.SetActive(false);
+		return root;
+	}
+
+	/// <summary>The mulligan's screen (MulliganInfoControl) with its submit button.</summary>
+	public static GameObject BuildMulliganInfo()
+	{
+		GameObject root = new GameObject("MulliganInfo");
+		root.AddComponent<MulliganInfoControl>().SubmitBtn = PrefabBuilder.Button(root, "SubmitBtn");
 		return root;
 	}
 }

@@ -24,10 +24,8 @@ public partial class UIManager : MonoBehaviour
 		Title,
 		Prologue,
 		MyPage,
-		Home,
 		CommonBackGround,
 		LoginBonus,
-		LOGIN_BONUS,
 		Battle,
 		AreaSelect,
 		Scenario,
@@ -424,6 +422,11 @@ public partial class UIManager : MonoBehaviour
 
 	private IEnumerator ChangeViewSceneRoutine(ViewScene scene, ChangeViewSceneParam param)
 	{
+		// A simple change begins on the next frame, once its caller has taken the lock that holds its end.
+		if (param.IsSimpleChange)
+		{
+			yield return null;
+		}
 		// A change asked for while another runs waits its turn.
 		while (_isChangingView)
 		{
@@ -499,6 +502,11 @@ public partial class UIManager : MonoBehaviour
 		if (view != null)
 		{
 			view.gameObject.SetActive(true);
+			// what the view's first start reads (the prologue's class character, the area select's mode) is set before it
+			if (param.BeforeOpening != null)
+			{
+				param.BeforeOpening(view.gameObject);
+			}
 			if (!view.IsFirstStarted)
 			{
 				view.FirstStart(scene);
@@ -507,10 +515,6 @@ public partial class UIManager : MonoBehaviour
 			if (param.IsUpdateFooterMenuTexture)
 			{
 				UpdateFooterMenuTexture(scene);
-			}
-			if (param.BeforeOpening != null)
-			{
-				param.BeforeOpening(view.gameObject);
 			}
 			view.Open();
 			if (scene == ViewScene.MyPage)

@@ -347,7 +347,7 @@ namespace Wizard
 			case AIScriptTokenVariableType.SUPER_SKYBOUND_ART_COUNT:
 				return leader.BaseCard != null ? leader.BaseCard.SkillApplyInformation.SuperSkyboundArtCount : 0;
 			case AIScriptTokenVariableType.IS_EVO_TURN:
-				return Bool(isAlly ? field.IsAllyEvolveTurn && field.AllyEp > 0 : opponent != null && player != null && player.Turn >= player.EvolveWaitTurnCount && field.EnemyEp > 0);
+				return Bool(isAlly ? field.IsAllyEvolveTurn && field.AllyEp > 0 : opponent != null && player != null && player.EvolveWaitTurnCount == 0 && field.EnemyEp > 0);
 			case AIScriptTokenVariableType.IS_ABLE_EVO:
 				return Bool(owner != null && owner.IsAbleEvolution());
 			case AIScriptTokenVariableType.IS_F_ADV:

@@ -112,7 +112,7 @@ namespace Wizard
 			field.EnemyPpTotal = enemy.PpTotal;
 			field.AllyEp = ally.CurrentEpCount;
 			field.EnemyEp = enemy.CurrentEpCount;
-			field.IsAllyEvolveTurn = ally.Turn >= ally.EvolveWaitTurnCount;
+			field.IsAllyEvolveTurn = ally.EvolveWaitTurnCount == 0;
 			field.IsUsedEvoThisTurn = ally.IsTurnEvolved;
 			field.AllyRallyCount = ally.RallyCount;
 			field.EnemyRallyCount = enemy.RallyCount;

@@ -936,8 +936,8 @@ namespace Wizard
                     uiMrg.setAssetBundleEnd(false);
 
                     nextScene = Data.Load.data.IsExistLoginBonusData()
-                        ? UIManager.ViewScene.LOGIN_BONUS
-                        : UIManager.ViewScene.Home;
+                        ? UIManager.ViewScene.LoginBonus
+                        : UIManager.ViewScene.MyPage;
                     break;
             }
         }

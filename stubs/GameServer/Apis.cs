@@ -132,6 +132,7 @@ namespace GameServer
             AddOcScheduleApis();
             AddPhoneBindApis();
             AddGatheringMemberApis();
+            AddTutorialApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
@@ -852,20 +853,18 @@ namespace GameServer
             {
                 return Result(INVALID_PARAMETER, user, null);
             }
-            _server.Users.Update(user, u => u.TutorialStep = step);
+            RecordTutorialStep(user, step);
             JsonObject data = new JsonObject();
             data["tutorial_step"] = user.TutorialStep;
             return Result(OK, user, data);
         }
 
-        /// <summary>An action done within the tutorial's step: the latest one is kept.</summary>
+        /// <summary>
+        /// An action done within the tutorial (its step 0 before the first battle, then the
+        /// battle's number): the latest one is kept.
+        /// </summary>
         private JsonObject TutorialUpdateAction(Request request, User user)
         {
-            int step = request.Int("tutorial_step");
-            if (step < user.TutorialStep && user.TutorialStep != TUTORIAL_CLEAR_STEP)
-            {
-                return Result(INVALID_PARAMETER, user, null);
-            }
             _server.Users.Update(user, u => u.TutorialActionNumber = request.Int("tutorial_action_number"));
             return Result(OK, user, new JsonObject());
         }

@@ -25,7 +25,7 @@ namespace Start
                 {
                     // The tutorial's battles are not played here: the server counts them done for a
                     // new account, which goes from the title to my page.
-                    server.NewUserTutorialStep = UserTutorial.TUTORIAL_END;
+                    server.NewUserTutorialStep = args.Length > 1 && args[1] == "tutorial" ? UserTutorial.TUTORIAL_STEP0 : UserTutorial.TUTORIAL_END;
                     server.Start();
                     Wizard.LocalServerSetting.Apply(server.HostAndPort);
                     Console.WriteLine("game server stand-in on " + server.HostAndPort);

@@ -39,6 +39,9 @@ namespace Start
                 case "practice":
                     route.Practice(player);
                     break;
+                case "tutorial":
+                    route.Tutorial(player);
+                    break;
                 case "story":
                     route.Story(player);
                     break;

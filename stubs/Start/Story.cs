@@ -212,7 +212,8 @@ namespace Start
                 {
                     return true;
                 }
-                if (Time.time - tappedAt > PACE && IsAt(at) && UIManager.GetInstance().NowOpenDialog == null)
+                // (a view being changed to is not ready for taps until the change has ended)
+                if (Time.time - tappedAt > PACE && IsAt(at) && UIManager.GetInstance().NowOpenDialog == null && !PrefabBuilder.Get<bool>(UIManager.GetInstance(), "_isChangingView"))
                 {
                     tappedAt = Time.time;
                     System.Console.WriteLine("tap on " + name);

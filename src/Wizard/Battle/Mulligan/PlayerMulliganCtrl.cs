@@ -24,6 +24,11 @@ namespace Wizard.Battle.Mulligan
         public override View.Vfx.VfxBase StartMulliganVfx(SkillProcessor skillProcessor)
         {
             var vfx = base.StartMulliganVfx(skillProcessor);
+            if (GetMulliganInfo() != null)
+            {
+                // the mulligan's screen opens once the opening hand is drawn
+                vfx = View.Vfx.SequentialVfxPlayer.Create(vfx, View.Vfx.InstantVfx.Create(GetMulliganInfo().ShowMulliganUI));
+            }
             if (MulliganView.KeepZone == null)
             {
                 _isSetOnCard = true;

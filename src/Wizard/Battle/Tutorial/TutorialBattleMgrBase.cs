@@ -162,11 +162,16 @@ namespace Wizard.Battle.Tutorial
 			bool isThreeEvoAble = false)
 		{
 			DecideFirst(isPlayerFirstAttack);
+			// the first tutorials give the two leaders' lives alone, the player's and the enemy's
+			// (the script's last attack ends the battle); their play points grow as in any battle
+			if (enemyHealthDanger < 0)
+			{
+				SetupSideInitialState(BattlePlayer, playerHealthDanger, -1, playerNumberOfRings, playerNumberOfCardEvolvePossible);
+				SetupSideInitialState(BattleEnemy, playerHealthNormal, -1, enemyNumberOfRings, enemyNumberOfCardEvolvePossible);
+				return;
+			}
 			SetupSideInitialState(BattlePlayer, playerHealthDanger, playerHealthNormal, playerNumberOfRings, playerNumberOfCardEvolvePossible);
-			SetupSideInitialState(BattleEnemy,
-				enemyHealthDanger >= 0 ? enemyHealthDanger : playerHealthDanger,
-				enemyHealthNormal >= 0 ? enemyHealthNormal : playerHealthNormal,
-				enemyNumberOfRings, enemyNumberOfCardEvolvePossible);
+			SetupSideInitialState(BattleEnemy, enemyHealthDanger, enemyHealthNormal, enemyNumberOfRings, enemyNumberOfCardEvolvePossible);
 		}
 
 		private void SetupSideInitialState(BattlePlayerBase side, int life, int pp, int ep, int evolveWaitTurn)

@@ -5,12 +5,27 @@ namespace Wizard.Battle.View
     /// <summary>
     /// The player's view where the battle field is not drawn: a card asked about still shows on the
     /// battle's detail panel, and the panel's opening and its evolve dialogue's are told to the
-    /// listeners (a tutorial's steps wait for them). The rest is the null view's.
+    /// listeners (a tutorial's steps wait for them); its status panel is the player's. The rest is the null view's.
     /// </summary>
     public class DetailPanelPlayerView : NullPlayerView, IPlayerView
     {
         public new event System.Action OnOpenDetailPanel;
         public new event System.Action OnOpenEvolveDialoguePanel;
+
+        private UnityEngine.GameObject _statusParentPanel;
+
+        /// <summary>The player's status panel, made under the UI container the first time it is asked for (a tutorial raises its PP panel).</summary>
+        public new UnityEngine.GameObject StatusParentPanel
+        {
+            get
+            {
+                if (_statusParentPanel == null)
+                {
+                    _statusParentPanel = NGUITools.AddChild(GameMgr.GetIns().GetGameObjMgr().GetUIContainer(), GameMgr.GetIns().GetPrefabMgr().Get("Prefab/UI/StatusPanelP"));
+                }
+                return _statusParentPanel;
+            }
+        }
 
         public new void CallOnOpenEvolveDialoguePanel()
         {

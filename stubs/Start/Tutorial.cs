@@ -1,0 +1,155 @@
+// The start's way through a new player's tutorial, from the title on: the prologue, then the
+// tutorial's chapters on their map, each chapter's summary, its scenario and its tutorial battle,
+// played as the tutorial directs (BattlePlay.cs) to its win, and the map again with the next
+// chapter open; each tutorial step the server stand-in records is printed as it records it.
+using System.Linq;
+using UnityEngine;
+using Wizard;
+using Wizard.Battle.Phase;
+using Wizard.Battle.Tutorial;
+
+namespace Start
+{
+    public sealed partial class Route
+    {
+        /// <summary>The tutorial's chapters, each ending in a tutorial battle.</summary>
+        private const int TUTORIAL_CHAPTERS = 3;
+
+        /// <summary>A new player's tutorial from the title (the way "tutorial"): its prologue, its chapters' battles, and on to my page.</summary>
+        private void Tutorial(Player player)
+        {
+            FromTitle = true;
+            GameServer.Apis.TutorialStepRecorded += (viewerId, step) => System.Console.WriteLine("the server records tutorial step " + step + " of viewer " + viewerId);
+            TapUntil(player, "the prologue", UIManager.ViewScene.Prologue, UIManager.ViewScene.AreaSelect,
+                () => PrefabBuilder.Get<Component>(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.Prologue), "BgArea").transform);
+            for (int chapter = 1; chapter <= TUTORIAL_CHAPTERS; chapter++)
+            {
+                TutorialChapter(player, chapter);
+            }
+            // the last battle's rewards pop-up, whose button leads to the tutorial's last scenario
+            DialogBase rewards = null;
+            Add("the tutorial's rewards pop-up: close", () => (rewards = UIManager.GetInstance().NowOpenDialog) != null && rewards.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () => player.Tap(rewards.transform.Find("ButtonBase/Button1")));
+            TapUntil(player, "the last scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.MyPage, ScenarioMessage);
+            // my page leads to the present box: its dialog's OK, the presents received
+            DialogBase guide = null;
+            Add("the tutorial's dialog on my page: OK", () => IsAt(UIManager.ViewScene.MyPage) && (guide = UIManager.GetInstance().NowOpenDialog) != null && guide.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () => player.Tap(guide.transform.Find("ButtonBase/Button1")));
+            Presents(player);
+            Add("never", () => false);
+        }
+
+        /// <summary>
+        /// A tutorial chapter from its map: the chapter the map selects (the one the tutorial's step
+        /// opened last) tapped until its summary shows, the summary's start, its scenario's messages
+        /// tapped on until its battle shows, and the battle played to its win.
+        /// </summary>
+        private void TutorialChapter(Player player, int chapter)
+        {
+            Add("the tutorial's chapters show", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null
+                && AreaSelectUI.GetInstance().ChapterDataList.Count >= chapter && AreaSelectUI.GetInstance().ChapterDataList[chapter - 1].IsOpen,
+                () => System.Console.WriteLine("chapters: " + Chapters()));
+            DialogBase summary = null;
+            float tappedAt = -1f;
+            Add("tap on chapter " + chapter + " until its summary shows", () =>
+            {
+                if ((summary = UIManager.GetInstance().NowOpenDialog) != null)
+                {
+                    return summary.GetNowScene() == DialogBase.DialogScene.WAIT;
+                }
+                AreaSelectUI areas = AreaSelectUI.GetInstance();
+                if (Time.time - tappedAt > PACE && !PrefabBuilder.Get<bool>(areas, "IsPlayingUnlockChapter"))
+                {
+                    tappedAt = Time.time;
+                    player.Tap(PrefabBuilder.Get<Component>(PrefabBuilder.Get<System.Collections.Generic.List<ChapterSelectButton>>(areas, "_chapterSelectButtonList")[chapter - 1], "_button").transform);
+                }
+                return false;
+            });
+            Add("the summary's start", () => true, () => player.Tap(summary.transform.Find("ButtonBase/Button1")));
+            TapUntil(player, "the scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.Battle, ScenarioMessage);
+            if (chapter < TUTORIAL_CHAPTERS)
+            {
+                PlayTutorialBattle(player);
+            }
+            else
+            {
+                PlayTutorialBattleAgainstTheComputer(player);
+            }
+        }
+
+        /// <summary>
+        /// The last tutorial battle, against the computer: its pop-ups closed, the cards its
+        /// mulligan names put back (as a drag to the put-back side marks them) and the mulligan
+        /// submitted, then the player's turns as against the computer in any battle, until the
+        /// battle has a result.
+        /// </summary>
+        private void PlayTutorialBattleAgainstTheComputer(Player player)
+        {
+            float tappedAt = -1f;
+            Add("the tutorial's mulligan, then the turns played until the battle has a result", () =>
+            {
+                if (Time.frameCount % 200 == 0) { var a = Battle is TutorialBattleMgrBase ? CurrentTutorialAction() : null; System.Console.WriteLine("DEBUG t3: mgr " + (Battle == null ? "null" : Battle.GetType().Name) + " phase " + (Battle == null || Battle.GetCurrentPhase() == null ? "none" : Battle.GetCurrentPhase().GetType().Name) + " idle " + IsIdle() + " action " + (a == null ? "none" : a.actionType.ToString()) + " dialog " + (UIManager.GetInstance().NowOpenDialog != null) + " touch " + (Battle != null && Battle.TouchControl != null && Battle.TouchControl.HasTouchProcessor) + " turn " + (Battle == null ? 0 : Battle.BattlePlayer.Turn) + " self " + (Battle != null && Battle.BattlePlayer.IsSelfTurn)); }
+                if (!(Battle is TutorialBattleMgrBase) || Battle.IsBattleEnd)
+                {
+                    return Battle is TutorialBattleMgrBase;
+                }
+                DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
+                if (dialog != null)
+                {
+                    if (dialog.GetNowScene() == DialogBase.DialogScene.WAIT && Time.time - tappedAt > PACE)
+                    {
+                        tappedAt = Time.time;
+                        System.Console.WriteLine("tutorial: pop-up closed");
+                        player.Tap(dialog.transform.Find("ButtonBase/Button1"));
+                    }
+                    return false;
+                }
+                TutorialAction action = CurrentTutorialAction();
+                if (Battle.GetCurrentPhase() is MulliganPhase && IsIdle())
+                {
+                    Wizard.Battle.Mulligan.PlayerMulliganCtrl mulligan = Battle.SingleMulliganMgr.PlayerMlgCtrl;
+                    BattleCardBase card = action == null || action.actionType != TutorialAction.ActionType.MULLIGAN_DRAG ? null
+                        : mulligan.GetFirstDrawList().Find(c => c.BaseParameter.BaseCardId == action.targetCardID1 && !mulligan.AbandonList.Contains(c));
+                    if (card != null)
+                    {
+                        System.Console.WriteLine("mulligan: put back " + card.CardId);
+                        mulligan.RegisterAbandonCard(card);
+                        Battle.VfxMgr.RegisterSequentialVfx(mulligan.MulliganView.DragSuccess());
+                    }
+                    else if (action != null && action.actionType == TutorialAction.ActionType.MULLIGAN_SUBMIT)
+                    {
+                        Battle.MulliganSubmit();
+                    }
+                    return false;
+                }
+                if (Battle.BattlePlayer.IsSelfTurn && ChooseTarget())
+                {
+                    return false;
+                }
+                if (IsIdle() && Battle.BattlePlayer.IsSelfTurn && !Battle.TouchControl.HasTouchProcessor && !Battle.IsStopOperate && !PlayCard() && !Evolve() && !Attack())
+                {
+                    System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life + ")");
+                    Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
+                }
+                return false;
+            });
+            Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
+        }
+
+        /// <summary>
+        /// The card the tutorial names evolved as its evolve drag ends on it: the processors that
+        /// follow the drag's choice, which evolve the card and tell the drag's end to the touch
+        /// control.
+        /// </summary>
+        private static void TutorialEvolveDrag(TutorialAction action)
+        {
+            BattleCardBase card = Battle.BattlePlayer.InPlayCards.Find(c => c.BaseParameter.BaseCardId == action.targetCardID1);
+            if (card != null && card.CanEvolution(false, true))
+            {
+                System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": evolve " + card.CardId + " by its drag");
+                Battle.TouchControl.RegisterTouchProcessor(new Wizard.Battle.Touch.CheckEvolutionCardProcessor(Battle, card, GameMgr.GetIns().GetInputMgr(),
+                    card.GetSelectTypeSkill(true).ToList(), null, null, Battle.TouchControl.AfterEvolveDragSelect));
+            }
+        }
+    }
+}
