@@ -126,7 +126,7 @@ public abstract partial class BattleManagerBase
         {
             return null;
         }
-        var contentsCreator = new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.NullRecoveryRecordManager());
+        var contentsCreator = new StandardBattleMgrContentsCreator(new Wizard.Battle.Recovery.SingleBattleRecoveryRecordManager());
         if (battleType == DataMgr.BattleType.Quest && GameMgr.GetIns().GetDataMgr().PuzzleQuestId != 0)
         {
             return new PuzzleBattleManager(contentsCreator);
@@ -350,16 +350,21 @@ public abstract partial class BattleManagerBase
     /// <summary>Whether the player's deck is made (indexed and shuffled) before the enemy's.</summary>
     protected virtual bool IsPlayerDeckMadeFirst { get { return true; } }
 
-    /// <summary>Makes both leaders and both decks from what the data manager holds.</summary>
+    /// <summary>Makes both leaders with their emotes, both decks from what the data manager holds, and each side's class information UI.</summary>
     public virtual VfxBase SetupBattlePlayers()
     {
         var dataMgr = GameMgr.GetIns().GetDataMgr();
         BattlePlayer.SetupClass(dataMgr.GetPlayerCharaId());
         BattleEnemy.SetupClass(dataMgr.GetEnemyCharaId());
+        // the leaders' emotes, the user's with its icons
+        IInnerOptionsBuilder options = CreateEnemyInnerOptionsBuilder();
+        BattlePlayer.SetView(BattlePlayer.PlayerBattleView, options.CreatePlayerEmotion(BattlePlayer.Class.ClassBattleCardView));
+        BattleEnemy.SetView(BattleEnemy.BattleView, options.CreateEnemyEmotion(BattleEnemy.Class.ClassBattleCardView));
         var parallel = ParallelVfxPlayer.Create(Array.Empty<VfxBase>());
         foreach (var side in IsPlayerDeckMadeFirst ? new BattlePlayerBase[] { BattlePlayer, BattleEnemy } : new BattlePlayerBase[] { BattleEnemy, BattlePlayer })
         {
             parallel.Register(BuildDeck(side, (side.IsPlayer ? dataMgr.GetCurrentDeckData() : dataMgr.GetCurrentEnemyDeckData()) ?? new List<int>()));
+            parallel.Register(Wizard.Battle.UI.ClassInfomationUICreator.Create(side, BattleUIContainer != null ? BattleUIContainer.transform : null));
         }
         SetupEvent();
         SetupBattlePlayersEvent();

@@ -1,7 +1,8 @@
 namespace Wizard
 {
 	/// <summary>
-	/// A pair of values that can be changed after it is made.
+	/// A pair of values that can be changed after it is made; pairs of equal values are equal (as
+	/// a dictionary's key).
 	/// </summary>
 	public class Tuple<T1, T2>
 	{
@@ -12,6 +13,17 @@ namespace Wizard
 		{
 			this.first = first;
 			this.second = second;
+		}
+
+		public override bool Equals(object obj)
+		{
+			Tuple<T1, T2> other = obj as Tuple<T1, T2>;
+			return other != null && Equals(first, other.first) && Equals(second, other.second);
+		}
+
+		public override int GetHashCode()
+		{
+			return System.HashCode.Combine(first, second);
 		}
 	}
 }

@@ -133,6 +133,8 @@ namespace GameServer
             AddPhoneBindApis();
             AddGatheringMemberApis();
             AddTutorialApis();
+            AddScreenDialogApis();
+            AddRecoveryApis();
             foreach (string queue in new[] { "rotation_rank_battle", "unlimited_rank_battle", "rotation_free_battle", "unlimited_free_battle", "pre_rotation_free_battle", "open_room_battle" })
             {
                 string name = queue;
@@ -355,7 +357,7 @@ namespace GameServer
         {
             user.TutorialStep = _server.NewUserTutorialStep;
             user.CreatedAt = user.LastLoginAt = user.CreatedAt - NewUserDaysAway * BACK_FLOW_DAY_SECONDS;
-            user.Crystal = 0;
+            user.Crystal = NewUserCrystals;
             user.Rupy = 0;
             for (int classId = CLASS_ID_MIN; classId <= CLASS_ID_MAX; classId++)
             {
@@ -414,6 +416,7 @@ namespace GameServer
                 failed["sauth_code"] = SAUTH_CODE_AUTH_FAIL;
                 return Result(OK, null, failed);
             }
+            SignInAccount(request, udid, isDebugLogin);
             User user = _server.Users.SignUp(udid, FirstSetup);
             _server.Users.Update(user, u =>
             {
@@ -582,17 +585,7 @@ namespace GameServer
             }
             data["user_rank"] = ranks;
 
-            // The rank table: each rank takes BATTLE_POINT_PER_RANK points, as the battle finish counts them.
-            JsonArray rankInfo = new JsonArray();
-            for (int rank = 1; rank <= BattleFinish.RANK_MAX; rank++)
-            {
-                JsonObject row = new JsonObject();
-                row["rank_id"] = rank;
-                row["necessary_point"] = BattleFinish.BATTLE_POINT_PER_RANK;
-                row["accumulate_point"] = rank * BattleFinish.BATTLE_POINT_PER_RANK;
-                rankInfo.Add(row);
-            }
-            data["rank_info"] = rankInfo;
+            data["rank_info"] = BattleFinish.RankMaster();
             data["battle_pass_level_info"] = BattlePassLevelInfo();
 
             JsonArray fields = new JsonArray();

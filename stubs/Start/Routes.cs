@@ -36,9 +36,13 @@ namespace Start
                 case "free-match":
                     route.FreeMatch(player);
                     break;
-                case "practice":
-                    route.Practice(player);
+                case "rank-match":
+                    route.RankMatch(player);
                     break;
+                case "practice":
+                    route.Practice(player, 5, route.LogAndSettings);
+                    break;
+                case "practice-retire": route.Practice(player, 2, route.RetireFromMenu); break;
                 case "tutorial":
                     route.Tutorial(player);
                     break;
@@ -159,8 +163,16 @@ namespace Start
                 case "friend-recruit-pair": route.FriendRecruitPair(player); break;
                 case "share-event": route.ShareEventPage(player); break;
                 case "friend-recruit-refuse": route.FriendRecruitRefuse(player); break;
+                case "deck-share": route.DeckShare(player); break;
                 case "my-screens": route.MyScreens(player); break;
                 case "phone-bind": route.PhoneBind(player); break;
+                case "practice-cut": route.Practice(player); route.CutOff(); break;
+                case "free-match-cut": route.FreeMatch(player); route.CutOff(); break;
+                case "battle-resume": route.BattleRecovery(player, true); break;
+                case "battle-retire": route.BattleRecovery(player, false); break;
+                case "room-cut": route.RoomCreate(player); route.RoomDeck(player); break;
+                case "room-back": route.RoomRecovery(player, true); break;
+                case "room-give-up": route.RoomRecovery(player, false); break;
                 case "replay":
                     route.Replay(player);
                     break;
@@ -212,9 +224,10 @@ namespace Start
         /// <summary>
         /// A practice against the computer from the solo play page: its practice panel, the
         /// first deck that may be played and its confirmation, the opponent's class and its
-        /// difficulty; then the battle against the computer, to its result and back to my page.
+        /// difficulty; then the battle against the computer (on the player's turn of that number,
+        /// first what onTurn adds), to its result and back to my page.
         /// </summary>
-        private void Practice(Player player)
+        private void Practice(Player player, int turn = 0, Action<Player> onTurn = null)
         {
             MyPageItem page = null;
             Add(null, () => true,
@@ -227,7 +240,7 @@ namespace Start
             Add("tap on the opponent's class", () => UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage) != null,
                 () => player.Tap(UIManager.GetInstance().GetUIBase(UIManager.ViewScene.ClassSelectionPage).transform.Find("Classes/Class2")));
             Add("battle", () => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.Battle);
-            PlayBattle(player);
+            PlayBattle(player, turn: turn, onTurn: onTurn);
         }
 
         private void Add(string name, Func<bool> ready, Action action = null)

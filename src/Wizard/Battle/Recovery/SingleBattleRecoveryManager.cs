@@ -82,6 +82,8 @@ namespace Wizard.Battle.Recovery
 
 			mulliganMgr.Submit(BattleManagerBase.GetIns());
 			mulliganMgr.GetMulliganInfo().SetPlayerReady();
+			// the first turn starts as after a mulligan; the record goes on from there
+			BattleManagerBase.GetIns().VfxMgr.RegisterSequentialVfx(BattleManagerBase.GetIns().StartBattle());
 			_commands = _operationInfo.ActionCommands;
 			_needUpdate = true;
 
@@ -144,7 +146,7 @@ namespace Wizard.Battle.Recovery
 				_battlePlayer.TurnStartEffectEnd();
 			}
 
-			_battleEnemy.BattleEnemyView.ClearPlayQueue();
+			_battleEnemy.BattleView.ClearPlayQueue();
 
 			var backgroundVfx = ParallelVfxPlayer.Create(
 				InstantVfx.Create(() =>
