@@ -47,10 +47,15 @@ public static class ShopPrefabs
 		PrefabBuilder.Provide(UIManager.VIEW_PREFAB_ROOT + scene, () => Build(typeof(T), scene.ToString(), 0));
 	}
 
-	/// <summary>The card pack screen; its pack opening's touch prompt is a label, hidden until the box waits for a touch.</summary>
+	/// <summary>
+	/// The card pack screen; its automatic opening's toggle shows its check as a sprite (which the
+	/// tutorial hides); its pack opening's touch prompt is a label, hidden until the box waits for a touch.
+	/// </summary>
 	private static GameObject BuildGacha()
 	{
 		GameObject view = Build(typeof(GachaUI), UIManager.ViewScene.Gacha.ToString(), 0);
+		UIToggle autoOpen = PrefabBuilder.Get<UIToggle>(view.GetComponent<GachaUI>(), "_skipToggleBtn");
+		autoOpen.activeSprite = PrefabBuilder.Child<UISprite>(autoOpen.gameObject, "Checkmark");
 		NguiObjs touch = PrefabBuilder.Get<NguiObjs>(PrefabBuilder.Get<CardPackManager>(view.GetComponent<GachaUI>(), "_cardPackManager"), "TouchObj");
 		touch.labels = new[] { PrefabBuilder.Label(touch.gameObject, "Label0") };
 		touch.gameObject.SetActive(false);

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial battles' prefabs, built in code in their plainest working form: the skip button,
-/// the drag and drop hint, the pop-ups' bodies, the praise effect, the player's status panel and the
-/// mulligan's screen. UIPrefabs registers them.
+/// the drag and drop hint, the pop-ups' bodies, the praise effect and the player's status panel.
+/// UIPrefabs registers them.
 /// </summary>
 public static class TutorialPrefabs
 {
@@ -12,7 +12,6 @@ public static class TutorialPrefabs
 		PrefabBuilder.Provide("Prefab/UI/Tutorial/BtnSkipTutorial", BuildTutorialSkipButton);
 		PrefabBuilder.Provide("Prefab/UI/Tutorial/DragAndDropText", BuildDragAndDropText);
 		PrefabBuilder.Provide("Prefab/UI/StatusPanelP", BuildPlayerStatusPanel);
-		PrefabBuilder.Provide("Prefab/UI/MulliganInfo", BuildMulliganInfo);
 		// the tutorial's praise when an action is done (its effect listed with the guides' effects)
 		PrefabBuilder.Provide("effect2d/cmn_tutorial_nice_1", BuildTutorialNice);
 		// the eighth class's first section map changes its look at a later chapter (particles without art)
@@ -83,14 +82,6 @@ public static class TutorialPrefabs
 		PrefabBuilder.Child(pp, "PPIcon");
 		PrefabBuilder.Set(root.AddComponent<PlayerStatusPanelControl>(), "PPPanel", pp);
 		root.SetActive(false);
-		return root;
-	}
-
-	/// <summary>The mulligan's screen (MulliganInfoControl) with its submit button.</summary>
-	public static GameObject BuildMulliganInfo()
-	{
-		GameObject root = new GameObject("MulliganInfo");
-		root.AddComponent<MulliganInfoControl>().SubmitBtn = PrefabBuilder.Button(root, "SubmitBtn");
 		return root;
 	}
 }

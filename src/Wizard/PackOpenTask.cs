@@ -63,6 +63,8 @@ namespace Wizard
 			Data.PackOpen.data = detail;
 			// The price paid and the cards drawn, as the new totals of the goods.
 			PlayerStaticData.UpdateHaveUserGoodsNumByJsonData(data["reward_list"]);
+			// the tutorial's pack ends the tutorial: its step as the answer tells it
+			Data.Load.data._userTutorial.Update(data);
 			return result;
 		}
 	}

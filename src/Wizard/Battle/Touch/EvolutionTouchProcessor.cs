@@ -71,7 +71,8 @@ namespace Wizard.Battle.Touch
             ITouchProcessor next = null;
             if (_selectedCard != null && !_isForceEnd)
             {
-                next = new CheckEvolutionCardProcessor(_battleMgr, _selectedCard, _inputMgr, _selectedCard.GetSelectTypeSkill(true).ToList(), _getSkillTargetSelectTouchProcessorFunc);
+                // the drag's choice is told on as the card evolves (a tutorial's evolve drag step)
+                next = new CheckEvolutionCardProcessor(_battleMgr, _selectedCard, _inputMgr, _selectedCard.GetSelectTypeSkill(true).ToList(), _getSkillTargetSelectTouchProcessorFunc, null, _battleMgr.TouchControl.AfterEvolveDragSelect);
             }
             else
             {
