@@ -20,7 +20,6 @@ namespace GameServer
         {
             _sessionApis["tutorial/gift_top"] = Presents.Top;
             _sessionApis["tutorial/gift_receive"] = (request, user) => TutorialStepAfter(Presents.Receive(request, user), user, TUTORIAL_GIFT_STEP, TUTORIAL_PACK_STEP);
-            _sessionApis["tutorial/pack_info"] = PackInfo;
             _sessionApis["tutorial/pack_open"] = (request, user) => TutorialStepAfter(PackOpen(request, user), user, TUTORIAL_PACK_STEP, TUTORIAL_CLEAR_STEP);
         }
 

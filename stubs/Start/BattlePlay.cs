@@ -243,7 +243,6 @@ namespace Start
                 DetailPanelControl detail = Battle.DetailMgr.DetailPanelControl;
                 if (action != null && action.actionType == TutorialAction.ActionType.EVOLVE_OPEN_DIALOGUE)
                 {
-                    if (UnityEngine.Time.frameCount % 300 == 0) { var cc = detail._card; System.Console.WriteLine("DEBUG evolve: show " + detail.IsShow + " active " + detail.EvolveButton.gameObject.activeInHierarchy + " enabled " + detail.EvolveButton.isEnabled + (cc == null ? " nocard" : " nowturnevol " + cc.SelfBattlePlayer.NowTurnEvol + " wait " + cc.SelfBattlePlayer.EvolveWaitTurnCount + " canevo " + cc.CanEvolution(false, true) + " cond " + cc.AreCanEvolveConditionsFulfilled + " ep " + cc.SelfBattlePlayer.CurrentEpCount + " stop " + Battle.IsStopOperate)); }
                     if (detail.IsShow && detail.EvolveButton.gameObject.activeInHierarchy && detail.EvolveButton.isEnabled && UnityEngine.Time.time - tappedAt > PACE)
                     {
                         tappedAt = UnityEngine.Time.time;

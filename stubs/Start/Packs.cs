@@ -60,8 +60,33 @@ namespace Start
             UIToggle autoOpen = null;
             Add("tap on the automatic opening", () => IsAt(UIManager.ViewScene.Gacha) && (autoOpen = PrefabBuilder.Get<UIToggle>(Gacha(), "_skipToggleBtn")).gameObject.activeInHierarchy,
                 () => { if (!autoOpen.value) { player.Tap(autoOpen.transform); } });
+            BuyPack(player, () => autoOpen.value, most);
+            UIButton ok = null;
+            Add("the pack's cards show: tap on OK", () => (ok = PrefabBuilder.Get<UIButton>(Opening(), "OkBtn")).gameObject.activeInHierarchy && ok.isEnabled,
+                () => { PackCards(); player.Tap(ok); });
+            // the further cards show in turn, left by the same button
+            for (int i = 1; most && i < PACKS_MAX; i++)
+            {
+                // the opening shows its cards (animCnt 8) until the button is tapped
+                Func<bool> shown = () => Gacha().IsDuringPackOpen && PrefabBuilder.Get<int>(Opening(), "animCnt") == 8 && ok.gameObject.activeInHierarchy && ok.isEnabled;
+                Add(null, () => !Gacha().IsDuringPackOpen || shown(),
+                    () => { if (shown()) { Console.WriteLine("the next cards show: tap on OK"); player.Tap(ok); } });
+            }
+            // the screen is dark from the opening's end until its packs show again
+            Add(null, () => IsAt(UIManager.ViewScene.Gacha) && !Gacha().IsDuringPackOpen && PrefabBuilder.Get<object>(Gacha(), "_packOpenData") == null
+                && !UIManager.GetInstance().NtIsHasBlackFade() && (most || UIManager.GetInstance().NowOpenDialog == null),
+                () => { Goods("pack opened"); if (!most) { Back(player, UIManager.GetInstance()._Footer); } });
+        }
+
+        /// <summary>
+        /// A pack bought with rupies once ready and the screen's purchase shows: its number (the
+        /// most the rupies pay when most is set), then the purchase's confirmation; the pack's box
+        /// touched once the opening shows it.
+        /// </summary>
+        private void BuyPack(Player player, Func<bool> ready, bool most)
+        {
             UIButton buy = null;
-            Add("tap on the pack's rupy purchase", () => autoOpen.value && (buy = RupyPurchase()) != null,
+            Add("tap on the pack's rupy purchase", () => ready() && (buy = RupyPurchase()) != null,
                 () => player.Tap(buy));
             GachaSelectBuyNumPopup number = null;
             Func<bool> numberShows = () => UIManager.GetInstance().NowOpenDialog != null && UIManager.GetInstance().NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT
@@ -76,26 +101,15 @@ namespace Start
                 Add("tap on the number's purchase", numberShows, () => player.Tap(number, "_buttonPurchase"));
             }
             // the purchase's confirmation is answered by the player (Dia_BuyCard_001_Title)
-            CardPackManager opening = null;
-            Add("the pack's box shows: touch it", () => Gacha() != null && Gacha().IsDuringPackOpen
-                && PrefabBuilder.Get<NguiObjs>(opening = PrefabBuilder.Get<CardPackManager>(Gacha(), "_cardPackManager"), "TouchObj").gameObject.activeInHierarchy,
+            Add("the pack's box shows: touch it", () => Gacha() != null && Gacha().IsDuringPackOpen && PrefabBuilder.Get<NguiObjs>(Opening(), "TouchObj").gameObject.activeInHierarchy,
                 () => { Goods("pack bought"); Input.SetMouseButton(0, true); });
-            UIButton ok = null;
             Add(null, () => true, () => Input.SetMouseButton(0, false));
-            Add("the pack's cards show: tap on OK", () => (ok = PrefabBuilder.Get<UIButton>(opening, "OkBtn")).gameObject.activeInHierarchy && ok.isEnabled,
-                () => { PackCards(); player.Tap(ok); });
-            // the further cards show in turn, left by the same button
-            for (int i = 1; most && i < PACKS_MAX; i++)
-            {
-                // the opening shows its cards (animCnt 8) until the button is tapped
-                Func<bool> shown = () => Gacha().IsDuringPackOpen && PrefabBuilder.Get<int>(opening, "animCnt") == 8 && ok.gameObject.activeInHierarchy && ok.isEnabled;
-                Add(null, () => !Gacha().IsDuringPackOpen || shown(),
-                    () => { if (shown()) { Console.WriteLine("the next cards show: tap on OK"); player.Tap(ok); } });
-            }
-            // the screen is dark from the opening's end until its packs show again
-            Add(null, () => IsAt(UIManager.ViewScene.Gacha) && !Gacha().IsDuringPackOpen && PrefabBuilder.Get<object>(Gacha(), "_packOpenData") == null
-                && !UIManager.GetInstance().NtIsHasBlackFade() && (most || UIManager.GetInstance().NowOpenDialog == null),
-                () => { Goods("pack opened"); if (!most) { Back(player, UIManager.GetInstance()._Footer); } });
+        }
+
+        /// <summary>The card pack screen's opening.</summary>
+        private static CardPackManager Opening()
+        {
+            return PrefabBuilder.Get<CardPackManager>(Gacha(), "_cardPackManager");
         }
 
         /// <summary>The cards the pack opening shows.</summary>

@@ -55,7 +55,6 @@ namespace Start
             {
                 m_Player.Play(ui);
                 CheckMyPage(ui);
-                if (Time.frameCount % 600 == 0) Console.WriteLine("DEBUG locked " + ui.IsLocked() + " fading " + ui.isFading() + " dialog " + (ui.NowOpenDialog != null ? ui.NowOpenDialog.GetTitleLabelStr() : "none") + " fields " + PrefabBuilder.Get<int>(ui, "_lockCountChangeView") + "/" + PrefabBuilder.Get<int>(ui, "_forceLockCountChangeView"));
                 string step = (m_FooterAnswered || m_Route.FromTitle) && !ui.IsLocked() && !ui.isFading() ? m_Route.Run() : null;
                 if (step != null)
                 {

@@ -32,20 +32,47 @@ namespace Start
                 () => player.Tap(rewards.transform.Find("ButtonBase/Button1")));
             TapUntil(player, "the last scenario", UIManager.ViewScene.Scenario, UIManager.ViewScene.MyPage, ScenarioMessage);
             // my page leads to the present box: its dialog's OK, the presents received
+            TutorialDialogOnMyPage(player);
+            Presents(player);
+            // my page again: the guide to the presents once more and the guide to the shop, each closed by its OK
+            TutorialDialogOnMyPage(player);
+            TutorialDialogOnMyPage(player);
+            // the shop's card packs: their tutorial dialog's OK, a pack bought with the presents'
+            // rupies (which ends the tutorial), its box touched, its opening skipped to the cards
+            // drawn, closed; the tutorial's last guide, and back to my page
+            OpenScreen(player, Footer.Kind.Shop, () => UnityEngine.Object.FindObjectOfType<MyPageItemShop>(), "_cardButton/_buyCardPackButton", UIManager.ViewScene.Gacha, false);
+            DialogBase packs = null;
+            Add("the card packs' tutorial dialog: OK", () => IsAt(UIManager.ViewScene.Gacha) && (packs = UIManager.GetInstance().NowOpenDialog) != null && packs.GetNowScene() == DialogBase.DialogScene.WAIT,
+                () => player.Tap(packs.transform.Find("ButtonBase/Button1")));
+            BuyPack(player, () => UIManager.GetInstance().NowOpenDialog == null, false);
+            Add("the pack's cards laid out: tap on skip", () => PrefabBuilder.Get<int>(Opening(), "animCnt") == 6 && PrefabBuilder.Get<UIButton>(Opening(), "SkipBtn").gameObject.activeInHierarchy,
+                () => player.Tap(PrefabBuilder.Get<UIButton>(Opening(), "SkipBtn")));
+            DialogBase drawn = null;
+            Add("the pack's cards drawn: close", () => (drawn = UIManager.GetInstance().NowOpenDialog) != null && drawn.GetNowScene() == DialogBase.DialogScene.WAIT
+                && drawn.GetComponentInChildren<GachaResultBuyCardPackDialog>() != null,
+                () => { PackCards(); player.Tap(drawn.transform.Find("ButtonBase/Button1")); });
+            Add(null, () => IsAt(UIManager.ViewScene.Gacha) && !Gacha().IsDuringPackOpen && UIManager.GetInstance().NowOpenDialog == null && !UIManager.GetInstance().IsActiveFirstTips(),
+                () => { Goods("pack opened"); Back(player, UIManager.GetInstance()._Footer); });
+            Add("my page, the tutorial done", () => IsAt(UIManager.ViewScene.MyPage) && !MyPageMenu.Instance.IsFirstGuid,
+                () => System.Console.WriteLine("tutorial step " + Data.Load.data._userTutorial.tutorial_step));
+        }
+
+        /// <summary>A tutorial dialog on my page closed by its OK.</summary>
+        private void TutorialDialogOnMyPage(Player player)
+        {
             DialogBase guide = null;
             Add("the tutorial's dialog on my page: OK", () => IsAt(UIManager.ViewScene.MyPage) && (guide = UIManager.GetInstance().NowOpenDialog) != null && guide.GetNowScene() == DialogBase.DialogScene.WAIT,
                 () => player.Tap(guide.transform.Find("ButtonBase/Button1")));
-            Presents(player);
-            Add("never", () => false);
         }
 
         /// <summary>
         /// A tutorial chapter from its map: the chapter the map selects (the one the tutorial's step
         /// opened last) tapped until its summary shows, the summary's start, its scenario's messages
-        /// tapped on until its battle shows, and the battle played to its win.
+        /// tapped on until its battle shows, and the battle played to its result.
         /// </summary>
         private void TutorialChapter(Player player, int chapter)
         {
+            int again = m_Steps.Count;
             Add("the tutorial's chapters show", () => IsAt(UIManager.ViewScene.AreaSelect) && UnityEngine.Object.FindObjectOfType<ChapterSelectButton>() != null
                 && AreaSelectUI.GetInstance().ChapterDataList.Count >= chapter && AreaSelectUI.GetInstance().ChapterDataList[chapter - 1].IsOpen,
                 () => System.Console.WriteLine("chapters: " + Chapters()));
@@ -73,7 +100,7 @@ namespace Start
             }
             else
             {
-                PlayTutorialBattleAgainstTheComputer(player);
+                PlayTutorialBattleAgainstTheComputer(player, again);
             }
         }
 
@@ -81,14 +108,13 @@ namespace Start
         /// The last tutorial battle, against the computer: its pop-ups closed, the cards its
         /// mulligan names put back (as a drag to the put-back side marks them) and the mulligan
         /// submitted, then the player's turns as against the computer in any battle, until the
-        /// battle has a result.
+        /// battle has a result; lost, the chapter again from its map (the steps from again on).
         /// </summary>
-        private void PlayTutorialBattleAgainstTheComputer(Player player)
+        private void PlayTutorialBattleAgainstTheComputer(Player player, int again)
         {
             float tappedAt = -1f;
             Add("the tutorial's mulligan, then the turns played until the battle has a result", () =>
             {
-                if (Time.frameCount % 200 == 0) { var a = Battle is TutorialBattleMgrBase ? CurrentTutorialAction() : null; System.Console.WriteLine("DEBUG t3: mgr " + (Battle == null ? "null" : Battle.GetType().Name) + " phase " + (Battle == null || Battle.GetCurrentPhase() == null ? "none" : Battle.GetCurrentPhase().GetType().Name) + " idle " + IsIdle() + " action " + (a == null ? "none" : a.actionType.ToString()) + " dialog " + (UIManager.GetInstance().NowOpenDialog != null) + " touch " + (Battle != null && Battle.TouchControl != null && Battle.TouchControl.HasTouchProcessor) + " turn " + (Battle == null ? 0 : Battle.BattlePlayer.Turn) + " self " + (Battle != null && Battle.BattlePlayer.IsSelfTurn)); }
                 if (!(Battle is TutorialBattleMgrBase) || Battle.IsBattleEnd)
                 {
                     return Battle is TutorialBattleMgrBase;
@@ -122,18 +148,17 @@ namespace Start
                     }
                     return false;
                 }
-                if (Battle.BattlePlayer.IsSelfTurn && ChooseTarget())
-                {
-                    return false;
-                }
-                if (IsIdle() && Battle.BattlePlayer.IsSelfTurn && !Battle.TouchControl.HasTouchProcessor && !Battle.IsStopOperate && !PlayCard() && !Evolve() && !Attack())
-                {
-                    System.Console.WriteLine("turn " + Battle.BattlePlayer.Turn + ": end (leaders' life " + Battle.BattlePlayer.Class.Life + " : " + Battle.BattleEnemy.Class.Life + ")");
-                    Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.TurnEndOperation(true));
-                }
-                return false;
+                return PlayTurns(() => false);
             });
-            Add("battle result", () => true, () => System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost")));
+            Add("battle result", () => true, () =>
+            {
+                System.Console.WriteLine("battle over: " + (Battle.IsPlayerWin ? "won" : "lost"));
+                if (!Battle.IsPlayerWin)
+                {
+                    // a lost battle leads back to the chapters' map, where the chapter is played again
+                    m_Next = again;
+                }
+            });
         }
 
         /// <summary>
