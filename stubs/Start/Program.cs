@@ -29,8 +29,8 @@ namespace Start
             {
                 if (server != null)
                 {
-                    // The tutorial's battles are not played here: the server counts them done for a
-                    // new account, which goes from the title to my page.
+                    // The server counts the tutorial done for a new account, which goes from the title
+                    // to my page; the tutorial way's new account starts at the tutorial's first step.
                     server.NewUserTutorialStep = args.Length > 1 && args[1] == "tutorial" ? UserTutorial.TUTORIAL_STEP0 : UserTutorial.TUTORIAL_END;
                     server.Start();
                     Wizard.LocalServerSetting.Apply(server.HostAndPort);
