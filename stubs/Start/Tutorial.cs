@@ -1,7 +1,8 @@
 // The start's way through a new player's tutorial, from the title on: the prologue, then the
 // tutorial's chapters on their map, each chapter's summary, its scenario and its tutorial battle,
 // played as the tutorial directs (BattlePlay.cs) to its win, and the map again with the next
-// chapter open; each tutorial step the server stand-in records is printed as it records it.
+// chapter open; then my page's tutorial: the presents, and a card pack bought and opened, to my
+// page with the tutorial done. Each tutorial step the server stand-in records is printed.
 using System.Linq;
 using UnityEngine;
 using Wizard;
