@@ -371,6 +371,9 @@ namespace Start
                         Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.Attack(attacker, target, true));
                     }
                     break;
+                case TutorialAction.ActionType.EVOLVE_DRAG:
+                    TutorialEvolveDrag(action);
+                    break;
                 case TutorialAction.ActionType.OPEN_DETAIL:
                     // a tap on the card in play: the touch control's processor for a touch on it
                     // opens its detail panel as the touch is let go

@@ -43,6 +43,9 @@ namespace Start
                     route.Practice(player, 5, route.LogAndSettings);
                     break;
                 case "practice-retire": route.Practice(player, 2, route.RetireFromMenu); break;
+                case "tutorial":
+                    route.Tutorial(player);
+                    break;
                 case "story":
                     route.Story(player);
                     break;

@@ -14,6 +14,21 @@ namespace Wizard.Battle.View
         public new event System.Action OnOpenDetailPanel;
         public new event System.Action OnOpenEvolveDialoguePanel;
 
+        private UnityEngine.GameObject _statusParentPanel;
+
+        /// <summary>The player's status panel, made under the UI container the first time it is asked for (a tutorial raises its PP panel).</summary>
+        public new UnityEngine.GameObject StatusParentPanel
+        {
+            get
+            {
+                if (_statusParentPanel == null)
+                {
+                    _statusParentPanel = NGUITools.AddChild(GameMgr.GetIns().GetGameObjMgr().GetUIContainer(), GameMgr.GetIns().GetPrefabMgr().Get("Prefab/UI/StatusPanelP"));
+                }
+                return _statusParentPanel;
+            }
+        }
+
         public new void CallOnOpenEvolveDialoguePanel()
         {
             OnOpenEvolveDialoguePanel?.Invoke();
