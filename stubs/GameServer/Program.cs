@@ -1,6 +1,7 @@
 // Stand-in for the game's servers, run on its own: GameServer [port] [state file].
 // The port also comes from GAME_SERVER_PORT (default 8410), the state file from GAME_SERVER_STATE; the
-// tutorial step a new account starts at from GAME_SERVER_TUTORIAL_STEP (100: the tutorial done, as the start's own).
+// tutorial step a new account starts at from GAME_SERVER_TUTORIAL_STEP (1, the tutorial's first, unless set; 100: the
+// tutorial done, as the start's own).
 using System;
 using System.Threading;
 
@@ -23,7 +24,10 @@ namespace GameServer
 
             using (Server server = new Server(port, null, stateFile))
             {
-                int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_TUTORIAL_STEP"), out int tutorialStep);
+                if (!int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_TUTORIAL_STEP"), out int tutorialStep))
+                {
+                    tutorialStep = 1;
+                }
                 server.NewUserTutorialStep = tutorialStep;
                 server.Start();
                 Console.WriteLine("game server on http://" + server.HostAndPort + "/");
