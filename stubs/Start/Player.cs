@@ -28,10 +28,14 @@ namespace Start
             { "Card_0081", 1 },     // a card's craft: craft
         };
 
+        /// <summary>The seconds after which a tap on the title that its setup has not taken up is tried again.</summary>
+        private const float TITLE_TAP_AGAIN = 10f;
+
         private readonly Action<string> m_Print;
         private DialogBase m_Dialog;
         private Transform m_Skipped;
         private TitleUI m_TitleTapped;
+        private float m_TitleTappedAt;
         private CreateNameDynamicView m_NameView;
         private float m_NameViewSeenAt;
         private float m_TipsTappedAt;
@@ -97,15 +101,20 @@ namespace Start
             Tap(PrefabBuilder.Get<Component>(screen, button).gameObject);
         }
 
-        /// <summary>The title's touch-start area, once the title is shown (again after the game restarted).</summary>
+        /// <summary>
+        /// The title's touch-start area, once the title is shown (again after the game restarted), and
+        /// again, as a player taps again, while its setup has not begun TITLE_TAP_AGAIN seconds after.
+        /// </summary>
         private void TapTitle(UIManager ui)
         {
             TitleUI title = Toolbox.TitleUI;
-            if (m_TitleTapped == title || title == null || ui.GetCurrentScene() != UIManager.ViewScene.Title || title.m_gameSetup == null || IsBusy())
+            if (title == null || ui.GetCurrentScene() != UIManager.ViewScene.Title || title.m_gameSetup == null || IsBusy()
+                || m_TitleTapped == title && (title.m_gameSetup.CurrentProc != null || title.m_gameSetup.IsRunning || Time.time - m_TitleTappedAt < TITLE_TAP_AGAIN))
             {
                 return;
             }
             m_TitleTapped = title;
+            m_TitleTappedAt = Time.time;
             m_Print("tap on the title");
             Tap(title.transform.Find("BtnTouchStart").gameObject);
         }
