@@ -34,28 +34,28 @@ namespace Wizard.Tests.Screens
                 handle.SetShareCardInfoString(DECK);
                 NtHandleFriendColum row = null;
                 game.Settle(() => (row = handle.GetComponentsInChildren<NtHandleFriendColum>().FirstOrDefault(r => PrefabBuilder.Get<UILabel>(r, "FriendName").text == "Friend")) != null);
+                // the friends' dialog of a share again, its list shown before the share is sent: no
+                // answer of the server is waited for in the interval
+                NtHandleFriendDialog next = Object.Instantiate(Cute.Toolbox.ResourcesManager.LoadObject<NtHandleFriendDialog>(Friend.HANDLEFRIEND_PREFAB_PATH));
+                DialogBase again = ui.CreateDialogClose();
+                again.SetObj(next.gameObject);
+                next.Init();
+                NtHandleFriendColum nextRow = null;
+                game.Settle(() => (nextRow = next.GetComponentsInChildren<NtHandleFriendColum>().FirstOrDefault(r => PrefabBuilder.Get<UILabel>(r, "FriendName").text == "Friend")) != null);
 
                 UICamera.Notify(row.ButtonObject.gameObject, "OnClick", null);
                 DialogBase share = null;
                 game.Settle(() => (share = ui.NowOpenDialog) != null && share.GetComponentInChildren<NtShareCardToFriendDialog>() != null);
                 PrefabBuilder.Get<UIInput>(share.GetComponentInChildren<NtShareCardToFriendDialog>(), "inpInput").value = "Try it";
                 UICamera.Notify(share.Btn1GameObject, "OnClick", null);
+                // at once as the deck's send is answered, again: the player is asked to wait
+                game.RunUntil(() => ui.NowOpenDialog.GetTitleLabelStr() == "Nt_Friend_053");
+                UICamera.Notify(nextRow.ButtonObject.gameObject, "OnClick", null);
+                Assert.Equal("Nt_Friend_059", ui.NowOpenDialog.GetTitleLabelStr());
                 game.Settle(() => !friends);
 
                 Assert.Equal(new[] { "3 " + DECK, "1 Try it" }, friend.FriendMessages.OrderByDescending(m => m.Type).Select(m => m.Type + " " + m.Text));
                 Assert.All(friend.FriendMessages, m => Assert.Equal(game.User.ViewerId, m.From));
-                ui.dialogAllClear();
-
-                // at once again: the player is asked to wait
-                NtHandleFriendDialog next = Object.Instantiate(Cute.Toolbox.ResourcesManager.LoadObject<NtHandleFriendDialog>(Friend.HANDLEFRIEND_PREFAB_PATH));
-                DialogBase again = ui.CreateDialogClose();
-                again.SetObj(next.gameObject);
-                next.Init();
-                game.Settle(() => (row = next.GetComponentsInChildren<NtHandleFriendColum>().FirstOrDefault(r => PrefabBuilder.Get<UILabel>(r, "FriendName").text == "Friend")) != null);
-                UICamera.Notify(row.ButtonObject.gameObject, "OnClick", null);
-                game.Settle(() => ui.NowOpenDialog != again);
-                Assert.Equal("Nt_Friend_059", ui.NowOpenDialog.GetTitleLabelStr());
-                Assert.Equal(2, friend.FriendMessages.Count);
                 ui.dialogAllClear();
             }
         }

@@ -18,6 +18,8 @@ namespace Wizard.Tests.Screens
         private const float FRAME_STEP = 0.1f;
         /// <summary>Frames a screen shows with no change or request under way before it counts as open.</summary>
         private const int QUIET_FRAMES = 5;
+        /// <summary>The real seconds a wait for the game gives it.</summary>
+        private const double WAIT_SECONDS = 20;
 
         public readonly ServerSession Session;
         private readonly string _redirect;
@@ -111,12 +113,24 @@ namespace Wizard.Tests.Screens
         {
             UIManager ui = UIManager.GetInstance();
             int quiet = 0;
-            Assert.True(PlayerLoop.RunUntil(() =>
+            RunUntil(() =>
             {
                 bool settled = condition() && !ui.isFading() && !ui.IsLocked() && !Toolbox.NetworkManager.isConnect;
                 quiet = settled ? quiet + 1 : 0;
                 return quiet > QUIET_FRAMES;
-            }, 20f));
+            });
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds, checked before each frame. The server answers in
+        /// real time, however fast the clock steps: the wait is limited in real seconds.
+        /// </summary>
+        public void RunUntil(Func<bool> condition)
+        {
+            System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+            bool held = false;
+            PlayerLoop.RunUntil(() => (held = condition()) || real.Elapsed.TotalSeconds > WAIT_SECONDS, float.MaxValue);
+            Assert.True(held);
         }
 
         /// <summary>The texts of the view's labels that show, in their order.</summary>
