@@ -191,11 +191,18 @@ namespace Start
         {
             if (match)
             {
-                route.Add("tap on the colosseum's battle", () => true, () => player.Tap(PrefabBuilder.Get<NguiObjs>(page(), "BattleBtnObj").buttons[0]));
+                // the matching's state is this matching's once its first answer has come (each answer is
+                // held anew); until then it is the last matching's, or none
+                DoMatchingDetail last = null;
+                route.Add("tap on the colosseum's battle", () => true, () =>
+                {
+                    last = Wizard.Data.DoMatchingDetail.data;
+                    player.Tap(PrefabBuilder.Get<NguiObjs>(page(), "BattleBtnObj").buttons[0]);
+                });
                 RankMatchUI matching = null;
                 route.Add("colosseum: matching", () => IsAt(UIManager.ViewScene.RankMatch) && (matching = UnityEngine.Object.FindObjectOfType<RankMatchUI>()) != null
                     && Shows(PrefabBuilder.Get<UIButton>(matching, "CancelButton")) && !UIManager.GetInstance().isFading()
-                    && Wizard.Data.DoMatchingDetail.data.matchingState != 0,
+                    && Wizard.Data.DoMatchingDetail.data != last && Wizard.Data.DoMatchingDetail.data.matchingState != 0,
                     () =>
                     {
                         Console.WriteLine("colosseum: the matching's state " + Wizard.Data.DoMatchingDetail.data.matchingState + "; tap on its cancel");
