@@ -18,8 +18,6 @@ namespace GameServer
         /// <summary>Each open room's players by its battle id, the owner first.</summary>
         private readonly Dictionary<string, List<Player>> _rooms = new Dictionary<string, List<Player>>();
         /// <summary>A guest who entered a room (made, by its battle id) before its owner's RoomCreate, with its RoomEntry, by the battle id.</summary>
-        /// <summary>When each room's owner sent its RoomCreate, by the battle id.</summary>
-        private readonly Dictionary<string, System.DateTime> _roomCreatedAt = new Dictionary<string, System.DateTime>();
         private readonly Dictionary<string, KeyValuePair<Player, JsonObject>> _roomEarlyGuests = new Dictionary<string, KeyValuePair<Player, JsonObject>>();
         /// <summary>The players of a room who said they are ready (SetupComplete) and have not cancelled it.</summary>
         private readonly HashSet<Player> _roomReady = new HashSet<Player>();
@@ -31,8 +29,8 @@ namespace GameServer
         /// <summary>
         /// A room's message (cat 3): RoomCreate opens the room of the battle id for its owner and
         /// RoomEntry puts a guest in it (one who comes before
-        /// the owner is held until the owner's RoomCreate, which seats it and tells the owner a while later), each answered with its resultCode; the owner is told the
-        /// guest's profile (GatheringEntry, a gathering tournament's player, does the one or the other:
+        /// the owner is held until the owner's RoomCreate, which seats it and tells the owner), each answered with its resultCode; the owner is told the
+        /// guest's profile, numbered as its connection's messages are, which its room reads once set up (GatheringEntry, a gathering tournament's player, does the one or the other:
         /// the first of the match's two opens its room, told of the second as an owner is); Reenter (back from the room's battle) seats the player's new connection
         /// in its room again. Release (the owner closes) and Leave (the guest goes) are passed on
         /// and take the player out (Kick, the owner's, takes the guest out; ForceRelease, a guest's
@@ -67,7 +65,6 @@ namespace GameServer
             {
                 case "RoomCreate":
                     _rooms[roomId] = new List<Player> { player };
-                    _roomCreatedAt[roomId] = System.DateTime.UtcNow;
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
                     // a guest who entered before its owner came takes its seat, and the owner is told of it
                     KeyValuePair<Player, JsonObject> early;
@@ -75,7 +72,7 @@ namespace GameServer
                     {
                         _roomEarlyGuests.Remove(roomId);
                         _rooms[roomId].Add(early.Key);
-                        TellEarlyGuest(player, early.Key, Profile(early.Key, early.Value));
+                        TellOwner(player, Profile(early.Key, early.Value), sends);
                     }
                     break;
                 case "RoomEntry":
@@ -99,14 +96,7 @@ namespace GameServer
                         entered.Add(player);
                     }
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
-                    System.DateTime createdAt;
-                    if (_roomCreatedAt.TryGetValue(roomId, out createdAt) && (System.DateTime.UtcNow - createdAt).TotalMilliseconds < EARLY_GUEST_TOLD_MS)
-                    {
-                        // the owner's room is not yet reading the node: it is told once it is
-                        TellEarlyGuest(entered[0], player, Profile(player, message));
-                        break;
-                    }
-                    Queue(entered[0], Profile(player, message), sends);
+                    TellOwner(entered[0], Profile(player, message), sends);
                     break;
                 case "GatheringEntry":
                     // a gathering tournament's player: its match's room opened by the first of the two, entered by the second (the first told of it)
@@ -114,7 +104,6 @@ namespace GameServer
                     if (!_rooms.TryGetValue(roomId, out seated))
                     {
                         _rooms[roomId] = new List<Player> { player };
-                        _roomCreatedAt[roomId] = System.DateTime.UtcNow;
                         Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
                         break;
                     }
@@ -128,15 +117,9 @@ namespace GameServer
                         seated.Add(player);
                     }
                     Queue(player, new JsonObject { ["uri"] = uri, ["resultCode"] = ROOM_SUCCESS }, sends);
-                    System.DateTime openedAt;
-                    if (seated[0] != player && _roomCreatedAt.TryGetValue(roomId, out openedAt) && (System.DateTime.UtcNow - openedAt).TotalMilliseconds < EARLY_GUEST_TOLD_MS)
+                    if (seated[0] != player)
                     {
-                        // as a room's owner, the first is told once its room reads the node
-                        TellEarlyGuest(seated[0], player, Profile(player, message));
-                    }
-                    else if (seated[0] != player)
-                    {
-                        Queue(seated[0], Profile(player, message), sends);
+                        TellOwner(seated[0], Profile(player, message), sends);
                     }
                     break;
                 case "Reenter":
@@ -247,28 +230,16 @@ namespace GameServer
             return battle;
         }
 
-        /// <summary>The milliseconds after its RoomCreate an owner is told of a guest who came first: its room reads the node only once it is set up.</summary>
-        private const int EARLY_GUEST_TOLD_MS = 3000;
-
-        /// <summary>The owner told, a while after its RoomCreate, of the guest who entered first, if both are still in the room.</summary>
-        private void TellEarlyGuest(Player owner, Player guest, JsonObject profile)
+        /// <summary>
+        /// The owner told of its guest, the profile numbered (playSeq) after what its connection was
+        /// sent: the owner's network agent keeps a numbered message until its room, once set up,
+        /// reads it, so a guest who entered before (or just after) the owner's RoomCreate is not lost.
+        /// </summary>
+        private static void TellOwner(Player owner, JsonObject profile, List<KeyValuePair<NodeSession, JsonObject>> sends)
         {
-            System.Threading.Tasks.Task.Delay(EARLY_GUEST_TOLD_MS).ContinueWith(_ =>
-            {
-                List<KeyValuePair<NodeSession, JsonObject>> later = new List<KeyValuePair<NodeSession, JsonObject>>();
-                lock (_lock)
-                {
-                    List<Player> room = RoomOf(owner);
-                    if (room != null && room.Contains(guest))
-                    {
-                        Queue(owner, profile, later);
-                    }
-                }
-                foreach (KeyValuePair<NodeSession, JsonObject> send in later)
-                {
-                    send.Key.Emit("synchronize", NodeCodec.Pack(send.Value));
-                }
-            });
+            owner.Received.Add(profile);
+            profile["playSeq"] = owner.Received.Count;
+            Queue(owner, profile, sends);
         }
 
         /// <summary>A room's message as the other player (or, isSelf, the sender) is sent it, done (resultCode).</summary>

@@ -9,7 +9,9 @@ namespace Wizard.Tests.NetBattle
     /// <summary>
     /// A room's guest on the node before its owner, against the server stand-in: the room is made
     /// and entered on the game server, the guest's room connection enters it first, and the
-    /// owner's, making it, is told of the guest as the owner's room reads an entry.
+    /// owner's, making it, is told of the guest once the owner's room, still being set up when
+    /// told, reads its node (as the room's opponent controller does: nothing before its setup
+    /// starts it reading, each message it reads taken off its network agent's stock).
     /// </summary>
     public sealed class RoomEarlyGuestTests
     {
@@ -40,13 +42,28 @@ namespace Wizard.Tests.NetBattle
                     Assert.True(PlayerLoop.RunUntil(() => guestHeard.Exists(m => m["uri"].ToString() == "RoomEntry"), 20f));
                     Assert.Equal("1", guestHeard.Find(m => m["uri"].ToString() == "RoomEntry")["resultCode"].ToString());
 
-                    // the owner makes it: its RoomCreate done, then the guest's entry, its name and id
-                    var ownerHeard = new List<Dictionary<string, object>>();
-                    ownerAgent = RoomConnection(owner, roomId, ownerHeard);
+                    // the owner makes it: its RoomCreate done, and the guest's entry offered while its room does not read yet
+                    var ownerOffered = new List<Dictionary<string, object>>();
+                    ownerAgent = RoomConnection(owner, roomId, ownerOffered);
+                    ownerAgent.SetCurrentMatchingStatus(RealTimeNetworkAgent.MatchingStatus.Room);
+                    var ownerRead = new List<Dictionary<string, object>>();
+                    bool ownerReading = false;
+                    ownerAgent.OnReceivedEvent += m =>
+                    {
+                        if (ownerReading)
+                        {
+                            ownerRead.Add(m);
+                            ownerAgent.UpdateReciveSeqNumber(m);
+                        }
+                    };
                     ownerAgent.EmitMsgPack("RoomCreate", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
-                    Assert.True(PlayerLoop.RunUntil(() => ownerHeard.Exists(m => m["uri"].ToString() == "RoomEntry"), 20f));
-                    Assert.Equal("1", ownerHeard.Find(m => m["uri"].ToString() == "RoomCreate")["resultCode"].ToString());
-                    Dictionary<string, object> entry = ownerHeard.Find(m => m["uri"].ToString() == "RoomEntry");
+                    Assert.True(PlayerLoop.RunUntil(() => ownerOffered.Exists(m => m["uri"].ToString() == "RoomEntry"), 20f));
+                    Assert.Equal("1", ownerOffered.Find(m => m["uri"].ToString() == "RoomCreate")["resultCode"].ToString());
+
+                    // its room set up, it reads the guest's entry, its name and id
+                    ownerReading = true;
+                    Assert.True(PlayerLoop.RunUntil(() => ownerRead.Exists(m => m["uri"].ToString() == "RoomEntry"), 20f));
+                    Dictionary<string, object> entry = ownerRead.Find(m => m["uri"].ToString() == "RoomEntry");
                     Assert.Equal("Guest", entry["userName"].ToString());
                     Assert.Equal(guest.ViewerId.ToString(), entry["oppoId"].ToString());
                     Assert.False(entry.ContainsKey("resultCode"));
