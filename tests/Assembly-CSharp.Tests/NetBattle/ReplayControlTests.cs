@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle.Phase;
@@ -39,8 +40,12 @@ namespace Wizard.Tests.NetBattle
             NetworkBattleManagerBase player = _screens.Player.Mgr;
             player.VfxMgr.RegisterSequentialVfx(player.OperateMgr.TurnEndOperation(true));
             Assert.True(_screens.RunUntil(() => _screens.Opponent.Mgr.BattlePlayer.IsSelfTurn));
+            // both sides' finishes answered too: an answer sets the game's session id, and the
+            // opponent's, taken later, would leave the opponent's for the player's requests below
+            FinishTaskBase[] finishes = { _screens.Player.FinishTask, _screens.Opponent.FinishTask };
             player.PlayRetire();
-            Assert.True(_screens.RunUntil(() => _session.Server.Matching.Find(_session.Player.ViewerId) == null && _session.Server.Matching.Find(_session.Opponent.ViewerId) == null));
+            Assert.True(_screens.RunUntil(() => _session.Server.Matching.Find(_session.Player.ViewerId) == null && _session.Server.Matching.Find(_session.Opponent.ViewerId) == null
+                && finishes.All(f => f.ResponseData != null)));
             ToolboxGame.DestroyNetworkAgent();
             GameMgr.GetIns().DestroyBattleManagements();
             ReplayInfoTask list = new ReplayInfoTask();
