@@ -69,7 +69,7 @@ namespace Wizard.Tests.Missions
                 // the battle won: its finish as the result screen reports it
                 var reporter = new QuestResultReporter();
                 reporter.Report(true);
-                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => reporter.IsEnd, 20f));
+                game.RunUntil(() => reporter.IsEnd);
                 var finish = Wizard.Data.QuestFinish.data;
                 var win = Assert.Single(finish.CharacterMissionClearInfoList);
                 Assert.Equal("Win the battle", win.MissionText);

@@ -24,7 +24,7 @@ namespace Wizard.Tests.Screens
                     // the card master the picks that follow the class show their cards from
                     bool isReady = false;
                     CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
-                    Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
+                    game.RunUntil(() => isReady);
 
                     TwoPickClassSelectView classes = Offered(game);
                     UICamera.Notify(classes.ClassObjs[1].gameObject, "OnClick", null);

@@ -20,7 +20,7 @@ namespace Wizard.Tests.Shop
                 // the card master, as the first scene readies it
                 bool isReady = false;
                 CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
-                Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
+                game.RunUntil(() => isReady);
                 // the container the opening's effects go in, made as the boot readies the game data
                 GameMgr.GetIns().GetEffectMgr().InitTouchEffect();
                 UIManager ui = UIManager.GetInstance();

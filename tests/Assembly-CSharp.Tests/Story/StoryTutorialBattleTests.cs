@@ -26,7 +26,7 @@ namespace Wizard.Tests.Story
         {
             bool isReady = false;
             CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
-            Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
+            game.RunUntil(() => isReady);
             GameMgr.GetIns().GetEffectMgr().InitTouchEffect();
             var info = new StoryInfoTask(false);
             info.SetParameter(1, classId);
