@@ -39,7 +39,7 @@ public class AITurnControl
 		}
 
 		// 処理判定
-		if (!_isStartTimer || !ToolboxGame.RealTimeNetworkAgent.PlayerNetworkStatus.IsAlive)
+		if (!_isStartTimer || ToolboxGame.RealTimeNetworkAgent == null || !ToolboxGame.RealTimeNetworkAgent.PlayerNetworkStatus.IsAlive)
 		{
 			if (_isStartTimer && ai.IsConnectNetwork)
 			{
