@@ -230,7 +230,11 @@ public class AreaSelInfo : MonoBehaviour {
             if (_clearRewardList[i].gameObject.activeInHierarchy)
             {
                 var type = _clearRewardList[i].RewardGoodsType;
-                totalMagnification += REWARD_BG_OFFSET_MAGNIFICATION[type];
+                float magnification;
+                if (REWARD_BG_OFFSET_MAGNIFICATION.TryGetValue(type, out magnification))
+                {
+                    totalMagnification += magnification;
+                }
             }
         }
 
@@ -405,6 +409,13 @@ public class AreaSelInfo : MonoBehaviour {
             _cardDetail.IsShowEvolutionButton = true;
         }
 
+        for (int i = 0; i < _clearRewardList.Count; ++i)
+        {
+            if (_clearRewardList[i] != null)
+            {
+                Destroy(_clearRewardList[i].gameObject);
+            }
+        }
         _clearRewardList.Clear();
         for (int i = 0; i < CLEARPRESENT_MAX; i++)
         {
