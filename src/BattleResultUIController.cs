@@ -977,7 +977,7 @@ public class BattleResultUIController : MonoBehaviour {
 			{
 				_winRateLabel.text = string.Format("{0}%",(PlayerStaticData.UserRankCardDeckWinRate * 100).ToString("f2"));
 			}
-			if (activityData != null)
+			if (activityData != null && ntItemData != null)
 			{
 				NtActivityIcon.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<UnityEngine.Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(ntItemData.thumbnail_path, Cute.ResourcesManager.AssetLoadPathType.ExchangeTicketItem, true), true);
 			}
