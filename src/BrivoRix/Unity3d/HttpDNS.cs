@@ -224,7 +224,7 @@ namespace BrivoRix.Unity3d
                         request.SetRequestHeader("AUTH-TOKEN", "YOUR_HTTPDNS_AUTH_TOKEN");
                         request.SetRequestHeader("AUTH-PROJECT", ConstProp.UNISDK_DRPF_ID);
 
-                        yield return request.SendWebRequest();
+                        request.SendWebRequest();
 
                         var isTimeOut = false;
                         float oldTime = Time.realtimeSinceStartup;
