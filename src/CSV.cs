@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Cursor-based reader over a table of string fields. Lines are rows and params are the fields of
@@ -350,7 +351,7 @@ public class CSV {
 	//////////////////////////////////////////////////
 
 	public int parseFloat( out float o, string s, float def = 0f ){
-		if ( float.TryParse( s, out o ) == true ){
+		if ( float.TryParse( s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out o ) == true ){
 			return 0;
 		}
 		o = def;
