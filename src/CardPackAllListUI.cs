@@ -859,10 +859,10 @@ public class CardPackAllListUI : UIBase
 		// gives (0-1)/16 = 0 by integer division, so there is still one page.
 		MaxPageIndex = (idList.Count - 1) / CardNumPerPage;
 		IsLoading = true;
-		// PageIndex is clamped to MaxPageIndex, but the slice below still uses the unclamped page,
-		// so a page past the end yields an empty slice.
+		// PageIndex is clamped to MaxPageIndex, and the slice below uses the clamped index,
+		// so a page past the end shows the last page.
 		PageIndex = page <= MaxPageIndex ? page : MaxPageIndex;
-		var IDs = idList.Skip(page * CardNumPerPage).Take(CardNumPerPage).ToList();
+		var IDs = idList.Skip(PageIndex * CardNumPerPage).Take(CardNumPerPage).ToList();
 		Cards.CreateCards(IDs, new List<int>(), true, true, OnCreateSleeve, () =>
 		{
 			// OnCreateCard clears IsLoading before onFinish runs, so page-turn callbacks see
