@@ -27,6 +27,9 @@ public class CardShaderMaterialOffsetSetter : MonoBehaviour
     /// </summary>
     private void Update()
     {
+        if (_previewMaterial == null) {
+            return;
+        }
         Vector3 nowPoint = transform.localPosition;
         if (nowPoint.x != _centerPointX || nowPoint.y != _centerPointY) {
             _centerPointX = nowPoint.x;
