@@ -496,7 +496,10 @@ public class ColosseumUI : ArenaUIBase
 					if(isBattleReady != true) {
 						isBattleReady = true;
 						//開始
-						BattleBtnObj.labels[0].text = Data.SystemText.Get( "Colosseum_0087", new string[]{BattleOrbs[Data.ArenaData.ColosseumData.BattleResultList.Count].labels[0].text} );
+						int nextBattleIndex = Data.ArenaData.ColosseumData.BattleResultList.Count;
+						if( nextBattleIndex < BattleOrbs.Length ) {
+							BattleBtnObj.labels[0].text = Data.SystemText.Get( "Colosseum_0087", new string[]{BattleOrbs[nextBattleIndex].labels[0].text} );
+						}
 						UIManager.GetInstance ().ShowFooterMenu ( true );
 						ColosseumUIInit();
 					}
