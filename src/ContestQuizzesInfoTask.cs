@@ -104,9 +104,10 @@ public class ContestQuizzesInfoTask : BaseTask
                             contestQuizzesPlayerInfo.playerDesc = contestQuizzesPlayerInfo.playerDesc.Replace(
                                 "\\n", "\n");
 
-                            // float.Parse uses the current culture, so a device locale with a
-                            // comma decimal separator can misread or reject a rate such as "0.5".
-                            contestQuizzesPlayerInfo.rate = float.Parse(voteItem["rate"].ToString());
+                            // The rate is parsed with the invariant culture, as the server sends
+                            // dot-decimal values such as "0.5".
+                            contestQuizzesPlayerInfo.rate = float.Parse(voteItem["rate"].ToString(),
+                                System.Globalization.CultureInfo.InvariantCulture);
                             contestQuizzesPlayerInfo.playerIconType
                                 = (ContestQuizzesPlayerInfo.PlayerIconType)voteItem
                                 ["player_icon_type"].ToInt();
