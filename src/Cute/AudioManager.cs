@@ -553,7 +553,7 @@ public class AudioManager : MonoBehaviour , IManager {
 			_bgmPlayback				= _bgm[bgmId].Play(cueId);
 
 			_cueId = cueId;
-			_bgmCue = "";
+			_bgmCue = cueSheet;
 		}
 		else {
 			return 0;
@@ -567,6 +567,7 @@ public class AudioManager : MonoBehaviour , IManager {
 	public void StopBgm( int bgmId = 0 )
 	{
 		_bgmName = "";
+		_bgmCue = "";
 		_bgm[bgmId].Stop();
 	}
 
@@ -641,6 +642,7 @@ public class AudioManager : MonoBehaviour , IManager {
 			player.SetFadeOutTime (0);
 
 			source.Play(seData._cueName);
+			_playingSe[index] = seData;
 
 			return index;
 		}
