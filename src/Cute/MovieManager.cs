@@ -50,6 +50,7 @@ namespace Cute
         public void Unload() {
             if(_player) {
                 Destroy(_player.gameObject);
+                _player = null;
             }
         }
 
