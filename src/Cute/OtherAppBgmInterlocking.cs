@@ -59,6 +59,7 @@ namespace Cute
 			// initialized, which can be as late as scene load.
 			while (this.criAtomServer == null) {
 				yield return null;
+				this.criAtomServer = this.GetCriAtomServerInstanceViaReflection();
 			}
 
 
