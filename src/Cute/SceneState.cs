@@ -187,6 +187,8 @@ namespace Cute
                     arrayStateBase[i].enabled = false;
                 }
             }
+
+            currentState = null;
         }
     }
 
