@@ -608,6 +608,10 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		{
 			yield return null;
 		}
+		if (_card != card)
+		{
+			yield break;
+		}
 		ResetDetailPosition();
 		if (!card.IsUnit)
 		{
@@ -778,9 +782,14 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 				}
 			}
 		}
-		else if (card.BuffInfoList.Count <= 0)
+		else if (card.BuffInfoList.Count <= 0 || showRequest == ShowRequest.EVOLUTION_SELECT || (showRequest == ShowRequest.BATTLELOG && !card.IsClass) || IsDestroyOrDeckCardList(showRequest) || showRequest == ShowRequest.BUFF_DETAIL)
 		{
 			_buffRoot.gameObject.SetActive(false);
+		}
+		else
+		{
+			_buffRoot.gameObject.SetActive(true);
+			AddBuffInfo(card);
 		}
 		SetupPanelTouchEvent(showRequest);
 		// Turning Window off and on again forces NGUI to rebuild anchors and layout for the new
@@ -1346,13 +1355,15 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 			EventExtension.Call(cbOnLoaded, texture);
 			return;
 		}
-		// For non-log headers, a load already pending for the same path is stopped and forgotten,
-		// so only the latest request's callback runs. A battle-log header request instead joins
-		// the pending load.
+		// For non-log headers, a load already pending for the same path is stopped and started
+		// again, and its waiting callbacks run before the latest one. A battle-log header request
+		// instead joins the pending load.
+		List<Action> pendingActions = null;
 		if (!isBattleLogHeader && loadHeaderCoroutine.ContainsKey(cardAssetPath))
 		{
 			Coroutine coroutine = loadHeaderCoroutine[cardAssetPath]._coroutine;
 			BattleCoroutine.GetInstance().StopCoroutine(coroutine);
+			pendingActions = loadHeaderCoroutine[cardAssetPath]._actions;
 			loadHeaderCoroutine.Remove(cardAssetPath);
 		}
 		Action coroutineAction = delegate
@@ -1367,6 +1378,10 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 			return;
 		}
 		CoroutineActions coroutineActions = new CoroutineActions(coroutineAction);
+		if (pendingActions != null)
+		{
+			coroutineActions._actions.InsertRange(0, pendingActions);
+		}
 		coroutineActions._coroutine = BattleCoroutine.GetInstance().StartCoroutine(resourcesManager.LoadAssetAsync(cardAssetPath, delegate
 		{
 			foreach (Action action in coroutineActions._actions)
