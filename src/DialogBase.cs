@@ -1293,11 +1293,11 @@ public class DialogBase : MonoBehaviour
 					button4.gameObject.SetActive(false);
 					break;
 				}
-			// Here the deferring flag is on the first call, not the last. The 2-button layout is
-			// drawn by the first call's count, which is 1.
+			// The first call defers drawing. The 2-button layout is drawn by the second call's
+			// count, which is 2.
 			case ButtonLayout.GrayBtn_BlueBtn: {
-					AddButton(ButtonType.Gray);
-					AddButton(ButtonType.Blue, false);
+					AddButton(ButtonType.Gray, false);
+					AddButton(ButtonType.Blue);
 					break;
 				}
 
