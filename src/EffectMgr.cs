@@ -1129,6 +1129,7 @@ public class EffectMgr
     /// </summary>
     public Effect Start(EffectType type, float posX, float posY)
     {
+        if (_lastCacheEffect != null && _lastCacheEffect.GetEffectType() != type) _lastCacheEffect = null;
         for (int i = 0; i < _effectList.Count; i++)
         {
             if (_effectList[i].GetEffectType() == type && !_effectList[i].IsOn())
