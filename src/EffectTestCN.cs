@@ -23,16 +23,24 @@ public class EffectTestCN : MonoBehaviour
 		effecNameList = new List<string> ();
 		// This reads the project's asset folder through the file system, so it depends on those
 		// folders existing under Application.dataPath.
-		string[] files1 = Directory.GetFiles(Application.dataPath + "/_WizardResources/Resources/Effect/Effects", "*.prefab", SearchOption.AllDirectories);
-		string[] files2 = Directory.GetFiles(Application.dataPath + "/_WizardResources/Resources/Work/Effect/Effects"  ,"*.prefab",SearchOption.AllDirectories);
+		string root1 = Application.dataPath + "/_WizardResources/Resources/Effect/Effects";
+		string root2 = Application.dataPath + "/_WizardResources/Resources/Work/Effect/Effects";
+		string[] files1 = Directory.GetFiles(root1, "*.prefab", SearchOption.AllDirectories);
+		string[] files2 = Directory.GetFiles(root2  ,"*.prefab",SearchOption.AllDirectories);
 
 		for(int i = 0; i < files1.Length; i++){
 
-			effecNameList.Add( Path.GetFileNameWithoutExtension(files1[i]) );  
+			effecNameList.Add( RelativeName(root1, files1[i]) );  
 		}
 		for(int i = 0; i < files2.Length; i++){
-			effecNameList.Add( Path.GetFileNameWithoutExtension(files2[i]) );  
+			effecNameList.Add( RelativeName(root2, files2[i]) );  
 		}
+	}
+
+	private static string RelativeName(string root, string file)
+	{
+		string rel = file.Substring(root.Length).Replace('\\', '/').TrimStart('/');
+		return rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
 	}
 	
 	void Update ()
