@@ -69,6 +69,7 @@ public class GachaCardMoveBase : MonoBehaviour  {
 		
 		//カードを消して
 		offCards();
+		nowCardIndex = 0;
 		
 		//次へ
 		nextMove = true;
