@@ -25,7 +25,8 @@ public class HandControlPlayer : HandControl
             var networkWatchBattleMgr = BattleManagerBase.GetIns() as NetworkWatchBattleMgr;
             if (networkWatchBattleMgr.IsHandCardInvisible)
             {
-                BattleManagerBase.GetIns().VfxMgr.RegisterImmediateVfx(new CanNotTouchCardVfx(true, false));
+                _canNotTouchCardVfx = new CanNotTouchCardVfx(true, false);
+                BattleManagerBase.GetIns().VfxMgr.RegisterImmediateVfx(_canNotTouchCardVfx);
             }
             _handVisible = networkWatchBattleMgr.IsHandCardInvisible ? HandVisible.Invisible : HandVisible.Visible;
         }
