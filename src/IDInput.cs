@@ -338,7 +338,7 @@ public class IDInput : MonoBehaviour
 		// Same test as CheckClipboard, repeated because the clipboard may have changed since the
 		// button was greyed.
 		if (!string.IsNullOrEmpty(clipboard) && clipboard.Length-1 == _maxIndex && int.TryParse(clipboard, out num)) {
-			// Pasting skips the range check.
+			// Pasting applies the same range check as typed input.
 			InputIndex = 0;
 			while( InputIndex <= _maxIndex )
 			{
@@ -347,7 +347,17 @@ public class IDInput : MonoBehaviour
 				InputIndex++;
 			}
 			JoinNums();
-			CurrentDialogBase.SetButtonDisable(false, false, false, false);
+			if (limitMin > -1 || limitMax > -1) {
+				CheckInputNum ();
+			}
+			if( InputIndex > _maxIndex )
+			{
+				CurrentDialogBase.SetButtonDisable(false, false, false, false);
+			}
+			else
+			{
+				CurrentDialogBase.SetButtonDisable(true, false, false, false);
+			}
 			
 		}
 	}
