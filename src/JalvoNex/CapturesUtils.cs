@@ -56,21 +56,25 @@ namespace JalvoNex
 			// performs no blank-frame check.
 			Texture2D tex2d = CaptureScreenshot(new Rect(0, 0, Screen.width, Screen.height));
 			Save2Png(tex2d, path);
+			GameObject.Destroy(tex2d);
 		}
 
 		public static void SaveThumbPng(Texture2D tex, string path, int width = 32, int height = 32)
 		{
 			// Resize changes the texture passed in, so the caller's texture is altered even when
 			// saving fails. Apply must run afterwards to upload the new pixels.
+			Texture2D scaled = ScaleTexture(tex, width, height);
 			if (!tex.Resize(width, height, TextureFormat.RGB24, false))
 			{
 				LogHelper.Error("SaveThumbPng resize failed");
 			}
 			else
 			{
+				tex.SetPixels(scaled.GetPixels());
 				tex.Apply();
 				Save2Png(tex, path);
 			}
+			GameObject.Destroy(scaled);
 		}
 
 		/// <summary>
@@ -164,10 +168,11 @@ namespace JalvoNex
 						if (needQrCodeBg)
 						{
 							//设置二维码背景为白色
-							Color colorNew = color * color.a;
-							// Alpha premultiply: a half-transparent pixel (1,1,1,0.5) is written
-							// as (0.5,0.5,0.5,0.25). No blending with bg happens here, so
-							// transparent pixels come out dark and see-through.
+							Color colorNew = Color.Lerp(Color.white, color, color.a);
+							colorNew.a = 1f;
+							// Blends with white: a half-transparent pixel (0,0,0,0.5) is written
+							// as (0.5,0.5,0.5,1). No blending with bg happens here, so
+							// transparent pixels come out opaque white.
 							bg.SetPixel((int)(j + reference.x), (int)(i + reference.y), colorNew);
 						}
 						else
@@ -217,10 +222,11 @@ namespace JalvoNex
 				for (int j = 0; j < insert.width; j++)
 				{
 					Color color = insert.GetPixel(j, i);
-					// Premultiplied "over" blend: result = dst*(1-a²) + src*a, because m.a is
-					// color.a squared. For a=0.5, dst keeps 75% and src adds 50%.
+					// Premultiplied "over" blend: result = dst*(1-a) + src*a.
+					// For a=0.5, dst keeps 50% and src adds 50%.
 					Color m = color * color.a;
-					Color b = nt.GetPixel((int)(j + reference.x), (int)(i + reference.y)) * (1 - m.a);
+					m.a = color.a;
+					Color b = nt.GetPixel((int)(j + reference.x), (int)(i + reference.y)) * (1 - color.a);
 					nt.SetPixel((int)(j + reference.x), (int)(i + reference.y), b + m);
 				}
 			}
