@@ -130,6 +130,7 @@ public class LocalCacheConfigInfo {
 
         // マルチリソースリストを1つのデータにまとめる
         JsonData resList = new JsonData();
+        resList.SetJsonType(JsonType.Array);
         for (int resCnt = 0; resCnt < this.configList.Count; resCnt++) {
             JsonData resInfo = configList[resCnt].toJsonData();
             resList.Add(resInfo);
