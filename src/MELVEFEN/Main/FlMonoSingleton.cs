@@ -20,22 +20,21 @@ public abstract class FlMonoSingleton<T> : MonoBehaviour where T : FlMonoSinglet
             //使いたかないけど、FindObjectOfTypeは消えているオブジェクトからも見つかるので
             Type type = typeof(T);
             // An instance already placed in a scene is adopted before any new object is made.
-            _instance = FindObjectOfType(typeof(T)) as T;
+            T found = FindObjectOfType(typeof(T)) as T;
 
-            if (_instance == null)
+            if (found == null)
             {
                 // Once quitting, nothing is created and the getter returns null, so shutdown code
                 // must handle that.
                 if (!_isQuitting)
                 {
-                    _instance = new GameObject(type.ToString(), type).GetComponent<T>();
-                    _instance.OnInitialize();
+                    Initialize(new GameObject(type.ToString(), type).GetComponent<T>());
                 }
             }
             else
             {
                 //こいつは自前で初期化
-                Initialize(_instance);
+                Initialize(found);
             }
             return _instance;
         }
