@@ -433,7 +433,7 @@ namespace MELVEFEN.Main.Utility
 				// the end of a press that did not toggle, and the DownOutEnd hook for the current
 				// side runs.
 				if (_checkChanged) {
-					if (GetCheck ()) {
+					if (_checkFlag == 1) {
 						if (_executeCheckAction) {
 							ExecuteAction (ActionChecked, false);
 							SetLog ("ActionChecked");
