@@ -298,7 +298,7 @@ namespace MELVEFEN.Main.Utility
             bool returnFlag = false;
             for(int i = 0; i < _inputCount; ++i)
             {
-                if(!_inputList[i].GetSlideStart(collision, camera, FlInput.SlideTypes.Both))
+                if(_inputList[i].GetSlideStart(collision, camera, FlInput.SlideTypes.Both))
                 {
                     returnFlag = true;
                 }
@@ -309,7 +309,7 @@ namespace MELVEFEN.Main.Utility
         //! 戻るボタンを押したかどうか（Androidのみ）
         public bool GetBackDown()
         {
-            if(Input.GetKey(KeyCode.Escape))
+            if(Input.GetKeyDown(KeyCode.Escape))
             {
                 return true;
             }
