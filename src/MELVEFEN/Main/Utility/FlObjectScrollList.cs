@@ -564,10 +564,10 @@ namespace MELVEFEN.Main.Utility
                     _currentFixIndex = Mathf.Abs(_currentIndex % _itemCount);
                 }
 
-                if(_currentIndex < 0)
+                if(_currentIndex < 0 && _currentFixIndex > 0)
                 {
-                    // An exact multiple gives a remainder of 0, so this step yields _itemCount
-                    // itself. For example, -10 with 10 items gives 10, not 0.
+                    // An exact multiple gives a remainder of 0, which is kept as 0. For example,
+                    // -10 with 10 items gives 0.
                     _currentFixIndex = _itemCount - _currentFixIndex;
                 }
             }
@@ -657,6 +657,11 @@ namespace MELVEFEN.Main.Utility
             }
             else
             {
+                if (_itemCount <= 0)
+                {
+                    return int.MinValue;
+                }
+
                 for (int i = _currentMinIndex; i < _currentMaxIndex + 1; i++)
                 {
                     int realIndex = i - _currentMinIndex;
