@@ -91,8 +91,9 @@ namespace MELVEFEN.Main.Utility {
         public float NormalizedValue {
             get {
                 // Value runs from 0 to maxRange minus range, so this is 1 when the handle reaches
-                // the end; it divides by zero when range equals maxRange.
-                return (_value / (_maxRange - _range));
+                // the end; it is 0 when range equals maxRange.
+                float span = _maxRange - _range;
+                return span > 0 ? (_value / span) : 0.0f;
             }
         }
 
@@ -213,13 +214,17 @@ namespace MELVEFEN.Main.Utility {
             _moveButton.SetContinuousInput(true);
 
             // DownInMoveButton        
+            _moveButton.ActionDownInStart -= OnDownInMoveButton;
             _moveButton.ActionDownInStart += OnDownInMoveButton;
             // DownLoopMoveButton
+            _moveButton.ActionDownInLoop -= OnDownLoopMoveButton;
             _moveButton.ActionDownInLoop += OnDownLoopMoveButton;
             // The same handler serves the first loop frame and every later loop frame, so dragging
             // tracks the finger from the first frame on.
+            _moveButton.ActionDownLoop -= OnDownLoopMoveButton;
             _moveButton.ActionDownLoop += OnDownLoopMoveButton;
             // DownOutMoveButton
+            _moveButton.ActionDownOutStart -= OnDownOutMoveButton;
             _moveButton.ActionDownOutStart += OnDownOutMoveButton;
 
             // Set last, so a failure anywhere above leaves the bar as NormalBar and taps on the
@@ -397,7 +402,7 @@ namespace MELVEFEN.Main.Utility {
                 return;
             }
 
-            float percent = _value / (_maxRange - _range);
+            float percent = (_maxRange - _range) > 0 ? _value / (_maxRange - _range) : 0.0f;
 
             if (_stepCount > 0) {
                 float step = 1.0f / _stepCount;
