@@ -146,10 +146,9 @@ public abstract class MyPageBannerBase : MonoBehaviour {
   }
 
   public void ForceCreateMyPageBanner() {
-    // ForceCreateMyPageBanner starts the coroutine on the UIManager, yet this StopCoroutine runs
-    // on this MonoBehaviour, so it only stops a coroutine that this component itself started.
+    // The creation coroutine runs on the UIManager, so it has to be stopped there as well.
     if (_createCoroutine != null) {
-      StopCoroutine(_createCoroutine);
+      UIManager.GetInstance().StopCoroutine(_createCoroutine);
     }
     _createCoroutine = UIManager.GetInstance().StartCoroutine(CreateBanner());
   }
