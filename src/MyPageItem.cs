@@ -147,7 +147,10 @@ public class MyPageItem : MonoBehaviour
 			{
 				array[i] = this._cardPanelList[i].SavePosition();
 			}
-			this.CardAnimation.UpdateCardPanelDefaultPosition(array);
+			if (this._cardMove != null)
+			{
+				this.CardAnimation.UpdateCardPanelDefaultPosition(array);
+			}
 		}
 	}
 
