@@ -807,8 +807,8 @@ public class MyPageItemBattle : MyPageItem
 			if (visibleOCButton)
 			{
 				this._roomCreateButton.transform.localPosition = new Vector3(216.0f, 153.0f, 0);
-				this._roomJoinButton.transform.localPosition = new Vector3(216.0f, 59.0f, 0);
-				this._roomWatchButton.transform.localPosition = new Vector3(216.0f, 59.0f, 0);
+				this._roomJoinButton.transform.localPosition = new Vector3(80.0f, 59.0f, 0);
+				this._roomWatchButton.transform.localPosition = new Vector3(350.0f, 59.0f, 0);
 
 				var ocCreateButton = _offlineCreateButton.GetComponent<UIButton>();
 				var ocCreateLabel = _offlineCreateButton.GetComponentInChildren<UILabel>();
