@@ -304,6 +304,7 @@ public class MyPageItemCard : MyPageItem
         // Choosing rotation completes the tutorial step, so the tap effect is removed.
         if (_firstTipsEffect != null)
         {
+            SetDeckTutorialMode(false);
             GameObject.Destroy(_firstTipsEffect.gameObject);
         }
     }
