@@ -217,6 +217,16 @@ public class MyPageItemHome : MyPageItem
                 this._homeStatic.Hide();
                 this.isCardHide = true;
 
+                // Objects made by an earlier receive are removed before new ones are added.
+                if(chara != null) { Destroy(chara); }
+                if(effect != null) { Destroy(effect); }
+                if(this._ntBg != null) { Destroy(this._ntBg); }
+                chara = null;
+                effect = null;
+                this._ntBg = null;
+                _animator = null;
+                _skeletonMecanim = null;
+
                 // A non-zero mission_id selects an animated character plus effect. Zero selects a
                 // flat texture background with an effect.
                 if(cgData.mission_id != 0)
