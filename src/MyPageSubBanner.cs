@@ -89,10 +89,10 @@ public class MyPageSubBanner : MyPageBannerBase
             if (_bannerList[i].NeedBadge)
             {
                 GameObject badge = NGUITools.AddChild(banner, _roomCampaignBadge);
-                // The template badge is inactive, so each copy keeps its position and stays hidden
-                // until something shows it.
+                // The template badge is inactive, so each copy keeps its position and is shown
+                // here.
                 badge.transform.localPosition = _roomCampaignBadge.transform.localPosition;
-                badge.SetActive(false);
+                badge.SetActive(true);
             }
 
             _bannerList[i].BannerGameObject = banner;
