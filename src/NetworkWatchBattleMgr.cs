@@ -532,7 +532,7 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
             {
                 // Clears queued battle effects so none of them runs while the scene changes.
                 VfxMgr.Clear();
-                if(RoomBase.ConnectController.IsGathering)
+                if(_isGathering)
                 {
                     GetBattleControl().BattleEnd(UIManager.ViewScene.Gathering, null, (param) =>
                     {
