@@ -384,6 +384,7 @@ public class NgShare : MonoBehaviour
     {
         ShareInfo si = new ShareInfo();
         CheckShareText(channel, ref si, shareParams);
+        si.image = imgPath;
         si.link = "";
         OnNtShare(si);
 
