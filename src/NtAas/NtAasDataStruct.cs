@@ -79,7 +79,7 @@ namespace NtAas
 
         /// <summary>
         /// Returns an empty string for a missing or "null" key so callers can test ToString for
-        /// emptiness; returns null on any exception.
+        /// emptiness; also returns an empty string on any exception.
         /// </summary>
         public static JsonData getData(JsonData json,string key)
         {
@@ -96,7 +96,7 @@ namespace NtAas
             }
             catch (Exception e)
             {
-                return null;
+                return "";
             }
         }
     }
