@@ -93,6 +93,10 @@ public class NtAssetBundleDownloadHandler : DownloadHandlerScript
 		{
 	 		fs = new System.IO.FileStream(_targetFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 	 		fs.Seek(0, System.IO.SeekOrigin.Begin);
+			if (GlobleByteData.Length < fs.Length)
+			{
+				GlobleByteData = new Byte[fs.Length];
+			}
 
 			fs.Read(GlobleByteData, 0, (int)fs.Length );
 			fs.Close();
