@@ -27,8 +27,8 @@ public class NtDanmakuManager : MonoBehaviour
             }                
             instance.name = "NtDanmakuManager";
 
-            // danmakuObject is set only when the component is added here. If a found instance
-            // already had the component, the field stays null and AddDanmaku will throw.
+            // The component is added and initialised here when missing; a found instance that
+            // already has it reuses that component.
             if (instance.gameObject.GetComponent<NtDanmakuObject>() == null)
             {
                 NtDanmakuObject danmaku = instance.gameObject.AddComponent<NtDanmakuObject>();
@@ -38,6 +38,10 @@ public class NtDanmakuManager : MonoBehaviour
                 {
                     instance.SetMargins(UIManager.GetInstance().UIManagerRoot);
                 }
+            }
+            else
+            {
+                instance.danmakuObject = instance.gameObject.GetComponent<NtDanmakuObject>();
             }
             DontDestroyOnLoad(instance.gameObject);
         }

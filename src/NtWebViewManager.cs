@@ -32,8 +32,8 @@ public class NtWebViewManager : MonoBehaviour
                 webObject = webobj.AddComponent<NtWebViewObject>();
                 webObject.Init();
                 webObject.SetCallback("NtWebViewManager");
-				instance.webViewObject = webObject;
             }
+			instance.webViewObject = webObject;
 
 			BoxCollider bc = instance.gameObject.GetComponent<BoxCollider>();
 			if( bc == null )
