@@ -432,6 +432,7 @@ public class NtFriendRecruitActivityContentUI : MonoBehaviour
             {
                 if (i < info.RecruitFriendList.Count)
                 {
+                    items[i].SetActive(true);
                     items[i].GetComponent<NtFriendRecruitItem>().Init(info.RecruitFriendList[i], RecruitFriend);
                 }
                 else
