@@ -131,12 +131,11 @@ public class NtRoomRuleSelectDialog : MonoBehaviour
         RoomConnectController.BattleRule defaultBattleRule = RoomConnectController.BattleRule.None;
         bool isSetMaintenanceChange = false;
 
-        // Only entries of the current room kind are checked. _is2pick is still false when
-        // Initialize runs from Create, so on a first pass the normal entries are used;
-        // Set2PickMode repeats the check for the draft entries afterward.
+        // Only entries of the setting's room kind are checked, so a 2Pick setting uses the draft
+        // entries even before Set2PickMode repeats the check.
         for (int i = 0; i < ROOM_RULE_DATA.Length; ++i)
         {
-            if (ROOM_RULE_DATA[i]._isTwoPick == _is2pick)
+            if (ROOM_RULE_DATA[i]._isTwoPick == _setting.Is2Pick)
             {
                 // Maintenance is only consulted once MyPage data exists; before that every rule
                 // counts as selectable.
@@ -211,9 +210,8 @@ public class NtRoomRuleSelectDialog : MonoBehaviour
             _setting = new RoomRuleSetting();
         }
 
-        // Friend watching is switched on every time the dialog opens, overriding the saved choice
-        // and writing true back to PlayerPrefs.
-        _friendWatchToggle.value = true;
+        // Friend watching starts from the choice saved in PlayerPrefs, which is written back.
+        _friendWatchToggle.value = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.ROOM_MATCH_FRIEND_WATCH_PERMIT);
         _setting.EnableFriendWatch = _friendWatchToggle.value;
         PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.ROOM_MATCH_FRIEND_WATCH_PERMIT, _friendWatchToggle.value);
 
@@ -416,11 +414,10 @@ public class NtRoomRuleSelectDialog : MonoBehaviour
             }       
         }
         // When the saved format is under maintenance, start on the first open format. If both
-        // formats are under maintenance, firstSelectableIndex stays -1 and indexing formatList
-        // throws.
+        // formats are under maintenance, start on the first row.
         if(lastSelectIndex < 0)
         {
-            lastSelectIndex = firstSelectableIndex;
+            lastSelectIndex = Math.Max(firstSelectableIndex, 0);
         }
         Format selectFormat = formatList[lastSelectIndex];
 		action = ( index ) =>
@@ -523,14 +520,17 @@ public class NtRoomRuleSelectDialog : MonoBehaviour
 			// 通常ルール
 			if ( type == 0 )
 			{
-				// Only the normal room restores a remembered deck format; switching to 2Pick keeps
-				// the format already in the scratch copy.
+				// Each room kind sets its battle type. Only the normal room restores a remembered
+				// deck format; switching to 2Pick sets the 2Pick format.
+				_settingTemp.BattleParameterInstance.BattleType = NetworkDefine.ServerBattleType.OpenRoom;
 				_settingTemp.BattleParameterInstance.DeckFormat = (Format)PlayerPrefsWrapper.GetValue( PlayerPrefsWrapper.ROOM_MATCH_FORMAT );
 				_settingTemp.BattleParameterInstance.Rule = GetLastRule( PlayerPrefsWrapper.LAST_ROOM_MATCH_RULE, RoomConnectController.BattleRule.Bo1 );
 			}
 			// 2PICK
 			else
 			{
+				_settingTemp.BattleParameterInstance.BattleType = NetworkDefine.ServerBattleType.RoomTwoPick;
+				_settingTemp.BattleParameterInstance.DeckFormat = Format.TwoPick;
 				_settingTemp.BattleParameterInstance.Rule = GetLastRule( PlayerPrefsWrapper.LAST_ROOM_MATCH_RULE_2PICK, RoomConnectController.BattleRule.Bo1 );
 			}
 
