@@ -86,8 +86,8 @@ using Zenvalor;
 			this.deck_code_type = deck_code_type;
 			this._maxCardNum = deck_max;
 			this.cardMasterId = cardMasterId;
-			// The cost curve is bound to the given master here, but UpdateUI looks up card types
-			// in the Default master.
+			// The cost curve is bound to the given master here, and UpdateUI looks up card types
+			// in the same master.
 			CostCurve.Initialize(cardMasterId);
 		}
 
@@ -162,7 +162,7 @@ using Zenvalor;
 			// amulet, and any other type counts as a spell.
 			foreach (int id in cardIds)
 			{
-				var param = Wizard.CardMaster.GetInstance(Wizard.CardMaster.CardMasterId.Default).GetCardParameterFromId(id);
+				var param = Wizard.CardMaster.GetInstance(cardMasterId).GetCardParameterFromId(id);
 				if (param.CharType == CardBasePrm.CharaType.NORMAL)
 				{
 					_followerNum++;
