@@ -783,7 +783,7 @@ public class NtShareEventPage: UIBase
 		{
 			ResourcesManager rsrcMgr = Toolbox.ResourcesManager;
 
-		    var rsc = UnityEngine.Object.Instantiate<GameObject>(selectEffectObjNt);
+		    var rsc = selectEffectObjNt;
 
             var effectObject    =  NGUITools.AddChild(selectObj, rsc);
 			effectObject.SetActive(true);
