@@ -112,6 +112,7 @@ public class NtShareReplayUI : MonoBehaviour {
     private int clan;
     private int[] cardIds;
     private int skin;
+    private CardMaster.CardMasterId cardMasterId;
     
 
     /// <summary>
@@ -125,6 +126,7 @@ public class NtShareReplayUI : MonoBehaviour {
         this.skin = skin;
         this.cardIds = cardIds;
         this.is_win = is_win;
+        this.cardMasterId = cardMasterId;
         CostCurve.Initialize(cardMasterId);
     }
 
@@ -203,7 +205,7 @@ public class NtShareReplayUI : MonoBehaviour {
         // The counters only ever increase and are never reset, so UpdateUI is meant to run once
         // per instance.
         foreach (var cardid in cardIds) {
-            CardParameter cardParam = CardMaster.GetInstance(CardMaster.CardMasterId.Default).GetCardParameterFromId(cardid);
+            CardParameter cardParam = CardMaster.GetInstance(cardMasterId).GetCardParameterFromId(cardid);
             // Sorts cards by type: NORMAL counts as a follower, FIELD and CHANT_FIELD count as
             // amulets, and every other type counts as a spell.
             if(cardParam.CharType == CardBasePrm.CharaType.NORMAL) {
