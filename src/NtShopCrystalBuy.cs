@@ -132,6 +132,8 @@ public class NtShopCrystalBuy : MonoBehaviour
                 // Shared by both reward callbacks. It collects the paths not yet in textureList so
                 // the group load further down fetches each texture once.
                 List<string> rewardTexture = new List<string>();
+                bool productReady = false;
+                Action onProductReady = null;
                 // The product list, sorting and reward texture paths are only built inside this
                 // SDK callback. The consume request below starts without waiting for it, so both
                 // callbacks add to rewardTexture and textureList.
@@ -270,6 +272,9 @@ public class NtShopCrystalBuy : MonoBehaviour
                         MyPageMenu.Instance.UpdateMonthCardTab();
                         NtShopMonthCard.GetInstance().updateUI();
                     }
+                    productReady = true;
+                    if (onProductReady != null)
+                        onProductReady();
                 }, null);
 
 
@@ -331,16 +336,18 @@ public class NtShopCrystalBuy : MonoBehaviour
                             textureList.Add(bgPath);
                         }
                     }
-                    // The loading overlay stays up and updateUI is deferred until every queued
-                    // reward texture is loaded. If nothing new was queued, the group is empty and
-                    // this completes with no fetch.
-                    StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(rewardTexture, () =>
+                    // The loading overlay stays up and updateUI is deferred until the product
+                    // query has answered and every queued reward texture is loaded. If nothing
+                    // new was queued, the group is empty and this completes with no fetch.
+                    onProductReady = () => StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(rewardTexture, () =>
                        {
                            UIManager.GetInstance().closeInSceneCenterLoading(true);
                            updateUI();
                            if (callback != null)
                                callback();
                        }));
+                    if (productReady)
+                        onProductReady();
                 }, null, null));
             }, null, null));
 
@@ -690,10 +697,13 @@ public class NtShopCrystalBuy : MonoBehaviour
                     Toolbox.ResourcesManager.StartCoroutine_LoadAssetGroupAsync(spineTextureList, () =>
                     {
 						GameObject classAnime = Toolbox.ResourcesManager.LoadObject<GameObject>(Toolbox.ResourcesManager.GetAssetTypePath(charaPrm.skin_id.ToString(), ResourcesManager.AssetLoadPathType.ClassCharaSpine));
-						// The preview is built only when the spine prefab loaded. Each refresh
-						// adds another root under AnimateObj.
+						// The preview is built only when the spine prefab loaded. A root left
+						// under AnimateObj by an earlier refresh is replaced.
 						if (classAnime != null)
                         {
+							Transform oldRoot = AnimateObj.transform.Find(charaPrm.skin_id.ToString());
+							if (oldRoot != null)
+								Destroy(oldRoot.gameObject);
 							GameObject root = new GameObject
 							{
 								name = charaPrm.skin_id.ToString(),
