@@ -1066,7 +1066,6 @@ public class NtSkinSelectList : MonoBehaviour {
         var motionID = skinEmotion[emotionType].motion_id + "";
 
         string strSkinID = curSkin.skin_id + "";
-        var skinName = Wizard.Data.Master.SkinDataDic[curSkin.skin_id];
 
         // Cached previews are reused and only given a new motion trigger, which avoids another
         // asset load.
