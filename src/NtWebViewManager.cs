@@ -105,8 +105,6 @@ public class NtWebViewManager : MonoBehaviour
 	    SetMargins(UIManager.GetInstance().UIManagerRoot, this.m_WebViewScreen);
 	    webViewObject.LoadURL(url);
 	    webViewObject.SetVisibility(true);
-
-	    Application.OpenURL(url);
     }
 
     public void SetMargins(UIRoot trgUIRoot
