@@ -99,7 +99,10 @@ public class OCBattleDanmakuSocketManager
         // can also happen after a failed connection.
         yield return Cute.Toolbox.NetworkManager.StartCoroutine(this.initOcNetWork());
         Cute.EventExtension.Call(successCallback);
-        EmitEnterRoomMsg();
+        if (IsInOCDanmakuSocket())
+        {
+            EmitEnterRoomMsg();
+        }
     }
 
     private System.Collections.IEnumerator UpdateWatchData()
@@ -166,6 +169,10 @@ public class OCBattleDanmakuSocketManager
                 break;
             }
             yield return null;
+        }
+        if (this.NetworkAgent == null)
+        {
+            yield break;
         }
         // Event handlers are attached after the wait, so events that arrive during the connection
         // attempt are not routed here.
@@ -262,10 +269,11 @@ public class OCBattleDanmakuSocketManager
                 showingDailog = true;
                 // ClearData resets isOver, so which message to show is decided from the flag as it
                 // was when the dialog was built.
+                bool wasOver = isOver;
                 ClearData();
                 DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
                 dialog.SetSize(DialogBase.Size.S);
-                if (isOver)
+                if (wasOver)
                 {
                     dialog.SetText(Wizard.Data.SystemText.Get("Nt_Offline_151"), false);
                 }
