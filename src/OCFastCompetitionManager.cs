@@ -2398,14 +2398,20 @@ public class OCFastCompetitionManager {
         yield return ToolboxGame.CreateZenvalorRealTimeNetworkAgent(ZenvalorNetworkAgent.ZenvalorSocketType.OC_SERVER);
         NetworkAgent = ToolboxGame.GetNetworkAgent<OCServerZenvalorNetworkAgent>(ZenvalorNetworkAgent.ZenvalorSocketType.OC_SERVER);
         NetworkAgent.OnAck = OnTestAck;
-        NetworkAgent.Connect(Wizard.PlayerStaticData.UserViewerID, OCFastRoomId, OCFastToken, () => { });
-		// Waits with no timeout until the socket opens. Handlers are attached only after that, so
+        bool connectFailed = false;
+        NetworkAgent.OnConnectTimeoutEvent = (timeoutData) => { connectFailed = true; };
+        NetworkAgent.Connect(Wizard.PlayerStaticData.UserViewerID, OCFastRoomId, OCFastToken, () => { connectFailed = true; });
+		// Waits until the socket opens, or the connection fails or times out. Handlers are attached only after that, so
 		// messages arriving earlier never reach OnReceivedEvent.
 		while (true)
 		{
 			if (NetworkAgent.isOpen())
 			{
 				break;
+			}
+			if (connectFailed)
+			{
+				yield break;
 			}
 			yield return null;
 		}
@@ -2534,6 +2540,11 @@ public class OCFastCompetitionManager {
         UIManager.GetInstance().createInSceneCenterLoading(true,false,true);
         OCBattleDanmakuSocketManager.GetInstance().danmakuRoomID = 0;
         yield return UIManager.GetInstance().StartCoroutine(initOcNetWork());
+        if (NetworkAgent == null || !NetworkAgent.isOpen())
+        {
+            UIManager.GetInstance().closeInSceneCenterLoading(true,false);
+            yield break;
+        }
         if (isCreateRoom)
         {
 			LoadingRoomUI = true;
