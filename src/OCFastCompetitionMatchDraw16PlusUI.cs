@@ -546,6 +546,7 @@ public class OCFastCompetitionMatchDraw16PlusUI : UIBase, OCFastCompetitionMatch
 		OCFastCompetitionManager.GetInstance().AddProtocolListener(OCFastCompetitionManager.EventType.PAUSE_TIME_COUNT, pauseTimeCallBack);
 		OCFastCompetitionManager.GetInstance().AddProtocolListener(OCFastCompetitionManager.EventType.RESUME_TIME_COUNT, resumeTimeCallBack);
 		OCFastCompetitionManager.GetInstance().AddProtocolListener(OCFastCompetitionManager.EventType.FORCE_UPDATE_WATCHDATA, forceUpdateWatchDataCallBack);
+		OCFastCompetitionManager.GetInstance().AddProtocolListener(OCFastCompetitionManager.EventType.FORCE_RELASE_JPROOM, forceCloseJpRoomCallBack);
 		
 		OCFastCompetitionManager.GetInstance().isOCFast16InitEvent = true;
 	}
@@ -1373,14 +1374,18 @@ public class OCFastCompetitionMatchDraw16PlusUI : UIBase, OCFastCompetitionMatch
 				} else if (myCompetition.CompetitorRightViewId != PlayerStaticData.UserViewerID && myCompetition.CompetitorRightViewId != 0) {
 					opponent = myCompetition.CompetitorRight;
 				}
-				RoomBase.SettingOpponentDispData(false, opponent.UserName, opponent.UserEmblemID, opponent.Degree, "", opponent.Rank, false, opponent.Rank, opponent.NtHonour);
+				if (opponent != null) {
+					RoomBase.SettingOpponentDispData(false, opponent.UserName, opponent.UserEmblemID, opponent.Degree, "", opponent.Rank, false, opponent.Rank, opponent.NtHonour);
+				}
 			}
 			OCFastCompetitionManager.GetInstance().PrepareRoom(OCFastCompetitionManager.GetInstance().RecoverJpRoomMode,
 				Wizard.Data.BattleRecoveryInfo.BattleParameterInstance,
 			                                                   OCFastCompetitionManager.GetInstance().RecoverJpRoomId,
 			                                                   OCFastCompetitionManager.GetInstance().RecoverJpRoomIsCanWatch,
 			                                                   OCFastCompetitionManager.GetInstance().RecoverJpRoomIsCanWatch);
-			RoomBase.ConnectController.OppoCtrl.Target.ViewerId = opponent.ViewerId;
+			if (opponent != null) {
+				RoomBase.ConnectController.OppoCtrl.Target.ViewerId = opponent.ViewerId;
+			}
 			if (RoomBase.IsConnectControllerActive()) {
 				// The recovery flag is read and cleared by initDeckReadView when the ready view is
 				// first built.
