@@ -144,9 +144,9 @@ public class OCFastCompetitionResult : MonoBehaviour
 	{
 		int num = parent.transform.childCount;
 		for (int i = 0; i < num; i++) {
-			// Always destroys child 0, using a count read beforehand, so it does not depend on the
-			// child order shifting as objects go.
-			Destroy( parent.transform.GetChild (0).gameObject );
+			// Destroys each child by index, using a count read beforehand; Destroy is deferred, so
+			// the child order does not shift during the loop.
+			Destroy( parent.transform.GetChild (i).gameObject );
 		}
 	}
 
@@ -236,7 +236,7 @@ public class OCFastCompetitionResult : MonoBehaviour
 							leftItem.UpdateUI (OCFastCompetitionResultPlayerList [1]);
 							leftItem.setDetailTransform (detailPanelObj);
 
-							if (competitor.OCRanking == 1) {
+							if (OCFastCompetitionResultPlayerList [1].OCRanking == 1) {
 								effectType = 1;
 							}
 						}
