@@ -251,6 +251,10 @@ public class OCFastCompetitionRoomPopUp : MonoBehaviour
 
     private void onClickDelete(GameObject btn)
     {
+        if (curCompetitor == null)
+        {
+            return;
+        }
         SystemText systemText = Data.SystemText;
         DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
         dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
