@@ -198,6 +198,7 @@ public class OCFastCompetitionScheduleInfoItem : MonoBehaviour
         _leftNumber.text = null;
         _btn.GetComponent<UISprite>().enabled = false;
         _btn.GetComponent<UIButton>().enabled = false;
+        UIEventListener.Get(_btn).onClick = null;
         _btn.GetComponentInChildren<UILabel>().text = text;
     }
     /// <summary>
