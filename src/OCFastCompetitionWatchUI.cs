@@ -508,9 +508,13 @@ public class OCFastCompetitionWatchUI : UIBase
         m_RoomInput.InitInputID(9);
         passWordDialog.onPushButton1 = delegate ()
         {
-            // int.Parse throws if the field is empty or not numeric; the entry widget is limited
-            // to 9 digits, which fits in an int.
-            int entryID = int.Parse(m_RoomInput.InputID);
+            // An empty or non-numeric field does nothing; the entry widget is limited to 9 digits,
+            // which fits in an int.
+            int entryID;
+            if (!int.TryParse(m_RoomInput.InputID, out entryID))
+            {
+                return;
+            }
             OCFastCompetitionRoomInfoTask OCTask = new OCFastCompetitionRoomInfoTask();
             OCTask.SetParameter(entryID);
             /// 房间详情
