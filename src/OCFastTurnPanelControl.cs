@@ -123,12 +123,12 @@ public class OCFastTurnPanelControl : MonoBehaviour
 			SubTurnLabel.effectColor = new Color(0,0.5f,0.9f,0.5f);
 			SubEvoLabel.effectColor  = new Color(0,0.5f,0.9f,0.5f);
 			
-			// SubEvoTable ends up hidden in both branches; the evolution flag only changes whether
-			// SubTurnTitle shows.
+			// SubEvoTable shows when the evolution flag is enabled; otherwise SubTurnTitle shows
+			// instead.
 			if (isEvoEnableP)
 			{
 				SubTurnTitle.gameObject.SetActive(false);
-				SubEvoTable.gameObject.SetActive(false);
+				SubEvoTable.gameObject.SetActive(true);
 			}
 			else
 			{
@@ -146,7 +146,7 @@ public class OCFastTurnPanelControl : MonoBehaviour
 			if (isEvoEnableE)
 			{
 				SubTurnTitle.gameObject.SetActive(false);
-				SubEvoTable.gameObject.SetActive(false);
+				SubEvoTable.gameObject.SetActive(true);
 			}
 			else
 			{
