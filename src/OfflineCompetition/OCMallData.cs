@@ -140,7 +140,7 @@ namespace OfflineCompetition
                 OCFastCompetitorList.Add(curCompetitotDic[Wizard.PlayerStaticData.UserViewerID]);
             }
 
-            if (curCompetitotDic.ContainsKey(instanmce.OwnerViewID))
+            if (instanmce.OwnerViewID != PlayerStaticData.UserViewerID && curCompetitotDic.ContainsKey(instanmce.OwnerViewID))
             {
                 OCFastCompetitorList.Add(curCompetitotDic[instanmce.OwnerViewID]);
             }
