@@ -270,17 +270,17 @@ public class PanelMgr : MonoBehaviour {
     /// </summary>
     private void DialogueReposition(float PanelX, float PanelY, string txt, int spacing, int PanelWidth, bool anim, bool isAutoStop = true, float size = 1, int depth = 42, bool notHideAndCreate = false)
     {
-        // The same text shown twice in a row changes nothing: the slide-in is not replayed and the
-        // auto-hide timer is not restarted, so it still closes on the first timer. Hiding clears
-        // the stored text, so the message can show again after that.
+        // Only DisconnectInfomation passes true. While it is set, every new alert is dropped and
+        // AlertActionFalse does nothing until OffNotHideAndNotCreate is called.
+        this._notHideAndNotCreate = notHideAndCreate;
+        // The same text shown twice in a row changes nothing but the pin flag: the slide-in is not
+        // replayed and the auto-hide timer is not restarted, so it still closes on the first timer.
+        // Hiding clears the stored text, so the message can show again after that.
         if(this._currentText == txt)
         {
             return;
         }
         this._currentText = txt;
-        // Only DisconnectInfomation passes true. While it is set, every new alert is dropped and
-        // AlertActionFalse does nothing until OffNotHideAndNotCreate is called.
-        this._notHideAndNotCreate = notHideAndCreate;
         var Nguiobj = this._battleMgr.AlertDialogue.GetComponent<NguiObjs>();
         var label = Nguiobj.labels[0];
         label.text = txt;
@@ -323,6 +323,11 @@ public class PanelMgr : MonoBehaviour {
         if (isAutoStop)
         {
             this.AutoStopAlertDialogue();
+        }
+        else if (this._autoStopCoroutine != null)
+        {
+            StopCoroutine(this._autoStopCoroutine);
+            this._autoStopCoroutine = null;
         }
         
     }
