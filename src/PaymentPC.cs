@@ -338,6 +338,7 @@ public class PaymentPC: PaymentBase
     /// </summary>
     public void StartTimeCount()
     {
+        timer = 0;
         isCountTime = true;
     }
     public void StopTimeCount()
@@ -345,8 +346,8 @@ public class PaymentPC: PaymentBase
         isCountTime = false;
     }
     /// <summary>
-    /// The timer uses scaled frame time. StopTimeCount does not reset it, so a stop at 20 s
-    /// followed by a restart times out after 10 more seconds.
+    /// The timer uses scaled frame time. StartTimeCount resets it, so each count runs a full
+    /// 30 s.
     /// </summary>
     void checkTimeOut()
     {
