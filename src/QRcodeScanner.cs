@@ -51,6 +51,22 @@ public class QRcodeScanner : MonoBehaviour
         }
     }
 
+    private void OnEnable()
+    {
+        if (isScan && webCameraTexture != null)
+        {
+            webCameraTexture.Play();
+        }
+    }
+
+    private void OnDisable()
+    {
+        if (webCameraTexture != null)
+        {
+            webCameraTexture.Stop();
+        }
+    }
+
     int width;
     private void ScreenChange()
     {
