@@ -265,9 +265,8 @@ public class RankMatchUI : UIBase
             _matchingInstance.QuitMatching();
         }));
 
-        // For battle types with no matching mode this line throws, since _matchingInstance is
-        // null.
-        CancelButton.gameObject.SetActive(_matchingInstance.isDisplayCancelButton);
+        // For battle types with no matching mode there is nothing to cancel, so the button hides.
+        CancelButton.gameObject.SetActive(_matchingInstance != null && _matchingInstance.isDisplayCancelButton);
 
         //経験値情報を表示
         var cexp = CharacterExps.GetClassCharacterExps(nowClassId);
@@ -369,6 +368,7 @@ public class RankMatchUI : UIBase
         UIManager.GetInstance().closeInSceneLoading(true);
         // The matching loading view is put up before the in-scene loading closes, so the screen is
         // never left without one.
-        _matchingInstance.FirstSetting(nowClassId, seldeckId, defDeck);
+        if (_matchingInstance != null)
+            _matchingInstance.FirstSetting(nowClassId, seldeckId, defDeck);
     }
 }
