@@ -113,7 +113,7 @@ public class ReplayPlayCardAction : WatchPlayCardAction
     {
         if (isPlayer)
         {
-            base.SelectCard(selectedCardIndex, isSelfCard, isEvolve, isPlayer);
+            base.CompleteSelectCard(selectedCardIndex, isSelfCard, isEvolve, isPlayer);
         }
     }
 
