@@ -84,18 +84,15 @@ public class ShareBgUI : MonoBehaviour
         // they are.
         if (viewerid.Length >= 11)
         {
-            char[] viewerIdArray = new char[viewerid.Length + 3];
+            char[] viewerIdArray = new char[viewerid.Length + (viewerid.Length - 1) / 3];
             int j = 0;
             for ( int i = 0; i < viewerid.Length;i++)
             {
-                if ((i + 1) % 3 == 0)
+                if (i > 0 && i % 3 == 0)
                 {
                     viewerIdArray[j++] = ' ';
                 }
-                else
-                {
-                    viewerIdArray[j] = viewerid[i];
-                }
+                viewerIdArray[j] = viewerid[i];
                 j++;
             } 
             viewerid = new string(viewerIdArray);
