@@ -83,6 +83,13 @@ public class SkillParameterTurnAmountValueFilter : ISkillParameterSelectFilter
 			// clears.
 			searchTurnAmountValue = _searchedTurnAmountDictionary.Values;
 		}
+		else
+		{
+			// Per-card net of damage minus healing for the single turn chosen by _turnOffset.
+			searchTurnAmountValue = cardInfos.Select(c =>
+				c.SkillApplyInformation.GetSpecificTurnDamageValue(c, _target, _turnOffset) -
+				c.SkillApplyInformation.GetSpecificTurnHealValue(c, _target, _turnOffset, false));
+		}
 
 		return searchTurnAmountValue;
 	}
