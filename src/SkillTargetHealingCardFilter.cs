@@ -22,7 +22,7 @@ public class SkillTargetHealingCardFilter : ISkillTargetFilter
 		{
 			// The Where is lazy and captures info, so the filter runs only when the caller
 			// enumerates the result.
-			healingCards = option.HealingCards.Where(c => c.IsPlayer == info.IsPlayer);
+			healingCards = healingCards.Concat(option.HealingCards.Where(c => c.IsPlayer == info.IsPlayer));
 
 		}
 
