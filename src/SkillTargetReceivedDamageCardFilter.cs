@@ -22,7 +22,7 @@ public class SkillTargetReceivedDamageCardFilter : ISkillTargetFilter
 		{
 			// The Where is lazy, so the side check runs only when the caller enumerates the
 			// result.
-			damagedCards = option.DamageCards.Where(c => c.IsPlayer == info.IsPlayer);
+			damagedCards = damagedCards.Concat(option.DamageCards.Where(c => c.IsPlayer == info.IsPlayer));
 
 		}
 
