@@ -513,9 +513,9 @@ public class SoundMgr
     /// <param name="onLoaded">読み込み完了時にコールされるデリゲート</param>
     public string LoadSe(string cueSheet, Action onLoaded = null)
     {
-        // Indexing [0] assumes Load returned a list. For PREINSTALL_CUESHEET, Load returns null
-        // and this line throws NullReferenceException after onLoaded has already run.
-        return this.Load(LoadType.Se, cueSheet, onLoaded)[0];
+        // For PREINSTALL_CUESHEET, Load returns null, so null is returned after onLoaded has
+        // already run.
+        return FirstOrNull(this.Load(LoadType.Se, cueSheet, onLoaded));
     }
 
     /// <summary>CueSheet解除</summary>
@@ -626,8 +626,8 @@ public class SoundMgr
     /// <param name="onLoaded">読み込み完了時にコールされるデリゲート</param>
     public string LoadVoice(string cueSheet, Action onLoaded = null)
     {
-        // Same rule as LoadSe: passing PREINSTALL_CUESHEET makes Load return null, so [0] throws.
-        return this.Load(LoadType.Voice, cueSheet, onLoaded)[0];
+        // Same rule as LoadSe: passing PREINSTALL_CUESHEET makes Load return null, so null is returned.
+        return FirstOrNull(this.Load(LoadType.Voice, cueSheet, onLoaded));
     }
 
     /// <summary>ボイスCueSheet解除</summary>
@@ -652,8 +652,8 @@ public class SoundMgr
     /// <param name="onLoaded">読み込み完了時にコールされるデリゲート</param>
     public string LoadTemporaryVoice(string cueSheet, Action onLoaded = null)
     {
-        // Same rule as LoadSe: passing PREINSTALL_CUESHEET makes Load return null, so [0] throws.
-        return this.Load(LoadType.TemporaryVoice, cueSheet, onLoaded)[0];
+        // Same rule as LoadSe: passing PREINSTALL_CUESHEET makes Load return null, so null is returned.
+        return FirstOrNull(this.Load(LoadType.TemporaryVoice, cueSheet, onLoaded));
     }
 
     /// <summary>一時ボイスCueSheet解除</summary>
@@ -989,7 +989,7 @@ public class SoundMgr
     {
         // The preinstalled sheet is registered by SetCueInfo and never goes through the asset
         // loader. Here onLoaded runs synchronously and the result is null, not a list, so the
-        // single-sheet wrappers that index [0] would throw on this name.
+        // single-sheet wrappers return null for this name.
         if (cueSheet == PREINSTALL_CUESHEET)
         {
             if (onLoaded != null)
@@ -1011,6 +1011,12 @@ public class SoundMgr
 
         return fileNameList;
 
+    }
+
+    /// <summary>リストの先頭要素を取得する（nullの場合はnull）</summary>
+    private string FirstOrNull(List<string> list)
+    {
+        return list != null ? list[0] : null;
     }
 
     /// <summary>CueSheet解除</summary>
