@@ -102,6 +102,7 @@ public class SplashUI : UIBase
         yield return new WaitForSeconds(0.5f);
         TweenAlpha.Begin(DortedorLogo.gameObject, 0.5f, 1f);
         yield return new WaitForSeconds(2.5f);
+        UIEventListener.Get(BG.gameObject).onClick -= SkipEvent;
         StartCoroutine(EndSplash());
     }
 
