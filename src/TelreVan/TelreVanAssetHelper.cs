@@ -340,7 +340,7 @@ namespace TelreVan
                 }
 
                 ZipEntry fileEntry = null;
-                while ((fileEntry = zipInputStream.GetNextEntry()) != null)
+                while (!Interrupted && (fileEntry = zipInputStream.GetNextEntry()) != null)
                 {
 
                     // Entries are written only when no UnzipCallback is passed. Entries with empty
@@ -479,6 +479,14 @@ namespace TelreVan
                 }
             }
             CloseStream();
+            if (Interrupted)
+            {
+                if (!DownloadLoom.isHasBeendDestory)
+                {
+                    OnUnZipFinised(Code.UnZipCoreError, "Unzip interrupted");
+                }
+                return false;
+            }
             Debug.LogError("OnUnZipFinised-----");
             // Reported once after the last entry, even when entries were skipped.
             OnUnZipFinised(Code.UnZipSucess, ("Unzip success"));
