@@ -327,7 +327,7 @@ namespace TelreVan
 					// column 1. Columns 4 and 5, when present, give the file name or size and the
 					// patch manifest name.
 					string[] row = (string[])((ArrayList)data[i]).ToArray(typeof(string));
-					AssetHandle hanlder = new AssetHandle(assetType: row[0], manifestName: row[1], dataHash: "", fileName: row[4], isPreDown: false, isReDownloadAsset: false);
+					AssetHandle hanlder = new AssetHandle(assetType: row[0], manifestName: row[1], dataHash: "", fileName: row.Length >= 5 ? row[4] : null, isPreDown: false, isReDownloadAsset: false);
 
 					if (row.Length >= 5 && !string.IsNullOrEmpty(row[4]))
 					{
