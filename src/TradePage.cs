@@ -181,6 +181,10 @@ public class TradePage : UIBase
                 {
                     seriesIndex = OpenExchangeId;
                     OpenExchangeId = -1;
+                    if (!_exchangeId.Contains(seriesIndex))
+                    {
+                        seriesIndex = _exchangeId[0];
+                    }
                 }
                 else
                 {
