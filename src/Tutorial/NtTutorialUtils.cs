@@ -86,9 +86,8 @@ namespace Tutorial
                 // An empty value is treated as no pages finished.
                 bitPage = string.IsNullOrEmpty(bitPage) ? "0" : bitPage;
                 long serverPageId = long.Parse(bitPage);
-                // Only masks 1..15 are applied, i.e. at most the low four bits; a larger mask is
-                // ignored as a whole, and server bits never clear local progress.
-                if (serverPageId > 0 && serverPageId < 16)
+                // Any positive mask is applied bit by bit; server bits never clear local progress.
+                if (serverPageId > 0)
                 {
                     //根据bit位算出彩蛋id
                     CheckPageGuideByBits(serverPageId);
@@ -212,6 +211,10 @@ namespace Tutorial
             foreach (Renderer render in renderers)
             {
                 bundleCenter += render.bounds.center;
+            }
+            if (renderers.Length > 0)
+            {
+                bundleCenter /= renderers.Length;
             }
             Bounds bounds = new Bounds(bundleCenter, Vector3.zero);
             foreach (Renderer render in renderers)
