@@ -125,7 +125,7 @@ public class Twitter : MonoBehaviour {
     /// </summary>
     private IEnumerator DownloadImage(string url, string filename, Action action, Action<bool> onError) {
         using (UnityWebRequest request = UnityWebRequestTexture.GetTexture(url)) {
-            yield return request.SendWebRequest();
+            request.SendWebRequest();
             bool isTimeout = false;
             float startDownloadTime = Time.time;
             while (!request.isDone && !isTimeout) {
@@ -165,10 +165,10 @@ public class Twitter : MonoBehaviour {
     }
 
     /// <summary>
-    /// Every share path uses this same relative file, so each share overwrites the previous image.
+    /// Every share path uses this same file, so each share overwrites the previous image.
     /// </summary>
     private static string GetImagePath() {
-        return "" + SAVED_IMAGE_NAME;
+        return (Application.isMobilePlatform ? Application.persistentDataPath + "/" : "") + SAVED_IMAGE_NAME;
     }
 
     /// <summary>
