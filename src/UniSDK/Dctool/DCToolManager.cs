@@ -219,10 +219,10 @@ namespace UniSDK.Dctool
             setConfig();
 
             int sceneType = 0;
-            if (isSuccess)
+            if (!isSuccess)
             {
-                // The success and failure scenes are swapped relative to isSuccess, and
-                // ntSetChannelSDKPayment receives the opposite of isSuccess.
+                // A failed payment reports the failure scene, and ntSetChannelSDKPayment
+                // receives false.
                 sceneType = DCToolConstant.SceneType_NtScenePayment;
                 DCToolSdkU3d.ntSetChannelSDKPayment(false);
                 DCToolSdkU3d.ntSetScene(DCToolConstant.SceneType_NtScenePayment);
