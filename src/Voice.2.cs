@@ -75,8 +75,11 @@ public class Voice
 	{
 		string cueName = "";
 		string cueSheet = "";
-		cueName = GetEmotionCueName(emotiontype, classid);
-		cueSheet = GetEmotionCueSheet(emotiontype, classid);
+		if (voiceId == string.Empty)
+		{
+			cueName = GetEmotionCueName(emotiontype, classid);
+			cueSheet = GetEmotionCueSheet(emotiontype, classid);
+		}
 		// A non-empty voiceId overrides the emotion lookup but uses the same form: cue "vo_<id>"
 		// in sheet "v/vo_<id>.acb".
 		if (voiceId != string.Empty)
@@ -168,8 +171,8 @@ public class Voice
 
 	public void StopVoice(float fadeout)
 	{
-		// Checks source A's own status, not AudioManager slot 0, to pick which slot to stop.
-		if (m_VoiceAudioSourceA.status == CriAtomSource.Status.Playing)
+		// Checks AudioManager slot 0 to pick which slot to stop.
+		if (Toolbox.AudioManager.IsPlayVoice(0))
 		{
 			Toolbox.AudioManager.StopVoice(0, fadeout);
 		}
