@@ -141,7 +141,7 @@ public class VoiceDictionary
 			// Combo voices take their card ID from the last "_" segment. For "x_8_100011010" that
 			// is 100011010. int.Parse throws if an ally or enemy combo ID does not end in digits.
 			if (IsConvVoice(order)) {
-				var splitedOrder = order.Split(new string[] { "_" }, System.StringSplitOptions.None);
+				var splitedOrder = _parsedVoice[i].Voice.Split(new string[] { "_" }, System.StringSplitOptions.None);
 				int idIndex = splitedOrder.Length - 1;
 				int idNumber = int.Parse(splitedOrder[idIndex]);
 				// Destroy combos are counted as enemy combos.
