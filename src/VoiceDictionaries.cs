@@ -23,8 +23,8 @@ public class VoiceDictionaries
     public VoiceDictionaries(int cardId, CardMaster.CardMasterId cardMasterId)
     {
         var cardParameter = CardMaster.GetInstance(cardMasterId).GetCardParameterFromId(cardId);
-        // With no card parameter the voice fields stay null; GetVoiceId then calls GetAllVoiceList
-        // on a null playVoices.
+        // With no card parameter the voice fields stay null; GetVoiceId then finds no voice and
+        // returns "".
         if (cardParameter != null)
         {
             VoiceDictionary.SettingVoiceData(ref playVoices, cardParameter.PlayVoice != null ? cardParameter.PlayVoice : "");
@@ -49,6 +49,10 @@ public class VoiceDictionaries
     /// </summary>
     private bool GetVoiceIDBeforeUnderBar(VoiceDictionary dic, ref string retVoiceID)
     {
+        if (dic == null)
+        {
+            return false;
+        }
         var voiceIDArray = dic.GetAllVoiceList();
         if (voiceIDArray.Length == 0)
         {
