@@ -699,9 +699,9 @@ namespace Wizard
                                                             : selectCount;
             for (int i = 0; i < selectedCount; i++)
             {
-                // Each iteration uses targets[0], so every attachment lands on the first
-                // candidate.
-                AIVirtualCard target = targets[0];
+                // Each iteration uses the next candidate, so every attachment lands on a distinct
+                // card.
+                AIVirtualCard target = targets[i];
                 AIAttachedTagInformation info = new AIAttachedTagInformation(tag, removeTiming, owner, target);
                 AttachTagToCardOrAttachedTagCollection(owner, target, field, info, attachedTagCollection, isApplyToBothCollectionAndCard);
             }
