@@ -27,7 +27,7 @@ namespace Wizard
         }
 
         /// <summary>
-        /// A card counts as registered when both side and card index match. With nothing
+        /// A card counts as registered when side, card index and timing all match. With nothing
         /// registered, the result is always false.
         /// </summary>
         public bool IsRegisterdCard(AIVirtualCard card, AIScriptTokenArgType timing)
@@ -40,7 +40,7 @@ namespace Wizard
             for(int i=0; i < _attachedEventCardList.Count; i++)
             {
                 var cardInfo = _attachedEventCardList[i];
-                if(cardInfo.IsAlly == card.IsAlly && cardInfo.CardIndex == card.CardIndex)
+                if(cardInfo.IsAlly == card.IsAlly && cardInfo.CardIndex == card.CardIndex && cardInfo.Timing == timing)
                 {
                     return true;
                 }
