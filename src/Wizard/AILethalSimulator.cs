@@ -609,7 +609,7 @@ namespace Wizard
                             if (value > scores[j])
                             {
                                 scores[j] = value;
-                                targetableCards.Add(targetableCardsIncludingAll[i].BaseCard);
+                                targetableCards[j] = targetableCardsIncludingAll[i].BaseCard;
                                 //ループから抜ける
                                 break;
                             }
