@@ -37,9 +37,9 @@ namespace Wizard
 
 		public static void NecromanceWhenPlay(AIVirtualCard card, AIVirtualField field, List<int> playPtn)
 		{
-			// Play-time necromance passes true, so it never spends the cemetery or fires triggers
-			// here.
-			Necromance(card, field, playPtn, AIScriptTokenArgType.WHEN_PLAY, true);
+			// Play-time necromance is not temporary execution, so it spends the cemetery and fires
+			// triggers here.
+			Necromance(card, field, playPtn, AIScriptTokenArgType.WHEN_PLAY, false);
 		}
 
 		public static void NecromanceWhenDestroy(AIVirtualCard card, AIVirtualField field, List<int> playPtn)
