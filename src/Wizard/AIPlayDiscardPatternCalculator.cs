@@ -114,9 +114,11 @@ namespace Wizard
                 for (int i = 0; i < candidates.DiscardSimInfoList.Count; i++)
                 {
                     List<AIVirtualCard> discardTargets = null;
+                    bool isValidForTag;
 
                     SelectBestPlayDsicardTargetsFromValidCandidates(playCard, candidates.DiscardSimInfoList[i], afterPlayPtnCards, playPtn, fusion,
-                                                                    out discardTargets, out isValidPlayPtn);
+                                                                    out discardTargets, out isValidForTag);
+                    isValidPlayPtn &= isValidForTag;
 
                     if(discardTargets != null)
                     {
