@@ -212,7 +212,7 @@ namespace Wizard
 		        cost = currCard.GetUseCost(restPp, currPtn, situation, out var playType2);
 		        if (cost < 0)
 		        {
-			        return -1;
+			        break;
 		        }
 
 		        var info = new PlayedCardInfo() 
