@@ -30,7 +30,8 @@ namespace Wizard
             if (_exprList.Count == 1)
             {
                 AIPolishConvertedExpression selfArg = new AIPolishConvertedExpression("SELF");
-                _exprList.Add(selfArg);
+                _exprList.Insert(0, selfArg);
+                numberArgIndex++;
             }
 
             Filters = GetFilters(_exprList.GetRange(0, numberArgIndex));
