@@ -206,6 +206,10 @@ namespace Wizard
 		/// <returns></returns>
 		private static AIVirtualCard FindVirtualCardFromField(BattleCardBase origin, AIVirtualField field)
 		{
+			if (field == null)
+			{
+				return null;
+			}
 			// Referable field cards are searched before the enemy hand, and the first IsEqual
 			// match is returned.
 			for (int i = 0; i < field.CardListSet.AllReferableCards.Count; i++)
