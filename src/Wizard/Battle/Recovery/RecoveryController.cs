@@ -292,10 +292,10 @@ namespace Wizard.Battle.Recovery
       {
         List<int> list = ((IEnumerable<CardDataModel>) GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentDeck()).Select<CardDataModel, int>((Func<CardDataModel, int>) (i => i.CardId)).ToList<int>();
         dataMgr.SetCurrentEnemyDeckData(list);
-        // The enemy chara and sleeve here are filled from the player's own recovery fields
-        // (chara_id, sleeve_id), not the opponent_ fields.
-        dataMgr.SetEnemyCharaId(Data.BattleRecoveryInfo.chara_id);
-        dataMgr.SetEnemySleeveId(Data.BattleRecoveryInfo.sleeve_id);
+        // The enemy chara and sleeve here are filled from the opponent_ recovery fields
+        // (opponent_chara_id, opponent_sleeve_id).
+        dataMgr.SetEnemyCharaId(Data.BattleRecoveryInfo.opponent_chara_id);
+        dataMgr.SetEnemySleeveId(Data.BattleRecoveryInfo.opponent_sleeve_id);
       }
       // These values are read after the deck and character setters above, and FirstSetting
       // receives them before the trial-deck or two-pick branches below change the selected deck
