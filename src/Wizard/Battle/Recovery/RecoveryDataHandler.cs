@@ -916,6 +916,7 @@ namespace Wizard.Battle.Recovery
         {
             // Unsubscribing first makes a second call, from the timeout or a late ack, find
             // nothing still hooked to the agent.
+            StopTimeOut();
             ToolboxGame.RealTimeNetworkAgent.OnAck -= AckToComplete;
             OnCompleteRecovery.Call();
         }
