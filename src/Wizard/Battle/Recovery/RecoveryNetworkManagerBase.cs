@@ -94,7 +94,7 @@ namespace Wizard.Battle.Recovery
 		{
 			get
 			{
-				return Int64.Parse(System.DateTime.Now.ToLongTimeString());
+				return Int64.Parse(System.DateTime.Now.ToString("HHmmss", System.Globalization.CultureInfo.InvariantCulture));
 			}
 		}
 		public int IdxChangeSeed
