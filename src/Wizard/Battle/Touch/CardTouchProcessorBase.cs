@@ -56,9 +56,9 @@ namespace Wizard.Battle.Touch
 			if (currentFocusedObject != null && _lastFocusedObject != currentFocusedObject)
 			{
 				// The lookup is against the enemy's class and in-play cards, so a collider from
-				// any other list yields null here and card.IsPlayer would throw.
+				// any other list yields null here and is skipped like a player card.
 				var card = _battleMgr.BattleEnemy.ClassAndInPlayCardList.SingleOrDefault(c => c.BattleCardView.Collider.gameObject == currentFocusedObject);
-				if (card.IsPlayer)
+				if (card == null || card.IsPlayer)
 				{
 					return NullVfx.GetInstance();
 				}
@@ -70,8 +70,8 @@ namespace Wizard.Battle.Touch
 			}
 			else if (currentFocusedObject == null)
 			{
-				_lastFocusedCard = null;
 				result = OnUnfocusTarget.GetAllFuncVfxResults(_lastFocusedCard);
+				_lastFocusedCard = null;
 			}
 			// This is recorded even on the IsPlayer early return skipped above, so End() resolves
 			// the selection from the last object under the pointer.
