@@ -351,9 +351,6 @@ namespace Wizard.Battle.Touch
                 else
                 {
                     // On the opponent's turn the cancel runs at once instead of inside a vfx.
-                    _battleManager.OperateMgr.CancelChoice(_isEvolve);
-                    EmitHandUtility.SendSelectSkill(NetworkBattleSender.SELECT_SKILL_OPERATION.CancelChoiceSelect, _battleManager, null, _isEvolve);
-
                     ChoiceUtility.StopChoiceEffects(_choiceCards);
                     _operateMgr.SelectCancel(_actCard, false, _actCard.IsPlayer, false, false);
                     if (_isEvolve)
