@@ -424,13 +424,13 @@ namespace Wizard.Battle.Touch
         
         protected virtual void SetTouchable(bool enable)
         {
-            // When enable is true it creates the blocker, and if one already exists it ends it.
-            // When enable is false it ends any blocker that exists.
-            if (enable && _canNotTouchCardVfx == null)
+            // When enable is false it creates the blocker unless one already exists.
+            // When enable is true it ends any blocker that exists.
+            if (!enable && _canNotTouchCardVfx == null)
             {
                 _canNotTouchCardVfx = new CanNotTouchCardVfx();
             }
-            else if (_canNotTouchCardVfx != null)
+            else if (enable && _canNotTouchCardVfx != null)
             {
                 _canNotTouchCardVfx.End();
                 _canNotTouchCardVfx = null;
