@@ -379,7 +379,7 @@ namespace Wizard.Battle.Tutorial
 		private void SetUIRenderLayerBelowPopup( GameObject uiObject )
 		{
 			DialogBase nowDialog = UIManager.GetInstance().NowOpenDialog;
-			if ( !NtTutorialMgr.Instance.isNeedShowTutorialPopupDilag() && nowDialog == null )
+			if ( nowDialog == null )
 			{
 				return;
 			}
