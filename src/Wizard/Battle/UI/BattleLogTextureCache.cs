@@ -133,7 +133,14 @@ namespace Wizard.Battle.UI
 			CachedTextureClass cachedTextureClass = _cachedTextureClass.FirstOrDefault((CachedTextureClass c) => c._isPlayer == card.IsPlayer);
 			if (cachedTextureClass != null)
 			{
-				cachedTextureClass.AddOnLoadEndListener(setTarget);
+				if (cachedTextureClass._tex != null)
+				{
+					setTarget.mainTexture = cachedTextureClass._tex;
+				}
+				else
+				{
+					cachedTextureClass.AddOnLoadEndListener(setTarget);
+				}
 				return;
 			}
 			cachedTextureClass = new CachedTextureClass
