@@ -59,6 +59,7 @@ namespace Wizard.Battle.UI
             }
             // This subscription is removed in OnDestroy, so novice-setting changes are only picked
             // up between these two calls.
+            SettingBase.OnNoviceSettingChange -= OnNoviceChange;
             SettingBase.OnNoviceSettingChange += OnNoviceChange;
             isNovice = NtFreshManTutorial.GetInstance().IsFreshMan(NtFreshManTutorial.FreshManType.BATTLE_CLASS_TIP);
             UpdateRevengeCount(false);
