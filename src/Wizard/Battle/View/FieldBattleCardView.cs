@@ -46,7 +46,7 @@ namespace Wizard.Battle.View
       // This runs after the waits above and needs a "CardObj" child under this card's object.
       resource.Register(InstantVfx.Create(() =>
                                           {
-                                            Material material = ResourcesManager.FindCardMaterial(cardParameter.ResourceCardId, Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(cardParameter.BaseCardId), cardMaster.GetCardParameterFromId(cardParameter.ResourceCardId).CharType);
+                                            Material material = ResourcesManager.FindCardMaterial(cardMaster.GetCardParameterFromId(cardParameter.NormalCardId).ResourceCardId, Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(cardParameter.BaseCardId), cardMaster.GetCardParameterFromId(cardParameter.ResourceCardId).CharType);
                                             //カードのマテリアルの部分のみ、指定のシェーダーのものに変更する。
                                             CardShaderDefine.ReplaceShader(material);
                                             FieldCardCreator.SetupFieldCardMaterialToCardMesh(GameObject.transform.Find("CardObj"), cardParameter, material);

@@ -58,7 +58,7 @@ namespace Wizard.Battle.View
 				{
 					// The material is looked up here rather than earlier because it only exists
 					// once the loads above have finished.
-					Material cardMaterials = Cute.Toolbox.ResourcesManager.FindCardMaterial(cardParameter.ResourceCardId, Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(cardParameter.BaseCardId), cardResource.GetCardParameterFromId(cardParameter.ResourceCardId).CharType);
+					Material cardMaterials = Cute.Toolbox.ResourcesManager.FindCardMaterial(cardResource.GetCardParameterFromId(cardParameter.NormalCardId).ResourceCardId, Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(cardParameter.BaseCardId), cardResource.GetCardParameterFromId(cardParameter.ResourceCardId).CharType);
 					CardShaderDefine.ReplaceShader(cardMaterials);
 
 					Transform iObjSkill = iObjbuild.Find("Skill");

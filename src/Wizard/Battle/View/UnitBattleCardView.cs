@@ -43,11 +43,11 @@ namespace Wizard.Battle.View
             var param = CardInfo.BaseParameter;
             // InGameCardの場合は、誤差しがある為、改めて取得が必要
             var normalParam = CardMaster.GetInstanceForBattle().GetCardParameterFromId(param.NormalCardId);
-            // The asset is requested by the normal card's resource id, but the callback looks up
-            // the material by the in-game card's resource id.
+            // The asset is requested by the normal card's resource id, and the callback looks up
+            // the material by the same id.
             var cardMaterial = _resourceMgr.LoadAsset(normalParam.ResourceCardId.ToString(), ResourcesManager.AssetLoadPathType.UnitCardMaterial, () =>
             {
-                var material = Cute.Toolbox.ResourcesManager.FindCardMaterial(param.ResourceCardId, ResourcesManager.AssetLoadPathType.UnitCardMaterial, false, false, CardBasePrm.CharaType.NORMAL);
+                var material = Cute.Toolbox.ResourcesManager.FindCardMaterial(normalParam.ResourceCardId, ResourcesManager.AssetLoadPathType.UnitCardMaterial, false, false, CardBasePrm.CharaType.NORMAL);
 
                 // The shader is swapped before the material is put on the card mesh, so the mesh
                 // never renders with the unreplaced shader.
