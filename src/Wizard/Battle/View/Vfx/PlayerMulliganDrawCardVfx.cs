@@ -8,7 +8,7 @@ namespace Wizard.Battle.View.Vfx
   {
     public PlayerMulliganDrawCardVfx(IEnumerable<BattleCardBase> drawCards)
     {
-      // A null list skips only the draw flags; CardOpenVfx still enumerates it.
+      // A null list skips the draw flags; CardOpenVfx treats it as empty.
       if (drawCards != null)
       {
         foreach (BattleCardBase drawCard in drawCards)
@@ -23,8 +23,8 @@ namespace Wizard.Battle.View.Vfx
       float xAxis = (float)Screen.width / (float)Screen.height * 0.9f;
       SequentialVfxPlayer vfx = Create();
       ParallelVfxPlayer parallelVfx = ParallelVfxPlayer.Create();
-      List<BattleCardBase> listCards = drawCards.ToList();
-      int num = drawCards.Count();
+      List<BattleCardBase> listCards = drawCards != null ? drawCards.ToList() : new List<BattleCardBase>();
+      int num = listCards.Count;
       for (int i = 0; i < num; i++)
       {
         // Each card sits at the centre of its equal slot, so the row is centred on zero. With 3
