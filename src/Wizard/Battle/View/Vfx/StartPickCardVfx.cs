@@ -16,13 +16,13 @@ namespace Wizard.Battle.View.Vfx
         }
 
         /// <summary>
-        /// A card can stay in the play queue only when it is the opponent's turn, it has a
+        /// A card can stay in the play queue only when it is its owner's own turn, it has a
         /// select-target play condition and it is still in hand. Otherwise cancelling returns this
         /// player unchanged.
         /// </summary>
         public override VfxBase Cancel()
         {
-            var canPlayCardInHand = (!this.pickedCard.IsSelfTurn && this.pickedCard.Skills.CheckWhenPlaySelectTargetSkillCondition) &&
+            var canPlayCardInHand = (this.pickedCard.IsSelfTurn && this.pickedCard.Skills.CheckWhenPlaySelectTargetSkillCondition) &&
               this.pickedCard.IsInHand;
             if (!canPlayCardInHand)
             {
