@@ -151,6 +151,7 @@ namespace Wizard.Battle.View.Vfx
         public virtual void RemoveImmediateVfx(VfxBase vfx)
         {
             addedVfxList.Remove(vfx);
+            vfxList.Remove(vfx);
         }
 
         public virtual void RegisterSequentialVfx<T>(T vfx) where T : VfxBase
