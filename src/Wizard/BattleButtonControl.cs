@@ -38,6 +38,7 @@ namespace Wizard
         public DialogBase SettingMenu { get { return _settingDialog; } }
         /// <summary>KW解説ダイアログ</summary>
         private DialogBase _keyWordDialog;
+        private CanNotTouchCardVfx _keyWordCanNotTouchVfx;
         /// <summary>
         /// When false, the battle menu's setting button is disabled each time the menu is built.
         /// </summary>
@@ -122,12 +123,13 @@ namespace Wizard
                     canTouchAtFirst = !(BattleManagerBase.GetIns() as NetworkBattleManagerBase).IsSkillSelectTiming;
                 }
 
-                // Each keyword dialog gets its own blocker, and it ends only through that dialog's
-                // OnClose. Clearing OnClose before closing leaves the blocker running.
+                // Each keyword dialog gets its own blocker, and it ends through that dialog's
+                // OnClose, or through HideKeyWordDialog when OnClose is cleared.
                 CanNotTouchCardVfx canNotTouchVfx = new CanNotTouchCardVfx(canTouchAtFirst);
                 BattleManagerBase.GetIns().VfxMgr.RegisterImmediateVfx<CanNotTouchCardVfx>(canNotTouchVfx);
 
-                dialog.OnClose += () => { canNotTouchVfx.End(); };
+                if (dialog == _keyWordDialog) { _keyWordCanNotTouchVfx = canNotTouchVfx; }
+                dialog.OnClose += () => { canNotTouchVfx.End(); if (_keyWordCanNotTouchVfx == canNotTouchVfx) { _keyWordCanNotTouchVfx = null; } };
             }
         }
 
@@ -364,7 +366,11 @@ namespace Wizard
             if (_keyWordDialog != null)
             {
                 // Unlike the other hide methods, the reference is kept after closing.
-                if (isNotCloseEvent) { _keyWordDialog.OnClose = null; }
+                if (isNotCloseEvent)
+                {
+                    _keyWordDialog.OnClose = null;
+                    if (_keyWordCanNotTouchVfx != null) { _keyWordCanNotTouchVfx.End(); _keyWordCanNotTouchVfx = null; }
+                }
                 _keyWordDialog.Close();
             }
         }
@@ -436,6 +442,10 @@ namespace Wizard
             HideSettingMenu(true);
             HideKeyWordDialog(true);
             HideQuestMissionDialog(true);
+            _isRetireMenuOpen = false;
+            _isSettingMenuOpen = false;
+            _isPerformanceMenuOpen = false;
+            IsQuestMissionOpen = false;
         }
 
         public void OnPressMulliganSubmit()
