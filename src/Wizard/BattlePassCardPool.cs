@@ -37,7 +37,10 @@ namespace Wizard
 			{
 				foreach (var data in _cardList)
 				{
-					Destroy(data.CardObj.gameObject);
+					if (null != data.CardObj)
+					{
+						Destroy(data.CardObj.gameObject);
+					}
 				}
 				_cardList.Clear();
 			}
