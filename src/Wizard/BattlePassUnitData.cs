@@ -43,10 +43,12 @@ namespace Wizard
             _rewardItemObject.transform.parent = this.transform;
             _rewardItemObject.SetActive(false);
             //　ページのタブを変更したときにGridを初期化して新しく表示をする。
-            foreach (Transform item in _rewardsGrid.transform)
+            foreach (Transform item in _rewardsGrid.transform.Cast<Transform>().ToList())
             {
-                // Destroy is deferred to the end of the frame, so the old children still count in
-                // the grid this frame.
+                // Destroy is deferred to the end of the frame, so the old children are taken out of
+                // the grid first.
+                item.gameObject.SetActive(false);
+                item.parent = null;
                 UnityEngine.Object.Destroy(item.gameObject);
             }
 
