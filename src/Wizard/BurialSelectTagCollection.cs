@@ -23,6 +23,7 @@ namespace Wizard
 
         BurialSelectTagCollection(BurialSelectTagCollection param) : base(param)
         {
+            _playBurialSelectList = param.ClonePlayBurialSelectList();
             _evoBurialSelectList = param.CloneEvoBurialSelectList();
         }
 
