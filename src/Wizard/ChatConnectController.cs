@@ -203,6 +203,7 @@ namespace Wizard
                                                             if (isPolling)
                                                             {
                                                                 _isConnectPolling = false;
+                                                                SetActiveCenterLoading(false, false);
                                                             }
                                                             else
                                                             {
@@ -235,6 +236,7 @@ namespace Wizard
             // A failed poll restarts the countdown so polling retries; a result error instead
             // stops polling.
             _isConnectPolling = false;
+            SetActiveCenterLoading(false, false);
 		    ResetPolling();
         }
 
@@ -250,6 +252,7 @@ namespace Wizard
                 ErrorDialog.Dialog.Create(error);
             }
             _isConnectPolling = false;
+            SetActiveCenterLoading(false, false);
 		    StopPolling();
             
             _onConnectResultError.Call();
