@@ -251,7 +251,8 @@ namespace Wizard
                     {
                         // The speaker's emblem and the opponent's emblem both use the small emblem
                         // type.
-                        path.Add(ResourcesManager.GetAssetTypePath(this.UserInfo.EmblemId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_S));
+                        if (this.UserInfo != null)
+                            path.Add(ResourcesManager.GetAssetTypePath(this.UserInfo.EmblemId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_S));
                         path.Add(ResourcesManager.GetAssetTypePath(this.ReplayInfo.opponent_emblem_id, Cute.ResourcesManager.AssetLoadPathType.Emblem_S));
                     }
                     break;
@@ -259,6 +260,8 @@ namespace Wizard
                     // WinnerList can contain null entries for ids that failed to parse.
                     foreach (var user in this.GatheringWinnerUsersInfo.WinnerList)
                     {
+                        if (user == null)
+                            continue;
                         path.Add(ResourcesManager.GetAssetTypePath(user.EmblemId.ToString(), Cute.ResourcesManager.AssetLoadPathType.Emblem_S));
                     }
                     break;

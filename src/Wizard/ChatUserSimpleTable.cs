@@ -44,6 +44,10 @@ namespace Wizard
 
             for (int cnt = 0; cnt < chatUserInfoList.Count; cnt++)
             {
+                if (chatUserInfoList[cnt] == null)
+                {
+                    continue;
+                }
                 UserSimplePlate userPlate = _listUserPlate[cnt];
                 userPlate.gameObject.SetActive(true);
 
