@@ -102,6 +102,11 @@ namespace Wizard
                     callBack.Call();
                 }));
             }
+            else
+            {
+                UIManager.GetInstance().closeInSceneCenterLoading();
+                callBack.Call();
+            }
         }
 
         private void UnloadResources()
