@@ -87,7 +87,7 @@ namespace Wizard
                     {
                         // Filler decks use the Invalid attribute so they take up slots without
                         // showing as real decks.
-                        list.Add(new DeckData(Format.Rotation, DeckAttributeType.Invalid));
+                        list.Add(new DeckData(pair.Key, DeckAttributeType.Invalid));
                     }
                 }
                 deckListParamData.AddDeckList(list);
