@@ -263,9 +263,11 @@ namespace Wizard
 			// once the list is built and shown.
 			_deckListMenuUI.OnSelectDeck += (DeckData deckData) =>
 			{
-				// OnSelectDeck defaults to null, so callers of this path must pass it or a
-				// selection throws.
-				OnSelectDeck(this.Dialog, deckData);
+				// OnSelectDeck defaults to null, so a selection is only forwarded when it was passed.
+				if (OnSelectDeck != null)
+				{
+					OnSelectDeck(this.Dialog, deckData);
+				}
 			};
 			_deckListMenuUI.IsVisibleLastDeck = isVisibleLastDeck;
 
