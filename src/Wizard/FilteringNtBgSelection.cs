@@ -32,7 +32,7 @@ namespace Wizard
             {
                 DialogTaskMgr.GetInstance().OpenByMissionId(ntCG.mission_id, m_taskGuideObj1, m_taskGuideObj2);
             }
-            else
+            else if (ntCG != null)
             {
                 UIManager.GetInstance().CreateConfirmationDialog(ntCG.nt_notice, "", null, "");
             }
