@@ -336,14 +336,14 @@ namespace Wizard
 
             foreach (var data in _dataList)
             {
-                // The check is per index and waits a single frame, so later items are not
-                // rechecked once the loop has passed them.
+                // The check is per index and waits until that item is unloaded before moving
+                // on to the next one.
                 data.Unload();
             }
 
             for (int i = 0, count = _dataList.Count; i < count; i++)
             {
-                if (_dataList[i].IsUnloaded() == false)
+                while (_dataList[i].IsUnloaded() == false)
                 {
                     yield return null;
                 }
