@@ -38,7 +38,7 @@ namespace Wizard
 					RewardList = new List<ReceivedReward>();
 					foreach (JsonData reward in responseData["rewards"]) {
 						int category = (int)reward ["reward_type"].ToInt();
-						long rewardType = (long)reward ["reward_type"].ToLong();
+						long rewardType = (long)reward ["reward_detail_id"].ToLong();
 						int rewardNum = (int)reward ["reward_number"].ToInt();
 						RewardList.Add(new ReceivedReward(category, rewardType ,rewardNum));
 					}
