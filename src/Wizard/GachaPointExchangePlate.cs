@@ -54,12 +54,12 @@ namespace Wizard
             if (isExchangeable)
             {
                 _btnExchangeCard.onClick.Add(new EventDelegate(delegate { onClickExchangButton(gachaPointInfo); }));
+                _btnExchangeCard.isEnabled = true;
                 UIManager.SetObjectToGrey(_btnExchangeCard.gameObject, false, true);
             }
             else
             {
-                // This branch disables the button, but the exchangeable branch never re-enables
-                // it.
+                // This branch disables the button; the exchangeable branch enables it again.
                 _btnExchangeCard.isEnabled = false;
                 UIManager.SetObjectToGrey(_btnExchangeCard.gameObject, true, true);
             }
