@@ -273,9 +273,9 @@ namespace Wizard
         private void OnBtnMax()
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_ON);
-            // Max jumps to _ableBuyNum, with a floor of 1, and does not clamp to _ableSelectNum.
-            // For CRYSTAL_MULTI and RUPY_MULTI this can go past the 10 that plus allows.
-            _buyNum = Mathf.Max(_ableBuyNum, DEFAULT_BUY_NUM);
+            // Max jumps to _ableBuyNum, clamped to _ableSelectNum, with a floor of 1.
+            // For CRYSTAL_MULTI and RUPY_MULTI this never goes past the 10 that plus allows.
+            _buyNum = Mathf.Max(Mathf.Min(_ableBuyNum, _ableSelectNum), DEFAULT_BUY_NUM);
             UpdateBuyNumDisplays();
         }
 
