@@ -211,7 +211,7 @@ namespace Wizard
 			}
 			this._doubleTab = tab;
 			this.UpdateDoubleTab();
-			for (int i = 0; i < this._tournamentControllers.Count; i++)
+			for (int i = 0; this._tournamentControllers != null && i < this._tournamentControllers.Count; i++)
 			{
 				this._tournamentControllers[i].SetVisible(i == (int)tab);
 			}
