@@ -40,6 +40,7 @@ namespace Wizard
         [SerializeField] private GuildInvite _prefabGuildInvite;
         [SerializeField] private GuildReceiveInvitation _prefabGuildReceiveInvitation;
         private eCATEGORY _currentCategory = eCATEGORY.NONE;
+        private eCATEGORY _openingCategory = eCATEGORY.NONE;
 
         private Dictionary<eCATEGORY, CategoryView> _tableCategoryView;
 
@@ -254,16 +255,26 @@ namespace Wizard
         /// </summary>
         private void ChangeCategory(eCATEGORY category, System.Action onOpenFinCallBack = null)
         {
+            _openingCategory = category;
             CategoryView currentView = GetCategoryView(_currentCategory);
             if (currentView != null)
             {
                 currentView.ReadyClose();
             }
-            GetCategoryView(category).Open(_mainMenu, this, () =>
+            CategoryView nextView = GetCategoryView(category);
+            nextView.Open(_mainMenu, this, () =>
             {
-                if (currentView != null)
+                if (_openingCategory != category)
                 {
-                    currentView.Close();
+                    nextView.ReadyClose();
+                    nextView.Close();
+                    onOpenFinCallBack.Call();
+                    return;
+                }
+                CategoryView previousView = GetCategoryView(_currentCategory);
+                if (previousView != null && _currentCategory != category)
+                {
+                    previousView.Close();
                 }
                 _currentCategory = category;
                 CheckFirstGuildTips(category);
