@@ -137,6 +137,7 @@ namespace Wizard
 			{
 				UIManager.SetObjectToGrey(_btnBuyItem.gameObject, false);
 				_btnBuyItem.isEnabled = true;
+				EventDelegate.Set(_btnBuyItem.onClick, OnPushBuyButton);
 				
 				// アイテムの数が足りなければ足りないよ文言を入れる
 				if (nowUserItemCount < _itemData.require_item_num)
