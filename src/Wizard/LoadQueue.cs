@@ -166,6 +166,8 @@ namespace Wizard
             }
 
             data.OnEnd?.Invoke(data.ID);
+            // A clear requested from OnEnd has nothing in flight, so it is already complete.
+            IsClearing = false;
             LoadNext();
         }
 
