@@ -330,7 +330,11 @@ namespace Wizard.Lottery
 			_infoSiteUrl = lotteryData.InfoUrl;
 
 			// 宝箱個数に応じて一行のデフォトを入れ替え.
-			_gridTreasureBox.maxPerLine = GRID_PER_LINE[lotteryData.LotteryRewardList.Count];
+			int perLine;
+			if (GRID_PER_LINE.TryGetValue(lotteryData.LotteryRewardList.Count, out perLine))
+			{
+				_gridTreasureBox.maxPerLine = perLine;
+			}
 
 			// しきい値データから取得できた場合は囲み矩形の見た目を設定.
 			bool useDefaultTreasureBox = true;
