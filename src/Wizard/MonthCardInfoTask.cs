@@ -59,6 +59,7 @@ namespace Wizard
 			monthCardInfo.gift_ether = int.Parse(jsonData["gift_ether"].ToString());
 			monthCardInfo.reward_days = int.Parse(jsonData["reward_days"].ToString());
 			monthCardInfo.left_days = int.Parse(jsonData["left_days"].ToString());
+			monthCardInfo.crystal_per_day = int.Parse(jsonData["crystal_per_day"].ToString());
 			monthCardInfo.gold_per_day = int.Parse(jsonData["gold_per_day"].ToString());
 			monthCardInfo.ether_per_day = int.Parse(jsonData["ether_per_day"].ToString());
 			monthCardInfo.goods_id = jsonData["goods_id"].ToString();
