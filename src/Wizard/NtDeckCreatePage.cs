@@ -158,6 +158,16 @@ namespace Wizard
             Cute.Toolbox.ResourcesManager.RemoveAssetGroup( _loadPathList );
             _loadPathList.Clear();
             UsedClassIdList.Clear();
+            _classIdList.Clear();
+            _classCharacterMasterDatas.Clear();
+            foreach( Transform child in _classButtonGrid.GetChildList() )
+            {
+                if( child != _classButtonParts.transform )
+                {
+                    UnityEngine.Object.Destroy( child.gameObject );
+                }
+            }
+            _selectClassId = 0;
         }
 
         private void InitTopBar()
