@@ -32,9 +32,9 @@ namespace Wizard
 				return result;
 
 			var data = ResponseData["data"];
-			// The returned position is 0-based, and 1 is subtracted again before it is passed to
+			// The returned position is 0-based, and 1 is added back before it is passed to
 			// the manager.
-			int position = data["position"].ToInt() - 1;
+			int position = data["position"].ToInt() + 1;
 			OCFastCompetitionManager.GetInstance().RemoveCompetitor(position, true);
 
 			return result;
