@@ -58,6 +58,7 @@ namespace Wizard
         public DeckData SelfBanDeck { get; private set; }
         public DeckData OpponentBanDeck { get; private set; }
         public bool IsOwnerSelectRematch { get; private set; }
+        private readonly List<int> skippedSelfDeckEntries = new List<int>();
 
         #region TwoPick
         /// <summary>
@@ -307,6 +308,7 @@ namespace Wizard
                 if (deckObject.Count > 0)
                 {
                     SelfDeckList = new List<DeckData>();
+                    skippedSelfDeckEntries.Clear();
 
                     for (int i = 0; i < deckObject.Count; i++)
                     {
@@ -332,6 +334,7 @@ namespace Wizard
                             // Unknown decks are skipped, so later entries shift down and
                             // SelfDeckList can be shorter than the key count.
                             Debug.LogError("未知のデッキ：" + deckId);
+                            skippedSelfDeckEntries.Add(i + 1);
                         }
                     }
                 }
@@ -392,7 +395,10 @@ namespace Wizard
             if (data.TryGetValue("oppo_ban_deck", out var opponentJson))
             {
                 var entryNumber = opponentJson["entry_num"].ToInt();
-                SelfBanDeck = SelfDeckList[entryNumber - 1];
+                if (!skippedSelfDeckEntries.Contains(entryNumber))
+                {
+                    SelfBanDeck = SelfDeckList[entryNumber - 1 - skippedSelfDeckEntries.FindAll(n => n < entryNumber).Count];
+                }
             }
         }
 
