@@ -97,18 +97,18 @@ namespace Wizard
             if (ResponseData.Keys.Contains("data"))
             {
                 LitJson.JsonData roomResultData = ResponseData["data"];
-                // room_result is read only when result_reason is present. Otherwise IsSuccess
-                // stays false.
+                // room_result is read whether or not result_reason is present. Without room_result
+                // IsSuccess stays false.
                 if (roomResultData.Keys.Contains("result_reason"))
                 {
                     // result_reason : INVALID_VALUE or CLOSED_ROOM を判定する
                     ResultReason = (ResultReasonType)roomResultData["result_reason"].ToInt();
+                }
 
-                    // room_result : 1 成功, 0 失敗
-                    if (ResponseData["data"]["room_result"].ToInt() == (int)ResultType.OK)
-                    {
-                        IsSuccess = true;
-                    }
+                // room_result : 1 成功, 0 失敗
+                if (roomResultData.Keys.Contains("room_result") && ResponseData["data"]["room_result"].ToInt() == (int)ResultType.OK)
+                {
+                    IsSuccess = true;
                 }
             }
 
