@@ -54,9 +54,9 @@ namespace Wizard
             if (result != (int)Result.OK)
                 return result;
 
-            // This is read before result_reason is checked, so owner_info.sleeveId must be present
-            // even when the result is not INVALID_VALUE.
-            OwnerSleeveIdForTwoPick = ResponseData["data"]["owner_info"]["sleeveId"].ToLong();
+            // This is read before result_reason is checked, and only when owner_info is present.
+            if (ResponseData["data"].Keys.Contains("owner_info"))
+                OwnerSleeveIdForTwoPick = ResponseData["data"]["owner_info"]["sleeveId"].ToLong();
 
             var data = ResponseData["data"];
             result_reason = data["result_reason"].ToInt();
