@@ -209,7 +209,7 @@ namespace Wizard
                 int insertIndex = Data.PackInfo.dataList.FindIndex(p => p.PackId - 10000 == packThNumber);
                 // For example, a PackId of 15003 gives 3. It is inserted at the index of PackId
                 // 10003, taking that position and pushing that pack one step later.
-                Data.PackInfo.dataList.Insert(insertIndex, packConfig);
+                Data.PackInfo.dataList.Insert(insertIndex >= 0 ? insertIndex : thRaseIndex, packConfig);
             }
 
             //[バトルパス] 体験PVオーブ演出
