@@ -71,7 +71,10 @@ namespace Wizard
             }
 
             //マイページの制約回数情報をここで受け取る
-            Wizard.Data.ArenaData.SetSealedMyPageResponseData(data);
+            if (Wizard.Data.ArenaData != null)
+            {
+                Wizard.Data.ArenaData.SetSealedMyPageResponseData(data);
+            }
 
             NtActivityManager ntm = NtActivityManager.GetInstance();
 
