@@ -687,10 +687,9 @@ namespace Wizard
 
 				if (!_isReturnFromBattle)
 				{
-					// A spectator whose connection is already inactive waits here, but
-					// IsNeedWaitInitWatch returns false when the connection is inactive, so this
-					// loop ends at once.
-					if (!IsConnectControllerActive() && (ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER))
+					// A spectator with an active connection waits here until both controllers
+					// have received the initial watch data.
+					if (IsConnectControllerActive() && (ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER))
 					{
 						while (IsNeedWaitInitWatch())
 						{
