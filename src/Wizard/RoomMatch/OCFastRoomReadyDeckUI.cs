@@ -440,7 +440,10 @@ namespace Wizard.RoomMatch
             // Selected deck is set before SetDeckData so the saved choice is in the player state
             // right away.
             RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = deckData;
-            SetDeckData(deckData);
+            if (deckData != null)
+            {
+                SetDeckData(deckData);
+            }
         }
 
         /// <summary>
@@ -465,10 +468,11 @@ namespace Wizard.RoomMatch
                 // changes, so repeated calls with the same value don't send them again.
                 if (getAlive != disp)
                 {
-                    if (!disp)
+                    if (!disp && OCFastCompetitionManager.GetInstance().isOpponentOnDisconnect)
                     {
-                        // When the player's own check goes away, the opponent's check is shown
-                        // again before deciding whether the timer may resume.
+                        // When the player's own check goes away while the opponent is still
+                        // disconnected, the opponent's check is shown again before deciding
+                        // whether the timer may resume.
                         _roomDisplayBaseEnemy.SetAliveCheckDisp(true);
                     }
 

@@ -260,12 +260,13 @@ namespace Wizard.RoomMatch
 			}
 			else
 			{
-				// If no deck matches, lastUseDeck is null and SetDeckData gets null;
-				// deck.IsDeckAttributeMatch would then throw.
 				lastUseDeck = this.GetDeckByDeckId(lastDeckId);
 			}
 			RoomBase.ConnectController.OwnCtrl.Target.SelectedDeck = lastUseDeck;
-			this.SetDeckData(lastUseDeck);
+			if (lastUseDeck != null)
+			{
+				this.SetDeckData(lastUseDeck);
+			}
 		}
 
 		[SerializeField]
