@@ -730,8 +730,8 @@ namespace Wizard.RoomMatch
 			{
 				if(!disp)
 				{
-					// When the own overlay closes, the opponent overlay is shown again.
-					_enemyDisplay.SetAliveCheckDisp(true);
+					// When the own overlay closes, the opponent overlay is shown again if the opponent is still disconnected.
+					_enemyDisplay.SetAliveCheckDisp(OCFastCompetitionManager.GetInstance().isOpponentOnDisconnect);
 				}
 
 				if(!disp && OCFastCompetitionManager.GetInstance().isOpponentOnDisconnect)
