@@ -146,6 +146,7 @@ protected override void OnChangeExistOpponent(bool exist, bool beforeValue)
         protected override void OnSetupFinish(bool isBattleEnd)
         {
             base.OnSetupFinish(isBattleEnd);
+            SetLastUseDeck(isBattleEnd);
         }
         protected override void AttachPlayerEvent()
         {
