@@ -273,12 +273,16 @@ namespace Wizard.RoomMatch
 
         public virtual void ChangeFirstTurnSetting(int setting)
         {
-            // A non-random setting overwrites the room's turn order; a random setting leaves it
-            // unchanged, and listeners get the room's current value.
+            // Every setting, random included, overwrites the room's turn order, and listeners get
+            // the room's current value.
             var turn = (RoomConnectController.FirstTurn)setting;
             if (turn != RoomConnectController.FirstTurn.RANDOM)
             {
                 _roomConnectController.FirstTurnType = turn;
+            }
+            else
+            {
+                _roomConnectController.FirstTurnType = RoomConnectController.FirstTurn.RANDOM;
             }
             Target.FirstTurnSetting(_roomConnectController.FirstTurnType);
         }
