@@ -835,7 +835,8 @@ namespace Wizard.RoomMatch
                     yield return null;
                 }
 
-                if (OCFastCompetitionManager.GetInstance() == null || !OCFastCompetitionManager.GetInstance().IsInOCFastCompetition())
+                if (OCFastCompetitionManager.GetInstance() == null || !OCFastCompetitionManager.GetInstance().IsInOCFastCompetition()
+                    || this.ConnectRoomResultType == ConnectRoomResult.ERROR)
                 {
                     break;
                 }
@@ -988,7 +989,7 @@ namespace Wizard.RoomMatch
                 LocalLog.AccumulateTraceLog("ConnectRecoveryRoom 3 " + this.ConnectRoomResultType);
                 // The recovery flag on the agent is cleared on every exit so later traffic is not
                 // treated as recovery.
-                this.NetworkAgent.SetIsRecovery(false);
+                this.NetworkAgent?.SetIsRecovery(false);
                 this.DestroyRealTimeNetwork();
                 yield break;
             }
