@@ -606,6 +606,12 @@ namespace Wizard.RoomMatch
             {
                 return;
             }
+            // A deck not known (null) ends the list, so a missing opponent deck is not sent.
+            int known = Array.IndexOf(deck, null);
+            if (known >= 0)
+            {
+                Array.Resize(ref deck, known);
+            }
 
             Dictionary<string, object> arg = new Dictionary<string, object>();
             Dictionary<string, object> deckInfo = new Dictionary<string, object>();

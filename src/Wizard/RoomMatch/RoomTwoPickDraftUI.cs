@@ -249,7 +249,7 @@ namespace Wizard.RoomMatch
         {
             if (beforeBattleStarted)
             {
-                int classid = deck.classId;
+                int classid = deck != null ? deck.classId : 0;
                 DeckData[] deckDataArray = new DeckData[2];
                 var ownerCtrl = RoomBase.ConnectController.OwnCtrl as PlayerControllerForOwn;
                 var opponentCtrl = RoomBase.ConnectController.OppoCtrl as PlayerControllerForOpponent;
@@ -257,7 +257,7 @@ namespace Wizard.RoomMatch
                 {
                     deckDataArray[0] = mySelectDeck;
                 }
-                if (GameMgr.GetIns().GetDataMgr().GetClassPrmDictionary().ContainsKey(classid))
+                if (deck != null && GameMgr.GetIns().GetDataMgr().GetClassPrmDictionary().ContainsKey(classid))
                 {
                     DeckData deckData = new DeckData(Format.Max, DeckAttributeType.Invalid);
                     deckData.SetDeckClassID(classid);
