@@ -295,7 +295,10 @@ namespace Wizard.RoomMatch
                                 break;
                             // 2Pickの選択したカードの受け取り
                             case PlayerController.ROOM_URI.DeckNotify:
-                                ownCtrl.Receive2PickDeckInfo(playlist["deck_info"] as Dictionary<string, object>);
+                                if (playlist.ContainsKey("deck_info"))
+                                {
+                                    ownCtrl.Receive2PickDeckInfo(playlist["deck_info"] as Dictionary<string, object>);
+                                }
                                 break;
                             // 選択したカードセットの設定
                             case PlayerController.ROOM_URI.SelectCardSet:
