@@ -266,8 +266,12 @@ namespace Wizard.RoomMatch
             // カオスフォーマット
             if (RoomBase.ConnectController.IsChaosFormat)
             {
-                // CandidateChaos is only created in SetCandidateClassData, so this needs that step
-                // to have run first.
+                // CandidateChaos is normally created in SetCandidateClassData; a viewer who joins
+                // after class selection gets an empty one here.
+                if (Data.RoomTwoPickInfo.CandidateChaos == null)
+                {
+                    Data.RoomTwoPickInfo.CandidateChaos = new CandidateChaos();
+                }
                 Data.RoomTwoPickInfo.CandidateChaos.SelectedChaosId = _watchPlayer.TwoPickData.SelectedChaosId;
                 Data.RoomTwoPickInfo.CandidateChaos.SelectedClassId = _watchPlayer.TwoPickData.SelectedClassId;
                 Data.RoomTwoPickInfo.CandidateChaos.SelectedCharaId = _watchPlayer.TwoPickData.SelectedCharacterId;
