@@ -714,6 +714,13 @@ namespace Wizard
 								NGUIText.Align(verts, indexOffset, CalcAlignPrintedWidth(x, fx, isRuby), 4);
 								indexOffset = verts.size;
 							}
+							if (isRuby)
+							{
+								w0 += rubyAdd;
+								h0 += rubyAdd;
+								rubyAdd = 0f;               // ルビのずらし幅をリセット
+								fx = 0f;
+							}
 							w0 -= x;
 							h0 -= x;
 							h2 -= NGUIText.finalLineHeight;
