@@ -1003,9 +1003,9 @@ namespace Wizard
 
         private IEnumerator WaitUntilMovieReady(MovieManager movieMgr)
         {
-            // Keeps waiting while the movie is not ready or reports an error. It releases the
-            // count only once the movie is ready and has no error.
-            while (!movieMgr.IsReady() || movieMgr.IsError())
+            // Keeps waiting while the movie is neither ready nor in error. It releases the
+            // count once the movie is ready or reports an error.
+            while (!movieMgr.IsReady() && !movieMgr.IsError())
             {
                 yield return null;
             }
