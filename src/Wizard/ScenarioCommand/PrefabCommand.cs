@@ -152,17 +152,17 @@ namespace Wizard.ScenarioCommand
                     {
                         case ScenarioFormat.PREFAB_VALID_PERIOD.メッセージが終わるまで:
                             scenario.OnEndMessageCallback
-                                += () => { InactivePrefab(prefab, (ScenarioFormat.PREFAB_TYPE)type); };
+                                += () => { InactivePrefab(prefab, type.GetValueOrDefault()); };
                             break;
                         case ScenarioFormat.PREFAB_VALID_PERIOD.次に遷移するまで:
                             scenario.OnTransNextCallback
-                                += () => { InactivePrefab(prefab, (ScenarioFormat.PREFAB_TYPE)type); };
+                                += () => { InactivePrefab(prefab, type.GetValueOrDefault()); };
                             break;
                     }
                 }
                 else if (time != null)
                 {
-                    Timer timer = new Timer((float)time, () => { InactivePrefab(prefab, (ScenarioFormat.PREFAB_TYPE)type); });
+                    Timer timer = new Timer((float)time, () => { InactivePrefab(prefab, type.GetValueOrDefault()); });
                     scenario.TimerMgr.Add(timer);
                 }
 
