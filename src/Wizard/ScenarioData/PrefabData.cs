@@ -57,7 +57,7 @@ namespace Wizard.ScenarioData
 
 		    if( type == ScenarioFormat.PREFAB_TYPE.キャラエフェクト ) {
 			    // Only character effects fill _rendererList; for other types it stays null and
-			    // SetLayerCommon throws on a layer change.
+			    // SetLayerCommon only records the layer.
 			    _rendererList = _gameObj.GetComponentsInChildren< ParticleSystemRenderer >( true );
 		    }
 
@@ -238,7 +238,7 @@ namespace Wizard.ScenarioData
 			
 		    Layer = layer;
 	        string sortingLayerName = ScenarioFormat.GetCharaSortingLayerName( Layer );
-	        for( int i = 0; i < _rendererList.Length; i++ ) {
+	        for( int i = 0; _rendererList != null && i < _rendererList.Length; i++ ) {
 	            _rendererList[ i ].sortingLayerName = sortingLayerName;
 	        }
 	    }
