@@ -131,7 +131,15 @@ namespace Wizard.ScenarioData
             // Rescales by the ratio so the inverse root scale is kept; going from 2 to 3
             // multiplies by 1.5.
             if (_scale == scale) return;
-            _gameObj.transform.localScale *= scale/_scale;
+            if (_scale == 0f)
+            {
+                Vector3 rootScale = UIManager.GetInstance().UIManagerRoot.transform.localScale;
+                _gameObj.transform.localScale = new Vector3(scale/rootScale.x, scale/rootScale.y, scale/rootScale.z);
+            }
+            else
+            {
+                _gameObj.transform.localScale *= scale/_scale;
+            }
             _scale = scale;
         }
     }
