@@ -635,10 +635,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 		{
 			if (!_buyTask.LotteryData.IsEnable)
 			{
-				if (onFinish != null)
-				{
-					onFinish();
-				}
+				ShowRewardDialog(onFinish);
 				return;
 			}
 
