@@ -87,6 +87,10 @@ namespace Wizard
             {
                 m_Timer = m_EmissionFrequency;
             }
+            else
+            {
+                m_Timer = float.PositiveInfinity;
+            }
         }
     }
 }
