@@ -265,6 +265,35 @@ namespace Wizard.Tests.Settings
             }
         }
 
+        /// <summary>
+        /// Today's quiz answered by two players, each for another class: each of those classes has
+        /// half the answers, as the server's dot-decimal rate tells, also where the device writes
+        /// a decimal comma.
+        /// </summary>
+        [Fact]
+        public void TheQuizsRatesAreReadAlikeWhereTheDeviceWritesADecimalComma()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                game.User.ContestVotes[GameServer.Apis.CONTEST_QUIZ_TODAY] = 3;
+                game.Session.Server.Users.SignUp("another device", u => u.ContestVotes[GameServer.Apis.CONTEST_QUIZ_TODAY] = 1);
+                System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+                try
+                {
+                    System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                    game.Session.ConnectOk(new ContestQuizzesInfoTask());
+                }
+                finally
+                {
+                    System.Globalization.CultureInfo.CurrentCulture = culture;
+                }
+                var candidates = ContestQuizzesManager.GetInstance().contestQuizzesCurrentItemList[0].playerList;
+                Assert.Equal(0.5f, candidates.Find(c => c.playerId == 1).rate);
+                Assert.Equal(0.5f, candidates.Find(c => c.playerId == 3).rate);
+                Assert.Equal(0f, candidates.Find(c => c.playerId == 2).rate);
+            }
+        }
+
         [Fact]
         public void AQuizIsAnsweredOnceAndOnlyWhileHeld()
         {
