@@ -46,5 +46,39 @@ namespace Wizard.Tests.Screens
                 Wizard.Data.MyPage.data.IsExistCustomMain = false;
             }
         }
+
+        [Fact]
+        public void MyPageShowsItsSavedBackgroundOnceWhateverTheTimesItsAnswerComes()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                try
+                {
+                    // the first slot holds a background: my page's answer, come twice, shows it each time
+                    game.Session.Server.Users.Update(game.User, u => u.MainBackgrounds.Add(new[] { int.Parse(BACKGROUND), 0 }));
+                    MyPageMenu menu = game.Open<MyPageMenu>(UIManager.ViewScene.MyPage);
+                    for (int answer = 0; answer < 2; answer++)
+                    {
+                        menu.HomeMenu.isBgLoadFinish = false;
+                        menu.RefreshMyPageInfo();
+                        game.Settle(() => menu.HomeMenu.isBgLoadFinish && PrefabBuilder.Get<GameObject>(menu.HomeMenu, "_ntBg") != null);
+                    }
+
+                    // one background made from the home's template, the last one
+                    Transform home = menu.HomeMenu.transform;
+                    GameObject template = PrefabBuilder.Get<GameObject>(menu.HomeMenu, "_ntModifyBg");
+                    List<GameObject> backgrounds = Enumerable.Range(0, home.childCount).Select(i => home.GetChild(i).gameObject)
+                        .Where(child => child.name == template.name && child != template).ToList();
+                    Assert.Single(backgrounds);
+                    Assert.Same(PrefabBuilder.Get<GameObject>(menu.HomeMenu, "_ntBg"), backgrounds[0]);
+                }
+                finally
+                {
+                    Wizard.Data.MyPage.data.customMainBgId = 0;
+                    Wizard.Data.MyPage.data.customMainBgmId = 0;
+                    Wizard.Data.MyPage.data.IsExistCustomMain = false;
+                }
+            }
+        }
     }
 }
