@@ -223,6 +223,22 @@ namespace Wizard.Tests.Battle
         }
 
         [Fact]
+        public void ATurnsDamageLessHealingCountsOnTheTurnNamed()
+        {
+            var t = Battle(b => b
+                .Card(170, "brooder", UNIT, 1, 1, 10, "powerup", "timing=when_play", "character=me&target=inplay&card_type=unit", "add_offense={me.inplay_self.turn_amount_value=me:0}")
+                .Card(171, "bolt", SPELL, 1, 0, 0, "damage", "timing=when_play", "character=me&target=inplay&card_type=unit", "damage=3")
+                .Card(172, "salve", SPELL, 1, 0, 0, "heal", "timing=when_play", "character=me&target=inplay&card_type=unit", "healing=1"));
+            var brooder = t.InPlay(170);
+            Call(t, t.InHand(171), SkillBase.TIMING_WHEN_PLAY);
+            t.StartTurn(true, 1);
+            Call(t, t.InHand(171), SkillBase.TIMING_WHEN_PLAY);
+            Call(t, t.InHand(172), SkillBase.TIMING_WHEN_PLAY);
+            Call(t, brooder, SkillBase.TIMING_WHEN_PLAY);
+            Assert.Equal(3, brooder.Atk);
+        }
+
+        [Fact]
         public void DrainHealsTheLeaderByTheBlow()
         {
             var t = Battle(b => b.Card(160, "leech", UNIT, 2, 3, 3, "drain").Card(161, "hit", SPELL, 1, 0, 0, "damage", "timing=when_play", "character=me&target=inplay&card_type=class", "damage=5"));
