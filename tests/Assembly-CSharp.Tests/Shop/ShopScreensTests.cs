@@ -196,6 +196,21 @@ namespace Wizard.Tests.Shop
             Assert.Equal(cards.OrderBy(id => id), Wizard.Data.DeckDataFromDeckCode.card_ids.OrderBy(id => id));
         }
 
+        [Fact]
+        public void TheClassSelectionOpenedAgainListsEachClassOnce()
+        {
+            Open(UIManager.ViewScene.NtDeckPage, new DeckListUIParam(Format.Rotation));
+            DeckListUI.ChangeSceneToDeckList(Format.Rotation);
+            UIBase classSelection = Opened(UIManager.ViewScene.NtDeckCreatePage);
+            Tap(classSelection.GetComponentInChildren<TopBar>().BackButton);
+            Opened(UIManager.ViewScene.NtDeckPage);
+
+            // a new deck again: the same classes, each once
+            DeckListUI.ChangeSceneToDeckList(Format.Rotation);
+            classSelection = Opened(UIManager.ViewScene.NtDeckCreatePage);
+            Assert.Equal(8, classSelection.GetComponentsInChildren<ClassSelectionButton>().Length);
+        }
+
         private static CardListTemplate[] EditorCards(DeckCardEdit.DeckCardEditUI edit, string grid)
         {
             return PrefabBuilder.Get<UIGrid>(edit, grid).GetComponentsInChildren<CardListTemplate>();
