@@ -42,6 +42,34 @@ namespace Wizard.Tests.Shop
             }
         }
 
+        [Fact]
+        public void TheNextPageLaysItsRewardsOutFromTheFirstPlace()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                try
+                {
+                    SetLevel(game, 1);
+                    Wizard.BattlePass pass = game.Open<Wizard.BattlePass>(UIManager.ViewScene.BattlePass);
+                    game.Settle(() => !UIManager.GetInstance().LoadingViewManager.IsEnableInSceneCenterObj());
+                    UIManager.GetInstance().dialogAllClear();
+                    BattlePassContents contents = PrefabBuilder.Get<BattlePassContents>(pass, "_battlePassContents");
+                    UIGrid grid = PrefabBuilder.Get<UIGrid>(PrefabBuilder.Get<BattlePassUnitData>(contents, "_normalBattlePassUnitData"), "_rewardsGrid");
+                    UnityEngine.Vector3 first = grid.transform.Find("Level_2").localPosition;
+
+                    // the next page: its first level where the first page's first level was
+                    UICamera.Notify(PrefabBuilder.Get<UIButton>(contents, "_nextPageButton").gameObject, "OnClick", null);
+                    game.Settle(() => !PrefabBuilder.Get<bool>(contents, "_isPaging"));
+                    Assert.Equal(first, grid.transform.Find("Level_9").localPosition);
+                }
+                finally
+                {
+                    PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.PREMIUM_PASS_APPEAL_LAST_LEVEL, 0);
+                    PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.PREMIUM_PASS_APPEAL_LAST_SEASON, 0);
+                }
+            }
+        }
+
         private static void SetLevel(GameAtMyPage game, int level)
         {
             game.User.BattlePass = new BattlePassState { SeasonId = Apis.BATTLE_PASS_SEASON_ID, Point = (level - 1) * Apis.BATTLE_PASS_POINT_PER_LEVEL, NormalReceived = new List<int>() };
