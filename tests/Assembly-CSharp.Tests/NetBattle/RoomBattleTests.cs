@@ -78,5 +78,54 @@ namespace Wizard.Tests.NetBattle
                 }
             }
         }
+
+        [Fact]
+        public void TheRoomsTurnOrderSetToTheOwnersFirstGoesBackToRandom()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                RealTimeNetworkAgent guestAgent = null;
+                try
+                {
+                    var myPage = new MyPageTask();
+                    myPage.SetParameter();
+                    game.Session.ConnectOk(myPage);
+                    UIManager ui = UIManager.GetInstance();
+                    var param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.OWNER, new RoomRuleSetting().BattleParameterInstance);
+                    PlayerLoop.FixedStep = 0f;
+                    ui.StartCoroutine(MyPageItemBattle.JoinRoomSub(param, false));
+                    game.Settle(() => ui.GetCurrentScene() == UIManager.ViewScene.Room && RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone);
+                    string roomId = RoomBase.ConnectController.RoomID;
+                    GameServer.User guest = game.Session.Server.Users.SignUp("room-turn-guest", u => u.Name = "Guest");
+                    game.Session.SignInAs(guest);
+                    var enter = new OpenRoomBattleEnterRoomTask();
+                    enter.SetParameter(roomId);
+                    game.Session.ConnectOk(enter);
+                    game.Session.SignInAs(game.User);
+                    guestAgent = new GameObject("GuestAgent").AddComponent<RealTimeNetworkAgent>();
+                    guestAgent.Connect(guest.ViewerId, roomId, () => { });
+                    Assert.True(PlayerLoop.RunUntil(() => guestAgent.IsOpen(), 20f));
+                    guestAgent.EmitMsgPack("RoomEntry", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
+                    game.Settle(() => RoomBase.GetInstance().IsExistOppo);
+
+                    // the turn order the room is told: the owner first, then random again
+                    foreach (RoomConnectController.FirstTurn turn in new[] { RoomConnectController.FirstTurn.OWNER_FIRST_TURN, RoomConnectController.FirstTurn.RANDOM })
+                    {
+                        guestAgent.EmitMsgPack("TurnSelect", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId }, { "turnSelect", (int)turn } });
+                        Assert.True(PlayerLoop.RunUntil(() => RoomBase.ConnectController.FirstTurnType == turn, 20f));
+                    }
+                }
+                finally
+                {
+                    if (guestAgent != null)
+                    {
+                        guestAgent.DestroyObj(RealTimeNetworkAgent.DESTROY_OBJECT_LOG.Room);
+                    }
+                    RoomBase.OnSoftwareReset();
+                    ToolboxGame.DestroyNetworkAgent();
+                    GameMgr.GetIns().SetNetworkUserInfoData(null);
+                }
+            }
+        }
     }
 }
