@@ -37,9 +37,11 @@ namespace Wizard.Tests.Missions
                 Tap(PrefabBuilder.Get<UIButton>(Assert.Single(puzzles), "_button"));
                 game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
                 var grid = PrefabBuilder.Get<UIGrid>(ui.NowOpenDialog.GetComponentInChildren<PuzzleQuestSelectDialog>(), "_grid");
+                // a battle an earlier test left is not this one
+                BattleManagerBase earlier = BattleManagerBase.GetIns();
                 Tap(grid.GetComponentsInChildren<UIButton>().First(b => b.gameObject.activeInHierarchy));
 
-                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => BattleManagerBase.GetIns() is PuzzleBattleManager && BattleManagerBase.GetIns().BattlePlayer.IsSelfTurn
+                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => BattleManagerBase.GetIns() != earlier && BattleManagerBase.GetIns() is PuzzleBattleManager && BattleManagerBase.GetIns().BattlePlayer.IsSelfTurn
                     && BattleManagerBase.GetIns().VfxMgr.IsEnd, 60f));
                 var battle = (PuzzleBattleManager)BattleManagerBase.GetIns();
                 Assert.Equal(1, game.User.PuzzleQuestId);
