@@ -22,29 +22,10 @@ namespace Wizard.Tests.NetBattle
                 RealTimeNetworkAgent guestAgent = null;
                 try
                 {
-                    var myPage = new MyPageTask();
-                    myPage.SetParameter();
-                    game.Session.ConnectOk(myPage);
-                    UIManager ui = UIManager.GetInstance();
-                    var param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.OWNER, new RoomRuleSetting().BattleParameterInstance);
-                    // the room's node connection answers in real time: frames run at its pace
-                    PlayerLoop.FixedStep = 0f;
-                    ui.StartCoroutine(MyPageItemBattle.JoinRoomSub(param, false));
-                    game.Settle(() => ui.GetCurrentScene() == UIManager.ViewScene.Room && RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone);
-                    string roomId = RoomBase.ConnectController.RoomID;
+                    GameServer.User guest;
+                    string roomId = OwnersRoomWithGuest(game, "room-guest", ref guestAgent, out guest);
 
-                    // the guest enters the room by its id, on the server and on the room's connection, and is ready
-                    GameServer.User guest = game.Session.Server.Users.SignUp("room-guest", u => u.Name = "Guest");
-                    game.Session.SignInAs(guest);
-                    var enter = new OpenRoomBattleEnterRoomTask();
-                    enter.SetParameter(roomId);
-                    game.Session.ConnectOk(enter);
-                    game.Session.SignInAs(game.User);
-                    guestAgent = new GameObject("GuestAgent").AddComponent<RealTimeNetworkAgent>();
-                    guestAgent.Connect(guest.ViewerId, roomId, () => { });
-                    Assert.True(PlayerLoop.RunUntil(() => guestAgent.IsOpen(), 20f));
-                    guestAgent.EmitMsgPack("RoomEntry", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
-                    game.Settle(() => RoomBase.GetInstance().IsExistOppo);
+                    // the guest, entered, is ready
                     guestAgent.EmitMsgPack("SetupComplete", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
                     Assert.True(PlayerLoop.RunUntil(() => RoomBase.ConnectController.OppoCtrl.Target.IsReady, 20f));
                     Assert.False(RoomBase.GetInstance().IsRoomReadyComplete);
@@ -65,16 +46,7 @@ namespace Wizard.Tests.NetBattle
                 }
                 finally
                 {
-                    if (guestAgent != null)
-                    {
-                        guestAgent.DestroyObj(RealTimeNetworkAgent.DESTROY_OBJECT_LOG.Room);
-                    }
-                    RoomBase.OnSoftwareReset();
-                    ToolboxGame.DestroyNetworkAgent();
-                    RealTimeNetworkAgent.FinishTaskBase = null;
-                    GameMgr.GetIns().DestroyBattleManagements();
-                    GameMgr.GetIns().SetNetworkUserInfoData(null);
-                    GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.None;
+                    LeaveRoom(guestAgent);
                 }
             }
         }
@@ -87,26 +59,8 @@ namespace Wizard.Tests.NetBattle
                 RealTimeNetworkAgent guestAgent = null;
                 try
                 {
-                    var myPage = new MyPageTask();
-                    myPage.SetParameter();
-                    game.Session.ConnectOk(myPage);
-                    UIManager ui = UIManager.GetInstance();
-                    var param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.OWNER, new RoomRuleSetting().BattleParameterInstance);
-                    PlayerLoop.FixedStep = 0f;
-                    ui.StartCoroutine(MyPageItemBattle.JoinRoomSub(param, false));
-                    game.Settle(() => ui.GetCurrentScene() == UIManager.ViewScene.Room && RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone);
-                    string roomId = RoomBase.ConnectController.RoomID;
-                    GameServer.User guest = game.Session.Server.Users.SignUp("room-turn-guest", u => u.Name = "Guest");
-                    game.Session.SignInAs(guest);
-                    var enter = new OpenRoomBattleEnterRoomTask();
-                    enter.SetParameter(roomId);
-                    game.Session.ConnectOk(enter);
-                    game.Session.SignInAs(game.User);
-                    guestAgent = new GameObject("GuestAgent").AddComponent<RealTimeNetworkAgent>();
-                    guestAgent.Connect(guest.ViewerId, roomId, () => { });
-                    Assert.True(PlayerLoop.RunUntil(() => guestAgent.IsOpen(), 20f));
-                    guestAgent.EmitMsgPack("RoomEntry", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
-                    game.Settle(() => RoomBase.GetInstance().IsExistOppo);
+                    GameServer.User guest;
+                    string roomId = OwnersRoomWithGuest(game, "room-turn-guest", ref guestAgent, out guest);
 
                     // the turn order the room is told: the owner first, then random again
                     foreach (RoomConnectController.FirstTurn turn in new[] { RoomConnectController.FirstTurn.OWNER_FIRST_TURN, RoomConnectController.FirstTurn.RANDOM })
@@ -117,15 +71,54 @@ namespace Wizard.Tests.NetBattle
                 }
                 finally
                 {
-                    if (guestAgent != null)
-                    {
-                        guestAgent.DestroyObj(RealTimeNetworkAgent.DESTROY_OBJECT_LOG.Room);
-                    }
-                    RoomBase.OnSoftwareReset();
-                    ToolboxGame.DestroyNetworkAgent();
-                    GameMgr.GetIns().SetNetworkUserInfoData(null);
+                    LeaveRoom(guestAgent);
                 }
             }
+        }
+
+        /// <summary>
+        /// The owner's room made as the battle page makes it, and the guest entered in it by its id,
+        /// on the server and on the room's connection (its agent set as soon as it is made); the room's id.
+        /// </summary>
+        private static string OwnersRoomWithGuest(GameAtMyPage game, string guestUdid, ref RealTimeNetworkAgent guestAgent, out GameServer.User guest)
+        {
+            var myPage = new MyPageTask();
+            myPage.SetParameter();
+            game.Session.ConnectOk(myPage);
+            UIManager ui = UIManager.GetInstance();
+            var param = new RoomConnectController.InitializeParameter(RoomConnectController.PositionMode.OWNER, new RoomRuleSetting().BattleParameterInstance);
+            // the room's node connection answers in real time: frames run at its pace
+            PlayerLoop.FixedStep = 0f;
+            ui.StartCoroutine(MyPageItemBattle.JoinRoomSub(param, false));
+            game.Settle(() => ui.GetCurrentScene() == UIManager.ViewScene.Room && RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone);
+            string roomId = RoomBase.ConnectController.RoomID;
+
+            guest = game.Session.Server.Users.SignUp(guestUdid, u => u.Name = "Guest");
+            game.Session.SignInAs(guest);
+            var enter = new OpenRoomBattleEnterRoomTask();
+            enter.SetParameter(roomId);
+            game.Session.ConnectOk(enter);
+            game.Session.SignInAs(game.User);
+            RealTimeNetworkAgent agent = guestAgent = new GameObject("GuestAgent").AddComponent<RealTimeNetworkAgent>();
+            agent.Connect(guest.ViewerId, roomId, () => { });
+            Assert.True(PlayerLoop.RunUntil(() => agent.IsOpen(), 20f));
+            agent.EmitMsgPack("RoomEntry", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
+            game.Settle(() => RoomBase.GetInstance().IsExistOppo);
+            return roomId;
+        }
+
+        private static void LeaveRoom(RealTimeNetworkAgent guestAgent)
+        {
+            if (guestAgent != null)
+            {
+                guestAgent.DestroyObj(RealTimeNetworkAgent.DESTROY_OBJECT_LOG.Room);
+            }
+            RoomBase.OnSoftwareReset();
+            ToolboxGame.DestroyNetworkAgent();
+            RealTimeNetworkAgent.FinishTaskBase = null;
+            GameMgr.GetIns().DestroyBattleManagements();
+            GameMgr.GetIns().SetNetworkUserInfoData(null);
+            GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.None;
         }
     }
 }
