@@ -81,6 +81,7 @@ namespace Wizard
 		public static int SelectSectionId = NO_SECTION_ID;
 
 		Vector3 _parentFirstPos;
+		bool _isParentFirstPosSaved;
 		int _currentPage;
 		bool _isChangePage;
 		bool _isDisableDragPage;
@@ -91,6 +92,7 @@ namespace Wizard
 
 		//まずはここに入れます
 		GameObject _firstTipsTapEffect;
+		GameObject _limitedStoryBgEffect;
 
 		//=================================
 		// Methods
@@ -211,6 +213,10 @@ namespace Wizard
 			{
 				UnityEngine.Object.Destroy(_firstTipsTapEffect);
 			}
+			if (_limitedStoryBgEffect != null)
+			{
+				UnityEngine.Object.Destroy(_limitedStoryBgEffect);
+			}
 			Toolbox.ResourcesManager.RemoveAssetGroup(_loadPathList);
 			_loadPathList.Clear();
 		}
@@ -245,7 +251,11 @@ namespace Wizard
 		void InitStorySelect()
 		{
 			// 初期位置保存
-			_parentFirstPos = _sectionTableParent.transform.localPosition;
+			if (!_isParentFirstPosSaved)
+			{
+				_parentFirstPos = _sectionTableParent.transform.localPosition;
+				_isParentFirstPosSaved = true;
+			}
 
 			UIEventListener.Get(_flickCollider.gameObject).onDrag += OnDragPanel;
 			UIEventListener.Get(_rightButton.gameObject).onClick += (_) =>
@@ -429,10 +439,10 @@ namespace Wizard
 		void ChangeViewBySectionData(StorySectionData inSectionData, bool isRedirect = false)
 		{
 			//先にタップするとこでるタップエフェクトを即座に止める
-			if (Data.IsDisplayStoryFirstTips)
+			// A redirect runs before LoadImages (or after a close destroyed the effect): this open
+			// laid out no guide, so there is none to end.
+			if (Data.IsDisplayStoryFirstTips && _firstTipsTapEffect != null)
 			{
-				// On a redirect this runs before LoadImages, while _firstTipsTapEffect is still
-				// unset.
 				_firstTipsTapEffect.gameObject.SetActive(false);
 				// the guide is followed: the page, its header and the footer are free again
 				SetDisableBtnWithoutWazawaiSection(false);
@@ -515,6 +525,7 @@ namespace Wizard
 				var isLoadBGEffect = false;
 
 				var effectObject = GameObject.Instantiate(resMgr.LoadObject<GameObject>(resMgr.GetAssetTypePath(_limitedStoryBgEffectName, ResourcesManager.AssetLoadPathType.Effect2D, true)));
+				_limitedStoryBgEffect = effectObject;
 				effectObject.transform.SetParent(_bgEffectRoot.transform);
 				effectObject.transform.localScale = EFFECT_SCALE;
 
@@ -571,6 +582,13 @@ namespace Wizard
 
 			// リストをリセット
 			_sectionBtnList.Clear();
+			for (int i = 0; i < _sectionTableList.Count; ++i)
+			{
+				// taken off the parent at once, so that its Reposition below lays out the new tables alone
+				_sectionTableList[i].transform.parent = null;
+				UnityEngine.Object.Destroy(_sectionTableList[i].gameObject);
+			}
+			_sectionTableList.Clear();
 
 			for (int i = 0; i < listStorySecitonData.Count; ++i)
 			{
@@ -634,6 +652,8 @@ namespace Wizard
 			}
 
 			GameObject newBtnObj = NGUITools.AddChild(_sectionTableList[_sectionTableList.Count - 1].gameObject, _originalSectionBtn.gameObject);
+			// the original is hidden once the first buttons are made: the later copies are shown
+			newBtnObj.SetActive(true);
 			StorySectionBtn newBtnScript = newBtnObj.GetComponent<StorySectionBtn>();
 			newBtnScript.SetData(sectionData, onClickSectionBtn, Data.StorySection.IsLimitedStory);
 			// NEWマーク
