@@ -62,13 +62,13 @@ namespace Wizard
 
 				// バトルスキップチェックと合わせての表示位置
 				if( availableDeckClassList != null ){
-					_summaryLabelBattleSkip.transform.position = SUMMARY_LABEL_POS_BATTLESKIP_CLASSLIST;
+					_summaryLabelBattleSkip.transform.localPosition = SUMMARY_LABEL_POS_BATTLESKIP_CLASSLIST;
 					// The class list is only moved when it is passed; without it the parent stays
 					// hidden and its position is left as it was.
-					_classIconNameParent.transform.position = CLASS_PARENT_POS_BATTLESKIP;
+					_classIconNameParent.transform.localPosition = CLASS_PARENT_POS_BATTLESKIP;
 				}
 				else {
-					_summaryLabelBattleSkip.transform.position = SUMMARY_LABEL_POS_BATTLESKIP;
+					_summaryLabelBattleSkip.transform.localPosition = SUMMARY_LABEL_POS_BATTLESKIP;
 				}
 			}
 			else{
@@ -78,11 +78,11 @@ namespace Wizard
 		
 				// クラスリストありの表示位置
 				if( availableDeckClassList != null ){
-					_summaryLabel.transform.position = SUMMARY_LABEL_POS_CLASSLIST;
-					_classIconNameParent.transform.position = CLASS_PARENT_POS;
+					_summaryLabel.transform.localPosition = SUMMARY_LABEL_POS_CLASSLIST;
+					_classIconNameParent.transform.localPosition = CLASS_PARENT_POS;
 				}
 				else {
-					_summaryLabel.transform.position = SUMMARY_LABEL_POS;
+					_summaryLabel.transform.localPosition = SUMMARY_LABEL_POS;
 				}
 			}
 		}
