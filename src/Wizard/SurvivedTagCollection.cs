@@ -145,7 +145,7 @@ namespace Wizard
                     {
                         if (tagOwner.DamagedIncrement <= 0)
                         {
-                            break;
+                            continue;
                         }
                         
                         if (tag.ArgumentExpressions is AITriggerAndTargetFiltersTagBase)
