@@ -125,7 +125,7 @@ namespace Wizard
         /// </summary>
         void _CalculateAvaiableAmount()
         {
-            int costPer = ProductInfo.price;//1交換毎のコストを取得
+            int costPer = ProductInfo.discount_price > 0 ? ProductInfo.discount_price : ProductInfo.price;//1交換毎のコストを取得
             int exchangeTicketOwnNum = ShopCommonUtility.GetItemAmount(ExchangeInfo.currency_type, ExchangeInfo.currency_id); //交換チケットの総保有数
             int lotOwnedNum = 0;//この商品の保有数
             // limit_type 0 counts the owned reward amount for this product. Any other type uses
