@@ -90,6 +90,12 @@ namespace Wizard
         protected abstract Scripts.Network.Data.TableData.Arena.TwoPick.CandidateClass GetClassInfo();
         protected abstract string GetChaosDeckDesc(int chaosId);
 
+        /// <summary>The chaos choice kept for this draft; null when none is kept (the colosseum keeps it).</summary>
+        protected virtual Scripts.Network.Data.TableData.Arena.TwoPick.CandidateChaos GetChaosInfo()
+        {
+            return Data.ArenaData.ColosseumData.TwoPickData.CandidateChaos;
+        }
+
 
         private const int CLASS_NAME_LABEL = 0;
         private const int LEARDER_NAME_LABEL = 1;
@@ -680,11 +686,10 @@ namespace Wizard
         {
             if (_isChaos)
             {
-                var candidateChaos = Data.ArenaData.ColosseumData.TwoPickData.CandidateChaos;
-                // A SelectedChaosId of zero means no choice is recorded yet, so the choice is
-                // sent. Otherwise the stored ids are adopted and the method returns without
-                // invoking DecideAction.
-                if (candidateChaos.SelectedChaosId == 0)
+                var candidateChaos = GetChaosInfo();
+                // A missing record, or a SelectedChaosId of zero, means no choice is recorded yet, so the
+                // choice is sent. Otherwise the stored ids are adopted and the decision completes at once.
+                if (candidateChaos == null || candidateChaos.SelectedChaosId == 0)
                 {
                     ConnectTask(this.gameObject, "return_ArenaClassChara", _selectedChaosId);
                     return;
@@ -693,6 +698,7 @@ namespace Wizard
                 {
                     _selectedChaosId = candidateChaos.SelectedChaosId;
                     _selectClassId = candidateChaos.SelectedClassId;
+                    return_ArenaClassChara();
                     return;
                 }
             }

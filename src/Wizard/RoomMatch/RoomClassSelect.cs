@@ -37,6 +37,12 @@ namespace Wizard.RoomMatch
             return null;
         }
 
+        /// <summary>Nor a chosen chaos leader: the colosseum's is not the room's.</summary>
+        protected override Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.CandidateChaos GetChaosInfo()
+        {
+            return null;
+        }
+
         /// <summary>The choice is sent to the server (and told the other side), then the callback named runs (a watcher sends none).</summary>
         protected override void ConnectTask(GameObject sendObj, string msg, int classId)
         {
