@@ -399,7 +399,12 @@ namespace Wizard.UI.LoginBonus
       _loadList.Clear();
       _bgTexDic.Clear();
       _rewardTexDic.Clear();
+      foreach (var effect in _effectDic.Values)
+      {
+        UnityEngine.Object.Destroy(effect);
+      }
       _effectDic.Clear();
+      _isInit = false;
 
       _normal.Destroy();
       _special.Destroy();
