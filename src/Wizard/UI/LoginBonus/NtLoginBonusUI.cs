@@ -1065,12 +1065,13 @@ namespace Wizard.UI.LoginBonus
         /// </summary>
         private void onRewardGet()
         {
-            if ((curIndex == 0 && normalLoginBonus != null) || (curIndex == 1 && _isExistSpecial))
+            if ((curIndex == 0 && (normalLoginBonus != null || _isExistSpecial)) || (curIndex == 1 && _isExistSpecial))
             {
-                curIndex++;
+                curIndex = (curIndex == 0 && normalLoginBonus != null) ? 1 : 2;
                 // This is reset so updateUI shows the unflipped card of the next campaign before
                 // the flip plays.
                 isShowAnimation = false;
+                loadCardObj();
                 updateUI();
 
                 showBlackScreen(() =>
