@@ -199,6 +199,7 @@ namespace Wizard.UI.Ranking
         protected override void onOpen()
         {
             base.onOpen();
+            _isDestoyedSelf = false;
             StartCoroutine(InitCoroutine());
         }
 
