@@ -44,6 +44,10 @@ namespace Wizard
                                 matList[key] =_material = new Material(atlas.spriteMaterial) { shader = _shader };
                             }
                         }
+                        else if (!_isSharedMaterial)
+                        {
+                            _material.shader = _shader;
+                        }
                     }
                     return _material;
                 }
