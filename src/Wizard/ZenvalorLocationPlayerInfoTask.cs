@@ -32,8 +32,10 @@ namespace Wizard
 
         protected override int Parse()
         {
-            // The response is read here before base.Parse has checked it.
-            Log("ZenvalorLocationTokenTask" + ResponseData["data_headers"].ToJson() + ResponseData["data"].ToJson());
+            if (ResponseData.Keys.Contains("data_headers") && ResponseData.Keys.Contains("data"))
+            {
+                Log("ZenvalorLocationTokenTask" + ResponseData["data_headers"].ToJson() + ResponseData["data"].ToJson());
+            }
 
             int rv = base.Parse();
             // Any code other than 1 is handed back without touching the manager.

@@ -30,8 +30,10 @@ namespace Wizard
 
         protected override int Parse()
         {
-            // This touches "data_headers" and "data" before base.Parse has run.
-            Log("ZenvalorLocationTokenTask" + ResponseData["data_headers"].ToJson() + ResponseData["data"].ToJson());
+            if (ResponseData.Keys.Contains("data_headers") && ResponseData.Keys.Contains("data"))
+            {
+                Log("ZenvalorLocationTokenTask" + ResponseData["data_headers"].ToJson() + ResponseData["data"].ToJson());
+            }
 
             int rv = base.Parse();
             if (rv != 1)
