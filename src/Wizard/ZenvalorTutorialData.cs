@@ -151,6 +151,15 @@ namespace Wizard
 				chapter_id = data.chapter_id,
 				turn_id = data.turn_id,
 				gap_time = data.gap_time,
+				RotationX = data.RotationX,
+				RotationY = data.RotationY,
+				IsSpell = data.IsSpell,
+				pos43X = data.pos43X,
+				pos43Y = data.pos43Y,
+				iPhoneXX = data.iPhoneXX,
+				iPhoneXY = data.iPhoneXY,
+				pos85X = data.pos85X,
+				pos85Y = data.pos85Y,
 			};
 			return dataCopy;
 		}
