@@ -460,6 +460,10 @@ public class ZenvalorNetworkAgent : MonoBehaviour
         else
         {
             LocalLog.AccumulateLastTraceLog("OnAckCallback Null " + sequenceNumber);
+            if (this.stockEmitMessageMgr.IsEmpty())
+            {
+                this.StopEmitCoroutine();
+            }
         }
     }
 
