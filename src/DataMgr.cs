@@ -413,11 +413,12 @@ public class DataMgr
 	public List<int> GetCurrentEnemyDeckData() { return m_CurrentEnemyDeckData; }
 
 	/// <summary>
-	/// The enemy plays an AI deck: its settings are kept and its cards come from the AI library.
+	/// The enemy plays an AI deck: its settings are kept and its cards come from the AI library; a
+	/// character already set of the class stays.
 	/// </summary>
 	public void SetCurrentEnemyDeckDataFromAIDeck(int classId, int difficulty, int logicLevel, int maxLife, int deckId, int styleId, int emoteId, bool useInnerEmote = false)
 	{
-		if (classId > 0)
+		if (classId > 0 && classId != GetEnemyClassId())
 		{
 			SetEnemyClassId(classId);
 		}
@@ -436,16 +437,8 @@ public class DataMgr
 	{
 		m_EnemyCharaId = 0;
 		m_EnemyClassIdOverride = -1;
-		m_EnemySleeveId = 0;
 		m_EnemyEmotionId = "";
 		m_CurrentEnemyDeckData = new List<int>();
-		m_EnemyAIDeckId = -1;
-		m_EnemyAIDifficulty = -1;
-		m_EnemyAILogicLevel = 0;
-		m_EnemyAIMaxLife = 20;
-		m_EnemyAIStyleId = -1;
-		m_EnemyAIEmoteId = -1;
-		m_EnemyAIUseInnerEmote = false;
 	}
 
 	public void SetRecommendCachedDeckList(IDictionary<int, IList<int>> list)

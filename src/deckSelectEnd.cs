@@ -197,15 +197,16 @@ public class deckSelectEnd
 		SetCardMasterIdForSoloPlayBattle(deck);
 		if (isBattleEnd)
 		{
+			int enemyCharaOld = dataMgr.GetEnemyCharaId();
 			GameMgr.GetIns().GetSoundMgr().StopAllBGM();
 			UIManager.GetInstance().CreatFadeClose(delegate
 			{
 				UIManager.GetInstance().StartCoroutine(BattleManagerBase.GetIns().GetBattleControl().BattleEnd(delegate
 				{
 					UIManager.GetInstance().CreatFadeOpen();
-					// Sets the enemy character to its current value, so a retry keeps the same
-					// opponent.
-					dataMgr.SetEnemyCharaId(dataMgr.GetEnemyCharaId());
+					// Restores the enemy character captured before teardown, so a retry keeps the
+					// same opponent.
+					dataMgr.SetEnemyCharaId(enemyCharaOld);
 					dataMgr.SetCurrentEnemyDeckDataFromAIDeck(dataMgr.GetEnemyClassId(), dataMgr.m_EnemyAIDifficulty, dataMgr.m_EnemyAILogicLevel, dataMgr.m_EnemyAIMaxLife, dataMgr.m_EnemyAIDeckId, dataMgr.m_EnemyAIStyleId, dataMgr.m_EnemyAIEmoteId, dataMgr.m_EnemyAIUseInnerEmote);
 					dataMgr.LoadEnemyClassData();
 					ChangeQuestBattleScene();
