@@ -138,7 +138,7 @@ namespace Zenvalor
             {
                 foreach (KeyValuePair<int, Wizard.ZenvalorMissionGuideData> pair in Wizard.Data.Master.ZenvalorMissionGuideDic)
                 {
-                    if (pair.Value.isNormal == 0)
+                    if (pair.Value.isNormal != 0)
                     {
                         this._currentList.Add(pair.Value);
                     }
