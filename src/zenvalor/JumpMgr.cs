@@ -28,8 +28,7 @@ namespace Zenvalor
 
         /// <summary>
         /// Static table shared by every caller. Each handler receives the caller's params, which
-        /// may be null because Jump defaults to null. Only 10000 and 10017 check for that; 10013,
-        /// 10019, 10032 and the GM branch of 1001301 read fields directly.
+        /// may be null because Jump defaults to null; each handler that reads them checks for that.
         /// </summary>
         static private Dictionary<int, Action<JumpTipsParams>> mJumpActionFunc = new Dictionary<int, Action<JumpTipsParams>>
         {
@@ -444,16 +443,16 @@ namespace Zenvalor
             (JumpTipsParams obj) =>
             {
                 // There is no CleanBeforeJump here: the GM page opens over whatever scene is
-                // current. This line throws if obj is null.
-                UnityEngine.Debug.Log("Url:" + obj.url);
+                // current. A null obj opens the plain GM page.
+                UnityEngine.Debug.Log("Url:" + (obj != null ? obj.url : null));
                 bool isJump = false;
-                if (obj.paramlist != null && obj.paramlist.Length > 0)
+                if (obj != null && obj.paramlist != null && obj.paramlist.Length > 0)
                 {
                     // paramlist[0] must be a bool and paramlist[1] a string; any other type makes
                     // the cast throw InvalidCastException.
                     isJump = (bool)obj.paramlist[0];
                 }
-                if (!string.IsNullOrEmpty(obj.url))
+                if (obj != null && !string.IsNullOrEmpty(obj.url))
                 {
                     string[] par = new string[2];
                     par[0] = obj.url;
@@ -473,6 +472,7 @@ namespace Zenvalor
             1001301,
             (JumpTipsParams obj) =>
             {
+                obj = obj ?? new JumpTipsParams();
                 CleanBeforeJump();
                 UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam();
                 param.MyPageMenuIndex = 0;
@@ -588,9 +588,9 @@ namespace Zenvalor
             {
 
                 // A system text url is the fallback. obj.url overrides it when non-empty; a null
-                // obj throws at the next line.
+                // obj keeps the fallback.
                 string url = Data.SystemText.Get("Nt_Url_004");
-                if (!string.IsNullOrEmpty(obj.url))
+                if (obj != null && !string.IsNullOrEmpty(obj.url))
                 {
                     url = obj.url;
                 }
@@ -669,6 +669,7 @@ namespace Zenvalor
         },
         { 10032, (JumpTipsParams obj) =>
             {
+                obj = obj ?? new JumpTipsParams();
                 CleanBeforeJump();
                 AreaSelectUI.AREASELECT_MODE = AreaSelectUI.AreaSelectMode.Story;
                 GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.Story;
