@@ -217,7 +217,7 @@ namespace Zenvalor
             {
                 if (OnReceiveError != null && OnReceiveEnter != null)
                 {
-                    OnReceiveEnter = null;
+                    OnReceiveError();
                     OpenWaitingPopup();
                 }
             });
