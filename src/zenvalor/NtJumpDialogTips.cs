@@ -188,6 +188,7 @@ namespace Zenvalor
                 item.SetActive(true);
                 m_List.Add(item);
             }
+            m_List[index].SetActive(true);
             return m_List[index];
         }
     }
