@@ -37,6 +37,8 @@ namespace Zenvalor
 
         private DateTime lastBindingPhoneTime = DateTime.MinValue;
 
+        private DateTime lastValidateCodeTime = DateTime.MinValue;
+
         private string playerBindingPhoneNum = "";
 
         public string GetPhoneNum()
@@ -147,9 +149,8 @@ namespace Zenvalor
 
         public bool isCanResendValidateCode()
         {
-            DateTime t_last_valid_time = lastBindingPhoneTime;
-			// The resend cooldown reuses the last binding time and compares with device time, not
-			// server time.
+            DateTime t_last_valid_time = lastValidateCodeTime;
+			// The resend cooldown runs from the last code sent, by device time.
 			if((System.DateTime.Now-t_last_valid_time).TotalSeconds>MAX_WAIT_SECONDS)
             {
                 return true;
@@ -160,7 +161,7 @@ namespace Zenvalor
 
         public int LeftValiateCodeSeconds()
         {
-            DateTime t_last_valid_time = lastBindingPhoneTime;
+            DateTime t_last_valid_time = lastValidateCodeTime;
             // Can go negative once the cooldown has passed; callers should treat values at or
             // below zero as ready.
             return MAX_WAIT_SECONDS - (int)(System.DateTime.Now - t_last_valid_time).TotalSeconds;
@@ -169,6 +170,10 @@ namespace Zenvalor
         public void SetLastBindingPhoneTime(DateTime time)
         {
             lastBindingPhoneTime = time;
+        }
+        public void SetLastValidateCodeTime(DateTime time)
+        {
+            lastValidateCodeTime = time;
         }
         public DateTime GetLastBindingPhoneTime()
         {

@@ -388,6 +388,9 @@ namespace Zenvalor
 
                 CloseLastDialog();
 
+                NtPhoneBindingData.GetInstance().SetLastValidateCodeTime(DateTime.Now);
+                OnProcessCountDown();
+
                 m_curErrorDialog = UIManager.GetInstance().CreateConfirmationDialog(st.Get("NtBinding_014"), "", null, "");
 
                 int depth1 = ZenvalorDpethMgr.GetInstance().GetDialogCorrectDetph();
