@@ -372,7 +372,7 @@ namespace Zenvalor
 
         public static string GenerateCodeByParams(QRCodeMgr.QRType qrType, Action<bool, string> callback, object[] urlParams)
         {
-            // Looks up the generator by name; it must be public and static, and its last parameter
+            // Looks up the generator by name; it must be public and static, and one parameter
             // must be the callback.
             MethodInfo func =
                 typeof(QRCodeMgr).GetMethod(QRParamList[(int)qrType].QRGenerateFunc);
@@ -380,16 +380,17 @@ namespace Zenvalor
             {
                 ParameterInfo[] param = func.GetParameters();
                 object[] conv_param = new object[param.Length];
-                // urlParams fills the leading slots; the callback then overwrites the last slot.
-                // urlParams.Length must be at most param.Length - 1, or the callback replaces a
-                // value, and a longer array throws. Optional parameters left unset (such as
+                // urlParams fills the leading slots; the callback then goes into the slot typed
+                // Action<bool, string>. urlParams must not reach that slot, or the callback
+                // replaces a value, and a longer array throws. Optional parameters left unset (such as
                 // logType) stay null, so Invoke needs every parameter supplied by position.
                 for (int i = 0; i < urlParams.Length; i++)
                 {
                     Type paramType = param[i].ParameterType;
                     conv_param[i] = urlParams[i];
                 }
-                conv_param[param.Length - 1] = callback;
+                int cb_index = Array.FindLastIndex(param, p => p.ParameterType == typeof(Action<bool, string>));
+                conv_param[cb_index < 0 ? param.Length - 1 : cb_index] = callback;
                 return (string)func.Invoke(null, conv_param);
 
             }
