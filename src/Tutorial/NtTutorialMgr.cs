@@ -757,10 +757,8 @@ namespace Tutorial
 				//根据tutorialId读取表格找到page type id，
 				parameter[0] = tutorialId.ToString();
 				parameter[1] = curDic[tutorialId].page_type_id.ToString();
-                // DateTime is immutable and AddHours returns a new value, so the time stamp is
-                // built from the unshifted server time.
-                DateTime dateTimes = TaskUtils.GetInst().GetTaskServerUTCTime();
-                dateTimes.AddHours(8);
+                // The time stamp counts from the local epoch, so it is given the server time as local time.
+                DateTime dateTimes = TaskUtils.GetInst().GetTaskServerLocalTime();
                 parameter[2] = NtTutorialUtils.GetInstance().GetTimeStamp(dateTimes);
 				// Elapsed seconds since the given start time, truncated to an int.
 				parameter[3] = ((int)(Time.realtimeSinceStartup - startTime)).ToString();

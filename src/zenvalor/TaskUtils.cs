@@ -61,14 +61,11 @@ namespace Zenvalor
         private DateTime GetUTCDateTime(string timeStamp)
         {
 
-            DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            DateTime dtStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             long ticks = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(ticks);
             dtStart = dtStart.Add(toNow);
-            // After the local-zone epoch shift, a further fixed eight hours are subtracted, so the
-            // stored value is only the intended UTC time when the device offset matches that
-            // assumption.
-            dtStart = dtStart.AddHours(-8);
+            // The epoch is taken in UTC, so the stored value is UTC whatever the device time zone.
             return dtStart;
         }
         public DateTime GetTaskServerUTCTime()
