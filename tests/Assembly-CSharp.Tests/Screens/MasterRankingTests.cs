@@ -1,12 +1,13 @@
 using LitJson;
 using Wizard.Scripts.Network.Data.TableData.Ranking;
+using Wizard.UI.Ranking;
 using Xunit;
 
 namespace Wizard.Tests.Screens
 {
     /// <summary>
     /// A past master ranking: the period, and the player's record the format's histories hold
-    /// under the period's id.
+    /// under the period's id; and the ranking screen, opened a second time, listing its players again.
     /// </summary>
     public sealed class MasterRankingTests
     {
@@ -31,6 +32,25 @@ namespace Wizard.Tests.Screens
             var unplayed = new MyMasterRanking(JsonMapper.ToObject("{\"id\":13}"), histories);
             Assert.Equal(0, unplayed.score);
             Assert.Equal(0, unplayed._masterRankId);
+        }
+
+        [Fact]
+        public void TheRankingOpenedAgainShowsItsPlayers()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                // another player with master points, whom the ranking lists
+                game.Session.Server.Users.SignUp("rival-device", u =>
+                {
+                    u.Name = "Rival";
+                    u.Ranks[GameServer.Apis.FORMAT_ROTATION] = new GameServer.RankState { MasterPoint = 1000 };
+                });
+                game.Open<RankingUI>(UIManager.ViewScene.Ranking);
+                game.Open<Mission>(UIManager.ViewScene.Mission);
+
+                RankingUI ranking = game.Open<RankingUI>(UIManager.ViewScene.Ranking);
+                game.Settle(() => GameAtMyPage.Texts(ranking).Contains("Rival"));
+            }
         }
     }
 }
