@@ -1,7 +1,9 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Wizard.UIFriend;
 using Xunit;
+using Zenvalor;
 
 namespace Wizard.Tests.Screens
 {
@@ -57,6 +59,23 @@ namespace Wizard.Tests.Screens
                 Assert.Equal(new[] { "3 " + DECK, "1 Try it" }, friend.FriendMessages.OrderByDescending(m => m.Type).Select(m => m.Type + " " + m.Text));
                 Assert.All(friend.FriendMessages, m => Assert.Equal(game.User.ViewerId, m.From));
                 ui.dialogAllClear();
+            }
+        }
+
+        [Fact]
+        public void ADecksSharedPictureCarriesTheDecksQrCode()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                bool isReady = false;
+                CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
+                game.RunUntil(() => isReady);
+                // as the deck's detail gives them to its share: class, deck type and cards
+                int[] cards = { 100011010, 100011010, 100011020 };
+                string path = null;
+                string code = QRCodeMgr.GenerateCodeByParams(QRCodeMgr.QRType.DeckEdit, (ok, file) => path = ok ? file : "", new object[] { 1, 1, cards });
+                Assert.EndsWith("AADE" + NtDeckLongCode.ConvToLongCode(1, 1, cards), code);
+                Assert.True(File.Exists(path));
             }
         }
     }
