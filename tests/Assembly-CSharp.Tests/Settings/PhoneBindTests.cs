@@ -8,7 +8,7 @@ namespace Wizard.Tests.Settings
 {
     /// <summary>
     /// The other page's phone binding, through its dialog against the server: a code asked for the
-    /// number typed, a wrong code refused, the code sent accepted and the number bound.
+    /// number typed (the resend held back), a wrong code refused, the code sent accepted and the number bound.
     /// </summary>
     public sealed class PhoneBindTests
     {
@@ -33,6 +33,8 @@ namespace Wizard.Tests.Settings
                     Assert.Contains("NtBinding_014", GameAtMyPage.Texts(TapForDialog(game, PrefabBuilder.Get<UIButton>(body, "btnGetValiCode").gameObject)));
                     string code = game.User.PhoneBind.Code;
                     Assert.Equal(code, GameServer.Apis.SmsSentTo(NUMBER));
+                    // another code waits for the resend's countdown
+                    Assert.False(PrefabBuilder.Get<UIButton>(body, "btnGetValiCode").isEnabled);
 
                     PrefabBuilder.Get<UIInput>(body, "m_ValicodeInput").value = code == "000000" ? "000001" : "000000";
                     DialogBase refusal = TapForDialog(game, PrefabBuilder.Get<UIButton>(body, "btnBinding").gameObject);
@@ -51,6 +53,7 @@ namespace Wizard.Tests.Settings
                 {
                     binding.SetLastBindingPhoneTime(DateTime.MinValue);
                     binding.SetBindingPhoneNum("");
+                    binding.SetLastValidateCodeTime(DateTime.MinValue);
                 }
             }
         }
