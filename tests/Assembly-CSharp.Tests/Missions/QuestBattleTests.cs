@@ -34,30 +34,12 @@ namespace Wizard.Tests.Missions
         {
             using (var game = new GameAtMyPage())
             {
-                // the card master, as the title loads it
-                var cardMaster = new GetCardMasterTask("");
-                game.Session.ConnectOk(cardMaster);
-                CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(cardMaster.CardMasterJsonData));
                 Wizard.Data.QuestMissionInfo = null;
-                UIManager ui = UIManager.GetInstance();
                 DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
-                var page = game.Open<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
-                var stages = PrefabBuilder.Get<List<QuestClassSelectionButton>>(page, "_stageButtons");
-                Tap(PrefabBuilder.Get<UIButton>(stages[0], "_button"));
-                game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
+                OpenFirstOpponent(game);
+                DecideFirstDeck(game);
                 Assert.Equal(DataMgr.BattleType.Quest, dataMgr.m_BattleType);
                 Assert.Equal(1, dataMgr.QuestBattleData.QuestStageId);
-
-                // the first deck of the list (a class's default deck), decided
-                var menu = UnityEngine.Object.FindObjectOfType<DeckListMenuUI>();
-                var deck = PrefabBuilder.Get<List<KeyValuePair<UIButton, DeckData>>>(menu, "_frames").First(f => f.Key.gameObject.activeInHierarchy && f.Value.IsUsable());
-                var deckList = ui.NowOpenDialog;
-                Tap(deck.Key);
-                game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog != deckList && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
-                var before = BattleManagerBase.GetIns();
-                Tap(ui.NowOpenDialog.transform.Find("ButtonBase/Button1"));
-                Assert.True(UnityEngine.PlayerLoop.RunUntil(() => BattleManagerBase.GetIns() != before && BattleManagerBase.GetIns() != null
-                    && BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase, 60f));
                 Assert.Equal(1, game.User.QuestStageId);
                 Assert.True(game.User.QuestUnderWay);
                 Assert.Equal(1, dataMgr.GetEnemyClassId());
@@ -83,6 +65,57 @@ namespace Wizard.Tests.Missions
                 Assert.Contains(game.User.Presents, p => p.RewardType == reward.reward_type && p.RewardCount == reward.reward_count);
                 reporter.Destroy();
             }
+        }
+
+        /// <summary>
+        /// The quest battle given up, tried again from its result's retry button with the first
+        /// deck of the stage's deck list: the battle starts again against the same opponent.
+        /// </summary>
+        [Fact]
+        public void AQuestBattleTriedAgainFromItsResultMeetsTheSameOpponent()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+                OpenFirstOpponent(game);
+                var first = DecideFirstDeck(game);
+                int enemy = dataMgr.GetEnemyCharaId();
+                first.MulliganSubmit();
+                first.PlayRetire();
+                UIButton retry = null;
+                game.Settle(() => first.IsBattleEnd && (retry = first.BattleResultControl.RetryBtnObj.buttons[0]).onClick.Count > 0 && retry.gameObject.activeInHierarchy);
+                Tap(retry);
+                DecideFirstDeck(game);
+                Assert.NotEqual(0, enemy);
+                Assert.Equal(enemy, dataMgr.GetEnemyCharaId());
+            }
+        }
+
+        /// <summary>The card master, as the title loads it; the quest page's first opponent tapped: its deck list.</summary>
+        private static void OpenFirstOpponent(GameAtMyPage game)
+        {
+            var cardMaster = new GetCardMasterTask("");
+            game.Session.ConnectOk(cardMaster);
+            CardMaster.SetInstance(CardMaster.CardMasterId.Default, new CardMaster(cardMaster.CardMasterJsonData));
+            var page = game.Open<QuestSelectionPage>(UIManager.ViewScene.QuestSelectionPage);
+            Tap(PrefabBuilder.Get<UIButton>(PrefabBuilder.Get<List<QuestClassSelectionButton>>(page, "_stageButtons")[0], "_button"));
+        }
+
+        /// <summary>The first deck of the deck list shown (a class's default deck), decided: the battle it starts, at its mulligan.</summary>
+        private static BattleManagerBase DecideFirstDeck(GameAtMyPage game)
+        {
+            UIManager ui = UIManager.GetInstance();
+            game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
+            var menu = UnityEngine.Object.FindObjectOfType<DeckListMenuUI>();
+            var deck = PrefabBuilder.Get<List<KeyValuePair<UIButton, DeckData>>>(menu, "_frames").First(f => f.Key.gameObject.activeInHierarchy && f.Value.IsUsable());
+            var deckList = ui.NowOpenDialog;
+            Tap(deck.Key);
+            game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog != deckList && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
+            var before = BattleManagerBase.GetIns();
+            Tap(ui.NowOpenDialog.transform.Find("ButtonBase/Button1"));
+            Assert.True(UnityEngine.PlayerLoop.RunUntil(() => BattleManagerBase.GetIns() != before && BattleManagerBase.GetIns() != null
+                && BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase, 60f));
+            return BattleManagerBase.GetIns();
         }
     }
 }
