@@ -113,8 +113,8 @@ namespace Wizard.Tests.Missions
             game.Settle(() => ui.NowOpenDialog != null && ui.NowOpenDialog != deckList && ui.NowOpenDialog.GetNowScene() == DialogBase.DialogScene.WAIT);
             var before = BattleManagerBase.GetIns();
             Tap(ui.NowOpenDialog.transform.Find("ButtonBase/Button1"));
-            Assert.True(UnityEngine.PlayerLoop.RunUntil(() => BattleManagerBase.GetIns() != before && BattleManagerBase.GetIns() != null
-                && BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase, 60f));
+            game.RunUntil(() => BattleManagerBase.GetIns() != before && BattleManagerBase.GetIns() != null
+                && BattleManagerBase.GetIns().GetCurrentPhase() is MulliganPhase);
             return BattleManagerBase.GetIns();
         }
     }
