@@ -46,7 +46,7 @@ namespace Wizard.Tests.NetBattle
                 }
                 finally
                 {
-                    LeaveRoom(guestAgent);
+                    RoomRematchTests.CleanUp(guestAgent);
                 }
             }
         }
@@ -71,7 +71,7 @@ namespace Wizard.Tests.NetBattle
                 }
                 finally
                 {
-                    LeaveRoom(guestAgent);
+                    RoomRematchTests.CleanUp(guestAgent);
                 }
             }
         }
@@ -105,20 +105,6 @@ namespace Wizard.Tests.NetBattle
             agent.EmitMsgPack("RoomEntry", RealTimeNetworkAgent.EmitCategory.room, new Dictionary<string, object> { { "battleId", roomId } });
             game.Settle(() => RoomBase.GetInstance().IsExistOppo);
             return roomId;
-        }
-
-        private static void LeaveRoom(RealTimeNetworkAgent guestAgent)
-        {
-            if (guestAgent != null)
-            {
-                guestAgent.DestroyObj(RealTimeNetworkAgent.DESTROY_OBJECT_LOG.Room);
-            }
-            RoomBase.OnSoftwareReset();
-            ToolboxGame.DestroyNetworkAgent();
-            RealTimeNetworkAgent.FinishTaskBase = null;
-            GameMgr.GetIns().DestroyBattleManagements();
-            GameMgr.GetIns().SetNetworkUserInfoData(null);
-            GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.None;
         }
     }
 }

@@ -25,7 +25,8 @@ namespace Wizard.Tests.NetBattle
             return agent;
         }
 
-        private static void CleanUp(RealTimeNetworkAgent agent)
+        /// <summary>The room left: the agent's connection, the room, the game's agent and its battle's state.</summary>
+        internal static void CleanUp(RealTimeNetworkAgent agent)
         {
             if (agent != null)
             {
