@@ -52,7 +52,7 @@ namespace Wizard.Tests.Shop
 
             bool isReady = false;
             CardMaster.InitializeCardMaster(Wizard.Data.Load.data.CardMasterUpdateInfo, () => isReady = true);
-            Assert.True(PlayerLoop.RunUntil(() => isReady, 20f));
+            RunUntil(() => isReady);
         }
 
         public void Dispose()
@@ -68,14 +68,17 @@ namespace Wizard.Tests.Shop
         {
             int? result = null;
             Network.StartCoroutine(Network.Connect(task, r => result = Apis.OK, r => result = FAILED, c => result = c));
-            Assert.True(PlayerLoop.RunUntil(() => result.HasValue && !Network.isConnect, 20f));
+            RunUntil(() => result.HasValue && !Network.isConnect);
             return result.Value;
         }
 
-        /// <summary>Frames run until the condition holds.</summary>
+        /// <summary>Frames run until the condition holds. The server answers in real time, however fast the clock steps: the wait is limited in real seconds.</summary>
         public void RunUntil(Func<bool> condition)
         {
-            Assert.True(PlayerLoop.RunUntil(condition, 20f));
+            System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+            bool held = false;
+            PlayerLoop.RunUntil(() => (held = condition()) || real.Elapsed.TotalSeconds > 20, float.MaxValue);
+            Assert.True(held);
         }
     }
 }
