@@ -40,12 +40,12 @@ namespace Wizard
                 // from 0.
                 _loadingCnt = 0;
                 LoadingBase loadingBase = UIManager.GetInstance().LoadingInDownLoadPrefab;
-                if ((UnityEngine.Object)loadingBase == (UnityEngine.Object)null)
+                if (loadingBase == null)
                 {
                     // If UIManager has no prefab, it falls back to loading one from Resources.
                     loadingBase = (Resources.Load("UI/layoutParts/LoadingInDownload", typeof(LoadingBase)) as LoadingBase);
                 }
-                if ((UnityEngine.Object)_loadingInDownLoad == (UnityEngine.Object)null)
+                if (_loadingInDownLoad == null)
                 {
                     _loadingInDownLoad = (UnityEngine.Object.Instantiate(loadingBase) as LoadingBase);
                     _loadingInDownLoad.transform.parent = UIManager.GetInstance().LoadingLayerObject.transform;
@@ -58,7 +58,7 @@ namespace Wizard
 
         public void FadeOutResourceDownload()
         {
-            if ((UnityEngine.Object)_loadingInDownLoad != (UnityEngine.Object)null)
+            if (_loadingInDownLoad != null)
             {
                 _loadingInDownLoad.fadeOutLoading();
             }
@@ -66,7 +66,7 @@ namespace Wizard
 
         public void CloseResourceDownload()
         {
-            if ((UnityEngine.Object)_loadingInDownLoad != (UnityEngine.Object)null)
+            if (_loadingInDownLoad != null)
             {
                 _loadingInDownLoad.closeLoading();
             }
@@ -78,23 +78,23 @@ namespace Wizard
         /// </summary>
         public bool IsOpenAny()
         {
-            if ((UnityEngine.Object)_loadingInDownLoad != (UnityEngine.Object)null && _loadingInDownLoad.gameObject.activeSelf)
+            if (_loadingInDownLoad != null && _loadingInDownLoad.gameObject.activeSelf)
             {
                 return true;
             }
-            if ((UnityEngine.Object)_lodingInSceneObj != (UnityEngine.Object)null && _lodingInSceneObj.gameObject.activeSelf)
+            if (_lodingInSceneObj != null && _lodingInSceneObj.gameObject.activeSelf)
             {
                 return true;
             }
-            if ((UnityEngine.Object)_lodingInSceneCenterObj != (UnityEngine.Object)null && _lodingInSceneCenterObj.gameObject.activeSelf)
+            if (_lodingInSceneCenterObj != null && _lodingInSceneCenterObj.gameObject.activeSelf)
             {
                 return true;
             }
-            if ((UnityEngine.Object)_lodingInSceneMatchingObj != (UnityEngine.Object)null && _lodingInSceneMatchingObj.gameObject.activeSelf)
+            if (_lodingInSceneMatchingObj != null && _lodingInSceneMatchingObj.gameObject.activeSelf)
             {
                 return true;
             }
-            if ((UnityEngine.Object)_lodingInSceneBattleObj != (UnityEngine.Object)null && _lodingInSceneBattleObj.gameObject.activeSelf)
+            if (_lodingInSceneBattleObj != null && _lodingInSceneBattleObj.gameObject.activeSelf)
             {
                 return true;
             }
@@ -107,7 +107,7 @@ namespace Wizard
         /// </summary>
         public bool IsEnableInSceneCenterObj()
         {
-            if ((UnityEngine.Object)_lodingInSceneCenterObj != (UnityEngine.Object)null && _lodingInSceneCenterObj.gameObject.activeInHierarchy)
+            if (_lodingInSceneCenterObj != null && _lodingInSceneCenterObj.gameObject.activeInHierarchy)
             {
                 return true;
             }
@@ -124,7 +124,7 @@ namespace Wizard
             // set, a close with force false does nothing, so only a forced close can hide an
             // overlay that a forced create opened.
             _loadingInSceneForce |= force;
-            if ((UnityEngine.Object)_lodingInSceneObj == (UnityEngine.Object)null)
+            if (_lodingInSceneObj == null)
             {
                 _lodingInSceneObj = UnityEngine.Object.Instantiate(UIManager.GetInstance().LoadingInScenePrefab);
                 _lodingInSceneObj.transform.parent = UIManager.GetInstance().LoadingLayerObject.transform;
@@ -142,7 +142,7 @@ namespace Wizard
         {
             // When memory is flagged as unavailable, the create calls make nothing, so close is
             // skipped as well.
-            if (!UIManager.GetInstance().isNoAvailMemory && (UnityEngine.Object)_lodingInSceneObj != (UnityEngine.Object)null && (force || !_loadingInSceneForce))
+            if (!UIManager.GetInstance().isNoAvailMemory && _lodingInSceneObj != null && (force || !_loadingInSceneForce))
             {
                 _lodingInSceneObj.FadeOut();
                 _loadingInSceneForce = false;
@@ -155,7 +155,7 @@ namespace Wizard
             {
                 return null;
             }
-            if ((UnityEngine.Object)_lodingInSceneMatchingObj == (UnityEngine.Object)null)
+            if (_lodingInSceneMatchingObj == null)
             {
                 _lodingInSceneMatchingObj = UnityEngine.Object.Instantiate(UIManager.GetInstance().LoadingInSceneMatchingPrefab);
                 _lodingInSceneMatchingObj.transform.parent = UIManager.GetInstance().LoadingLayerObject.transform;
@@ -179,7 +179,7 @@ namespace Wizard
             {
                 return null;
             }
-            if ((UnityEngine.Object)_lodingInSceneMatchingObj != (UnityEngine.Object)null)
+            if (_lodingInSceneMatchingObj != null)
             {
                 _lodingInSceneMatchingObj.FadeOut();
             }
@@ -195,24 +195,24 @@ namespace Wizard
             {
                 return null;
             }
-            // The flag is set only when the overlay really opens. The asset counter reset and the
+            // isOpened is set only when the overlay really opens. The asset counter reset and the
             // progress setup then run once per showing, not on every call.
-            bool flag = false;
-            if ((UnityEngine.Object)_lodingInSceneBattleObj == (UnityEngine.Object)null)
+            bool isOpened = false;
+            if (_lodingInSceneBattleObj == null)
             {
                 _lodingInSceneBattleObj = UnityEngine.Object.Instantiate(UIManager.GetInstance().LoadingInSceneBattlePrefab);
                 _lodingInSceneBattleObj.transform.parent = UIManager.GetInstance().LoadingLayerObject.transform;
                 _lodingInSceneBattleObj.transform.localScale = Vector3.one;
                 _lodingInSceneBattleObj.FadeIn(notBlack, notCollider, LOADINGINSCENE_ALPHA, 0.5f);
-                flag = true;
+                isOpened = true;
             }
             else if (!_lodingInSceneBattleObj.isActiveAndEnabled || _lodingInSceneBattleObj.IsFadeout)
             {
                 _lodingInSceneBattleObj.gameObject.SetActive(value: true);
                 _lodingInSceneBattleObj.FadeIn(notBlack, notCollider, LOADINGINSCENE_ALPHA, 0.5f);
-                flag = true;
+                isOpened = true;
             }
-            if (flag)
+            if (isOpened)
             {
                 Cute.Toolbox.AssetManager.ResetLoadCount();
                 _lodingInSceneBattleObj.SetShowProgress(true, true);
@@ -232,7 +232,7 @@ namespace Wizard
             {
                 return null;
             }
-            if ((UnityEngine.Object)_lodingInSceneBattleObj != (UnityEngine.Object)null)
+            if (_lodingInSceneBattleObj != null)
             {
                 _lodingInSceneBattleObj.FadeOut();
             }
@@ -246,7 +246,7 @@ namespace Wizard
                 // The center overlay always gets its black background; the caller's notBlack is
                 // ignored.
                 notBlack = false;
-                if ((UnityEngine.Object)_lodingInSceneCenterObj == (UnityEngine.Object)null)
+                if (_lodingInSceneCenterObj == null)
                 {
                     _lodingInSceneCenterObj = UnityEngine.Object.Instantiate(UIManager.GetInstance().LoadingInSceneCenterPrefab);
                     _lodingInSceneCenterObj.transform.parent = UIManager.GetInstance().LoadingLayerObject.transform;
@@ -262,7 +262,7 @@ namespace Wizard
 
         public void CloseInSceneCenter(bool force = true, bool disableCollider = false)
         {
-            if (!UIManager.GetInstance().isNoAvailMemory && (UnityEngine.Object)_lodingInSceneCenterObj != (UnityEngine.Object)null && (force || !_loadingInSceneCenterForce))
+            if (!UIManager.GetInstance().isNoAvailMemory && _lodingInSceneCenterObj != null && (force || !_loadingInSceneCenterForce))
             {
                 _lodingInSceneCenterObj.FadeOut(disableCollider);
                 _loadingInSceneCenterForce = false;
@@ -273,7 +273,7 @@ namespace Wizard
         {
             if (!UIManager.GetInstance().isNoAvailMemory)
             {
-                if ((UnityEngine.Object)_loadingInNetworkOffline == (UnityEngine.Object)null)
+                if (_loadingInNetworkOffline == null)
                 {
                     _loadingInNetworkOffline = UnityEngine.Object.Instantiate(UIManager.GetInstance().LoadingForNetworkOfflinePrefab);
                     _loadingInNetworkOffline.transform.parent = UIManager.GetInstance().LoadingLayerObject.transform;
@@ -288,7 +288,7 @@ namespace Wizard
 
         public void CloseInSceneNotNetwork()
         {
-            if (!UIManager.GetInstance().isNoAvailMemory && (UnityEngine.Object)_loadingInNetworkOffline != (UnityEngine.Object)null)
+            if (!UIManager.GetInstance().isNoAvailMemory && _loadingInNetworkOffline != null)
             {
                 _loadingInNetworkOffline.FadeOut();
             }
@@ -296,7 +296,7 @@ namespace Wizard
 
         public void CreateBackgroundDownloadInfo()
         {
-            if (!((UnityEngine.Object)_bgDownloadInfo != (UnityEngine.Object)null))
+            if (!(_bgDownloadInfo != null))
             {
                 _bgDownloadInfo = (UnityEngine.Object.Instantiate(Resources.Load("UI/layoutParts/BgDownloadInfo")) as GameObject);
                 _bgDownloadInfo.transform.parent = UIManager.GetInstance().LoadingLayerObject.transform;
@@ -307,7 +307,7 @@ namespace Wizard
 
         public void DestroyBackgroundDownloadInfo()
         {
-            if ((UnityEngine.Object)_bgDownloadInfo != (UnityEngine.Object)null)
+            if (_bgDownloadInfo != null)
             {
                 UnityEngine.Object.Destroy(_bgDownloadInfo);
                 _bgDownloadInfo = null;
@@ -326,7 +326,7 @@ namespace Wizard
 
         public void setMatcingCharaIdNt(int charaId)
         {
-            if ((UnityEngine.Object)_lodingInSceneMatchingObj != (UnityEngine.Object)null)
+            if (_lodingInSceneMatchingObj != null)
             {
                 _lodingInSceneMatchingObj.setHeadTexture(charaId);
             }
@@ -334,7 +334,7 @@ namespace Wizard
 
         public void isShowMatchingHead(bool isShow)
         {
-            if ((UnityEngine.Object)_lodingInSceneMatchingObj != (UnityEngine.Object)null)
+            if (_lodingInSceneMatchingObj != null)
             {
                 _lodingInSceneMatchingObj.isShowMatchingHead(isShow);
             }
