@@ -93,10 +93,10 @@ namespace Wizard.Battle.Recovery
       // Both the matching object and the battle agent are driven only by frame polling here, so
       // offline matching must keep ticking each frame until the realtime agent exists, or the
       // agent may never be created and this loop would spin forever.
-      while ((UnityEngine.Object) ToolboxGame.RealTimeNetworkAgent == (UnityEngine.Object) null)
+      while (ToolboxGame.RealTimeNetworkAgent == null)
       {
         this._matchingInstance.UpdateOffLineMatching();
-        yield return (object) null;
+        yield return null;
       }
       // Set before recovery starts so incoming play data is held back rather than played while the
       // battle scene is still loading; the replay is driven later by RecoveryDataHandler.
@@ -124,7 +124,7 @@ namespace Wizard.Battle.Recovery
     private IEnumerator RealtimeOpenToRecoveryStart()
     {
       while (!ToolboxGame.RealTimeNetworkAgent.IsOpen())
-        yield return (object) null;
+        yield return null;
       ToolboxGame.RealTimeNetworkAgent.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.RecoveryStart, (Dictionary<string, object>) null, (Action) null, true, -1, true, false);
     }
 
@@ -132,8 +132,8 @@ namespace Wizard.Battle.Recovery
     {
       // All four conditions must hold: the battle manager exists, its loader exists, loading has
       // ended, and the socket is open. Checking the loader before the manager exists would throw.
-      while (BattleManagerBase.GetIns() == null || (UnityEngine.Object) BattleManagerBase.GetIns().SBattleLoad == (UnityEngine.Object) null || !BattleManagerBase.GetIns().SBattleLoad.isLoadEnd || !ToolboxGame.RealTimeNetworkAgent.IsOpen())
-        yield return (object) null;
+      while (BattleManagerBase.GetIns() == null || BattleManagerBase.GetIns().SBattleLoad == null || !BattleManagerBase.GetIns().SBattleLoad.isLoadEnd || !ToolboxGame.RealTimeNetworkAgent.IsOpen())
+        yield return null;
       this.RecoveryEndToChangeBattleScene();
     }
 
@@ -163,7 +163,7 @@ namespace Wizard.Battle.Recovery
       ToolboxGame.DestroyNetworkAgent();
       if (this._matchingInstance is Matching_Room)
         RoomBase.ResetOpponentData();
-      if (this._matchingInstance.GetMatchingDataReady() && (UnityEngine.Object) GameMgr.GetIns().GetBattleCtrl() != (UnityEngine.Object) null)
+      if (this._matchingInstance.GetMatchingDataReady() && GameMgr.GetIns().GetBattleCtrl() != null)
       {
         UIManager.GetInstance().StartCoroutine(this.BattleEndCoroutin(new Action(this.ChangeScene)));
       }
@@ -190,10 +190,10 @@ namespace Wizard.Battle.Recovery
       // Waits for the battle manager and for loading to finish before calling BattleEnd, so the
       // battle is not ended halfway through loading.
       while (BattleManagerBase.GetIns() == null)
-        yield return (object) null;
+        yield return null;
       SBattleLoad battleLoad = BattleManagerBase.GetIns().SBattleLoad;
       while (!battleLoad.isLoadEnd)
-        yield return (object) null;
+        yield return null;
       yield return (object) GameMgr.GetIns().GetBattleCtrl().BattleEnd((Action) null);
       callback();
     }
@@ -238,7 +238,7 @@ namespace Wizard.Battle.Recovery
       {
         // If a battle is already running it is ended before the software reset; otherwise the
         // reset happens at once.
-        if (this._matchingInstance.GetMatchingDataReady() && (UnityEngine.Object) GameMgr.GetIns().GetBattleCtrl() != (UnityEngine.Object) null)
+        if (this._matchingInstance.GetMatchingDataReady() && GameMgr.GetIns().GetBattleCtrl() != null)
         {
           UIManager.GetInstance().StartCoroutine(this.BattleEndCoroutin(new Action(this.SoftwareReset)));
         }
@@ -259,39 +259,39 @@ namespace Wizard.Battle.Recovery
       UIManager.GetInstance().createInSceneLoadingMatching(true, false);
       UIManager.GetInstance().closeInSceneLoading(true);
       DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
-      List<int> intList = (List<int>) null;
+      List<int> playerDeckCardIds = (List<int>) null;
       // In AI network battles the decks come from the saved AI setup info, and a null card slot is
       // replaced with the fixed card id 100011010 so the list length stays the same as the saved
       // deck.
       if (GameMgr.GetIns().IsAINetwork)
-        intList = Enumerable.Select<DeckCardInfo, int>((IEnumerable<DeckCardInfo>) this.AIBattleRecoveryData.SetupInfo.PlayerInfo.DeckCardInfos, (Func<DeckCardInfo, int>) (i =>
+        playerDeckCardIds = Enumerable.Select<DeckCardInfo, int>((IEnumerable<DeckCardInfo>) this.AIBattleRecoveryData.SetupInfo.PlayerInfo.DeckCardInfos, (Func<DeckCardInfo, int>) (i =>
         {
           if (i == null)
             return 100011010;
           return i.CardId.Value;
         })).ToList<int>();
       else
-        intList = ((IEnumerable<CardDataModel>) GameMgr.GetIns().GetNetworkUserInfoData().GetSelfDeck()).Select<CardDataModel, int>((Func<CardDataModel, int>) (i => i.CardId)).ToList<int>();
-      dataMgr.SetCurrentDeckData(intList);
+        playerDeckCardIds = ((IEnumerable<CardDataModel>) GameMgr.GetIns().GetNetworkUserInfoData().GetSelfDeck()).Select<CardDataModel, int>((Func<CardDataModel, int>) (i => i.CardId)).ToList<int>();
+      dataMgr.SetCurrentDeckData(playerDeckCardIds);
       dataMgr.SetPlayerCharaId(Data.BattleRecoveryInfo.chara_id);
       dataMgr.SetPlayerSleeveId(Data.BattleRecoveryInfo.sleeve_id);
       dataMgr.SetSelectDeckFormat(Data.BattleRecoveryInfo.deck_format);
       if (GameMgr.GetIns().IsAINetwork)
       {
-        List<int> list = Enumerable.Select<DeckCardInfo, int>((IEnumerable<DeckCardInfo>) this.AIBattleRecoveryData.SetupInfo.EnemyInfo.DeckCardInfos, (Func<DeckCardInfo, int>) (i =>
+        List<int> enemyDeckCardIds = Enumerable.Select<DeckCardInfo, int>((IEnumerable<DeckCardInfo>) this.AIBattleRecoveryData.SetupInfo.EnemyInfo.DeckCardInfos, (Func<DeckCardInfo, int>) (i =>
         {
           if (i == null)
             return 100011010;
           return i.CardId.Value;
         })).ToList<int>();
-        dataMgr.SetCurrentEnemyDeckData(list);
+        dataMgr.SetCurrentEnemyDeckData(enemyDeckCardIds);
         dataMgr.SetEnemyCharaId(this.AIBattleRecoveryData.SetupInfo.EnemyInfo.CharaId);
         dataMgr.SetEnemySleeveId(this.AIBattleRecoveryData.SetupInfo.EnemyInfo.SleeveId);
       }
       else
       {
-        List<int> list = ((IEnumerable<CardDataModel>) GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentDeck()).Select<CardDataModel, int>((Func<CardDataModel, int>) (i => i.CardId)).ToList<int>();
-        dataMgr.SetCurrentEnemyDeckData(list);
+        List<int> enemyDeckCardIds = ((IEnumerable<CardDataModel>) GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentDeck()).Select<CardDataModel, int>((Func<CardDataModel, int>) (i => i.CardId)).ToList<int>();
+        dataMgr.SetCurrentEnemyDeckData(enemyDeckCardIds);
         // The enemy chara and sleeve here are filled from the opponent_ recovery fields
         // (opponent_chara_id, opponent_sleeve_id).
         dataMgr.SetEnemyCharaId(Data.BattleRecoveryInfo.opponent_chara_id);
@@ -303,16 +303,16 @@ namespace Wizard.Battle.Recovery
       int playerClassId = dataMgr.GetPlayerClassId();
       int selectDeckId = dataMgr.GetSelectDeckId();
       bool selectDefDeck = dataMgr.GetSelectDefDeck();
-      bool boolean = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.LAST_BATTLE_IS_TRIALDECK);
+      bool isTrialDeck = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.LAST_BATTLE_IS_TRIALDECK);
       this._matchingInstance.FirstSetting(playerClassId, selectDeckId, selectDefDeck, true);
       // A trial deck is rebuilt from the saved name and the current card list; the Chaos two-pick
       // format is excluded so it falls through to the two-pick branch.
-      if (boolean && Data.BattleRecoveryInfo.BattleParameterInstance.TwoPickFormat != TwoPickFormat.Chaos)
+      if (isTrialDeck && Data.BattleRecoveryInfo.BattleParameterInstance.TwoPickFormat != TwoPickFormat.Chaos)
       {
         DeckData deckData = new DeckData(Format.Max, DeckAttributeType.TrialDeck);
         deckData.SetDeckID(selectDeckId);
         deckData.SetDeckClassID(playerClassId);
-        deckData.SetCardIdList(intList, false);
+        deckData.SetCardIdList(playerDeckCardIds, false);
         deckData.SetDeckName(PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.LAST_BATTLE_NAME_TRIALDECK));
         dataMgr.SetSelectDeckId(deckData.GetDeckID());
         dataMgr.SetSelectDefDeck(false);
@@ -328,7 +328,7 @@ namespace Wizard.Battle.Recovery
         // id is forced to 0.
         deckData.SetDeckSleeveID(3000011L);
         deckData.SetDeckName(GameMgr.GetIns().GetDataMgr().GetClanNameByKey(playerClassId));
-        deckData.SetCardIdList(intList, false);
+        deckData.SetCardIdList(playerDeckCardIds, false);
         dataMgr.SetSelectDeckId(deckData.GetDeckID());
         dataMgr.SetSelectDefDeck(false);
         // In Chaos the character comes straight from the recovered chara_id, because the skin
@@ -386,10 +386,10 @@ namespace Wizard.Battle.Recovery
     {
       int first_turn = Data.BattleRecoveryInfo.first_turn;
       GameMgr.GetIns().GetNetworkUserInfoData().TurnState = this.DecideFirstUser(first_turn);
-      Dictionary<string, object> dic1 = this.ParseData(true);
-      Dictionary<string, object> dic2 = this.ParseData(false);
-      GameMgr.GetIns().SettingSelfInfo(dic1, true);
-      GameMgr.GetIns().SettingOpponentInfo(dic2, true);
+      Dictionary<string, object> selfInfo = this.ParseData(true);
+      Dictionary<string, object> opponentInfo = this.ParseData(false);
+      GameMgr.GetIns().SettingSelfInfo(selfInfo, true);
+      GameMgr.GetIns().SettingOpponentInfo(opponentInfo, true);
       GameMgr.GetIns().GetNetworkUserInfoData().SetSelfDeck(Data.BattleRecoveryInfo.deck);
     }
 
@@ -400,46 +400,46 @@ namespace Wizard.Battle.Recovery
     /// </summary>
     private Dictionary<string, object> ParseData(bool isPlayer)
     {
-      Dictionary<string, object> dictionary = new Dictionary<string, object>();
-      dictionary.Add("fieldId", (object) Data.BattleRecoveryInfo.field_id);
-      dictionary.Add("seed", (object) Data.BattleRecoveryInfo.seed);
+      Dictionary<string, object> profile = new Dictionary<string, object>();
+      profile.Add("fieldId", (object) Data.BattleRecoveryInfo.field_id);
+      profile.Add("seed", (object) Data.BattleRecoveryInfo.seed);
       if (isPlayer)
       {
-        dictionary.Add("viewerId", (object) Data.BattleRecoveryInfo.viewer_id);
-        dictionary.Add("oppoId", (object) Data.BattleRecoveryInfo.opponent_viewer_id);
-        dictionary.Add("charaId", (object) Data.BattleRecoveryInfo.chara_id);
-        dictionary.Add("classId", (object) Data.BattleRecoveryInfo.class_id);
-        dictionary.Add("sleeveId", (object) Data.BattleRecoveryInfo.sleeve_id);
-        dictionary.Add("rank", (object) Data.BattleRecoveryInfo.rank);
-        dictionary.Add("degreeId", (object) Data.BattleRecoveryInfo.degree_id);
-        dictionary.Add("emblemId", (object) Data.BattleRecoveryInfo.emblem_id);
-        dictionary.Add("country_code", (object) Data.BattleRecoveryInfo.country_code);
-        dictionary.Add("userName", (object) Data.BattleRecoveryInfo.name);
-        dictionary.Add("isOfficial", (object) Data.BattleRecoveryInfo.IsOfficialUser);
-        dictionary.Add("chaosId", (object) Data.BattleRecoveryInfo.ChaosId);
-        dictionary.Add("honourId", (object) Data.BattleRecoveryInfo.ntHonour_id);
+        profile.Add("viewerId", (object) Data.BattleRecoveryInfo.viewer_id);
+        profile.Add("oppoId", (object) Data.BattleRecoveryInfo.opponent_viewer_id);
+        profile.Add("charaId", (object) Data.BattleRecoveryInfo.chara_id);
+        profile.Add("classId", (object) Data.BattleRecoveryInfo.class_id);
+        profile.Add("sleeveId", (object) Data.BattleRecoveryInfo.sleeve_id);
+        profile.Add("rank", (object) Data.BattleRecoveryInfo.rank);
+        profile.Add("degreeId", (object) Data.BattleRecoveryInfo.degree_id);
+        profile.Add("emblemId", (object) Data.BattleRecoveryInfo.emblem_id);
+        profile.Add("country_code", (object) Data.BattleRecoveryInfo.country_code);
+        profile.Add("userName", (object) Data.BattleRecoveryInfo.name);
+        profile.Add("isOfficial", (object) Data.BattleRecoveryInfo.IsOfficialUser);
+        profile.Add("chaosId", (object) Data.BattleRecoveryInfo.ChaosId);
+        profile.Add("honourId", (object) Data.BattleRecoveryInfo.ntHonour_id);
       }
       else
       {
-        dictionary.Add("viewerId", (object) Data.BattleRecoveryInfo.viewer_id);
-        dictionary.Add("charaId", (object) Data.BattleRecoveryInfo.opponent_chara_id);
-        dictionary.Add("classId", (object) Data.BattleRecoveryInfo.opponent_class_id);
-        dictionary.Add("sleeveId", (object) Data.BattleRecoveryInfo.opponent_sleeve_id);
-        dictionary.Add("rank", (object) Data.BattleRecoveryInfo.opponent_rank);
-        dictionary.Add("degreeId", (object) Data.BattleRecoveryInfo.opponent_degree_id);
-        dictionary.Add("emblemId", (object) Data.BattleRecoveryInfo.opponent_emblem_id);
-        dictionary.Add("country_code", (object) Data.BattleRecoveryInfo.opponent_country_code);
-        dictionary.Add("userName", (object) Data.BattleRecoveryInfo.opponent_name);
-        dictionary.Add("battlePoint", (object) Data.BattleRecoveryInfo.opponent_battle_point);
-        dictionary.Add("isMasterRank", (object) Data.BattleRecoveryInfo.is_opponent_master_rank);
-        dictionary.Add("masterPoint", (object) Data.BattleRecoveryInfo.opponent_master_point);
-        dictionary.Add("isOfficial", (object) Data.BattleRecoveryInfo.IsOpponentOfficialUser);
-        dictionary.Add("chaosId", (object) Data.BattleRecoveryInfo.OpponentChaosId);
-        dictionary.Add("honourId", (object) Data.BattleRecoveryInfo.opponent_ntHonour_id);
-        dictionary.Add("deck", (object) Data.BattleRecoveryInfo.opponent_deck);
+        profile.Add("viewerId", (object) Data.BattleRecoveryInfo.viewer_id);
+        profile.Add("charaId", (object) Data.BattleRecoveryInfo.opponent_chara_id);
+        profile.Add("classId", (object) Data.BattleRecoveryInfo.opponent_class_id);
+        profile.Add("sleeveId", (object) Data.BattleRecoveryInfo.opponent_sleeve_id);
+        profile.Add("rank", (object) Data.BattleRecoveryInfo.opponent_rank);
+        profile.Add("degreeId", (object) Data.BattleRecoveryInfo.opponent_degree_id);
+        profile.Add("emblemId", (object) Data.BattleRecoveryInfo.opponent_emblem_id);
+        profile.Add("country_code", (object) Data.BattleRecoveryInfo.opponent_country_code);
+        profile.Add("userName", (object) Data.BattleRecoveryInfo.opponent_name);
+        profile.Add("battlePoint", (object) Data.BattleRecoveryInfo.opponent_battle_point);
+        profile.Add("isMasterRank", (object) Data.BattleRecoveryInfo.is_opponent_master_rank);
+        profile.Add("masterPoint", (object) Data.BattleRecoveryInfo.opponent_master_point);
+        profile.Add("isOfficial", (object) Data.BattleRecoveryInfo.IsOpponentOfficialUser);
+        profile.Add("chaosId", (object) Data.BattleRecoveryInfo.OpponentChaosId);
+        profile.Add("honourId", (object) Data.BattleRecoveryInfo.opponent_ntHonour_id);
+        profile.Add("deck", (object) Data.BattleRecoveryInfo.opponent_deck);
       }
-      dictionary.Add("isChaosSkinOverride", (object) Data.BattleRecoveryInfo.IsChaosSkinOverride);
-      return dictionary;
+      profile.Add("isChaosSkinOverride", (object) Data.BattleRecoveryInfo.IsChaosSkinOverride);
+      return profile;
     }
   }
 }

@@ -173,7 +173,7 @@ namespace Wizard.Battle.UI
 		{
 			// The turn number comes from the side whose turn it is, so each side keeps its own
 			// count.
-			int num = (!isSelfTurn) ? BattleManagerBase.GetIns().BattleEnemy.Turn : BattleManagerBase.GetIns().BattlePlayer.Turn;
+			int turn = (!isSelfTurn) ? BattleManagerBase.GetIns().BattleEnemy.Turn : BattleManagerBase.GetIns().BattlePlayer.Turn;
 			isMyturn = isSelfTurn;
 			string result = string.Empty;
 			// Spectating a live match uses separate wording and skips room-match statistics
@@ -182,14 +182,14 @@ namespace Wizard.Battle.UI
 			{
 				result = Data.SystemText.Get((!isSelfTurn) ? "BattleLog_0222" : "BattleLog_0221", new string[]
 				{
-					num.ToString()
+					turn.ToString()
 				});
 			}
 			else
 			{
 				result = Data.SystemText.Get((!isSelfTurn) ? "BattleLog_0002" : "BattleLog_0001", new string[]
 				{
-					num.ToString()
+					turn.ToString()
 				});
 				isInRoomBattle = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.IS_IN_ROOM_BATTLE);
 				// A fresh logInfo is created at the start of every own turn in a room match. If
@@ -198,9 +198,9 @@ namespace Wizard.Battle.UI
 				if (isInRoomBattle && isSelfTurn)
 				{
 					BattleLogUtility.logInfo = new Dictionary<string, int>();
-					if (!BattleLogUtility.roomBattleLog.ContainsKey(num))
+					if (!BattleLogUtility.roomBattleLog.ContainsKey(turn))
 					{
-						BattleLogUtility.roomBattleLog.Add(num, BattleLogUtility.logInfo);
+						BattleLogUtility.roomBattleLog.Add(turn, BattleLogUtility.logInfo);
 					}
 				}
 			}
@@ -229,21 +229,21 @@ namespace Wizard.Battle.UI
 
 		public static string BuildTextSummon(BattleCardBase card, int summonCount)
 		{
-			string str = summonCount.ToString();
-			string str2 = string.Empty;
+			string countText = summonCount.ToString();
+			string cardTypeText = string.Empty;
 			if (card.IsUnit)
 			{
-				str2 = Data.SystemText.Get("BattleLog_0211");
+				cardTypeText = Data.SystemText.Get("BattleLog_0211");
 			}
 			else
 			{
-				str2 = Data.SystemText.Get("BattleLog_0212");
+				cardTypeText = Data.SystemText.Get("BattleLog_0212");
 			}
 			return Data.SystemText.Get("BattleLog_0250", new string[]
 			{
 				BattleLogUtility.GetCardName(card),
-				str,
-				str2
+				countText,
+				cardTypeText
 			});
 		}
 
@@ -306,17 +306,17 @@ namespace Wizard.Battle.UI
 			// The three sections are positive;negative;zero. Zero is shown as "-0" when the value
 			// is negative (never, for zero itself) or when the minus-zero flag is set, and as "+0"
 			// otherwise. For example, 3 gives "+3", -2 gives "-2", and 0 with the flag gives "-0".
-			string format = (addAttack < 0 || isMinusZeroAttack) ? "+#;-#;-0" : "+#;-#;+0";
-			string format2 = (addLife < 0 || isMinusZeroLife) ? "+#;-#;-0" : "+#;-#;+0";
-			retAttack = addAttack.ToString(format);
-			retLife = addLife.ToString(format2);
+			string attackFormat = (addAttack < 0 || isMinusZeroAttack) ? "+#;-#;-0" : "+#;-#;+0";
+			string lifeFormat = (addLife < 0 || isMinusZeroLife) ? "+#;-#;-0" : "+#;-#;+0";
+			retAttack = addAttack.ToString(attackFormat);
+			retLife = addLife.ToString(lifeFormat);
 		}
 
 		public static string BuildTextBuffInHandAdd(int addAttack, int addLife, SkillBase skill, bool isTargetInOpponentHand = false)
 		{
-			string text = string.Empty;
-			string text2 = string.Empty;
-			BattleLogUtility.GetBuffValueStringFormatted(addAttack, addLife, ref text, ref text2, false, false);
+			string attackText = string.Empty;
+			string lifeText = string.Empty;
+			BattleLogUtility.GetBuffValueStringFormatted(addAttack, addLife, ref attackText, ref lifeText, false, false);
 			if (isTargetInOpponentHand)
 			{
 				string specificCard = BattleLogTextBuilderAttachSkill._GetSpecificCard(skill, true, true);
@@ -328,66 +328,66 @@ namespace Wizard.Battle.UI
 					specificCard,
 					Data.SystemText.Get("BattleLog_0040", new string[]
 					{
-						text,
-						text2
+						attackText,
+						lifeText
 					}),
 					playerAndPlace
 				});
 			}
 			return Data.SystemText.Get("BattleLog_0086", new string[]
 			{
-				text,
-				text2
+				attackText,
+				lifeText
 			});
 		}
 
 		public static string BuildTextBuffInDeckAdd(SkillBase skill, bool isSelf, int addAttack, int addLife)
 		{
-			string text = string.Empty;
-			string text2 = string.Empty;
-			BattleLogUtility.GetBuffValueStringFormatted(addAttack, addLife, ref text, ref text2, false, false);
+			string attackText = string.Empty;
+			string lifeText = string.Empty;
+			BattleLogUtility.GetBuffValueStringFormatted(addAttack, addLife, ref attackText, ref lifeText, false, false);
 			string specificCard = BattleLogTextBuilderAttachSkill._GetSpecificCard(skill, true, true);
 			// Only OpponentBattlePlayerFilter is worded as the opponent here. Every other filter
 			// counts as "me", which differs from GetSkillTargetPlayerText.
-			string text3 = BattleLogTextBuilderAttachSkill._ConvertSkillConditionCharacter((!(skill.ApplyBattlePlayerFilter is OpponentBattlePlayerFilter)) ? ContentKeywordExt.ToStringCustom(SkillFilterCreator.ContentKeyword.me) : ContentKeywordExt.ToStringCustom(SkillFilterCreator.ContentKeyword.op));
+			string targetPlayerText = BattleLogTextBuilderAttachSkill._ConvertSkillConditionCharacter((!(skill.ApplyBattlePlayerFilter is OpponentBattlePlayerFilter)) ? ContentKeywordExt.ToStringCustom(SkillFilterCreator.ContentKeyword.me) : ContentKeywordExt.ToStringCustom(SkillFilterCreator.ContentKeyword.op));
 			string playerAndPlace = BattleLogUtility.GetPlayerAndPlace(skill, SkillFilterCreator.ContentKeyword.deck);
-			string str = Data.SystemText.Get("BattleLog_0040", new string[]
+			string buffText = Data.SystemText.Get("BattleLog_0040", new string[]
 			{
-				text,
-				text2
+				attackText,
+				lifeText
 			});
 			return Data.SystemText.Get("BattleLog_0223", new string[]
 			{
-				text3,
+				targetPlayerText,
 				Data.SystemText.Get("BattleLog_0207"),
 				specificCard,
-				str,
+				buffText,
 				playerAndPlace
 			});
 		}
 
 		public static string BuildTextBuffAdd(int addAttack, int addLife, bool isMinusZeroAttack = false, bool isMinusZeroLife = false)
 		{
-			string text = string.Empty;
-			string text2 = string.Empty;
-			BattleLogUtility.GetBuffValueStringFormatted(addAttack, addLife, ref text, ref text2, isMinusZeroAttack, isMinusZeroLife);
+			string attackText = string.Empty;
+			string lifeText = string.Empty;
+			BattleLogUtility.GetBuffValueStringFormatted(addAttack, addLife, ref attackText, ref lifeText, isMinusZeroAttack, isMinusZeroLife);
 			// Gives the raw "+a/+b" form without a localized template. For example, (2, 0) gives
 			// "+2/+0".
-			return text + "/" + text2;
+			return attackText + "/" + lifeText;
 		}
 
 		public static string BuildTextBuffAdd(int addAttack, int addLife, int gainAttack, int gainLife)
 		{
-			string text = string.Empty;
-			string text2 = string.Empty;
+			string attackText = string.Empty;
+			string lifeText = string.Empty;
 			// -1 acts as "not set". The gain value, negated, wins whenever it is set or the add
 			// value is unset. For example, add 2 with gain -1 gives "+2", add 2 with gain 3 gives
 			// "-3", and add -1 with gain -1 gives "+1".
-			BattleLogUtility.GetBuffValueStringFormatted(((addAttack == -1 || gainAttack != -1) ? (-gainAttack) : addAttack), ((addLife == -1 || gainLife != -1) ? (-gainLife) : addLife), ref text, ref text2, false, false);
+			BattleLogUtility.GetBuffValueStringFormatted(((addAttack == -1 || gainAttack != -1) ? (-gainAttack) : addAttack), ((addLife == -1 || gainLife != -1) ? (-gainLife) : addLife), ref attackText, ref lifeText, false, false);
 			return Data.SystemText.Get("BattleLog_0040", new string[]
 			{
-				text,
-				text2
+				attackText,
+				lifeText
 			});
 		}
 
@@ -527,7 +527,7 @@ namespace Wizard.Battle.UI
 
 		public static string BuildTextChangeTribe(CardBasePrm.TribeType newTribe, SkillBase skill, bool isTargetInOpponentHand = false)
 		{
-			string text = DataMgr.GetTribeNameByKey((int)newTribe);
+			string tribeName = DataMgr.GetTribeNameByKey((int)newTribe);
 			if (isTargetInOpponentHand)
 			{
 				string specificCard = BattleLogTextBuilderAttachSkill._GetSpecificCard(skill, true, true);
@@ -539,14 +539,14 @@ namespace Wizard.Battle.UI
 					specificCard,
 					Data.SystemText.Get("BattleLog_0088", new string[]
 					{
-						text
+						tribeName
 					}),
 					playerAndPlace
 				});
 			}
 			return Data.SystemText.Get("BattleLog_0088", new string[]
 			{
-				text
+				tribeName
 			});
 		}
 
@@ -604,15 +604,15 @@ namespace Wizard.Battle.UI
 		{
 			// Self is decided the same way as in GetSkillTargetPlayerText. Places other than in
 			// play, hand and deck give an empty string.
-			bool flag = skill.ApplyBattlePlayerFilter is SelfBattlePlayerFilter;
+			bool isSelf = skill.ApplyBattlePlayerFilter is SelfBattlePlayerFilter;
 			switch (place)
 			{
 			case SkillFilterCreator.ContentKeyword.inplay:
-				return Data.SystemText.Get(flag ? "BattleLog_0240" : "BattleLog_0243");
+				return Data.SystemText.Get(isSelf ? "BattleLog_0240" : "BattleLog_0243");
 			case SkillFilterCreator.ContentKeyword.hand:
-				return Data.SystemText.Get(flag ? "BattleLog_0241" : "BattleLog_0244");
+				return Data.SystemText.Get(isSelf ? "BattleLog_0241" : "BattleLog_0244");
 			case SkillFilterCreator.ContentKeyword.deck:
-				return Data.SystemText.Get(flag ? "BattleLog_0242" : "BattleLog_0245");
+				return Data.SystemText.Get(isSelf ? "BattleLog_0242" : "BattleLog_0245");
 			default:
 				return string.Empty;
 			}
@@ -622,10 +622,10 @@ namespace Wizard.Battle.UI
 		{
 			// Only two- and three-value arrays have a template. Any other length, including empty,
 			// gives an empty string.
-			int num = randomArray.Length;
-			if (num != 2)
+			int length = randomArray.Length;
+			if (length != 2)
 			{
-				if (num == 3)
+				if (length == 3)
 				{
 					return Data.SystemText.Get("BattleLog_0239", new string[]
 					{
@@ -720,11 +720,11 @@ namespace Wizard.Battle.UI
 			// Sums every entry whose key contains "card_damage". For example, entries of 3 and 4
 			// give a total_damage of 7. The fixed count keys above never match, so they are not
 			// included.
-			foreach (KeyValuePair<string, int> keyValuePair in BattleLogUtility.logInfo)
+			foreach (KeyValuePair<string, int> entry in BattleLogUtility.logInfo)
 			{
-				if (keyValuePair.Key.Contains("card_damage"))
+				if (entry.Key.Contains("card_damage"))
 				{
-					BattleLogUtility.total_damage += keyValuePair.Value;
+					BattleLogUtility.total_damage += entry.Value;
 				}
 			}
 			if (!BattleLogUtility.logInfo.ContainsKey("total_damage"))
