@@ -87,13 +87,13 @@ namespace Wizard.RoomMatch
 		/// </summary>
 		private void OnReceiveFast(Dictionary<string, object> received)
 		{
-			string text = received["uri"].ToString();
+			string uri = received["uri"].ToString();
 			// A retry request is handed to the own controller and ends handling, ahead of the
 			// recovery check.
 			if (received.ContainsKey("retry"))
 			{
 				PlayerControllerForOwn playerControllerForOwn = this._roomConnectController.OwnCtrl as PlayerControllerForOwn;
-				UIManager.GetInstance().StartCoroutine(playerControllerForOwn.EmitRetry(text));
+				UIManager.GetInstance().StartCoroutine(playerControllerForOwn.EmitRetry(uri));
 				return;
 			}
 			if (RecoveryManagerBase.failedRecoveryFlag)
@@ -109,19 +109,19 @@ namespace Wizard.RoomMatch
 				return;
 			}
 			PlayerController.ROOM_URI room_URI = (PlayerController.ROOM_URI)Enum.Parse(typeof(PlayerController.ROOM_URI), received["uri"].ToString());
-			PlayerControllerForOwn playerControllerForOwn2 = this._roomConnectController.OwnCtrl as PlayerControllerForOwn;
+			PlayerControllerForOwn ownController = this._roomConnectController.OwnCtrl as PlayerControllerForOwn;
 			NetworkBattleDefine.ReceiveNodeResultCode receiveNodeResultCode = (NetworkBattleDefine.ReceiveNodeResultCode)Enum.Parse(typeof(NetworkBattleDefine.ReceiveNodeResultCode), received[NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.resultCode]].ToString());
 			bool flag = false;
 			// flag is true only when auto-joining a tournament gathering that enters an existing
 			// room; such a GatheringEntry is then treated like RoomEntry instead of like
 			// RoomCreate.
-			if (playerControllerForOwn2.GatheringAutoJoinTaskInfo != null)
+			if (ownController.GatheringAutoJoinTaskInfo != null)
 			{
-				flag = (playerControllerForOwn2.GatheringAutoJoinTaskInfo.IsEntryRoom && playerControllerForOwn2.GatheringAutoJoinTaskInfo.GatheringInfo.Rule.Type == GatheringRule.eType.TOURNAMENT);
+				flag = (ownController.GatheringAutoJoinTaskInfo.IsEntryRoom && ownController.GatheringAutoJoinTaskInfo.GatheringInfo.Rule.Type == GatheringRule.eType.TOURNAMENT);
 			}
 			if (room_URI == PlayerController.ROOM_URI.RoomCreate || (room_URI == PlayerController.ROOM_URI.GatheringEntry && !flag))
 			{
-				if (playerControllerForOwn2.Target.IsOwner)
+				if (ownController.Target.IsOwner)
 				{
 					if (receiveNodeResultCode == NetworkBattleDefine.ReceiveNodeResultCode.Success)
 					{
@@ -140,7 +140,7 @@ namespace Wizard.RoomMatch
 			if (room_URI == PlayerController.ROOM_URI.RoomEntry || (room_URI == PlayerController.ROOM_URI.GatheringEntry && flag))
 			{
 				// In a tournament gathering the owner also takes this joining path.
-				if (!playerControllerForOwn2.Target.IsOwner || flag)
+				if (!ownController.Target.IsOwner || flag)
 				{
 					if (receiveNodeResultCode == NetworkBattleDefine.ReceiveNodeResultCode.Success)
 					{
@@ -192,8 +192,8 @@ namespace Wizard.RoomMatch
 		/// </summary>
 		private void ReceiveRecoveryRoom(Dictionary<string, object> received)
 		{
-			Dictionary<string, object> dictionary = received["userState"] as Dictionary<string, object>;
-			if (!dictionary.ContainsKey(base.Target.ViewerId.ToString()))
+			Dictionary<string, object> userState = received["userState"] as Dictionary<string, object>;
+			if (!userState.ContainsKey(base.Target.ViewerId.ToString()))
 			{
 				if (RoomBase.GetInstance() != null && this._roomConnectController.OppoCtrl != null && RoomBase.GetInstance().IsExistOppo)
 				{
@@ -203,14 +203,14 @@ namespace Wizard.RoomMatch
 			}
 			this.IsRecoveryOpponentStatusOffLineForExitRoom = false;
 			// A state value of 201 is read as ready; any other value as not ready.
-			bool flag = ConvertValue.ToInt(dictionary[base.Target.ViewerId.ToString()]) == 201;
+			bool isReady = ConvertValue.ToInt(userState[base.Target.ViewerId.ToString()]) == 201;
 			if (received.ContainsKey("isMultiInitialize"))
 			{
 				base.Target.NeedRoomRecoverHistoryClear = ConvertValue.ToBool(received["isMultiInitialize"]);
 			}
 			// Ready state is only toggled when it differs, so Ready or CancelReady is never called
 			// twice in a row from here.
-			if (flag != base.Target.IsReady)
+			if (isReady != base.Target.IsReady)
 			{
 				if (base.Target.IsReady)
 				{
@@ -223,7 +223,7 @@ namespace Wizard.RoomMatch
 			}
 			if (base.Target.EventHolder.OnRoomRecovery != null)
 			{
-				base.Target.EventHolder.OnRoomRecovery(flag);
+				base.Target.EventHolder.OnRoomRecovery(isReady);
 			}
 		}
 
@@ -278,30 +278,30 @@ namespace Wizard.RoomMatch
 		/// </summary>
 		public static List<DeckData> ParseDeckList(List<object> param, RoomConnectController controller)
 		{
-			List<DeckData> list = new List<DeckData>();
+			List<DeckData> deckList = new List<DeckData>();
 			for (int i = 0; i < param.Count; i++)
 			{
-				Dictionary<string, object> dictionary = param[i] as Dictionary<string, object>;
+				Dictionary<string, object> deckEntry = param[i] as Dictionary<string, object>;
 				DeckData deckData = new DeckData(controller.BattleParameterInstance.DeckFormat, DeckAttributeType.Invalid);
-				deckData.SetDeckSleeveID(ConvertValue.ToLong(dictionary["sleeveId"]));
-				deckData.SetDeckClassID(ConvertValue.ToInt(dictionary["classId"]));
-				deckData.SetSkinId(ConvertValue.ToInt(dictionary["charaId"]));
+				deckData.SetDeckSleeveID(ConvertValue.ToLong(deckEntry["sleeveId"]));
+				deckData.SetDeckClassID(ConvertValue.ToInt(deckEntry["classId"]));
+				deckData.SetSkinId(ConvertValue.ToInt(deckEntry["charaId"]));
 				// Deck IDs are assigned from list position starting at 1, which is what makes the
 				// 1-based ban index in the DeckBan handler line up with this list.
 				deckData.SetDeckID(i + 1);
-				if (dictionary.ContainsKey("cardIdList"))
+				if (deckEntry.ContainsKey("cardIdList"))
 				{
-					List<object> list2 = dictionary["cardIdList"] as List<object>;
-					List<int> list3 = new List<int>();
-					foreach (object current in list2)
+					List<object> cardIds = deckEntry["cardIdList"] as List<object>;
+					List<int> cardIdList = new List<int>();
+					foreach (object cardId in cardIds)
 					{
-						list3.Add(ConvertValue.ToInt(current));
+						cardIdList.Add(ConvertValue.ToInt(cardId));
 					}
-					deckData.SetCardIdList(list3, false);
+					deckData.SetCardIdList(cardIdList, false);
 				}
-				list.Add(deckData);
+				deckList.Add(deckData);
 			}
-			return list;
+			return deckList;
 		}
 
 		/// <summary>
@@ -327,9 +327,9 @@ namespace Wizard.RoomMatch
 			{
 				return;
 			}
-			string arg = received["uri"].ToString();
+			string uri = received["uri"].ToString();
 			// After the room has reached ready, only chat stamps are still handled.
-			if (RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone && RoomBase.GetInstance().IsRoomReadyComplete && arg != RoomParamKey.UriNames[PlayerController.ROOM_URI.ChatStamp])
+			if (RoomBase.GetInstance() != null && RoomBase.GetInstance().IsInitializeDone && RoomBase.GetInstance().IsRoomReadyComplete && uri != RoomParamKey.UriNames[PlayerController.ROOM_URI.ChatStamp])
 			{
 				LocalLog.AccumulateLastTraceLog("PlayerControllerForOpponent OnReceived IsRoomReadyComplete");
 				return;
@@ -346,11 +346,11 @@ namespace Wizard.RoomMatch
 			// The receive sequence is updated before the URI and skip checks, so it advances even
 			// for messages that are ignored.
 			this._networkAgent.UpdateReciveSeqNumber(received);
-			if (!Enum.IsDefined(typeof(PlayerController.ROOM_URI), arg) || this.CheckSeqSkip(received))
+			if (!Enum.IsDefined(typeof(PlayerController.ROOM_URI), uri) || this.CheckSeqSkip(received))
 			{
 				return;
 			}
-			PlayerController.ROOM_URI room_URI = (PlayerController.ROOM_URI)Enum.Parse(typeof(PlayerController.ROOM_URI), arg);
+			PlayerController.ROOM_URI room_URI = (PlayerController.ROOM_URI)Enum.Parse(typeof(PlayerController.ROOM_URI), uri);
 			// During a timeout release, a tournament room only accepts Leave and any other room
 			// only accepts Release.
 			if (RoomBase.GetInstance() != null && RoomBase.GetInstance().IsTimeoutRelease)
@@ -370,7 +370,7 @@ namespace Wizard.RoomMatch
 			PlayerControllerForOwn playerControllerForOwn = this._roomConnectController.OwnCtrl as PlayerControllerForOwn;
 			if (received.ContainsKey("retry"))
 			{
-				UIManager.GetInstance().StartCoroutine(playerControllerForOwn.EmitRetry(arg));
+				UIManager.GetInstance().StartCoroutine(playerControllerForOwn.EmitRetry(uri));
 				return;
 			}
 			NetworkBattleDefine.ReceiveNodeResultCode receiveNodeResultCode = NetworkBattleDefine.ReceiveNodeResultCode.None;
@@ -378,12 +378,12 @@ namespace Wizard.RoomMatch
 			{
 				receiveNodeResultCode = (NetworkBattleDefine.ReceiveNodeResultCode)Enum.Parse(typeof(NetworkBattleDefine.ReceiveNodeResultCode), received[NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.resultCode]].ToString());
 			}
-			bool flag = false;
+			bool isSelf = false;
 			// isSelf equal to 1 marks the message as an echo of the own player's action; otherwise
 			// it is about the opponent.
 			if (received.Keys.Contains(NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.isSelf]))
 			{
-				flag = (ConvertValue.ToInt(received[NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.isSelf]]) == 1);
+				isSelf = (ConvertValue.ToInt(received[NetworkBattleDefine.NetworkParameterNames[NetworkBattleDefine.NetworkParameter.isSelf]]) == 1);
 			}
 			try
 			{
@@ -411,10 +411,10 @@ namespace Wizard.RoomMatch
 					if (received.ContainsKey("battleNum"))
 					{
 						this._roomConnectController.TotalBattleNum = ConvertValue.ToInt(received["battleNum"]);
-						int win = ConvertValue.ToInt(received["ownerWin"]);
-						int win2 = ConvertValue.ToInt(received["guestWin"]);
-						this._roomConnectController.OwnCtrl.ReceiveWinCount(win, win2);
-						this._roomConnectController.OppoCtrl.ReceiveWinCount(win, win2);
+						int ownerWin = ConvertValue.ToInt(received["ownerWin"]);
+						int guestWin = ConvertValue.ToInt(received["guestWin"]);
+						this._roomConnectController.OwnCtrl.ReceiveWinCount(ownerWin, guestWin);
+						this._roomConnectController.OppoCtrl.ReceiveWinCount(ownerWin, guestWin);
 					}
 					// Win counts from battleNum are applied first, and ParseWinCount then runs
 					// again on the same message.
@@ -423,14 +423,14 @@ namespace Wizard.RoomMatch
 					base.EnterRoomServer("");
 					return;
 				case PlayerController.ROOM_URI.DeckSelect:
-					if (!flag)
+					if (!isSelf)
 					{
 						base.SelectDeckOpen();
 						return;
 					}
 					return;
 				case PlayerController.ROOM_URI.BeginCreateDeck:
-					if (!flag)
+					if (!isSelf)
 					{
 						// In Backdraft two-pick the opponent's earlier deck choice is cleared
 						// before the deck screen opens again.
@@ -449,7 +449,7 @@ namespace Wizard.RoomMatch
 					base.SelectDeckClose();
 					return;
 				case PlayerController.ROOM_URI.SetupComplete:
-					if (flag)
+					if (isSelf)
 					{
 						playerControllerForOwn.ReceiveSelfSetupComplete();
 						return;
@@ -457,7 +457,7 @@ namespace Wizard.RoomMatch
 					base.Ready();
 					return;
 				case PlayerController.ROOM_URI.SetupCancel:
-					if (flag)
+					if (isSelf)
 					{
 						playerControllerForOwn.ReceiveSelfSetupCancel();
 						return;
@@ -484,7 +484,7 @@ namespace Wizard.RoomMatch
 						{
 							// The owner, or a tournament player whose own kick came back, runs the
 							// kick request; anyone else is the kicked side.
-							if (playerControllerForOwn.Target.IsOwner || (this._roomConnectController.RoomUIClass.IsTournament && flag))
+							if (playerControllerForOwn.Target.IsOwner || (this._roomConnectController.RoomUIClass.IsTournament && isSelf))
 							{
 								if (receiveNodeResultCode == NetworkBattleDefine.ReceiveNodeResultCode.Success)
 								{
@@ -523,7 +523,7 @@ namespace Wizard.RoomMatch
 				case PlayerController.ROOM_URI.Leave:
 					if (this._roomConnectController.RoomUIClass.IsTournament)
 					{
-						if (flag)
+						if (isSelf)
 						{
 							this.StopReceive(playerControllerForOwn, receiveNodeResultCode);
 							return;
@@ -618,14 +618,14 @@ namespace Wizard.RoomMatch
 					return;
 				}
 				case PlayerController.ROOM_URI.SelectClass:
-					if (flag)
+					if (isSelf)
 					{
 						this.RecoveryReSendCheckDataInstance.ReceiveScene = PlayerControllerForOpponent.RecoveryReSendCheckData.RECEIVE_SCENE.RECEIVE_SELECT_CLASS;
 						return;
 					}
 					return;
 				case PlayerController.ROOM_URI.SelectCardSet:
-					if (!flag)
+					if (!isSelf)
 					{
 						if (received.ContainsKey("deckNumber"))
 						{
@@ -657,9 +657,9 @@ namespace Wizard.RoomMatch
 					return;
 				case PlayerController.ROOM_URI.DeckEntry:
 				{
-					List<DeckData> list = PlayerControllerForOpponent.ParseDeckList(received["deckList"] as List<object>, this._roomConnectController);
-					base.Target.DeckList = list;
-					base.Target.EventHolder.OnMultiDeck.Call(list);
+					List<DeckData> deckList = PlayerControllerForOpponent.ParseDeckList(received["deckList"] as List<object>, this._roomConnectController);
+					base.Target.DeckList = deckList;
+					base.Target.EventHolder.OnMultiDeck.Call(deckList);
 					return;
 				}
 				case PlayerController.ROOM_URI.DeckBan:
@@ -697,9 +697,9 @@ namespace Wizard.RoomMatch
 							base.ConnectAPI(openRoomInitializeOwnerRoomRelationsTask, null);
 							return;
 						}
-						OpenRoomBattleResetHistoryTask openRoomBattleResetHistoryTask2 = new OpenRoomBattleResetHistoryTask(this._roomConnectController);
-						openRoomBattleResetHistoryTask2.SetParameter(true);
-						base.ConnectAPI(openRoomBattleResetHistoryTask2, null);
+						OpenRoomBattleResetHistoryTask resetHistoryTask = new OpenRoomBattleResetHistoryTask(this._roomConnectController);
+						resetHistoryTask.SetParameter(true);
+						base.ConnectAPI(resetHistoryTask, null);
 						return;
 					}
 					return;

@@ -1346,13 +1346,13 @@ namespace Wizard.RoomMatch
                 }
             }
 
-            object val2;
+            object uinfoList;
             // Battle player info is accepted only from LOAD onward, so uinfoList in earlier states
             // is ignored.
             if (state >= (int)STATE.LOAD &&
-                received.TryGetValue("uinfoList", out val2))
+                received.TryGetValue("uinfoList", out uinfoList))
             {
-                List<System.Object> list = val2 as List<System.Object>;
+                List<System.Object> list = uinfoList as List<System.Object>;
                 if (list != null)
                 {
                     _receivedBattleInfo = true;

@@ -465,12 +465,12 @@ namespace Wizard.RoomMatch
                 // The own slot is labelled as the owner when this client is the owner or a
                 // watcher. The enemy slot takes the opposite label, so the two slots always
                 // differ.
-                bool flag = (RoomBase.ConnectController.PositionModeValue == RoomConnectController.PositionMode.OWNER) || (RoomBase.ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER);
+                bool isOwnerSlot = (RoomBase.ConnectController.PositionModeValue == RoomConnectController.PositionMode.OWNER) || (RoomBase.ConnectController.PositionModeValue == RoomConnectController.PositionMode.WATCHER);
                 if (this.IsEnemy)
                 {
-                    flag = !flag;
+                    isOwnerSlot = !isOwnerSlot;
                 }
-                if (flag)
+                if (isOwnerSlot)
                 {
                     this._ownerOrGuestLabel.text = Data.SystemText.Get("RoomBattle_0031");
                 }
@@ -596,14 +596,14 @@ namespace Wizard.RoomMatch
         /// </summary>
         private void OnClickGuildInvite(Player player)
         {
-            GuildInviteUserDialog component = null;
+            GuildInviteUserDialog guildInviteDialog = null;
             if (!OCFastCompetitionManager.GetInstance().IsInOCFastCompetition())
             {
-                component = NGUITools.AddChild(base.gameObject, this.parent.RoomRoot.GuildInvitePrefab).GetComponent<GuildInviteUserDialog>();
+                guildInviteDialog = NGUITools.AddChild(base.gameObject, this.parent.RoomRoot.GuildInvitePrefab).GetComponent<GuildInviteUserDialog>();
             }
             else
             {
-                component = NGUITools.AddChild(base.gameObject, this.parent.GuildInvitePrefab).GetComponent<GuildInviteUserDialog>();
+                guildInviteDialog = NGUITools.AddChild(base.gameObject, this.parent.GuildInvitePrefab).GetComponent<GuildInviteUserDialog>();
             }
             GuildUserInfo target = new GuildUserInfo(player);
             Action<ResultCode> successCallback = delegate (ResultCode errorCode) {
@@ -623,7 +623,7 @@ namespace Wizard.RoomMatch
                 }
                 RoomConnectController.RoomDialog.SetAutoCloseDialog(dialog);
             };
-            DialogBase autoCloseDialog = component.Create(target, successCallback, failedCallback, true);
+            DialogBase autoCloseDialog = guildInviteDialog.Create(target, successCallback, failedCallback, true);
             RoomConnectController.RoomDialog.SetAutoCloseDialog(autoCloseDialog);
         }
 
@@ -635,22 +635,22 @@ namespace Wizard.RoomMatch
         {
             DialogBase dialog = this.parent.CreateDialog(Data.SystemText.Get("RoomBattle_0119"), string.Empty, null);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
-            GameObject obj2 = null;
+            GameObject chooserObject = null;
             if (!OCFastCompetitionManager.GetInstance().IsInOCFastCompetition())
             {
-                obj2 = UnityEngine.Object.Instantiate<GameObject>(this.parent.RoomRoot.GuildAndFriendInvitePrefab);
+                chooserObject = UnityEngine.Object.Instantiate<GameObject>(this.parent.RoomRoot.GuildAndFriendInvitePrefab);
             }
             else
             {
-                obj2 = UnityEngine.Object.Instantiate<GameObject>(this.parent.GuildAndFriendInvitePrefab);
+                chooserObject = UnityEngine.Object.Instantiate<GameObject>(this.parent.GuildAndFriendInvitePrefab);
             }
-            dialog.SetObj(obj2);
-            RoomInviteGuildAndFriendDialog component = obj2.GetComponent<RoomInviteGuildAndFriendDialog>();
-            component.FriendAddButton.onClick.Add(new EventDelegate(delegate {
+            dialog.SetObj(chooserObject);
+            RoomInviteGuildAndFriendDialog chooser = chooserObject.GetComponent<RoomInviteGuildAndFriendDialog>();
+            chooser.FriendAddButton.onClick.Add(new EventDelegate(delegate {
                 dialog.Close();
                 this.OnPushFriendAddButton();
             }));
-            component.GuildInviteButton.onClick.Add(new EventDelegate(delegate {
+            chooser.GuildInviteButton.onClick.Add(new EventDelegate(delegate {
                 dialog.Close();
                 this.OnClickGuildInvite(player);
             }));
@@ -666,8 +666,8 @@ namespace Wizard.RoomMatch
             if (player.IsValid)
             {
                 Player target = RoomBase.ConnectController.OwnCtrl.Target;
-                Player player3 = RoomBase.ConnectController.OppoCtrl.Target;
-                if (!target.IsValid || !player3.IsValid)
+                Player opponent = RoomBase.ConnectController.OppoCtrl.Target;
+                if (!target.IsValid || !opponent.IsValid)
                 {
                     this.SetReadyLabel(Data.SystemText.Get("RoomBattle_0023"));
                 }
