@@ -215,8 +215,8 @@ namespace Wizard.CardDestruct
 			foreach (var kvp in dict)
 			{
 				var id = kvp.Key;
-				var num = kvp.Value;
-				redetherNum += CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(id).GetRedEther * num;
+				var count = kvp.Value;
+				redetherNum += CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(id).GetRedEther * count;
 			}
 
 			if (redetherNum > 0)

@@ -49,10 +49,10 @@ namespace Wizard.DeckCardEdit
 				}
 				// デッキに一緒に組み込めるカードの数と
 				// このカードで指定フォーマットで採用可能な同名カード数、所持枚数を比較し、少ないほうの数だけリストに追加する
-				var num = card.GetSameKindNumMaxInFormat(inFormat, formatBehaviour);
+				var sameKindNumMax = card.GetSameKindNumMaxInFormat(inFormat, formatBehaviour);
 				// Add one entry per usable copy, the lower of copies owned and the format's
 				// per-card limit.
-				for (int j = 0, jMax = Mathf.Min(formatBehaviour.GetPossessionCardNum(cardId, true), num); j < jMax; j++)
+				for (int j = 0, jMax = Mathf.Min(formatBehaviour.GetPossessionCardNum(cardId, true), sameKindNumMax); j < jMax; j++)
 				{
 					onlyOwendCards.Add(cardId);
 				}

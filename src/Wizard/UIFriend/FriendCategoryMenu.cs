@@ -309,19 +309,19 @@ namespace Wizard.UIFriend
 			}
 			
 
-			int num = FriendScript.WaitApplyNumber;
+			int applyCount = FriendScript.WaitApplyNumber;
 
 			// 数値更新 && 最大値を超えていたら +
 			string _text;
 			// Counts above the cap show as "99+"; for example 150 shows "99+", while 99 shows
 			// "99".
-			if( num > WAIT_POP_MAX )
+			if( applyCount > WAIT_POP_MAX )
 			{
 				_text = WAIT_POP_MAX.ToString() + "+";
 			}
 			else
 			{
-				_text = num.ToString();
+				_text = applyCount.ToString();
 			}
 			PopLabel.text = _text;
 		}

@@ -66,14 +66,14 @@ namespace Wizard.Dialog.Setting
             this.AddChangeCallback(delegate ()
             {
                 string text = Mathf.CeilToInt(this.m_slider.value * 10f).ToString();
-                bool flag = this.m_valueLabel.text != text;
+                bool isValueChanged = this.m_valueLabel.text != text;
                 this.m_valueLabel.text = text;
                 // The first callback after Awake or SetValue updates the label silently and
                 // re-arms the sound. Later callbacks play the sound only when the shown number
                 // changes.
                 if (this.m_isPlaySe)
                 {
-                    if (flag)
+                    if (isValueChanged)
                     {
                         GameMgr.GetIns().GetSoundMgr().PlaySe(global::Se.TYPE.SYS_BAR_SLIDE);
                     }
@@ -148,10 +148,10 @@ namespace Wizard.Dialog.Setting
         /// </summary>
         public void SetScrollView(UIScrollView view)
         {
-            UIDragScrollView componentInChildren = this.m_slider.gameObject.GetComponentInChildren<UIDragScrollView>();
-            componentInChildren.enabled = true;
-            componentInChildren._dragEnabled = false;
-            componentInChildren.scrollView = view;
+            UIDragScrollView dragScrollView = this.m_slider.gameObject.GetComponentInChildren<UIDragScrollView>();
+            dragScrollView.enabled = true;
+            dragScrollView._dragEnabled = false;
+            dragScrollView.scrollView = view;
         }
 
         /// <summary>

@@ -24,12 +24,12 @@ namespace Wizard.Battle.View.Vfx
       SequentialVfxPlayer vfx = Create();
       ParallelVfxPlayer parallelVfx = ParallelVfxPlayer.Create();
       List<BattleCardBase> listCards = drawCards != null ? drawCards.ToList() : new List<BattleCardBase>();
-      int num = listCards.Count;
-      for (int i = 0; i < num; i++)
+      int cardCount = listCards.Count;
+      for (int i = 0; i < cardCount; i++)
       {
         // Each card sits at the centre of its equal slot, so the row is centred on zero. With 3
         // cards, x is at -1/3, 0 and +1/3 of the width, and more cards sit higher and nearer.
-        Vector3 pos = new Vector3(xAxis / (float)num * (float)i + xAxis / (float)num * 0.5f - xAxis * 0.5f, (float)num * 0.02f - 0.25f, (float)num * 0.15f - 1.3f);
+        Vector3 pos = new Vector3(xAxis / (float)cardCount * (float)i + xAxis / (float)cardCount * 0.5f - xAxis * 0.5f, (float)cardCount * 0.02f - 0.25f, (float)cardCount * 0.15f - 1.3f);
         parallelVfx.Register(listCards[i].Draw(pos));
       }
       vfx.Register(parallelVfx);

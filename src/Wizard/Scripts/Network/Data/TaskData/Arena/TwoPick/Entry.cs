@@ -16,13 +16,13 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick
 
         public Entry(JsonData data)
         {
-            JsonData data2 = data["candidate_class_ids"];
+            JsonData candidateIds = data["candidate_class_ids"];
             // The array length always equals the number of ids in the reply.
-            this.candidateClassIds = new int[data2.Count];
-            for (int i = 0; i < data2.Count; i++)
+            this.candidateClassIds = new int[candidateIds.Count];
+            for (int i = 0; i < candidateIds.Count; i++)
             {
-                int num2 = data2[i].ToInt();
-                this.candidateClassIds[i] = num2;
+                int classId = candidateIds[i].ToInt();
+                this.candidateClassIds[i] = classId;
             }
         }
     }
