@@ -257,8 +257,8 @@ namespace Wizard.RoomMatch
                 // The rank is zero-padded to two digits to form the asset name, for example rank 5
                 // becomes "05". GetResourcePathList uses the same format, so both must stay in
                 // step.
-                string str2 = Cute.Toolbox.ResourcesManager.GetAssetTypePath(player.Rank.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.RankIcon_S, true);
-                this._rank.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(str2, true, false);
+                string rankIconPath = Cute.Toolbox.ResourcesManager.GetAssetTypePath(player.Rank.ToString("00"), Cute.ResourcesManager.AssetLoadPathType.RankIcon_S, true);
+                this._rank.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(rankIconPath, true, false);
             }
             // Any leftover invite greying is cleared here. SetInviteDisplay sets the greying again
             // right after calling this method.
@@ -346,16 +346,16 @@ namespace Wizard.RoomMatch
                 {
                     for (int i = 0; i < this._inviteGreyList.Length; i++)
                     {
-                        Color color = this._inviteGreyOriginalColor[i];
-                        this._inviteGreyList[i].color = new Color(color.r * 0.33f, color.g * 0.33f, color.b * 0.33f, 255f);
+                        Color originalColor = this._inviteGreyOriginalColor[i];
+                        this._inviteGreyList[i].color = new Color(originalColor.r * 0.33f, originalColor.g * 0.33f, originalColor.b * 0.33f, 255f);
                     }
                 }
                 else
                 {
                     for (int j = 0; j < this._inviteGreyList.Length; j++)
                     {
-                        Color color2 = this._inviteGreyOriginalColor[j];
-                        this._inviteGreyList[j].color = color2;
+                        Color originalColor = this._inviteGreyOriginalColor[j];
+                        this._inviteGreyList[j].color = originalColor;
                     }
                 }
             }
