@@ -17,10 +17,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			LitJson.JsonData jsonData = base.ResponseData["data"];
 			// DeckFormat must be set first, because the custom and default lists below are parsed
@@ -32,7 +32,7 @@ namespace Wizard
 			// lists are appended custom, trial, then default.
 			DisplayDeckListParamData.AddDeckList(DeckListUtility.ParseDeckListJson(jsonData["trial_deck_list"], Format.Rotation, DeckAttributeType.TrialDeck));
 			DisplayDeckListParamData.AddDeckList(DeckListUtility.ParseDeckListJson(jsonData["default_deck_list"], DeckFormat, DeckAttributeType.DefaultDeck));
-			return num;
+			return result;
 		}
 	}
 }

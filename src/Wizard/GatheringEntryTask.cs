@@ -53,15 +53,15 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// After a successful entry, the global pending-invite flag is cleared. On failure it
 			// is left alone.
 			Data.Load.data.IsInviteGathering = false;
-			return num;
+			return result;
 		}
 	}
 }

@@ -32,10 +32,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// The list is replaced on every successful parse. Each element must carry
 			// is_join_gathering and is_invited.
@@ -43,11 +43,11 @@ namespace Wizard
 			JsonData jsonData = base.ResponseData["data"];
 			for (int i = 0; i < jsonData.Count; i++)
 			{
-				JsonData jsonData2 = jsonData[i];
-				InviteFriendData item = new InviteFriendData(jsonData2, jsonData2["is_join_gathering"].ToBoolean(), jsonData2["is_invited"].ToBoolean());
+				JsonData friendData = jsonData[i];
+				InviteFriendData item = new InviteFriendData(friendData, friendData["is_join_gathering"].ToBoolean(), friendData["is_invited"].ToBoolean());
 				InviteFriendList.Add(item);
 			}
-			return num;
+			return result;
 		}
 	}
 }

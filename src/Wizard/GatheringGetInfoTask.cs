@@ -26,14 +26,14 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// GatheringInfo is built from the whole data object, not from a nested key.
 			Info = new GatheringInfo(base.ResponseData["data"]);
-			return num;
+			return result;
 		}
 	}
 }

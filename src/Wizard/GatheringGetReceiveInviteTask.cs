@@ -37,10 +37,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			InviteList = new List<UserInfo>();
 			JsonData jsonData = base.ResponseData["data"];
@@ -52,7 +52,7 @@ namespace Wizard
 			// The global pending-invite flag follows the list: true if any invites exist, false
 			// for an empty list.
 			Data.Load.data.IsInviteGathering = (InviteList.Count > 0);
-			return num;
+			return result;
 		}
 	}
 }

@@ -35,10 +35,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			LitJson.JsonData jsonData = base.ResponseData["data"];
 			// has_invite is optional. If it is absent, HasInvite keeps its previous value.
@@ -58,13 +58,13 @@ namespace Wizard
 				// key.
 				Info = new GatheringInfo(jsonData);
 				EntrySetting = new GatheringEntrySetting(Info.Rule);
-				LitJson.JsonData jsonData2 = jsonData["usable_stamp_list"];
-				for (int i = 0; i < jsonData2.Count; i++)
+				LitJson.JsonData usableStampList = jsonData["usable_stamp_list"];
+				for (int i = 0; i < usableStampList.Count; i++)
 				{
-					ChatStampList.Add(jsonData2[i].ToInt());
+					ChatStampList.Add(usableStampList[i].ToInt());
 				}
 			}
-			return num;
+			return result;
 		}
 	}
 }

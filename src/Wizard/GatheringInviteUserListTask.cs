@@ -49,10 +49,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// Both collections are replaced on each successful parse.
 			_inviteIdDictionary = new Dictionary<int, string>();
@@ -65,7 +65,7 @@ namespace Wizard
 				// If a viewer appears twice, the later entry's invite id wins in the lookup.
 				_inviteIdDictionary[item.userInfo.ViewerId] = item.InviteId;
 			}
-			return num;
+			return result;
 		}
 
 		/// <summary>

@@ -34,10 +34,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			JsonData jsonData = base.ResponseData["data"]["ranking"];
 			RankingList = new List<RankingUserInfo>();
@@ -46,7 +46,7 @@ namespace Wizard
 				RankingUserInfo item = new RankingUserInfo(jsonData[i]);
 				RankingList.Add(item);
 			}
-			return num;
+			return result;
 		}
 	}
 }
