@@ -13,10 +13,10 @@ namespace Wizard
 		/// </summary>
 		public int ParseTitleCheckData()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			LitJson.JsonData responseData = this.ResponseData["data"];
 			DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
@@ -24,7 +24,7 @@ namespace Wizard
 			{
 				dataMgr.TitleImageType = (TitleUI.ImageType)responseData["title_image_id"].ToInt();
 			}
-			return num;
+			return result;
 		}
 	}
 }

@@ -18,16 +18,16 @@ namespace Wizard
 		}
 		protected override int Parse()
 		{
-			int num = base.Parse();
+			int result = base.Parse();
 
-			if (num != 1)
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// On success, Data.UserTutorial is replaced with a new instance, and the reply data is
 			// not read.
 			Data.UserTutorial = new UserTutorial();
-			return num;
+			return result;
 		}
 		public class DebugTutorialUpdateTaskParam : BaseParam
 		{

@@ -46,10 +46,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			JsonData jsonData = ResponseData["data"];
 			monthCardInfo = new MonthCardInfo();
@@ -70,7 +70,7 @@ namespace Wizard
 			{
 				monthCardInfo.glow_chip_per_day = jsonData["glow_chip_per_day"].ToInt();
 			}
-			return num;
+			return result;
 		}
 
 		private void Log(string msg)

@@ -21,10 +21,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			JsonData jsonData = ResponseData["data"]["total_receive_count_list"];
 			// The dialog is shown only when something was received. The crystal counts below are
@@ -86,13 +86,13 @@ namespace Wizard
 					GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 				};
 			}
-			JsonData jsonData2 = ResponseData["data"]["user_crystal_count"];
+			JsonData userCrystalCount = ResponseData["data"]["user_crystal_count"];
 			// Currencies are overwritten with the server totals rather than added to.
-			Data.Load.data._userCrystalCount.total_crystal = jsonData2["total_crystal"].ToInt();
-			Data.Load.data._userCrystalCount.red_ether = jsonData2["red_ether"].ToInt();
-			Data.Load.data._userCrystalCount.rupy = jsonData2["rupy"].ToInt();
+			Data.Load.data._userCrystalCount.total_crystal = userCrystalCount["total_crystal"].ToInt();
+			Data.Load.data._userCrystalCount.red_ether = userCrystalCount["red_ether"].ToInt();
+			Data.Load.data._userCrystalCount.rupy = userCrystalCount["rupy"].ToInt();
 			MyPageMenu.Instance.UpdateCrystalCount();
-			return num;
+			return result;
 		}
 
 		private void Log(string msg)

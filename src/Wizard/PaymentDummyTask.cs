@@ -27,10 +27,10 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// The menu is updated without a null check. Gacha and crystal shop screens are
 			// refreshed only when they exist.
@@ -44,7 +44,7 @@ namespace Wizard
 			{
 				NtShopCrystalBuy.GetInstance().UpdateCrystalCount();
 			}
-			return num;
+			return result;
 		}
 	}
 }

@@ -8,9 +8,9 @@ namespace Wizard {
         /// Any result other than 1 returns at once and leaves the sleeve data untouched.
         /// </summary>
         protected override int Parse() {
-            int num = base.Parse();
-            if(num != 1) {
-                return num;
+            int result = base.Parse();
+            if(result != 1) {
+                return result;
             }
 
             LitJson.JsonData jsonData = this.ResponseData["data"];
@@ -21,7 +21,7 @@ namespace Wizard {
                 Data.Load.data._acquiredSleeveList.Add((int)sleeveId);
             }
 
-            return num;
+            return result;
         }
     }
 }

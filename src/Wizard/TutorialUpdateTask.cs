@@ -17,17 +17,17 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
+			int result = base.Parse();
 
-			if (num != 1)
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			// Data.UserTutorial gets a new instance, while Data.Load.data._userTutorial is updated
 			// from the reply.
 			Data.UserTutorial = new UserTutorial();
 			Data.Load.data._userTutorial.Update(this.ResponseData["data"]);
-			return num;
+			return result;
 		}
 
 		public class TutorialUpdateTaskParam : BaseParam
