@@ -54,13 +54,13 @@ namespace Wizard
 
 		protected override int Parse()
 		{
-			int num = base.Parse();
-			if (num != 1)
+			int result = base.Parse();
+			if (result != 1)
 			{
-				return num;
+				return result;
 			}
 			TournamentDataList = ParseTournamentDataList(base.ResponseData["data"]);
-			return num;
+			return result;
 		}
 
 		private List<TournamentData> ParseTournamentDataList(JsonData data)
@@ -73,17 +73,17 @@ namespace Wizard
 			// resolve its viewer.
 			Dictionary<int, (string name, long emblemId)> userInfo = CollectUserInfo(data);
 			List<TournamentData> list = new List<TournamentData>();
-			JsonData value;
-			if (data.TryGetValue("1", out value))
+			JsonData winnersBracket;
+			if (data.TryGetValue("1", out winnersBracket))
 			{
 				// The winners bracket is always added first. If neither key is present, the result
 				// is an empty list.
-				list.Add(ParseTournamentData(value, true, userInfo));
+				list.Add(ParseTournamentData(winnersBracket, true, userInfo));
 			}
-			JsonData value2;
-			if (data.TryGetValue("2", out value2))
+			JsonData secondBracket;
+			if (data.TryGetValue("2", out secondBracket))
 			{
-				list.Add(ParseTournamentData(value2, false, userInfo));
+				list.Add(ParseTournamentData(secondBracket, false, userInfo));
 			}
 			return list;
 		}
@@ -96,10 +96,10 @@ namespace Wizard
 			// There is one more column than match rounds, for the final winner cell. Example: 3
 			// match rounds (4, 2 and 1 matches) give 4 columns, and column 4 holds only the
 			// winner.
-			int num = matches.Length + 1;
-			List<TournamentRoundData> list = new List<TournamentRoundData>(num);
+			int columnCount = matches.Length + 1;
+			List<TournamentRoundData> list = new List<TournamentRoundData>(columnCount);
 			tournamentData.Rounds = list;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < columnCount; i++)
 			{
 				TournamentRoundData item = new TournamentRoundData
 				{
@@ -113,15 +113,15 @@ namespace Wizard
 			// root is flagged as champion.
 			Match match = matches[matches.Length - 1][0];
 			TournamentCellData.CellState state = GetCellState(match, match.WinnerViewerId, match.IsForceLoseWinner);
-			TournamentCellData tournamentCellData = CreateCell(list[num - 1], match.WinnerViewerId, match.MatchId, state, isWinners);
+			TournamentCellData tournamentCellData = CreateCell(list[columnCount - 1], match.WinnerViewerId, match.MatchId, state, isWinners);
 			tournamentCellData.IsTerminal = true;
 			// Walks from the final back toward round 1. Each registered cell in column num2+1 gets
 			// two children in column num2, from the match it came from.
 			for (int num2 = matches.Length - 1; num2 >= 0; num2--)
 			{
-				Match[] array = matches[num2];
+				Match[] roundMatches = matches[num2];
 				TournamentRoundData tournamentRoundData = list[num2 + 1];
-				TournamentRoundData tournamentRoundData2 = list[num2];
+				TournamentRoundData childRoundData = list[num2];
 				foreach (TournamentCellData cell in tournamentRoundData.Cells)
 				{
 					// Cells with no registered match id are leaves, such as first-round seats or
@@ -131,45 +131,45 @@ namespace Wizard
 						continue;
 					}
 					int matchId = cellMatchIdDict[cell];
-					Match match2 = array.FirstOrDefault((Match m) => m.MatchId == matchId);
+					Match cellMatch = roundMatches.FirstOrDefault((Match m) => m.MatchId == matchId);
 					// Each child cell is registered with the id of the earlier match that fed its
 					// seat, so the next pass can expand it.
-					TournamentCellData tournamentCellData2 = CreateCell(tournamentRoundData2, match2.ViewerId1, GetParentMatchUserId(1), GetCellState(match2, match2.ViewerId1, match2.IsForceLose1), false);
-					tournamentCellData2.Line = TournamentCellData.LineType.Down;
-					tournamentCellData2.Parent = cell;
-					tournamentCellData2.IsFinalMatchReset = false;
-					TournamentCellData tournamentCellData3 = CreateCell(tournamentRoundData2, match2.ViewerId2, GetParentMatchUserId(2), GetCellState(match2, match2.ViewerId2, match2.IsForceLose2), false);
-					tournamentCellData3.Line = TournamentCellData.LineType.Up;
-					tournamentCellData3.Parent = cell;
-					tournamentCellData3.IsFinalMatchReset = match2.IsFinalMatchReset;
-					cell.Children = new TournamentCellData[2] { tournamentCellData2, tournamentCellData3 };
+					TournamentCellData seat1Cell = CreateCell(childRoundData, cellMatch.ViewerId1, GetParentMatchUserId(1), GetCellState(cellMatch, cellMatch.ViewerId1, cellMatch.IsForceLose1), false);
+					seat1Cell.Line = TournamentCellData.LineType.Down;
+					seat1Cell.Parent = cell;
+					seat1Cell.IsFinalMatchReset = false;
+					TournamentCellData seat2Cell = CreateCell(childRoundData, cellMatch.ViewerId2, GetParentMatchUserId(2), GetCellState(cellMatch, cellMatch.ViewerId2, cellMatch.IsForceLose2), false);
+					seat2Cell.Line = TournamentCellData.LineType.Up;
+					seat2Cell.Parent = cell;
+					seat2Cell.IsFinalMatchReset = cellMatch.IsFinalMatchReset;
+					cell.Children = new TournamentCellData[2] { seat1Cell, seat2Cell };
 					// IsExtraRound ends up as the flag of the last match handled in this column.
-					tournamentRoundData2.IsExtraRound = match2.IsExtra;
-					if (match2.RoomId > 0)
+					childRoundData.IsExtraRound = cellMatch.IsExtra;
+					if (cellMatch.RoomId > 0)
 					{
-						CreateWatch(tournamentRoundData2, match2);
+						CreateWatch(childRoundData, cellMatch);
 					}
-					if (!match2.IsExtra)
+					if (!cellMatch.IsExtra)
 					{
 						continue;
 					}
 					// An extra match pulls in the round before it. Its first match becomes two
 					// pre-extra cells with no parent. Because num2 is decremented here, the outer
 					// loop skips that round.
-					match2 = matches[--num2][0];
+					cellMatch = matches[--num2][0];
 					// matchId must be updated before the calls below, because GetParentMatchUserId
 					// reads the current matchId and num2.
-					matchId = match2.MatchId;
-					tournamentRoundData2 = list[num2];
-					tournamentCellData2 = CreateCell(tournamentRoundData2, match2.ViewerId1, GetParentMatchUserId(1), GetCellState(match2, match2.ViewerId1, match2.IsForceLose1), false);
-					tournamentCellData2.Line = TournamentCellData.LineType.Down;
-					tournamentCellData2.IsPreExtra = true;
-					tournamentCellData3 = CreateCell(tournamentRoundData2, match2.ViewerId2, GetParentMatchUserId(2), GetCellState(match2, match2.ViewerId2, match2.IsForceLose2), false);
-					tournamentCellData3.Line = TournamentCellData.LineType.Up;
-					tournamentCellData3.IsPreExtra = true;
-					if (match2.RoomId > 0)
+					matchId = cellMatch.MatchId;
+					childRoundData = list[num2];
+					seat1Cell = CreateCell(childRoundData, cellMatch.ViewerId1, GetParentMatchUserId(1), GetCellState(cellMatch, cellMatch.ViewerId1, cellMatch.IsForceLose1), false);
+					seat1Cell.Line = TournamentCellData.LineType.Down;
+					seat1Cell.IsPreExtra = true;
+					seat2Cell = CreateCell(childRoundData, cellMatch.ViewerId2, GetParentMatchUserId(2), GetCellState(cellMatch, cellMatch.ViewerId2, cellMatch.IsForceLose2), false);
+					seat2Cell.Line = TournamentCellData.LineType.Up;
+					seat2Cell.IsPreExtra = true;
+					if (cellMatch.RoomId > 0)
 					{
-						CreateWatch(tournamentRoundData2, match2);
+						CreateWatch(childRoundData, cellMatch);
 					}
 					// Finds the match in the previous round whose winner fills this seat (suffix 1
 					// or 2). It returns 0 in round 1 or when none exists, and 0 stops further
@@ -180,12 +180,12 @@ namespace Wizard
 						{
 							return 0;
 						}
-						Match obj = matches[num2 - 1].FirstOrDefault((Match m) => m.ParentMatchId == matchId && m.ParentMatchUserIndex == parentMatchUserIndex);
-						if (obj == null)
+						Match parentMatch = matches[num2 - 1].FirstOrDefault((Match m) => m.ParentMatchId == matchId && m.ParentMatchUserIndex == parentMatchUserIndex);
+						if (parentMatch == null)
 						{
 							return 0;
 						}
-						return obj.MatchId;
+						return parentMatch.MatchId;
 					}
 				}
 			}
@@ -257,7 +257,7 @@ namespace Wizard
 		{
 			// Viewer 0 maps to an empty name and emblem 0, so empty seats look up without a
 			// missing key.
-			Dictionary<int, (string, long)> dictionary = new Dictionary<int, (string, long)> { 
+			Dictionary<int, (string, long)> userInfo = new Dictionary<int, (string, long)> { 
 			{
 				0,
 				(name: string.Empty, emblemId: 0L)
@@ -265,64 +265,64 @@ namespace Wizard
 			foreach (string key in data.Keys)
 			{
 				JsonData jsonData = data[key];
-				foreach (string key2 in jsonData.Keys)
+				foreach (string roundKey in jsonData.Keys)
 				{
-					JsonData jsonData2 = jsonData[key2];
+					JsonData roundMatches = jsonData[roundKey];
 					// The data is nested as bracket, then round, then a list of matches. Either
 					// user may be absent.
-					for (int i = 0; i < jsonData2.Count; i++)
+					for (int i = 0; i < roundMatches.Count; i++)
 					{
-						JsonData jsonData3 = jsonData2[i];
-						Add(jsonData3["user1"], dictionary);
-						Add(jsonData3["user2"], dictionary);
+						JsonData matchData = roundMatches[i];
+						Add(matchData["user1"], userInfo);
+						Add(matchData["user2"], userInfo);
 					}
 				}
 			}
-			return dictionary;
+			return userInfo;
 		}
 
 		private Match[][] ConvertToMatch(JsonData data)
 		{
-			Match[][] array = new Match[data.Count][];
+			Match[][] matches = new Match[data.Count][];
 			for (int i = 0; i < data.Count; i++)
 			{
 				// Rounds are read by keys "1" to Count, which must be consecutive.
 				JsonData jsonData = data[(i + 1).ToString()];
-				Match[] array2 = new Match[jsonData.Count];
+				Match[] roundMatches = new Match[jsonData.Count];
 				for (int j = 0; j < jsonData.Count; j++)
 				{
-					JsonData jsonData2 = jsonData[j];
-					bool value = false;
-					JsonData value2;
+					JsonData matchData = jsonData[j];
+					bool isFinalMatchReset = false;
+					JsonData isShowOneMoreWin;
 					// is_show_one_more_win is optional and defaults to false.
-					if (jsonData2.TryGetValue("is_show_one_more_win", out value2))
+					if (matchData.TryGetValue("is_show_one_more_win", out isShowOneMoreWin))
 					{
-						value = value2.ToInt() == 1;
+						isFinalMatchReset = isShowOneMoreWin.ToInt() == 1;
 					}
-					Match obj = new Match
+					Match match = new Match
 					{
-						MatchId = jsonData2["matching_id"].ToInt(),
-						ParentMatchId = jsonData2["winner_parent_matching_id"].ToInt(),
-						ParentMatchUserIndex = jsonData2["winner_parent_matching_viewer_id_suffix"].ToInt(),
-						Status = jsonData2["status"].ToInt(),
-						ViewerId1 = jsonData2["viewer_id1"].ToInt(),
-						ViewerId2 = jsonData2["viewer_id2"].ToInt(),
-						WinnerViewerId = jsonData2["winner_viewer_id"].ToInt(),
-						RoomId = jsonData2["display_room_id"].ToInt(),
-						IsForceLose1 = (jsonData2["is_force_lose1"].ToInt() == 1),
-						IsForceLose2 = (jsonData2["is_force_lose2"].ToInt() == 1),
-						IsExtra = (jsonData2["side_type"].ToInt() == 3),
-						IsFinalMatchReset = value
+						MatchId = matchData["matching_id"].ToInt(),
+						ParentMatchId = matchData["winner_parent_matching_id"].ToInt(),
+						ParentMatchUserIndex = matchData["winner_parent_matching_viewer_id_suffix"].ToInt(),
+						Status = matchData["status"].ToInt(),
+						ViewerId1 = matchData["viewer_id1"].ToInt(),
+						ViewerId2 = matchData["viewer_id2"].ToInt(),
+						WinnerViewerId = matchData["winner_viewer_id"].ToInt(),
+						RoomId = matchData["display_room_id"].ToInt(),
+						IsForceLose1 = (matchData["is_force_lose1"].ToInt() == 1),
+						IsForceLose2 = (matchData["is_force_lose2"].ToInt() == 1),
+						IsExtra = (matchData["side_type"].ToInt() == 3),
+						IsFinalMatchReset = isFinalMatchReset
 					};
 					// The winner's forced-loss flag comes from seat 1 when the winner id equals
 					// ViewerId1, and from seat 2 otherwise. This includes the case where no winner
 					// is recorded and ViewerId1 is non-zero.
-					obj.IsForceLoseWinner = ((obj.ViewerId1 == obj.WinnerViewerId) ? obj.IsForceLose1 : obj.IsForceLose2);
-					array2[j] = obj;
+					match.IsForceLoseWinner = ((match.ViewerId1 == match.WinnerViewerId) ? match.IsForceLose1 : match.IsForceLose2);
+					roundMatches[j] = match;
 				}
-				array[i] = array2;
+				matches[i] = roundMatches;
 			}
-			return array;
+			return matches;
 		}
 
 		internal static void Add(JsonData userData, Dictionary<int, (string name, long emblemId)> dict)

@@ -19,9 +19,9 @@ namespace Wizard {
         /// the previous list in place.
         /// </summary>
         protected override int Parse() {
-            int num = base.Parse();
-            if(num != 1) {
-                return num;
+            int result = base.Parse();
+            if(result != 1) {
+                return result;
             }
 
             Data.SleevePurchaseInfo.seriesList.Clear();
@@ -95,7 +95,7 @@ namespace Wizard {
                 Data.SleevePurchaseInfo.seriesList.Add(info);
             }
 
-            return num;
+            return result;
         }
 
         public class SleeveInfoTaskParam : BaseParam {

@@ -29,87 +29,87 @@ namespace Wizard {
         /// in story_master_list.
         /// </summary>
         protected override int Parse() {
-            int num = base.Parse();
-            if(num != 1) {
-                return num;
+            int result = base.Parse();
+            if(result != 1) {
+                return result;
             }
 
             Data.StoryInfo.DataList.Clear();
-            JsonData jsonData1 = this.ResponseData["data"]["story_master_list"];
-            for(int index1 = 0; index1 < jsonData1.Count; ++index1) {
-                JsonData jsonData2 = jsonData1[index1];
+            JsonData storyMasterList = this.ResponseData["data"]["story_master_list"];
+            for(int chapterIndex = 0; chapterIndex < storyMasterList.Count; ++chapterIndex) {
+                JsonData chapterData = storyMasterList[chapterIndex];
                 StoryInfoData storyInfoData = new StoryInfoData();
-                storyInfoData.story_id = jsonData2["story_id"].ToInt();
-                storyInfoData.chara_id = jsonData2["chara_id"].ToInt();
-                storyInfoData.chapter_id = jsonData2["chapter_id"].ToInt();
-                storyInfoData.next_chapter_id = jsonData2["next_chapter_id"].ToInt();
-                storyInfoData.x_coordinate = jsonData2["x_coordinate"].ToString();
-                storyInfoData.y_coordinate = jsonData2["y_coordinate"].ToString();
+                storyInfoData.story_id = chapterData["story_id"].ToInt();
+                storyInfoData.chara_id = chapterData["chara_id"].ToInt();
+                storyInfoData.chapter_id = chapterData["chapter_id"].ToInt();
+                storyInfoData.next_chapter_id = chapterData["next_chapter_id"].ToInt();
+                storyInfoData.x_coordinate = chapterData["x_coordinate"].ToString();
+                storyInfoData.y_coordinate = chapterData["y_coordinate"].ToString();
                 // These flags arrive as integers, and only exactly 1 counts as true.
-                storyInfoData.ShowCoordinate = jsonData2["show_coordinate"].ToInt() == 1;
-                storyInfoData.ShowSubitles = jsonData2["show_subtitles"].ToInt() == 1;
+                storyInfoData.ShowCoordinate = chapterData["show_coordinate"].ToInt() == 1;
+                storyInfoData.ShowSubitles = chapterData["show_subtitles"].ToInt() == 1;
                 // The key is matched exactly as written, space included.
-                storyInfoData.IsEnableDragMapBG = jsonData2["is_camera_ movable"].ToInt() == 1;
-                storyInfoData._isExistBattle = jsonData2["battle_exists"].ToBoolean();
-                storyInfoData._enemyCharaId = jsonData2["enemy_chara_id"].ToInt();
-                storyInfoData._enemyClassId = jsonData2["enemy_class"].ToInt();
-                storyInfoData.enemy_ai_id = jsonData2["enemy_ai_id"].ToInt();
-                storyInfoData.bg_file_name = jsonData2["bg_file_name"].ToString();
-                storyInfoData.battle3dfield_id = jsonData2["battle3dfield_id"].ToInt();
-                string str = jsonData2["bgm_id"].ToString();
+                storyInfoData.IsEnableDragMapBG = chapterData["is_camera_ movable"].ToInt() == 1;
+                storyInfoData._isExistBattle = chapterData["battle_exists"].ToBoolean();
+                storyInfoData._enemyCharaId = chapterData["enemy_chara_id"].ToInt();
+                storyInfoData._enemyClassId = chapterData["enemy_class"].ToInt();
+                storyInfoData.enemy_ai_id = chapterData["enemy_ai_id"].ToInt();
+                storyInfoData.bg_file_name = chapterData["bg_file_name"].ToString();
+                storyInfoData.battle3dfield_id = chapterData["battle3dfield_id"].ToInt();
+                string bgmIdText = chapterData["bgm_id"].ToString();
                 // A bgm id of "0" is stored as "NONE". For example, "0" becomes "NONE" and "12"
                 // stays "12".
-                string first = (!(str == "0") ? str : "NONE");
-                storyInfoData.bgm_id = first;
-                storyInfoData.IsMaintenanceChapter = jsonData2["is_maintenance_chapter"].ToBoolean();
-                storyInfoData.is_released = jsonData2["is_released"].ToBoolean();
+                string bgmId = (!(bgmIdText == "0") ? bgmIdText : "NONE");
+                storyInfoData.bgm_id = bgmId;
+                storyInfoData.IsMaintenanceChapter = chapterData["is_maintenance_chapter"].ToBoolean();
+                storyInfoData.is_released = chapterData["is_released"].ToBoolean();
                 // Both text fields are optional and default to an empty string.
-                storyInfoData.chapter_effect_path = jsonData2.Keys.Contains("chapter_effect_path")
-                                                        ? jsonData2["chapter_effect_path"].ToString()
+                storyInfoData.chapter_effect_path = chapterData.Keys.Contains("chapter_effect_path")
+                                                        ? chapterData["chapter_effect_path"].ToString()
                                                         : "";
-                storyInfoData.chapter_clear_text_id = jsonData2.Keys.Contains("chapter_clear_text_id")
-                                                          ? jsonData2["chapter_clear_text_id"].ToString()
+                storyInfoData.chapter_clear_text_id = chapterData.Keys.Contains("chapter_clear_text_id")
+                                                          ? chapterData["chapter_clear_text_id"].ToString()
                                                           : "";
                 // The reward array is sized from story_reward, so that field must be present, even
                 // if empty.
-                storyInfoData.reward = new StoryInfoData.StoryReward[jsonData2["story_reward"].Count];
-                for(int index2 = 0; index2 < storyInfoData.reward.Length; ++index2) {
-                    JsonData jsonData3 = jsonData2["story_reward"][index2];
-                    storyInfoData.reward[index2] = new StoryInfoData.StoryReward();
-                    storyInfoData.reward[index2].reward_type = jsonData3["reward_type"].ToInt();
-                    storyInfoData.reward[index2].RewardUserGoodsId = jsonData3["reward_detail_id"].ToLong();
-                    storyInfoData.reward[index2].reward_number = jsonData3["reward_number"].ToInt();
+                storyInfoData.reward = new StoryInfoData.StoryReward[chapterData["story_reward"].Count];
+                for(int rewardIndex = 0; rewardIndex < storyInfoData.reward.Length; ++rewardIndex) {
+                    JsonData rewardData = chapterData["story_reward"][rewardIndex];
+                    storyInfoData.reward[rewardIndex] = new StoryInfoData.StoryReward();
+                    storyInfoData.reward[rewardIndex].reward_type = rewardData["reward_type"].ToInt();
+                    storyInfoData.reward[rewardIndex].RewardUserGoodsId = rewardData["reward_detail_id"].ToLong();
+                    storyInfoData.reward[rewardIndex].reward_number = rewardData["reward_number"].ToInt();
                 }
 
                 // Every override is stored under the entry's deck_class_id. AvailableDeckClassList
                 // gets one entry per setting.
-                for(int index2 = 0; index2 < jsonData2["battle_settings"].Count; ++index2) {
-                    JsonData jsonData3 = jsonData2["battle_settings"][index2];
-                    int key = jsonData3["deck_class_id"].ToInt();
+                for(int settingIndex = 0; settingIndex < chapterData["battle_settings"].Count; ++settingIndex) {
+                    JsonData settingData = chapterData["battle_settings"][settingIndex];
+                    int key = settingData["deck_class_id"].ToInt();
                     storyInfoData.AvailableDeckClassList.Add(key);
-                    storyInfoData.player_emotion_override.Add(key, jsonData3["player_emotion_override"].ToInt());
-                    storyInfoData.enemy_emotion_override.Add(key, jsonData3["enemy_emotion_override"].ToInt());
-                    storyInfoData.chara_id_override.Add(key, jsonData3["skin_id_override"].ToInt());
-                    storyInfoData.battle3dfield_id_override.Add(key, jsonData3["battle3dfield_id_override"].ToInt());
-                    string second = jsonData3["bgm_id_override"].ToString();
+                    storyInfoData.player_emotion_override.Add(key, settingData["player_emotion_override"].ToInt());
+                    storyInfoData.enemy_emotion_override.Add(key, settingData["enemy_emotion_override"].ToInt());
+                    storyInfoData.chara_id_override.Add(key, settingData["skin_id_override"].ToInt());
+                    storyInfoData.battle3dfield_id_override.Add(key, settingData["battle3dfield_id_override"].ToInt());
+                    string bgmIdOverrideText = settingData["bgm_id_override"].ToString();
                     // The same "0" to "NONE" mapping applies to the per-deck bgm override.
-                    string first2 = (!(second == "0") ? second : "NONE");
-                    storyInfoData.bgm_id_override.Add(key, first2);
-                    storyInfoData.AddDeckSkinIdOverride(key, jsonData3["deck_skin_id_override"].ToInt());
+                    string bgmIdOverride = (!(bgmIdOverrideText == "0") ? bgmIdOverrideText : "NONE");
+                    storyInfoData.bgm_id_override.Add(key, bgmIdOverride);
+                    storyInfoData.AddDeckSkinIdOverride(key, settingData["deck_skin_id_override"].ToInt());
                 }
 
                 // sub_chapters is optional, and a chapter without it keeps an empty
                 // SubChapterDatas list.
-                if(jsonData2.Keys.Contains("sub_chapters")) {
-                    JsonData jsonData3 = jsonData2["sub_chapters"];
-                    for(int index2 = 0; index2 < jsonData3.Count; ++index2) {
-                        storyInfoData.SubChapterDatas.Add(new StoryInfoData.SubChapterData(jsonData3[index2]));
+                if(chapterData.Keys.Contains("sub_chapters")) {
+                    JsonData subChapters = chapterData["sub_chapters"];
+                    for(int subChapterIndex = 0; subChapterIndex < subChapters.Count; ++subChapterIndex) {
+                        storyInfoData.SubChapterDatas.Add(new StoryInfoData.SubChapterData(subChapters[subChapterIndex]));
                     }
                 }
 
                 // This must run after SubChapterDatas is filled, because the status is taken from
                 // the sub chapters whenever any exist.
-                storyInfoData.ClearStatus = GetChapterClearStatus(jsonData2, storyInfoData);
+                storyInfoData.ClearStatus = GetChapterClearStatus(chapterData, storyInfoData);
                 Data.StoryInfo.DataList.Add(storyInfoData);
             }
 
@@ -119,7 +119,7 @@ namespace Wizard {
                 GameMgr.GetIns().GetDataMgr().SetMaintenanceCardIds(this.ResponseData["data"]["maintenance_card_list"]);
             }
 
-            return num;
+            return result;
         }
 
         /// <summary>

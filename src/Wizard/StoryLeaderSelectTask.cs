@@ -35,75 +35,75 @@ namespace Wizard {
 
             Data.StoryLeaderSelect.DataList.Clear();
             JsonData responseData = this.ResponseData["data"];
-            JsonData jsonData1 = responseData["leader_list"];
-            for(int i1 = 0; i1 < jsonData1.Count; ++i1) {
+            JsonData leaderList = responseData["leader_list"];
+            for(int leaderIndex = 0; leaderIndex < leaderList.Count; ++leaderIndex) {
                 var storyLeaderSelectData = new StoryLeaderSelectData();
-                storyLeaderSelectData.CharaId = jsonData1[i1]["chara_id"].ToInt();
-                storyLeaderSelectData.IsFinished = jsonData1[i1]["is_finished"].ToBoolean();
-                storyLeaderSelectData.CurrentChapter = jsonData1[i1]["current_chapter"].ToInt();
+                storyLeaderSelectData.CharaId = leaderList[leaderIndex]["chara_id"].ToInt();
+                storyLeaderSelectData.IsFinished = leaderList[leaderIndex]["is_finished"].ToBoolean();
+                storyLeaderSelectData.CurrentChapter = leaderList[leaderIndex]["current_chapter"].ToInt();
                 // A fresh list per leader keeps chapters from mixing between leaders.
                 storyLeaderSelectData.StoryInfoDataList = (new System.Collections.Generic.List<StoryInfoData>());
-                JsonData jsonData2 = jsonData1[i1]["story_master_list"];
-                for(int i2 = 0; i2 < jsonData2.Count; ++i2) {
-                    JsonData jsonData3 = jsonData2[i2];
+                JsonData storyMasterList = leaderList[leaderIndex]["story_master_list"];
+                for(int chapterIndex = 0; chapterIndex < storyMasterList.Count; ++chapterIndex) {
+                    JsonData chapterData = storyMasterList[chapterIndex];
                     var storyInfoData = new StoryInfoData();
-                    storyInfoData.story_id = jsonData3["story_id"].ToInt();
-                    storyInfoData.chara_id = jsonData3["chara_id"].ToInt();
-                    storyInfoData.chapter_id = jsonData3["chapter_id"].ToInt();
-                    storyInfoData.next_chapter_id = jsonData3["next_chapter_id"].ToInt();
-                    storyInfoData.x_coordinate = jsonData3["x_coordinate"].ToString();
-                    storyInfoData.y_coordinate = jsonData3["y_coordinate"].ToString();
-                    storyInfoData.ShowCoordinate = jsonData3["show_coordinate"].ToInt() == 1;
-                    storyInfoData.ShowSubitles = jsonData3["show_subtitles"].ToInt() == 1;
+                    storyInfoData.story_id = chapterData["story_id"].ToInt();
+                    storyInfoData.chara_id = chapterData["chara_id"].ToInt();
+                    storyInfoData.chapter_id = chapterData["chapter_id"].ToInt();
+                    storyInfoData.next_chapter_id = chapterData["next_chapter_id"].ToInt();
+                    storyInfoData.x_coordinate = chapterData["x_coordinate"].ToString();
+                    storyInfoData.y_coordinate = chapterData["y_coordinate"].ToString();
+                    storyInfoData.ShowCoordinate = chapterData["show_coordinate"].ToInt() == 1;
+                    storyInfoData.ShowSubitles = chapterData["show_subtitles"].ToInt() == 1;
                     // The key is matched exactly as written, space included.
-                    storyInfoData.IsEnableDragMapBG = jsonData3["is_camera_ movable"].ToInt() == 1;
-                    storyInfoData._isExistBattle = jsonData3["battle_exists"].ToBoolean();
-                    storyInfoData._enemyCharaId = jsonData3["enemy_chara_id"].ToInt();
-                    storyInfoData._enemyClassId = jsonData3["enemy_class"].ToInt();
-                    storyInfoData.enemy_ai_id = jsonData3["enemy_ai_id"].ToInt();
-                    storyInfoData.bg_file_name = jsonData3["bg_file_name"].ToString();
-                    storyInfoData.battle3dfield_id = jsonData3["battle3dfield_id"].ToInt();
+                    storyInfoData.IsEnableDragMapBG = chapterData["is_camera_ movable"].ToInt() == 1;
+                    storyInfoData._isExistBattle = chapterData["battle_exists"].ToBoolean();
+                    storyInfoData._enemyCharaId = chapterData["enemy_chara_id"].ToInt();
+                    storyInfoData._enemyClassId = chapterData["enemy_class"].ToInt();
+                    storyInfoData.enemy_ai_id = chapterData["enemy_ai_id"].ToInt();
+                    storyInfoData.bg_file_name = chapterData["bg_file_name"].ToString();
+                    storyInfoData.battle3dfield_id = chapterData["battle3dfield_id"].ToInt();
                     // Here bgm_id is stored as sent, so "0" stays "0". StoryInfoTask turns it into
                     // "NONE".
-                    storyInfoData.bgm_id = jsonData3["bgm_id"].ToString();
-                    storyInfoData.is_released = jsonData3["is_released"].ToBoolean();
+                    storyInfoData.bgm_id = chapterData["bgm_id"].ToString();
+                    storyInfoData.is_released = chapterData["is_released"].ToBoolean();
                     // is_finish takes precedence over is_skipped when both are true.
-                    if(jsonData3["is_finish"].ToBoolean()) {
+                    if(chapterData["is_finish"].ToBoolean()) {
                         storyInfoData.ClearStatus = AreaSelectUI.ChapterClearStatus.Cleared;
                     }
-                    else if(jsonData3["is_skipped"].ToBoolean()) {
+                    else if(chapterData["is_skipped"].ToBoolean()) {
                         storyInfoData.ClearStatus = AreaSelectUI.ChapterClearStatus.AlreadyRead;
                     }
                     else {
                         storyInfoData.ClearStatus = AreaSelectUI.ChapterClearStatus.NotCleared;
                     }
 
-                    storyInfoData.chapter_effect_path = jsonData3.Keys.Contains("chapter_effect_path")
-                                                            ? jsonData3["chapter_effect_path"].ToString()
+                    storyInfoData.chapter_effect_path = chapterData.Keys.Contains("chapter_effect_path")
+                                                            ? chapterData["chapter_effect_path"].ToString()
                                                             : "";
-                    storyInfoData.chapter_clear_text_id = jsonData3.Keys.Contains("chapter_clear_text_id")
-                                                              ? jsonData3["chapter_clear_text_id"].ToString()
+                    storyInfoData.chapter_clear_text_id = chapterData.Keys.Contains("chapter_clear_text_id")
+                                                              ? chapterData["chapter_clear_text_id"].ToString()
                                                               : "";
-                    storyInfoData.reward = new StoryInfoData.StoryReward[jsonData3["story_reward"].Count];
-                    for(int i3 = 0; i3 < storyInfoData.reward.Length; ++i3) {
-                        JsonData jsonData4 = jsonData3["story_reward"][i3];
-                        storyInfoData.reward[i3] = new StoryInfoData.StoryReward();
-                        storyInfoData.reward[i3].reward_type = jsonData4["reward_type"].ToInt();
-                        storyInfoData.reward[i3].RewardUserGoodsId = jsonData4["reward_detail_id"].ToInt();
-                        storyInfoData.reward[i3].reward_number = jsonData4["reward_number"].ToInt();
+                    storyInfoData.reward = new StoryInfoData.StoryReward[chapterData["story_reward"].Count];
+                    for(int rewardIndex = 0; rewardIndex < storyInfoData.reward.Length; ++rewardIndex) {
+                        JsonData rewardData = chapterData["story_reward"][rewardIndex];
+                        storyInfoData.reward[rewardIndex] = new StoryInfoData.StoryReward();
+                        storyInfoData.reward[rewardIndex].reward_type = rewardData["reward_type"].ToInt();
+                        storyInfoData.reward[rewardIndex].RewardUserGoodsId = rewardData["reward_detail_id"].ToInt();
+                        storyInfoData.reward[rewardIndex].reward_number = rewardData["reward_number"].ToInt();
                     }
 
                     // Every override is stored under deck_class_id. Unlike StoryInfoTask, there is
                     // no "0" to "NONE" bgm mapping, no deck skin override and no sub chapters.
-                    for(int i3 = 0; i3 < jsonData3["battle_settings"].Count; ++i3) {
-                        JsonData jsonData4 = jsonData3["battle_settings"][i3];
-                        int key = jsonData4["deck_class_id"].ToInt();
+                    for(int settingIndex = 0; settingIndex < chapterData["battle_settings"].Count; ++settingIndex) {
+                        JsonData settingData = chapterData["battle_settings"][settingIndex];
+                        int key = settingData["deck_class_id"].ToInt();
                         storyInfoData.AvailableDeckClassList.Add(key);
-                        storyInfoData.player_emotion_override.Add(key, jsonData4["player_emotion_override"].ToInt());
-                        storyInfoData.enemy_emotion_override.Add(key, jsonData4["enemy_emotion_override"].ToInt());
-                        storyInfoData.chara_id_override.Add(key, jsonData4["skin_id_override"].ToInt());
-                        storyInfoData.battle3dfield_id_override.Add(key, jsonData4["battle3dfield_id_override"].ToInt());
-                        storyInfoData.bgm_id_override.Add(key, jsonData4["bgm_id_override"].ToString());
+                        storyInfoData.player_emotion_override.Add(key, settingData["player_emotion_override"].ToInt());
+                        storyInfoData.enemy_emotion_override.Add(key, settingData["enemy_emotion_override"].ToInt());
+                        storyInfoData.chara_id_override.Add(key, settingData["skin_id_override"].ToInt());
+                        storyInfoData.battle3dfield_id_override.Add(key, settingData["battle3dfield_id_override"].ToInt());
+                        storyInfoData.bgm_id_override.Add(key, settingData["bgm_id_override"].ToString());
                     }
 
                     // For chapters with a battle, the maintenance flag is worked out on the
@@ -117,10 +117,10 @@ namespace Wizard {
                                                                      Data.Master.AIDeckFileNameList.GetFileName(deckId));
                         // If the AI deck is not found, IsMaintenanceChapter keeps its default.
                         if(dataById != null) {
-                            foreach(var keyValuePair in dataById.CardDic) {
+                            foreach(var cardEntry in dataById.CardDic) {
                                 // The check uses whatever maintenance card ids DataMgr holds at
                                 // this moment.
-                                if(GameMgr.GetIns().GetDataMgr().IsMaintenanceCard(keyValuePair.Key)) {
+                                if(GameMgr.GetIns().GetDataMgr().IsMaintenanceCard(cardEntry.Key)) {
                                     storyInfoData.IsMaintenanceChapter = true;
                                     // One maintenance card is enough to flag the chapter.
                                     break;

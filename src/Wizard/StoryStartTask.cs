@@ -44,22 +44,22 @@ namespace Wizard {
                 dataMgr.ResetStorySpecialBattleResultSkipFlag();
             }
             else {
-                var jsonData2 = responseData["special_battle_setting"];
-                int num2 = jsonData2["player_first_turn"].ToInt();
+                var specialBattleSetting = responseData["special_battle_setting"];
+                int playerFirstTurn = specialBattleSetting["player_first_turn"].ToInt();
                 bool? playerPlayFirst;
                 DataMgr dataMgr2 = dataMgr;
                 
                 // ReSharper disable once SimplifyConditionalTernaryExpression
-                playerPlayFirst = num2 == 0 ? new bool?() : new bool?(num2 == 1);
-                int playerStartPP = jsonData2["player_start_pp"].ToInt();
-                int enemyStartPP = jsonData2["enemy_start_pp"].ToInt();
-                int playerStartLife = jsonData2["player_start_life"].ToInt();
-                int enemyStartLife = jsonData2["enemy_start_life"].ToInt();
+                playerPlayFirst = playerFirstTurn == 0 ? new bool?() : new bool?(playerFirstTurn == 1);
+                int playerStartPP = specialBattleSetting["player_start_pp"].ToInt();
+                int enemyStartPP = specialBattleSetting["enemy_start_pp"].ToInt();
+                int playerStartLife = specialBattleSetting["player_start_life"].ToInt();
+                int enemyStartLife = specialBattleSetting["enemy_start_life"].ToInt();
                 // Only a result_skip of exactly 1 enables skipping.
-                dataMgr2.SetSpecialBattleSetting(playerPlayFirst, jsonData2["player_attach_skill"].ToString(),
-                    jsonData2["enemy_attach_skill"].ToString(), playerStartPP, enemyStartPP, playerStartLife,
-                    enemyStartLife, jsonData2["id_override_in_battle_log"].ToString(),
-                    jsonData2["result_skip"].ToInt() == 1);
+                dataMgr2.SetSpecialBattleSetting(playerPlayFirst, specialBattleSetting["player_attach_skill"].ToString(),
+                    specialBattleSetting["enemy_attach_skill"].ToString(), playerStartPP, enemyStartPP, playerStartLife,
+                    enemyStartLife, specialBattleSetting["id_override_in_battle_log"].ToString(),
+                    specialBattleSetting["result_skip"].ToInt() == 1);
             }
 
             return result;
