@@ -415,13 +415,13 @@ namespace Wizard
                                     DialogBase closeDialog = UIManager.GetInstance().CreateDialogClose(false);
                                     closeDialog.SetSize(DialogBase.Size.M);
                                     closeDialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-                                    NguiObjs obj = NGUITools.AddChild(closeDialog.gameObject, GameMgr.GetIns().GetPrefabMgr().Get("UI/layoutParts/Dialog/PasswordConfirm")).GetComponent<NguiObjs>();
-                                    obj.labels[0].text = text.Get("Account_0108");     // 引き継ぎコードを発行しました。
-                                    obj.labels[1].text = text.Get("Account_0109");
-                                    obj.labels[2].text = text.Get("Profile_0008") + ":  " + VideoHostingUtil.GetUserIDHidden(string.Format("{0:#,0}", PlayerStaticData.UserViewerID).Replace(",", " "));
-                                    obj.labels[3].text = text.Get("Account_0110");     // 以下のIDと発行した引き継ぎコードを忘れないように控えてください！
-                                    obj.labels[4].text = text.Get("Profile_0009");     // プロフィールIDをコピー
-                                    obj.buttons[0].onClick.Add(new EventDelegate(
+                                    NguiObjs passwordConfirm = NGUITools.AddChild(closeDialog.gameObject, GameMgr.GetIns().GetPrefabMgr().Get("UI/layoutParts/Dialog/PasswordConfirm")).GetComponent<NguiObjs>();
+                                    passwordConfirm.labels[0].text = text.Get("Account_0108");     // 引き継ぎコードを発行しました。
+                                    passwordConfirm.labels[1].text = text.Get("Account_0109");
+                                    passwordConfirm.labels[2].text = text.Get("Profile_0008") + ":  " + VideoHostingUtil.GetUserIDHidden(string.Format("{0:#,0}", PlayerStaticData.UserViewerID).Replace(",", " "));
+                                    passwordConfirm.labels[3].text = text.Get("Account_0110");     // 以下のIDと発行した引き継ぎコードを忘れないように控えてください！
+                                    passwordConfirm.labels[4].text = text.Get("Profile_0009");     // プロフィールIDをコピー
+                                    passwordConfirm.buttons[0].onClick.Add(new EventDelegate(
                                     () =>
                                     {
                                         NativePluginWrapper.SetStringToClipboard(PlayerStaticData.UserViewerID.ToString());
@@ -454,14 +454,14 @@ namespace Wizard
                 return false;
             }
             // 入力文字チェック.
-            int num = 0;
+            int digitCount = 0;
             int smallAlpha = 0;
             int capitalAlpha = 0;
             foreach (char letter in firstPass)
             {
                 if ('0' <= letter && letter <= '9')
                 {
-                    num += 1;
+                    digitCount += 1;
                 }
                 else if ('a' <= letter && letter <= 'z')
                 {
@@ -476,7 +476,7 @@ namespace Wizard
                     return false;
                 }
             }
-            if (num <= 0 || smallAlpha <= 0 || capitalAlpha <= 0)
+            if (digitCount <= 0 || smallAlpha <= 0 || capitalAlpha <= 0)
             {
                 return false;
             }

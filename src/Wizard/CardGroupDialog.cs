@@ -158,12 +158,12 @@ namespace Wizard
                 var row = (ROW_NUM_MAX - rowIndex) * COL_NUM_MAX;
                 var cardNum = groupInfo.CardInfoList.Count;
                 var rest = cardNum - cardIndex;
-                var num = Mathf.Min(row, rest);
-                pageGroupList.Add(new CardGroupDialogCardGroup(groupInfo.GroupName, groupInfo.CardInfoList.Skip(cardIndex).Take(num).ToList()));
-                cardIndex += num;
+                var takeCount = Mathf.Min(row, rest);
+                pageGroupList.Add(new CardGroupDialogCardGroup(groupInfo.GroupName, groupInfo.CardInfoList.Skip(cardIndex).Take(takeCount).ToList()));
+                cardIndex += takeCount;
                 // Rounds up to whole rows: 9 cards use 2 rows. An empty group still uses one row,
                 // because (0 - 1) / 8 truncates to 0.
-                rowIndex += (num - 1) / COL_NUM_MAX + 1;
+                rowIndex += (takeCount - 1) / COL_NUM_MAX + 1;
                 if (cardIndex == cardNum)
                 {
                     cardIndex = 0;

@@ -41,7 +41,7 @@ namespace Wizard
             if (!HasTag || !owner.IsOnField) return null;
 
             List<AIVirtualCard> candidates = null;
-            int num = -1;
+            int choiceCount = -1;
 
             for (int i = 0; i < TagList.Count; i++)
             {
@@ -50,14 +50,14 @@ namespace Wizard
                 {
                     AIEvoChoice expression = tag.ArgumentExpressions as AIEvoChoice;
                     candidates = expression.GetChoiceTargets(owner, field);
-                    num = expression.GetChoiceCount(owner, field, evolution);
+                    choiceCount = expression.GetChoiceCount(owner, field, evolution);
                     break;
                 }
             }
 
-            if (candidates == null || candidates.Count <= 0 || num <= 0) return null;
+            if (candidates == null || candidates.Count <= 0 || choiceCount <= 0) return null;
 
-            return new AIVirtualTargetSelectInfo(num, candidates, TargetSelectType.Choice, false);
+            return new AIVirtualTargetSelectInfo(choiceCount, candidates, TargetSelectType.Choice, false);
         }
 
         /// <summary>

@@ -123,21 +123,21 @@ namespace Wizard{
             BirthLabel1.text =systemText.Get("Shop_0029");
             this.BirthAgeLabel.text = systemText.Get("Shop_0035") + "\n" + systemText.Get("Shop_0036") + "\n" + systemText.Get("Shop_0037");
             this.BirthLimitLabel.text = systemText.Get("Shop_0038") + "\n" + systemText.Get("Shop_0038") + "\n" + systemText.Get("Shop_0040");
-            Dictionary<string, string> dictionary = paymentPC.ProductPurchaseLimitList;
-            Dictionary<string, string> dictionary2 = paymentPC.ProductPurchaseNumberList;
-            Dictionary<string, string> dictionary3 = paymentPC.ProductCsvIdList;
+            Dictionary<string, string> purchaseLimitList = paymentPC.ProductPurchaseLimitList;
+            Dictionary<string, string> purchaseNumberList = paymentPC.ProductPurchaseNumberList;
+            Dictionary<string, string> csvIdList = paymentPC.ProductCsvIdList;
             this._notDispItemList.Clear();
             // The filter is skipped entirely while no purchase counts are known, so every pack
             // shows on a fresh account.
-            if (dictionary2.Count != 0)
+            if (purchaseNumberList.Count != 0)
             {
-                foreach (KeyValuePair<string, string> pair in dictionary3)
+                foreach (KeyValuePair<string, string> pair in csvIdList)
                 {
                     // Hides a pack once its recorded purchase count has reached its limit. Both
                     // lookups are keyed by the CSV id stored as the map value. A pack with no
                     // purchase record stays visible. A missing limit entry or a non-numeric count
                     // throws here, which aborts Start.
-                    if (dictionary2.ContainsKey(pair.Value) && (int.Parse(dictionary[pair.Value]) <= int.Parse(dictionary2[pair.Value])))
+                    if (purchaseNumberList.ContainsKey(pair.Value) && (int.Parse(purchaseLimitList[pair.Value]) <= int.Parse(purchaseNumberList[pair.Value])))
                     {
                         this._notDispItemList.Add(pair.Value);
                     }

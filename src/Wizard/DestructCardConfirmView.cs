@@ -69,9 +69,9 @@ namespace Wizard
 			foreach (KeyValuePair<int, int> data in _dictDestructCardIdNum)
 			{
 				int cardId = data.Key;
-				int num = data.Value;
+				int copyCount = data.Value;
 				int redetherNum = CardMaster.GetInstance(_formatBehavior.CardMasterId).GetCardParameterFromId(cardId).GetRedEther;
-				total += redetherNum * num;
+				total += redetherNum * copyCount;
 			}
 			return total;
 		}

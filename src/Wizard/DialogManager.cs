@@ -13,23 +13,23 @@ namespace Wizard
             {
                 // Entries whose objects were destroyed compare equal to null under Unity; they are
                 // pruned in place here, stepping the index back so the next entry is not skipped.
-                var num = this.dialogObjList.Count;
-                for (var i = 0; i < num; i++)
+                var count = this.dialogObjList.Count;
+                for (var i = 0; i < count; i++)
                 {
                     if (this.dialogObjList[i] == null)
                     {
                         this.dialogObjList.RemoveAt(i);
                         i--;
-                        num--;
+                        count--;
                     }
                 }
 
-                if (num <= 0)
+                if (count <= 0)
                     return null;
 
                 // The last entry is treated as the topmost dialog, since new dialogs are always
                 // appended.
-                return this.dialogObjList[num - 1];
+                return this.dialogObjList[count - 1];
             }
         }
 
@@ -39,8 +39,8 @@ namespace Wizard
         /// </summary>
         public bool IsNowOpenActiveDialog()
         {
-            var num = this.dialogObjList.Count;
-            for (var i = 0; i < num; i++)
+            var count = this.dialogObjList.Count;
+            for (var i = 0; i < count; i++)
             {
                 if (this.dialogObjList[i] == null)
                     continue;

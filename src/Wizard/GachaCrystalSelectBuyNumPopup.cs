@@ -296,19 +296,19 @@ namespace Wizard
 
             // Maps slider 0..1 to a count and clamps it to 1.._ableBuyNum. For example, 0.5 with a
             // balance of 7 rounds to 4.
-            int num = Mathf.RoundToInt(value * _ableBuyNum);
+            int count = Mathf.RoundToInt(value * _ableBuyNum);
 
-            if (num < 1)
+            if (count < 1)
             {
                 _buyNum = 1;
             }
-            else if (num > _ableBuyNum)
+            else if (count > _ableBuyNum)
             {
                 _buyNum = _ableBuyNum;
             }
             else
             {
-                _buyNum = num;
+                _buyNum = count;
             }
 
             // The slider is not written back here, so it keeps the user's exact position.

@@ -144,12 +144,12 @@ namespace Wizard
 				return (state == TournamentCellData.CellState.Unresolved || state == TournamentCellData.CellState.Active || state == TournamentCellData.CellState.Win || state == TournamentCellData.CellState.Lose) && (!isEntry || targetCell.ViewerId == PlayerStaticData.UserViewerID);
 			}
 			currentCells = new List<TournamentCellData>(tournamentDataList.Count);
-			using (List<TournamentData>.Enumerator enumerator = tournamentDataList.GetEnumerator())
+			using (List<TournamentData>.Enumerator tournamentEnumerator = tournamentDataList.GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (tournamentEnumerator.MoveNext())
 				{
-					TournamentData tournementData = enumerator.Current;
-					bool flag = false;
+					TournamentData tournementData = tournamentEnumerator.Current;
+					bool found = false;
 					// Rounds are searched from last to first, so the most advanced match wins.
 					for (int i = tournementData.Rounds.Count - 1; i >= 0; i--)
 					{
@@ -158,16 +158,16 @@ namespace Wizard
 							if (IsCurrentCell(tournamentCellData))
 							{
 								currentCells.Add(tournamentCellData);
-								flag = true;
+								found = true;
 								break;
 							}
 						}
-						if (flag)
+						if (found)
 						{
 							break;
 						}
 					}
-					if (!flag)
+					if (!found)
 					{
 						currentCells.Add(null);
 					}

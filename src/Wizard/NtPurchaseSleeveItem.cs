@@ -59,12 +59,12 @@ namespace Wizard
                 TexSleeve.transform.parent.GetChild(i).gameObject.SetActive(false);
             }
             // 除去代币的数量
-            int num = 0;
+            int shownCount = 0;
             for (int i = 0; i < info.rewardInfoList.Count; i++)
             {
                 if (info.rewardInfoList[i].Type != (int)ShopCommonRewardType.ITEM)
                 {
-                    num++;
+                    shownCount++;
                 }
             }
             // 显示所有该显示的
@@ -94,7 +94,7 @@ namespace Wizard
                         value = -value;
                     }
                     // 如果是最后一个且显示的数量是偶数或者就1张，不旋转
-                    if ((i == info.rewardInfoList. Count - 1 && i % 2 == 0) || num <= 1)
+                    if ((i == info.rewardInfoList. Count - 1 && i % 2 == 0) || shownCount <= 1)
                     {
                         value = 0;
                     }

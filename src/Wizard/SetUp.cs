@@ -369,7 +369,7 @@ namespace Wizard
             task.SetParameter(Format.All);
             UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(task, (result) =>
             {
-                var flag = false;
+                var isDeckSet = false;
                 var deckData = task.DisplayDeckListParamData;
                 var customDeckList = deckData.GetDeckListByAttribute(DeckAttributeType.CustomDeck,Format.All);
                 // The first custom deck that has cards sets the player's character and current
@@ -380,11 +380,11 @@ namespace Wizard
                     {
                         dataMgr.SetPlayerCharaIdBySkinId(deck.GetSkinId(false));
                         dataMgr.SetCurrentDeckData(deck.GetCardIdList());
-                        flag = true;
+                        isDeckSet = true;
                         break;
                     }
                 }
-                if (flag == false)
+                if (isDeckSet == false)
                 {
                     var defaultDeckList = deckData.GetDeckListByAttribute(DeckAttributeType.DefaultDeck,Format.All);
                     // With no usable custom deck, the first default deck is used; First throws if
