@@ -83,19 +83,19 @@ namespace Wizard
 
         private void InitializePlate(int index, GameObject plate)
         {
-            GuildUserListPlate component = plate.GetComponent<GuildUserListPlate>();
+            GuildUserListPlate userListPlate = plate.GetComponent<GuildUserListPlate>();
             GuildJoinRequestListTask.RequestUserInfo userInfo = this._requestUserList[index];
             SystemText systemText = Data.SystemText;
-            component.SetUserInfo(userInfo.UserData, this._loadedResourceList);
+            userListPlate.SetUserInfo(userInfo.UserData, this._loadedResourceList);
             // The request time is substituted into the localized text template.
-            component.SetTimeLabel(systemText.Get("Guild_Join_Request_0006", new string[] { userInfo.RequestTimeText }));
-            component.SetLayout(GuildUserListPlate.PlateLayout.TWO_BUTTON);
+            userListPlate.SetTimeLabel(systemText.Get("Guild_Join_Request_0006", new string[] { userInfo.RequestTimeText }));
+            userListPlate.SetLayout(GuildUserListPlate.PlateLayout.TWO_BUTTON);
             // The left button rejects and the right button accepts; both open a confirmation
             // dialog first.
-            component.SetLeftButton(systemText.Get("Guild_Join_Agree_0001"), delegate {
+            userListPlate.SetLeftButton(systemText.Get("Guild_Join_Agree_0001"), delegate {
                 this.OnClickRejectBtn(userInfo);
             }, false);
-            component.SetRightButton(systemText.Get("Guild_Join_Agree_0006"), delegate {
+            userListPlate.SetRightButton(systemText.Get("Guild_Join_Agree_0006"), delegate {
                 this.OnClickAcceptBtn(userInfo);
             }, false);
         }
@@ -221,11 +221,11 @@ namespace Wizard
             dialogBase.SetButtonText(btnText, null, null, null);
             // The blue button runs the action; the cancel button just closes the dialog.
             dialogBase.onPushButton1 = onClickBtn;
-            GameObject obj = UnityEngine.Object.Instantiate(this._guildUserDataDialog);
-            dialogBase.SetObj(obj);
-            GuildUserDataDialog component = obj.GetComponent<GuildUserDataDialog>();
-            component.SetUserData(userInfo.UserData);
-            component.SetDiscriptionLabel(descriptionText);
+            GameObject userDataDialogObj = UnityEngine.Object.Instantiate(this._guildUserDataDialog);
+            dialogBase.SetObj(userDataDialogObj);
+            GuildUserDataDialog userDataDialog = userDataDialogObj.GetComponent<GuildUserDataDialog>();
+            userDataDialog.SetUserData(userInfo.UserData);
+            userDataDialog.SetDiscriptionLabel(descriptionText);
         }
 
         private void UnloadImages()

@@ -68,37 +68,37 @@ namespace Wizard
 
         private void InitializePlate(int index, GameObject plate)
         {
-            GuildListPlate component = plate.GetComponent<GuildListPlate>();
+            GuildListPlate guildListPlate = plate.GetComponent<GuildListPlate>();
             GuildDetailInfo guildInfo = this._searchGuildList[index];
-            component.SetLayout(GuildListPlate.PlateLayout.ONE_BUTTON);
-            component.SetGuildInfoText(guildInfo, this._guildManager.GuildInfo.Common);
+            guildListPlate.SetLayout(GuildListPlate.PlateLayout.ONE_BUTTON);
+            guildListPlate.SetGuildInfoText(guildInfo, this._guildManager.GuildInfo.Common);
             SystemText systemText = Data.SystemText;
             // A full guild gets its join or apply button disabled. The cap is read from the
             // player's own guild info, not from the listed guild.
-            bool flag = guildInfo.MemberNum >= this._guildManager.GuildInfo.Common.MaxMemberNum;
+            bool isFull = guildInfo.MemberNum >= this._guildManager.GuildInfo.Common.MaxMemberNum;
             switch (guildInfo.JoinCondition)
             {
                 case GuildDetailInfo.JoinConditionType.FREE:
-                    component.SetRightButton(systemText.Get("Guild_Find_List_0014"), delegate {
+                    guildListPlate.SetRightButton(systemText.Get("Guild_Find_List_0014"), delegate {
                         GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
                         NGUITools.AddChild(base.gameObject, this._joinGuildDialogPrefab).GetComponent<GuildJoinDialog>().Create(guildInfo, false, systemText.Get("Guild_Find_List_0017"), systemText.Get("Guild_Find_List_0018", new string[] { guildInfo.GuildName }), systemText.Get("Guild_Find_List_0019"), delegate {
                             this._guildManager.RefreshGuildInfo(null);
                         });
-                    }, flag);
+                    }, isFull);
                     break;
 
                 case GuildDetailInfo.JoinConditionType.APPROVAL:
-                    component.SetRightButton(systemText.Get("Guild_Find_List_0015"), delegate {
+                    guildListPlate.SetRightButton(systemText.Get("Guild_Find_List_0015"), delegate {
                         GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
                         NGUITools.AddChild(base.gameObject, this._joinGuildDialogPrefab).GetComponent<GuildJoinDialog>().Create(guildInfo, false, systemText.Get("Guild_Find_List_0020"), systemText.Get("Guild_Find_List_0021", new string[] { guildInfo.GuildName }), systemText.Get("Guild_Find_List_0022"), delegate {
                             this._guildManager.RefreshGuildInfo(null);
                         });
-                    }, flag);
+                    }, isFull);
                     break;
 
                 // Invite-only guilds get a button with no action, always disabled.
                 case GuildDetailInfo.JoinConditionType.ONLY_INVITE:
-                    component.SetRightButton(systemText.Get("Guild_Find_List_0016"), null, true);
+                    guildListPlate.SetRightButton(systemText.Get("Guild_Find_List_0016"), null, true);
                     break;
             }
         }
@@ -145,9 +145,9 @@ namespace Wizard
             DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
             dialog.SetTitleLabel(Data.SystemText.Get("Guild_Find_List_0001"));
             dialog.SetSize(DialogBase.Size.M);
-            GameObject obj = UnityEngine.Object.Instantiate(this._guildSearchDialog);
-            dialog.SetObj(obj);
-            GuildSearchDialog searchDialog = obj.GetComponent<GuildSearchDialog>();
+            GameObject searchDialogObj = UnityEngine.Object.Instantiate(this._guildSearchDialog);
+            dialog.SetObj(searchDialogObj);
+            GuildSearchDialog searchDialog = searchDialogObj.GetComponent<GuildSearchDialog>();
             searchDialog.Create(dialog, this._searchGuildName, this._searchJoinCondition, this._searchActivity, this._searchMemberNum);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
             dialog.SetButtonText(Data.SystemText.Get("Guild_Find_List_0009"), null, null, null);
@@ -180,7 +180,7 @@ namespace Wizard
             EventDelegate.Callback funcObj = delegate {
                 this.OnClickFilterBtn();
             };
-            EventDelegate.Callback callback2 = delegate {
+            EventDelegate.Callback createGuildCallback = delegate {
                 this.OnClickCreateGuild();
             };
             // Existing handlers are cleared first so the buttons never end up calling their action
@@ -188,7 +188,7 @@ namespace Wizard
             this._btnFilter.onClick.Clear();
             this._btnFilter.onClick.Add(new EventDelegate(funcObj));
             this._btnCreateGuild.onClick.Clear();
-            this._btnCreateGuild.onClick.Add(new EventDelegate(callback2));
+            this._btnCreateGuild.onClick.Add(new EventDelegate(createGuildCallback));
         }
 
         private void UnloadImages()
