@@ -291,23 +291,23 @@ public class MyPageOtherButtons : UIBase
 				else
 				{
 						// 使用中の場合は、プレハブのtransformに再設定する
-						for (int num = 0; num < _enableOtherButtons.Count; num++) {
-								if (_enableOtherButtons[num] != _btnProfile && _enableOtherButtons[num] != _btnRanking) {
-										_enableOtherButtons[num].transform.parent = _buttonPool.transform;
+						for (int i = 0; i < _enableOtherButtons.Count; i++) {
+								if (_enableOtherButtons[i] != _btnProfile && _enableOtherButtons[i] != _btnRanking) {
+										_enableOtherButtons[i].transform.parent = _buttonPool.transform;
 								}
 						}
 				}
 
 				// 表示させるボタンはnguiのtransformを再設定する
-				for (int num = 0; num < list.Count; num++) {
-						list[num].transform.parent = _girdButtons.transform;
+				for (int i = 0; i < list.Count; i++) {
+						list[i].transform.parent = _girdButtons.transform;
 				}
 
 				_enableOtherButtons.Clear ();
 				_enableOtherButtons.AddRange (list);
 
-				for (int num = 0; num < _enableOtherButtons.Count; ++num) {
-						_enableOtherButtons[num].gameObject.SetActive (true);
+				for (int i = 0; i < _enableOtherButtons.Count; ++i) {
+						_enableOtherButtons[i].gameObject.SetActive (true);
 				}
 
 				// The grid is repositioned once and then disabled, so later changes to children do

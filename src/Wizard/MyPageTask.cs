@@ -309,8 +309,8 @@ namespace Wizard
                 for (int i = 0; i < userItems.Count; ++i)
                 {
                     int itemId = userItems[i]["item_id"].ToInt();
-                    int num = userItems[i]["number"].ToInt();
-                    PlayerStaticData.InitializeItemNum(itemId, num);
+                    int itemNum = userItems[i]["number"].ToInt();
+                    PlayerStaticData.InitializeItemNum(itemId, itemNum);
                 }
 			}
 

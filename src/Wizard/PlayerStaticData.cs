@@ -104,8 +104,8 @@ namespace Wizard
 
 		public static int GetItemNum(int itemId)
 		{
-			int num;
-			return Detail._userItemDict.TryGetValue(itemId, out num) ? num : 0;
+			int itemNum;
+			return Detail._userItemDict.TryGetValue(itemId, out itemNum) ? itemNum : 0;
 		}
 
 		public static void UpdateItemNum(int itemId, int num)

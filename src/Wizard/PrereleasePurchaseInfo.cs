@@ -72,14 +72,14 @@ namespace Wizard
 				JsonData j1 = listJson[j];
 
 				var r = new PurchaseRewardInfo();
-				var list2 = j1["reward_list"];
+				var rewardList = j1["reward_list"];
 
-				for(int j1j = 0; j1j < list2.Count; j1j++)
+				for(int j1j = 0; j1j < rewardList.Count; j1j++)
 				{
 					var gift = new ShopCommonRewardInfo();
-					gift.Type = list2[j1j]["reward_type"].ToInt();
-					gift.UserGoodsId = list2[j1j]["reward_detail_id"].ToLong();
-					gift.Num = list2[j1j]["reward_number"].ToInt();
+					gift.Type = rewardList[j1j]["reward_type"].ToInt();
+					gift.UserGoodsId = rewardList[j1j]["reward_detail_id"].ToLong();
+					gift.Num = rewardList[j1j]["reward_number"].ToInt();
 					r.RewardInfoList.Add(gift);
 				}
 

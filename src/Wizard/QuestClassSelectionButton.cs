@@ -144,9 +144,9 @@ namespace Wizard
 
 				// Negative when the pool is already larger than max, in which case nothing is
 				// added.
-				int num = max - _startSpriteList.Count;
+				int starNum = max - _startSpriteList.Count;
 
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < starNum; i++)
 				{
 					UISprite obj = NGUITools.AddChild(_starTable.gameObject, _starOriginal.gameObject).GetComponent<UISprite>();
 					_startSpriteList.Add(obj);

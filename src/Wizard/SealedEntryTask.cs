@@ -55,9 +55,9 @@ namespace Wizard
 
 						var type = (UserGoods.Type)getData["reward_type"].ToInt();
 						long id = getData["reward_id"].ToLong();
-						int num = getData["reward_num"].ToInt();
+						int rewardNum = getData["reward_num"].ToInt();
 
-						PlayerStaticData.UpdateHaveUserGoodsNum(type, id, num);
+						PlayerStaticData.UpdateHaveUserGoodsNum(type, id, rewardNum);
 					}
 				}
 			}

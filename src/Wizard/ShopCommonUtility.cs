@@ -82,9 +82,9 @@ namespace Wizard
 		/// <summary>How many of an exchange product the player already owns.</summary>
 		public static int GetRewardAmount(int productId)
 		{
-			int num;
+			int amount;
 			Dictionary<long, int> owned = Data.Load.data._exchangeOwnReward;
-			return owned != null && owned.TryGetValue(productId, out num) ? num : 0;
+			return owned != null && owned.TryGetValue(productId, out amount) ? amount : 0;
 		}
 
 		/// <summary>

@@ -31,8 +31,8 @@ namespace Wizard
 
 		public int GetSpotCardNum(int cardId)
 		{
-			int num;
-			return _spotCards.TryGetValue(cardId, out num) ? num : 0;
+			int spotCardNum;
+			return _spotCards.TryGetValue(cardId, out spotCardNum) ? spotCardNum : 0;
 		}
 	}
 }
