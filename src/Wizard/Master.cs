@@ -1039,19 +1039,19 @@ namespace Wizard
 			{
 				var key = kvp.Key;
 				var endFormat = string.Empty;
-				Dictionary<string, string> dictionary = null;
+				Dictionary<string, string> targetDictionary = null;
 				// Keys ending in "_long" or "_short" become card-set names with the suffix
 				// stripped. For example, "10001_long" and "10001_short" both file under "10001".
 				// Every other key goes into the shared system text dictionary instead.
 				if (key.EndsWith(KEY_END_FORMAT_LONG))
 				{
 					endFormat = KEY_END_FORMAT_LONG;
-					dictionary = dictionaryLong;
+					targetDictionary = dictionaryLong;
 				}
 				else if (key.EndsWith(KEY_END_FORMAT_SHORT))
 				{
 					endFormat = KEY_END_FORMAT_SHORT;
-					dictionary = dictionaryShort;
+					targetDictionary = dictionaryShort;
 				}
 				else
 				{
@@ -1062,7 +1062,7 @@ namespace Wizard
 				}
 
 				// Removes exactly the suffix length: 5 characters for "_long" and 6 for "_short".
-				dictionary.Add(key.Remove(key.Length - endFormat.Length), kvp.Value);
+				targetDictionary.Add(key.Remove(key.Length - endFormat.Length), kvp.Value);
 			}
 			this.CardSetNameMgr = new CardSetNameMgr();
 			// Card sets are driven by the long names. Every long key needs a short key with the
@@ -1506,11 +1506,11 @@ namespace Wizard
 						foreach (var c in EmotionListsetData) {
 							var tmp = new Emotion (c);
 
-							ClassCharaPrm.EmotionType key2 = (ClassCharaPrm.EmotionType)tmp.emotion_id;
+							ClassCharaPrm.EmotionType emotionType = (ClassCharaPrm.EmotionType)tmp.emotion_id;
 							// Within one file the first row for each emotion id wins, and later
 							// rows with the same id are ignored.
-							if (!perSkinEmotion.ContainsKey (key2)) {
-								perSkinEmotion.Add (key2, tmp);
+							if (!perSkinEmotion.ContainsKey (emotionType)) {
+								perSkinEmotion.Add (emotionType, tmp);
 							}
 						}
 
@@ -1546,9 +1546,9 @@ namespace Wizard
 						foreach (var c in EmotionListsetData) {
 							var tmp = new Emotion (c);
 
-							ClassCharaPrm.EmotionType key2 = (ClassCharaPrm.EmotionType)tmp.emotion_id;
-							if (!perSkinEmotion.ContainsKey (key2)) {
-								perSkinEmotion.Add (key2, tmp);
+							ClassCharaPrm.EmotionType emotionType = (ClassCharaPrm.EmotionType)tmp.emotion_id;
+							if (!perSkinEmotion.ContainsKey (emotionType)) {
+								perSkinEmotion.Add (emotionType, tmp);
 							}
 						}
 

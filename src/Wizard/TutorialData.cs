@@ -40,10 +40,10 @@ namespace Wizard
 			popup_type = (POPUP_TYPE)int.Parse(columns[index++]);
 			// ","[0] is the comma character. An empty column yields a one-element list holding an
 			// empty string.
-			string[] path1 = columns[index++].Split(","[0]);
-			effect_path = path1.ToList();
-			string[] path2 = columns[index++].Split(","[0]);
-			effect_position = path2.ToList();
+			string[] effectPaths = columns[index++].Split(","[0]);
+			effect_path = effectPaths.ToList();
+			string[] effectPositions = columns[index++].Split(","[0]);
+			effect_position = effectPositions.ToList();
 			text1 = columns[index++];
 			text2 = columns[index++];
 			text3 = columns[index++];
