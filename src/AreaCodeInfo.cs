@@ -41,13 +41,13 @@ public class AreaCodeInfo
 		AreaCodeInfo.AreaCodeInfoDic.Clear();
 		ArrayList arrayList = Utility.ConvertCSV(CsvSet.ToString(), true);
 		AreaCodeInfo.infoList.Clear();
-		int num = 0;
-		foreach (object obj in arrayList)
+		int rowNumber = 0;
+		foreach (object row in arrayList)
 		{
-			num++;
-			AreaCodeInfo areaCodeInfo = new AreaCodeInfo((string[])((ArrayList)obj).ToArray(typeof(string)));
+			rowNumber++;
+			AreaCodeInfo areaCodeInfo = new AreaCodeInfo((string[])((ArrayList)row).ToArray(typeof(string)));
 			int areaCode = areaCodeInfo.AreaCode;
-			areaCodeInfo.orderNum = num;
+			areaCodeInfo.orderNum = rowNumber;
 			if (!AreaCodeInfo.AreaCodeInfoDic.ContainsKey(areaCode))
 			{
 				AreaCodeInfo.AreaCodeInfoDic.Add(areaCode, areaCodeInfo);
@@ -69,10 +69,10 @@ public class AreaCodeInfo
 	/// </summary>
 	public AreaCodeInfo(string[] columns)
 	{
-		int num = 0;
-		this.AreaCode = int.Parse(columns[num++]);
-		this.ChsName = columns[num++];
-		this.ChtName = columns[num++];
+		int index = 0;
+		this.AreaCode = int.Parse(columns[index++]);
+		this.ChsName = columns[index++];
+		this.ChtName = columns[index++];
 	}
 
 	/// <summary>

@@ -25,17 +25,17 @@ public class HandTRSCalculatorPlayerFan : HandTRSCalculatorBasePlayer
 		float retRateLtoR = 0f;
 		float retT = 0f;
 		float retT2 = 0f;
-		float num = CalHandAllWidth(handMax);
+		float handWidth = CalHandAllWidth(handMax);
 		// Tilt spread is 1.5 degrees per card. For example, 4 cards tilt from +3 on the left to -3
 		// on the right.
-		float num2 = (float)handMax * 1.5f;
+		float tiltSpread = (float)handMax * 1.5f;
 		switch (state)
 		{
 		case HandControl.HandState.Unfocus:
 			CalcParam(handMax, handIndex, ref retRateLtoR, ref retT, ref retT2);
 			// The row is shrunk by the hide scale and centred on the hand x. For example, 5 cards
 			// span 490, from -245 to +245.
-			retPos = new Vector3(_handPos.x + (num * HIDE_SCALE.x * retRateLtoR - num * HIDE_SCALE.x * 0.5f), 40f, 0f);
+			retPos = new Vector3(_handPos.x + (handWidth * HIDE_SCALE.x * retRateLtoR - handWidth * HIDE_SCALE.x * 0.5f), HIDE_POS_Y, HIDE_POS_Z);
 			retRot = CARD_ROT;
 			retScale = HIDE_SCALE;
 			break;
@@ -44,8 +44,8 @@ public class HandTRSCalculatorPlayerFan : HandTRSCalculatorBasePlayer
 			// The width grows 4% per card and is centred at x 130, not at the hand x. The local
 			// retT2 holds CalcParam's retT3, so the height is 40 at the ends and up to 80 in the
 			// middle.
-			retPos = new Vector3(num * (1f + (float)handMax * 0.04f) * retRateLtoR - num * (1f + (float)handMax * 0.04f) * 0.5f + 130f, retT2 * 40f + 40f, -30f);
-			retRot = new Vector3(_battleCamera.BattleCameraRot.x, -5f, retRateLtoR * (0f - num2) + num2 * 0.5f);
+			retPos = new Vector3(handWidth * (1f + (float)handMax * ZOOM_POS_X_COEFFICIENT) * retRateLtoR - handWidth * (1f + (float)handMax * ZOOM_POS_X_COEFFICIENT) * 0.5f + ZOOM_POS_X_ADD, retT2 * ZOOM_POS_Y_COEFFICIENT + ZOOM_POS_Y_ADD, ZOOM_POS_Z);
+			retRot = new Vector3(_battleCamera.BattleCameraRot.x, ZOOM_ROT_Y, retRateLtoR * (0f - tiltSpread) + tiltSpread * 0.5f);
 			retScale = ZOOM_SCALE;
 			break;
 		}

@@ -17,43 +17,43 @@ public class HandTRSCalculatorPlayerFlat : HandTRSCalculatorBasePlayer
 
 	public override void CalcTRS(HandControl.HandState state, int handMax, int handIndex, ref Vector3 retPos, ref Vector3 retRot, ref Vector3 retScale)
 	{
-		float num = 0f;
-		float num2 = CalHandAllWidth(handMax);
+		float indexRate = 0f;
+		float handWidth = CalHandAllWidth(handMax);
 		switch (state)
 		{
 		case HandControl.HandState.Unfocus:
 		{
-			num = CalcHandIndexRate(handMax, handIndex);
-			float num4;
+			indexRate = CalcHandIndexRate(handMax, handIndex);
+			float posY;
 			// Watch mode lowers the resting row from 40 to 23.
 			if (GameMgr.GetIns().IsWatchBattle)
 			{
-				num4 = 23f;
+				posY = HIDE_POS_Y_WATCH;
 			}
 			else
 			{
-				num4 = 40f;
+				posY = HIDE_POS_Y;
 			}
-			retPos = new Vector3(_handPos.x + (num2 * HIDE_SCALE.x * num - num2 * HIDE_SCALE.x * 0.5f), num4, 0f);
+			retPos = new Vector3(_handPos.x + (handWidth * HIDE_SCALE.x * indexRate - handWidth * HIDE_SCALE.x * 0.5f), posY, HIDE_POS_Z);
 			retRot = CARD_ROT;
 			retScale = HIDE_SCALE;
 			break;
 		}
 		case HandControl.HandState.Focus:
 		{
-			num = CalcHandIndexRate(handMax, handIndex);
-			float num3;
+			indexRate = CalcHandIndexRate(handMax, handIndex);
+			float posY;
 			if (GameMgr.GetIns().IsWatchBattle)
 			{
-				num3 = 64f;
+				posY = ZOOM_POS_Y_WATCH;
 			}
 			else
 			{
-				num3 = 115f;
+				posY = ZOOM_POS_Y;
 			}
 			// The width grows 5% per card and is centred at x 65. For example, 4 cards span 720,
 			// from -295 to 425.
-			retPos = new Vector3(num2 * (1f + (float)handMax * 0.05f) * num - num2 * (1f + (float)handMax * 0.05f) * 0.5f + 65f, num3, -30f);
+			retPos = new Vector3(handWidth * (1f + (float)handMax * ZOOM_POS_X_COEFFICIENT) * indexRate - handWidth * (1f + (float)handMax * ZOOM_POS_X_COEFFICIENT) * 0.5f + ZOOM_POS_X_ADD, posY, ZOOM_POS_Z);
 			retRot = CARD_ROT;
 			// Watch mode zooms to 1.1 instead of 1.2.
 			if (GameMgr.GetIns().IsWatchBattle)
