@@ -168,8 +168,8 @@ public class BattleStageChoiceWindow : MonoBehaviour {
 
 		// Page count: 20 stages give 1 + 20/9 = 3 pages of 9, 9 and 2; 18 stages give 3
 		// iterations, but the break after the second stops at 2 pages.
-		int num = 1 + numLeft / MAXNUM_STAGE_PER_TABLE;
-		for (int i = 0; i < num; i++) {
+		int pageCount = 1 + numLeft / MAXNUM_STAGE_PER_TABLE;
+		for (int i = 0; i < pageCount; i++) {
 			var createNum = numLeft;
 			if (createNum >= MAXNUM_STAGE_PER_TABLE) {
 				createNum = MAXNUM_STAGE_PER_TABLE;
@@ -305,13 +305,13 @@ public class BattleStageChoiceWindow : MonoBehaviour {
 	}
 
 	private BattleStageChoiceObject CreateStageFrame(int index, string textureId) {
-		var obj = Instantiate(_battleTageSelectOriginal);
-		obj.Init();
-		UIEventListener.Get (obj.gameObject).onPress += delegate(GameObject g, bool b) {
+		var stageFrame = Instantiate(_battleTageSelectOriginal);
+		stageFrame.Init();
+		UIEventListener.Get (stageFrame.gameObject).onPress += delegate(GameObject g, bool b) {
 			StartCoroutine(PushedAnimation(g));
 		};
 
-		obj._onButton += () => {
+		stageFrame._onButton += () => {
 			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON);
 			SettingOffStageIndexs[index] = !SettingOffStageIndexs[index];
 			UpdateStageOffView();
@@ -322,11 +322,11 @@ public class BattleStageChoiceWindow : MonoBehaviour {
 		string battleStageName = "BattleStage_" + int.Parse(textureId).ToString("00");
 		// Unlike LoadResource, this path uses the BattleStage asset type and loads synchronously.
 		var texture = rm.LoadObject<Texture>(rm.GetAssetTypePath(battleStageName, Cute.ResourcesManager.AssetLoadPathType.BattleStage));
-		obj.SettingTexture(texture);
+		stageFrame.SettingTexture(texture);
 
-		UIEventListener.Get (obj.gameObject).onDrag += OnDragPanel;
+		UIEventListener.Get (stageFrame.gameObject).onDrag += OnDragPanel;
 
-		return obj;
+		return stageFrame;
 	}
 
 	private void OnDragPanel(GameObject obj, Vector2 dir) {

@@ -87,9 +87,9 @@ public class BgModifyUI : UIBase
 			List<string> list = new List<string>();
 			for (int i = 0; i < task.options.Length; i++)
 			{
-				GameObject gameObject = NGUITools.AddChild(this.grid.gameObject, this.ntBgChangeItem);
-				gameObject.SetActive(true);
-				NtBgChangeItem component = gameObject.GetComponent<NtBgChangeItem>();
+				GameObject itemObject = NGUITools.AddChild(this.grid.gameObject, this.ntBgChangeItem);
+				itemObject.SetActive(true);
+				NtBgChangeItem component = itemObject.GetComponent<NtBgChangeItem>();
 				component.name = (i + 1).ToString();
 				component.title.text = SystemText.Get("Nt_bg_modify_003", new string[]
 				{
@@ -145,8 +145,8 @@ public class BgModifyUI : UIBase
 			// sections show as "N.title".
 			if (list[j] != 0)
 			{
-				int num = list[j];
-				name = num + "." + Wizard.Data.Master.GetStorySectionTitleText(string.Format(FORMAT_SERIES, list[j]));
+				int sectionId = list[j];
+				name = sectionId + "." + Wizard.Data.Master.GetStorySectionTitleText(string.Format(FORMAT_SERIES, list[j]));
 			}
 			else
 			{
@@ -281,12 +281,12 @@ public class BgModifyUI : UIBase
 	{
 		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 		// The slots are cleared only on the client, and nothing is saved until Done is pressed.
-		foreach (NtBgChangeItem current in this.items)
+		foreach (NtBgChangeItem item in this.items)
 		{
-			current.addButton.SetActive(true);
-			current.root.SetActive(false);
-			current.bgId = 0;
-			current.bgmId = 0;
+			item.addButton.SetActive(true);
+			item.root.SetActive(false);
+			item.bgId = 0;
+			item.bgmId = 0;
 		}
 	}
 
@@ -295,15 +295,15 @@ public class BgModifyUI : UIBase
 		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 		// Every slot, empty ones included, is sent in order, so the server gets the full slot
 		// list.
-		CustomizeMainInfoTask.CustomizeMainOption[] array = new CustomizeMainInfoTask.CustomizeMainOption[this.items.Count];
+		CustomizeMainInfoTask.CustomizeMainOption[] options = new CustomizeMainInfoTask.CustomizeMainOption[this.items.Count];
 		for (int i = 0; i < this.items.Count; i++)
 		{
-			array[i] = new CustomizeMainInfoTask.CustomizeMainOption();
-			array[i].bg_id = this.items[i].bgId;
-			array[i].bgm_id = this.items[i].bgmId;
+			options[i] = new CustomizeMainInfoTask.CustomizeMainOption();
+			options[i].bg_id = this.items[i].bgId;
+			options[i].bgm_id = this.items[i].bgmId;
 		}
 		CustomizeMainUpdateTask customizeMainUpdateTask = new CustomizeMainUpdateTask();
-		customizeMainUpdateTask.SetParameter(array, this.isRandom);
+		customizeMainUpdateTask.SetParameter(options, this.isRandom);
         base.StartCoroutine(NetworkManager.Connect(customizeMainUpdateTask, delegate(Cute.NetworkTask.ResultCode r)
 		{
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, null, null);
@@ -332,11 +332,11 @@ public class BgModifyUI : UIBase
 			dialogBase.SetText(SystemText.Get("Nt_bg_modify_024"), false);
             dialogBase.onPushButton1 = delegate
             {
-                int num = this.items.IndexOf(item);
-                while (num < this.items.Count - 1) {
-                    this.items[num].bgId = this.items[num + 1].bgId;
-                    this.items[num].bgmId = this.items[num + 1].bgmId;
-					num++;
+                int index = this.items.IndexOf(item);
+                while (index < this.items.Count - 1) {
+                    this.items[index].bgId = this.items[index + 1].bgId;
+                    this.items[index].bgmId = this.items[index + 1].bgmId;
+					index++;
 				}
 				this.items[this.items.Count - 1].bgId = 0;
 				this.items[this.items.Count - 1].bgmId = 0;
@@ -353,15 +353,15 @@ public class BgModifyUI : UIBase
                 this.items[0].bgId = 0;
                 this.items[0].bgmId = 0;
                 this.UpdateUI();
-                CustomizeMainInfoTask.CustomizeMainOption[] array = new CustomizeMainInfoTask.CustomizeMainOption[this.items.Count];
+                CustomizeMainInfoTask.CustomizeMainOption[] options = new CustomizeMainInfoTask.CustomizeMainOption[this.items.Count];
                 for (int i = 0; i < this.items.Count; i++)
                 {
-                    array[i] = new CustomizeMainInfoTask.CustomizeMainOption();
-                    array[i].bg_id = this.items[i].bgId;
-                    array[i].bgm_id = this.items[i].bgmId;
+                    options[i] = new CustomizeMainInfoTask.CustomizeMainOption();
+                    options[i].bg_id = this.items[i].bgId;
+                    options[i].bgm_id = this.items[i].bgmId;
                 }
                 CustomizeMainUpdateTask customizeMainUpdateTask = new CustomizeMainUpdateTask();
-                customizeMainUpdateTask.SetParameter(array, this.isRandom);
+                customizeMainUpdateTask.SetParameter(options, this.isRandom);
                 base.StartCoroutine(NetworkManager.Connect(customizeMainUpdateTask, delegate(Cute.NetworkTask.ResultCode r)
                 {
                     UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, null, null);

@@ -39,14 +39,14 @@ public class CardDetailFilterDialog : MonoBehaviour
 		dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
 		dialog.SetPanelDepth(DIALOG_PANEL_DEPTH);
         
-		GameObject obj = UnityEngine.Object.Instantiate(prefab);
-		dialog.SetObj(obj);
+		GameObject dialogObject = UnityEngine.Object.Instantiate(prefab);
+		dialog.SetObj(dialogObject);
         
-		CardDetailFilterDialog component = obj.GetComponent<CardDetailFilterDialog>();
-		component.Dialog = dialog;
-		component._saveList = saveList;
-		component._existKeyWordDictionary = existKeyWordDictionary;
-		return component;
+		CardDetailFilterDialog filterDialog = dialogObject.GetComponent<CardDetailFilterDialog>();
+		filterDialog.Dialog = dialog;
+		filterDialog._saveList = saveList;
+		filterDialog._existKeyWordDictionary = existKeyWordDictionary;
+		return filterDialog;
 	}
     
 	private bool IsCheckedInSaveList(string keyword)
@@ -83,11 +83,11 @@ public class CardDetailFilterDialog : MonoBehaviour
 		List<string> displayKeyList = new List<string>();
 		foreach (string keyWord in keyList)
 		{
-			string text = Wizard.Data.Master.BattleKeyWordTitleDic[keyWord];
+			string title = Wizard.Data.Master.BattleKeyWordTitleDic[keyWord];
 			// A null dictionary shows every keyword. Otherwise only keywords whose title is a key
 			// in it are shown.
 			if (this._existKeyWordDictionary == null ||
-				this._existKeyWordDictionary.ContainsKey(text))
+				this._existKeyWordDictionary.ContainsKey(title))
 			{
 				displayKeyList.Add(keyWord);
 			}
@@ -110,13 +110,13 @@ public class CardDetailFilterDialog : MonoBehaviour
         
 		foreach (string keyWord in displayKeyList)
 		{
-			string text2 = Wizard.Data.Master.BattleKeyWordTitleDic[keyWord];
+			string title = Wizard.Data.Master.BattleKeyWordTitleDic[keyWord];
 			CardDetailFilterKeyWord cardDetailFilterKeyWord =
 				UnityEngine.Object.Instantiate(_keywordOriginal.gameObject)
 					.GetComponent<CardDetailFilterKeyWord>();
             
 			cardDetailFilterKeyWord.gameObject.SetActive(true);
-			cardDetailFilterKeyWord.Initialize(text2);
+			cardDetailFilterKeyWord.Initialize(title);
 			cardDetailFilterKeyWord.OnValueChange = delegate
 			{
 				if (this._initializeFinish)
@@ -128,7 +128,7 @@ public class CardDetailFilterDialog : MonoBehaviour
 			category.AddChild(cardDetailFilterKeyWord);
 			// Checked after the OnValueChange hookup, but the change flag stays off because
 			// _initializeFinish is still false.
-			if (IsCheckedInSaveList(text2))
+			if (IsCheckedInSaveList(title))
 			{
 				cardDetailFilterKeyWord.SetChecked();
 			}
