@@ -303,7 +303,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 	private void Start()
 	{
 		_evolutionConfirmation = new Wizard.Battle.UI.EvolutionConfirmation(base.transform);
-		_evolutionButtonUiLabel = ((Component)EvolutionButton.transform.Find("Label")).GetComponent<UILabel>();
+		_evolutionButtonUiLabel = EvolutionButton.transform.Find("Label").GetComponent<UILabel>();
 		_evolutionButtonUiLabel.text = Wizard.Data.SystemText.Get("Battle_0117");
 		EvolutionButton.onClick.Clear();
 		EvolutionButton.onClick.Add(new EventDelegate(delegate
@@ -345,15 +345,15 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		});
 		FusionButton.onClick.Clear();
 		FusionButton.onClick.Add(onClick);
-		_fusionButtonUiLabel = ((Component)FusionButton.transform.Find("Label")).GetComponent<UILabel>();
+		_fusionButtonUiLabel = FusionButton.transform.Find("Label").GetComponent<UILabel>();
 		_fusionButtonUiLabel.text = Wizard.Data.SystemText.Get("Battle_0506");
 		NonFollowerFusionButton.defaultColor = new UnityEngine.Color(1f, 1f, 1f);
 		NonFollowerFusionButton.onClick.Clear();
 		NonFollowerFusionButton.onClick.Add(onClick);
-		_nonFollowerFusionButtonUiLabel = ((Component)NonFollowerFusionButton.transform.Find("Label")).GetComponent<UILabel>();
+		_nonFollowerFusionButtonUiLabel = NonFollowerFusionButton.transform.Find("Label").GetComponent<UILabel>();
 		_nonFollowerFusionButtonUiLabel.text = Wizard.Data.SystemText.Get("Battle_0506");
 		_predictionWaitTime = null;
-		UIEventListener.Get(((Component)EvolutionButton).gameObject).onPress = delegate(GameObject obj, bool isPress)
+		UIEventListener.Get(EvolutionButton.gameObject).onPress = delegate(GameObject obj, bool isPress)
 		{
 			if (isPress)
 			{
@@ -365,42 +365,42 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 				_battleMgr.Prediction.Clear();
 			}
 		};
-		UIEventListener.Get(((Component)EvolutionButton).gameObject).onDragOut = delegate
+		UIEventListener.Get(EvolutionButton.gameObject).onDragOut = delegate
 		{
 			_predictionWaitTime = null;
 			_battleMgr.Prediction.Clear();
 		};
-		_normalLightFrame = ((Component)FollowerPanel.transform.Find("LightFrame")).gameObject;
-		_evoLightFrame = ((Component)EvoPanel.transform.Find("LightFrame")).gameObject;
-		DefaultPanelPos = ((Component)MainPanel).transform.localPosition;
-		((Component)MainPanel).transform.localPosition = DefaultPanelPos + Vector3.left * HIDE_DISTANCE;
+		_normalLightFrame = FollowerPanel.transform.Find("LightFrame").gameObject;
+		_evoLightFrame = EvoPanel.transform.Find("LightFrame").gameObject;
+		DefaultPanelPos = MainPanel.transform.localPosition;
+		MainPanel.transform.localPosition = DefaultPanelPos + Vector3.left * HIDE_DISTANCE;
 		MainPanel.alpha = 0f;
 		IsShow = false;
 		DefaultNorPanelPos = FollowerPanel.transform.localPosition;
 		DefaultEvoPanelPos = EvoPanel.transform.localPosition;
 		Wizard.SystemText text = Wizard.Data.SystemText;
-		((Component)EvoTargetPanel.transform.Find("Label")).GetComponent<UILabel>().text = text.Get("Battle_0117");
+		EvoTargetPanel.transform.Find("Label").GetComponent<UILabel>().text = text.Get("Battle_0117");
 		List<GameObject> atlasTargets = new List<GameObject>();
 		atlasTargets.Add(base.gameObject);
 		atlasTargets.Add(FollowerPanel);
 		atlasTargets.Add(EvoPanel);
-		atlasTargets.Add(((Component)_buffPanelSprite).gameObject);
+		atlasTargets.Add(_buffPanelSprite.gameObject);
 		atlasTargets.Add(EvoTargetPanel);
 		UIManager.GetInstance().AttachAtlas(atlasTargets, true);
 		SetSize(Wizard.OptionSettingWindow.GetBattleDetailPanelSizePercent());
 		_followerPanel.Initialize();
 		_followerEvoPanel.Initialize();
 		_nonFollowerPanel.Initialize();
-		GameObject scrollBar = ((Component)_nonFollowerPanel._root.transform.Find("ScrollBar")).gameObject;
+		GameObject scrollBar = _nonFollowerPanel._root.transform.Find("ScrollBar").gameObject;
 		scrollBar.transform.localPosition = NONFOLOWER_SCROLLBAR_POSTION;
 		scrollBar.transform.localScale = NONFOLOWER_SCROLLBAR_SCALE;
 		if (UIManager.IsIphoneX)
 		{
-			UIAnchor anchor = ((Component)base.transform.Find("AnchorL")).GetComponent<UIAnchor>();
+			UIAnchor anchor = base.transform.Find("AnchorL").GetComponent<UIAnchor>();
 			if (anchor != null)
 			{
 				anchor.pixelOffset = new Vector2(44f, 0f);
-				((Behaviour)anchor).enabled = true;
+				anchor.enabled = true;
 			}
 		}
 	}
@@ -492,9 +492,9 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 	{
 		GameMgr gameMgr = GameMgr.GetIns();
 		BattleManagerBase battleMgr = BattleManagerBase.GetIns();
-		GameObject gameObject = gameMgr.GetGameObjMgr().AddUIContainerChildPrefab(PREFAB_PATH);
-		gameObject.transform.parent = battleMgr.BtlUIContainer.transform;
-		_nextPanel = gameObject.GetComponent<DetailPanelControl>();
+		GameObject panelObject = gameMgr.GetGameObjMgr().AddUIContainerChildPrefab(PREFAB_PATH);
+		panelObject.transform.parent = battleMgr.BtlUIContainer.transform;
+		_nextPanel = panelObject.GetComponent<DetailPanelControl>();
 		_nextPanel.SetParent(this);
 	}
 
@@ -509,14 +509,14 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		{
 			if (_card.IsUnit)
 			{
-				SetFollowerDetailLabel(_card.SkillDescription(false, isSkipOption, _isRobBuff, _divergenceId), _card.EvoSkillDescription(false, isSkipOption, _isRobBuff), ((Component)Underline).gameObject.activeSelf, false);
+				SetFollowerDetailLabel(_card.SkillDescription(false, isSkipOption, _isRobBuff, _divergenceId), _card.EvoSkillDescription(false, isSkipOption, _isRobBuff), Underline.gameObject.activeSelf, false);
 			}
 			else
 			{
 				SetDescLabelText(_nonFollowerPanel, _card.SkillDescription(false, isSkipOption, false, _divergenceId), false);
 				_nonFollowerPanel._bg.bottomAnchor.relative = 0f;
 				_nonFollowerPanel._bg.bottomAnchor.absolute = -8;
-				_buffTopAnchor.topAnchor.target = ((Component)_nonFollowerPanel._bg).transform;
+				_buffTopAnchor.topAnchor.target = _nonFollowerPanel._bg.transform;
 			}
 			Window.SetActive(false);
 			Window.SetActive(true);
@@ -619,16 +619,16 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 			EvoPanel.SetActive(false);
 			if (card.IsClass)
 			{
-				((Component)_nonFollowerPanel._costSprite).gameObject.SetActive(false);
-				((Component)_nonFollowerPanel._costLabel).gameObject.SetActive(false);
-				((Component)_nonFollowerPanel._detailLabel).gameObject.SetActive(false);
+				_nonFollowerPanel._costSprite.gameObject.SetActive(false);
+				_nonFollowerPanel._costLabel.gameObject.SetActive(false);
+				_nonFollowerPanel._detailLabel.gameObject.SetActive(false);
 			}
 			else
 			{
-				((Component)_nonFollowerPanel._costSprite).gameObject.SetActive(true);
-				((Component)_nonFollowerPanel._costLabel).gameObject.SetActive(true);
+				_nonFollowerPanel._costSprite.gameObject.SetActive(true);
+				_nonFollowerPanel._costLabel.gameObject.SetActive(true);
 				_nonFollowerPanel._costLabel.text = baseParameter.Cost.ToString();
-				((Component)_nonFollowerPanel._detailLabel).gameObject.SetActive(true);
+				_nonFollowerPanel._detailLabel.gameObject.SetActive(true);
 			}
 			_normalLightFrame.SetActive(true);
 			_nonFollowerPanel._root.SetActive(true);
@@ -678,17 +678,17 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		EvolutionConfigSetup(card, _text, showRequest);
 		if (card.IsUnit)
 		{
-			SetFollowerDetailLabel(card.SkillDescription(false, isSkipOption, isRobBuff), card.EvoSkillDescription(false, isSkipOption, isRobBuff), ((Component)Underline).gameObject.activeSelf, true);
+			SetFollowerDetailLabel(card.SkillDescription(false, isSkipOption, isRobBuff), card.EvoSkillDescription(false, isSkipOption, isRobBuff), Underline.gameObject.activeSelf, true);
 		}
 		if (card.IsUnit)
 		{
-			_buffTopAnchor.topAnchor.target = ((Component)_followerEvoPanel._bg).transform;
+			_buffTopAnchor.topAnchor.target = _followerEvoPanel._bg.transform;
 		}
 		else if (card.IsClass)
 		{
 			_nonFollowerPanel._bg.bottomAnchor.relative = 1f;
 			_nonFollowerPanel._bg.bottomAnchor.absolute = CLASS_BUFF_HEADER_OFFSET;
-			_buffTopAnchor.topAnchor.target = ((Component)_nonFollowerPanel._bg).transform;
+			_buffTopAnchor.topAnchor.target = _nonFollowerPanel._bg.transform;
 			_buffTopAnchor.topAnchor.relative = 0f;
 			_buffTopAnchor.topAnchor.absolute = -8;
 		}
@@ -696,14 +696,14 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		{
 			_nonFollowerPanel._bg.bottomAnchor.relative = 0f;
 			_nonFollowerPanel._bg.bottomAnchor.absolute = -8;
-			if (((Component)NonFollowerFusionUnderline).gameObject.activeSelf)
+			if (NonFollowerFusionUnderline.gameObject.activeSelf)
 			{
 				// The non-follower background is pulled up 75 more to leave room for the fusion
 				// underline and button.
 				_nonFollowerPanel._bg.bottomAnchor.absolute -= NON_FOLLOWER_FUSION_MAGINE;
 				SetDescLabelText(_nonFollowerPanel, card.SkillDescription(false, isSkipOption, false, _divergenceId), true, true);
 			}
-			_buffTopAnchor.topAnchor.target = ((Component)_nonFollowerPanel._bg).transform;
+			_buffTopAnchor.topAnchor.target = _nonFollowerPanel._bg.transform;
 		}
 		// Anchors are reset after the target changes, so the buff panel follows the right
 		// background at once.
@@ -714,15 +714,15 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 			MonoUtils.SetActive(NormalNecromanceSprite, true);
 			if (_followerPanel._root.activeInHierarchy)
 			{
-				((Component)NormalNecromanceSprite).transform.parent = _followerPanel._root.transform;
+				NormalNecromanceSprite.transform.parent = _followerPanel._root.transform;
 			}
 			else
 			{
-				((Component)NormalNecromanceSprite).transform.parent = _nonFollowerPanel._root.transform;
+				NormalNecromanceSprite.transform.parent = _nonFollowerPanel._root.transform;
 			}
-			((Component)NormalNecromanceSprite).transform.localPosition = new Vector3(((Component)NormalNecromanceSprite).transform.localPosition.x, 0f, ((Component)NormalNecromanceSprite).transform.localPosition.z);
-			TweenAlpha component = ((Component)NormalNecromanceSprite).GetComponent<TweenAlpha>();
-			((Behaviour)component).enabled = true;
+			NormalNecromanceSprite.transform.localPosition = new Vector3(NormalNecromanceSprite.transform.localPosition.x, 0f, NormalNecromanceSprite.transform.localPosition.z);
+			TweenAlpha component = NormalNecromanceSprite.GetComponent<TweenAlpha>();
+			component.enabled = true;
 			component.PlayForward();
 		}
 		else
@@ -731,8 +731,8 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		}
 		if (!card.IsUnit)
 		{
-			((Component)_nonFollowerPanel._scrollView).transform.localPosition = new Vector3(((Component)_nonFollowerPanel._scrollView).transform.localPosition.x, NONFOLOWER_SCROLLVIEW_POS_Y, ((Component)_nonFollowerPanel._scrollView).transform.localPosition.z);
-			((Component)_nonFollowerPanel._detailLabel).transform.localPosition = new Vector3(((Component)_nonFollowerPanel._detailLabel).transform.localPosition.x, NONFOLOWER_DETAILLABEL_POS_Y, ((Component)_nonFollowerPanel._detailLabel).transform.localPosition.z);
+			_nonFollowerPanel._scrollView.transform.localPosition = new Vector3(_nonFollowerPanel._scrollView.transform.localPosition.x, NONFOLOWER_SCROLLVIEW_POS_Y, _nonFollowerPanel._scrollView.transform.localPosition.z);
+			_nonFollowerPanel._detailLabel.transform.localPosition = new Vector3(_nonFollowerPanel._detailLabel.transform.localPosition.x, NONFOLOWER_DETAILLABEL_POS_Y, _nonFollowerPanel._detailLabel.transform.localPosition.z);
 		}
 		if (card.IsClass)
 		{
@@ -761,14 +761,14 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		if (!IsShow)
 		{
 			IsShow = true;
-			iTween.Stop(((Component)MainPanel).gameObject);
+			iTween.Stop(MainPanel.gameObject);
 			// Waits one frame after stopping tweens. IsShow is checked again because Hide may have
 			// run during that frame.
 			yield return null;
 			if (IsShow)
 			{
 				MainPanel.alpha = 0f;
-				TweenAlpha.Begin(((Component)MainPanel).gameObject, 0.1f, 1f);
+				TweenAlpha.Begin(MainPanel.gameObject, 0.1f, 1f);
 				// Buffs are left out when the card has none, and for evolution select, non-class
 				// battle log, destroy log, deck list and buff-detail views.
 				if (card.BuffInfoList.Count <= 0 || showRequest == ShowRequest.EVOLUTION_SELECT || (showRequest == ShowRequest.BATTLELOG && !card.IsClass) || IsDestroyOrDeckCardList(showRequest) || showRequest == ShowRequest.BUFF_DETAIL)
@@ -799,10 +799,10 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		_mainPanelScrollView.RestrictWithinBounds(true);
 		_mainPanelScrollView.ResetPosition();
 		Vector3 showPos = GetShowPos(showRequest);
-		((Component)MainPanel).transform.localPosition = showPos;
+		MainPanel.transform.localPosition = showPos;
 		if (isShowAnimation)
 		{
-			iTween.MoveFrom(((Component)MainPanel).gameObject, iTween.Hash("x", showPos.x, "y", showPos.y - 5f, "z", showPos.z, "islocal", true, "time", 0.1f, "easetype", iTween.EaseType.easeOutCubic));
+			iTween.MoveFrom(MainPanel.gameObject, iTween.Hash("x", showPos.x, "y", showPos.y - 5f, "z", showPos.z, "islocal", true, "time", 0.1f, "easetype", iTween.EaseType.easeOutCubic));
 		}
 		UpdateParentAnchor();
 	}
@@ -826,7 +826,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 			break;
 		case ShowRequest.BUFF_DETAIL:
 		{
-			UIAnchor anchor = ((Component)base.transform.Find("AnchorL")).GetComponent<UIAnchor>();
+			UIAnchor anchor = base.transform.Find("AnchorL").GetComponent<UIAnchor>();
 			if (anchor != null)
 			{
 				offset = ((anchor.side != UIAnchor.Side.TopRight) ? BUFF_LOG_DETAIL_RIGHT : BUFF_LOG_DETAIL_LEFT);
@@ -840,7 +840,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 	private void SetupPanelTouchEvent(ShowRequest showRequest)
 	{
 		SetDetailKeywordEvent(null, _card);
-		UIEventListener.Get(((Component)_buffPanelCollider).gameObject).onClick = null;
+		UIEventListener.Get(_buffPanelCollider.gameObject).onClick = null;
 		if (ShowRequest.EVOLUTION_SELECT != showRequest && _hasKeyword)
 		{
 			SetDetailKeywordEvent(battleButtonControl.OnPressKeyBtn, _card);
@@ -872,61 +872,61 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		UISprite sprite = targetCard.IsUnit ? Underline : NonFollowerFusionUnderline;
 		if (GameMgr.GetIns().IsWatchBattle)
 		{
-			((Component)sprite).gameObject.SetActive(false);
-			((Component)fusionButton).gameObject.SetActive(false);
-			((Component)fusionButtonLabel).gameObject.SetActive(false);
-			((Component)EvolutionButton).gameObject.SetActive(false);
-			((Component)EvolutionComment).gameObject.SetActive(false);
+			sprite.gameObject.SetActive(false);
+			fusionButton.gameObject.SetActive(false);
+			fusionButtonLabel.gameObject.SetActive(false);
+			EvolutionButton.gameObject.SetActive(false);
+			EvolutionComment.gameObject.SetActive(false);
 		}
 		else if (showRequest == ShowRequest.NORMAL && targetCard.IsInHand && targetCard.SelfBattlePlayer.IsSelfTurn && targetCard.HasFusionSkill)
 		{
-			((Component)sprite).gameObject.SetActive(true);
+			sprite.gameObject.SetActive(true);
 			fusionButton.isEnabled = targetCard.IsFusionable;
 			fusionButton.UpdateColor(true);
-			((Component)fusionButton).gameObject.SetActive(true);
-			((Component)EvolutionButton).gameObject.SetActive(false);
-			((Component)EvolutionComment).gameObject.SetActive(false);
+			fusionButton.gameObject.SetActive(true);
+			EvolutionButton.gameObject.SetActive(false);
+			EvolutionComment.gameObject.SetActive(false);
 		}
 		else if (showRequest == ShowRequest.EVOLUTION_SELECT || showRequest == ShowRequest.BATTLELOG || IsDestroyOrDeckCardList(showRequest) || showRequest == ShowRequest.BUFF_DETAIL || targetCard.IsEvolution || !targetCard.IsUnit || !targetCard.IsInplay || !targetCard.SelfBattlePlayer.IsSelfTurn || !targetCard.IsPlayer)
 		{
-			((Component)sprite).gameObject.SetActive(false);
-			((Component)EvolutionButton).gameObject.SetActive(false);
-			((Component)EvolutionComment).gameObject.SetActive(false);
-			((Component)fusionButton).gameObject.SetActive(false);
+			sprite.gameObject.SetActive(false);
+			EvolutionButton.gameObject.SetActive(false);
+			EvolutionComment.gameObject.SetActive(false);
+			fusionButton.gameObject.SetActive(false);
 		}
 		else
 		{
 			EvolutionButton.UpdateColor(true);
-			((Component)fusionButton).gameObject.SetActive(false);
+			fusionButton.gameObject.SetActive(false);
 			// While the player cannot evolve this turn, the button is shown but disabled. While a
 			// wait count remains, a countdown comment replaces the button.
 			if (!targetCard.SelfBattlePlayer.NowTurnEvol)
 			{
-				((Component)sprite).gameObject.SetActive(true);
+				sprite.gameObject.SetActive(true);
 				EvolutionButton.isEnabled = false;
-				((Component)EvolutionButton).gameObject.SetActive(true);
-				((Component)EvolutionComment).gameObject.SetActive(false);
+				EvolutionButton.gameObject.SetActive(true);
+				EvolutionComment.gameObject.SetActive(false);
 			}
 			else if (targetCard.SelfBattlePlayer.EvolveWaitTurnCount > 0)
 			{
-				((Component)sprite).gameObject.SetActive(true);
+				sprite.gameObject.SetActive(true);
 				EvolutionComment.text = text.Get("Battle_0114", targetCard.SelfBattlePlayer.EvolveWaitTurnCount.ToString());
-				((Component)EvolutionComment).gameObject.SetActive(true);
-				((Component)EvolutionButton).gameObject.SetActive(false);
+				EvolutionComment.gameObject.SetActive(true);
+				EvolutionButton.gameObject.SetActive(false);
 			}
 			else if (targetCard.CanEvolution(false, true) && targetCard.IsInplay && !_battleMgr.IsStopOperate)
 			{
-				((Component)sprite).gameObject.SetActive(true);
+				sprite.gameObject.SetActive(true);
 				EvolutionButton.isEnabled = targetCard.AreCanEvolveConditionsFulfilled;
-				((Component)EvolutionButton).gameObject.SetActive(true);
-				((Component)EvolutionComment).gameObject.SetActive(false);
+				EvolutionButton.gameObject.SetActive(true);
+				EvolutionComment.gameObject.SetActive(false);
 			}
 			else
 			{
-				((Component)sprite).gameObject.SetActive(true);
+				sprite.gameObject.SetActive(true);
 				EvolutionButton.isEnabled = false;
-				((Component)EvolutionButton).gameObject.SetActive(true);
-				((Component)EvolutionComment).gameObject.SetActive(false);
+				EvolutionButton.gameObject.SetActive(true);
+				EvolutionComment.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -959,8 +959,8 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		EvoTargetPanel.SetActive(false);
 		GameMgr.GetIns().GetEffectMgr().Stop(EffectMgr.EffectType.CMN_FRAME_BTN_2);
 		MainPanel.alpha = 0f;
-		((Component)MainPanel).transform.localPosition = DefaultPanelPos + Vector3.left * HIDE_DISTANCE;
-		iTween.Stop(((Component)MainPanel).gameObject);
+		MainPanel.transform.localPosition = DefaultPanelPos + Vector3.left * HIDE_DISTANCE;
+		iTween.Stop(MainPanel.gameObject);
 		_mainPanelScrollView.currentMomentum = Vector3.zero;
 		_card = null;
 		base.gameObject.SetActive(false);
@@ -994,7 +994,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 				_mainPanelScrollView.UpdateScrollbars();
 				_mainPanelScrollView.RestrictWithinBounds(true);
 				_mainPanelScrollView.ResetPosition();
-				((Component)((Component)_buffPanelSprite).transform.Find("TitleLabel")).GetComponent<UILabel>().text = (_card.IsClass ? Wizard.Data.SystemText.Get("Battle_0495") : Wizard.Data.SystemText.Get("Battle_0443"));
+				_buffPanelSprite.transform.Find("TitleLabel").GetComponent<UILabel>().text = (_card.IsClass ? Wizard.Data.SystemText.Get("Battle_0495") : Wizard.Data.SystemText.Get("Battle_0443"));
 			}
 		}
 	}
@@ -1018,7 +1018,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		SetupPanelWithVariableHeight(height);
 		_mainPanelScrollView.RestrictWithinBounds(true);
 		BattleCoroutine.GetInstance().StartCoroutine(RepositionBuffContent());
-		((Component)((Component)_buffPanelSprite).transform.Find("TitleLabel")).GetComponent<UILabel>().text = (_card.IsClass ? Wizard.Data.SystemText.Get("Battle_0495") : Wizard.Data.SystemText.Get("Battle_0443"));
+		_buffPanelSprite.transform.Find("TitleLabel").GetComponent<UILabel>().text = (_card.IsClass ? Wizard.Data.SystemText.Get("Battle_0495") : Wizard.Data.SystemText.Get("Battle_0443"));
 	}
 
 	private void MakeCardLogItem(BuffInfo buff, ref ItemCursor itemCursor)
@@ -1076,13 +1076,13 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 			battleLogItem.SetLogSkill(buff.SkillFrom);
 			_cacheLogList.Add(battleLogItem);
 		}
-		((Component)battleLogItem).transform.SetParent(_buffContentsParent);
-		((Component)battleLogItem).transform.localScale = Vector3.one;
+		battleLogItem.transform.SetParent(_buffContentsParent);
+		battleLogItem.transform.localScale = Vector3.one;
 		battleLogItem.SetDivergenceId(divergenceId);
 		float posY = itemCursor.AddAndGetCenterOffset(CLASS_BUFF_CORRECTION_COEFFICIENT);
-		((Component)battleLogItem).transform.localPosition = new Vector3(buff.IsReserveTokenDrawSkill ? battleLogItem.GetPosX() : 0f, posY, 0f);
-		((Component)battleLogItem).gameObject.SetActive(true);
-		_drawLogList.Add(((Component)battleLogItem).gameObject);
+		battleLogItem.transform.localPosition = new Vector3(buff.IsReserveTokenDrawSkill ? battleLogItem.GetPosX() : 0f, posY, 0f);
+		battleLogItem.gameObject.SetActive(true);
+		_drawLogList.Add(battleLogItem.gameObject);
 		battleLogItem.SetSelectSpriteActive(false);
 	}
 
@@ -1169,13 +1169,13 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 				_buffDetailInfoUI = (UnityEngine.Object.Instantiate(Resources.Load("Prefab/UI/Log/SkillDetailLabel")) as GameObject).GetComponent<BuffDetailInfoUI>();
 				_buffDetailInfoUI.Initialize();
 			}
-			((Component)_buffDetailInfoUI).gameObject.SetActive(true);
-			((Component)_buffDetailInfoUI).transform.SetParent(_buffContentsParent);
-			((Component)_buffDetailInfoUI).transform.localScale = Vector3.one;
-			_drawLogList.Add(((Component)_buffDetailInfoUI).gameObject);
+			_buffDetailInfoUI.gameObject.SetActive(true);
+			_buffDetailInfoUI.transform.SetParent(_buffContentsParent);
+			_buffDetailInfoUI.transform.localScale = Vector3.one;
+			_drawLogList.Add(_buffDetailInfoUI.gameObject);
 			_buffDetailInfoUI.SetBuffDetailLabel(targetCard);
 			float y = itemCursor.AddAndGetTopOffset(_buffDetailInfoUI.Height);
-			((Component)_buffDetailInfoUI).transform.localPosition = new Vector3(0f, y, 0f);
+			_buffDetailInfoUI.transform.localPosition = new Vector3(0f, y, 0f);
 		}
 		return itemCursor.Height;
 	}
@@ -1221,12 +1221,12 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 		// downward from the top.
 		_buffPanelCollider.center = new Vector3(_buffPanelCollider.center.x, (0f - height) / 2f);
 		_buffPanelCollider.size = new Vector3(_buffPanelCollider.size.x, height);
-		UIScrollView scrollView = ((Component)_buffContentsPanel).GetComponent<UIScrollView>();
+		UIScrollView scrollView = _buffContentsPanel.GetComponent<UIScrollView>();
 		scrollView.InvalidateBounds();
 		scrollView.ResetPosition();
 		bool needsScroll = height < requiredHeight;
-		((Behaviour)scrollView).enabled = needsScroll;
-		((Component)_buffScrollBar).gameObject.SetActive(needsScroll);
+		scrollView.enabled = needsScroll;
+		_buffScrollBar.gameObject.SetActive(needsScroll);
 	}
 
 	private IEnumerator RepositionBuffContent()
@@ -1416,7 +1416,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 
 	public void SetScreenPosition(bool right)
 	{
-		UIAnchor anchor = ((Component)base.transform.Find("AnchorL")).GetComponent<UIAnchor>();
+		UIAnchor anchor = base.transform.Find("AnchorL").GetComponent<UIAnchor>();
 		if ((bool)anchor)
 		{
 			if (right)
@@ -1431,7 +1431,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 				anchor.relativeOffset.x = 0f;
 			}
 			anchor.side = ((!right) ? UIAnchor.Side.TopLeft : UIAnchor.Side.TopRight);
-			((Behaviour)anchor).enabled = true;
+			anchor.enabled = true;
 		}
 	}
 
@@ -1442,18 +1442,18 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 	private void SetParent(DetailPanelControl parent)
 	{
 		_parentPanel = parent;
-		GameObject gameObject = ((Component)base.transform.Find("AnchorL")).gameObject;
-		UIAnchor component = gameObject.GetComponent<UIAnchor>();
-		if ((bool)component)
+		GameObject anchorObject = base.transform.Find("AnchorL").gameObject;
+		UIAnchor anchor = anchorObject.GetComponent<UIAnchor>();
+		if ((bool)anchor)
 		{
-			UnityEngine.Object.Destroy(component);
+			UnityEngine.Object.Destroy(anchor);
 		}
-		UIWidget uIWidget = NGUITools.AddMissingComponent<UIWidget>(gameObject);
-		uIWidget.height = 1;
-		uIWidget.width = 1;
+		UIWidget anchorWidget = NGUITools.AddMissingComponent<UIWidget>(anchorObject);
+		anchorWidget.height = 1;
+		anchorWidget.width = 1;
 		UIWidget lastBottomWidget = _parentPanel.GetLastBottomWidget();
-		uIWidget.topAnchor.target = ((Component)lastBottomWidget).transform;
-		uIWidget.topAnchor.absolute = 1;
+		anchorWidget.topAnchor.target = lastBottomWidget.transform;
+		anchorWidget.topAnchor.absolute = 1;
 	}
 
 	/// <summary>
@@ -1462,15 +1462,15 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 	/// </summary>
 	private UIWidget GetLastBottomWidget()
 	{
-		if (((Component)_buffPanelSprite).gameObject.activeInHierarchy)
+		if (_buffPanelSprite.gameObject.activeInHierarchy)
 		{
 			return _buffPanelSprite;
 		}
-		if (((Component)_nonFollowerPanel._bg).gameObject.activeInHierarchy)
+		if (_nonFollowerPanel._bg.gameObject.activeInHierarchy)
 		{
 			return _nonFollowerPanel._bg;
 		}
-		if (((Component)_followerEvoPanel._bg).gameObject.activeInHierarchy)
+		if (_followerEvoPanel._bg.gameObject.activeInHierarchy)
 		{
 			return _followerEvoPanel._bg;
 		}
@@ -1485,20 +1485,20 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 	{
 		if ((bool)_parentPanel)
 		{
-			GameObject gameObject = ((Component)base.transform.Find("AnchorL")).gameObject;
-			UIWidget uIWidget = NGUITools.AddMissingComponent<UIWidget>(gameObject);
+			GameObject anchorObject = base.transform.Find("AnchorL").gameObject;
+			UIWidget anchorWidget = NGUITools.AddMissingComponent<UIWidget>(anchorObject);
 			UIWidget lastBottomWidget = _parentPanel.GetLastBottomWidget();
-			if (lastBottomWidget != uIWidget.topAnchor.target)
+			if (lastBottomWidget != anchorWidget.topAnchor.target)
 			{
-				uIWidget.height = 1;
-				uIWidget.width = 1;
-				uIWidget.topAnchor.target = ((Component)lastBottomWidget).transform;
-				uIWidget.ResetAndUpdateAnchors();
-				uIWidget.topAnchor.absolute = 0;
-				uIWidget.topAnchor.relative = 0f;
-				Vector3 localPosition = gameObject.transform.localPosition;
+				anchorWidget.height = 1;
+				anchorWidget.width = 1;
+				anchorWidget.topAnchor.target = lastBottomWidget.transform;
+				anchorWidget.ResetAndUpdateAnchors();
+				anchorWidget.topAnchor.absolute = 0;
+				anchorWidget.topAnchor.relative = 0f;
+				Vector3 localPosition = anchorObject.transform.localPosition;
 				localPosition.x = _parentPanel.transform.Find("AnchorL").localPosition.x;
-				gameObject.transform.localPosition = localPosition;
+				anchorObject.transform.localPosition = localPosition;
 			}
 		}
 	}
@@ -1512,7 +1512,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 	{
 		float scale = percent / 100f;
 		base.transform.localScale = new Vector3(scale, scale, scale);
-		UIAnchor anchor = ((Component)base.transform.Find("AnchorL")).GetComponent<UIAnchor>();
+		UIAnchor anchor = base.transform.Find("AnchorL").GetComponent<UIAnchor>();
 		if ((bool)anchor)
 		{
 			if (anchor.side == UIAnchor.Side.TopRight)
@@ -1525,7 +1525,7 @@ public class DetailPanelControl : CardDetailBase, IDetailPanelControl
 			float pixelSlope = 106.666664f;
 			float pixelOffsetMin = TOP_PIXEL_OFFSET_MIN - pixelSlope * MIN_SCALE;
 			anchor.pixelOffset.y = pixelSlope * scale + pixelOffsetMin;
-			((Behaviour)anchor).enabled = true;
+			anchor.enabled = true;
 		}
 		if ((bool)_nextPanel)
 		{
