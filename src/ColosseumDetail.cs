@@ -82,7 +82,7 @@ public class ColosseumDetail : MonoBehaviour
 		// open.
 		inDialog.isNotCloseWindowButton1 = true;
 		inDialog.isNotCloseWindowButton2 = true;
-		string text;
+		string formatName;
 		ArenaColosseum.eRule rule = colosseumData.Rule;
 		// Special rules replace the format name outright; only the normal rule builds it from the
 		// deck format.
@@ -96,50 +96,50 @@ public class ColosseumDetail : MonoBehaviour
 					{
 						if (colosseumData.DeckFormat == Format.Reset)
 						{
-							text = systemText.Get("Common_0154") + systemText.Get("Colosseum_0093");
+							formatName = systemText.Get("Common_0154") + systemText.Get("Colosseum_0093");
 						}
 						else
 						{
-							text = systemText.Get("Common_0155") + systemText.Get("Colosseum_0093");
+							formatName = systemText.Get("Common_0155") + systemText.Get("Colosseum_0093");
 						}
 					}
 					else
 					{
-						text = systemText.Get("Colosseum_0115");
+						formatName = systemText.Get("Colosseum_0115");
 					}
 				}
 				else
 				{
-					text = systemText.Get("Colosseum_0108");
+					formatName = systemText.Get("Colosseum_0108");
 				}
 			}
 			else
 			{
-				text = systemText.Get("Chaos_FormatName");
+				formatName = systemText.Get("Chaos_FormatName");
 			}
 		}
 		else
 		{
-			text = systemText.Get("Colosseum_0105") + " " + systemText.Get("Colosseum_0093");
+			formatName = systemText.Get("Colosseum_0105") + " " + systemText.Get("Colosseum_0093");
 		}
 		_formatLabel.text = systemText.Get("Colosseum_0054", new string[]
 		{
-			text
+			formatName
 		});
 		_timeLabel.text = systemText.Get("Colosseum_0084", new string[]
 		{
 			colosseumData.ColosseumTimeText
 		});
 		OwnStatusLabelUpdate();
-		List<UILabel[]> list = new List<UILabel[]>();
-		list.Add(_round1TitleLabels);
-		list.Add(_round2TitleLabels);
-		list.Add(_round3TitleLabels);
+		List<UILabel[]> titleLabelsList = new List<UILabel[]>();
+		titleLabelsList.Add(_round1TitleLabels);
+		titleLabelsList.Add(_round2TitleLabels);
+		titleLabelsList.Add(_round3TitleLabels);
 		// i runs over stage numbers 1 to 3 and is cast to eStageNo, so it relies on Stage1 being 1
 		// and Stage2 being 2; every other value is taken as the final stage.
 		for (int i = 1; i < 4; i++)
 		{
-			UILabel[] array = list[i - 1];
+			UILabel[] titleLabels = titleLabelsList[i - 1];
 			ArenaColosseum.eRound inRoundID;
 			switch ((ArenaColosseum.eStageNo)i)
 			{
@@ -154,48 +154,48 @@ public class ColosseumDetail : MonoBehaviour
 				break;
 			}
 			// Each title array is indexed by eTitleLabel: 0 stage name, 1 start time, 2 end time.
-			UILabel uILabel = array[0];
+			UILabel stageNameLabel = titleLabels[0];
 			if (i == 3)
 			{
-				uILabel.text = systemText.Get("Colosseum_0008");
+				stageNameLabel.text = systemText.Get("Colosseum_0008");
 			}
 			else
 			{
-				uILabel.text = systemText.Get("Colosseum_0007", new string[]
+				stageNameLabel.text = systemText.Get("Colosseum_0007", new string[]
 				{
 					i.ToString()
 				});
 			}
-			UILabel uILabel2 = array[1];
+			UILabel startTimeLabel = titleLabels[1];
 			// DetailData is indexed by round id minus one, so Round1 uses entry 0; stage 2 reads
 			// Round2A's times and the final reads FinalA's.
-			uILabel2.text = colosseumData.DetailData[(int)inRoundID - 1].RoundTimeStartText;
-			UILabel uILabel3 = array[2];
-			uILabel3.text = colosseumData.DetailData[(int)inRoundID - 1].RoundTimeEndText;
+			startTimeLabel.text = colosseumData.DetailData[(int)inRoundID - 1].RoundTimeStartText;
+			UILabel endTimeLabel = titleLabels[2];
+			endTimeLabel.text = colosseumData.DetailData[(int)inRoundID - 1].RoundTimeEndText;
 			// Compares the loop's stage number with FocusStageNo as int, so highlighting depends
 			// on the two numberings matching.
 			if (i == (int)colosseumData.FocusStageNo)
 			{
-				uILabel.text = AddColorCode(uILabel.text);
-				uILabel2.text = AddColorCode(uILabel2.text);
-				uILabel3.text = AddColorCode(uILabel3.text);
+				stageNameLabel.text = AddColorCode(stageNameLabel.text);
+				startTimeLabel.text = AddColorCode(startTimeLabel.text);
+				endTimeLabel.text = AddColorCode(endTimeLabel.text);
 			}
 		}
-		List<UILabel[]> list2 = new List<UILabel[]>();
+		List<UILabel[]> groupLabelsList = new List<UILabel[]>();
 		// Arrays are added B before A, so slot j lines up with DetailData[j - 1] and with round id
 		// j, which puts the B group labels on the lower round id.
-		list2.Add(_round1GroupLabels);
-		list2.Add(_round2GroupBLabels);
-		list2.Add(_round2GroupALabels);
-		list2.Add(_round3GroupBLabels);
-		list2.Add(_round3GroupALabels);
+		groupLabelsList.Add(_round1GroupLabels);
+		groupLabelsList.Add(_round2GroupBLabels);
+		groupLabelsList.Add(_round2GroupALabels);
+		groupLabelsList.Add(_round3GroupBLabels);
+		groupLabelsList.Add(_round3GroupALabels);
 		// j runs 1 to 5; j 1 is the first stage, j 2 and 3 the second-stage groups, j 4 and 5 the
 		// final groups. Each array is indexed by eGroupLabel, so it needs at least four labels.
 		for (int j = 1; j < 6; j++)
 		{
-			UILabel[] array2 = list2[j - 1];
-			array2[0].text = colosseumData.DetailData[j - 1].GroupName;
-			array2[1].text = systemText.Get("Colosseum_0075", new string[]
+			UILabel[] groupLabels = groupLabelsList[j - 1];
+			groupLabels[0].text = colosseumData.DetailData[j - 1].GroupName;
+			groupLabels[1].text = systemText.Get("Colosseum_0075", new string[]
 			{
 				colosseumData.DetailData[j - 1].MaxBattleNum.ToString()
 			});
@@ -203,61 +203,61 @@ public class ColosseumDetail : MonoBehaviour
 			// rounds.
 			if (j >= 4)
 			{
-				array2[3].text = systemText.Get("Colosseum_0088", new string[]
+				groupLabels[3].text = systemText.Get("Colosseum_0088", new string[]
 				{
 					colosseumData.DetailData[j - 1].MaxEntryNum.ToString()
 				});
 			}
 			else
 			{
-				array2[3].text = systemText.Get("Colosseum_0078", new string[]
+				groupLabels[3].text = systemText.Get("Colosseum_0078", new string[]
 				{
 					colosseumData.DetailData[j - 1].MaxEntryNum.ToString()
 				});
 			}
-			UILabel uILabel4 = array2[2];
+			UILabel breakThroughLabel = groupLabels[2];
 			if (j == 1)
 			{
-				string text2 = systemText.Get("Colosseum_0076", new string[]
+				string firstLine = systemText.Get("Colosseum_0076", new string[]
 				{
 					colosseumData.DetailData[j - 1].BreakThroughNum.ToString(),
 					systemText.Get("Colosseum_0020")
 				});
 				// The second line uses one less than the advance count, for example 4 when
 				// BreakThroughNum is 5.
-				string text3 = systemText.Get("Colosseum_0080", new string[]
+				string secondLine = systemText.Get("Colosseum_0080", new string[]
 				{
 					(colosseumData.DetailData[j - 1].BreakThroughNum - 1).ToString(),
 					systemText.Get("Colosseum_0021")
 				});
-				uILabel4.text = text2 + "\n" + text3;
+				breakThroughLabel.text = firstLine + "\n" + secondLine;
 			}
 			else if (j >= 4)
 			{
-				uILabel4.text = systemText.Get("Colosseum_0104", new string[]
+				breakThroughLabel.text = systemText.Get("Colosseum_0104", new string[]
 				{
 					colosseumData.FinalRoundEliminateCount.ToString()
 				});
 			}
 			else if (j == 3)
 			{
-				string text2 = systemText.Get("Colosseum_0076_Group", new string[]
+				string firstLine = systemText.Get("Colosseum_0076_Group", new string[]
 				{
 					colosseumData.DetailData[j - 1].BreakThroughNum.ToString(),
 					systemText.Get("Colosseum_0020")
 				});
 				// Reads DetailData[1] (j 2's group) in place of its own entry, so the j 3 label
 				// also shows the other second-stage group's count.
-				string text3 = systemText.Get("Nt_Colosseum_0076_Group", new string[]
+				string secondLine = systemText.Get("Nt_Colosseum_0076_Group", new string[]
 				{
 					colosseumData.DetailData[1].BreakThroughNum.ToString(),
 					systemText.Get("Colosseum_0021")
 				});
-				uILabel4.text = text2 + "\n" + text3;
+				breakThroughLabel.text = firstLine + "\n" + secondLine;
 			}
 			else if (j == 2)
 			{
-				uILabel4.text = systemText.Get("Colosseum_0076_Group", new string[]
+				breakThroughLabel.text = systemText.Get("Colosseum_0076_Group", new string[]
 				{
 					colosseumData.DetailData[j - 1].BreakThroughNum.ToString(),
 					systemText.Get("Colosseum_0021")
@@ -266,9 +266,9 @@ public class ColosseumDetail : MonoBehaviour
 			// j is cast straight to eRound, using the same round-id order that DetailData follows.
 			if (colosseumData.GetStageNoFromRoundId((ArenaColosseum.eRound)j) == colosseumData.FocusStageNo)
 			{
-				for (int k = 0; k < array2.Length; k++)
+				for (int k = 0; k < groupLabels.Length; k++)
 				{
-					array2[k].text = AddColorCode(array2[k].text);
+					groupLabels[k].text = AddColorCode(groupLabels[k].text);
 				}
 			}
 		}

@@ -333,36 +333,36 @@ public class ColosseumEntry : ArenaEntryBase
 	{
 		ArenaColosseum colosseumData = Data.ArenaData.ColosseumData;
 		SystemText systemText = Data.SystemText;
-		string text;
+		string formatName;
 		// WindFall uses a different format text (0116) here than the detail dialog (0115).
 		switch (colosseumData.Rule)
 		{
 		case ArenaColosseum.eRule.TwoPick:
-			text = systemText.Get("Colosseum_0105") + " " + systemText.Get("Colosseum_0093");
+			formatName = systemText.Get("Colosseum_0105") + " " + systemText.Get("Colosseum_0093");
 			break;
 		case ArenaColosseum.eRule.TwoPickChaos:
-			text = systemText.Get("Chaos_FormatName");
+			formatName = systemText.Get("Chaos_FormatName");
 			break;
 		case ArenaColosseum.eRule.HOF:
-			text = systemText.Get("Colosseum_0108");
+			formatName = systemText.Get("Colosseum_0108");
 			break;
 		case ArenaColosseum.eRule.WindFall:
-			text = systemText.Get("Colosseum_0116");
+			formatName = systemText.Get("Colosseum_0116");
 			break;
 		default:
 			if (colosseumData.DeckFormat == Format.Reset)
 			{
-				text = systemText.Get("Common_0154") + systemText.Get("Colosseum_0093");
+				formatName = systemText.Get("Common_0154") + systemText.Get("Colosseum_0093");
 			}
 			else
 			{
-				text = systemText.Get("Common_0155") + systemText.Get("Colosseum_0093");
+				formatName = systemText.Get("Common_0155") + systemText.Get("Colosseum_0093");
 			}
 			break;
 		}
 		_formatLabel.text = systemText.Get("Colosseum_0054", new string[]
 		{
-			text
+			formatName
 		});
 		// Outside a round period, the stage name comes before the time text, so the player sees
 		// which stage is next.
@@ -372,19 +372,19 @@ public class ColosseumEntry : ArenaEntryBase
 		}
 		else
 		{
-			string text2;
+			string stageName;
 			if (colosseumData.StageNo == ArenaColosseum.eStageNo.FinalStage)
 			{
-				text2 = systemText.Get("Colosseum_0008");
+				stageName = systemText.Get("Colosseum_0008");
 			}
 			else
 			{
-				text2 = systemText.Get("Colosseum_0007", new string[]
+				stageName = systemText.Get("Colosseum_0007", new string[]
 				{
 					((int)colosseumData.StageNo).ToString()
 				});
 			}
-			_periodLabel.text = text2 + systemText.Get("Colosseum_0101") + colosseumData.NowRoundTimeText;
+			_periodLabel.text = stageName + systemText.Get("Colosseum_0101") + colosseumData.NowRoundTimeText;
 		}
 		_ownStatusLabel.text = string.Empty;
 		if (colosseumData.StageNo == ArenaColosseum.eStageNo.Stage1)
@@ -399,31 +399,31 @@ public class ColosseumEntry : ArenaEntryBase
 		}
 		else if (colosseumData.StageNo == ArenaColosseum.eStageNo.Stage2)
 		{
-			string text3 = string.Empty;
-			string text4 = string.Empty;
+			string roundText = string.Empty;
+			string nextRoundText = string.Empty;
 			if (colosseumData.IsRoundPeriod)
 			{
 				if (colosseumData.Round == ArenaColosseum.eRound.Round2A || colosseumData.Round == ArenaColosseum.eRound.Round2B)
 				{
-					text3 = systemText.Get("Colosseum_0100", new string[]
+					roundText = systemText.Get("Colosseum_0100", new string[]
 					{
 						colosseumData.GetGroupText(colosseumData.Round)
 					});
 				}
 				if (colosseumData.NextRound == ArenaColosseum.eRound.Undecided)
 				{
-					text4 = systemText.Get("Colosseum_0052");
+					nextRoundText = systemText.Get("Colosseum_0052");
 				}
 				else if (colosseumData.NextRound == ArenaColosseum.eRound.FinalA || colosseumData.NextRound == ArenaColosseum.eRound.FinalB)
 				{
-					text4 = systemText.Get("Colosseum_0037_Group", new string[]
+					nextRoundText = systemText.Get("Colosseum_0037_Group", new string[]
 					{
 						colosseumData.GetGroupText(colosseumData.NextRound)
 					});
 				}
 				// The newline is always added, so this label is never empty here, even when both
 				// parts are.
-				_ownStatusLabel.text = text3 + "\n" + text4;
+				_ownStatusLabel.text = roundText + "\n" + nextRoundText;
 			}
 			else if (colosseumData.NextRound == ArenaColosseum.eRound.Round2A || colosseumData.NextRound == ArenaColosseum.eRound.Round2B)
 			{

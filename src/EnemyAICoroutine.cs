@@ -18,10 +18,10 @@ public class EnemyAICoroutine
 		// the host is destroyed a new one is made from the prefab.
 		if (_coroutineObject == null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/Game/_BattleCoroutine")) as GameObject;
-			if (gameObject != null)
+			GameObject hostObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/Game/_BattleCoroutine")) as GameObject;
+			if (hostObject != null)
 			{
-				_coroutineObject = gameObject.GetComponent<MonoBehaviour>();
+				_coroutineObject = hostObject.GetComponent<MonoBehaviour>();
 			}
 		}
 		return _instance;

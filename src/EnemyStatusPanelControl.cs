@@ -129,25 +129,25 @@ public class EnemyStatusPanelControl : MonoBehaviour, IStatusPanelControl
 		PPPanel.SetActive(value: false);
 		EpPanel.gameObject.SetActive(value: false);
 		StatusPanelAllwaysDisp.gameObject.SetActive(value: false);
-		List<GameObject> list = new List<GameObject>();
-		list.Add(base.gameObject);
-		list.Add(PPPanel);
-		list.Add(EpPanel.gameObject);
+		List<GameObject> atlasTargets = new List<GameObject>();
+		atlasTargets.Add(base.gameObject);
+		atlasTargets.Add(PPPanel);
+		atlasTargets.Add(EpPanel.gameObject);
 		// PPPanel has to be listed on its own, because after the reparenting above it is no longer
 		// under this object.
-		UIManager.GetInstance().AttachAtlas(list, true);
-		UISprite component = PPPanel.transform.Find("PPIcon/PPSprite").GetComponent<UISprite>();
-		component.width = 50;
-		component.height = 24;
-		UIAnchor component2 = GetClassInfoAnchor().GetComponent<UIAnchor>();
-		component2.uiCamera = UIManager.GetInstance().MyPageUICameraObj.GetComponent<Camera>();
-		component2.enabled = true;
+		UIManager.GetInstance().AttachAtlas(atlasTargets, true);
+		UISprite ppSprite = PPPanel.transform.Find("PPIcon/PPSprite").GetComponent<UISprite>();
+		ppSprite.width = 50;
+		ppSprite.height = 24;
+		UIAnchor classInfoAnchor = GetClassInfoAnchor().GetComponent<UIAnchor>();
+		classInfoAnchor.uiCamera = UIManager.GetInstance().MyPageUICameraObj.GetComponent<Camera>();
+		classInfoAnchor.enabled = true;
 		if (UIManager.IsIphoneX)
 		{
-			UIAnchor component3 = base.transform.Find("AnchorTR").GetComponent<UIAnchor>();
-			component3.uiCamera = UIManager.GetInstance().getCamera();
-			component3.enabled = true;
-			component3.pixelOffset = new Vector2(UIManager.IPHONEX_ENEMY_STATUST_PANEL, component3.pixelOffset.y);
+			UIAnchor anchor = base.transform.Find("AnchorTR").GetComponent<UIAnchor>();
+			anchor.uiCamera = UIManager.GetInstance().getCamera();
+			anchor.enabled = true;
+			anchor.pixelOffset = new Vector2(UIManager.IPHONEX_ENEMY_STATUST_PANEL, anchor.pixelOffset.y);
 		}
 		NtActivityManager instance = NtActivityManager.GetInstance();
 		DataMgr.BattleType m_BattleType = GameMgr.GetIns().GetDataMgr().m_BattleType;
@@ -188,11 +188,11 @@ public class EnemyStatusPanelControl : MonoBehaviour, IStatusPanelControl
 		_battleMgr = battleMgr;
 		if (UIManager.IsIphoneX)
 		{
-			UIAnchor component = base.transform.Find("AnchorTR").GetComponent<UIAnchor>();
-			if (component != null)
+			UIAnchor anchor = base.transform.Find("AnchorTR").GetComponent<UIAnchor>();
+			if (anchor != null)
 			{
-				component.relativeOffset = new Vector2(-0.21f, 0f);
-				component.enabled = true;
+				anchor.relativeOffset = new Vector2(-0.21f, 0f);
+				anchor.enabled = true;
 			}
 		}
 	}
@@ -409,9 +409,9 @@ public class EnemyStatusPanelControl : MonoBehaviour, IStatusPanelControl
 		{
 			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_CMN_UI_EP_6);
 			// The start is clamped at 0. For example, old 2 with 3 used plays on pips 0 and 1.
-			int num = Mathf.Max(oldUsableEpAmount - usedEp, 0);
+			int startIndex = Mathf.Max(oldUsableEpAmount - usedEp, 0);
 			EffectMgr ins = GameMgr.GetIns().GetEffectMgr();
-			for (int j = num; j < oldUsableEpAmount; j++)
+			for (int j = startIndex; j < oldUsableEpAmount; j++)
 			{
 				ins.Start(EffectMgr.EffectType.CMN_UI_EP_6, EpList[j].transform.position);
 			}
@@ -444,8 +444,8 @@ public class EnemyStatusPanelControl : MonoBehaviour, IStatusPanelControl
 
 	public void SetAnchorParamByRatio(float aspectRatio)
 	{
-		UIAnchor component = base.transform.Find("AnchorTR").GetComponent<UIAnchor>();
-		component.uiCamera = UIManager.GetInstance().getCamera();
-		component.enabled = true;
+		UIAnchor anchor = base.transform.Find("AnchorTR").GetComponent<UIAnchor>();
+		anchor.uiCamera = UIManager.GetInstance().getCamera();
+		anchor.enabled = true;
 	}
 }

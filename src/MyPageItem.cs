@@ -92,12 +92,12 @@ public class MyPageItem : MonoBehaviour
 			this.cardAnimationInitialized = true;
 			if (this._cardMove != null)
 			{
-				GameObject[] array = new GameObject[this._cardPanelList.Length];
+				GameObject[] cardPanelObjects = new GameObject[this._cardPanelList.Length];
 				for (int i = 0; i < this._cardPanelList.Length; i++)
 				{
-					array[i] = this._cardPanelList[i].gameObject;
+					cardPanelObjects[i] = this._cardPanelList[i].gameObject;
 				}
-				this._cardMove.SetCardPanelList(array);
+				this._cardMove.SetCardPanelList(cardPanelObjects);
 			}
 		}
 	}
@@ -139,17 +139,17 @@ public class MyPageItem : MonoBehaviour
 	{
 		// A null panel list would throw here, unlike in RestoreCardPanelPosition, so the
 		// serialized list must be assigned.
-		int num = this._cardPanelList.Length;
-		if (num > 0)
+		int count = this._cardPanelList.Length;
+		if (count > 0)
 		{
-			Vector3[] array = new Vector3[num];
-			for (int i = 0; i < num; i++)
+			Vector3[] positions = new Vector3[count];
+			for (int i = 0; i < count; i++)
 			{
-				array[i] = this._cardPanelList[i].SavePosition();
+				positions[i] = this._cardPanelList[i].SavePosition();
 			}
 			if (this._cardMove != null)
 			{
-				this.CardAnimation.UpdateCardPanelDefaultPosition(array);
+				this.CardAnimation.UpdateCardPanelDefaultPosition(positions);
 			}
 		}
 	}
@@ -171,12 +171,12 @@ public class MyPageItem : MonoBehaviour
 				this._cardPanelList[i].EffectActive = false;
 				this._cardPanelList[i].EffectActive = true;
 				this._cardPanelList[i].CheckMaintenanceType();
-				UITweenAlpha component = this._cardPanelList[i].GetComponent<UITweenAlpha>();
-				if (component != null)
+				UITweenAlpha tweenAlpha = this._cardPanelList[i].GetComponent<UITweenAlpha>();
+				if (tweenAlpha != null)
 				{
 					// Removing the alpha tween left by a fade-out keeps it from fighting the
 					// restored visible state.
-					UnityEngine.Object.Destroy(component);
+					UnityEngine.Object.Destroy(tweenAlpha);
 				}
 			}
 		}
@@ -200,10 +200,10 @@ public class MyPageItem : MonoBehaviour
 
 	protected void RemoveITween(GameObject obj)
 	{
-		iTween component = obj.GetComponent<iTween>();
-		if (component != null)
+		iTween tween = obj.GetComponent<iTween>();
+		if (tween != null)
 		{
-			UnityEngine.Object.Destroy(component);
+			UnityEngine.Object.Destroy(tween);
 		}
 	}
 
@@ -312,10 +312,10 @@ public class MyPageItem : MonoBehaviour
 
 	protected void ResetAlphaAndRemoveTween(UISprite spriteObj)
 	{
-		UITweenAlpha component = spriteObj.GetComponent<UITweenAlpha>();
-		if (component != null)
+		UITweenAlpha tweenAlpha = spriteObj.GetComponent<UITweenAlpha>();
+		if (tweenAlpha != null)
 		{
-			UnityEngine.Object.Destroy(component);
+			UnityEngine.Object.Destroy(tweenAlpha);
 		}
 		spriteObj.alpha = 1f;
 	}
@@ -331,8 +331,8 @@ public class MyPageItem : MonoBehaviour
 			if (currentPlate == null)
 			{
 				GameObject original = GameMgr.GetIns().GetPrefabMgr().Get("Prefab/UI/Menu/CardPanelMaintenancePlate");
-				GameObject gameObject = NGUITools.AddChild(button.gameObject, original);
-				currentPlate = gameObject.GetComponent<CardPanelMaintenancePlate>();
+				GameObject plateObject = NGUITools.AddChild(button.gameObject, original);
+				currentPlate = plateObject.GetComponent<CardPanelMaintenancePlate>();
 				// The plate's depth is set one above the button label so it draws over it.
 				currentPlate.SetDepth(buttonLabelDepth + 1);
 			}
