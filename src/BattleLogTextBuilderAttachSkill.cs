@@ -462,8 +462,8 @@ public abstract class BattleLogTextBuilderAttachSkill
                         string word = _ConvertSkillConditionCharacter(skill.ApplyBattlePlayerFilter is OpponentBattlePlayerFilter ? SkillFilterCreator.ContentKeyword.op.ToStringCustom() : SkillFilterCreator.ContentKeyword.me.ToStringCustom());
                         if (!(skill.ApplySelectFilter is SkillSelectAllFilter) && !(skill.ApplySelectFilter is SkillSelectNullFilter))
                         {
-                            string num = _GetSkillTargetCount(skill);
-                            return Wizard.Data.SystemText.Get("BattleLog_0133", num, word);
+                            string targetCount = _GetSkillTargetCount(skill);
+                            return Wizard.Data.SystemText.Get("BattleLog_0133", targetCount, word);
                         }
                         else
                         {
@@ -647,8 +647,8 @@ public abstract class BattleLogTextBuilderAttachSkill
         SkillPreprocessBase preProcessUsePp = skill.PreprocessList.FirstOrDefault(s => s is SkillPreprocessUsePp);
         if (preProcessUsePp != null)
         {
-            int num = (preProcessUsePp as SkillPreprocessUsePp).ConsumeValue;
-            return Wizard.Data.SystemText.Get("BattleLog_0236", num.ToString());
+            int consumeValue = (preProcessUsePp as SkillPreprocessUsePp).ConsumeValue;
+            return Wizard.Data.SystemText.Get("BattleLog_0236", consumeValue.ToString());
         }
 
         return string.Empty;

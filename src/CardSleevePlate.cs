@@ -133,20 +133,20 @@ public class CardSleevePlate : UnityEngine.MonoBehaviour
 	{
 		// Type 6 items count as sleeves and type 7 as emblems. Other types are in neither count,
 		// but they are still in rewardList for the slot-count check.
-		List<Wizard.CardSleeveRewardItem> list = rewardList.FindAll((Wizard.CardSleeveRewardItem a) => a.Info.Type == 6);
-		int count = list.Count;
-		int count2 = rewardList.FindAll((Wizard.CardSleeveRewardItem a) => a.Info.Type == 7).Count;
+		List<Wizard.CardSleeveRewardItem> sleeves = rewardList.FindAll((Wizard.CardSleeveRewardItem a) => a.Info.Type == 6);
+		int sleeveCount = sleeves.Count;
+		int emblemCount = rewardList.FindAll((Wizard.CardSleeveRewardItem a) => a.Info.Type == 7).Count;
 		// Sleeves get descending depths from 13, so the first sleeve draws on top. For example, 3
 		// sleeves get 13, 12, 11.
-		int num = SLEEVE_DEPTH_FRONT;
-		for (int i = 0; i < count; i++)
+		int depth = SLEEVE_DEPTH_FRONT;
+		for (int i = 0; i < sleeveCount; i++)
 		{
-			list[i].RewardTexture.depth = num;
-			num--;
+			sleeves[i].RewardTexture.depth = depth;
+			depth--;
 		}
 		// Row is the sleeve count and column is the emblem count. Null cells are combinations with
 		// no layout.
-		CardSleevePlateRewardLayout[][] array = new CardSleevePlateRewardLayout[][]
+		CardSleevePlateRewardLayout[][] layouts = new CardSleevePlateRewardLayout[][]
 		{
 			new CardSleevePlateRewardLayout[]
 			{
@@ -205,9 +205,9 @@ public class CardSleevePlate : UnityEngine.MonoBehaviour
 		};
 		// Counts above 5 throw IndexOutOfRangeException. A null cell leaves the rewards
 		// unpositioned. For example, 2 sleeves and 1 emblem use _layout_Sleeve2_Emblem1.
-		if (array[count][count2] != null)
+		if (layouts[sleeveCount][emblemCount] != null)
 		{
-			array[count][count2].SetRewardObjs(rewardList);
+			layouts[sleeveCount][emblemCount].SetRewardObjs(rewardList);
 		}
 	}
 

@@ -214,20 +214,20 @@ public class ContestQuizzesVoteByItem : MonoBehaviour
 
         // Maps 0..1 onto offsets from the minimum: with min 1, max 101 and value 0.5 the offset is
         // 50, so _buyNum is 51.
-        int num = Mathf.RoundToInt( value * _ableBuyNum );
+        int offset = Mathf.RoundToInt( value * _ableBuyNum );
 
         // Offset 0 keeps the minimum; offsets above the width only come from slider values past 1.
-        if (num < 1)
+        if (offset < 1)
         {
             _buyNum = _ableBuyMinNum;
         }
-        else if (num > _ableBuyNum)
+        else if (offset > _ableBuyNum)
         {
             _buyNum = _ableBuyMaxNum;
         }
         else
         {
-            _buyNum = num + _ableBuyMinNum;
+            _buyNum = offset + _ableBuyMinNum;
         }
 
         // Cap at the held item count, then move the slider back so it matches the capped value.

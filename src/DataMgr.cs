@@ -475,9 +475,9 @@ public class DataMgr
 		var dic = new Dictionary<int, int>(m_UserOwnCardData);
 		foreach (var pair in SpotCardData.GetAll())
 		{
-			int num;
-			dic.TryGetValue(pair.Key, out num);
-			dic[pair.Key] = num + pair.Value;
+			int ownedCount;
+			dic.TryGetValue(pair.Key, out ownedCount);
+			dic[pair.Key] = ownedCount + pair.Value;
 		}
 		return dic;
 	}
@@ -494,9 +494,9 @@ public class DataMgr
 
 	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
 	{
-		int num;
-		GetUserOwnCardData(isIncludingSpotCard).TryGetValue(cardId, out num);
-		return num;
+		int ownedCount;
+		GetUserOwnCardData(isIncludingSpotCard).TryGetValue(cardId, out ownedCount);
+		return ownedCount;
 	}
 
 	/// <summary>

@@ -248,9 +248,9 @@ public class DeckData
 		IDictionary<int, int> pool = formatBehavior.GetCardPool(true);
 		foreach (IGrouping<int, int> sameCard in cardIdList.GroupBy(id => id))
 		{
-			int num;
-			pool.TryGetValue(sameCard.Key, out num);
-			if (sameCard.Count() > num)
+			int ownedCount;
+			pool.TryGetValue(sameCard.Key, out ownedCount);
+			if (sameCard.Count() > ownedCount)
 			{
 				return true;
 			}

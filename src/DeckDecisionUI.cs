@@ -223,9 +223,9 @@ public class DeckDecisionUI : MonoBehaviour
             }
             UiCardList = Instantiate(_uiCardListPrefab).GetComponent<UICardList>();
             // The card list gets 40 by default and 30 for the Windfall format.
-            int num = 40;
+            int maxCardNum = 40;
             if (DeckData.Format == Format.Windfall) {
-                num = 30;
+                maxCardNum = 30;
             }
             UiCardList.Init (
                     transform.parent.parent.gameObject
@@ -235,7 +235,7 @@ public class DeckDecisionUI : MonoBehaviour
                     , LayerMask.LayerToName (DetailLayer)
                     , isNowBattleScene
                     , null
-                    , num
+                    , maxCardNum
                     );
                 
             UiCardList.SetActive (false);

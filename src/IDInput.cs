@@ -199,10 +199,10 @@ public class IDInput : MonoBehaviour
 	private int limitMax = -1;
 	private void CheckInputNum()
 	{
-		int num = 0;
+		int inputValue = 0;
 		// A failed parse leaves 0, which is then checked against the range like any other value.
-		int.TryParse (InputID, out num);
-		if (num < limitMin || num > limitMax) {
+		int.TryParse (InputID, out inputValue);
+		if (inputValue < limitMin || inputValue > limitMax) {
 			// Out of range clears every digit and restarts at the first; InputID itself is not
 			// cleared.
 			InputIndex = 0;
@@ -323,8 +323,8 @@ public class IDInput : MonoBehaviour
 	private bool CheckClipboard()
 	{
 		string clipboard = BrivoRix.Unity3d.SdkU3d.GetStringFromClipboard ();
-		int num = 0;
-		if (!string.IsNullOrEmpty(clipboard) && clipboard.Length-1 == _maxIndex && int.TryParse(clipboard, out num)) {
+		int clipboardValue = 0;
+		if (!string.IsNullOrEmpty(clipboard) && clipboard.Length-1 == _maxIndex && int.TryParse(clipboard, out clipboardValue)) {
 			return true;
 		}
 		return false;
@@ -334,10 +334,10 @@ public class IDInput : MonoBehaviour
 	{
 		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_TOGGLE_OFF);
 		string clipboard = BrivoRix.Unity3d.SdkU3d.GetStringFromClipboard ();
-		int num = 0;
+		int clipboardValue = 0;
 		// Same test as CheckClipboard, repeated because the clipboard may have changed since the
 		// button was greyed.
-		if (!string.IsNullOrEmpty(clipboard) && clipboard.Length-1 == _maxIndex && int.TryParse(clipboard, out num)) {
+		if (!string.IsNullOrEmpty(clipboard) && clipboard.Length-1 == _maxIndex && int.TryParse(clipboard, out clipboardValue)) {
 			// Pasting applies the same range check as typed input.
 			InputIndex = 0;
 			while( InputIndex <= _maxIndex )
