@@ -548,8 +548,8 @@ public class BattleResultUIController : MonoBehaviour {
 				string path = Cute.Toolbox.ResourcesManager.GetAssetTypePath(data.thumbnail_path, Cute.ResourcesManager.AssetLoadPathType.ExchangeTicketItem, false);
 				_resultAssetList.Add(path);
 			}
-			long num = activity.RankBattleFinishCurrency_after - activity.RankBattleFinishCurrency_before;
-			TxtActivityNum.text = activity.RankBattleFinishCurrency_before.ToString() + "[21FB2CFF]+" + num.ToString() + "[-]";
+			long currencyGain = activity.RankBattleFinishCurrency_after - activity.RankBattleFinishCurrency_before;
+			TxtActivityNum.text = activity.RankBattleFinishCurrency_before.ToString() + "[21FB2CFF]+" + currencyGain.ToString() + "[-]";
 			TxtActivityDes.text = Wizard.Data.SystemText.Get("Nt_Activity_014", new string[]{ activity.RankBattleFinishCampName });
 		}
 
@@ -1489,7 +1489,7 @@ public class BattleResultUIController : MonoBehaviour {
 	{
 		if (GameMgr.GetIns().IsNetworkBattle)
 		{
-			bool flag = false;
+			bool shouldAskRate = false;
 			if (type == DataMgr.BattleType.RankBattle && this.RankMatchBattleResultObject != null)
 			{
 				// A rank-up outside promotion matches asks for a rating only when _rankLv is 9 or
@@ -1498,7 +1498,7 @@ public class BattleResultUIController : MonoBehaviour {
 				{
 					if (this.RankMatchBattleResultObject._rankLv == 9 || this.RankMatchBattleResultObject._rankLv == 17)
 					{
-						flag = true;
+						shouldAskRate = true;
 					}
 				}
 				// When the player was in a promotion match, enough promotion wins for the previous
@@ -1509,15 +1509,15 @@ public class BattleResultUIController : MonoBehaviour {
 					RankInfo rankInfo = Wizard.Data.Load.data.RankInfoList[this.RankMatchBattleResultObject.BeforeRankLv - 1];
 					if (PlayerStaticData.UserPromotionWinCount >= rankInfo.necessary_win)
 					{
-						flag = true;
+						shouldAskRate = true;
 					}
 				}
 			}
 			else if (type == DataMgr.BattleType.TwoPick && this.RankMatchBattleResultObject != null && this.RankMatchBattleResultObject.WinCount == 5)
 			{
-				flag = true;
+				shouldAskRate = true;
 			}
-			if (flag)
+			if (shouldAskRate)
 			{
 				GameMgr.GetIns().GetAppRater().CallRater();
 			}
@@ -2052,17 +2052,17 @@ public class BattleResultUIController : MonoBehaviour {
 			// same way.
 			for (int j = 0; j < totalPage; j++) {
 
-				GameObject obj = (GameObject)Instantiate(_pagerPrefab);
-				obj.transform.SetParent(_pagerBaseObjectArr[i].transform);
-				obj.transform.localScale = Vector3.one;
-				obj.transform.localPosition = Vector3.zero;
+				GameObject pagerObject = (GameObject)Instantiate(_pagerPrefab);
+				pagerObject.transform.SetParent(_pagerBaseObjectArr[i].transform);
+				pagerObject.transform.localScale = Vector3.one;
+				pagerObject.transform.localPosition = Vector3.zero;
 
-				obj.name = j.ToString();
+				pagerObject.name = j.ToString();
 
 				if (this._pagerSpriteListArr[i] == null) {
 					_pagerSpriteListArr[i] = new List<UISprite>();
 				}
-				_pagerSpriteListArr[i].Add(obj.GetComponent<UISprite>());
+				_pagerSpriteListArr[i].Add(pagerObject.GetComponent<UISprite>());
 			}
 			_pagerBaseObjectArr[i].GetComponent<UIGrid>().enabled = true;
 		}

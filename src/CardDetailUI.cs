@@ -3054,8 +3054,8 @@ public partial class CardDetailUI : UIBase {
 
 		_craftDialog = UIManager.GetInstance().CreateDialogClose();
 		_craftDialog.onPushButton1 = onOk;
-		var obj = Instantiate(PurchaseConfirmPrefab) as PurchaseConfirm;
-		_craftDialog.SetObj(obj.gameObject);
+		var purchaseConfirm = Instantiate(PurchaseConfirmPrefab) as PurchaseConfirm;
+		_craftDialog.SetObj(purchaseConfirm.gameObject);
 
 		int haveRedEther = PlayerStaticData.UserRedEtherCount;
 		SystemText systemTxt = Data.SystemText;
@@ -3065,7 +3065,7 @@ public partial class CardDetailUI : UIBase {
 			_craftDialog.SetButtonText(systemTxt.Get("Dia_CardList_003_Button"));
 
 			int craftcardEtherNum = CardData.UseRedEther;
-			obj.SetCardBuy(systemTxt.Get("Common_0205"), haveRedEther, craftcardEtherNum, CardData);
+			purchaseConfirm.SetCardBuy(systemTxt.Get("Common_0205"), haveRedEther, craftcardEtherNum, CardData);
 		}
 		else {
 			_craftDialog.SetTitleLabel(systemTxt.Get("Card_0080"));
@@ -3073,7 +3073,7 @@ public partial class CardDetailUI : UIBase {
 			_craftDialog.SetButtonText(systemTxt.Get("Dia_CardList_002_Button"));
 			
 			int liquefycardEtherNum = CardData.GetRedEther;
-			obj.SetCardSell(systemTxt.Get("Common_0205"), haveRedEther, liquefycardEtherNum, CardData.CardName, CardData.IsFoil);
+			purchaseConfirm.SetCardSell(systemTxt.Get("Common_0205"), haveRedEther, liquefycardEtherNum, CardData.CardName, CardData.IsFoil);
 		}
 	}
 

@@ -754,17 +754,17 @@ public class CardPackAllListUI : UIBase
 	/// </summary>
 	bool UpdateCardNum()
 	{
-		bool flag = false;
+		bool isChanged = false;
 		for (int i = 0; i < Cards.CountKind; ++i)
 		{
 			var card = Cards.FindWithIndex(i);
 			var ret = UpdateCardNum(card);
-			if (!flag && ret)
+			if (!isChanged && ret)
 			{
-				flag = true;
+				isChanged = true;
 			}
 		}
-		return flag;
+		return isChanged;
 	}
 
 	/// <summary>
@@ -773,14 +773,14 @@ public class CardPackAllListUI : UIBase
 	bool UpdateCardNum(CardObject card)
 	{
 		var dataMgr = GameMgr.GetIns().GetDataMgr();
-		var num = dataMgr.GetPossessionCardNum(card.CardId);
+		var possessionNum = dataMgr.GetPossessionCardNum(card.CardId);
 		var spotCardNum = dataMgr.SpotCardData.GetSpotCardNum(card.CardId);
 		// Reports whether the main owned count changed since the last update.
-		var ret = !(card.MainCardNum == num);
-		card.MainCardNum = num;
+		var ret = !(card.MainCardNum == possessionNum);
+		card.MainCardNum = possessionNum;
 		card.SubCardNum = spotCardNum;
 
-		SetCardNum(card.CardObj, num, spotCardNum);
+		SetCardNum(card.CardObj, possessionNum, spotCardNum);
 		return ret;
 	}
 

@@ -865,8 +865,8 @@ public class CardPackManager : MonoBehaviour {
   }
 
   private void SetCardAnimList() {
-    foreach (GameObject obj in m_CardAnimList) {
-      Destroy(obj);
+    foreach (GameObject cardAnim in m_CardAnimList) {
+      Destroy(cardAnim);
     }
     m_CardAnimList.Clear();
     // Cards from earlier pages are nulled in m_CardPackList but stay in the list, so indices from
@@ -955,7 +955,7 @@ public class CardPackManager : MonoBehaviour {
       float animTime = 0f;
       index = obj.GetComponent<CharIdx>().m_Idx;
       float opposite;
-      GameObject obj2;
+      GameObject effectObject;
       switch (m_RarityList[index]) {
         case 1:
           animTime = 0.3f;
@@ -974,7 +974,7 @@ public class CardPackManager : MonoBehaviour {
           GameMgr.GetIns().GetSoundMgr().StopSe(Se.TYPE.SYS_GACHA_COMMON, 0f);
           GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_GACHA_RARE);
           animTime = 0.3f;
-          obj2 = m_EfcMgrIns.Start(EffectMgr.EffectType.CMN_GACHA_OPEN_2, obj.transform.position).GetGameObjIns();
+          effectObject = m_EfcMgrIns.Start(EffectMgr.EffectType.CMN_GACHA_OPEN_2, obj.transform.position).GetGameObjIns();
           iTween.MoveTo(obj, iTween.Hash(
               "x", (obj.transform.position.x - 30f) * 0.9f + 30f,
               "y", obj.transform.position.y * 0.9f,
@@ -982,7 +982,7 @@ public class CardPackManager : MonoBehaviour {
               "time", animTime,
               "easetype", iTween.EaseType.easeOutExpo
           ));
-          iTween.MoveTo(obj2, iTween.Hash(
+          iTween.MoveTo(effectObject, iTween.Hash(
               "x", (obj.transform.position.x - 30f) * 0.9f + 30f,
               "y", obj.transform.position.y * 0.9f,
               "z", obj.transform.position.z - 1f,
@@ -994,7 +994,7 @@ public class CardPackManager : MonoBehaviour {
           GameMgr.GetIns().GetSoundMgr().StopSe(Se.TYPE.SYS_GACHA_COMMON, 0f);
           GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_GACHA_EPIC);
           animTime = 0.5f;
-          obj2 = m_EfcMgrIns.Start(EffectMgr.EffectType.CMN_GACHA_OPEN_3, obj.transform.position).GetGameObjIns();
+          effectObject = m_EfcMgrIns.Start(EffectMgr.EffectType.CMN_GACHA_OPEN_3, obj.transform.position).GetGameObjIns();
           iTween.MoveTo(obj, iTween.Hash(
               "x", (obj.transform.position.x - 30f) * 0.5f + 30f,
               "y", obj.transform.position.y * 0.5f,
@@ -1002,7 +1002,7 @@ public class CardPackManager : MonoBehaviour {
               "time", animTime,
               "easetype", iTween.EaseType.easeOutExpo
           ));
-          iTween.MoveTo(obj2, iTween.Hash(
+          iTween.MoveTo(effectObject, iTween.Hash(
               "x", (obj.transform.position.x - 30f) * 0.5f + 30f,
               "y", obj.transform.position.y * 0.5f,
               "z", obj.transform.position.z - 4f,
@@ -1020,7 +1020,7 @@ public class CardPackManager : MonoBehaviour {
           GameMgr.GetIns().GetSoundMgr().StopSe(Se.TYPE.SYS_GACHA_COMMON, 0f);
           GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_GACHA_LEGEND);
           animTime = 0.7f;
-          obj2 = m_EfcMgrIns.Start(EffectMgr.EffectType.CMN_GACHA_OPEN_4, obj.transform.position).GetGameObjIns();
+          effectObject = m_EfcMgrIns.Start(EffectMgr.EffectType.CMN_GACHA_OPEN_4, obj.transform.position).GetGameObjIns();
           iTween.MoveTo(obj, iTween.Hash(
               "x", (obj.transform.position.x - 30f) * 0.25f + 30f,
               "y", obj.transform.position.y * 0.25f,
@@ -1028,7 +1028,7 @@ public class CardPackManager : MonoBehaviour {
               "time", animTime,
               "easetype", iTween.EaseType.easeOutExpo
           ));
-          iTween.MoveTo(obj2, iTween.Hash(
+          iTween.MoveTo(effectObject, iTween.Hash(
               "x", (obj.transform.position.x - 30f) * 0.25f + 30f,
               "y", obj.transform.position.y * 0.25f,
               "z", obj.transform.position.z - 6f,

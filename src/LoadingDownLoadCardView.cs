@@ -440,26 +440,26 @@ public class LoadingDownLoadCardView : MonoBehaviour
         public LoadSceneCardData(int index)
         {
             var systemText = Data.SystemText;
-            var num = index + 1;
+            var cardNumber = index + 1;
             var loadViewID = Data.Load.data.ResourceDlViewID;
             // Card numbers in text keys start at 1 and are zero-padded to four digits, so index 0
             // gives keys like "CardType_0001_" followed by the view ID.
-            CardTextType = ParseCardType(systemText.Get(string.Format(FORMAT_CARD_TEXT_TYPE, num, loadViewID)));
+            CardTextType = ParseCardType(systemText.Get(string.Format(FORMAT_CARD_TEXT_TYPE, cardNumber, loadViewID)));
             bool isFollower = (CardTextType == eCardTextType.FOLLOWER);
 
-            CardName = systemText.Get(string.Format(FORMAT_CARD_NAME, num, loadViewID));
+            CardName = systemText.Get(string.Format(FORMAT_CARD_NAME, cardNumber, loadViewID));
             // Resources.Load returns null when no sprite exists at this path, leaving the card
             // image empty.
-            CardSprite = Resources.Load<Sprite>("Images/Loading/" + string.Format(FORMAT_IMAGE_NAME, num, loadViewID));
-            CardNormalAtk = systemText.Get(string.Format(FORMAT_ATK_NORMAL, num, loadViewID));
-            CardNormalLife = systemText.Get(string.Format(FORMAT_LIFE_NORMAL, num, loadViewID));
-            CardNormalDesc = systemText.Get(string.Format(FORMAT_DESC_NORMAL, num, loadViewID));
+            CardSprite = Resources.Load<Sprite>("Images/Loading/" + string.Format(FORMAT_IMAGE_NAME, cardNumber, loadViewID));
+            CardNormalAtk = systemText.Get(string.Format(FORMAT_ATK_NORMAL, cardNumber, loadViewID));
+            CardNormalLife = systemText.Get(string.Format(FORMAT_LIFE_NORMAL, cardNumber, loadViewID));
+            CardNormalDesc = systemText.Get(string.Format(FORMAT_DESC_NORMAL, cardNumber, loadViewID));
 
             if (isFollower)
             {
-                CardEvolAtk = systemText.Get(string.Format(FORMAT_ATK_EVO, num, loadViewID));
-                CardEvolLife = systemText.Get(string.Format(FORMAT_LIFE_EVO, num, loadViewID));
-                CardEvolDesc = systemText.Get(string.Format(FORMAT_DESC_EVO, num, loadViewID));
+                CardEvolAtk = systemText.Get(string.Format(FORMAT_ATK_EVO, cardNumber, loadViewID));
+                CardEvolLife = systemText.Get(string.Format(FORMAT_LIFE_EVO, cardNumber, loadViewID));
+                CardEvolDesc = systemText.Get(string.Format(FORMAT_DESC_EVO, cardNumber, loadViewID));
             }
             else
             {
@@ -470,7 +470,7 @@ public class LoadingDownLoadCardView : MonoBehaviour
 
             // The color text is read as an HTML color string, such as "#FF0000"; anything
             // unparseable gives white.
-            if (!ColorUtility.TryParseHtmlString(systemText.Get(string.Format(FORMAT_EFFECT_COLOR, num, loadViewID)), out _cardEffectColor))
+            if (!ColorUtility.TryParseHtmlString(systemText.Get(string.Format(FORMAT_EFFECT_COLOR, cardNumber, loadViewID)), out _cardEffectColor))
             {
                 _cardEffectColor = DEFAULT_EFFECT_COLOR;
             }

@@ -874,11 +874,11 @@ public abstract class MyPageBannerBase : MonoBehaviour {
   /// returns false.
   /// </summary>
   public static bool isFirsTips() {
-    bool flag = false;
+    bool isFirstGuide = false;
     if (MyPageMenu.Instance != null) {
-      flag = MyPageMenu.Instance.IsFirstGuid;
+      isFirstGuide = MyPageMenu.Instance.IsFirstGuid;
     }
-    return flag;
+    return isFirstGuide;
   }
 
   /// <summary>
