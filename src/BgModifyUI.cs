@@ -68,10 +68,10 @@ public class BgModifyUI : UIBase
 		EventDelegate.Add(this.toggle.onChange, new EventDelegate.Callback(this.OnClickToggle));
 		if (this.topBar != null)
 		{
-			UILabel uILabel = this.topBar.GetComponent<NguiObjs>().labels[0];
-			if (uILabel != null)
+			UILabel titleLabel = this.topBar.GetComponent<NguiObjs>().labels[0];
+			if (titleLabel != null)
 			{
-				this.descriptionBtn.transform.parent = uILabel.transform;
+				this.descriptionBtn.transform.parent = titleLabel.transform;
 				this.descriptionBtn.transform.localScale = Vector3.one;
 				this.descriptionBtn.transform.localPosition = new Vector3(330f, 4f, 0f);
 			}

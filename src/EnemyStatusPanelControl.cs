@@ -268,10 +268,10 @@ public class EnemyStatusPanelControl : MonoBehaviour, IStatusPanelControl
 			EpList[0].transform.localPosition = new Vector3(15.1f, -59.2f, 0f);
 			EpList[1].transform.localPosition = new Vector3(-3.6f, -59.2f, 0f);
 			EpList[2].transform.localPosition = new Vector3(-22.2f, -59.2f, 0f);
-			float num = ((!fixDirection) ? (0f - EpPanel.transform.localScale.x) : (0f - Mathf.Abs(EpPanel.transform.localScale.x)));
-			EpPanel.transform.localScale = new Vector3(num, EpPanel.transform.localScale.y, EpPanel.transform.localScale.z);
-			float num2 = ((!fixDirection) ? (0f - EpIcon.transform.localScale.x) : (0f - Mathf.Abs(EpIcon.transform.localScale.x)));
-			EpIcon.transform.localScale = new Vector3(num2, EpIcon.transform.localScale.y, EpIcon.transform.localScale.z);
+			float panelScaleX = ((!fixDirection) ? (0f - EpPanel.transform.localScale.x) : (0f - Mathf.Abs(EpPanel.transform.localScale.x)));
+			EpPanel.transform.localScale = new Vector3(panelScaleX, EpPanel.transform.localScale.y, EpPanel.transform.localScale.z);
+			float iconScaleX = ((!fixDirection) ? (0f - EpIcon.transform.localScale.x) : (0f - Mathf.Abs(EpIcon.transform.localScale.x)));
+			EpIcon.transform.localScale = new Vector3(iconScaleX, EpIcon.transform.localScale.y, EpIcon.transform.localScale.z);
 		}
 		StartPPPanelAnimation();
 		// The panel is snapped off-screen first so the slide always starts from the same point.

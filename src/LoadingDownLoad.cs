@@ -218,11 +218,11 @@ public class LoadingDownLoad : LoadingBase
 
         if (UIManager.IsIphoneX)
         {
-            var transform = base.transform.Find("Bg");
-            if (transform != null)
+            var bgTransform = base.transform.Find("Bg");
+            if (bgTransform != null)
             {
                 // The background is scaled by 1.31 on iPhone X, if a child named "Bg" exists.
-                transform.localScale = Vector3.one * 1.31f;
+                bgTransform.localScale = Vector3.one * 1.31f;
             }
         }
     }
