@@ -43,9 +43,9 @@ public class NtChooseArea : MonoBehaviour
 		{
 			this.codeList.Add(item);
 		}
-		foreach (AreaCodeInfo item2 in AreaCodeInfo.infoList)
+		foreach (AreaCodeInfo areaCodeInfo in AreaCodeInfo.infoList)
 		{
-			this.codeList.Add(item2);
+			this.codeList.Add(areaCodeInfo);
 		}
 		// Merges unique and repeated codes, then sorts by orderNum to restore file order, so
 		// dictionary order is never relied on.
@@ -102,20 +102,20 @@ public class NtChooseArea : MonoBehaviour
 			{
 				break;
 			}
-			GameObject gameObject;
+			GameObject row;
 			// Existing children are reused, and new ones are added from the template only when too
 			// few exist. Spare children stay inactive.
 			if (j < childCount)
 			{
-				gameObject = this.grid1.transform.GetChild(j).gameObject;
+				row = this.grid1.transform.GetChild(j).gameObject;
 			}
 			else
 			{
-				gameObject = NGUITools.AddChild(this.grid1.gameObject, this.item1);
+				row = NGUITools.AddChild(this.grid1.gameObject, this.item1);
 			}
-			gameObject.SetActive(true);
-			gameObject.name = j.ToString();
-			this.updateItem(gameObject.transform, this.codeList[num]);
+			row.SetActive(true);
+			row.name = j.ToString();
+			this.updateItem(row.transform, this.codeList[num]);
 			num++;
 		}
 		this.grid1.Reposition();
@@ -131,18 +131,18 @@ public class NtChooseArea : MonoBehaviour
 			{
 				break;
 			}
-			GameObject gameObject2;
+			GameObject row;
 			if (l < childCount2)
 			{
-				gameObject2 = this.grid2.transform.GetChild(l).gameObject;
+				row = this.grid2.transform.GetChild(l).gameObject;
 			}
 			else
 			{
-				gameObject2 = NGUITools.AddChild(this.grid2.gameObject, this.item2);
+				row = NGUITools.AddChild(this.grid2.gameObject, this.item2);
 			}
-			gameObject2.SetActive(true);
-			gameObject2.name = l.ToString();
-			this.updateItem(gameObject2.transform, this.codeList[num]);
+			row.SetActive(true);
+			row.name = l.ToString();
+			this.updateItem(row.transform, this.codeList[num]);
 			num++;
 		}
 		this.grid2.Reposition();
@@ -163,18 +163,18 @@ public class NtChooseArea : MonoBehaviour
 			{
 				break;
 			}
-			GameObject gameObject3;
+			GameObject row;
 			if (n < childCount3)
 			{
-				gameObject3 = this.grid3.transform.GetChild(n).gameObject;
+				row = this.grid3.transform.GetChild(n).gameObject;
 			}
 			else
 			{
-				gameObject3 = NGUITools.AddChild(this.grid3.gameObject, this.item3);
+				row = NGUITools.AddChild(this.grid3.gameObject, this.item3);
 			}
-			gameObject3.SetActive(true);
-			gameObject3.name = n.ToString();
-			this.updateItem(gameObject3.transform, this.codeList[num]);
+			row.SetActive(true);
+			row.name = n.ToString();
+			this.updateItem(row.transform, this.codeList[num]);
 			num++;
 		}
 		this.grid3.Reposition();
@@ -182,27 +182,27 @@ public class NtChooseArea : MonoBehaviour
 
 	private void updateItem(Transform parent, AreaCodeInfo info)
 	{
-		UILabel component = parent.Find("lable").GetComponent<UILabel>();
-		GameObject gameObject = parent.Find("imgSelected").gameObject;
-		GameObject gameObject2 = parent.Find("btn").gameObject;
-		component.text = info.GetName();
+		UILabel nameLabel = parent.Find("lable").GetComponent<UILabel>();
+		GameObject selectedMark = parent.Find("imgSelected").gameObject;
+		GameObject button = parent.Find("btn").gameObject;
+		nameLabel.text = info.GetName();
 		if (this.curAreaCode == info.AreaCode && this.curName == info.GetName())
 		{
-			gameObject.SetActive(true);
+			selectedMark.SetActive(true);
 		}
 		else
 		{
-			gameObject.SetActive(false);
+			selectedMark.SetActive(false);
 		}
 		// Rebound on every redraw, so a reused row always selects the entry it currently shows.
-		UIEventListener.Get(gameObject2).onClick = delegate(GameObject a)
+		UIEventListener.Get(button).onClick = delegate(GameObject a)
 		{
 			this.curAreaCode = info.AreaCode;
 			this.curName = info.GetName();
 			this.updateUI();
 		};
-		UIEventListener.Get(gameObject2).onDrag = new UIEventListener.VectorDelegate(this.onDragPage);
-		UIEventListener.Get(gameObject2).onDragEnd = new UIEventListener.VoidDelegate(this.onDragPageEnd);
+		UIEventListener.Get(button).onDrag = new UIEventListener.VectorDelegate(this.onDragPage);
+		UIEventListener.Get(button).onDragEnd = new UIEventListener.VoidDelegate(this.onDragPageEnd);
 	}
 
 	private void onClickPrevPage(GameObject btn)

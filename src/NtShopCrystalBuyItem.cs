@@ -218,12 +218,12 @@ public class NtShopCrystalBuyItem : MonoBehaviour {
 					var canReceive = goodsInfo.times_limit - goodsInfo.current_times;
 					if (rewardList.Count > 0 && (canReceive > 0 || goodsInfo.times_limit < 0))
 					{
-						var reward2 = rewardList[0];
-						string str = string.Format("{0}×{1}", reward2.UserGoodsData.Name, reward2.num);
+						var rewardEntry = rewardList[0];
+						string str = string.Format("{0}×{1}", rewardEntry.UserGoodsData.Name, rewardEntry.num);
 						for (int j = 1; j < rewardList.Count; j++)
 						{
-							reward2 = rewardList[j];
-							str = string.Format("{0},{1}×{2}", str, reward2.UserGoodsData.Name, reward2.num);
+							rewardEntry = rewardList[j];
+							str = string.Format("{0},{1}×{2}", str, rewardEntry.UserGoodsData.Name, rewardEntry.num);
 						}
 						txtActivityDes.text = Data.SystemText.Get("Nt_Shop_065", new[] {str});
 					}
@@ -273,12 +273,12 @@ public class NtShopCrystalBuyItem : MonoBehaviour {
 			UnisdkMgr.GetInstance().Log("发起假支付...");
 			
 			var task = new PaymentDummyTask();
-			var num = 0;
+			var crystalNum = 0;
 			if (PurchaseRewardTask.DetailData != null && PurchaseRewardTask.DetailData.goodsInfoDic.ContainsKey(myProduct.id))
 			{
-				num = PurchaseRewardTask.DetailData.goodsInfoDic[myProduct.id].crystal_num;
+				crystalNum = PurchaseRewardTask.DetailData.goodsInfoDic[myProduct.id].crystal_num;
 			}
-			task.SetParameter(num);
+			task.SetParameter(crystalNum);
 			
 			StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, (x) =>
 			{
@@ -306,14 +306,14 @@ public class NtShopCrystalBuyItem : MonoBehaviour {
 	/// The ns dialog's confirm callback runs the same StartPayment as the normal confirmation.
 	/// </summary>
 	public DialogBase CreateShopNs(PurchaseRewardTask.PurchaseDetail.goods_info goodsInfo){
-		var obj = (NtShopNs)UnityEngine.Object.Instantiate(ntShopNs);
+		var shopNs = (NtShopNs)UnityEngine.Object.Instantiate(ntShopNs);
 		DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
 		dialog.SetTitleLabel(Data.SystemText.Get("Nt_Shop_093"));
 		dialog.SetTextAlignment (NGUIText.Alignment.Center);
 		dialog.SetSize (DialogBase.Size.M);
-		dialog.SetObj (obj.gameObject);
+		dialog.SetObj (shopNs.gameObject);
 		dialog.SetPanelDepth(2500);
-		obj.Init (goodsInfo, delegate() {
+		shopNs.Init (goodsInfo, delegate() {
 			StartPayment();
 		});
 		return dialog;
