@@ -142,8 +142,8 @@ public class OCFastCompetitionResult : MonoBehaviour
 	/// <param name="parent">Parent.</param>
 	private void clearObj(GameObject parent)
 	{
-		int num = parent.transform.childCount;
-		for (int i = 0; i < num; i++) {
+		int childCount = parent.transform.childCount;
+		for (int i = 0; i < childCount; i++) {
 			// Destroys each child by index, using a count read beforehand; Destroy is deferred, so
 			// the child order does not shift during the loop.
 			Destroy( parent.transform.GetChild (i).gameObject );
@@ -159,8 +159,8 @@ public class OCFastCompetitionResult : MonoBehaviour
 
 		// A tagged watch object switches the source to the schedule list from the server result;
 		// otherwise the finished competitors held by the manager are used.
-		GameObject obj = GameObject.FindGameObjectWithTag("OCFastWatch");
-		if(obj == null)
+		GameObject watchObj = GameObject.FindGameObjectWithTag("OCFastWatch");
+		if(watchObj == null)
 		{
 			OCFastCompetitionResultPlayerList = OCFastCompetitionManager.GetInstance ().OCFastCompetitorFinishDic.Values.ToList();
 		}
@@ -206,7 +206,7 @@ public class OCFastCompetitionResult : MonoBehaviour
 					if (competitor.OCRanking <= leftNum) {
 						// In a live match the side is chosen from the player's table, so the crown
 						// effect shows on the side where the champion sat.
-						if (obj == null) {
+						if (watchObj == null) {
 							OCFastCompetitionTable table = OCFastCompetitionManager.GetInstance ().getTableInfoByViewId (competitor.ViewerId);
 							if (table != null && table.CompetitorRightViewId == competitor.ViewerId) {
 								rightItem.UpdateUI (competitor);
@@ -314,9 +314,9 @@ public class OCFastCompetitionResult : MonoBehaviour
 	/// <param name="competitor">Competitor.</param>
 	private void CreateCompetitorItem(GameObject parent, OCFastCompetitor competitor)
 	{
-		GameObject obj = NGUITools.AddChild (parent.gameObject, Item.gameObject);
-		obj.SetActive (true);
-		OCFastCompetitionResultItem item = obj.GetComponent<OCFastCompetitionResultItem>();
+		GameObject itemObj = NGUITools.AddChild (parent.gameObject, Item.gameObject);
+		itemObj.SetActive (true);
+		OCFastCompetitionResultItem item = itemObj.GetComponent<OCFastCompetitionResultItem>();
 		item.UpdateUI (competitor);
 		item.setDetailTransform (detailPanelObj);
 	}

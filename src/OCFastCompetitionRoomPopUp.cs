@@ -539,9 +539,9 @@ public class OCFastCompetitionRoomPopUp : MonoBehaviour
         // Existing cells are pooled: all of them are hidden first, then the first ones are reused
         // and new ones are added from Item only when the list is longer than the pool. Cells are
         // never destroyed.
-        int num = Grid.transform.childCount;
+        int childCount = Grid.transform.childCount;
 
-        for (int i = 0; i < num; i ++)
+        for (int i = 0; i < childCount; i ++)
         {
             Grid.transform.GetChild(i).gameObject.SetActive(false);
         }
@@ -556,17 +556,17 @@ public class OCFastCompetitionRoomPopUp : MonoBehaviour
             TopObj2.SetActive(false);
             TopObj3.SetActive(false);
 
-            UIButton btn1 = BtnFriend.GetComponent<UIButton>();
-            UIButton btn2 = BtnNearBy.GetComponent<UIButton>();
+            UIButton friendButton = BtnFriend.GetComponent<UIButton>();
+            UIButton nearByButton = BtnNearBy.GetComponent<UIButton>();
 
             // The active tab's button is disabled and held pressed so it cannot be clicked again.
             // Only tab 0 fills the grid; any other tab leaves the cells hidden.
             if (curTopTab == 0)
             {
-                btn1.enabled = false;
-                btn1.SetState(UIButtonColor.State.Pressed, true);
-                btn2.enabled = true;
-                btn2.SetState(UIButtonColor.State.Normal, true);
+                friendButton.enabled = false;
+                friendButton.SetState(UIButtonColor.State.Pressed, true);
+                nearByButton.enabled = true;
+                nearByButton.SetState(UIButtonColor.State.Normal, true);
 
                 List<UserFriend> localData = Data.FriendInfo.data.friendList;
                 List<UserFriend> friendData = new List<UserFriend>();
@@ -582,7 +582,7 @@ public class OCFastCompetitionRoomPopUp : MonoBehaviour
                 for (int i = 0; i < friendData.Count; i ++)
                 {
                     GameObject cellSelect; 
-                    if (i < num)
+                    if (i < childCount)
                     {
                         cellSelect = Grid.transform.GetChild(i).gameObject;
                     }else
@@ -596,8 +596,8 @@ public class OCFastCompetitionRoomPopUp : MonoBehaviour
                 noDataTxt.gameObject.SetActive(friendData.Count <= 0);
             }else
             {
-                btn1.enabled = true;
-                btn1.SetState(UIButtonColor.State.Normal, true);
+                friendButton.enabled = true;
+                friendButton.SetState(UIButtonColor.State.Normal, true);
             }
         }else if (curTop == 1)
         {
@@ -624,7 +624,7 @@ public class OCFastCompetitionRoomPopUp : MonoBehaviour
             for (int i = 0; i < curList.Count; i ++)
             {
                 GameObject cellSelect; 
-                if (i < num)
+                if (i < childCount)
                 {
                     cellSelect = Grid.transform.GetChild(i).gameObject;
                 }else
@@ -654,7 +654,7 @@ public class OCFastCompetitionRoomPopUp : MonoBehaviour
                 if (data.SeatID != curSeatID)
                 {
                     GameObject cell;
-                    if (total < num)
+                    if (total < childCount)
                     {
                         cell = Grid.transform.GetChild(total).gameObject;
                     }else

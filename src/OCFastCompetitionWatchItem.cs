@@ -54,8 +54,8 @@ public class OCFastCompetitionWatchItem : MonoBehaviour
     /// </summary>
     public void UpdateUI(OCFastCompetitionWatchUI mainScript, OCFastCompetitionRoom info)
     {
-        int num = info.click_time;
-        TxtPeopleNum.text = GetNumberForChs(num);
+        int clickTime = info.click_time;
+        TxtPeopleNum.text = GetNumberForChs(clickTime);
 
         if (info.is_offcial) ObjBo.SetActive(true);
         else ObjBo.SetActive(false);

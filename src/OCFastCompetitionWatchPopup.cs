@@ -95,8 +95,8 @@ public class OCFastCompetitionWatchPopup : UIBase
 
         TxtRoomDes.text = room.name;
 
-        int num = room_info.click_time;
-        TxtPeopleNum.text = GetNumberForChs(num);
+        int clickTime = room_info.click_time;
+        TxtPeopleNum.text = GetNumberForChs(clickTime);
 
         if (room_info.is_offcial) ObjBo.SetActive(true);
         else ObjBo.SetActive(false);

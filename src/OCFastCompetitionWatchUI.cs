@@ -146,12 +146,12 @@ public class OCFastCompetitionWatchUI : UIBase
 
 		if (!this.loadTexsDic.ContainsKey(path))
         {
-            var obj = Cute.Toolbox.ResourcesManager.LoadObject(path, true, false);
+            var loadedObj = Cute.Toolbox.ResourcesManager.LoadObject(path, true, false);
             // A failed load is not cached, so a later call tries again.
-            if (obj == null) {
+            if (loadedObj == null) {
                 return null;
             }
-			this.loadTexsDic.Add(path, obj as Texture);
+			this.loadTexsDic.Add(path, loadedObj as Texture);
 		}
 
 		return this.loadTexsDic[path];
@@ -212,11 +212,11 @@ public class OCFastCompetitionWatchUI : UIBase
     private void initUI()
 	{
 		RequestScheduleData();
-		int num = MAX_ROOM_NUM;
+		int parsedLimit = MAX_ROOM_NUM;
 		// A text entry that is missing or not numeric falls back to 10 seconds.
-		if (int.TryParse(Wizard.Data.SystemText.Get("Nt_Offline_133"), out num))
+		if (int.TryParse(Wizard.Data.SystemText.Get("Nt_Offline_133"), out parsedLimit))
 		{
-			clickTimeLimit = num;
+			clickTimeLimit = parsedLimit;
 		}
 		else
 		{
@@ -401,20 +401,20 @@ public class OCFastCompetitionWatchUI : UIBase
         // 目前控制10条数据
         for (int i = 0; i < list.Count && i < MAX_ROOM_NUM; i++)
         {
-            GameObject obj;
+            GameObject roomCell;
             // 已有子物体
             if (i < count)
             {
-                obj = this.Grid.transform.GetChild(i).gameObject;
+                roomCell = this.Grid.transform.GetChild(i).gameObject;
             }
             else
             {
-                obj = NGUITools.AddChild(this.Grid.gameObject, this.Item.gameObject);
+                roomCell = NGUITools.AddChild(this.Grid.gameObject, this.Item.gameObject);
             }
-            obj.name = i.ToString();
-            obj.SetActive(true);
+            roomCell.name = i.ToString();
+            roomCell.SetActive(true);
             OCFastCompetitionRoom info = list[i];
-            obj.GetComponent<OCFastCompetitionWatchItem>().UpdateUI(this, info);
+            roomCell.GetComponent<OCFastCompetitionWatchItem>().UpdateUI(this, info);
         }
         this.Grid.Reposition();
 
@@ -591,13 +591,13 @@ public class OCFastCompetitionWatchUI : UIBase
                         }, delegate ()
                         {
                             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_CANCEL_TRANS);
-                            string val = SdkU3d.GetStringFromClipboard();
+                            string clipboardText = SdkU3d.GetStringFromClipboard();
                             // Clipboard text often ends with a newline, which would become part of
                             // the code.
-                            val = val.Replace("\n", "");
-                            if (!string.IsNullOrEmpty(val))
+                            clipboardText = clipboardText.Replace("\n", "");
+                            if (!string.IsNullOrEmpty(clipboardText))
                             {
-                                this._codeInput.value = val;
+                                this._codeInput.value = clipboardText;
                             }
                         }, null, null, null);
                         // 按了按钮2不关闭窗口
@@ -886,11 +886,11 @@ public class OCFastCompetitionWatchUI : UIBase
         }, delegate ()
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_CANCEL_TRANS);
-            string val = SdkU3d.GetStringFromClipboard();
-            val = val.Replace("\n", "");
-            if (!string.IsNullOrEmpty(val))
+            string clipboardText = SdkU3d.GetStringFromClipboard();
+            clipboardText = clipboardText.Replace("\n", "");
+            if (!string.IsNullOrEmpty(clipboardText))
             {
-                _codeInput.value = val;
+                _codeInput.value = clipboardText;
             }
         }, null, null, null);
         // 按了按钮2不关闭窗口
@@ -1035,12 +1035,12 @@ public class OCFastCompetitionWatchUI : UIBase
     /// <param name="type">类型值</param>
     private void CreateButtonItem(int type, bool hasMask)
     {
-        GameObject obj = NGUITools.AddChild(buttons.gameObject, buttonItem);
-        obj.name = type.ToString();
-        obj.GetComponent<UISprite>().spriteName = "nt_offline_race_btn_event_" + type.ToString();
-        UIEventListener.Get(obj).onClick = onClickType;
-        obj.transform.Find("Mask").gameObject.SetActive(hasMask);
-        btns.Add(obj);
+        GameObject typeButton = NGUITools.AddChild(buttons.gameObject, buttonItem);
+        typeButton.name = type.ToString();
+        typeButton.GetComponent<UISprite>().spriteName = "nt_offline_race_btn_event_" + type.ToString();
+        UIEventListener.Get(typeButton).onClick = onClickType;
+        typeButton.transform.Find("Mask").gameObject.SetActive(hasMask);
+        btns.Add(typeButton);
     }
 
     /// <summary>
@@ -1103,8 +1103,8 @@ public class OCFastCompetitionWatchUI : UIBase
 
     private void CreateScheduleItem(GameObject parent, OCFastCompetitonScheduleDetail data)
     {
-        GameObject obj = NGUITools.AddChild(parent, scheduleInfoItem);
-        obj.GetComponent<OCFastCompetitionScheduleInfoItem>().init(data);
+        GameObject scheduleItem = NGUITools.AddChild(parent, scheduleInfoItem);
+        scheduleItem.GetComponent<OCFastCompetitionScheduleInfoItem>().init(data);
     }
 
     private void OnClickRefresh(GameObject go)
