@@ -61,19 +61,19 @@ public class RankMatchBattleResult : MonoBehaviour
 		this.PromoRankIcon.alpha = 0f;
 		// The "to next" gauge and label show only below the top rank; without grand master, master
 		// is treated as the top.
-		bool flag = !PlayerStaticData.IsMaxRank(format);
+		bool isBelowTopRank = !PlayerStaticData.IsMaxRank(format);
 		if (!UserRank.IsGrandMasterAvailability)
 		{
-			flag = !PlayerStaticData.IsMasterRank(format);
+			isBelowTopRank = !PlayerStaticData.IsMasterRank(format);
 		}
 		this.RankExpNextTitle.text = Wizard.Data.SystemText.Get("Battle_0206");
 		this.RankExpBonusTitle.text = Wizard.Data.SystemText.Get("Battle_0208");
 		this.WinsObj.labels[1].text = Wizard.Data.SystemText.Get("Battle_0466");
 		this.RankExpBonusInfo.text = Wizard.Data.SystemText.Get("Battle_0465");
 		this.RankExpTitle.text = Wizard.Data.SystemText.Get((!PlayerStaticData.IsMasterRank(format)) ? "Common_0047" : "Common_0048");
-		this.RankGaugeParent.SetActive(flag && !PlayerStaticData.IsGrandMasterRank(format));
-		this.RankExpNextTitle.gameObject.SetActive(flag);
-		this.RankExpNextLabel.gameObject.SetActive(flag);
+		this.RankGaugeParent.SetActive(isBelowTopRank && !PlayerStaticData.IsGrandMasterRank(format));
+		this.RankExpNextTitle.gameObject.SetActive(isBelowTopRank);
+		this.RankExpNextLabel.gameObject.SetActive(isBelowTopRank);
 	}
 
 	public void GetServerData(IBattleResultReporter resultReporter)
@@ -799,9 +799,9 @@ public class RankMatchBattleResult : MonoBehaviour
 			"easetype",
 			iTween.EaseType.easeOutQuad
 		}));
-		bool flag = this.AddRankExp >= 0;
-		this.RankExpAddLabel.text = ((!flag) ? string.Empty : "+") + this.AddRankExp;
-		this.RankExpAddLabel.color = ((!flag) ? BattleResultUIController.MINUS_START_COLOR : BattleResultUIController.PLUS_START_COLOR);
+		bool isPlus = this.AddRankExp >= 0;
+		this.RankExpAddLabel.text = ((!isPlus) ? string.Empty : "+") + this.AddRankExp;
+		this.RankExpAddLabel.color = ((!isPlus) ? BattleResultUIController.MINUS_START_COLOR : BattleResultUIController.PLUS_START_COLOR);
 		TweenAlpha.Begin(this.RankExpAddLabel.gameObject, 0.3f, 1f);
 		iTween.MoveFrom(this.RankExpAddLabel.gameObject, iTween.Hash(new object[]
 		{
@@ -931,29 +931,29 @@ public class RankMatchBattleResult : MonoBehaviour
 		// Levels are 1-based: a total below the first threshold gives level 1, and each cumulative
 		// threshold reached adds one. E.g. list [100, 200, 300], total 350: 350 >= 100 and >= 300
 		// but < 600, so level 3.
-		int num2 = 1;
-		int num3 = 0;
+		int rankLv = 1;
+		int cumulativeExp = 0;
 		// While _isRankFix is set the level never moves from _rankLvPrev whatever the points are,
 		// so the gauge fills inside the current level instead of ranking up or down mid-animation.
 		if (this._isRankFix)
 		{
-			num2 = this._rankLvPrev;
+			rankLv = this._rankLvPrev;
 		}
 		else
 		{
 			for (int i = 0; i < this._rankExpList.Count; i++)
 			{
-				num3 += this._rankExpList[i];
-				if (num < num3)
+				cumulativeExp += this._rankExpList[i];
+				if (num < cumulativeExp)
 				{
 					break;
 				}
-				num2++;
+				rankLv++;
 			}
 		}
 		// Capped at the list length so _rankExpList[_rankLv - 1] in the callers stays in range
 		// when the total passes every threshold.
-		return Mathf.Min(num2, this._rankLvMax);
+		return Mathf.Min(rankLv, this._rankLvMax);
 	}
 
 	private int GetRankExpNow(int num)
