@@ -23,6 +23,6 @@ public class QuestResultAnimationHandler : IResultAnimationHandler
 	public void Destroy()
 	{
 		// Destroying the object also stops any coroutine still running on the agent.
-		Object.Destroy((Object)_resultAnimationAgentObj);
+		Object.Destroy(_resultAnimationAgentObj);
 	}
 }

@@ -23,6 +23,6 @@ public class RankMatchResultAnimationHandler : IResultAnimationHandler
 	public void Destroy()
 	{
 		// Destroying the object also stops any coroutine still running on the agent.
-		Object.Destroy((Object)m_resultAnimationAgentObj);
+		Object.Destroy(m_resultAnimationAgentObj);
 	}
 }
