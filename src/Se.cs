@@ -302,33 +302,33 @@ public class Se
 
 	private void AddSeCueSheetPlay(TYPE SeType)
 	{
-		int num = (int)SeType;
+		int typeValue = (int)SeType;
 		string cueSheetName = "preinstall";
 		// These numeric bounds mirror the enum positions between the *_MIN and *_MAX markers, with
 		// SE_BATTLE_MIN at 46. Inserting or reordering enum members shifts the values and sends
 		// cues to the wrong sheet. Values outside every range, such as the SYS_ UI sounds, use
 		// "preinstall".
-		if (num >= 46 && num <= 107)
+		if (typeValue >= 46 && typeValue <= 107)
 		{
 			cueSheetName = "se_battle";
 		}
-		else if (num >= 108 && num <= 111)
+		else if (typeValue >= 108 && typeValue <= 111)
 		{
 			cueSheetName = "bgm_btl_jingle";
 		}
-		else if (num >= 112 && num <= 127)
+		else if (typeValue >= 112 && typeValue <= 127)
 		{
 			cueSheetName = "se_gacha";
 		}
-		else if (num >= 128 && num <= 132)
+		else if (typeValue >= 128 && typeValue <= 132)
 		{
 			cueSheetName = "se_st_prologue";
 		}
-		else if (num >= 133 && num <= 142)
+		else if (typeValue >= 133 && typeValue <= 142)
 		{
 			cueSheetName = "se_st_map";
 		}
-		else if (num >= 143 && num <= 147)
+		else if (typeValue >= 143 && typeValue <= 147)
 		{
 			cueSheetName = "se_login";
 		}

@@ -54,11 +54,11 @@ public class ServerListManager : MonoBehaviour, IManager
         ServerListManager instance = FindObjectOfType(typeof(ServerListManager)) as ServerListManager;
         if (instance == null)
         {
-            GameObject obj = new GameObject();
-            obj.AddComponent<ServerListManager>();
-            obj.name = "ServerListManager";
+            GameObject managerObj = new GameObject();
+            managerObj.AddComponent<ServerListManager>();
+            managerObj.name = "ServerListManager";
             	
-			DontDestroyOnLoad(obj);
+			DontDestroyOnLoad(managerObj);
         }
         else
         {
@@ -119,8 +119,8 @@ public class ServerListManager : MonoBehaviour, IManager
         };
 		
 		ServerListManager toolbox = this;
-		IEnumerator enumerator = Toolbox.NetworkManager.Connect(serverListTask, ConnectComplete, ConnectError, LocalMessageDelegate, true, false, true, true);
-		toolbox.StartCoroutine(enumerator);
+		IEnumerator connectRoutine = Toolbox.NetworkManager.Connect(serverListTask, ConnectComplete, ConnectError, LocalMessageDelegate, true, false, true, true);
+		toolbox.StartCoroutine(connectRoutine);
 	}
 
 	public void ResetCurServer()

@@ -78,7 +78,7 @@ public class SpecialCrystalDialog : MonoBehaviour
 		_saveOnFinish = onFinish;
 		saveScrollToProductId = scrollToProductId;
 		SystemText systemText = Data.SystemText;
-		SpecialCrystalDialog component = UnityEngine.Object.Instantiate(prefab).GetComponent<SpecialCrystalDialog>();
+		SpecialCrystalDialog instance = UnityEngine.Object.Instantiate(prefab).GetComponent<SpecialCrystalDialog>();
 		DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose(false);
 		dialogBase.SetSize(DialogBase.Size.M);
 		dialogBase.SetTitleLabel(systemText.Get("Nt_Shop_070"));
@@ -87,15 +87,15 @@ public class SpecialCrystalDialog : MonoBehaviour
 		// The dialog frame sits at depth 6666 and this prefab's panels start at 6667, so the
 		// content always draws above the frame.
 		dialogBase.SetPanelDepth(6666);
-		UIPanel[] componentsInChildren = component.GetComponentsInChildren<UIPanel>(includeInactive: true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		UIPanel[] panels = instance.GetComponentsInChildren<UIPanel>(includeInactive: true);
+		for (int i = 0; i < panels.Length; i++)
 		{
 			// Each nested panel gets its own depth in child order, so with three panels the depths
 			// are 6667, 6668 and 6669.
-			componentsInChildren[i].depth = 6667 + i;
+			panels[i].depth = 6667 + i;
 		}
-		component._dialog = dialogBase;
-		component._rootObject.SetActive(value: false);
+		instance._dialog = dialogBase;
+		instance._rootObject.SetActive(value: false);
 	}
 
 	private string CorrectPriceText(string price)
@@ -135,11 +135,11 @@ public class SpecialCrystalDialog : MonoBehaviour
 				// Walks backwards so that RemoveAt does not shift indices that have not been
 				// visited yet. Only store products that the server also lists in goodsDic are
 				// kept.
-				for (int num = productList.Count - 1; num >= 0; num--)
+				for (int i = productList.Count - 1; i >= 0; i--)
 				{
-					if (!goodsDic.ContainsKey(productList[num].id))
+					if (!goodsDic.ContainsKey(productList[i].id))
 					{
-						productList.RemoveAt(num);
+						productList.RemoveAt(i);
 					}
 				}
 				_finishGetProduct = true;
@@ -220,19 +220,19 @@ public class SpecialCrystalDialog : MonoBehaviour
 		}
 		if (remainingSecond < 86400)
 		{
-			int num = Math.Max(1, (int)((double)remainingSecond / 3600.0));
-			_timeLimitLabel.text = systemText.Get("Nt_Shop_077", num.ToString());
+			int hours = Math.Max(1, (int)((double)remainingSecond / 3600.0));
+			_timeLimitLabel.text = systemText.Get("Nt_Shop_077", hours.ToString());
 			return;
 		}
-		int num2 = (int)((double)remainingSecond / 86400.0);
-		int num3 = (int)(((double)remainingSecond - (double)num2 * 86400.0) / 3600.0);
-		if (num3 > 0)
+		int days = (int)((double)remainingSecond / 86400.0);
+		int extraHours = (int)(((double)remainingSecond - (double)days * 86400.0) / 3600.0);
+		if (extraHours > 0)
 		{
-			_timeLimitLabel.text = systemText.Get("Nt_Shop_076", num2.ToString()) + systemText.Get("Nt_Shop_077", num3.ToString());
+			_timeLimitLabel.text = systemText.Get("Nt_Shop_076", days.ToString()) + systemText.Get("Nt_Shop_077", extraHours.ToString());
 		}
 		else
 		{
-			_timeLimitLabel.text = systemText.Get("Nt_Shop_076", num2.ToString());
+			_timeLimitLabel.text = systemText.Get("Nt_Shop_076", days.ToString());
 		}
 	}
 
