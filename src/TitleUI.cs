@@ -201,13 +201,13 @@ public class TitleUI : UIBase
 		// and a later capture would store that.
 		if (this.topPanelSortOrder == -9999)
 		{
-			Transform transform = base.transform.Find("TopPanelContent");
-			if (transform != null)
+			Transform topPanelContent = base.transform.Find("TopPanelContent");
+			if (topPanelContent != null)
 			{
-				UIPanel component = transform.GetComponent<UIPanel>();
-				if (component != null)
+				UIPanel topPanel = topPanelContent.GetComponent<UIPanel>();
+				if (topPanel != null)
 				{
-					this.topPanelSortOrder = component.sortingOrder;
+					this.topPanelSortOrder = topPanel.sortingOrder;
 				}
 			}
 		}
@@ -445,10 +445,10 @@ public class TitleUI : UIBase
 		}
 		if (UIManager.IsIphoneX)
 		{
-			UIAnchor component = base.transform.Find("TopPanelContent/AnchorTL").GetComponent<UIAnchor>();
+			UIAnchor topLeftAnchor = base.transform.Find("TopPanelContent/AnchorTL").GetComponent<UIAnchor>();
 			// Shifts the top-left anchor 45 px right and down to clear the iPhone X screen corner.
-			component.pixelOffset = new Vector2(45f, -45f);
-			component.enabled = true;
+			topLeftAnchor.pixelOffset = new Vector2(45f, -45f);
+			topLeftAnchor.enabled = true;
 			if (this._ntBgRoot)
 			{
 				this._ntBgRoot.transform.localScale = new Vector3(1.18f, 1.18f, 1.18f);
@@ -456,13 +456,13 @@ public class TitleUI : UIBase
 		}
 		if (SystemDefine.isOverSea())
 		{
-			UIAnchor component2 = base.transform.Find("TopPanelContent/AnchorB").GetComponent<UIAnchor>();
-			UIAnchor component3 = base.transform.Find("TopPanelContent/AnchorBR").GetComponent<UIAnchor>();
-			UIAnchor component4 = base.transform.Find("TopPanelContent/AnchorBL").GetComponent<UIAnchor>();
+			UIAnchor bottomAnchor = base.transform.Find("TopPanelContent/AnchorB").GetComponent<UIAnchor>();
+			UIAnchor bottomRightAnchor = base.transform.Find("TopPanelContent/AnchorBR").GetComponent<UIAnchor>();
+			UIAnchor bottomLeftAnchor = base.transform.Find("TopPanelContent/AnchorBL").GetComponent<UIAnchor>();
 			// Raises the bottom anchors by 20 px on overseas builds.
-			component2.pixelOffset.y = component2.pixelOffset.y - 20f;
-			component3.pixelOffset.y = component3.pixelOffset.y - 20f;
-			component4.pixelOffset.y = component4.pixelOffset.y - 20f;
+			bottomAnchor.pixelOffset.y = bottomAnchor.pixelOffset.y - 20f;
+			bottomRightAnchor.pixelOffset.y = bottomRightAnchor.pixelOffset.y - 20f;
+			bottomLeftAnchor.pixelOffset.y = bottomLeftAnchor.pixelOffset.y - 20f;
 		}
 	}
 
@@ -697,37 +697,37 @@ public class TitleUI : UIBase
 	/// </summary>
 	public void HideTopPanelAndEffect()
 	{
-		Transform transform = base.transform.Find("TopPanelContent");
-		if (transform != null)
+		Transform topPanelContent = base.transform.Find("TopPanelContent");
+		if (topPanelContent != null)
 		{
-			UIPanel component = transform.GetComponent<UIPanel>();
-			if (component != null)
+			UIPanel topPanel = topPanelContent.GetComponent<UIPanel>();
+			if (topPanel != null)
 			{
-				component.sortingOrder = 0;
+				topPanel.sortingOrder = 0;
 			}
 		}
-		Transform transform2 = base.transform.Find("AnchorC/Effect");
-		if (transform2 != null)
+		Transform effect = base.transform.Find("AnchorC/Effect");
+		if (effect != null)
 		{
-			transform2.gameObject.SetActive(false);
+			effect.gameObject.SetActive(false);
 		}
 	}
 
 	public void RevertTopPanelAndEffect()
 	{
-		Transform transform = base.transform.Find("TopPanelContent");
-		if (transform != null)
+		Transform topPanelContent = base.transform.Find("TopPanelContent");
+		if (topPanelContent != null)
 		{
-			UIPanel component = transform.GetComponent<UIPanel>();
-			if (component != null)
+			UIPanel topPanel = topPanelContent.GetComponent<UIPanel>();
+			if (topPanel != null)
 			{
-				component.sortingOrder = this.topPanelSortOrder;
+				topPanel.sortingOrder = this.topPanelSortOrder;
 			}
 		}
-		Transform transform2 = base.transform.Find("AnchorC/Effect");
-		if (transform2 != null)
+		Transform effect = base.transform.Find("AnchorC/Effect");
+		if (effect != null)
 		{
-			transform2.gameObject.SetActive(true);
+			effect.gameObject.SetActive(true);
 		}
 	}
 

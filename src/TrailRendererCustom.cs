@@ -79,9 +79,9 @@ public class TrailRendererCustom : MonoBehaviour
 			Vector3[] vecs;
 			// A step equal to maxDist gives 50 samples and half of it gives 25. Then 2 more are
 			// requested.
-			int num = (int)((Vector3.Distance (posPrevList [1], posPrevList [2]) / maxDist) * 50.0f);
+			int sampleCount = (int)((Vector3.Distance (posPrevList [1], posPrevList [2]) / maxDist) * 50.0f);
 			vecs = MotionUtils.GetBezierCubic (posPrevList [2], p1, p2, posPrevList [1], 
-				num + 2);
+				sampleCount + 2);
 
 
 			// Newest points go to the front, each with the full lifetime.

@@ -47,11 +47,11 @@ namespace TelreVan
         {
             if (CoreInstances != null)
             {
-                var enumerator = CoreInstances.Keys.GetEnumerator();
-                while (enumerator.MoveNext())
+                var keyEnumerator = CoreInstances.Keys.GetEnumerator();
+                while (keyEnumerator.MoveNext())
                 {
-                    CoreInstances[enumerator.Current].Interrupted = true;
-                    CoreInstances[enumerator.Current].CloseStream();
+                    CoreInstances[keyEnumerator.Current].Interrupted = true;
+                    CoreInstances[keyEnumerator.Current].CloseStream();
                     
                 }
             }

@@ -191,7 +191,7 @@ namespace TelreVan
 
 		public bool isHasBeenCleaned(string patchZipName)
 		{
-			bool flag = false;
+			bool isCleaned = false;
 
 			for (int i = 0; i < mCurHasBeenCleanedList.Count; i++)
 			{
@@ -199,11 +199,11 @@ namespace TelreVan
 				// anywhere in its name.
 				if (patchZipName.Contains(mCurHasBeenCleanedList[i]))
 				{
-					flag = true;
+					isCleaned = true;
 				}
 			}
 
-			return flag;
+			return isCleaned;
 		}
 
 		public void StarDownLoadZipPatchList(ResourceDownloader ResourceDownload, MonoBehaviour coroutineObj, List<AssetHandle> downloadZipPatchList, long totalSize, Action successCallBack = null, bool isBackground = false, bool isRestDownIndex = true)
