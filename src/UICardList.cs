@@ -214,12 +214,12 @@ public class UICardList : MonoBehaviour
 	/// <summary>How many cards the list holds, counting every copy.</summary>
 	public int getCardNum()
 	{
-		int num = 0;
+		int total = 0;
 		foreach (CardEntry entry in _entryList)
 		{
-			num += entry.Num;
+			total += entry.Num;
 		}
-		return num;
+		return total;
 	}
 
 	/// <summary>Empties the list.</summary>
@@ -534,15 +534,15 @@ public class UICardList : MonoBehaviour
 			return null;
 		}
 		GameObject parent = _grid != null ? _grid.gameObject : _plateOriginal.transform.parent.gameObject;
-		GameObject obj = NGUITools.AddChild(parent, _plateOriginal.gameObject);
-		obj.name = _entryList.Count.ToString("000") + "_" + entry.CardId.ToString();
-		obj.SetActive(true);
-		UICardListPlate plate = obj.GetComponent<UICardListPlate>();
+		GameObject plateObj = NGUITools.AddChild(parent, _plateOriginal.gameObject);
+		plateObj.name = _entryList.Count.ToString("000") + "_" + entry.CardId.ToString();
+		plateObj.SetActive(true);
+		UICardListPlate plate = plateObj.GetComponent<UICardListPlate>();
 		CardParameter param = CardMaster.GetInstance(_cardMasterId).GetCardParameterFromId(entry.CardId);
 		Texture header = Toolbox.ResourcesManager.LoadObject<Texture>(GetHeaderTexturePath(entry.CardId, true), true);
 		plate.SetCard(header, param.Cost, param.CardName, entry.IsVirtual, entry.IsFormatOver, entry.IsSameKindOver);
 		plate.SetShortage(entry.ShortageNum, _isShortageVisible);
-		UIEventListener.Get(obj).onClick = (g) => OpenCardDetail(entry);
+		UIEventListener.Get(plateObj).onClick = (g) => OpenCardDetail(entry);
 		return plate;
 	}
 

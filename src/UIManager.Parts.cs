@@ -130,11 +130,11 @@ public partial class UIManager
 		{
 			return;
 		}
-		string text = Data.Load.data._userCrystalCount.total_crystal.ToString();
+		string crystalText = Data.Load.data._userCrystalCount.total_crystal.ToString();
 		m_CrystalLabelList.RemoveAll(label => label == null);
 		foreach (UILabel label in m_CrystalLabelList)
 		{
-			label.text = text;
+			label.text = crystalText;
 		}
 	}
 

@@ -44,17 +44,17 @@ public class UserTicketCountDialog : MonoBehaviour
 		for (int ii = 0; ii < Data.Master.ItemList.Count; ii++)
 		{
 			// 入手数を取得
-			var num = Wizard.PlayerStaticData.GetItemNum(Data.Master.ItemList[ii].UserGoodsId);
+			var itemNum = Wizard.PlayerStaticData.GetItemNum(Data.Master.ItemList[ii].UserGoodsId);
 
 			// Only items with a positive count that are tickets are listed. Items with a count of
 			// 0 are skipped.
 			if (
-				num > 0 && Item.IsTicket(UserGoods.Type.Item, Data.Master.ItemList[ii].UserGoodsId)
+				itemNum > 0 && Item.IsTicket(UserGoods.Type.Item, Data.Master.ItemList[ii].UserGoodsId)
 			)
 			{
 				item.UserGoodsId    = Data.Master.ItemList[ii].UserGoodsId;
 				item.IconTextureName= Data.Master.ItemList[ii].thumbnail;
-				item.PossetionNumber= num;
+				item.PossetionNumber= itemNum;
 				item.unitFormat     = Data.Master.ItemList[ii].unitFormat;
                 string time = null;
                 // If there is no expiry entry, time stays null, and the row then hides its

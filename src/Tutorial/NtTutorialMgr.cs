@@ -536,8 +536,8 @@ namespace Tutorial
 
 				if (type > NtTutorialUIType.UIError && type <= NtTutorialUIType.ArrowRight)
 				{
-					int num = (int)type;
-					result.SetArrowDir((NtTutorialPanelArrow.ArrwoDirection)num);
+					int arrowDir = (int)type;
+					result.SetArrowDir((NtTutorialPanelArrow.ArrwoDirection)arrowDir);
 				}
 
 				return result;
@@ -1013,9 +1013,9 @@ namespace Tutorial
 							emptyObj.transform.localScale = Vector3.one * scaleDefinitenum;
 							if (tempScale.x < 0 || tempScale.y < 0 || tempScale.z < 0)
 							{
-								Vector3 temp1 = emptyObj.transform.localScale;
-								Vector3 temp2 = new Vector3(tempScale.x < 0 ? -1 : 1, tempScale.y < 0 ? -1 : 1, tempScale.z < 0 ? -1 : 1);
-								emptyObj.transform.localScale = new Vector3(temp1.x * temp2.x, temp1.y * temp2.y, temp1.z * temp2.z);
+								Vector3 currentScale = emptyObj.transform.localScale;
+								Vector3 scaleSigns = new Vector3(tempScale.x < 0 ? -1 : 1, tempScale.y < 0 ? -1 : 1, tempScale.z < 0 ? -1 : 1);
+								emptyObj.transform.localScale = new Vector3(currentScale.x * scaleSigns.x, currentScale.y * scaleSigns.y, currentScale.z * scaleSigns.z);
 							}
 						}
 						emptyObj.transform.position = originalObj.transform.position;
