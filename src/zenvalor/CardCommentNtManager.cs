@@ -40,8 +40,8 @@ namespace Zenvalor
 
 		public int GetCommentNum(int cardId)
 		{
-			int num;
-			return _commentNumDict.TryGetValue(cardId, out num) ? num : 0;
+			int commentNum;
+			return _commentNumDict.TryGetValue(cardId, out commentNum) ? commentNum : 0;
 		}
 
 		public void Clear()

@@ -31,9 +31,9 @@ namespace Zenvalor
         /// </summary>
         public void UpdateData(int reward_type, long reward_id, int reward_number)
         {
-            bool flag = reward_type == 4;
-            bool flag2 = reward_type == 0xfe;
-            if (flag)
+            bool isTicket = reward_type == 4;
+            bool isExchangeTicket = reward_type == 0xfe;
+            if (isTicket)
             {
                 Wizard.Item item = Wizard.Data.Master.ItemList.Find(d => d.UserGoodsId == reward_id);
                 if (item != null)
@@ -51,7 +51,7 @@ namespace Zenvalor
                 }
                 ReceiveReward.SetTicket(reward_id, reward_number, this._texIcon, this._name, this._resourceHandler);
             }
-            else if (flag2)
+            else if (isExchangeTicket)
             {
                 ReceiveReward.SetExchangeTicketTexture(reward_id, (long)reward_number, this._texIcon, this._name, this._resourceHandler);
                 ZenvalorItemData itemDataByType = DialogTaskMgr.GetInstance().GetItemDataByType(reward_type);
@@ -64,10 +64,10 @@ namespace Zenvalor
             {
                 ReceiveReward.SetTexture((UserGoods.Type)reward_type, this._texIcon, this._resourceHandler);
                 this._name.text = ReceiveReward.getTitle((UserGoods.Type)reward_type, reward_id, reward_number);
-                ZenvalorItemData data3 = DialogTaskMgr.GetInstance().GetItemDataByType(reward_type);
-                if (data3 != null)
+                ZenvalorItemData itemDataByType = DialogTaskMgr.GetInstance().GetItemDataByType(reward_type);
+                if (itemDataByType != null)
                 {
-                    this._tips.text = data3.outputPath;
+                    this._tips.text = itemDataByType.outputPath;
                 }
             }
         }
@@ -88,10 +88,10 @@ namespace Zenvalor
 
         public void SetDetph(int depth)
         {
-            UIPanel component = base.transform.GetComponent<UIPanel>();
-            if (component != null)
+            UIPanel panel = base.transform.GetComponent<UIPanel>();
+            if (panel != null)
             {
-                component.depth = depth;
+                panel.depth = depth;
             }
         }
     }

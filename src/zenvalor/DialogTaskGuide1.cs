@@ -42,18 +42,18 @@ namespace Zenvalor
             this.Items = new GameObject[10];
             for (int i = 0; i < 10; i++)
             {
-                GameObject obj2 = new GameObject();
-                Transform transform = obj2.transform;
-                transform.parent = this.WrapContent.transform;
-                transform.localPosition = Vector3.zero;
-                transform.localRotation = Quaternion.identity;
-                transform.localScale = Vector3.one;
+                GameObject holder = new GameObject();
+                Transform holderTransform = holder.transform;
+                holderTransform.parent = this.WrapContent.transform;
+                holderTransform.localPosition = Vector3.zero;
+                holderTransform.localRotation = Quaternion.identity;
+                holderTransform.localScale = Vector3.one;
                 // The holder copies the wrap content's layer so the UI camera renders and
                 // hit-tests the row.
-                obj2.layer = this.WrapContent.gameObject.layer;
-                NGUITools.AddChild(obj2, this.Item).SetActive(true);
-                obj2.SetActive(true);
-                this.Items[i] = obj2;
+                holder.layer = this.WrapContent.gameObject.layer;
+                NGUITools.AddChild(holder, this.Item).SetActive(true);
+                holder.SetActive(true);
+                this.Items[i] = holder;
             }
         }
 
@@ -82,10 +82,10 @@ namespace Zenvalor
         /// </summary>
         public void SetDetph(int depth)
         {
-            UIPanel component = base.transform.GetComponent<UIPanel>();
-            if (component != null)
+            UIPanel panel = base.transform.GetComponent<UIPanel>();
+            if (panel != null)
             {
-                component.depth = depth;
+                panel.depth = depth;
             }
             if ((this.ScrollView != null) && (this.ScrollView.panel != null))
             {
@@ -142,13 +142,13 @@ namespace Zenvalor
 
         private void UpdateItem(GameObject item, Wizard.ZenvalorMissionGuideData data, bool isLastItem)
         {
-            DialogTaskItem1 component = item.GetComponent<DialogTaskItem1>();
-            if (component == null)
+            DialogTaskItem1 taskItem = item.GetComponent<DialogTaskItem1>();
+            if (taskItem == null)
             {
-                component = item.AddComponent<DialogTaskItem1>();
+                taskItem = item.AddComponent<DialogTaskItem1>();
             }
-            component._dragScrollView.scrollView = this.ScrollView;
-            component.UpdateItem(data, isLastItem);
+            taskItem._dragScrollView.scrollView = this.ScrollView;
+            taskItem.UpdateItem(data, isLastItem);
             // Every row that binds overwrites the shared _tips label, so it shows the tips of the
             // last row initialized.
             this._tips.text = data.tips;

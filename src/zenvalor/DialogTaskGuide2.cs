@@ -49,16 +49,16 @@ namespace Zenvalor
             this.Items = new GameObject[10];
             for (int i = 0; i < 10; i++)
             {
-                GameObject obj2 = new GameObject();
-                Transform transform = obj2.transform;
-                transform.parent = this.WrapContent.transform;
-                transform.localPosition = Vector3.zero;
-                transform.localRotation = Quaternion.identity;
-                transform.localScale = Vector3.one;
-                obj2.layer = this.WrapContent.gameObject.layer;
-                NGUITools.AddChild(obj2, this.Item).SetActive(true);
-                obj2.SetActive(true);
-                this.Items[i] = obj2;
+                GameObject holder = new GameObject();
+                Transform holderTransform = holder.transform;
+                holderTransform.parent = this.WrapContent.transform;
+                holderTransform.localPosition = Vector3.zero;
+                holderTransform.localRotation = Quaternion.identity;
+                holderTransform.localScale = Vector3.one;
+                holder.layer = this.WrapContent.gameObject.layer;
+                NGUITools.AddChild(holder, this.Item).SetActive(true);
+                holder.SetActive(true);
+                this.Items[i] = holder;
             }
         }
 
@@ -96,10 +96,10 @@ namespace Zenvalor
 
         public void SetDetph(int depth)
         {
-            UIPanel component = base.transform.GetComponent<UIPanel>();
-            if (component != null)
+            UIPanel panel = base.transform.GetComponent<UIPanel>();
+            if (panel != null)
             {
-                component.depth = depth;
+                panel.depth = depth;
             }
             // The scroll panel is one depth above the dialog so the list renders on top.
             if ((this.ScrollView != null) && (this.ScrollView.panel != null))
@@ -182,13 +182,13 @@ namespace Zenvalor
 
         private void UpdateItem(GameObject item, Wizard.ZenvalorMissionGuideData data, bool isLastItem)
         {
-            DialogTaskItem2 component = item.GetComponent<DialogTaskItem2>();
-            if (component == null)
+            DialogTaskItem2 taskItem = item.GetComponent<DialogTaskItem2>();
+            if (taskItem == null)
             {
-                component = item.AddComponent<DialogTaskItem2>();
+                taskItem = item.AddComponent<DialogTaskItem2>();
             }
-            component._dragScrollView.scrollView = this.ScrollView;
-            component.UpdateItem(data, isLastItem);
+            taskItem._dragScrollView.scrollView = this.ScrollView;
+            taskItem.UpdateItem(data, isLastItem);
             // Each bound row overwrites _tips, leaving the tips of the last row initialized.
             this._tips.text = data.tips;
         }

@@ -27,24 +27,24 @@ namespace Zenvalor
             Action<JumpTipsParams> action = JumpMgr.GetInstance().Get(this.mCurData.JumpId);
             if (action != null)
             {
-                DialogBase base2 = NGUITools.FindInParents<DialogBase>(base.gameObject);
-                if (base2 != null)
+                DialogBase parentDialog = NGUITools.FindInParents<DialogBase>(base.gameObject);
+                if (parentDialog != null)
                 {
-                    base2.Close();
+                    parentDialog.Close();
                 }
                 UIManager.GetInstance().CloseLatestDialog();
-                JumpTipsParams obj2 = new JumpTipsParams();
-                obj2.url = this.mCurData.url;
+                JumpTipsParams jumpParams = new JumpTipsParams();
+                jumpParams.url = this.mCurData.url;
                 // A zero id is left out, so JumpTipsParams keeps its default 0.
                 if (this.mCurData.chara_id != 0)
                 {
-                    obj2.selectClassId = this.mCurData.chara_id;
+                    jumpParams.selectClassId = this.mCurData.chara_id;
                 }
                 if (this.mCurData.section_id != 0)
                 {
-                    obj2.section_id = this.mCurData.section_id;
+                    jumpParams.section_id = this.mCurData.section_id;
                 }
-                action(obj2);
+                action(jumpParams);
             }
         }
 
@@ -52,18 +52,18 @@ namespace Zenvalor
         {
             this.mCurData = data;
             // This writes chara_id onto the entry object passed in, not onto a separate record.
-            ZenvalorNewerGuideData data2 = Wizard.Data.Master.newerGuideDatas.Find(obj => obj.mission_id == this.mCurData.missionId);
-            if (data2 != null)
+            ZenvalorNewerGuideData newerGuideData = Wizard.Data.Master.newerGuideDatas.Find(obj => obj.mission_id == this.mCurData.missionId);
+            if (newerGuideData != null)
             {
-                this.mCurData.chara_id = data2.chara_id;
+                this.mCurData.chara_id = newerGuideData.chara_id;
             }
             // Applied after the newer-guide lookup, so a matching CG record overrides chara_id.
-            ZenvalorCGData data3 = Wizard.Data.Master.ntCGDatas.Find(d => d.mission_id == this.mCurData.missionId);
-            if (data3 != null)
+            ZenvalorCGData cgData = Wizard.Data.Master.ntCGDatas.Find(d => d.mission_id == this.mCurData.missionId);
+            if (cgData != null)
             {
-                this.mCurData.section_id = data3.section_id;
-                this.mCurData.chara_id = data3.chara_id;
-                this.mCurData.chapter_id = data3.chapter_id;
+                this.mCurData.section_id = cgData.section_id;
+                this.mCurData.chara_id = cgData.chara_id;
+                this.mCurData.chapter_id = cgData.chapter_id;
             }
             this._titleLabel.text = data.name;
             // Handlers are cleared and then set, so a recycled row never fires a stale or

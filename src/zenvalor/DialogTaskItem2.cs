@@ -25,15 +25,15 @@ namespace Zenvalor
             Action<JumpTipsParams> action = JumpMgr.GetInstance().Get(this.mCurData.JumpId);
             if (action != null)
             {
-                DialogBase base2 = NGUITools.FindInParents<DialogBase>(base.gameObject);
-                if (base2 != null)
+                DialogBase parentDialog = NGUITools.FindInParents<DialogBase>(base.gameObject);
+                if (parentDialog != null)
                 {
-                    base2.Close();
+                    parentDialog.Close();
                 }
                 UIManager.GetInstance().CloseLatestDialog();
-                JumpTipsParams obj2 = new JumpTipsParams();
-                obj2.url = this.mCurData.url;
-                action(obj2);
+                JumpTipsParams jumpParams = new JumpTipsParams();
+                jumpParams.url = this.mCurData.url;
+                action(jumpParams);
             }
         }
 

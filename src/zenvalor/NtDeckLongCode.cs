@@ -63,7 +63,7 @@ namespace Zenvalor
 				int card_num = (dec_code[1 + idx * 2] & 0xC0) >> 6;
 				int card_id = GetCardIdFromShortId(((dec_code[1 + idx * 2] & 0x3F) << 8) | dec_code[2 + idx * 2]);
 				// Cards come back as base card ids, repeated card_num times.
-				for (int num = 0; num < card_num; num++)
+				for (int i = 0; i < card_num; i++)
 				{
 					card_ids.Add(card_id);
 				}

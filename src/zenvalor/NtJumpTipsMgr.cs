@@ -39,17 +39,17 @@ namespace Zenvalor
         {
             List<ZenvalorJumpTipsData> list = Data.Master.ZenvalorJumpTipsList;
             List<ZenvalorJumpTipsData> result = new List<ZenvalorJumpTipsData>();
-            int num = (int)type;
+            int jumpId = (int)type;
             for (int i = 0; i < list.Count; i++)
             {
                 if (detailType != -1)
                 {
-                    if (list[i].id == num && list[i].detail_id == detailId && list[i].detail_type == detailType)
+                    if (list[i].id == jumpId && list[i].detail_id == detailId && list[i].detail_type == detailType)
                     {
                         result.Add(list[i]);
                     }
                 }
-                else if (list[i].id == num)
+                else if (list[i].id == jumpId)
                 {
                     result.Add(list[i]);
                 }
