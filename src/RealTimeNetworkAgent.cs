@@ -657,10 +657,10 @@ public class RealTimeNetworkAgent : MonoBehaviour {
     private void ResendPubSeqData(int resendOrderNum)
     {
         // 最後に送信してからシーケンス番号上限値時間より小さかったらね再送しない
-        var s = NetworkUtility.GetTimeSpanSecond(stockEmitMessageMgr.GetEmitTime());
+        var secondsSinceEmit = NetworkUtility.GetTimeSpanSecond(stockEmitMessageMgr.GetEmitTime());
         // A resend is skipped while the last emit is still within its ack window, so a slow ack
         // does not trigger duplicates.
-        if ( s < StockEmitMgr.WAIT_ACK_TIMEOUT )
+        if ( secondsSinceEmit < StockEmitMgr.WAIT_ACK_TIMEOUT )
         {
             return;
         }
@@ -940,8 +940,8 @@ public class RealTimeNetworkAgent : MonoBehaviour {
             LocalLog.AccumulateLastTraceLog("OnReceivedUnpack Error：" + e);
             return;
         }
-        var temp = CryptAES.decryptForNode(decordData);
-        receivedMessage = Json.Deserialize(temp) as Dictionary<string, object>; 
+        var decryptedJson = CryptAES.decryptForNode(decordData);
+        receivedMessage = Json.Deserialize(decryptedJson) as Dictionary<string, object>; 
 
         string uri = (receivedMessage[RECEIVE_URI]).ToString();
         if (uri == NetworkBattleDefine.NetworkBattleURI.InitNetwork.ToString())
