@@ -137,7 +137,7 @@ public class RankMatchBattleResult : MonoBehaviour
 		this.WinsObj.GetComponent<UITable>().Reposition();
 		this.RankExpBonus = resultReporter.RankExpBonus;
 		localPosition = this.WinsObj.labels[1].transform.localPosition;
-		localPosition.y = -11f;
+		localPosition.y = RankMatchBattleResult.WIN_LABEL_POSITION_Y;
 		this.WinsObj.labels[1].transform.localPosition = localPosition;
 
 		Wizard.Format format = Data.CurrentFormat;
@@ -829,7 +829,7 @@ public class RankMatchBattleResult : MonoBehaviour
 			"x",
 			this.RankExpBonusInfo.transform.localPosition.x - RankMatchBattleResult.RANK_EXP_BONUS_LABEL_MOVE_DISTANCE,
 			"time",
-			0.5f,
+			RankMatchBattleResult.RANK_EXP_BONUS_LABEL_DURATION,
 			"delay",
 			RankMatchBattleResult.RANK_EXP_BONUS_LABEL_DELAY,
 			"islocal",
@@ -869,7 +869,7 @@ public class RankMatchBattleResult : MonoBehaviour
 			"x",
 			this.RankExpBonusTitle.transform.localPosition.x - RankMatchBattleResult.RANK_EXP_BONUS_LABEL_MOVE_DISTANCE,
 			"time",
-			0.5f,
+			RankMatchBattleResult.RANK_EXP_BONUS_LABEL_DURATION,
 			"islocal",
 			true,
 			"easetype",
@@ -881,7 +881,7 @@ public class RankMatchBattleResult : MonoBehaviour
 			"x",
 			this.RankExpBonusInfo.transform.localPosition.x - RankMatchBattleResult.RANK_EXP_BONUS_LABEL_MOVE_DISTANCE,
 			"time",
-			0.5f,
+			RankMatchBattleResult.RANK_EXP_BONUS_LABEL_DURATION,
 			"delay",
 			RankMatchBattleResult.RANK_EXP_BONUS_LABEL_DELAY,
 			"islocal",

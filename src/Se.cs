@@ -365,7 +365,7 @@ public class Se
 			if (SeStr.Contains("btl") || SeStr.Contains("smn"))
 			{
 				DateTime now = DateTime.Now;
-				if ((now - _btlSmnSEPlayTimeAndSeName.PlayTime).TotalMilliseconds < 180.0 && _btlSmnSEPlayTimeAndSeName.SeName == SeStr)
+				if ((now - _btlSmnSEPlayTimeAndSeName.PlayTime).TotalMilliseconds < BTL_SMN_SE_DUPLICATE_CHECK_MILLISECOND && _btlSmnSEPlayTimeAndSeName.SeName == SeStr)
 				{
 					return;
 				}

@@ -721,7 +721,7 @@ namespace Tutorial
 			SetLayer(transform, TutorialLayer);
 			// The camera renders only TutorialLayer.
 			mCamera.cullingMask = 1 << TutorialLayer;
-			mCamera.depth = 100;
+			mCamera.depth = TutorialCameraDepth;
 
 			DontDestroyOnLoad(gameObject);
 

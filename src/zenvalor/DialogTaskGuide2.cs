@@ -46,8 +46,8 @@ namespace Zenvalor
         /// </summary>
         private void CreateSomeItems()
         {
-            this.Items = new GameObject[10];
-            for (int i = 0; i < 10; i++)
+            this.Items = new GameObject[SCROLL_ITEM_COUNT];
+            for (int i = 0; i < SCROLL_ITEM_COUNT; i++)
             {
                 GameObject holder = new GameObject();
                 Transform holderTransform = holder.transform;
