@@ -17,9 +17,9 @@ public class NtChooseArea : MonoBehaviour
 	{
 		this.curAreaCode = areaCode;
 		this.curName = name;
-		foreach (UIPanel item in base.GetComponentsInChildren<UIPanel>())
+		foreach (UIPanel panel in base.GetComponentsInChildren<UIPanel>())
 		{
-			item.depth += parent.GetPanelDepth();
+			panel.depth += parent.GetPanelDepth();
 		}
 	}
 
@@ -39,9 +39,9 @@ public class NtChooseArea : MonoBehaviour
 	{
 		this.curPageNo = 1;
 		this.codeList.Clear();
-		foreach (AreaCodeInfo item in AreaCodeInfo.AreaCodeInfoDic.Values)
+		foreach (AreaCodeInfo areaCodeInfo in AreaCodeInfo.AreaCodeInfoDic.Values)
 		{
-			this.codeList.Add(item);
+			this.codeList.Add(areaCodeInfo);
 		}
 		foreach (AreaCodeInfo areaCodeInfo in AreaCodeInfo.infoList)
 		{
