@@ -144,12 +144,12 @@ namespace Wizard.Battle.Recovery
       // The replay handler is created only when the opening starts, so the battle scene is ready
       // to receive the replayed events; it is added before StartBattleScene so the event cannot
       // fire before anyone listens.
-      BattleManagerBase.GetIns().OnStartOpening += (Action<bool>) (_ =>
+      BattleManagerBase.GetIns().OnStartOpening += _ =>
       {
         this._networkBattleMgr._recoveryController = this;
         this.RecoveryDataHandlerInstance = new RecoveryDataHandler(this._networkBattleMgr, this.OnFinishRecoveringData, this.OnFinishRecoveryLogSync, this.AIBattleRecoveryData);
         this.RecoveryDataHandlerInstance.OnBattleReceived();
-      });
+      };
       this._matchingInstance.GotoBattle();
       BattleManagerBase.GetIns().SBattleLoad.StartBattleScene();
     }
@@ -177,11 +177,11 @@ namespace Wizard.Battle.Recovery
     private void ChangeScene()
     {
       UIManager.ChangeViewSceneParam changeViewSceneParam = new UIManager.ChangeViewSceneParam();
-      changeViewSceneParam.OnFinishChangeView = (Action) (() =>
+      changeViewSceneParam.OnFinishChangeView = () =>
       {
         UIManager.GetInstance().CloseInSceneLoadingMatching();
         UIManager.GetInstance().CloseInSceneLoadingBattle();
-      });
+      };
       UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage, changeViewSceneParam, null);
     }
 
@@ -194,7 +194,7 @@ namespace Wizard.Battle.Recovery
       SBattleLoad battleLoad = BattleManagerBase.GetIns().SBattleLoad;
       while (!battleLoad.isLoadEnd)
         yield return null;
-      yield return (object) GameMgr.GetIns().GetBattleCtrl().BattleEnd((Action) null);
+      yield return GameMgr.GetIns().GetBattleCtrl().BattleEnd((Action) null);
       callback();
     }
 
@@ -221,7 +221,7 @@ namespace Wizard.Battle.Recovery
       {
         Coroutine coroutine = this._recoveryCoroutineList[index];
         UIManager.GetInstance().StopCoroutine(coroutine);
-        coroutine = (Coroutine) null;
+        coroutine = null;
       }
       this._recoveryCoroutineList.Clear();
       SystemText systemText = Data.SystemText;
@@ -234,7 +234,7 @@ namespace Wizard.Battle.Recovery
       // only through its button.
       dialogBase.SetPanelDepth(6000);
       dialogBase.SetFadeButtonEnabled(false);
-      dialogBase.onPushButton1 += (Action) (() =>
+      dialogBase.onPushButton1 += () =>
       {
         // If a battle is already running it is ended before the software reset; otherwise the
         // reset happens at once.
@@ -246,7 +246,7 @@ namespace Wizard.Battle.Recovery
         {
           this.SoftwareReset();
         }
-      });
+      };
     }
 
     private void SoftwareReset()
@@ -259,38 +259,38 @@ namespace Wizard.Battle.Recovery
       UIManager.GetInstance().createInSceneLoadingMatching(true, false);
       UIManager.GetInstance().closeInSceneLoading(true);
       DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
-      List<int> playerDeckCardIds = (List<int>) null;
+      List<int> playerDeckCardIds = null;
       // In AI network battles the decks come from the saved AI setup info, and a null card slot is
       // replaced with the fixed card id 100011010 so the list length stays the same as the saved
       // deck.
       if (GameMgr.GetIns().IsAINetwork)
-        playerDeckCardIds = Enumerable.Select<DeckCardInfo, int>((IEnumerable<DeckCardInfo>) this.AIBattleRecoveryData.SetupInfo.PlayerInfo.DeckCardInfos, (Func<DeckCardInfo, int>) (i =>
+        playerDeckCardIds = this.AIBattleRecoveryData.SetupInfo.PlayerInfo.DeckCardInfos.Select(i =>
         {
           if (i == null)
             return 100011010;
           return i.CardId.Value;
-        })).ToList<int>();
+        }).ToList();
       else
-        playerDeckCardIds = ((IEnumerable<CardDataModel>) GameMgr.GetIns().GetNetworkUserInfoData().GetSelfDeck()).Select<CardDataModel, int>((Func<CardDataModel, int>) (i => i.CardId)).ToList<int>();
+        playerDeckCardIds = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfDeck().Select(i => i.CardId).ToList();
       dataMgr.SetCurrentDeckData(playerDeckCardIds);
       dataMgr.SetPlayerCharaId(Data.BattleRecoveryInfo.chara_id);
       dataMgr.SetPlayerSleeveId(Data.BattleRecoveryInfo.sleeve_id);
       dataMgr.SetSelectDeckFormat(Data.BattleRecoveryInfo.deck_format);
       if (GameMgr.GetIns().IsAINetwork)
       {
-        List<int> enemyDeckCardIds = Enumerable.Select<DeckCardInfo, int>((IEnumerable<DeckCardInfo>) this.AIBattleRecoveryData.SetupInfo.EnemyInfo.DeckCardInfos, (Func<DeckCardInfo, int>) (i =>
+        List<int> enemyDeckCardIds = this.AIBattleRecoveryData.SetupInfo.EnemyInfo.DeckCardInfos.Select(i =>
         {
           if (i == null)
             return 100011010;
           return i.CardId.Value;
-        })).ToList<int>();
+        }).ToList();
         dataMgr.SetCurrentEnemyDeckData(enemyDeckCardIds);
         dataMgr.SetEnemyCharaId(this.AIBattleRecoveryData.SetupInfo.EnemyInfo.CharaId);
         dataMgr.SetEnemySleeveId(this.AIBattleRecoveryData.SetupInfo.EnemyInfo.SleeveId);
       }
       else
       {
-        List<int> enemyDeckCardIds = ((IEnumerable<CardDataModel>) GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentDeck()).Select<CardDataModel, int>((Func<CardDataModel, int>) (i => i.CardId)).ToList<int>();
+        List<int> enemyDeckCardIds = GameMgr.GetIns().GetNetworkUserInfoData().GetOpponentDeck().Select(i => i.CardId).ToList();
         dataMgr.SetCurrentEnemyDeckData(enemyDeckCardIds);
         // The enemy chara and sleeve here are filled from the opponent_ recovery fields
         // (opponent_chara_id, opponent_sleeve_id).
@@ -401,44 +401,44 @@ namespace Wizard.Battle.Recovery
     private Dictionary<string, object> ParseData(bool isPlayer)
     {
       Dictionary<string, object> profile = new Dictionary<string, object>();
-      profile.Add("fieldId", (object) Data.BattleRecoveryInfo.field_id);
-      profile.Add("seed", (object) Data.BattleRecoveryInfo.seed);
+      profile.Add("fieldId", Data.BattleRecoveryInfo.field_id);
+      profile.Add("seed", Data.BattleRecoveryInfo.seed);
       if (isPlayer)
       {
-        profile.Add("viewerId", (object) Data.BattleRecoveryInfo.viewer_id);
-        profile.Add("oppoId", (object) Data.BattleRecoveryInfo.opponent_viewer_id);
-        profile.Add("charaId", (object) Data.BattleRecoveryInfo.chara_id);
-        profile.Add("classId", (object) Data.BattleRecoveryInfo.class_id);
-        profile.Add("sleeveId", (object) Data.BattleRecoveryInfo.sleeve_id);
-        profile.Add("rank", (object) Data.BattleRecoveryInfo.rank);
-        profile.Add("degreeId", (object) Data.BattleRecoveryInfo.degree_id);
-        profile.Add("emblemId", (object) Data.BattleRecoveryInfo.emblem_id);
-        profile.Add("country_code", (object) Data.BattleRecoveryInfo.country_code);
-        profile.Add("userName", (object) Data.BattleRecoveryInfo.name);
-        profile.Add("isOfficial", (object) Data.BattleRecoveryInfo.IsOfficialUser);
-        profile.Add("chaosId", (object) Data.BattleRecoveryInfo.ChaosId);
-        profile.Add("honourId", (object) Data.BattleRecoveryInfo.ntHonour_id);
+        profile.Add("viewerId", Data.BattleRecoveryInfo.viewer_id);
+        profile.Add("oppoId", Data.BattleRecoveryInfo.opponent_viewer_id);
+        profile.Add("charaId", Data.BattleRecoveryInfo.chara_id);
+        profile.Add("classId", Data.BattleRecoveryInfo.class_id);
+        profile.Add("sleeveId", Data.BattleRecoveryInfo.sleeve_id);
+        profile.Add("rank", Data.BattleRecoveryInfo.rank);
+        profile.Add("degreeId", Data.BattleRecoveryInfo.degree_id);
+        profile.Add("emblemId", Data.BattleRecoveryInfo.emblem_id);
+        profile.Add("country_code", Data.BattleRecoveryInfo.country_code);
+        profile.Add("userName", Data.BattleRecoveryInfo.name);
+        profile.Add("isOfficial", Data.BattleRecoveryInfo.IsOfficialUser);
+        profile.Add("chaosId", Data.BattleRecoveryInfo.ChaosId);
+        profile.Add("honourId", Data.BattleRecoveryInfo.ntHonour_id);
       }
       else
       {
-        profile.Add("viewerId", (object) Data.BattleRecoveryInfo.viewer_id);
-        profile.Add("charaId", (object) Data.BattleRecoveryInfo.opponent_chara_id);
-        profile.Add("classId", (object) Data.BattleRecoveryInfo.opponent_class_id);
-        profile.Add("sleeveId", (object) Data.BattleRecoveryInfo.opponent_sleeve_id);
-        profile.Add("rank", (object) Data.BattleRecoveryInfo.opponent_rank);
-        profile.Add("degreeId", (object) Data.BattleRecoveryInfo.opponent_degree_id);
-        profile.Add("emblemId", (object) Data.BattleRecoveryInfo.opponent_emblem_id);
-        profile.Add("country_code", (object) Data.BattleRecoveryInfo.opponent_country_code);
-        profile.Add("userName", (object) Data.BattleRecoveryInfo.opponent_name);
-        profile.Add("battlePoint", (object) Data.BattleRecoveryInfo.opponent_battle_point);
-        profile.Add("isMasterRank", (object) Data.BattleRecoveryInfo.is_opponent_master_rank);
-        profile.Add("masterPoint", (object) Data.BattleRecoveryInfo.opponent_master_point);
-        profile.Add("isOfficial", (object) Data.BattleRecoveryInfo.IsOpponentOfficialUser);
-        profile.Add("chaosId", (object) Data.BattleRecoveryInfo.OpponentChaosId);
-        profile.Add("honourId", (object) Data.BattleRecoveryInfo.opponent_ntHonour_id);
-        profile.Add("deck", (object) Data.BattleRecoveryInfo.opponent_deck);
+        profile.Add("viewerId", Data.BattleRecoveryInfo.viewer_id);
+        profile.Add("charaId", Data.BattleRecoveryInfo.opponent_chara_id);
+        profile.Add("classId", Data.BattleRecoveryInfo.opponent_class_id);
+        profile.Add("sleeveId", Data.BattleRecoveryInfo.opponent_sleeve_id);
+        profile.Add("rank", Data.BattleRecoveryInfo.opponent_rank);
+        profile.Add("degreeId", Data.BattleRecoveryInfo.opponent_degree_id);
+        profile.Add("emblemId", Data.BattleRecoveryInfo.opponent_emblem_id);
+        profile.Add("country_code", Data.BattleRecoveryInfo.opponent_country_code);
+        profile.Add("userName", Data.BattleRecoveryInfo.opponent_name);
+        profile.Add("battlePoint", Data.BattleRecoveryInfo.opponent_battle_point);
+        profile.Add("isMasterRank", Data.BattleRecoveryInfo.is_opponent_master_rank);
+        profile.Add("masterPoint", Data.BattleRecoveryInfo.opponent_master_point);
+        profile.Add("isOfficial", Data.BattleRecoveryInfo.IsOpponentOfficialUser);
+        profile.Add("chaosId", Data.BattleRecoveryInfo.OpponentChaosId);
+        profile.Add("honourId", Data.BattleRecoveryInfo.opponent_ntHonour_id);
+        profile.Add("deck", Data.BattleRecoveryInfo.opponent_deck);
       }
-      profile.Add("isChaosSkinOverride", (object) Data.BattleRecoveryInfo.IsChaosSkinOverride);
+      profile.Add("isChaosSkinOverride", Data.BattleRecoveryInfo.IsChaosSkinOverride);
       return profile;
     }
   }
