@@ -27,9 +27,9 @@ namespace Wizard
             dialogBase.SetTitleLabel(systemText.Get("MyPage_0072"));
             dialogBase.SetText(systemText.Get("MyPage_0073"), false);
             dialogBase.SetSize(DialogBase.Size.M);
-            AdjustSendSettingDialog component = UnityEngine.Object.Instantiate(prefab).GetComponent<AdjustSendSettingDialog>();
-            dialogBase.SetObj(component.gameObject);
-            return component;
+            AdjustSendSettingDialog dialog = UnityEngine.Object.Instantiate(prefab).GetComponent<AdjustSendSettingDialog>();
+            dialogBase.SetObj(dialog.gameObject);
+            return dialog;
         }
 
         private void Start()

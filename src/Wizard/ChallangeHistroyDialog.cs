@@ -96,15 +96,15 @@ namespace Wizard
             int additonalWinCount = task.TwoPickWinCount + task.SealedWinCount;
             // The combined 2Pick and Sealed wins decide completion. Once reached, the total label
             // gives way to the complete mark.
-            bool flag = additonalWinCount >= task.MaxWinCount;
-            _totalCountLabel.gameObject.SetActive(!flag);
-            _completeMark.SetActive(flag);
+            bool isComplete = additonalWinCount >= task.MaxWinCount;
+            _totalCountLabel.gameObject.SetActive(!isComplete);
+            _completeMark.SetActive(isComplete);
             _titleLabel.text = task.ChallangeName;
             _timeLabel.text = systemText.Get("Arena_0132", task.BeginTime, task.EndTime);
             _2PickWinCountLabel.text = systemText.Get("Arena_0135", task.TwoPickWinCount.ToString());
             _sealedWinCountLabel.text = systemText.Get("Arena_0135", task.SealedWinCount.ToString());
             _totalCountLabel.text = systemText.Get("Arena_0137", additonalWinCount.ToString(), task.MaxWinCount.ToString());
-            _rewardCountDownLabel.gameObject.SetActive(!flag);
+            _rewardCountDownLabel.gameObject.SetActive(!isComplete);
             // This label is hidden once the goal is reached, so the count only shows while it
             // stays positive.
             _rewardCountDownLabel.text = systemText.Get("Arena_0134", (task.MaxWinCount - additonalWinCount).ToString());
@@ -133,20 +133,20 @@ namespace Wizard
 
         private void InitializeRewardIndicator(ChallangeHistoryInfoTask task)
         {
-            int num = _gaugeSprite.width;
-            foreach (int item in task.RewardStep)
+            int gaugeWidth = _gaugeSprite.width;
+            foreach (int rewardStep in task.RewardStep)
             {
                 // The step equal to MaxWinCount is skipped because the gauge end already marks it.
                 // Every other step gets its own marker cloned from the template.
-                if (item != task.MaxWinCount)
+                if (rewardStep != task.MaxWinCount)
                 {
-                    GameObject gameObject = NGUITools.AddChild(_indicatorRoot, _indicatorOriginal);
-                    Vector3 localPosition = gameObject.transform.localPosition;
+                    GameObject indicator = NGUITools.AddChild(_indicatorRoot, _indicatorOriginal);
+                    Vector3 localPosition = indicator.transform.localPosition;
                     // Integer math: the gauge width is multiplied before dividing, so the fraction
                     // is not truncated to zero. For example, width 400, step 3 and max 10 give x =
                     // 1200 / 10 = 120. A MaxWinCount of zero throws here.
-                    localPosition.x = num * item / task.MaxWinCount;
-                    gameObject.transform.localPosition = localPosition;
+                    localPosition.x = gaugeWidth * rewardStep / task.MaxWinCount;
+                    indicator.transform.localPosition = localPosition;
                 }
             }
             // The template is hidden only after all clones are made, so each clone keeps the

@@ -65,16 +65,16 @@ namespace Wizard
         /// </summary>
         private List<SubtitlesData> ParseSubtitlesData(string subtitlesCSV)
         {
-            List<SubtitlesData> list = new List<SubtitlesData>();
+            List<SubtitlesData> subtitles = new List<SubtitlesData>();
             foreach (ArrayList row in Cute.Utility.ConvertCSV(subtitlesCSV, true))
             {
-                string[] item = (string[])row.ToArray(typeof(string));
-                string text = item[0];
-                int startPositionTime = int.Parse(item[1]);
-                int endPositionTime = int.Parse(item[2]);
-                list.Add(new SubtitlesData(text, startPositionTime, endPositionTime));
+                string[] fields = (string[])row.ToArray(typeof(string));
+                string text = fields[0];
+                int startPositionTime = int.Parse(fields[1]);
+                int endPositionTime = int.Parse(fields[2]);
+                subtitles.Add(new SubtitlesData(text, startPositionTime, endPositionTime));
             }
-            return list;
+            return subtitles;
         }
 
         /// <summary>
