@@ -89,26 +89,26 @@ public class BgModifyUI : UIBase
 			{
 				GameObject itemObject = NGUITools.AddChild(this.grid.gameObject, this.ntBgChangeItem);
 				itemObject.SetActive(true);
-				NtBgChangeItem component = itemObject.GetComponent<NtBgChangeItem>();
-				component.name = (i + 1).ToString();
-				component.title.text = SystemText.Get("Nt_bg_modify_003", new string[]
+				NtBgChangeItem item = itemObject.GetComponent<NtBgChangeItem>();
+				item.name = (i + 1).ToString();
+				item.title.text = SystemText.Get("Nt_bg_modify_003", new string[]
 				{
 					(i + 1).ToString()
 				});
-				component.bgId = task.options[i].bg_id;
-				component.bgmId = task.options[i].bgm_id;
-				UIEventListener.Get(component.addButton).onClick = new UIEventListener.VoidDelegate(this.CreateAddBgChangeDialog);
-				UIEventListener.Get(component.changeBgBtn).onClick = new UIEventListener.VoidDelegate(this.CreateBgChangeDialog);
-				UIEventListener.Get(component.releaseBgBtn).onClick = new UIEventListener.VoidDelegate(this.CreateReleaseBgChangeDialog);
-				UIEventListener.Get(component.changeBgmBtn).onClick = new UIEventListener.VoidDelegate(this.CreateBgmChangeDialog);
-				this.items.Add(component);
+				item.bgId = task.options[i].bg_id;
+				item.bgmId = task.options[i].bgm_id;
+				UIEventListener.Get(item.addButton).onClick = new UIEventListener.VoidDelegate(this.CreateAddBgChangeDialog);
+				UIEventListener.Get(item.changeBgBtn).onClick = new UIEventListener.VoidDelegate(this.CreateBgChangeDialog);
+				UIEventListener.Get(item.releaseBgBtn).onClick = new UIEventListener.VoidDelegate(this.CreateReleaseBgChangeDialog);
+				UIEventListener.Get(item.changeBgmBtn).onClick = new UIEventListener.VoidDelegate(this.CreateBgmChangeDialog);
+				this.items.Add(item);
 				// Only filled slots have their textures preloaded, and UpdateUI runs once that
 				// group finishes loading so the large textures are ready to show.
-				if (component.bgId > 0)
+				if (item.bgId > 0)
 				{
 					// This assumes every server bg id exists in the master data, since a missing
 					// id would give a null entry here.
-					ZenvalorCGData zenvalorCGData = this.cgDatas.Find((ZenvalorCGData d) => d.id == component.bgId);
+					ZenvalorCGData zenvalorCGData = this.cgDatas.Find((ZenvalorCGData d) => d.id == item.bgId);
 					list.Add(ResourcesManager.GetAssetTypePath(zenvalorCGData.path, Cute.ResourcesManager.AssetLoadPathType.NtActivity, false));
 				}
 			}
@@ -201,29 +201,29 @@ public class BgModifyUI : UIBase
 
 	private void UpdateUI()
 	{
-		foreach (NtBgChangeItem current in this.items)
+		foreach (NtBgChangeItem item in this.items)
 		{
 			// A slot with bg id 0 shows only its add button, while a filled slot shows its picture
 			// and music name.
-			if (current.bgId != 0)
+			if (item.bgId != 0)
 			{
-				ZenvalorCGData zenvalorCGData = this.cgDatas.Find((ZenvalorCGData d) => d.id == current.bgId);
-                ZenvalorBgmData zenvalorBgmData = this.bgmDatas.Find((ZenvalorBgmData d) => d.id == current.bgmId);
-				current.addButton.SetActive(false);
-				current.root.SetActive(true);
+				ZenvalorCGData zenvalorCGData = this.cgDatas.Find((ZenvalorCGData d) => d.id == item.bgId);
+                ZenvalorBgmData zenvalorBgmData = this.bgmDatas.Find((ZenvalorBgmData d) => d.id == item.bgmId);
+				item.addButton.SetActive(false);
+				item.root.SetActive(true);
 				if (zenvalorCGData != null)
 				{
-					current.texture.mainTexture = ResourcesManager.LoadObject<Texture>(ResourcesManager.GetAssetTypePath(zenvalorCGData.path, Cute.ResourcesManager.AssetLoadPathType.NtActivity, true), true, false);
+					item.texture.mainTexture = ResourcesManager.LoadObject<Texture>(ResourcesManager.GetAssetTypePath(zenvalorCGData.path, Cute.ResourcesManager.AssetLoadPathType.NtActivity, true), true, false);
 				}
 				if (zenvalorBgmData != null)
 				{
-					current.bgmName.text = zenvalorBgmData.bgm_name;
+					item.bgmName.text = zenvalorBgmData.bgm_name;
 				}
 			}
 			else
 			{
-				current.addButton.SetActive(true);
-				current.root.SetActive(false);
+				item.addButton.SetActive(true);
+				item.root.SetActive(false);
 			}
 		}
 	}

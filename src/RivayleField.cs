@@ -94,8 +94,8 @@ public class RivayleField : BackGroundBase
 			{
 				IDictionary<string, int> gimicCntDictionary = _gimicCntDictionary;
 				string tag = obj.tag;
-				int num = gimicCntDictionary[tag];
-				gimicCntDictionary[tag] = num + 1;
+				int count = gimicCntDictionary[tag];
+				gimicCntDictionary[tag] = count + 1;
 				// Integer Random.Range excludes the upper bound, so seId is 1 or 2, matching the
 				// two cases and sound names.
 				seId = Random.Range(1, 3);
