@@ -28,10 +28,17 @@ public class EnemyInplayView : InPlayViewBase
     {
     }
 
+    /// <summary>
+    /// The opponent's board uses the same rearrange as the player's, on its own field; during
+    /// recovery, cards are placed instantly instead of animated.
+    /// </summary>
     protected override void RearrangeInplay(float rearrangeTime)
     {
-        // The opponent's board uses the same rearrange as the player's, but keeps the given time
-        // even during recovery.
+        if(BattleManagerBase.GetIns().IsRecovery || OCFastCompetitionManager.GetInstance().IsWatchRecovery)
+        {
+            rearrangeTime = 0.0f;
+        }
+
         inPlayCardControl.RearrangePlayerInplay(rearrangeTime, battleCardViewList);
     }
 }

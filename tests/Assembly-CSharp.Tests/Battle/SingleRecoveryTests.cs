@@ -70,6 +70,30 @@ namespace Wizard.Tests.Battle
             }
         }
 
+        /// <summary>
+        /// While a battle is made again from its record, a card put on the opponent's field is
+        /// placed on it at once, as on the player's, not moved there over the given time.
+        /// </summary>
+        [Fact]
+        public void TheOpponentsFieldIsLaidOutAtOnceDuringRecovery()
+        {
+            var t = new BattleTestHelper();
+            t.Start();
+            var view = t.InPlay(BattleTestHelper.FILLER_ID, false).BattleCardView;
+            var field = new EnemyInplayView(new UnityEngine.GameObject("EFieldCard"));
+            view.GameObject.transform.localPosition = new UnityEngine.Vector3(5f, 5f, 0f);
+            t.Mgr.IsRecovery = true;
+            try
+            {
+                field.AddCardToView(view, 0.3f);
+                Assert.Equal(InPlayCardControl.GetPosition(0, 1), view.GameObject.transform.localPosition);
+            }
+            finally
+            {
+                t.Mgr.IsRecovery = false;
+            }
+        }
+
         /// <summary>The battle view opened; the battle it opens (not the one before) once it reaches the phase and its effects have played.</summary>
         private static BattleManagerBase Open<T>(BattleManagerBase before) where T : IPhase
         {
