@@ -125,6 +125,25 @@ namespace Wizard.Tests.Battle
             }
         }
 
+        /// <summary>
+        /// The enemy's leader, seen from the back, has its spine mirrored as its character's
+        /// ordinary reverse setting (0) asks, and the size correction the player's leader has.
+        /// </summary>
+        [Fact]
+        public void TheEnemyLeadersSpineIsMirroredAndSizedAsThePlayersIs()
+        {
+            new BattleTestHelper().Leaders();
+            Assert.Equal(0, GameMgr.GetIns().GetDataMgr().GetEnemyBattleSkillReverse());
+            System.Func<Wizard.Battle.Player.ClassCharacter.ClassCharacterBase, UnityEngine.Vector3> spineScale = leader =>
+                (UnityEngine.Vector3)leader.GetType().GetMethod("ConvertSpineScale", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(leader, new object[] { new UnityEngine.Vector3(6.4f, 6.4f, 20.48f) });
+            UnityEngine.Vector3 player = spineScale(new Wizard.Battle.Player.ClassCharacter.PlayerClassCharacter());
+            UnityEngine.Vector3 enemy = spineScale(new Wizard.Battle.Player.ClassCharacter.EnemyClassCharacter());
+            Assert.Equal(-player.x, enemy.x);
+            Assert.Equal(player.y, enemy.y);
+            Assert.Equal(player.z, enemy.z);
+        }
+
         /// <summary>The exceptions logged while it is open.</summary>
         private sealed class LoggedExceptions : System.IDisposable
         {

@@ -147,9 +147,9 @@ namespace Wizard.Battle.Player.ClassCharacter
         /// </summary>
         protected override UnityEngine.Vector3 ConvertSpineScale(UnityEngine.Vector3 originalScale)
         {
-            // The mirrored and scaled result is used only when the reverse flag is exactly 1. Any
-            // other value returns the scale unchanged, without the correction factor.
-            if (GameMgr.GetIns().GetDataMgr().GetEnemyBattleSkillReverse() == 1)
+            // The spine is mirrored unless the reverse flag is exactly 1; either way it gets the
+            // correction factor, as the player's does.
+            if (GameMgr.GetIns().GetDataMgr().GetEnemyBattleSkillReverse() != 1)
             {
                 return new UnityEngine.Vector3(
                     -originalScale.x * SPINE_CORRECTION_SCALE,
@@ -158,7 +158,7 @@ namespace Wizard.Battle.Player.ClassCharacter
                     );
             }
 
-            return originalScale;
+            return originalScale * SPINE_CORRECTION_SCALE;
         }
 
         /// <summary>
