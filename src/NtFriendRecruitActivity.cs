@@ -136,16 +136,19 @@ public class NtFriendRecruitActivity : UIBase
             var loadTextureLst = new System.Collections.Generic.List<string>();
             loadTextureLst.Add(Cute.Toolbox.ResourcesManager.GetAssetTypePath(bgTxName, Cute.ResourcesManager.AssetLoadPathType.Background));
             loadTextureLst.Add(Cute.Toolbox.ResourcesManager.GetAssetTypePath(charaTxName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaBase));
-            // Started on the UIManager rather than on this component, so the texture load keeps
-            // running even when this object is deactivated.
-            UIManager.GetInstance().StartCoroutine(Cute.Toolbox.ResourcesManager.LoadAssetGroupAsync(loadTextureLst, () =>
+            // Loaded through the resource handler, so the teardown unloads them and no load outlives
+            // this screen.
+            _resourceHandler.Add(loadTextureLst[0], () =>
             {
                 // Init texture
                 _texBg.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(
                     Cute.Toolbox.ResourcesManager.GetAssetTypePath(bgTxName, Cute.ResourcesManager.AssetLoadPathType.Background, true));
+            });
+            _resourceHandler.Add(loadTextureLst[1], () =>
+            {
                 _texChara.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(
                     Cute.Toolbox.ResourcesManager.GetAssetTypePath(charaTxName, Cute.ResourcesManager.AssetLoadPathType.ClassCharaBase, true));
-            }));
+            });
 
             // Subview init data
             _missionContent.InitData(_resourceHandler);

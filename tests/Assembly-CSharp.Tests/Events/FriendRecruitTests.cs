@@ -40,5 +40,33 @@ namespace Wizard.Tests.Events
                 }
             }
         }
+
+        [Fact]
+        public void ClosingThePageUnloadsItsBackgroundAndCharacter()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                try
+                {
+                    NtFriendRecruitActivity page = game.Open<NtFriendRecruitActivity>(UIManager.ViewScene.NtFriendRecruitActivity);
+                    NtFriendRecruitActivityInfo info = Wizard.Data.NtFriendRecruitActivityInfo;
+                    Cute.ResourcesManager resources = Cute.Toolbox.ResourcesManager;
+                    string[] paths =
+                    {
+                        resources.GetAssetTypePath(info.BgTextureName, Cute.ResourcesManager.AssetLoadPathType.Background),
+                        resources.GetAssetTypePath(info.CharactId, Cute.ResourcesManager.AssetLoadPathType.ClassCharaBase),
+                    };
+                    Assert.All(paths, p => Assert.True(resources.IsLoadedAssetBundle(p)));
+
+                    page.OnCloseBtnClick();
+                    game.Settle(() => UIManager.GetInstance().GetCurrentScene() == UIManager.ViewScene.MyPage);
+                    Assert.All(paths, p => Assert.False(resources.IsLoadedAssetBundle(p)));
+                }
+                finally
+                {
+                    Wizard.Data.NtFriendRecruitActivityInfo = new NtFriendRecruitActivityInfo();
+                }
+            }
+        }
     }
 }
