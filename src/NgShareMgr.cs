@@ -150,7 +150,8 @@ public class NgShareMgr {
 
     public void OnShareCallBack(int code, string data)
     {
-        bool isSuccess = false;//默认分享失败
+        // The SDK's callbacks give code 0 for success, as its login does; any other code is a failure.
+        bool isSuccess = code == 0;
         LogHelper.Log(string.Format("CallbackMessage - OnShare : code={0}, msg={1}", code, isSuccess));
 
         string result = ShareConst.GetShareSuccessStr(mCurChannle, isSuccess);

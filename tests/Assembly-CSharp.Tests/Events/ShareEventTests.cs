@@ -64,5 +64,25 @@ namespace Wizard.Tests.Events
                 }
             }
         }
+
+        /// <summary>A share the platform reports done (code 0) is told to its listener and counted by the server.</summary>
+        [Fact]
+        public void ASuccessfulShareIsCountedByTheServer()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                // the share object of an earlier game in this process is gone with that game
+                if (!NgShareMgr.m_ngShare)
+                {
+                    NgShareMgr.m_ngShare = new GameObject("NgShare").AddComponent<NgShare>();
+                }
+                NgShareMgr share = NgShareMgr.getInstance();
+                bool? shared = null;
+                share.mShareCallBack = ok => shared = ok;
+                share.OnShareCallBack(0, "");
+                game.Settle(() => game.User.ShareCount == 1);
+                Assert.True(shared);
+            }
+        }
     }
 }
