@@ -46,6 +46,9 @@ public class ContestQuizzesShareUI : MonoBehaviour {
 
         string resName = Cute.Toolbox.ResourcesManager.GetAssetTypePath("nt_share_frame_vote", Cute.ResourcesManager.AssetLoadPathType.ContestQuizzes, false);
         resList.Add(resName);
+        // The player's icon, drawn by UpdateUI; an empty name gives an empty path, which the
+        // group skips.
+        resList.Add(playerInfo.getIconLoadPath());
 
         return resList;
     }

@@ -84,5 +84,26 @@ namespace Wizard.Tests.Events
                 Assert.True(shared);
             }
         }
+
+        /// <summary>The contest quiz share's picture loads the player's icon with its group and releases it with the picture.</summary>
+        [Fact]
+        public void TheContestQuizSharePictureHoldsThePlayersIconWhileItLives()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                var player = new ContestQuizzesPlayerInfo { playerName = "Player1", playerIconPic = "class_01_skin" };
+                GameObject picture = (GameObject)Object.Instantiate(Resources.Load("UI/ContestQuizzes/ContestQuizzesShareUI"));
+                ContestQuizzesShareUI shareUI = picture.GetComponent<ContestQuizzesShareUI>();
+                shareUI.Init(new ContestQuizzesItemInfo { title = "Quiz" }, player, game.User.ViewerId);
+                bool loaded = false;
+                shareUI.LoadResources(() => loaded = true);
+                game.RunUntil(() => loaded);
+                Assert.True(Cute.Toolbox.ResourcesManager.IsLoadedAssetBundle(player.getIconLoadPath()));
+
+                Object.Destroy(picture);
+                PlayerLoop.RunFrame();
+                Assert.False(Cute.Toolbox.ResourcesManager.IsLoadedAssetBundle(player.getIconLoadPath()));
+            }
+        }
     }
 }
