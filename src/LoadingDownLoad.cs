@@ -462,9 +462,9 @@ public class LoadingDownLoad : LoadingBase
         // スライドアニメーション ここまで
         StartCoroutine(assetSetting());
 
-        yield return null;
         do
         {
+            yield return null;
             time += Time.deltaTime;
         } while (time < CHARACTER_TWEEN_TIME);
 
@@ -562,9 +562,9 @@ public class LoadingDownLoad : LoadingBase
         FourPlusOneSelectObjs.objs[m_SelectCharacterIndex].SetActive(true);
         StartCoroutine(assetSetting());
 
-        yield return null;
         do
         {
+            yield return null;
             time += Time.deltaTime;
         } while (time < CHARACTER_TWEEN_TIME);
 
