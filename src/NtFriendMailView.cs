@@ -1551,7 +1551,7 @@ public class NtFriendMailView : UIBase
         GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
         currentProductPageIndex--;
         CheckProductNavigatorStatus();
-        ReloadProductEmotionPanel();
+        ShowProductEmotionPage();
     }
 
     private void OnProductRightNavigatorClick(GameObject go)
@@ -1559,7 +1559,7 @@ public class NtFriendMailView : UIBase
         GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
         currentProductPageIndex++;
         CheckProductNavigatorStatus();
-        ReloadProductEmotionPanel();
+        ShowProductEmotionPage();
     }
 
     private void CheckProductNavigatorStatus()
