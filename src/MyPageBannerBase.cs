@@ -704,10 +704,10 @@ public abstract class MyPageBannerBase : MonoBehaviour {
   /// <summary>
   /// Loads every ImagePaths asset as a group before building the dialog, and frees that group when
   /// the dialog closes. ImagePaths is only set when the server sent a non-empty list, so a banner
-  /// without one has a null list here.
+  /// without one has no images to show and opens nothing.
   /// </summary>
   private void OnClickDialogInfo(BannerInfo bannerInfo) {
-    if (isFirsTips()) {
+    if (isFirsTips() || bannerInfo.ImagePaths == null) {
       return;
     }
     GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);

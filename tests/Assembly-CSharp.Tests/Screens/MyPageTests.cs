@@ -1,9 +1,14 @@
+using System.Collections;
+using LitJson;
 using UnityEngine;
 using Xunit;
 
 namespace Wizard.Tests.Screens
 {
-    /// <summary>My page's counts as the server gives them from the player's presents, missions and friend requests.</summary>
+    /// <summary>
+    /// My page's counts as the server gives them from the player's presents, missions and friend
+    /// requests; and a banner's tap.
+    /// </summary>
     public sealed class MyPageTests
     {
         [Fact]
@@ -45,6 +50,34 @@ namespace Wizard.Tests.Screens
                 Assert.Equal(1, Wizard.Data.MyPage.data.unreceived_mission_reward_count);
                 Assert.Equal(0, Wizard.Data.MyPage.data.ReceiveFriendApplyCount);
                 Cute.Toolbox.DeviceManager = null;
+            }
+        }
+
+        [Fact]
+        public void ADialogInfoBannerWithoutImagesTakesItsTapAndOpensNothing()
+        {
+            TestGame.Start();
+            var info = new MyPageBannerBase.BannerInfo();
+            info.Parse(JsonMapper.ToObject("{\"image_name\":\"banner/info.png\",\"click\":\"dialog_info\",\"status\":\"\"}"));
+            GameObject image = new GameObject("BannerImage");
+            image.AddComponent<UITexture>();
+            new GameObject("Banner").AddComponent<Banner>().Bind(image, info);
+
+            UIEventListener.Get(image).onClick(image);
+            Assert.Null(UIManager.GetInstance().NowOpenDialog);
+        }
+
+        /// <summary>A banner that binds the game's own click handler to an image.</summary>
+        private sealed class Banner : MyPageBannerBase
+        {
+            protected override IEnumerator CreateBannerImage()
+            {
+                yield break;
+            }
+
+            public void Bind(GameObject image, BannerInfo info)
+            {
+                InitializeEventHandler(image, info);
             }
         }
     }
