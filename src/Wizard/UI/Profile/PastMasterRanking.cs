@@ -60,12 +60,12 @@ namespace Wizard.UI.Profile
 
                 dialog.OnClose = () =>
                 {
+                    // Items are destroyed on close so that reopening builds the list fresh without
+                    // duplicates; the lookup finds only active items, so it runs while still shown.
+                    DestroyRankingList();
+
                     backup.Restore(transform);
                     gameObject.SetActive(false);
-
-                    // Items are destroyed on close so that reopening builds the list fresh without
-                    // duplicates.
-                    DestroyRankingList();
 
                     IsOpened = false;
                 };
