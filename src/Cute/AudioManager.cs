@@ -279,8 +279,8 @@ public class AudioManager : MonoBehaviour , IManager {
 		bool awb_preinstall			= Toolbox.AssetManager.IsShouldLoadPreinResource( subFolderPath + awbname );
 		
 		// The asset bundle name is the first character, a slash, then the file name: "abc.acb"
-		// becomes "a/abc.acb". acbFile must therefore not be empty.
-		string assetbundleName		= acbFile[0] + "/" + acbFile;
+		// becomes "a/abc.acb". An empty acbFile gives an empty name, which has no handle.
+		string assetbundleName		= acbFile.Length > 0 ? acbFile[0] + "/" + acbFile : "";
 		AssetHandle handle 			= Toolbox.AssetManager.GetAssetHandle( assetbundleName, true );
 		
 		// If the handle exists and uses streaming assets, the names go through unchanged. A

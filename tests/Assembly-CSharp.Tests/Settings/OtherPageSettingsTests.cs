@@ -351,5 +351,16 @@ namespace Wizard.Tests.Settings
                 }
             }
         }
+
+        /// <summary>
+        /// A BGM asked for by its cue sheet with no acb name, while that sheet is not loaded, is
+        /// not played: the call answers -1.
+        /// </summary>
+        [Fact]
+        public void ABgmWithNoAcbNameWhoseSheetIsNotLoadedIsNotPlayed()
+        {
+            TestGame.Start();
+            Assert.Equal(-1, Cute.Toolbox.AudioManager.PlayBgmFromName("bgm_not_loaded", "bgm_not_loaded", ""));
+        }
     }
 }
