@@ -164,8 +164,7 @@ namespace Tutorial
         }
         
         /// <summary>
-        /// No guard against running twice; a timer or tap followed by OnDisable fires the callback
-        /// again.
+        /// Runs once for a timer or tap: the hide inside it does not run it again through OnDisable.
         /// </summary>
         private void OnFinihsed()
         {
@@ -188,12 +187,15 @@ namespace Tutorial
         }
 
         /// <summary>
-        /// Disabling, including the Show(false) inside OnFinihsed, also runs OnFinihsed, so the
-        /// callback can fire on every hide.
+        /// Disabled with its parent or destroyed, the panel finishes its step; hidden by its own
+        /// Show(false), as OnFinihsed and the step's clearing do, it does not run OnFinihsed again.
         /// </summary>
         private void OnDisable()
         {
-            this.OnFinihsed();
+            if(this.gameObject.activeSelf)
+            {
+                this.OnFinihsed();
+            }
         }
     }
 }

@@ -160,5 +160,24 @@ namespace Wizard.Tests.Story
                 }
             }
         }
+
+        /// <summary>
+        /// A tutorial step's panel and arrow, made by the tutorial's guide on the control it points
+        /// at, finished by a tap on its button: its step's callback runs once, the step finished.
+        /// </summary>
+        [Fact]
+        public void AnArrowPanelsStepFinishedByItsButtonCallsBackOnce()
+        {
+            TestGame.Start();
+            GameObject target = new GameObject("Target");
+            // the table's row: step 1, an arrow panel (UI type 1) finished by a tap (emerce_type 1)
+            var data = new ZenvalorTutorialData("1,0,1,0,0,,,,1,,,,,,,,,,,,,,,,,0,0,0,0,0,0".Split(','));
+            global::Tutorial.NtTutorialPanelArrow arrow = global::Tutorial.NtTutorialMgr.Instance.CreatePanelAndArrow(target, data);
+            int calls = 0;
+            arrow.SetCallBack(() => calls++);
+            UICamera.Notify(PrefabBuilder.Get<UIButton>(arrow, "mButton").gameObject, "OnClick", null);
+            Assert.Equal(1, calls);
+            Assert.True(arrow.isFinised());
+        }
     }
 }
