@@ -24,9 +24,10 @@ namespace Wizard
 			{
 				return result;
 			}
-			// On success, Data.UserTutorial is replaced with a new instance, and the reply data is
-			// not read.
+			// Data.UserTutorial gets a new instance, while Data.Load.data._userTutorial is updated
+			// from the reply.
 			Data.UserTutorial = new UserTutorial();
+			Data.Load.data._userTutorial.Update(this.ResponseData["data"]);
 			return result;
 		}
 		public class DebugTutorialUpdateTaskParam : BaseParam
