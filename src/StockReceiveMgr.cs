@@ -32,25 +32,28 @@ public class StockReceiveMgr : StockSequenceMgr
             return null;
         }
         
-        if (sequenceDataList.Count == 0)
+        lock (sequenceDataList)
         {
-            return null;
-        }
+            if (sequenceDataList.Count == 0)
+            {
+                return null;
+            }
 
-        // This picks the entry with the smallest number. Among 5, 3 and 7 it returns 3, and on
-        // ties the first one wins. The -1 start makes the first entry always taken.
-        int maxValue = -1;
-        Dictionary<string, object> maxValueData = new Dictionary<string, object>();
+            // This picks the entry with the smallest number. Among 5, 3 and 7 it returns 3, and on
+            // ties the first one wins. The -1 start makes the first entry always taken.
+            int maxValue = -1;
+            Dictionary<string, object> maxValueData = new Dictionary<string, object>();
 
-        foreach(var data in sequenceDataList)
-        {
-           if(maxValue == -1 ||  GetSequenceNumber(data) < maxValue)
-           {
-                maxValue = GetSequenceNumber(data);
-                maxValueData = data;
-           }
+            foreach(var data in sequenceDataList)
+            {
+               if(maxValue == -1 ||  GetSequenceNumber(data) < maxValue)
+               {
+                    maxValue = GetSequenceNumber(data);
+                    maxValueData = data;
+               }
+            }
+            return maxValueData;
         }
-        return maxValueData;
     }
 
     public Dictionary<string, object> FindData(int sequenceNum)
@@ -60,12 +63,15 @@ public class StockReceiveMgr : StockSequenceMgr
             return null;
         }
         
-        if (sequenceDataList.Count == 0)
+        lock (sequenceDataList)
         {
-            return null;
-        }
+            if (sequenceDataList.Count == 0)
+            {
+                return null;
+            }
 
-        return sequenceDataList.Find(x => GetSequenceNumber(x) == sequenceNum);
+            return sequenceDataList.Find(x => GetSequenceNumber(x) == sequenceNum);
+        }
     }
 
     public int GetMaxSequenceNumber()
@@ -81,19 +87,22 @@ public class StockReceiveMgr : StockSequenceMgr
         int maxSequenceNumber = SequenceAlreadyNumber;
 
         bool wasChange = false;
-        do
+        lock (sequenceDataList)
         {
-            wasChange = false;
-            foreach (var data in sequenceDataList)
+            do
             {
-                if (GetSequenceNumber(data) == maxSequenceNumber + 1)
+                wasChange = false;
+                foreach (var data in sequenceDataList)
                 {
-                    maxSequenceNumber = GetSequenceNumber(data);
-                    wasChange = true;
-                    break;
+                    if (GetSequenceNumber(data) == maxSequenceNumber + 1)
+                    {
+                        maxSequenceNumber = GetSequenceNumber(data);
+                        wasChange = true;
+                        break;
+                    }
                 }
-            }
-        } while (wasChange);
+            } while (wasChange);
+        }
 
         return maxSequenceNumber;
     }
@@ -114,13 +123,16 @@ public class StockReceiveMgr : StockSequenceMgr
             return false;
         }
         // A repeated number is rejected only when some stocked entry also has the same uri.
-        if(sequenceDataList.Any(d=> { return dataSequenceNumber == GetSequenceNumber(d); }))
+        lock (sequenceDataList)
         {
-            Wizard.LocalLog.AccumulateLastTraceLog("CheckStockData False Already dataSequenceNumber" + dataSequenceNumber);
-            if (sequenceDataList.Any(d => d["uri"].ToString() == dataUri))
+            if(sequenceDataList.Any(d=> { return dataSequenceNumber == GetSequenceNumber(d); }))
             {
-                Wizard.LocalLog.AccumulateLastTraceLog("CheckStockData False Already Uri" + dataUri);
-                return false;
+                Wizard.LocalLog.AccumulateLastTraceLog("CheckStockData False Already dataSequenceNumber" + dataSequenceNumber);
+                if (sequenceDataList.Any(d => d["uri"].ToString() == dataUri))
+                {
+                    Wizard.LocalLog.AccumulateLastTraceLog("CheckStockData False Already Uri" + dataUri);
+                    return false;
+                }
             }
         }
         return true;
