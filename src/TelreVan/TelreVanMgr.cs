@@ -512,7 +512,7 @@ namespace TelreVan
 		{
 			string downlaodUrl = CustomPreference.GetZipSoundsManifestUrlPath();
 			UniSDK.Dctool.DCToolManager.GetInstance().ntGamePathListSuccess(downlaodUrl, "", "", "200", "");
-			List<AssetHandle> needDownloadZipPatchList = new List<AssetHandle>();
+			List<AssetHandle> needDownloadZipPatchList = DownloadList;
 			List<string> needDownloadFileList = new List<string>();
 
 			long DownloadTotalSize = 0;

@@ -119,6 +119,37 @@ namespace Wizard.Tests.Network
         }
 
         [Fact]
+        public void AZipPatchTheZipManifestListsIsQueuedForDownload()
+        {
+            string zipFolder = Path.Combine(_game.Server.DataDir, "patch", "zip");
+            string manifest = Path.Combine(zipFolder, "Chs", "manifest.csv");
+            string[] patchManifests = { Path.Combine(zipFolder, "Chs", "patch_manifest.csv"), Path.Combine(zipFolder, "sound", "Chs", "patch_manifest.csv") };
+            string served = File.ReadAllText(manifest);
+            try
+            {
+                File.WriteAllText(manifest, "Manifest,assetmanifest_patch.0f3a9c.zip,2048\n");
+                foreach (string patchManifest in patchManifests)
+                {
+                    File.WriteAllText(patchManifest, "");
+                }
+
+                ResourceDownloader download = RunTitleThrough<ResourceDownloader>();
+
+                Assert.True(download.IsFinished);
+                Assert.True(download.isNeedDownloadPatch);
+                Assert.Contains(ResourceDownloader.mZipPactchList, zip => zip.filename == "assetmanifest_patch.0f3a9c.zip");
+            }
+            finally
+            {
+                File.WriteAllText(manifest, served);
+                foreach (string patchManifest in patchManifests)
+                {
+                    File.Delete(patchManifest);
+                }
+            }
+        }
+
+        [Fact]
         public void ADeclinedResourceDownloadStopsTheTitlesSteps()
         {
             ResourceDownloader download = RunTitleThrough<ResourceDownloader>(ui =>
