@@ -1956,8 +1956,12 @@ namespace Wizard.UIFriend
             //ルールを設定して
             Wizard.RoomMatch.RoomRuleSetting _roomCreateSetting = new Wizard.RoomMatch.RoomRuleSetting();
 
-            // While rotation room matches are under maintenance a Rotation format is changed to
-            // Unlimited, but the saved format below then overwrites it.
+            // 前回の設定を引っ張る
+            _roomCreateSetting.BattleParameterInstance.DeckFormat = (Format)PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.ROOM_MATCH_FORMAT);
+            _roomCreateSetting.BattleParameterInstance.Rule = GetLastRule(PlayerPrefsWrapper.LAST_ROOM_MATCH_RULE, _roomCreateSetting.BattleParameterInstance.Rule);
+
+            // While rotation room matches are under maintenance a saved Rotation format is changed
+            // to Unlimited.
             if (Data.MyPage.data != null && Data.MaintenanceCodeList.Contains(NetworkDefine.MAINTENANCE_TYPE.ROOM_ROTATION))
             {
                 if (_roomCreateSetting.BattleParameterInstance.DeckFormat == Format.Rotation)
@@ -1966,9 +1970,6 @@ namespace Wizard.UIFriend
                 }
             }
 
-            // 前回の設定を引っ張る
-            _roomCreateSetting.BattleParameterInstance.DeckFormat = (Format)PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.ROOM_MATCH_FORMAT);
-            _roomCreateSetting.BattleParameterInstance.Rule = GetLastRule(PlayerPrefsWrapper.LAST_ROOM_MATCH_RULE, _roomCreateSetting.BattleParameterInstance.Rule);
             NtRoomRuleSelectDialog dialog;
             NtRoomRuleSelectDialog.Create(_roomCreateSetting, out dialog);
 
