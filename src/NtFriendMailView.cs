@@ -1499,7 +1499,7 @@ public class NtFriendMailView : UIBase
             Transform _spineTransform = _spineObject.transform;
             _spineTransform.parent = topLeftPanel.transform;
             _spineTransform.localPosition = SPINE_POS;
-            _spineTransform.localScale = _spineTransform.localScale;
+            _spineTransform.localScale = SPINE_DEFAULT_SCALE;
             _skeletonMecanim = _spineTransform.GetComponentInChildren<SkeletonMecanim>();
             _skeletonMecanim.gameObject.GetComponent<MeshRenderer>().sortingOrder = SPINE_CHARA_SORTING_ORDER;
             _animator = _spineTransform.GetComponentInChildren<Animator>();
@@ -1906,10 +1906,10 @@ public class NtFriendMailView : UIBase
 
     private Vector3 GetProductEmotionItemPosition(int index)
     {
-        // Five cells per row, 188 apart. Row 0 is placed at y +85 and every later row at y -85, so
-        // only two rows are laid out apart; a third row would overlap the second.
+        // Five cells per row, 188 apart. Row 0 sits at y +85 and each later row 170 lower, so the
+        // third row of a twelve-product page is at y -255.
         int offsetX = (index % EMOTION_PRODUCT_PER_LINE) * PRODUCT_EMOTION_X_OFFSET;
-        int offsetY = (int)(index / EMOTION_PRODUCT_PER_LINE) >= 1 ? PRODUCT_EMOTION_Y_OFFSET : -PRODUCT_EMOTION_Y_OFFSET;
+        int offsetY = ((int)(index / EMOTION_PRODUCT_PER_LINE) * 2 - 1) * PRODUCT_EMOTION_Y_OFFSET;
         return new Vector3(offsetX, -offsetY, 0);
     }
 

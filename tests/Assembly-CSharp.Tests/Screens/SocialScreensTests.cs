@@ -81,6 +81,41 @@ namespace Wizard.Tests.Screens
         }
 
         [Fact]
+        public void AFriendsChatShowsTheChatCharacterAtItsDefaultScale()
+        {
+            using (var game = new GameAtMyPage())
+            {
+                // the chat skin's model, as its asset would hold it
+                string spine = Cute.Toolbox.ResourcesManager.GetAssetTypePath(Wizard.Data.Load.data._friendChatSkinID.ToString(),
+                    Cute.ResourcesManager.AssetLoadPathType.ClassCharaSpine, true);
+                Resources.Provide(spine, () =>
+                {
+                    GameObject model = new GameObject("spine");
+                    GameObject skeleton = PrefabBuilder.Child(model, "skeleton");
+                    skeleton.AddComponent<MeshRenderer>();
+                    skeleton.AddComponent<Spine.Unity.SkeletonMecanim>();
+                    skeleton.AddComponent<Animator>();
+                    return model;
+                });
+                try
+                {
+                    Friend friend = game.Open<Friend>(UIManager.ViewScene.Friend);
+                    NtFriendMailView mail = PrefabBuilder.Get<NtFriendMailView>(friend, "friendMailView");
+                    // as the friend list's row does once the chat's messages are answered
+                    mail.ShowFriendMailView(new Friend.PlayerData { ViewerId = GameServer.Apis.OtherPlayerViewerId, Name = GameServer.Apis.OTHER_PLAYER_NAME, Rank = 1 }, friend);
+                    Transform panel = PrefabBuilder.Get<GameObject>(mail, "topLeftPanel").transform;
+                    game.Settle(() => panel.GetComponentInChildren<Spine.Unity.SkeletonMecanim>() != null);
+
+                    Assert.Equal(new Vector3(6.4f, 6.4f, 20.48f), panel.GetComponentInChildren<Spine.Unity.SkeletonMecanim>().transform.parent.localScale);
+                }
+                finally
+                {
+                    Resources.Provide(spine, () => null);
+                }
+            }
+        }
+
+        [Fact]
         public void ANewPlayersGuildScreenShowsTheSearchAndTheCategoriesToFindAGuild()
         {
             using (var game = new GameAtMyPage())
